@@ -1,0 +1,48 @@
+using System.Threading.Tasks;
+using Common.Logging;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.MyApps;
+using BrariVan.Toolbar.Foundation.Model.Packages;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
+using BrariVan.Toolbar.Foundation.UI.Dialogs;
+
+namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
+{
+    /// <summary>
+    /// Startup step that prepares enforced package versions and then loads the app list.
+    /// </summary>
+    internal sealed class LoadAppsStep : IStartUpStep
+    {
+        private static readonly ILog Log = LogManager.GetLogger<LoadAppsStep>();
+
+        private readonly IAppsSyncService _appsSyncService;
+        private readonly IEnforcedPackageVersionProvider _enforcedPackageVersionProvider;
+
+        public LoadAppsStep(
+            IAppsSyncService appsSyncService,
+            IEnforcedPackageVersionProvider enforcedPackageVersionProvider)
+        {
+            _appsSyncService = appsSyncService;
+            _enforcedPackageVersionProvider = enforcedPackageVersionProvider;
+        }
+
+        public async Task Perform(ToolbarContext toolbarContext, IWindowContext windowContext)
+        {
+            Log.Debug("Loading apps");
+
+            // This runs before the sync, so enforced versions are in place when apps are loaded.
+            _enforcedPackageVersionProvider.Initialize();
+
+            // The sync runs on the thread pool to keep it off the caller's thread. Its exceptions
+            // reach the caller.
+            await TaskHelper.RunOnThreadPool(() => _appsSyncService.Init());
+
+            Log.Debug("Done. (Loading apps)");
+        }
+
+        public string Description => "Load my apps xml";
+
+        public IProgressStatus Report => ProgressStatus.RetrievingListOfApps;
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace GarlaTro.Core.Logging
+{
+    /// <summary>
+    /// Disposing the returned object ends the scope.
+    /// </summary>
+    public interface ILoggingScope
+    {
+        IDisposable BeginScope();
+    }
+}

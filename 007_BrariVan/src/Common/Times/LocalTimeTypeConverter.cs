@@ -1,0 +1,24 @@
+using System;
+
+namespace BrariVan.Common.Times {
+    class LocalTimeTypeConverter : BaseTimeTypeConverter<LocalTime> {
+        protected override DateTime MakeDateTime(LocalTime value) {
+            // Converts to UTC first, so the DateTime result is the UTC instant and not the local
+            // wall clock.
+            return value.ToUtc().ToDateTime();
+        }
+
+        protected override string MakeString(LocalTime value) {
+            return value.ToString();
+        }
+
+        protected override LocalTime FromDateTime(DateTime value) {
+            // The incoming DateTime is read as local time whatever its Kind.
+            return LocalTime.AssumeLocal(value);
+        }
+
+        protected override LocalTime Parse(string value) {
+            return LocalTime.Parse(value);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace System
+{
+    /// <summary>
+    /// A type that can state its value as UtcTime.
+    /// </summary>
+    public interface IDateTime
+    {
+        UtcTime ToUtc();
+    }
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Windows;
+
+namespace BrariVan.Controls.GridBox.FilterView
+{
+    /// <summary>
+    /// Numeric range over decimal? values typed as text.
+    /// </summary>
+    public class IntRangeFilterView : RangeFilterView<decimal?>
+    {
+        static IntRangeFilterView()
+        {
+            DefaultStyleKeyProperty
+                .OverrideMetadata(typeof(IntRangeFilterView),
+                    new FrameworkPropertyMetadata(typeof(IntRangeFilterView)));
+        }
+
+        protected override int Compare(decimal? x, decimal? y)
+        {
+            // A missing bound compares as equal, so a one-sided range never fails the min/max
+            // check.
+            if (!x.HasValue || !y.HasValue)
+                return 0;
+
+            return Comparer<decimal?>.Default.Compare(x, y);
+        }
+
+        protected override bool TryParse(object rawValue, out decimal? value)
+        {
+            var str = rawValue as string;
+            // Blank text goes to the base parser. Other text uses decimal.TryParse with the
+            // current culture.
+            if (string.IsNullOrWhiteSpace(str))
+                return base.TryParse(rawValue, out value);
+
+            decimal temp;
+            if (!decimal.TryParse(str, out temp))
+            {
+                value = null;
+                return false;
+            }
+
+            value = temp;
+            return true;
+        }
+
+        protected override bool IsEmptyValue(object value)
+        {
+            if(value == null || value is string && string.IsNullOrWhiteSpace((string) value))
+                return true;
+            return base.IsEmptyValue(value);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+
+namespace BrariVan.Controls.SpeechBubble
+{
+    /// <summary>
+    /// This pairs a placement with the popup coordinate computed for it.
+    /// </summary>
+    class SpeechBubbleLocation
+    {
+        internal SpeechBubblePlacement Placement { get; set; }
+        internal Point Coordinate { get; set; }
+    }
+}

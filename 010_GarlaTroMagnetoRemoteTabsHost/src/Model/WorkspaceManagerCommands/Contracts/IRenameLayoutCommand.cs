@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+using GarlaTro.UI.Windows;
+using BrariVan.Shell.Contracts.Modularity;
+
+namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts
+{
+    internal interface IRenameLayoutCommand
+    {
+        /// <summary>
+        /// parentWindow owns the rename dialog.
+        /// </summary>
+        Task Execute(UiKey layoutId, IWindow parentWindow, IWorkspaceManagerState state);
+    }
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel;
+using GarlaTro.Magneto.RemoteTabs.Host.I18N;
+using GarlaTro.UI.Contracts.Flyout;
+
+namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
+{
+    internal interface ILayoutRenameFlyoutVm : IChangeLayoutNameFlyout
+    {
+        /// <summary>
+        /// Text shown under the rename field.
+        /// </summary>
+        string Description { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using Microsoft.Practices.ObjectBuilder2;
+using Microsoft.Practices.Unity;
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace BrariVan.Common.Unity
+{
+    /// <summary>
+    /// Provides common container extensions that should be used regardless the project type, business, UI etc.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public class CommonUnityContainerExtension : UnityContainerExtension
+    {
+        /// <summary>
+        /// Returns true for all named IServiceProvider, IFactory<> and IFactory<,,...> keys which are corresponding IContextInjectionTarget.
+        /// </summary>
+        internal static bool IgnoreRegisteredNameUnityBuilderStrategyBuildKeyFilter(NamedTypeBuildKey key)
+        {
+            // Unnamed keys, the "UnityChild" name and non-generic types are never matched.
+            if (string.IsNullOrEmpty(key.Name)
+                || key.Name == "UnityChild"
+                || !key.Type.IsGenericType)
+            {
+                return false;
+            }
+            var keyTypeDefinition = key.Type.GetGenericTypeDefinition();
+            // Matches service providers and factories with zero to four arguments; IFactory<,,,,>
+            // is the four-argument form. A factory with five arguments would need its own entry
+            // here.
+            return keyTypeDefinition == typeof(IServiceProvider<>)
+                || keyTypeDefinition == typeof(IFactory<>)
+                || keyTypeDefinition == typeof(IFactory<,>)
+                || keyTypeDefinition == typeof(IFactory<,,>)
+                || keyTypeDefinition == typeof(IFactory<,,,>)
+                || keyTypeDefinition == typeof(IFactory<,,,,>);
+        }
+    }
+}

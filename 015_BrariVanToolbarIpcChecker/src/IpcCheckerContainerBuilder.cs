@@ -1,0 +1,31 @@
+using System.Reflection;
+using Autofac;
+using Common.Logging;
+using BrariVan.Toolbar.Foundation;
+
+namespace BrariVan.Toolbar.IpcChecker
+{
+    /// <summary>
+    /// Foundation modules are registered before the checker module, so the checker registrations
+    /// can depend on foundation services such as ITimedTaskFactory.
+    /// </summary>
+    internal class IpcCheckerContainerBuilder
+    {
+        public IContainer Build()
+        {
+            Log.InfoFormat("Building container");
+
+            var builder = new ContainerBuilder();
+
+            // The executing assembly is passed so the standard module scans this tool's own types.
+            builder.RegisterModule(new FoundationAutofacModule_Standard(Assembly.GetAssembly(typeof(IpcCheckerContainerBuilder))));
+            builder.RegisterModule(new FoundationAutofacModule_Framework());
+            builder.RegisterModule<IpcCheckersAutofacModule>();
+
+            var container = builder.Build();
+            Log.TraceFormat("Done building container");
+            return container;
+        }
+        private static readonly ILog Log = LogManager.GetLogger<IpcCheckerContainerBuilder>();
+    }
+}

@@ -1,0 +1,22 @@
+#pragma warning disable CS1591, CS0612, CS3021, IDE1006
+namespace BrariVan.Synapse.Messaging.ProtocolV1
+{
+
+    /// <summary>
+    /// Carries no fields. Only its type identifies the step. Unknown fields are still kept through
+    /// the extension object.
+    /// </summary>
+    [global::DB.ProtoBuf.ProtoContract(Name = @"StreamingSubscriptionMessage")]
+    [global::System.Serializable, global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+    internal class StreamingSubscriptionMessage : global::DB.ProtoBuf.IExtensible
+    {
+        private global::DB.ProtoBuf.IExtension extensionObject;
+
+        global::DB.ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::DB.ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing);
+        }
+    }
+}
+
+#pragma warning restore CS1591, CS0612, CS3021, IDE1006

@@ -1,0 +1,22 @@
+#pragma warning disable CS1591, CS0612, CS3021, IDE1006
+namespace BrariVan.Synapse.Messaging.ProtocolV1
+{
+
+    /// <summary>
+    /// Has no fields, so the type alone is the signal. Any extra fields that arrive are kept in the
+    /// extension object.
+    /// </summary>
+    [global::DB.ProtoBuf.ProtoContract(Name = @"StreamingSubscriptionReadyMessage")]
+    [global::System.Serializable, global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+    internal class StreamingSubscriptionReadyMessage : global::DB.ProtoBuf.IExtensible
+    {
+        private global::DB.ProtoBuf.IExtension extensionObject;
+
+        global::DB.ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        {
+            return global::DB.ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing);
+        }
+    }
+}
+
+#pragma warning restore CS1591, CS0612, CS3021, IDE1006

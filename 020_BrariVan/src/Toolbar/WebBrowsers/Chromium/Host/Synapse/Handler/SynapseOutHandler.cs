@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+
+using Common.Logging;
+
+using BrariVan.Synapse.WebBrowser.Transport;
+using BrariVan.Synapse.WebBrowser.Transport.Message;
+
+using Newtonsoft.Json;
+
+using Xilium.CefGlue;
+
+namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
+{
+    /// <summary>
+    /// Server-sent event stream from the host to the page. The reply never ends: each ReadResponse
+    /// call sends what is queued and keeps _callback so SendAsync can wake the stream up again.
+    /// </summary>
+    internal sealed class SynapseOutHandler : CefResourceHandler, IOutboxTransport
+    {
+        private static readonly ILog Log = LogManager.GetLogger<SynapseOutHandler>();
+
+        private readonly List<Tuple<IResponseMessage, TaskCompletionSource<object>>> _messages;
+        private readonly Action                                                      _connectionClose;
+        private          CefCallback                                                _callback;
+
+        public SynapseOutHandler(Action connectionClose)
+        {
+            _messages = new List<Tuple<IResponseMessage, TaskCompletionSource<object>>>();
+            _connectionClose = connectionClose;
+        }
+
+        /// <summary>
+        /// The task finishes once the message has been written to the stream, not when the page has
+        /// handled it.
+        /// </summary>
+        public Task SendAsync(IResponseMessage message)
+        {
+            var tcs = new TaskCompletionSource<object>();
+            var item = new Tuple<IResponseMessage, TaskCompletionSource<object>>(message, tcs);
+
+            lock (_messages)
+            {
+                _messages.Add(item);
+                // _callback is first set in ReadResponse; until then it is null, so SendAsync must
+                // not be called before the stream's first read.
+                _callback.Continue();
+            }
+
+            return tcs.Task;
+        }
+
+        protected override void Cancel() { }
+
+        protected override bool Skip(long bytesToSkip, out long bytesSkipped, CefResourceSkipCallback callback)
+        {
+            bytesSkipped = -2L;
+            return false;
+        }
+
+        protected override bool Read(System.IO.Stream dataOut, int bytesToRead, out int bytesRead, CefResourceReadCallback callback)
+        {
+            callback.Dispose();
+            bytesRead = -1;
+            return false;
+        }
+
+        protected override bool Open(CefRequest request, out bool handleRequest, CefCallback callback)
+        {
+            callback.Dispose();
+            handleRequest = false;
+            return false;
+        }
+
+        protected override void GetResponseHeaders(CefResponse response, out long responseLength, out string redirectUrl)
+        {
+            response.Status = 200;
+            response.StatusText = "OK";
+            // text/event-stream, with no caching and an unknown length, so the browser keeps the
+            // connection open and treats each block as one event.
+            response.MimeType = "text/event-stream";
+
+            var nameValueCollection = response.GetHeaderMap();
+            nameValueCollection.Set("Access-Control-Allow-Origin" , "*");
+            nameValueCollection.Set("Cache-Control"               , "no-cache");
+            nameValueCollection.Set("Connection"                  , "keep-alive");
+            nameValueCollection.Set("charset"                     , "UTF-8");
+            response.SetHeaderMap(nameValueCollection);
+
+            responseLength = -1L;
+
+            redirectUrl = null;
+        }
+
+        protected override bool ProcessRequest(CefRequest request, CefCallback callback)
+        {
+            Log.Debug("Processing request");
+
+            Process(request);
+
+            // The stream opens straight away; a posted body is only logged.
+            callback.Continue();
+            return true;
+        }
+
+        protected override bool ReadResponse(System.IO.Stream response, int bytesToRead, out int bytesRead, CefCallback callback)
+        {
+            Tuple<IResponseMessage, TaskCompletionSource<object>> [] messages;
+
+            lock (_messages)
+            {
+                // The latest callback is kept under the lock so SendAsync can ask for another read
+                // after the queue has been emptied.
+                _callback = callback;
+
+                // An empty queue returns false here with zero bytes read.
+                if (_messages.Count == 0)
+                {
+                    bytesRead = 0;
+                    return false;
+                }
+
+                // The queue is copied and cleared under the lock, and the writing happens outside
+                // it, so SendAsync is not blocked while the stream is written.
+                messages = _messages.ToArray();
+                _messages.Clear();
+            }
+
+            bytesRead = 0;
+
+            foreach (var message in messages)
+            {
+                string data   = GetNamedEventBytes(message.Item1);
+                byte[] bytes  = Encoding.UTF8.GetBytes(data);
+
+                bytesRead += bytes.Length;
+
+                response.Write(bytes, 0, bytes.Length);
+                response.Flush();
+
+                // Each task finishes only after its bytes are written and flushed.
+                message.Item2.SetResult(null);
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// The close action runs every time the handler is disposed, so the owner learns the stream
+        /// has gone.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if(_callback != null)
+                _callback.Dispose();
+
+            _connectionClose();
+        }
+
+        private static string GetNamedEventBytes(IResponseMessage message)
+        {
+            string eventName = GetEventBytes(message);
+
+            var nameGetter = new EventNameGetter();
+            message.Accept(nameGetter);
+
+            string jsEventName = nameGetter.Result;
+
+            // The event line has to come before the data line; the data block already ends with a
+            // blank line, which ends the event.
+            return $"event: {jsEventName}\n{eventName}";
+        }
+
+        private static string GetEventBytes(IResponseMessage message)
+        {
+            string json = JsonConvert.SerializeObject(message);
+            // JSON.NET writes one line by default, which keeps the payload in a single data field.
+            return $"data: {json}\n\n";
+        }
+
+        private void Process(CefRequest request)
+        {
+            var postData = request.PostData;
+
+            if (postData == null || postData.Count != 1)
+            {
+                int count = postData != null ? postData.Count : 0;
+                Log.Error($"Received {count} items");
+
+                return;
+            }
+
+            byte[] bytes = postData.GetElements()[0].GetBytes();
+            string data  = Encoding.UTF8.GetString(bytes);
+
+            Log.Debug($"String received '{data}'");
+        }
+
+        /// <summary>
+        /// Turns each reply type into the event name the page listens for.
+        /// </summary>
+        private class EventNameGetter : IResponseMessageVisitor
+        {
+            public string Result { get; private set; }
+
+            public void Visit(GenerateProxiesMessage message) => Result = "generateProxies";
+
+            public void Visit(OnEventMessage message) => Result = "onEvent";
+
+            public void Visit(OnNextNotificationMessage message) => Result = "onNext";
+
+            public void Visit(OnErrorNotificationMessage message) => Result = "onError";
+
+            public void Visit(OnCompleteNotificationMessage message) => Result = "onComplete";
+
+            public void Visit(InvokeActionMessage message) => Result = "invokeAction";
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Threading.Tasks;
+using BrariVan.Shell.Contracts.Modularity.UserEnvironment;
+using GarlaTro.Magneto.UI.Windows.TabContainer;
+
+namespace GarlaTro.Magneto.UI.Windows.TabContainer
+{
+    internal interface IComponentPropertyObserver:IDisposable
+    {
+        /// <summary>
+        /// Starts observing properties; dispose to stop observing.
+        /// </summary>
+        Task Subscribe();
+    }
+}

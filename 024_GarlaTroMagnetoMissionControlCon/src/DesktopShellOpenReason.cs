@@ -1,0 +1,12 @@
+namespace GarlaTro.Magneto.MissionControl.Contracts
+{
+    /// <summary>
+    /// Values start at 1, so a default of 0 matches no named reason.
+    /// </summary>
+    public enum DesktopShellOpenReason
+    {
+        User = 1,
+        Layout = 2,
+        Workspace = 3
+    }
+}

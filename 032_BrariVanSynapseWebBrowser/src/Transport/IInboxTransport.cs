@@ -1,0 +1,13 @@
+using System;
+using BrariVan.Synapse.WebBrowser.Transport.Message;
+
+namespace BrariVan.Synapse.WebBrowser.Transport
+{
+    /// <summary>
+    /// Stream of messages arriving from the page.
+    /// </summary>
+    public interface IInboxTransport
+    {
+        IObservable<IRequestMessage> Messages { get; }
+    }
+}

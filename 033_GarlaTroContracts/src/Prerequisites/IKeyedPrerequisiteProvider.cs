@@ -1,0 +1,22 @@
+namespace GarlaTro.Contracts.Prerequisites
+{
+    using System.Threading.Tasks;
+
+    /// <summary>
+    /// Keyed prerequisite provider interface, this allows a static way for ISVs to create meta data
+    /// and pass it off to the QOS Host.
+    /// </summary>
+    /// <typeparam name="TKey">The type of the key.</typeparam>
+    /// <typeparam name="TPrerequisite">The type of the prerequisite.</typeparam>
+    public interface IKeyedPrerequisiteProvider<in TKey, TPrerequisite>
+        : IKeyedProvider<TKey, TPrerequisite>
+        , IProvider<TPrerequisite>
+    {
+        /// <summary>
+        /// Gets the value for the specified prerequisite.
+        /// </summary>
+        /// <param name="prerequisite">The prerequisite.</param>
+        /// <returns>The prerequisite value.</returns>
+        Task<TPrerequisite> GetValueAsync(IKeyedPrerequisite<TKey> prerequisite);
+    }
+}

@@ -1,0 +1,10 @@
+namespace BrariVan.Shell.Contracts
+{
+    /// <summary>
+    /// Supplies the application version as text.
+    /// </summary>
+    public interface IAppVersionProvider
+    {
+        string GetApplicationVersion();
+    }
+}

@@ -1,0 +1,38 @@
+namespace BrariVan.Toolbar.Opus.Service.Core
+{
+	using Client = BrariVan.Synapse.Client;
+	using BrariVan.Synapse.Model.References;
+
+	/// <summary>
+	/// Converts between the shared reference model and the messaging client model; a null argument
+	/// throws NullReferenceException.
+	/// </summary>
+	internal static class MetadataModelMapper
+	{
+		public static IApplicationReference ToMetadataModel(this Client.ApplicationReference applicationReference)
+		{
+			// Round-trips with ToClientModel: namespace, name and version map one to one in both
+			// directions.
+			return new ApplicationReference(applicationReference.Namespace, new NameReference(applicationReference.Name, applicationReference.Version));
+		}
+
+		public static Client.ApplicationReference ToClientModel(this IApplicationReference applicationReference)
+		{
+			return new Client.ApplicationReference(applicationReference.Namespace, applicationReference.Name.Name, applicationReference.Name.Version);
+		}
+
+		/// <summary>
+		/// The parameter is named applicationReference but holds an action reference; the mapping
+		/// is otherwise the same shape.
+		/// </summary>
+		public static Client.ActionReference ToClientModel(this IActionReference applicationReference)
+		{
+			return new Client.ActionReference(applicationReference.Namespace, applicationReference.Name.Name, applicationReference.Name.Version);
+		}
+
+		public static Client.MessageReference ToClientModel(this IMessageReference messageReference)
+		{
+			return new Client.MessageReference(messageReference.Namespace, messageReference.Name.Name, messageReference.Name.Version);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using BrariVan.Toolbar.UI.Services;
+
+namespace BrariVan.Toolbar.UI.Framework.MainWindow
+{
+    public interface IMainWindowStrategyFactory
+    {
+        IMainWindowStrategy CreateToolbarStrategy();
+        /// <summary>
+        /// The Pandora strategy needs the startup context; the toolbar strategy does not.
+        /// </summary>
+        IMainWindowStrategy CreatePandoraStrategy(ToolbarStartupService.StartupContext startupContext);
+    }
+}

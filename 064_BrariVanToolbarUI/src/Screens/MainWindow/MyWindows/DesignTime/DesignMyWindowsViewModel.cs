@@ -1,0 +1,74 @@
+using System.Threading.Tasks;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.UI.Common;
+using BrariVan.Toolbar.Foundation.UI.Framework;
+using BrariVan.Toolbar.UI.Screens.MainWindow.MyWindows.ViewModel;
+
+namespace BrariVan.Toolbar.UI.Screens.MainWindow.MyWindows.DesignTime
+{
+    /// <summary>
+    /// Sample data for the designer only; it has no stream subscription and no search behaviour.
+    /// </summary>
+    public class DesignMyWindowsViewModel : NotifyPropertyChanged, IMyWindowsViewModel
+    {
+        public DesignMyWindowsViewModel()
+        {
+            // Duplicate titles and a long name are meant to show wrapping, and how repeated names
+            // look in the list.
+            var runningWindows = new IMyWindowViewModel[]
+            {
+                new DesignMyWindowViewModel("Win1", isVisible:true, isPinned:true),
+                new DesignMyWindowViewModel("Win 2", isVisible:true, isPinned:true),
+                new DesignMyWindowViewModel("Window 3 with a very long name", isVisible:true, isPinned:true){IsSelected = true},
+                new DesignMyWindowViewModel("Window 3 with a very long name", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 4", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 5", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 4 (2)", isVisible:true, isPinned:true),
+                new DesignMyWindowViewModel("Win 4 (2)", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win 4 (3)", isVisible:true, isPinned:false),
+
+            };
+            var savedWindows = new IMyWindowViewModel[]
+            {
+                new DesignMyWindowViewModel("Win 1", isVisible:false, isPinned:true),
+                new DesignMyWindowViewModel("Win 2", isVisible:false, isPinned:false),
+                new DesignMyWindowViewModel("Win 4", isVisible:false, isPinned:false),
+            };
+
+            // Set before the collections are built because they take the initial term from it.
+            this.SearchTerm = "";
+            this.RunningWindows = new SearchableCollection<IMyWindowViewModel>(w => w.Title, SearchTerm, runningWindows);
+            this.SavedWindows = new SearchableCollection<IMyWindowViewModel>(w => w.Title, SearchTerm, savedWindows);
+        }
+
+        public SearchableCollection<IMyWindowViewModel> RunningWindows { get; }
+
+        public SearchableCollection<IMyWindowViewModel> SavedWindows { get; }
+
+        public bool IsShown { get; set; }
+
+        public string SearchTerm { get; set; }
+
+        public bool NoWindows { get; set; }
+
+        public bool NoSearchResults { get; set; }
+
+        /// <summary>
+        /// Returns an already completed task because there is nothing to load.
+        /// </summary>
+        public Task Initialize() => TaskHelper.CompletedTask;
+
+        public void Dispose()
+        {
+        }
+    }
+}

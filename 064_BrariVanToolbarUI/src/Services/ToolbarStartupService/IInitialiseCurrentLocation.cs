@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
+{
+    public interface IInitialiseCurrentLocation
+    {
+        Task InitialiseCurrentLocation();
+    }
+}

@@ -1,0 +1,10 @@
+namespace BrariVan.Toolbar.UI.Services.TrayIcon
+{
+    internal interface ITrayIconControllerFactory
+    {
+        /// <summary>
+        /// Wraps the given tray icon in a new controller.
+        /// </summary>
+        ITrayIconController Create(IToolbarTrayIcon toolbarTrayIcon);
+    }
+}

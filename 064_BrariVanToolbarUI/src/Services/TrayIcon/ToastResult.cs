@@ -1,0 +1,8 @@
+namespace BrariVan.Toolbar.UI.Services.TrayIcon
+{
+    public enum ToastResult
+    {
+        Clicked,
+        Closed
+    }
+}

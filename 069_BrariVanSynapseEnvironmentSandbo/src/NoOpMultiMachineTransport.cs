@@ -1,0 +1,25 @@
+using System;
+using System.Threading.Tasks;
+using BrariVan.Synapse.Environment.Environment;
+using BrariVan.Synapse.Reactive;
+using BrariVan.Synapse.Threading;
+
+namespace BrariVan.Synapse.Environment.Sandbox
+{
+    /// <summary>
+    /// Transport that never receives anything and reports every send as failed.
+    /// </summary>
+    public class NoOpMultiMachineTransport : IMultiMachineTransport
+    {
+        public IObservable<byte[]> IncomingMessages
+        {
+            get { return Observable.Empty<byte[]>(); }
+        }
+
+        public Task<bool> TrySendToServer(string currentBrokerId, string targetBrokerId, byte[] data)
+        {
+            // False tells callers the message was not delivered.
+            return TaskHelper.FromResult(false);
+        }
+    }
+}

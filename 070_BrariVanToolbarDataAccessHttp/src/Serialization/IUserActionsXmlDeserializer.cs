@@ -1,0 +1,12 @@
+using BrariVan.Toolbar.DataAccess.UserActionsService;
+
+namespace BrariVan.Toolbar.DataAccess.Http.Serialization
+{
+    internal interface IUserActionsXmlDeserializer
+    {
+        /// <summary>
+        /// Parses a user actions XML payload.
+        /// </summary>
+        IUserActionsDto Deserialize(string xml);
+    }
+}

@@ -1,0 +1,23 @@
+namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.3752.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://websso.db.com/ws/saml/")]
+    public enum ValidateAssertionResponseAssertionDataAuthenticationMethod {
+        
+        /// <remarks/>
+        Basic,
+        
+        /// <remarks/>
+        Iwa,
+        
+        /// <remarks/>
+        SecurId,
+        
+        /// <remarks/>
+        Certificate,
+    }
+}

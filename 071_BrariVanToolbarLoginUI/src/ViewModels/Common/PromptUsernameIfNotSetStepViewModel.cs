@@ -1,0 +1,17 @@
+using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
+using BrariVan.Toolbar.Login.Core.Steps.Common;
+
+namespace BrariVan.Toolbar.Login.UI.ViewModels.Common
+{
+    public class PromptUsernameIfNotSetStepViewModel : StepViewModel<PromptUsernameIfNotSetStep>
+    {
+        /// <summary>
+        /// Has no behaviour of its own; it exists so the factory can map PromptUsernameIfNotSetStep
+        /// to a screen.
+        /// </summary>
+        public PromptUsernameIfNotSetStepViewModel(PromptUsernameIfNotSetStep step, IToolbarContext toolbarContext, IToolbarUIFeedbackService toolbarUIFeedbackService) : base(step, toolbarContext, toolbarUIFeedbackService)
+        {
+        }
+    }
+}

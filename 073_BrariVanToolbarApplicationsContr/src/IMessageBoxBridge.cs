@@ -1,0 +1,14 @@
+using BrariVan.Shell.Contracts;
+using BrariVan.Shell.Interfaces;
+using BrariVan.Shell.Interfaces.PopupNotification;
+
+namespace BrariVan.Toolbar.Applications.Contracts
+{
+    /// <summary>
+    /// Shows a message box with separate window and message titles.
+    /// </summary>
+    public interface IMessageBoxBridge
+    {
+        void ShowMessage(string windowTitle, string messageTitle, string message);
+    }
+}

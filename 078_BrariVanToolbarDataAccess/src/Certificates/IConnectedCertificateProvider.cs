@@ -1,0 +1,7 @@
+namespace BrariVan.Toolbar.DataAccess.Certificates
+{
+    public interface IConnectedCertificateProvider
+    {
+        ICertificateInfo GetConnectedCertificate();
+    }
+}

@@ -1,0 +1,8 @@
+namespace BrariVan.Toolbar.DataAccess.MyAppsService
+{
+    public enum BrowserContainerTypeDto
+    {
+        Default,
+        DesktopShell
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrariVan.Toolbar.DataAccess.MyAppsService
+{
+    public interface IAppDotNetDto
+    {
+        IPluginDto[] Plugins { get; }
+    }
+}

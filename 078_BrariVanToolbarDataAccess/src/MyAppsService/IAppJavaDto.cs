@@ -1,0 +1,7 @@
+namespace BrariVan.Toolbar.DataAccess.MyAppsService
+{
+    public interface IAppJavaDto
+    {
+        IJavaVersionDto JavaVersion { get; }
+    }
+}

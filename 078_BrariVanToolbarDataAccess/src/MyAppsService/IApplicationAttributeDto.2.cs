@@ -1,0 +1,11 @@
+namespace BrariVan.Toolbar.DataAccess.MyAppsService
+{
+    /// <summary>
+    /// App attribute keyed by Key, with a numeric Predictor value.
+    /// </summary>
+    public interface IApplicationAttributeDto
+    {
+        string Key { get; }
+        double Predictor { get; }
+    }
+}

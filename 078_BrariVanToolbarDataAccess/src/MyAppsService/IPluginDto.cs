@@ -1,0 +1,10 @@
+namespace BrariVan.Toolbar.DataAccess.MyAppsService
+{
+    /// <summary>
+    /// Plugin, referred to by its app key.
+    /// </summary>
+    public interface IPluginDto
+    {
+        string AppKey { get; }
+    }
+}

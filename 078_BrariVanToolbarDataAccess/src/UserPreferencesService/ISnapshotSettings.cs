@@ -1,0 +1,11 @@
+namespace BrariVan.Toolbar.DataAccess.UserPreferencesService
+{
+    /// <summary>
+    /// Editable name and sharing flag.
+    /// </summary>
+    public interface ISnapshotSettings
+    {
+        string Name { get; set; }
+        bool Shared { get; set; }
+    }
+}

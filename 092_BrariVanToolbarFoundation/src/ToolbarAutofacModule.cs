@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Autofac;
+using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Scheduler;
+
+namespace BrariVan.Toolbar.Foundation
+{
+    /// <summary>
+    /// Base module that scans the subclass's own assembly and registers types by name suffix,
+    /// skipping any type marked for manual registration.
+    /// </summary>
+    public abstract class ToolbarAutofacModule : Module
+    {
+        /// <summary>
+        /// Static, so every module instance shares the first resolved registry; it is resolved
+        /// lazily on the first activation because it may not exist yet while the container is being
+        /// built.
+        /// </summary>
+        private static IObjectRegistrations _objectRegistrations;
+        private static readonly Type ManualRegistrationType = typeof(ManualRegistrationAttribute);
+        /// <summary>
+        /// Per-module cache so each type is checked by reflection only once across the three scans
+        /// below.
+        /// </summary>
+        private readonly Dictionary<Type, bool> _manualRegistrationCache = new Dictionary<Type, bool>();
+
+        protected override void Load(ContainerBuilder builder)
+        {
+            var assembly = GetType().Assembly;
+
+            // These types are externally owned, so the container never disposes them; every
+            // activated instance is reported to the object registry under "Services".
+            builder.RegisterAssemblyTypes(assembly)
+                .OnActivated(a =>
+                {
+                    if (_objectRegistrations == null)
+                    {
+                        _objectRegistrations = a.Context.Resolve<IObjectRegistrations>();
+                    }
+
+                    _objectRegistrations.Register(a.Instance, "Services");
+                })
+                .Where(t => t.Name.EndsWith("Service") || t.Name.EndsWith("Provider") || t.Name.EndsWith("Step"))
+                .Where(t => !IsManuallyRegistered(t))
+                .AsImplementedInterfaces()
+                .ExternallyOwned();
+
+            // Caches and factories are singletons, so all consumers share one instance.
+            builder.RegisterAssemblyTypes(assembly)
+                .Where(t => t.Name.EndsWith("Cache") || t.Name.EndsWith("Factory"))
+                .Where(t => !IsManuallyRegistered(t))
+                .AsImplementedInterfaces()
+                .SingleInstance();
+
+            // Jobs get one instance per lifetime scope and are exposed only as IJob, not under
+            // their other interfaces.
+            builder.RegisterAssemblyTypes(assembly)
+                .AssignableTo<IJob>()
+                .Where(t => !IsManuallyRegistered(t))
+                .As<IJob>()
+                .InstancePerLifetimeScope();
+        }
+
+        /// <summary>
+        /// A type counts as manual when it carries the attribute itself (not inherited) or when any
+        /// interface it implements carries it.
+        /// </summary>
+        protected bool IsManuallyRegistered(Type typeToCheck)
+        {
+            if (!_manualRegistrationCache.ContainsKey(typeToCheck))
+            {
+                if (typeToCheck.GetCustomAttributes(ManualRegistrationType, false).Any())
+                {
+                    _manualRegistrationCache.Add(typeToCheck, true);
+                }
+                else
+                {
+                    _manualRegistrationCache.Add(typeToCheck, typeToCheck.GetInterfaces().Any(interfaceType => interfaceType.GetCustomAttributes(ManualRegistrationType, true).Any()));
+                }
+            }
+
+            return _manualRegistrationCache[typeToCheck];
+        }
+    }
+}

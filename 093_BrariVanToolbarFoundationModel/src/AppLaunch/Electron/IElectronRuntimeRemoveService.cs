@@ -1,0 +1,10 @@
+namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
+{
+    public interface IElectronRuntimeRemoveService
+    {
+        /// <summary>
+        /// Attempts to remove the runtime for the alias.
+        /// </summary>
+        void TryToRemoveRuntime(string alias);
+    }
+}

@@ -1,0 +1,23 @@
+using System.Xml.Serialization;
+
+namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
+{
+    /// <summary>
+    /// One application entry of the XML application map, binding a name to its Synapse and Plexus
+    /// names and client type.
+    /// </summary>
+    public sealed class ApplicationDto
+    {
+        [XmlAttribute("Name")]
+        public string? Name { get; set; }
+
+        [XmlAttribute("SynapseName")]
+        public string? SynapseName { get; set; }
+
+        [XmlAttribute("PlexusName")]
+        public string? PlexusName { get; set; }
+
+        [XmlAttribute("ClientType")]
+        public ApplicationClientType ClientType { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Xml.Serialization;
+
+namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
+{
+    public sealed class ApplicationDto
+    {
+        /// <summary>
+        /// Nullable, so an absent attribute stays null rather than 0.
+        /// </summary>
+        [XmlAttribute("InstanceId")]
+        public int? InstanceId { get; set; }
+
+        [XmlAttribute("Description")]
+        public string Description { get; set; }
+
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// ApplicationMap skips entries where this is null or empty.
+        /// </summary>
+        [XmlAttribute("PlexusName")]
+        public string PlexusName { get; set; }
+
+        [XmlAttribute("SynapseName")]
+        public string SynapseName { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using BrariVan.Toolbar.Foundation.Events.Applications;
+using BrariVan.Toolbar.Synapse.Client;
+using Generated.BrariVan;
+
+namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
+{
+    internal static class AppLaunchModeConverter
+    {
+        /// <summary>
+        /// Maps each launch mode one to one; an unknown value, including any added later, throws.
+        /// </summary>
+        internal static ApplicationLaunchModeDto Convert(this AppLaunchMode requestAppLaunchMode)
+        {
+            switch (requestAppLaunchMode)
+            {
+                case AppLaunchMode.Internal:
+                    return ApplicationLaunchModeDto.Internal;
+                case AppLaunchMode.External:
+                    return ApplicationLaunchModeDto.External;
+                case AppLaunchMode.LockedExternal:
+                    return ApplicationLaunchModeDto.LockedExternal;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(requestAppLaunchMode), requestAppLaunchMode, null);
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.CredentialControl;
+
+namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLoginForm
+{
+    /// <summary>
+    /// Design-time data mirroring the real Digipass form with the optional connectivity button
+    /// always shown.
+    /// </summary>
+    internal class DigipassLoginFormViewModelStub : BaseLoginFormViewModelStub, IPasswordLoginFormViewModel
+    {
+        public DigipassLoginFormViewModelStub()
+        {
+            LoginActions = new []
+            {
+                CreateButtonAction("RegisterSecurityDeviceIcon", "Register Security Device"), 
+                CreateButtonAction("InfoIcon", "Info & Support"), 
+                CreateButtonAction("CogOutlineRegularIcon", "Connectivity Settings"),
+                CreateButtonAction("ShieldIcon", "Security Awareness"),
+            };
+            // Label text must match the real view model so the preview shows the same wording.
+            CredentialViewModel = new CredentialControlViewModel(PasswordLabel: "Security Code", PasswordWatermark: "Enter Security Code", UsernameLabel:"Username:", UsernameIsVisible: false, Username:"");
+        }
+    }
+}
