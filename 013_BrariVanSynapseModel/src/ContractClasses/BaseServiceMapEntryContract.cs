@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using BrariVan.Synapse.Model.Aggregation;
+using BrariVan.Synapse.Model.References;
 
 namespace BrariVan.Synapse.Model.ContractClasses
 {

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrariVan.Synapse.Model.Attributes
+{
+    /// <summary>
+    /// Marks an action as streaming; an action without it is point-to-point
+    /// </summary>
+    public interface IStreamingActionAttribute : IActionAttribute, IEquatable<IStreamingActionAttribute>
+    {
+    }
+}
