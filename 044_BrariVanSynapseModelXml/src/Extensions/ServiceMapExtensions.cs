@@ -86,20 +86,20 @@ namespace BrariVan.Synapse.Model.Xml.Extensions
                 }
             }
 
-            // A missing type attribute defaults to SmartClient, the same result as DesktopApp.
-            var appType = ApplicationType.SmartClient;
+            // A missing type attribute defaults to DesktopApp.
+            var appType = ApplicationType.DesktopApp;
             if (entry.ApplicationTypeSpecified)
             {
                 switch (entry.ApplicationType)
                 {
                     case ServiceMapEntriesServiceMapEntryApplicationType.DesktopApp:
-                        appType = ApplicationType.SmartClient;
+                        appType = ApplicationType.DesktopApp;
                         break;
                     case ServiceMapEntriesServiceMapEntryApplicationType.DesktopService:
-                        appType = ApplicationType.Gateway;
+                        appType = ApplicationType.DesktopService;
                         break;
                     case ServiceMapEntriesServiceMapEntryApplicationType.BackendService:
-                        appType = ApplicationType.Backend;
+                        appType = ApplicationType.BackendService;
                         break;
                     // Reached only for values outside the three known schema members, such as a
                     // cast integer.

@@ -15,7 +15,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Services
         /// </summary>
         protected override void ValidateServiceMapEntry(IServiceMapEntry serviceMapEntry)
         {
-            if (serviceMapEntry.ApplicationType != ApplicationType.Backend)
+            if (serviceMapEntry.ApplicationType != ApplicationType.BackendService)
             {
                 return;
             }

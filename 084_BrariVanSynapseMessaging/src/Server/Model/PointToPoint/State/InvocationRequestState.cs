@@ -85,7 +85,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
                 // A backend target is never contacted. An empty reply is built locally and the
                 // machine goes straight to completion.
                 if (_metadataModel.Metadata.GetService(targetReference).ApplicationType ==
-                    ApplicationType.Backend)
+                    ApplicationType.BackendService)
                 {
                     return ProcessBackendServiceInvocationRequest(targetReference, actionMetadata, context, actionInvocationRequest);
                 }
