@@ -19,45 +19,45 @@ namespace BrariVan.Synapse.Model.Validation
         /// </summary>
         public static readonly Dictionary<IssueCode, string> Map = new Dictionary<IssueCode, string>
         {
-            { IssueCode.MetadataSetIsEmpty                              , "Metadata set is empty: {0}" },
-            { IssueCode.RulesCouldNotExecuteDueToOtherIssues            , "Due to other issues, these rules were failed to execute: {0}" },
-            { IssueCode.EntitiesHaveDifferentAttibuteSets               , "Entities have different attribute sets: {0}" },
+            { IssueCode.MetadataIsEmpty                              , "Metadata set is empty: {0}" },
+            { IssueCode.SomeRulesWereFailed            , "Due to other issues, these rules were failed to execute: {0}" },
+            { IssueCode.DifferentAttributesSet               , "Entities have different attribute sets: {0}" },
 
-            { IssueCode.NameMustBeCLSCompliant                          , "Name {0} must be CLS compliant" },
-            { IssueCode.NameMustNotMatchAnyKeyword                      , "Name {0} must not match any keyword" },
+            { IssueCode.NamesMustBeClsCompliant                          , "Name {0} must be CLS compliant" },
+            { IssueCode.NamesMustNotMatchKeyword                      , "Name {0} must not match any keyword" },
             { IssueCode.NamespaceMustUseDotSeparator                    , "Namespace {0} must use .(dot) separator" },
 
-            { IssueCode.VersionNumberMustBeGreaterThanZero              , "Version number {0} must be greater than zero" },
-            { IssueCode.MajorChangesAreNotAllowed                       , "Breaking change are not allowed: {0}" },
+            { IssueCode.VersionMustBePositiveNumber              , "Version number {0} must be greater than zero" },
+            { IssueCode.BreakingChangesAreNotAllowed                       , "Breaking change are not allowed: {0}" },
 
-            { IssueCode.ApplicationReferenceMustNotMatchMultipleServices, "ApplicationReference {0} cannot match multiple Services" },
-            { IssueCode.ServiceMustImportOrExportActions                , "Service {0} must Import or Export at least one Action" },
+            { IssueCode.OneServiceMustMatchOneApplication, "ApplicationReference {0} cannot match multiple Services" },
+            { IssueCode.ServiceMustExportOrImportAction                , "Service {0} must Import or Export at least one Action" },
             
-            { IssueCode.ImportActionMustBeExported                      , "Imported Action {0} must be Exported by corresponding Application" },
-            { IssueCode.AppServiceMustHaveAccessToDefinedNamespace      , "Application {0} must have access to required Namespaces" },
+            { IssueCode.ImportedActionsMustBeDeclaredAsExported                      , "Imported Action {0} must be Exported by corresponding Application" },
+            { IssueCode.ApplicationMustHaveAccessToRequiredNamespaces      , "Application {0} must have access to required Namespaces" },
             
-            { IssueCode.NamespaceMustBeDefinedOnlyOnes                  , "Namespace {0} cannot be defined more than once" },
-            { IssueCode.ActionMustBeDefinedOnlyOnes                     , "Action {0} cannot be defined more than once" },
-            { IssueCode.MessageMustBeDefinedOnlyOnes                    , "Message {0} cannot be defined more than once" },
-            { IssueCode.EnumerationMustBeDefinedOnlyOnes                , "Enumeration {0} cannot be defined more than once" },
+            { IssueCode.NamespaceNameMustBeDefinedOnce                  , "Namespace {0} cannot be defined more than once" },
+            { IssueCode.OneActionMustBeDefinedOnce                     , "Action {0} cannot be defined more than once" },
+            { IssueCode.OneMessageMustBeDefinedOnce                    , "Message {0} cannot be defined more than once" },
+            { IssueCode.OneEnumerationMustBeDefinedOnce                , "Enumeration {0} cannot be defined more than once" },
 
-            { IssueCode.ActionReferenceMustPoint                        , "Referenced Action {0} must be defined in MetadataRepository" },
-            { IssueCode.MessageReferenceMustPoint                       , "Referenced Message {0} must be defined in MetadataRepository" },
-            { IssueCode.EnumerationReferenceMustPoint                   , "Referenced Enumeration {0} must be defined in MetadataRepository" },
-            { IssueCode.ExportActionShouldBeImported                    , "Exported Action {0} should be Imported by corresponding Application" },
+            { IssueCode.ReferencedActionMustBeDefined                        , "Referenced Action {0} must be defined in MetadataRepository" },
+            { IssueCode.ReferencedMessageMustBeDefined                       , "Referenced Message {0} must be defined in MetadataRepository" },
+            { IssueCode.ReferencedEnumerationMustBeDefined                   , "Referenced Enumeration {0} must be defined in MetadataRepository" },
+            { IssueCode.ExportedActionsShouldBeImported                    , "Exported Action {0} should be Imported by corresponding Application" },
 
-            { IssueCode.ReferencedActionHasObsoleteAttribute            , "Referenced Action {0} has Obsolete attribute attached" },
+            { IssueCode.ReferencedActionIsObsolete            , "Referenced Action {0} has Obsolete attribute attached" },
 
-            { IssueCode.ActionShouldBeReferenced                        , "Defined Action {0} must be referenced" },
-            { IssueCode.MessageShouldBeReferenced                       , "Defined Message {0} must be referenced" },
-            { IssueCode.EnumerationShouldBeReferenced                   , "Defined Enumeration {0} must be referenced" },
+            { IssueCode.DefinedActionMustBeReferenced                        , "Defined Action {0} must be referenced" },
+            { IssueCode.DefinedMessageMustBeReferenced                       , "Defined Message {0} must be referenced" },
+            { IssueCode.DefinedEnumerationMustBeReferenced                   , "Defined Enumeration {0} must be referenced" },
 
-            { IssueCode.EnumerationMustDefineEntry                      , "Enumeration {0} must have at least one entry" },
-            { IssueCode.EnumerationEntryMustBeUnique                    , "Enumeration entry name {0} must be unique" },
-            { IssueCode.EnumerationEntryMustBeDefined                   , "Enumeration entry value {0} must be a positive number" },
+            { IssueCode.EnumerationMustHaveEntries                      , "Enumeration {0} must have at least one entry" },
+            { IssueCode.EnumerationEntryNamesMustBeUnique                    , "Enumeration entry name {0} must be unique" },
+            { IssueCode.EnumerationEntryValuesMustBePositiveNumber                   , "Enumeration entry value {0} must be a positive number" },
 
-            { IssueCode.BackendAppCannotDefineImportedActions           , "Backend service {0} must not import actions" },
-            { IssueCode.BackendAppCanOnlyExportActionsWithEmptyOutput,   "Backend service {0} must export actions with empty output" }
+            { IssueCode.BackendServiceMustNotImportActions           , "Backend service {0} must not import actions" },
+            { IssueCode.BackendServiceExportedActionsMustHaveEmptyOutput,   "Backend service {0} must export actions with empty output" }
         };
 
     }

@@ -15,7 +15,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Enumerations
             {
                 // Invariant culture keeps the reported value, e.g. "-5", the same on every
                 // machine.
-                AddIssue(IssueCode.EnumerationEntryValueMustBePositive, enumEntryValue.ToString(CultureInfo.InvariantCulture));
+                AddIssue(IssueCode.EnumerationEntryValuesMustBePositiveNumber, enumEntryValue.ToString(CultureInfo.InvariantCulture));
             }
         }
     }

@@ -13,7 +13,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Enumerations
             // An enumeration with no entries is reported once, by name.
             if (!enumeration.Entries.Any())
             {
-                AddIssue(IssueCode.EnumerationNeedsEntries, enumeration.Name.ToString());
+                AddIssue(IssueCode.EnumerationMustHaveEntries, enumeration.Name.ToString());
             }
         }
     }

@@ -17,7 +17,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Names
                 {
                     // One issue is added per bad character, so "a-b c" reports the same name
                     // twice.
-                    AddIssue(IssueCode.NamespaceWithWrongCharacters, namespaceName);
+                    AddIssue(IssueCode.NamespaceMustUseDotSeparator, namespaceName);
                 }
 
             }

@@ -24,7 +24,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Services
             var importedCount = serviceMapEntry.ImportedActions.Count();
             if (importedCount > 0)
             {
-                AddIssue(IssueCode.BackendAppCannotDefineImportedActions, serviceMapEntry.ApplicationReference.ToString());
+                AddIssue(IssueCode.BackendServiceMustNotImportActions, serviceMapEntry.ApplicationReference.ToString());
             }
         }
         #endregion

@@ -23,7 +23,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Services
             if (importedCount + exportedCount == 0)
             {
                 // Reported as a warning rather than through the default AddIssue overload.
-                AddIssue(Severity.Warning, IssueCode.ServiceMustImportOrExportActions, serviceMapEntry.ApplicationReference.ToString());
+                AddIssue(Severity.Warning, IssueCode.ServiceMustExportOrImportAction, serviceMapEntry.ApplicationReference.ToString());
             }
         }
         #endregion

@@ -20,7 +20,7 @@ namespace BrariVan.Synapse.Model.Validation.Rules.Versions
             {
                 // Invariant culture keeps the number's text the same on any machine, so a value
                 // such as -3 always reads "-3".
-                AddIssue(IssueCode.VersionNumberMustBeGreaterThanZero, version.ToString(CultureInfo.InvariantCulture));
+                AddIssue(IssueCode.VersionMustBePositiveNumber, version.ToString(CultureInfo.InvariantCulture));
             }
         }
         #endregion
