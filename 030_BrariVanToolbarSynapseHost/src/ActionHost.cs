@@ -6,7 +6,9 @@ using System.Threading.Tasks;
 using BrariVan;
 using BrariVan.Synapse;
 using BrariVan.Synapse.Client;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using BrariVan.Toolbar.Synapse.Host.Configuration;
 using BrariVan.Toolbar.Synapse.Host.MultiMachine;
 

@@ -3,7 +3,9 @@ using BrariVan.Synapse.Environment.Metadata;
 using BrariVan.Synapse.Model.Aggregation;
 using BrariVan.Synapse.Model.Xml.Extensions;
 using BrariVan.Synapse.Model.Xml.Serialization;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using IMetadataSet = BrariVan.Synapse.Model.Aggregation.IMetadataSet;
 
 namespace BrariVan.Synapse.Environment.Sandbox

@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Environment.Environment;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using BrariVan.Synapse.Threading;
 
 namespace BrariVan.Synapse.Environment.Sandbox

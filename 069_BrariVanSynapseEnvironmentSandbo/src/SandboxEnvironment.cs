@@ -1,7 +1,9 @@
 using System;
 using BrariVan.Synapse.Environment.Application;
 using BrariVan.Synapse.Environment.Environment;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace BrariVan.Synapse.Environment.Sandbox
 {

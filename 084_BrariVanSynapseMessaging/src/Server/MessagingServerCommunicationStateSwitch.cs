@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
+using BrariVan.Common.Threading;
+
 using BrariVan.Synapse.Threading;
 
 using JetBrains.Annotations;

@@ -5,7 +5,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 	using System.Threading;
 	using System.Threading.Tasks;
 
-	using BrariVan.Synapse.Reactive;
+	using System.Reactive.Disposables;
+
+	using System.Reactive.Linq;
+
+	using System.Reactive.Subjects;
 
 	using BrariVan.Toolbar.Applications.Contracts;
 	using BrariVan.Toolbar.Applications.Contracts.AppLaunch;

@@ -8,7 +8,9 @@ using BrariVan.Synapse.Exceptions;
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.Utility;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using BrariVan.Synapse.Transport;
 
 namespace BrariVan.Synapse.Messaging.Server.Connection

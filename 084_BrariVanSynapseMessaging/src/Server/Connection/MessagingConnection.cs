@@ -9,6 +9,7 @@ using Common.Logging;
 
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Utility;
+using BrariVan.Common.Threading;
 using BrariVan.Synapse.Threading;
 using BrariVan.Synapse.Transport;
 

@@ -16,6 +16,7 @@ using BrariVan.Synapse.Messaging.Server.Protocol;
 using BrariVan.Synapse.Messaging.Server.Protocol.V1;
 using BrariVan.Synapse.Model.Aggregation;
 using BrariVan.Synapse.Model.References;
+using BrariVan.Common.Threading;
 using BrariVan.Synapse.Threading;
 using BrariVan.Synapse.Transport;
 

@@ -5,8 +5,8 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   using System.Reactive.Linq;
   using System.Reactive.Subjects;
 
-  using Autobahn.Synapse.Model.Aggregation;
-  using Autobahn.Synapse.Model.Validation;
+  using BrariVan.Synapse.Model.Aggregation;
+  using BrariVan.Synapse.Model.Validation;
 
   using Common.Logging;
   using Exception;

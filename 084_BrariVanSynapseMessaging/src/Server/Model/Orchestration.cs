@@ -7,9 +7,9 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   using System.Reactive;
   using System.Threading.Tasks;
 
-  using Autobahn.Synapse.Model.References;
-  using Autobahn.Synapse.Serialization;
-  using Autobahn.Synapse.Transport;
+  using BrariVan.Synapse.Model.References;
+  using BrariVan.Synapse.Serialization;
+  using BrariVan.Synapse.Transport;
 
   using Common.Logging;
   using Connection;

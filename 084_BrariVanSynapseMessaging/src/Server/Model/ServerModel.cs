@@ -2,8 +2,8 @@ namespace BrariVan.Synapse.Messaging.Server.Model
 {
   using System;
   using System.Threading.Tasks;
-  using Autobahn.Synapse.Model.Aggregation;
-  using Autobahn.Synapse.Serialization;
+  using BrariVan.Synapse.Model.Aggregation;
+  using BrariVan.Synapse.Serialization;
   using Common.Logging;
   using Connection;
   using Metadata;

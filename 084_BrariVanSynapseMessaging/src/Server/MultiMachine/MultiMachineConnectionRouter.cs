@@ -7,7 +7,9 @@ using Common.Logging;
 using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.RemoteDiscovery;
 using BrariVan.Synapse.Model.References;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using BrariVan.Synapse.Transport;
 
 namespace BrariVan.Synapse.Messaging.Server.MultiMachine

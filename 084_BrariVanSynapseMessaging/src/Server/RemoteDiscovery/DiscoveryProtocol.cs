@@ -3,7 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Synapse.Environment.Environment;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using BrariVan.Synapse.Threading;
 
 namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery

@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Messaging.Server.Utility;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
 {

@@ -1,7 +1,7 @@
 namespace BrariVan.Synapse.Client.Internal
 {
     using System;
-    using Autobahn.Synapse;
+    using BrariVan.Synapse;
     using JetBrains.Annotations;
     using Synapse;
 

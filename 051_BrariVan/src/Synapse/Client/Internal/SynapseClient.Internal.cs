@@ -3,8 +3,8 @@ namespace BrariVan.Synapse.Client.Internal
     using System;
     using System.Linq;
     using System.Reactive.Linq;
-    using Autobahn.Synapse;
-    using Autobahn.Synapse.Model;
+    using BrariVan.Synapse;
+    using BrariVan.Synapse.Model;
     using Common.Logging;
     using JetBrains.Annotations;
 

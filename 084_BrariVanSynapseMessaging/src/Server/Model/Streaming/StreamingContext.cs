@@ -3,7 +3,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming
   using System;
   using System.Threading.Tasks;
 
-  using Autobahn.Synapse.StateMachine;
+  using BrariVan.Synapse.StateMachine;
 
   using Context;
   using Model.State;

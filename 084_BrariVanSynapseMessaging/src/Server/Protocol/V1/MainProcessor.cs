@@ -7,7 +7,9 @@ using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Utility;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
 {

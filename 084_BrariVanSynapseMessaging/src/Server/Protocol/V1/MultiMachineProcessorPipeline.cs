@@ -9,7 +9,9 @@ using BrariVan.Synapse.Model.References;
 using BrariVan.Synapse.Messaging.Server.Validation;
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Utility;
-using BrariVan.Synapse.Reactive;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
 {
