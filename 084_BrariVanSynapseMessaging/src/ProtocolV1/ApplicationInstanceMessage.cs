@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using BrariVan.Synapse.Scaffolding;
 using DB.ProtoBuf;
 
 namespace BrariVan.Synapse.Messaging.ProtocolV1

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using BrariVan.Synapse.Messaging.Server.Protocol.V1;
-using BrariVan.Synapse.Scaffolding;
 using DB.ProtoBuf;
 
 namespace BrariVan.Synapse.Messaging.ProtocolV1

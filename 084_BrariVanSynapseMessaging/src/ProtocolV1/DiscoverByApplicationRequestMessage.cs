@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
-using BrariVan.Synapse.Scaffolding;
 using DB.ProtoBuf;
 using BrariVan.Synapse.Messaging.Server.Protocol.V1;
 

@@ -10,12 +10,12 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
         /// Thin wrappers so the V1 protocol code can convert ids without naming the protobuf
         /// extension directly.
         /// </summary>
-        public static Guid Convert(ProtoBuf.Common.Guid protoId)
+        public static Guid Convert(DB.ProtoBuf.Common.Guid protoId)
         {
             return protoId.Convert();
         }
 
-        public static ProtoBuf.Common.Guid Convert(Guid id)
+        public static DB.ProtoBuf.Common.Guid Convert(Guid id)
         {
             return id.Convert();
         }
