@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using ProtoBuf.Meta;
@@ -110,7 +111,7 @@ namespace DB.ProtoBuf
                     var defaultValue = member.GetCustomAttribute<DefaultValueAttribute>(true);
                     if (defaultValue != null)
                     {
-                        field.DefaultValue = defaultValue.Value;
+                        field.DefaultValue = AsMemberType(defaultValue.Value, memberType);
                     }
                     else if (memberType.IsPrimitive)
                     {
@@ -141,6 +142,22 @@ namespace DB.ProtoBuf
                     field.Name = protoEnum.Name;
                 }
             }
+        }
+
+        /// <summary>
+        /// A DefaultValue attribute may hold another numeric type than the member's (e.g.
+        /// DefaultValue(default(ulong)) binds to the float constructor); protobuf-net wants the
+        /// member's own type.
+        /// </summary>
+        private static object AsMemberType(object value, Type memberType)
+        {
+            if (value == null || memberType.IsInstanceOfType(value))
+            {
+                return value;
+            }
+            return memberType.IsEnum
+                ? Enum.ToObject(memberType, value)
+                : Convert.ChangeType(value, memberType, CultureInfo.InvariantCulture);
         }
 
         private static Type ItemTypeOf(Type type)
