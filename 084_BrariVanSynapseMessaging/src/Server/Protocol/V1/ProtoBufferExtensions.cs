@@ -1,6 +1,5 @@
 using DB.ProtoBuf;
 using BrariVan.Synapse.Messaging.ProtocolV1;
-using BrariVan.Synapse.Messaging.Server.Protocol.Entities;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
 {
