@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
+using JetBrains.Annotations;
 using System.Reflection;
 
 namespace BrariVan.Common

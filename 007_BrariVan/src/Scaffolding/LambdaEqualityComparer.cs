@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using BrariVan.Common;
+using JetBrains.Annotations;
 
 namespace BrariVan.Scaffolding
 {

@@ -1,4 +1,4 @@
-using System.Diagnostics.CodeAnalysis;
+using JetBrains.Annotations;
 
 using BrariVan.Common;
 using BrariVan.Common.Helpers;
