@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+
+namespace BrariVan.Scaffolding.Extensions
+{
+    /// <summary>
+    /// Writes an exception as plain text: the additional info first, then type, message, source,
+    /// help link and stack trace of the exception and of each inner exception, inner ones indented.
+    /// </summary>
+    internal sealed class TextExceptionFormatter
+    {
+        private readonly TextWriter _writer;
+        private readonly Exception _exception;
+
+        public TextExceptionFormatter(TextWriter writer, Exception exception)
+        {
+            _writer = writer;
+            _exception = exception;
+            AdditionalInfo = new NameValueCollection();
+        }
+
+        public NameValueCollection AdditionalInfo { get; }
+
+        public void Format()
+        {
+            if (AdditionalInfo.Count > 0)
+            {
+                _writer.WriteLine("Additional Info:");
+                foreach (string key in AdditionalInfo.AllKeys)
+                {
+                    _writer.WriteLine("{0} : {1}", key, AdditionalInfo[key]);
+                }
+                _writer.WriteLine();
+            }
+
+            var indent = string.Empty;
+            for (var exception = _exception; exception != null; exception = exception.InnerException)
+            {
+                if (exception != _exception)
+                {
+                    _writer.WriteLine();
+                    _writer.WriteLine(indent + "Inner Exception");
+                    indent += "\t";
+                }
+
+                _writer.WriteLine(indent + "Exception Type: " + exception.GetType().FullName);
+                _writer.WriteLine(indent + "Message: " + exception.Message);
+                _writer.WriteLine(indent + "Source: " + (exception.Source ?? "NULL"));
+                _writer.WriteLine(indent + "HelpLink: " + (exception.HelpLink ?? "NULL"));
+                _writer.WriteLine(indent + "StackTrace Information");
+                _writer.WriteLine(indent + (exception.StackTrace ?? "The stack trace is unavailable."));
+            }
+        }
+    }
+}
