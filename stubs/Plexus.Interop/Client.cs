@@ -1,0 +1,149 @@
+// Stand-in for the Plexus interop client library: IClient, ClientBase and the call invoker.
+// ConnectAsync registers the client and its provided services with the in-process broker.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Plexus.Channels;
+
+namespace Plexus.Interop
+{
+    public interface IClientCallInvoker
+    {
+        IUnaryMethodCall<TResponse> Call<TRequest, TResponse>(UnaryMethod<TRequest, TResponse> method, TRequest request);
+        IServerStreamingMethodCall<TResponse> Call<TRequest, TResponse>(ServerStreamingMethod<TRequest, TResponse> method, TRequest request);
+        IUnaryMethodCall<TResponse> CallUnary<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null);
+        IServerStreamingMethodCall<TResponse> CallServerStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null);
+    }
+
+    public interface IClient : IDisposable
+    {
+        string ApplicationId { get; }
+        UniqueId ApplicationInstanceId { get; }
+        UniqueId ConnectionId { get; }
+        IClientCallInvoker CallInvoker { get; }
+        Task Completion { get; }
+        Task ConnectAsync();
+        void Disconnect();
+        Task DisconnectAsync();
+    }
+
+    public class ClientBase : IClient
+    {
+        private readonly TaskCompletionSource<bool> _completion = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        private readonly CancellationTokenSource _disconnected = new CancellationTokenSource();
+        private InProcessBroker.Connection _connection;
+
+        public ClientBase(ClientOptions options)
+        {
+            Options = options;
+            CallInvoker = new CallInvokerImpl(this);
+        }
+
+        internal ClientOptions Options { get; }
+        public string ApplicationId => Options.ApplicationId;
+        public UniqueId ApplicationInstanceId => Options.ApplicationInstanceId;
+        public UniqueId ConnectionId => _connection?.Id ?? UniqueId.Empty;
+        public IClientCallInvoker CallInvoker { get; }
+        public Task Completion => _completion.Task;
+        internal CancellationToken DisconnectedToken => _disconnected.Token;
+
+        public Task ConnectAsync()
+        {
+            if (_completion.Task.IsCompleted)
+            {
+                throw new InvalidOperationException("A disconnected client cannot connect again");
+            }
+            if (_connection == null)
+            {
+                _connection = InProcessBroker.For(Options.BrokerWorkingDir).Connect(this);
+            }
+            return Task.FromResult(true);
+        }
+
+        public void Disconnect()
+        {
+            _connection?.Close();
+            _disconnected.Cancel();
+            _completion.TrySetResult(true);
+        }
+
+        public Task DisconnectAsync()
+        {
+            Disconnect();
+            return Completion;
+        }
+
+        public void Dispose() => Disconnect();
+
+        private InProcessBroker.Connection RequireConnection()
+        {
+            var connection = _connection;
+            if (connection == null || _completion.Task.IsCompleted)
+            {
+                throw new InvalidOperationException($"Client {ApplicationId} is not connected");
+            }
+            return connection;
+        }
+
+        private sealed class CallInvokerImpl : IClientCallInvoker
+        {
+            private readonly ClientBase _client;
+
+            public CallInvokerImpl(ClientBase client)
+            {
+                _client = client;
+            }
+
+            public IUnaryMethodCall<TResponse> Call<TRequest, TResponse>(UnaryMethod<TRequest, TResponse> method, TRequest request)
+                => CallUnary<TRequest, TResponse>(method.CallDescriptor, request);
+
+            public IServerStreamingMethodCall<TResponse> Call<TRequest, TResponse>(ServerStreamingMethod<TRequest, TResponse> method, TRequest request)
+                => CallServerStreaming<TRequest, TResponse>(method.CallDescriptor, request);
+
+            public IUnaryMethodCall<TResponse> CallUnary<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null)
+            {
+                var cancellation = CancellationTokenSource.CreateLinkedTokenSource(_client.DisconnectedToken);
+                return new UnaryMethodCall<TResponse>(CallUnaryAsync<TRequest, TResponse>(descriptor.MethodReference, request, cancellation.Token), cancellation);
+            }
+
+            private async Task<TResponse> CallUnaryAsync<TRequest, TResponse>(MethodReference reference, TRequest request, CancellationToken cancellationToken)
+            {
+                await Task.Yield();
+                var marshallers = _client.Options.Marshaller;
+                var (method, context) = _client.RequireConnection().Resolve(reference, MethodType.Unary, cancellationToken);
+                var response = await method.InvokeUnary(marshallers.GetMarshaller<TRequest>().EncodeToBytes(request), context).ConfigureAwait(false);
+                cancellationToken.ThrowIfCancellationRequested();
+                return marshallers.GetMarshaller<TResponse>().DecodeFromBytes(response);
+            }
+
+            public IServerStreamingMethodCall<TResponse> CallServerStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null)
+            {
+                var cancellation = CancellationTokenSource.CreateLinkedTokenSource(_client.DisconnectedToken);
+                var responses = new BufferedChannel<TResponse>();
+                RunServerStreaming(descriptor.MethodReference, request, responses, cancellation.Token);
+                return new ServerStreamingMethodCall<TResponse>(responses, cancellation);
+            }
+
+            private async void RunServerStreaming<TRequest, TResponse>(MethodReference reference, TRequest request, BufferedChannel<TResponse> responses, CancellationToken cancellationToken)
+            {
+                try
+                {
+                    await Task.Yield();
+                    var marshallers = _client.Options.Marshaller;
+                    var responseMarshaller = marshallers.GetMarshaller<TResponse>();
+                    var (method, context) = _client.RequireConnection().Resolve(reference, MethodType.ServerStreaming, cancellationToken);
+                    await method.InvokeServerStreaming(
+                        marshallers.GetMarshaller<TRequest>().EncodeToBytes(request),
+                        bytes => responses.Out.WriteAsync(responseMarshaller.DecodeFromBytes(bytes), cancellationToken),
+                        context).ConfigureAwait(false);
+                    cancellationToken.ThrowIfCancellationRequested();
+                    responses.TryComplete();
+                }
+                catch (Exception e)
+                {
+                    responses.TryTerminate(e);
+                }
+            }
+        }
+    }
+}
