@@ -20,6 +20,7 @@ namespace Plexus.Interop
     public interface IUnaryMethodCall<TResponse> : IUnaryMethodCall
     {
         Task<TResponse> ResponseAsync { get; }
+        Task<TResponse> AsTask();
         TaskAwaiter<TResponse> GetAwaiter();
     }
 
@@ -41,6 +42,7 @@ namespace Plexus.Interop
         public Task<TResponse> ResponseAsync { get; }
         public Task Completion => ResponseAsync;
         public void Cancel() => _cancellation.Cancel();
+        public Task<TResponse> AsTask() => ResponseAsync;
         public TaskAwaiter<TResponse> GetAwaiter() => ResponseAsync.GetAwaiter();
     }
 

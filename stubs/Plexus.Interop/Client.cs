@@ -103,10 +103,10 @@ namespace Plexus.Interop
             public IUnaryMethodCall<TResponse> CallUnary<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null)
             {
                 var cancellation = CancellationTokenSource.CreateLinkedTokenSource(_client.DisconnectedToken);
-                return new UnaryMethodCall<TResponse>(CallUnaryAsync<TRequest, TResponse>(descriptor.MethodReference, request, cancellation.Token), cancellation);
+                return new UnaryMethodCall<TResponse>(CallUnaryAsync<TRequest, TResponse>(descriptor, request, cancellation.Token), cancellation);
             }
 
-            private async Task<TResponse> CallUnaryAsync<TRequest, TResponse>(MethodReference reference, TRequest request, CancellationToken cancellationToken)
+            private async Task<TResponse> CallUnaryAsync<TRequest, TResponse>(MethodCallDescriptor reference, TRequest request, CancellationToken cancellationToken)
             {
                 await Task.Yield();
                 var marshallers = _client.Options.Marshaller;
@@ -120,11 +120,11 @@ namespace Plexus.Interop
             {
                 var cancellation = CancellationTokenSource.CreateLinkedTokenSource(_client.DisconnectedToken);
                 var responses = new BufferedChannel<TResponse>();
-                RunServerStreaming(descriptor.MethodReference, request, responses, cancellation.Token);
+                RunServerStreaming(descriptor, request, responses, cancellation.Token);
                 return new ServerStreamingMethodCall<TResponse>(responses, cancellation);
             }
 
-            private async void RunServerStreaming<TRequest, TResponse>(MethodReference reference, TRequest request, BufferedChannel<TResponse> responses, CancellationToken cancellationToken)
+            private async void RunServerStreaming<TRequest, TResponse>(MethodCallDescriptor reference, TRequest request, BufferedChannel<TResponse> responses, CancellationToken cancellationToken)
             {
                 try
                 {

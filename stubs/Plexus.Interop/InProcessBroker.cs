@@ -41,12 +41,19 @@ namespace Plexus.Interop
             return connection;
         }
 
-        private ProvidedMethod Find(MethodReference reference, MethodType type)
+        private ProvidedMethod Find(MethodCallDescriptor descriptor, MethodType type)
         {
+            var reference = descriptor.MethodReference;
+            var target = descriptor.ProvidedMethodReference;
             lock (_connections)
             {
                 foreach (var connection in _connections)
                 {
+                    if (target != null
+                        && (target.ApplicationId != connection.ApplicationId || (target.ConnectionId.HasValue && target.ConnectionId.Value != connection.Id)))
+                    {
+                        continue;
+                    }
                     foreach (var service in connection.Services)
                     {
                         if (service.Id == reference.ServiceId
@@ -62,7 +69,7 @@ namespace Plexus.Interop
                     }
                 }
             }
-            throw new InvalidOperationException($"No connected application provides {reference}");
+            throw new InvalidOperationException($"No connected application provides {(object)target ?? reference}");
         }
 
         internal sealed class ProvidedService
@@ -93,9 +100,10 @@ namespace Plexus.Interop
             }
 
             public UniqueId Id { get; }
+            public string ApplicationId => _client.ApplicationId;
             public IReadOnlyList<ProvidedService> Services { get; }
 
-            public (ProvidedMethod, MethodCallContext) Resolve(MethodReference reference, MethodType type, CancellationToken cancellationToken)
+            public (ProvidedMethod, MethodCallContext) Resolve(MethodCallDescriptor reference, MethodType type, CancellationToken cancellationToken)
             {
                 var method = _broker.Find(reference, type);
                 return (method, new MethodCallContext(_client.ApplicationId, _client.ApplicationInstanceId, Id, cancellationToken));

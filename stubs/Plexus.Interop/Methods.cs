@@ -36,6 +36,26 @@ namespace Plexus.Interop
         public override string ToString() => ServiceAlias == null ? $"{ServiceId}.{MethodId}" : $"{ServiceId}({ServiceAlias}).{MethodId}";
     }
 
+    /// <summary>A method of one given provider: its application and, if set, its connection.</summary>
+    public sealed class ProvidedMethodReference
+    {
+        private ProvidedMethodReference(MethodReference method, string applicationId, UniqueId? connectionId)
+        {
+            Method = method;
+            ApplicationId = applicationId;
+            ConnectionId = connectionId;
+        }
+
+        public MethodReference Method { get; }
+        public string ApplicationId { get; }
+        public UniqueId? ConnectionId { get; }
+
+        public static ProvidedMethodReference CreateWithConnectionId(string serviceId, string methodId, string applicationId, UniqueId connectionId)
+            => new ProvidedMethodReference(MethodReference.Create(serviceId, methodId), applicationId, connectionId);
+
+        public override string ToString() => $"{Method} of {ApplicationId} (ConnectionId: {ConnectionId})";
+    }
+
     public sealed class MethodCallDescriptor
     {
         public MethodCallDescriptor(MethodReference methodReference)
@@ -43,7 +63,16 @@ namespace Plexus.Interop
             MethodReference = methodReference;
         }
 
+        public MethodCallDescriptor(ProvidedMethodReference providedMethodReference)
+        {
+            MethodReference = providedMethodReference.Method;
+            ProvidedMethodReference = providedMethodReference;
+        }
+
         public MethodReference MethodReference { get; }
+
+        /// <summary>Set when the call goes to one given provider rather than to any.</summary>
+        public ProvidedMethodReference ProvidedMethodReference { get; }
 
         public static implicit operator MethodCallDescriptor(MethodReference reference) => new MethodCallDescriptor(reference);
     }
