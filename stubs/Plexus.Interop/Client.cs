@@ -147,3 +147,18 @@ namespace Plexus.Interop
         }
     }
 }
+
+namespace Plexus.Interop
+{
+    public interface IClientFactory
+    {
+        IClient Create(ClientOptions options);
+    }
+
+    public sealed class ClientFactory : IClientFactory
+    {
+        public static readonly ClientFactory Instance = new ClientFactory();
+
+        public IClient Create(ClientOptions options) => new ClientBase(options);
+    }
+}
