@@ -1,5 +1,6 @@
 // Stand-in for the Plexus interop client library: the call objects a consumer gets back
 // (IUnaryMethodCall is awaitable; IServerStreamingMethodCall exposes the response stream).
+using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,6 +12,7 @@ namespace Plexus.Interop
     {
         Task Completion { get; }
         void Cancel();
+        Task CancelAsync();
     }
 
     public interface IUnaryMethodCall : IMethodCall
@@ -29,6 +31,18 @@ namespace Plexus.Interop
         IReadableChannel<TResponse> ResponseStream { get; }
     }
 
+    public interface IClientStreamingMethodCall<TRequest, TResponse> : IMethodCall
+    {
+        IWritableChannel<TRequest> RequestStream { get; }
+        Task<TResponse> ResponseAsync { get; }
+    }
+
+    public interface IDuplexStreamingMethodCall<TRequest, TResponse> : IMethodCall
+    {
+        IWritableChannel<TRequest> RequestStream { get; }
+        IReadableChannel<TResponse> ResponseStream { get; }
+    }
+
     internal sealed class UnaryMethodCall<TResponse> : IUnaryMethodCall<TResponse>
     {
         private readonly CancellationTokenSource _cancellation;
@@ -42,8 +56,22 @@ namespace Plexus.Interop
         public Task<TResponse> ResponseAsync { get; }
         public Task Completion => ResponseAsync;
         public void Cancel() => _cancellation.Cancel();
+        public Task CancelAsync() => Stop(_cancellation, Completion);
         public Task<TResponse> AsTask() => ResponseAsync;
         public TaskAwaiter<TResponse> GetAwaiter() => ResponseAsync.GetAwaiter();
+
+        /// <summary>Cancels and waits for the call to end, whatever way it ends.</summary>
+        internal static async Task Stop(CancellationTokenSource cancellation, Task completion)
+        {
+            cancellation?.Cancel();
+            try
+            {
+                await completion.ConfigureAwait(false);
+            }
+            catch
+            {
+            }
+        }
     }
 
     internal sealed class ServerStreamingMethodCall<TResponse> : IServerStreamingMethodCall<TResponse>
@@ -59,5 +87,30 @@ namespace Plexus.Interop
         public IReadableChannel<TResponse> ResponseStream { get; }
         public Task Completion => ResponseStream.Completion;
         public void Cancel() => _cancellation.Cancel();
+        public Task CancelAsync() => UnaryMethodCall<TResponse>.Stop(_cancellation, Completion);
+    }
+
+    /// <summary>Client and duplex streaming calls: no provider in this process can offer such
+    /// methods, so the call ends with the broker's answer (its fault) on both streams.</summary>
+    internal sealed class StreamingMethodCall<TRequest, TResponse> : IClientStreamingMethodCall<TRequest, TResponse>, IDuplexStreamingMethodCall<TRequest, TResponse>
+    {
+        private readonly BufferedChannel<TRequest> _requests = new BufferedChannel<TRequest>();
+        private readonly BufferedChannel<TResponse> _responses = new BufferedChannel<TResponse>();
+
+        public StreamingMethodCall(Exception error)
+        {
+            _requests.TryTerminate(error);
+            _responses.TryTerminate(error);
+            var response = new TaskCompletionSource<TResponse>();
+            response.SetException(error);
+            ResponseAsync = response.Task;
+        }
+
+        public IWritableChannel<TRequest> RequestStream => _requests;
+        public IReadableChannel<TResponse> ResponseStream => _responses;
+        public Task<TResponse> ResponseAsync { get; }
+        public Task Completion => ResponseAsync;
+        public void Cancel() { }
+        public Task CancelAsync() => UnaryMethodCall<TResponse>.Stop(null, Completion);
     }
 }

@@ -154,6 +154,8 @@ namespace Plexus.Channels
 
     public static class ChannelExtensions
     {
+        public static bool IsCompleted<T>(this IReadableChannel<T> channel) => channel.Completion.IsCompleted;
+
         public static async Task WriteAsync<T>(this IWritableChannel<T> channel, T item, CancellationToken cancellationToken = default)
         {
             while (!channel.TryWrite(item))

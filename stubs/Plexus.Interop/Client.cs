@@ -13,6 +13,8 @@ namespace Plexus.Interop
         IServerStreamingMethodCall<TResponse> Call<TRequest, TResponse>(ServerStreamingMethod<TRequest, TResponse> method, TRequest request);
         IUnaryMethodCall<TResponse> CallUnary<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null);
         IServerStreamingMethodCall<TResponse> CallServerStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, TRequest request, object contextLinkageOptions = null);
+        IClientStreamingMethodCall<TRequest, TResponse> CallClientStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, object contextLinkageOptions = null);
+        IDuplexStreamingMethodCall<TRequest, TResponse> CallDuplexStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, object contextLinkageOptions = null);
     }
 
     public interface IClient : IDisposable
@@ -122,6 +124,25 @@ namespace Plexus.Interop
                 var responses = new BufferedChannel<TResponse>();
                 RunServerStreaming(descriptor, request, responses, cancellation.Token);
                 return new ServerStreamingMethodCall<TResponse>(responses, cancellation);
+            }
+
+            public IClientStreamingMethodCall<TRequest, TResponse> CallClientStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, object contextLinkageOptions = null)
+                => StartStreaming<TRequest, TResponse>(descriptor, MethodType.ClientStreaming);
+
+            public IDuplexStreamingMethodCall<TRequest, TResponse> CallDuplexStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, object contextLinkageOptions = null)
+                => StartStreaming<TRequest, TResponse>(descriptor, MethodType.DuplexStreaming);
+
+            private StreamingMethodCall<TRequest, TResponse> StartStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, MethodType type)
+            {
+                try
+                {
+                    _client.RequireConnection().Resolve(descriptor, type, _client.DisconnectedToken);
+                    return new StreamingMethodCall<TRequest, TResponse>(new NotSupportedException($"{descriptor.MethodReference} is a {type} method"));
+                }
+                catch (Exception e)
+                {
+                    return new StreamingMethodCall<TRequest, TResponse>(e);
+                }
             }
 
             private async void RunServerStreaming<TRequest, TResponse>(MethodCallDescriptor reference, TRequest request, BufferedChannel<TResponse> responses, CancellationToken cancellationToken)

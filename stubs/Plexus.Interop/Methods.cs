@@ -7,7 +7,9 @@ using Plexus.Channels;
 
 namespace Plexus.Interop
 {
-    public enum MethodType
+    /// <summary>Kind of a provided method, as the broker checks it (internal: the code names only the
+    /// metamodel's method type).</summary>
+    internal enum MethodType
     {
         Unary = 0,
         ServerStreaming = 1,
@@ -77,23 +79,15 @@ namespace Plexus.Interop
         public static implicit operator MethodCallDescriptor(MethodReference reference) => new MethodCallDescriptor(reference);
     }
 
-    public interface IMethod
-    {
-        MethodType Type { get; }
-        MethodCallDescriptor CallDescriptor { get; }
-    }
-
-    public sealed class UnaryMethod<TRequest, TResponse> : IMethod
+    public sealed class UnaryMethod<TRequest, TResponse>
     {
         internal UnaryMethod(MethodReference reference) { CallDescriptor = new MethodCallDescriptor(reference); }
-        public MethodType Type => MethodType.Unary;
         public MethodCallDescriptor CallDescriptor { get; }
     }
 
-    public sealed class ServerStreamingMethod<TRequest, TResponse> : IMethod
+    public sealed class ServerStreamingMethod<TRequest, TResponse>
     {
         internal ServerStreamingMethod(MethodReference reference) { CallDescriptor = new MethodCallDescriptor(reference); }
-        public MethodType Type => MethodType.ServerStreaming;
         public MethodCallDescriptor CallDescriptor { get; }
     }
 
