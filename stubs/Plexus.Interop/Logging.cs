@@ -6,8 +6,6 @@ namespace Plexus
 {
     public interface ILogger
     {
-        bool IsTraceEnabled { get; }
-        bool IsDebugEnabled { get; }
         void Trace(string message);
         void Trace(string format, params object[] args);
         void Trace(Exception exception, string message);
@@ -44,8 +42,6 @@ namespace Plexus
         private sealed class NoopLogger : ILogger
         {
             public static readonly NoopLogger Instance = new NoopLogger();
-            public bool IsTraceEnabled => false;
-            public bool IsDebugEnabled => false;
             public void Trace(string message) { }
             public void Trace(string format, params object[] args) { }
             public void Trace(Exception exception, string message) { }
@@ -90,8 +86,6 @@ namespace Plexus
             private readonly string _name;
             public DeferredLogger(string name) { _name = name; }
             private ILogger Target => _factory.GetLogger(_name);
-            public bool IsTraceEnabled => Target.IsTraceEnabled;
-            public bool IsDebugEnabled => Target.IsDebugEnabled;
             public void Trace(string message) => Target.Trace(message);
             public void Trace(string format, params object[] args) => Target.Trace(format, args);
             public void Trace(Exception exception, string message) => Target.Trace(exception, message);

@@ -18,17 +18,13 @@ namespace Plexus
 
         public ulong Lo { get; }
 
-        public bool IsEmpty => Hi == 0 && Lo == 0;
-
         public static UniqueId FromHiLo(ulong hi, ulong lo) => new UniqueId(hi, lo);
 
-        public static UniqueId FromGuid(Guid guid)
+        public static UniqueId Generate()
         {
-            var bytes = guid.ToByteArray();
+            var bytes = Guid.NewGuid().ToByteArray();
             return new UniqueId(BitConverter.ToUInt64(bytes, 0), BitConverter.ToUInt64(bytes, 8));
         }
-
-        public static UniqueId Generate() => FromGuid(Guid.NewGuid());
 
         /// <summary>Parses the 32 hex digits that ToString writes.</summary>
         public static UniqueId FromString(string value)

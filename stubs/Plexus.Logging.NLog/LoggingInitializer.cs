@@ -25,8 +25,6 @@ namespace Plexus.Logging.NLog
         {
             private readonly global::NLog.Logger _log;
             public NLogLogger(global::NLog.Logger log) { _log = log; }
-            public bool IsTraceEnabled => _log.IsTraceEnabled;
-            public bool IsDebugEnabled => _log.IsDebugEnabled;
             public void Trace(string message) => _log.Trace(message);
             public void Trace(string format, params object[] args) => _log.Trace(format, args);
             public void Trace(Exception exception, string message) => _log.Trace(exception, message);
