@@ -8,16 +8,10 @@ namespace Plexus
     {
         void Trace(string message);
         void Trace(string format, params object[] args);
-        void Trace(Exception exception, string message);
-        void Trace(Exception exception, string format, params object[] args);
         void Debug(string message);
         void Debug(string format, params object[] args);
-        void Debug(Exception exception, string message);
-        void Debug(Exception exception, string format, params object[] args);
         void Info(string message);
         void Info(string format, params object[] args);
-        void Info(Exception exception, string message);
-        void Info(Exception exception, string format, params object[] args);
         void Warn(string message);
         void Warn(string format, params object[] args);
         void Warn(Exception exception, string message);
@@ -44,16 +38,10 @@ namespace Plexus
             public static readonly NoopLogger Instance = new NoopLogger();
             public void Trace(string message) { }
             public void Trace(string format, params object[] args) { }
-            public void Trace(Exception exception, string message) { }
-            public void Trace(Exception exception, string format, params object[] args) { }
             public void Debug(string message) { }
             public void Debug(string format, params object[] args) { }
-            public void Debug(Exception exception, string message) { }
-            public void Debug(Exception exception, string format, params object[] args) { }
             public void Info(string message) { }
             public void Info(string format, params object[] args) { }
-            public void Info(Exception exception, string message) { }
-            public void Info(Exception exception, string format, params object[] args) { }
             public void Warn(string message) { }
             public void Warn(string format, params object[] args) { }
             public void Warn(Exception exception, string message) { }
@@ -88,16 +76,10 @@ namespace Plexus
             private ILogger Target => _factory.GetLogger(_name);
             public void Trace(string message) => Target.Trace(message);
             public void Trace(string format, params object[] args) => Target.Trace(format, args);
-            public void Trace(Exception exception, string message) => Target.Trace(exception, message);
-            public void Trace(Exception exception, string format, params object[] args) => Target.Trace(exception, format, args);
             public void Debug(string message) => Target.Debug(message);
             public void Debug(string format, params object[] args) => Target.Debug(format, args);
-            public void Debug(Exception exception, string message) => Target.Debug(exception, message);
-            public void Debug(Exception exception, string format, params object[] args) => Target.Debug(exception, format, args);
             public void Info(string message) => Target.Info(message);
             public void Info(string format, params object[] args) => Target.Info(format, args);
-            public void Info(Exception exception, string message) => Target.Info(exception, message);
-            public void Info(Exception exception, string format, params object[] args) => Target.Info(exception, format, args);
             public void Warn(string message) => Target.Warn(message);
             public void Warn(string format, params object[] args) => Target.Warn(format, args);
             public void Warn(Exception exception, string message) => Target.Warn(exception, message);

@@ -27,16 +27,10 @@ namespace Plexus.Logging.NLog
             public NLogLogger(global::NLog.Logger log) { _log = log; }
             public void Trace(string message) => _log.Trace(message);
             public void Trace(string format, params object[] args) => _log.Trace(format, args);
-            public void Trace(Exception exception, string message) => _log.Trace(exception, message);
-            public void Trace(Exception exception, string format, params object[] args) => _log.Trace(exception, format, args);
             public void Debug(string message) => _log.Debug(message);
             public void Debug(string format, params object[] args) => _log.Debug(format, args);
-            public void Debug(Exception exception, string message) => _log.Debug(exception, message);
-            public void Debug(Exception exception, string format, params object[] args) => _log.Debug(exception, format, args);
             public void Info(string message) => _log.Info(message);
             public void Info(string format, params object[] args) => _log.Info(format, args);
-            public void Info(Exception exception, string message) => _log.Info(exception, message);
-            public void Info(Exception exception, string format, params object[] args) => _log.Info(exception, format, args);
             public void Warn(string message) => _log.Warn(message);
             public void Warn(string format, params object[] args) => _log.Warn(format, args);
             public void Warn(Exception exception, string message) => _log.Warn(exception, message);
