@@ -7,8 +7,8 @@ using Common.Logging;
 using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.Logging;
 using SharpCompress.Common;
-using SharpCompress.Reader;
-using SharpCompress.Writer;
+using SharpCompress.Readers;
+using SharpCompress.Writers;
 
 namespace BrariVan.Toolbar.Foundation.Model.Compression
 {
@@ -235,14 +235,14 @@ namespace BrariVan.Toolbar.Foundation.Model.Compression
         {
             var totalLength = _fileSystem.GetFileInfo(archiveFilePath).Length;
             using (var stream = File.OpenRead(archiveFilePath))
-            using (var reader = ReaderFactory.Open(stream, Options.KeepStreamsOpen))
+            using (var reader = ReaderFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = true }))
             {
                 if (progressCallback != null)
                 {
                     reader.CompressedBytesRead += (sender, args) => progressCallback.Invoke(new CompressionProgressArgs(totalLength, args.CompressedBytesRead));
                 }
 
-                reader.WriteAllToDirectory(directoryPath, ExtractOptions.ExtractFullPath | ExtractOptions.Overwrite);
+                reader.WriteAllToDirectory(directoryPath, new ExtractionOptions { ExtractFullPath = true, Overwrite = true });
             }
 
             Log.Debug("Successfully unpacked by fallback");
@@ -252,7 +252,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Compression
         {
             // OpenWrite does not truncate, so an existing longer file could keep trailing bytes.
             using (var stream = File.OpenWrite(archiveFilePath))
-            using (var writer = WriterFactory.Open(stream, ArchiveType.Zip, CompressionType.Deflate))
+            using (var writer = WriterFactory.Open(stream, ArchiveType.Zip, new WriterOptions(CompressionType.Deflate)))
             {
                 writer.WriteAll(directoryPath, "*", SearchOption.AllDirectories);
             }

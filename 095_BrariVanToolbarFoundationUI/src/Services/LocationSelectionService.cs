@@ -7,7 +7,7 @@ using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.LocationSelectionDialog;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 
 namespace BrariVan.Toolbar.Foundation.UI.Services
 {

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Model.DefaultBrowser;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 
 namespace BrariVan.Toolbar.Foundation.UI.Services

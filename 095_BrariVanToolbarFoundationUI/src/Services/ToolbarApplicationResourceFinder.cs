@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using BrariVan.Toolbar.Foundation.Model;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 
 namespace BrariVan.Toolbar.Foundation.UI.Services
 {

@@ -13,7 +13,7 @@ using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.Synapse.Client;
 using BrariVan.Toolbar.Synapse.Server;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Scheduler;
 using LogRequestHelper = BrariVan.Toolbar.Foundation.Model.LogShipping.LogRequestHelper;

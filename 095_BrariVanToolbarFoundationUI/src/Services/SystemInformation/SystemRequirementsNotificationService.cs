@@ -6,7 +6,7 @@ using System.Windows;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.SystemInformation;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 
 namespace BrariVan.Toolbar.Foundation.UI.Services.SystemInformation

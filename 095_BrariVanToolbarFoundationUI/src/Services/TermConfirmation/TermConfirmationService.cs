@@ -6,7 +6,7 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.TermsConditions;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
-using Register.Attributes.AutofacExtension;
+using BrariVan.Toolbar.Foundation;
 using System;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
