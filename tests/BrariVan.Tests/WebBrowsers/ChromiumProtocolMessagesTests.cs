@@ -1,0 +1,69 @@
+using System;
+using BrariVan.Toolbar.WebBrowsers.Chromium.Common;
+using Xunit;
+
+namespace BrariVan.Tests.WebBrowsers
+{
+    // Messages that the Chromium browser host and its renderer process send each other.
+    public class ChromiumProtocolMessagesTests
+    {
+        [Fact]
+        public void App_configuration_sent_by_the_host_reaches_the_renderer_whole()
+        {
+            var sent = AppConfigurationResponseMessage.Create("instance-7", "app.key", true, "tracker/path.js", false);
+
+            Assert.True(AppConfigurationResponseMessage.TryParseMessage(sent.ToMessage(), out var received));
+
+            Assert.Equal("instance-7", received.ApplicationInstanceId);
+            Assert.Equal("app.key", received.AppKey);
+            Assert.True(received.TrackerInjection);
+            Assert.Equal("tracker/path.js", received.TrackerPath);
+            Assert.False(received.JsApiAnalyticsEnabled);
+        }
+
+        [Fact]
+        public void Layout_reply_keeps_its_request_id_outcome_and_layout()
+        {
+            var sent = GetLayoutResponseMessage.Create("request-1", false, "layout unavailable");
+
+            Assert.True(GetLayoutResponseMessage.TryParseMessage(sent.ToMessage(), out var received));
+
+            Assert.Equal("request-1", received.MessageId);
+            Assert.False(received.Success);
+            Assert.Equal("layout unavailable", received.Layout);
+        }
+
+        [Fact]
+        public void A_message_is_only_read_by_the_type_of_its_name()
+        {
+            var setLayout = SetLayoutMessage.Create("{\"panes\":2}").ToMessage();
+
+            Assert.False(GetLayoutResponseMessage.TryParseMessage(setLayout, out var wrong));
+            Assert.Null(wrong);
+            Assert.False(LoadAppMessage.TryParseMessage(setLayout, out _));
+            Assert.True(SetLayoutMessage.TryParseMessage(setLayout, out var right));
+            Assert.Equal("{\"panes\":2}", right.ContentState);
+        }
+
+        [Fact]
+        public void Dialog_answer_travels_back_with_the_button_pressed()
+        {
+            var sent = ShowDialogResponseMessage.Create("dialog-3", DialogResult.No);
+
+            Assert.True(ShowDialogResponseMessage.TryParseMessage(sent.ToMessage(), out var received));
+
+            Assert.Equal("dialog-3", received.MessageId);
+            Assert.Equal(DialogResult.No, received.DialogResult);
+            Assert.False(received.Failed);
+        }
+
+        [Fact]
+        public void A_failed_dialog_answer_cannot_be_sent()
+        {
+            var failed = ShowDialogResponseMessage.CreateFailed("dialog-4");
+
+            Assert.True(failed.Failed);
+            Assert.Throws<InvalidOperationException>(() => failed.ToMessage());
+        }
+    }
+}
