@@ -1,5 +1,7 @@
 using System;
 using BrariVan.Toolbar.WebBrowsers.Chromium.Common;
+using BrariVan.Toolbar.WebBrowsers.Chromium.Common.Messages;
+using Xilium.CefGlue;
 using Xunit;
 
 namespace BrariVan.Tests.WebBrowsers
@@ -64,6 +66,30 @@ namespace BrariVan.Tests.WebBrowsers
 
             Assert.True(failed.Failed);
             Assert.Throws<InvalidOperationException>(() => failed.ToMessage());
+        }
+
+        [Fact]
+        public void Permissions_reply_carries_its_content_as_json()
+        {
+            var sent = PermissionsApiMessageProvider.GetPermissionsResponse.Create("perm-1", new GetPermissionsResponse { Permissions = new[] { "clipboard", "notifications" } });
+            var message = sent.ToMessage();
+
+            Assert.Equal("{\"permissions\":[\"clipboard\",\"notifications\"]}", message.Arguments.GetString(1));
+            Assert.True(PermissionsApiMessageProvider.GetPermissionsResponse.TryParseMessage(message, out var received));
+            Assert.Equal("perm-1", received.MessageId);
+            Assert.Equal(new[] { "clipboard", "notifications" }, received.MessageContent.Permissions);
+            Assert.False(PermissionsApiMessageProvider.GetPermissionsRequest.TryParseMessage(message, out _));
+        }
+
+        [Fact]
+        public void Content_that_is_not_json_is_refused()
+        {
+            var message = CefProcessMessage.Create("GetPermissionsRequest");
+            message.Arguments.SetString(0, "perm-2");
+            message.Arguments.SetString(1, "domain=example.org");
+
+            Assert.False(PermissionsApiMessageProvider.GetPermissionsRequest.TryParseMessage(message, out var received));
+            Assert.Null(received);
         }
     }
 }
