@@ -1,0 +1,13 @@
+// Stand-in for Microsoft.mshtml (MSHTML type library interop): the HTML document interface. The project
+// only tests a document for it and calls the document through IDispatch, so no members are declared.
+using System.Runtime.InteropServices;
+
+namespace mshtml
+{
+    [ComImport]
+    [Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IHTMLDocument2
+    {
+    }
+}
