@@ -92,5 +92,22 @@ namespace GarlaTro.UI.WinAPI
         /// Don't move the client area if position changes
         /// </summary>
         NoClientMove = 0x1000,
+
+        /// <summary>
+        /// No flag set.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Retains the current Z order; the name some callers use for <see cref="NoZorder"/>.
+        /// </summary>
+        NoChangeZOrder = NoZorder,
+
+        /// <summary>
+        /// The native names that window message handlers test in WINDOWPOS flags.
+        /// </summary>
+        SWP_NOMOVE = NoMove,
+        SWP_NOCLIENTMOVE = NoClientMove,
+        SWP_STATECHANGED = 0x8000,
     }
 }
