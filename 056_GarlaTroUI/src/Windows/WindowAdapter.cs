@@ -8,7 +8,7 @@ using GarlaTro.UI.Contracts.Windows;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Common.Properties;
-using GarlaTro.UI.Annotations;
+using JetBrains.Annotations;
 using GarlaTro.UI.Drawing;
 using GarlaTro.UI.WinAPI;
 
