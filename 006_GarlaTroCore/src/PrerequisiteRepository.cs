@@ -14,8 +14,6 @@ using GarlaTro.Contracts.Exceptions;
 using GarlaTro.Contracts.InstanceContexts;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
-using GarlaTro.Contracts.Resolution;
-using GarlaTro.Contracts.Threading;
 using GarlaTro.Core.Context;
 using GarlaTro.Core.InstanceContexts;
 using GarlaTro.Core.Logging;

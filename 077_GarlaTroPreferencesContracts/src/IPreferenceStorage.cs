@@ -4,6 +4,13 @@ using System.Threading.Tasks;
 namespace GarlaTro.Preferences.Contracts
 {
   /// <summary>
+  /// Represents the storage for a preference, seen without its value type.
+  /// </summary>
+  public interface IPreferenceStorage
+  {
+  }
+
+  /// <summary>
   /// Represents the storage for preference.
   /// </summary>
   public interface IPreferenceStorage<T> : IPreferenceStorage, IObservable<Preference<T>>

@@ -170,6 +170,10 @@ namespace GarlaTro.Core.InstanceContexts
             return false;
         }
 
+        private interface IRegistration
+        {
+        }
+
         private interface IRegistration<T> : IRegistration
         {
             T GetValue();

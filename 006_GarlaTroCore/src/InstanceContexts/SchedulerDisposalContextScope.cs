@@ -14,7 +14,7 @@ namespace GarlaTro.Core.InstanceContexts
     /// Scope that collects disposables and, when closed, disposes each of them as a separate task
     /// on the given scheduler.
     /// </summary>
-    internal sealed class SchedulerDisposalContextScope : BaseInstanceContextScope, IDisposalContextController
+    internal sealed class SchedulerDisposalContextScope : BaseInstanceContextScope, IDisposalContextController, IDisposalContext
     {
         private readonly object _sync = new Object();
 

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using GarlaTro.Contracts;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core.Providers;

@@ -5,6 +5,7 @@ namespace GarlaTro.Core.MetadataExtractors
     using BrariVan.Common;
     using BrariVan.Common.Extensions;
 
+    using GarlaTro.Contracts;
     using GarlaTro.Contracts.Configuration;
     using GarlaTro.Contracts.Descriptors;
     using GarlaTro.Contracts.Metadata;

@@ -6,17 +6,13 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Common;
-using BrariVan.Common.Collections;
-using BrariVan.Common.EnumerableExtensions.Linq;
 using BrariVan.Common.Extensions;
-using BrariVan.Common.Logging;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Descriptors;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core.Metadata;
 using GarlaTro.Core.Prerequisites;
-using GarlaTro.Core.Seating;
 
 namespace GarlaTro.Core.MetadataLoaders
 {

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BrariVan.Common;
-using BrariVan.Common.EnumerableExtensions.Linq;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Context;
 using GarlaTro.Contracts.Descriptors;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Core.Metadata;
 using GarlaTro.Core.Prerequisites;
-using GarlaTro.Core.Seating;
 
 namespace GarlaTro.Core.MetadataLoaders
 {

@@ -7,4 +7,11 @@ namespace GarlaTro.Core.Providers
     {
         TTo Decorate(TFrom value);
     }
+
+    /// <summary>
+    /// Decorates a value, giving one of the same type.
+    /// </summary>
+    internal interface IValueDecorator<T> : IValueDecorator<T, T>
+    {
+    }
 }

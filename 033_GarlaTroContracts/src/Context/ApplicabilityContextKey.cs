@@ -1,7 +1,7 @@
 using System;
 
 using BrariVan.Common;
-using BrariVan.Common.Helpers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 
 #pragma warning disable 660,661
 

@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 
-using BrariVan.Common.Helpers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 
 #endregion
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using BrariVan.Common;
-using BrariVan.Common.Helpers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 
 #endregion
 

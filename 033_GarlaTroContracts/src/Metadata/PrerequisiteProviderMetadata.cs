@@ -7,7 +7,7 @@ namespace GarlaTro.Contracts.Metadata {
     using System.Runtime.Serialization;
     using System.Threading.Tasks;
     using BrariVan.Common;
-    using BrariVan.Common.Helpers;
+    using DB.ProtoBuf.Common;
     using GarlaTro.Contracts.Context;
     using GarlaTro.Contracts.Prerequisites;
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using BrariVan.Common.Helpers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using BrariVan.Common.Helpers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

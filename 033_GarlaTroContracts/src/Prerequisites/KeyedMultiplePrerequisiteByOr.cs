@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using GarlaTro.Contracts.Providers;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using GarlaTro.Contracts.Metadata;

@@ -4,8 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using BrariVan.Common.Helpers;
-using GarlaTro.Contracts.Providers;
+using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
 
 namespace GarlaTro.Contracts.Prerequisites
 {

@@ -4,9 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using BrariVan.Common.Collections;
 using BrariVan.Common.Extensions;
-using GarlaTro.Contracts.Expressions;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GarlaTro.Core;
-using GarlaTro.Core.Extensions;
 using GarlaTro.Core.Prerequisites;
 
 namespace GarlaTro.Tools.Metadata;

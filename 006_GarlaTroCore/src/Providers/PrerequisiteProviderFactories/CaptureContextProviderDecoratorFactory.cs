@@ -190,7 +190,7 @@ namespace GarlaTro.Core.Providers.PrerequisiteProviderFactories
         _capture = true;
         // The flag is OR-ed so that, across several instance-resolution contexts, any one asking
         // for NewContext is enough; a later context cannot clear it.
-        _newResolutionScope |= (context.Options & InstanceResolutionOptions.NewContext) == InstanceResolutionOptions.NewContext;
+        _newResolutionScope |= (context.Options & InstanceResolutionOptions.NewResolutionScope) == InstanceResolutionOptions.NewResolutionScope;
       }
     }
   }

@@ -1,7 +1,7 @@
 namespace GarlaTro.Contracts.Builders.RegistrationInstanceBuilders
 {
     using System;
-    using BrariVan.Common.Helpers;
+    using DB.ProtoBuf.Common;
 
     /// <summary>
     /// Equality covers type and name, and names compare case-sensitively. A null name matches only
