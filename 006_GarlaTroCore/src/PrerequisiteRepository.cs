@@ -171,7 +171,7 @@ namespace GarlaTro.Core
          // it.
          using (_instanceContextScopeFactory.BeginResolutionScope()) {
             IPrerequisiteProviderDecorator proxy = GetProviderProxy(prerequisite);
-            return proxy.GetValueAsync(prerequisite);
+            return proxy.GetValueAsync<T>(prerequisite);
          }
       }
 
@@ -182,7 +182,7 @@ namespace GarlaTro.Core
 
          using (_instanceContextScopeFactory.BeginResolutionScope()) {
             IPrerequisiteProviderDecorator proxy = GetProviderProxy(prerequisite);
-            return proxy.GetValue(prerequisite);
+            return proxy.GetValue<T>(prerequisite);
          }
       }
 
@@ -340,11 +340,11 @@ namespace GarlaTro.Core
          foreach (RequiredPrerequisite requiredPrerequisite in prerequisites) {
             BasePrerequisite basePrerequisite = requiredPrerequisite.Prerequisite;
             IPrerequisiteProviderDecoratorProxy proxy = GetProviderProxy(basePrerequisite);
-            if (requiredPrerequisite.Options == RequiredPrerequisiteOptions.WaitForValue) {
+            if (requiredPrerequisite.Options == RequiredPrerequisiteOptions.PushModel) {
                Task valueTask = proxy.GetValueAsync(basePrerequisite);
                context.AddValueTask(basePrerequisite, valueTask);
                tasks[count++] = valueTask;
-            } else if (requiredPrerequisite.Options == RequiredPrerequisiteOptions.Default) {
+            } else if (requiredPrerequisite.Options == RequiredPrerequisiteOptions.PullModel) {
                Task<bool> resultTask = proxy.GetIsFaultedAsync(basePrerequisite);
                context.AddProviderTask(basePrerequisite, resultTask);
                tasks[count++] = resultTask;

@@ -178,8 +178,8 @@ namespace GarlaTro.Core
                     loggingStrategy = new PrerequisiteRepositoryLoggingStrategy(
                         new LoggingEntryWriter(loggingStreamFactory),
                         scheduler,
-                        maximumCachedEntryCount: 100,
-                        maximumCachingDuration: TimeSpan.FromSeconds(2));
+                        batchSize: 100,
+                        period: TimeSpan.FromSeconds(2));
                 // The same scheduler drives both the repository and its logging strategy.
                 return new PrerequisiteRepository(loggingStrategy, scheduler);
             }

@@ -66,7 +66,7 @@ namespace GarlaTro.Core.Context
         {
             // For example, type "Module" and source "A" give the name "Module - A".
             string name = string.Format("{0} - {1}", type, value);
-            return new ApplicabilityContextKey(ApplicabilityContextKeyType.Structure, name);
+            return new ApplicabilityContextKey(ApplicabilityContextKeyType.Scope, name);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace GarlaTro.Core.Context
                         FillStructureKeys(collection, false);
                         break;
 
-                    case ApplicabilityLevel.Base:
+                    case ApplicabilityLevel.Provider:
                         FillStructureKeys(collection, false, false);
                         break;
                 }
@@ -205,7 +205,7 @@ namespace GarlaTro.Core.Context
             }
 
             /// <summary>
-            /// A removed scope is recorded as Undefined so that later scope contexts cannot set a
+            /// A removed scope is recorded as None so that later scope contexts cannot set a
             /// level.
             /// </summary>
             public void Process(ScopeApplicabilityContext context)
@@ -221,7 +221,7 @@ namespace GarlaTro.Core.Context
                 }
                 else
                 {
-                    _level = ApplicabilityLevel.Undefined;
+                    _level = ApplicabilityLevel.None;
                 }
             }
 

@@ -5,7 +5,7 @@ namespace GarlaTro.Core.Logging
     /// <summary>
     /// Disposing the returned object ends the scope.
     /// </summary>
-    public interface ILoggingScope
+    public interface ILoggingScope : IDisposable
     {
         IDisposable BeginScope();
     }

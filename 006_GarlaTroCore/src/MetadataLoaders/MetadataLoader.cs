@@ -559,7 +559,7 @@ namespace GarlaTro.Core.MetadataLoaders
 			{
 				_owner = owner;
 				_prerequisite = prerequisite;
-				_status = (_prerequisite.Options & PrerequisiteOptions.EveryMetadataRequired) == 0 ? Status.None : Status.MultiplePrerequisite;
+				_status = (_prerequisite.Options & PrerequisiteOptions.Multiple) == 0 ? Status.None : Status.MultiplePrerequisite;
 			}
 
 			private enum Status

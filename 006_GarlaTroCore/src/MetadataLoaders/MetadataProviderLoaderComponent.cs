@@ -6,6 +6,7 @@ using BrariVan.Common.Extensions;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Context;
 using GarlaTro.Contracts.Descriptors;
+using GarlaTro.Contracts.Metadata;
 using GarlaTro.Core.Metadata;
 
 namespace GarlaTro.Core.MetadataLoaders

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
@@ -30,7 +31,7 @@ namespace GarlaTro.Core.PrerequisiteProviders
             Guard.ArgumentIsNotNull(metadataProvider, "metadataProvider");
             Guard.ArgumentIsNotNull(scheduler, "scheduler");
 
-            _batchesOnScheduler = _batches.ObserveOn(scheduler);
+            _batchesOnScheduler = _batches.ObserveOn(new TaskPoolScheduler(new TaskFactory(scheduler)));
             _subscription = metadataProvider.Subscribe(OnMetadata, _batches.OnError, _batches.OnCompleted);
         }
 

@@ -49,7 +49,7 @@ namespace GarlaTro.Contracts.Builders
             // The required prerequisites and instance settings go on a clone, not on
             // MetadataBuilder itself. The cast throws InvalidCastException when the runtime
             // context is not an IPrerequisiteCallbackContext.
-            IMetadataBuilder builder = this.MetadataBuilder.Clone()
+            IPrerequisiteProviderMetadataBuilder builder = this.MetadataBuilder.Clone()
                                                           .WithRequiredPrerequisites(this._instanceFactoryBuilder.InstancePrerequisites)
                                                           .WithDefaultProvidedPrerequisite(EmptyPrerequisite.Value)
                                                           .WithInstance(context => instanceFactory.Create(new FactoryContext((IPrerequisiteCallbackContext)context)))

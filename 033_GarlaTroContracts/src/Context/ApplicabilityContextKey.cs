@@ -1,7 +1,7 @@
 using System;
 
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 
 #pragma warning disable 660,661
 

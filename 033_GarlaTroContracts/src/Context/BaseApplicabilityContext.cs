@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 
 #endregion
 

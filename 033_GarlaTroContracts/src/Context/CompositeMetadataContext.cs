@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 
 #endregion
 

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 
 #endregion
 
@@ -130,7 +130,7 @@ namespace GarlaTro.Contracts.Context
         {
             // Hashes the name's characters together with the Added flag, matching the two fields
             // that Equals compares.
-            return HashCodeHelper.Combine(HashCodeHelper.GetHashCode<char>(this.Name), this.Added);
+            return HashCodeHelper.Combine(HashCodeHelper.GetHashCode(this.Name), this.Added);
         }
 
         #endregion

@@ -5,7 +5,7 @@ namespace GarlaTro.Contracts.Metadata {
     using System.Linq;
     using System.Runtime.Serialization;
     using BrariVan.Common;
-    using DB.ProtoBuf.Common;
+    using BrariVan.Common.Helpers;
     using GarlaTro.Contracts.Prerequisites;
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace GarlaTro.Contracts.Metadata {
     using System.Runtime.Serialization;
     using System.Threading.Tasks;
     using BrariVan.Common;
-    using DB.ProtoBuf.Common;
+    using BrariVan.Common.Helpers;
     using GarlaTro.Contracts.Context;
     using GarlaTro.Contracts.Prerequisites;
 
@@ -245,7 +245,7 @@ namespace GarlaTro.Contracts.Metadata {
             return string.Format(
                 CultureInfo.InvariantCulture,
                 "Prerequisite: {0}{1}Required prerequisite: {2}",
-                string.Join(", ", _providedPrerequisites),
+                string.Join(", ", (IEnumerable<BasePrerequisite>)_providedPrerequisites),
                 Environment.NewLine,
                 _requiredPrerequisiteMetadata);
         }

@@ -2,7 +2,7 @@ namespace GarlaTro.Contracts.Metadata {
     using System;
     using System.Runtime.Serialization;
     using BrariVan.Common;
-    using DB.ProtoBuf.Common;
+    using BrariVan.Common.Helpers;
     using GarlaTro.Contracts.Prerequisites;
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 
 namespace GarlaTro.Contracts.Prerequisites
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
+using BrariVan.Common.Helpers;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

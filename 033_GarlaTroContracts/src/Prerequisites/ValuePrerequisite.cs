@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using BrariVan.Common;
 using System;
-using HashCodeHelper = DB.ProtoBuf.Common.HashCodeHelper;
+using BrariVan.Common.Helpers;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using BrariVan.Common.Extensions;

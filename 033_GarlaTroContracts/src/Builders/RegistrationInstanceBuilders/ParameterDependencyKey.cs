@@ -1,7 +1,7 @@
 namespace GarlaTro.Contracts.Builders.RegistrationInstanceBuilders
 {
     using System;
-    using DB.ProtoBuf.Common;
+    using BrariVan.Common.Helpers;
 
     /// <summary>
     /// Equality covers type and name, and names compare case-sensitively. A null name matches only
