@@ -57,6 +57,19 @@ namespace GarlaTro.Contracts.Builders
         }
 
         /// <summary>
+        /// The given prerequisite of TPrerequisite or of one of its base types is registered as is.
+        /// </summary>
+        public TBuilder Handles<T>(Prerequisite<T> prerequisite)
+        {
+            Guard.IsTrue(typeof(T).IsAssignableFrom(typeof(TPrerequisite)));
+            Guard.ArgumentIsNotNull(prerequisite, "prerequisite");
+
+            MetadataBuilder.WithProvidedPrerequisite(prerequisite);
+
+            return GetBuilder();
+        }
+
+        /// <summary>
         /// Registers TPrerequisite itself with the Multiple option, so it can be one of several
         /// providers.
         /// </summary>

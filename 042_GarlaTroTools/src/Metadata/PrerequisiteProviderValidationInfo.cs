@@ -140,7 +140,7 @@ internal sealed class PrerequisiteProviderValidationInfo
 
         var theory = new PrerequisiteTheory(prerequisiteVisitor.Prerequisites);
 
-        PrerequisiteExpressionEvaluator evaluator = new();
+        PrerequisiteExpressionEvaluator evaluator = new(System.Threading.Tasks.TaskScheduler.Default, System.Threading.CancellationToken.None);
 
         // Tries every true/false assignment of the referenced prerequisites and reports a
         // duplicate as soon as two provider conditions are true under the same assignment.

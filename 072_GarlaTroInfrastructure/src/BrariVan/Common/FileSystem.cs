@@ -2,6 +2,7 @@ namespace BrariVan.Common
 {
     #region Using Directives
 
+    using System;
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
 

@@ -20,6 +20,7 @@ namespace BrariVan.Infrastructure.Contracts
     public enum ReportPublisherType
     {
         Clipboard,
-        Printer
+        Printer,
+        Default
     }
 }

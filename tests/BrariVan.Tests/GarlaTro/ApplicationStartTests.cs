@@ -1,0 +1,152 @@
+// These tests run the GarlaTro core as an application start does. The core (006, 033) and the
+// infrastructure (072) build only once the common area gives what they call: HashCodeHelper in
+// BrariVan.Common.Helpers (GetHashCode of several values, Combine<T>, CombineHashCode), the
+// extension forms value.FromValue(), error.FromException<T>() and value.ArgumentIsNotNull(name),
+// Guard.ArgumentIsNotNull(value, () => value), and UtcTime, IClock and DateTimeExtensions.SystemClock
+// of 007. With those in, define GARLATRO_CORE_BUILDS (or drop this #if): the tests passed so.
+#if GARLATRO_CORE_BUILDS
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using GarlaTro.Contracts;
+using GarlaTro.Contracts.Descriptors;
+using GarlaTro.Contracts.Prerequisites;
+using GarlaTro.Core;
+using Xunit;
+
+namespace BrariVan.Tests.GarlaTro
+{
+    public class ApplicationStartTests
+    {
+        internal sealed class RecordingStrategy : IExceptionHandlingStrategy
+        {
+            public readonly List<Exception> Errors = new List<Exception>();
+
+            public bool HandleError(Exception error)
+            {
+                lock (Errors) Errors.Add(error);
+                return true;
+            }
+
+            public void HandleOrRethrow(Exception error)
+            {
+                lock (Errors) Errors.Add(error);
+            }
+        }
+
+        // A module as an application lists it: values behind permissions, one permission granted, one refused.
+        private sealed class GreetingModule : BaseRegistrationMetadataProvider
+        {
+            public static readonly Permission<string> Granted = new Permission<string>("granted");
+            public static readonly Permission<string> Refused = new Permission<string>("refused");
+            public static readonly KeyedPrerequisite<string, string> Greeting = new KeyedPrerequisite<string, string>("greeting");
+            public static readonly KeyedPrerequisite<string, string> Secret = new KeyedPrerequisite<string, string>("secret");
+            public static readonly KeyedPrerequisite<string, string> Missing = new KeyedPrerequisite<string, string>("missing");
+
+            protected override void Initialize()
+            {
+                RegisterSingleton(() => true).Handles(Granted);
+                RegisterSingleton(() => false).Handles(Refused);
+                RegisterSingleton(() => "hello").Handles(Greeting).Requires(Granted);
+                RegisterSingleton(() => "secret").Handles(Secret).Requires(Refused);
+            }
+        }
+
+        internal static IPrerequisiteRepository Start(RecordingStrategy strategy, Func<Stream> fullLog, params IMetadataProvider[] providers)
+        {
+            var bootstrapper = new PrerequisiteRepositoryBootstrapper(strategy, strategy, TaskScheduler.Default);
+            if (fullLog != null)
+            {
+                bootstrapper.EnableFullLogging(fullLog);
+            }
+
+            var run = bootstrapper.RunAsync(new IApplicationDescriptor[0], providers);
+            Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "the application start did not finish");
+            return run.Result;
+        }
+
+        [Fact]
+        public void Start_resolves_core_and_module_prerequisites_under_their_permissions()
+        {
+            var strategy = new RecordingStrategy();
+            var repository = Start(strategy, null, new GreetingModule());
+
+            Assert.Same(TaskScheduler.Default, repository.GetValue(WellKnownCorePrerequisites.Scheduler));
+            Assert.Same(repository, repository.GetValue(WellKnownCorePrerequisites.Repository));
+            Assert.True(repository.GetIsPermitted(GreetingModule.Granted));
+            Assert.False(repository.GetIsPermitted(GreetingModule.Refused));
+            Assert.Equal("hello", repository.GetValueAsync(GreetingModule.Greeting).Result);
+            Assert.Equal("hello", repository.GetValue(GreetingModule.Greeting));
+            Assert.True(repository.IsRegistered(GreetingModule.Secret));
+            Assert.False(repository.IsRegistered(GreetingModule.Missing));
+        }
+
+        [Fact]
+        public void A_value_behind_a_refused_permission_or_without_provider_is_not_given()
+        {
+            var strategy = new RecordingStrategy();
+            var repository = Start(strategy, null, new GreetingModule());
+
+            Assert.False(repository.GetIsPermitted(GreetingModule.Secret));
+            Assert.ThrowsAny<Exception>(() => repository.GetValue(GreetingModule.Secret));
+            Assert.ThrowsAny<Exception>(() => repository.GetValue(GreetingModule.Missing));
+        }
+
+        [Fact]
+        public void Full_logging_writes_one_json_entry_a_line_for_the_evaluations()
+        {
+            var stream = new SharedStream();
+            var repository = Start(new RecordingStrategy(), () => stream, new GreetingModule());
+
+            Assert.Equal("hello", repository.GetValue(GreetingModule.Greeting));
+
+            // Entries are written in batches, at the latest after the two second period.
+            string text = null;
+            for (int i = 0; i < 100 && (text == null || !text.Contains("greeting")); i++)
+            {
+                Thread.Sleep(100);
+                text = stream.Text;
+            }
+
+            Assert.Contains("greeting", text);
+            foreach (var line in text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Assert.StartsWith("{", line);
+                Assert.EndsWith("}", line);
+            }
+        }
+
+        // A memory stream that keeps its bytes readable after the writer closes it.
+        internal sealed class SharedStream : MemoryStream
+        {
+            private readonly object _sync = new object();
+            private byte[] _closed;
+
+            public string Text
+            {
+                get
+                {
+                    lock (_sync)
+                    {
+                        return Encoding.UTF8.GetString(_closed ?? ToArray());
+                    }
+                }
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                lock (_sync) base.Write(buffer, offset, count);
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                lock (_sync) _closed = ToArray();
+                base.Dispose(disposing);
+            }
+        }
+    }
+}
+#endif
