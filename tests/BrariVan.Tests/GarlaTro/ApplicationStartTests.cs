@@ -45,6 +45,8 @@ namespace BrariVan.Tests.GarlaTro
             public static readonly KeyedPrerequisite<string, string> Greeting = new KeyedPrerequisite<string, string>("greeting");
             public static readonly KeyedPrerequisite<string, string> Secret = new KeyedPrerequisite<string, string>("secret");
             public static readonly KeyedPrerequisite<string, string> Missing = new KeyedPrerequisite<string, string>("missing");
+            public static readonly KeyedPrerequisite<string, string> Broken = new KeyedPrerequisite<string, string>("broken");
+            public static readonly KeyedPrerequisite<string, List<string>> Shared = new KeyedPrerequisite<string, List<string>>("shared");
 
             protected override void Initialize()
             {
@@ -52,6 +54,8 @@ namespace BrariVan.Tests.GarlaTro
                 RegisterSingleton(() => false).Handles(Refused);
                 RegisterSingleton(() => "hello").Handles(Greeting).Requires(Granted);
                 RegisterSingleton(() => "secret").Handles(Secret).Requires(Refused);
+                RegisterSingleton<string>(() => throw new InvalidOperationException("cannot build")).Handles(Broken);
+                RegisterSingleton(() => new List<string>()).Handles(Shared);
             }
         }
 
@@ -93,6 +97,41 @@ namespace BrariVan.Tests.GarlaTro
             Assert.False(repository.GetIsPermitted(GreetingModule.Secret));
             Assert.ThrowsAny<Exception>(() => repository.GetValue(GreetingModule.Secret));
             Assert.ThrowsAny<Exception>(() => repository.GetValue(GreetingModule.Missing));
+        }
+
+        [Fact]
+        public void A_singleton_is_built_once_and_a_failing_provider_reaches_the_exception_strategy()
+        {
+            var strategy = new RecordingStrategy();
+            var repository = Start(strategy, null, new GreetingModule());
+
+            Assert.Same(repository.GetValue(GreetingModule.Shared), repository.GetValueAsync(GreetingModule.Shared).Result);
+            Assert.ThrowsAny<Exception>(() => repository.GetValue(GreetingModule.Broken));
+            Assert.True(repository.GetIsFaultedAsync(GreetingModule.Broken).Result);
+            Assert.False(repository.GetIsFaultedAsync(GreetingModule.Greeting).Result);
+
+            for (int i = 0; i < 50 && !HasError(strategy, "cannot build"); i++)
+            {
+                Thread.Sleep(50);
+            }
+
+            Assert.True(HasError(strategy, "cannot build"));
+        }
+
+        private static bool HasError(RecordingStrategy strategy, string message)
+        {
+            lock (strategy.Errors)
+            {
+                foreach (var error in strategy.Errors)
+                {
+                    for (var e = error; e != null; e = e.InnerException)
+                    {
+                        if (e.Message.Contains(message)) return true;
+                    }
+                }
+            }
+
+            return false;
         }
 
         [Fact]

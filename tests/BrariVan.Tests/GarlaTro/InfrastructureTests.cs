@@ -93,6 +93,16 @@ namespace BrariVan.Tests.GarlaTro
         }
 
         [Fact]
+        public void A_value_the_converter_refuses_is_an_error_not_a_default()
+        {
+            var repository = Start(new Dictionary<string, string> { { "columns", "many" }, { "verbose", "maybe" } });
+
+            Assert.ThrowsAny<Exception>(() => repository.GetValue(new SettingsValuePrerequisite<int>(new IntegerSettingsKey("columns", 2))));
+            Assert.False(repository.GetIsPermitted(new SettingsPermission(new BooleanSettingsKey("verbose"))));
+            Assert.ThrowsAny<Exception>(() => repository.GetValue(new SettingsPrerequisite<string>(new StringSettingsKey("absent"))));
+        }
+
+        [Fact]
         public void Each_serializer_gives_back_what_it_was_given()
         {
             var repository = Start(new Dictionary<string, string>());
