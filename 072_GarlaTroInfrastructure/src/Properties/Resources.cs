@@ -1,0 +1,17 @@
+namespace GarlaTro.Infrastructure.Properties
+{
+    /// <summary>
+    /// The strings of the infrastructure part that its code reads (its resource file did not come
+    /// with the sources).
+    /// </summary>
+    internal static class Resources
+    {
+        /// <summary>
+        /// Logged with the url when the browser could not be started for it.
+        /// </summary>
+        internal static string UrlBrowseErrorLogMessage
+        {
+            get { return "Could not browse the url {0}."; }
+        }
+    }
+}
