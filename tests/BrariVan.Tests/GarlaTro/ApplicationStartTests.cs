@@ -13,6 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Descriptors;
+using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core;
 using Xunit;
@@ -132,6 +133,44 @@ namespace BrariVan.Tests.GarlaTro
             }
 
             return false;
+        }
+
+        [Fact]
+        public void The_metadata_read_at_start_is_handed_on_as_one_ordered_batch()
+        {
+            var repository = Start(new RecordingStrategy(), null, new GreetingModule());
+            var batches = new List<IEnumerable<BaseMetadata>>();
+
+            using (repository.GetValue(WellKnownCorePrerequisites.MetadataBatch).Subscribe(batch => { lock (batches) batches.Add(batch); }))
+            {
+                for (int i = 0; i < 100 && Count(batches) == 0; i++)
+                {
+                    Thread.Sleep(50);
+                }
+            }
+
+            Assert.NotEqual(0, Count(batches));
+            var providers = new List<string>();
+            lock (batches)
+            {
+                foreach (var metadata in batches[0])
+                {
+                    if (metadata is PrerequisiteProviderMetadata provider)
+                    {
+                        providers.Add(string.Join(",", provider.Prerequisites));
+                    }
+                }
+            }
+
+            // The core provider is read first, so its registrations come before the module's.
+            int repositoryIndex = providers.FindIndex(p => p.Contains("IPrerequisiteRepository"));
+            int greetingIndex = providers.FindIndex(p => p.Contains("greeting"));
+            Assert.True(repositoryIndex >= 0 && greetingIndex > repositoryIndex, string.Join(" | ", providers));
+        }
+
+        private static int Count(List<IEnumerable<BaseMetadata>> batches)
+        {
+            lock (batches) return batches.Count;
         }
 
         [Fact]
