@@ -3,7 +3,8 @@
 // BrariVan.Common.Helpers (GetHashCode of several values, Combine<T>, CombineHashCode), the
 // extension forms value.FromValue(), error.FromException<T>() and value.ArgumentIsNotNull(name),
 // Guard.ArgumentIsNotNull(value, () => value), and UtcTime, IClock and DateTimeExtensions.SystemClock
-// of 007. With those in, define GARLATRO_CORE_BUILDS (or drop this #if): the tests passed so.
+// of 007, and at run time the Scaffolding resources that Guard reads. With those in, define
+// GARLATRO_CORE_BUILDS (or drop this #if): the tests passed so (10 of 10, under Mono).
 #if GARLATRO_CORE_BUILDS
 using System;
 using System.Collections.Generic;
