@@ -245,7 +245,7 @@ namespace GarlaTro.Contracts.Metadata {
             return string.Format(
                 CultureInfo.InvariantCulture,
                 "Prerequisite: {0}{1}Required prerequisite: {2}",
-                string.Join(", ", _providedPrerequisites),
+                string.Join(", ", (IEnumerable<BasePrerequisite>)_providedPrerequisites),
                 Environment.NewLine,
                 _requiredPrerequisiteMetadata);
         }

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
 using BrariVan.Common.Helpers;
-using GarlaTro.Contracts.Providers;
 
 namespace GarlaTro.Contracts.Prerequisites
 {

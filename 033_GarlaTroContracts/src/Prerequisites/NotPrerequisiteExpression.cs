@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
 using BrariVan.Common.Helpers;
-using GarlaTro.Contracts.Expressions;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites

@@ -4,9 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.Serialization;
 using BrariVan.Common;
-using BrariVan.Common.Collections;
 using BrariVan.Common.Extensions;
-using GarlaTro.Contracts.Expressions;
+using BrariVan.Common.Helpers;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites
