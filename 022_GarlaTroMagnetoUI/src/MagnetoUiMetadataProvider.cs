@@ -87,7 +87,7 @@ namespace GarlaTro.Magneto.UI
             {
                 var templatesDictionary = new ResourceDictionary
                                           {
-                                              Source = new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/FlatStyle/FlatStyle.xaml", UriKind.Absolute),
+                                              Source = new Uri("pack://application:,,,/BrariVan;component/FlatStyle/FlatStyle.xaml", UriKind.Absolute),
                                           };
                 // Only merged dictionaries whose Source ends with the default theme colors file
                 // have their contents swapped. Dictionaries built in code with no Source would
@@ -118,7 +118,7 @@ namespace GarlaTro.Magneto.UI
             {
                 // Only FluentLight maps to the light colors. Every other InstalledTheme value,
                 // including any added later, falls back to the dark colors.
-                var themeSource = "pack://application:,,,/GarlaTro.Magneto.UI;component/FlatStyle/Theme/" +
+                var themeSource = "pack://application:,,,/BrariVan;component/FlatStyle/Theme/" +
                                   (installedTheme == InstalledTheme.FluentLight
                                      ? "LightThemeColors.xaml"
                                      : "DarkThemeColors.xaml");

@@ -679,7 +679,7 @@ public sealed class UiCoreMetadataProvider : BaseRegistrationMetadataProvider
                 context =>
                     new ApplicationIconProvider(
                         context.TaskFactory,
-                        new Uri("pack://application:,,,/GarlaTro.UI;component/Themes/LanriTia.ico"),
+                        new Uri("pack://application:,,,/BrariVan;component/Themes/LanriTia.ico"),
                         context.IconUri)).
             Handles<ImageSource>(WellKnownUiPrerequisites.ApplicationIcon);
     }

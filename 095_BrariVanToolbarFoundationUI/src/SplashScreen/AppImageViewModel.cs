@@ -34,14 +34,14 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen
         /// </summary>
         public static AppImageViewModel DefaultGray => new AppImageViewModel
         {
-            Image = new BitmapImage(new Uri("pack://application:,,,/BrariVan.Toolbar.Foundation.UI;component/Resources/toolbar-icon-grey.png")),
-            Image24 = new BitmapImage(new Uri("pack://application:,,,/BrariVan.Toolbar.Foundation.UI;component/Resources/Application_NoIcon24.png")),
+            Image = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Resources/toolbar-icon-grey.png")),
+            Image24 = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Resources/Application_NoIcon24.png")),
         };
 
         public static AppImageViewModel Default => new AppImageViewModel
         {
-            Image = new BitmapImage(new Uri("pack://application:,,,/BrariVan.Toolbar.Foundation.UI;component/Resources/Application_NoIcon.png")),
-            Image24 = new BitmapImage(new Uri("pack://application:,,,/BrariVan.Toolbar.Foundation.UI;component/Resources/Application_NoIcon24.png")),
+            Image = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Resources/Application_NoIcon.png")),
+            Image24 = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Resources/Application_NoIcon24.png")),
         };
 
         public BitmapImage Image

@@ -76,37 +76,37 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 			UiKey.Create(Guid.Parse("{79F462ED-08F5-447A-A567-423B7211997F}"));
 
 		private static readonly BitmapImage EmptyImage =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/Unloaded.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/Unloaded.png"));
 
 		private static readonly BitmapImage TrashIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_Trash_night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_Trash_night.png"));
 
 		private static readonly BitmapImage ShutdownIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_shutdown_night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_shutdown_night.png"));
 
 		private static readonly BitmapImage UploadIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_upload_night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_upload_night.png"));
 
 		private static readonly BitmapImage CheckIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_Checkmark_night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_Checkmark_night.png"));
 
 		private static readonly BitmapImage SmallCheckIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_checkmark_small_night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_checkmark_small_night.png"));
 
 		private static readonly BitmapImage StarIconActive =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_star_active.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_star_active.png"));
 
 		private static readonly BitmapImage StarIconInactive =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_star_inactive.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_star_inactive.png"));
 
 		private static readonly BitmapImage MultiappLoaded =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_multiapp_loaded.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_multiapp_loaded.png"));
 
 		private static readonly BitmapImage MultiappUnloaded =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_multiapp_unloaded.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_multiapp_unloaded.png"));
 
 		private static readonly BitmapImage LayoutIcon =
-			GetBitmapImageFromResource(new Uri("pack://application:,,,/GarlaTro.Magneto.UI;component/Themes/Images/icon_layout-night.png"));
+			GetBitmapImageFromResource(new Uri("pack://application:,,,/BrariVan;component/Themes/Images/icon_layout-night.png"));
 
 		private static readonly Dictionary<LayoutChoice, string> LayoutChoiceMenuItemTitles =
 			new Dictionary<LayoutChoice, string>()
