@@ -298,7 +298,9 @@ namespace YAXLib
                 return Enum.Parse(valueType, text);
             if (valueType == typeof(DateTime))
             {
-                if (format != null && DateTime.TryParseExact(text, format, Culture, DateTimeStyles.None, out var exact))
+                // A zone the text names (such as a trailing Z) gives a UTC time with the written
+                // clock value, rather than one shifted to this machine's zone.
+                if (format != null && DateTime.TryParseExact(text, format, Culture, DateTimeStyles.AdjustToUniversal, out var exact))
                     return exact;
                 return DateTime.Parse(text, Culture, DateTimeStyles.RoundtripKind);
             }

@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace BrariVan.Controls.Adorner
+{
+	internal interface ISizeModifier
+	{
+		Size Modify(Size inputSize);
+	}
+}

@@ -1,0 +1,13 @@
+namespace BrariVan.Controls.GridBox
+{
+    internal enum AbstractListChangeType
+    {
+        Initialize,
+        Insert,
+        Remove,
+        Replace,
+        Move,
+        Update,
+        Reset
+    }
+}
