@@ -16,7 +16,7 @@ namespace BrariVan.Controls.Behaviors
     {
         private DataGrid _gridView;
         private IScrollInfo _scrollInfo;
-        private ScrollViewer _scrollViewer;
+        private System.Windows.Controls.ScrollViewer _scrollViewer;
 
         protected override void OnAttached()
         {
@@ -102,7 +102,7 @@ namespace BrariVan.Controls.Behaviors
                 chrome.OuterGlowThickness = outerGlowThickness;
                 // Margins rely on item-based scrolling; pixel scrolling would make the offset
                 // meaningless as a row index.
-                Guard.IsTrue(ScrollViewer.GetCanContentScroll(_gridView), () =>
+                Guard.IsTrue(System.Windows.Controls.ScrollViewer.GetCanContentScroll(_gridView), () =>
                                                                               {
                                                                                   return "CanContentScroll must be enabled";
                                                                               });

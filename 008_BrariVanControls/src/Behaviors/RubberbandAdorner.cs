@@ -5,7 +5,7 @@ using BrariVan.Controls.StyleDictionaries;
 
 namespace BrariVan.Controls.Behaviors
 {
-    public class RubberbandAdorner : Adorner
+    public class RubberbandAdorner : System.Windows.Documents.Adorner
     {
         private readonly Point _startPoint;
 

@@ -7,7 +7,7 @@ using Microsoft.Xaml.Behaviors;
 namespace BrariVan.Controls.Behaviors
 {
     [ExcludeFromCodeCoverage]
-    internal sealed class ScrollToTopOnPopupOpenBehavior : Behavior<ScrollViewer>
+    internal sealed class ScrollToTopOnPopupOpenBehavior : Behavior<System.Windows.Controls.ScrollViewer>
     {
         private Popup _popup;
 

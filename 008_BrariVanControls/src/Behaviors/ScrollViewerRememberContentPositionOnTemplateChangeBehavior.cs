@@ -4,7 +4,7 @@ using Microsoft.Xaml.Behaviors;
 
 namespace BrariVan.Controls.Behaviors
 {
-    public class ScrollViewerRememberContentPositionOnTemplateChangeBehavior : Behavior<ScrollViewer>
+    public class ScrollViewerRememberContentPositionOnTemplateChangeBehavior : Behavior<System.Windows.Controls.ScrollViewer>
     {
         private DependencyPropertyChangeNotifier _templateNotifier;
 

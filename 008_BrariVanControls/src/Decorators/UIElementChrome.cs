@@ -584,7 +584,7 @@ namespace BrariVan.Controls.Decorators
         #endregion
 
         #region Additional Types
-        private sealed class UIElementChromeAdorner : Adorner
+        private sealed class UIElementChromeAdorner : System.Windows.Documents.Adorner
         {
             private Geometry _outerGlowGeometry;
 

@@ -28,7 +28,7 @@ using DataGridColumn = System.Windows.Controls.DataGridColumn;
 
 namespace BrariVan.Controls.GridBox
 {
-    [TemplatePart(Name = DgScrollViewer, Type = typeof(ScrollViewer))]
+    [TemplatePart(Name = DgScrollViewer, Type = typeof(System.Windows.Controls.ScrollViewer))]
     [TemplatePart(Name = HighlightColumnStoryboardName, Type = typeof(Storyboard))]
     public class GridBox : DataGrid
     {
@@ -84,7 +84,7 @@ namespace BrariVan.Controls.GridBox
         private readonly GridSort _gridSort = new GridSort();
         private readonly CountDownLatch _visualSortingCountDownLatch = new CountDownLatch();
 
-        private ScrollViewer _scrollViewer;
+        private System.Windows.Controls.ScrollViewer _scrollViewer;
         private Storyboard _highlightColumnStoryboard;
         private string _highlightColumnTargetName;
         private bool _selectedItemsChanging;
@@ -422,7 +422,7 @@ namespace BrariVan.Controls.GridBox
             var border = VisualTreeHelper.GetChild(this, 0) as FrameworkElement;
             if (border != null)
             {
-                _scrollViewer = (ScrollViewer)border.FindName(DgScrollViewer);
+                _scrollViewer = (System.Windows.Controls.ScrollViewer)border.FindName(DgScrollViewer);
                 // An offset requested before the template existed is replayed now.
                 if (_initialHorizontalOffset != null)
                 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using BrariVan.Common.Extensions;
+using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
 
 namespace BrariVan.Controls.SpeechBubble
 {

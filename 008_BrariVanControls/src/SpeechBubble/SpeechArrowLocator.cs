@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
 
 namespace BrariVan.Controls.SpeechBubble
 {

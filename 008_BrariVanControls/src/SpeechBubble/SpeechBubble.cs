@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Common.Logging;
 using BrariVan.Common;
 using GarlaTro.UI.Utility;
+using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
 
 namespace BrariVan.Controls.SpeechBubble
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using BrariVan.Common;
 using BrariVan.Common.Helpers.Internal;
 using GarlaTro.UI.Utility;
+using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
 
 namespace BrariVan.Controls.SpeechBubble
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using BrariVan.Common;
 using BrariVan.Common.Helpers.Internal;
+using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
 
 namespace BrariVan.Controls.SpeechBubble
 {

@@ -102,12 +102,12 @@ namespace BrariVan.Controls.StyleDictionaries
 		/// The getter and setter take a ScrollViewer, so in XAML this property can only be attached
 		/// to ScrollViewer elements.
 		/// </summary>
-		public static void SetScrollBarStyle(ScrollViewer element, Style value)
+		public static void SetScrollBarStyle(System.Windows.Controls.ScrollViewer element, Style value)
 		{
 			element.SetValue(ScrollBarStyleProperty, value);
 		}
 
-		public static Style GetScrollBarStyle(ScrollViewer element)
+		public static Style GetScrollBarStyle(System.Windows.Controls.ScrollViewer element)
 		{
 			return (Style)element.GetValue(ScrollBarStyleProperty);
 		}
