@@ -15,7 +15,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble;
+using SpeechBubblePlacement = BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble.SpeechBubblePlacement;
 
 namespace BrariVan.Controls.DateBox
 {

@@ -54,7 +54,7 @@ namespace BrariVan.Controls.ThemeSupport
             // The theme enum name becomes a folder name, so each value needs a folder of the same
             // name holding ThemeResourceDictionary.xaml.
             string resourcePath = $"component/ThemeSupport/{theme}/ThemeResourceDictionary.xaml";
-            var themeResourceDictionary = ThemeUtility.LoadResourceDictionary("BrariVan.Controls", resourcePath);
+            var themeResourceDictionary = ThemeUtility.LoadResourceDictionary("BrariVan", resourcePath);
             this.MergedDictionaries.Add(themeResourceDictionary);
             return true;
         }
