@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using BrariVan.Synapse.Scaffolding;
 using System.IO.Pipes;
 using Common.Logging;
 

@@ -23,6 +23,7 @@ using BrariVan.Synapse.Timers;
 using BrariVan.Synapse.Transport;
 
 using JetBrains.Annotations;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server
 {

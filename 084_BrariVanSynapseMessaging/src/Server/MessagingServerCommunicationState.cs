@@ -2,16 +2,12 @@ using CmnLog = Common.Logging;
 
 using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Protocol;
-using BrariVan.Synapse.Messaging.Server.Utilities;
 
 using BrariVan.Synapse.Model.References;
 using BrariVan.Synapse.Transport;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.MultiMachine;
 using BrariVan.Synapse.Environment.Application;
-using BrariVan.Synapse.Environment.Application.Configuration;
-using BrariVan.Synapse.Scaffolding.Logging.Contracts;
-using BrariVan.Synapse.Messaging.Server.Monitoring;
 using BrariVan.Synapse.Messaging.Server.RemoteDiscovery;
 
 namespace BrariVan.Synapse.Messaging.Server

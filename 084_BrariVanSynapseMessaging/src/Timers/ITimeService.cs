@@ -7,7 +7,7 @@ namespace BrariVan.Synapse.Timers
     /// </summary>
     public interface ITimeService
     {
-        DateTime UtcNow { get; }
+        DateTimeOffset UtcNow { get; }
 
         /// <summary>
         /// Calls back every period, first after the due time; a call never starts before the previous one ends.

@@ -5,9 +5,9 @@ namespace BrariVan.Synapse.Timers
 {
     public sealed class TimeService : ITimeService
     {
-        public DateTime UtcNow
+        public DateTimeOffset UtcNow
         {
-            get { return DateTime.UtcNow; }
+            get { return DateTimeOffset.UtcNow; }
         }
 
         public IDisposable StartNonOverlappingTimer(Action callback, long dueTimeMs, long periodMs)

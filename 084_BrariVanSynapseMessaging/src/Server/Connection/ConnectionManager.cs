@@ -24,7 +24,7 @@ namespace BrariVan.Synapse.Messaging.Server.Connection
         #region Fields
 
         private static readonly ILog Logger = LogManager.GetLogger<ConnectionManager>();
-        private readonly Reactive.Subject<IMessagingConnection> _connectionDroppedSubject;
+        private readonly Subject<IMessagingConnection> _connectionDroppedSubject;
         private readonly ConcurrentDictionary<IMessagingConnection, bool> _connections;
 
         #endregion
@@ -36,7 +36,7 @@ namespace BrariVan.Synapse.Messaging.Server.Connection
         /// </summary>
         public ConnectionManager()
         {
-            _connectionDroppedSubject = new Reactive.Subject<IMessagingConnection>();
+            _connectionDroppedSubject = new Subject<IMessagingConnection>();
             _connections = new ConcurrentDictionary<IMessagingConnection, bool>();
 
             Anchors.Add(_connectionDroppedSubject);

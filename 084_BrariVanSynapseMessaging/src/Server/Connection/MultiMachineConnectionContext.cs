@@ -129,7 +129,7 @@ namespace BrariVan.Synapse.Messaging.Server.Connection
 
             Logger.InfoFormat("Starting");
             _readObserver = observer;
-            _subscription.Disposable = new Reactive.CompositeDisposable(
+            _subscription.Disposable = new CompositeDisposable(
                 _readSubject.Subscribe(_readObserver),
                 _incomingConnections.Subscribe(_readSubject));
             Open();

@@ -15,7 +15,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model
             Source = source;
             Target = target;
             Timeout = timeout;
-            LaunchBehaviour = target.IsDefault ? launchBehaviour : LaunchBehaviour.Noforce;
+            LaunchBehaviour = target.IsDefault ? launchBehaviour : LaunchBehaviour.DoNotLaunchTarget;
         }
 
         public IApplicationInstanceReference Source { get; }

@@ -70,14 +70,14 @@ namespace BrariVan.Synapse.Messaging.Server.Model
                 }
 
                 // only check for online if we don't want a new process, otherwise just add to existing queue
-                if (connectionRequest.LaunchBehaviour != LaunchBehaviour.Force)
+                if (connectionRequest.LaunchBehaviour != LaunchBehaviour.AlwaysLaunchTarget)
                 {
                     var onlineClient = FindOnlineClient(connectionRequest.Target);
                     result = onlineClient != null
                         ? Task.FromResult(new ApplicationConnectionResponse(onlineClient, false))
                         : startTasks.FirstOrDefault();
 
-                    if (result == null && connectionRequest.LaunchBehaviour == LaunchBehaviour.Noforce)
+                    if (result == null && connectionRequest.LaunchBehaviour == LaunchBehaviour.DoNotLaunchTarget)
                     {
                         throw new ApplicationUnavailableException(connectionRequest.Target,
                             ApplicationUnavailabilityKind.OnlineInstanceUnavailable);
@@ -91,9 +91,9 @@ namespace BrariVan.Synapse.Messaging.Server.Model
                         {
                             var startRequest = new LaunchApplicationRequest(connectionRequest.Target.Application,
                                 connectionRequest.Source,
-                                connectionRequest.LaunchBehaviour == LaunchBehaviour.Force
-                                    ? ApplicationStartMode.ReuseProcess
-                                    : ApplicationStartMode.Default);
+                                connectionRequest.LaunchBehaviour == LaunchBehaviour.AlwaysLaunchTarget
+                                    ? ApplicationStartMode.NewInstance
+                                    : ApplicationStartMode.NewOrExistingInstance);
 
                             LaunchApplicationResponse startResponse;
                             try

@@ -4,6 +4,7 @@ using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Model.Authentication;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model
 {

@@ -155,11 +155,11 @@ namespace BrariVan.Synapse.Messaging.Server.Model
         /// </summary>
         public void SetAuthenticated(IMessagingConnection connection)
         {
+            Record record;
             lock (_syncRoot)
             {
                 GuardDisposed();
 
-                Record record;
                 if (_connections.TryGetValue(connection, out record))
                 {
                     record = new Record(record.Item1, true);

@@ -5,10 +5,11 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   using System.Reactive.Linq;
   using System.Reactive.Subjects;
 
+  using BrariVan.Synapse.Environment.Metadata;
   using BrariVan.Synapse.Model.Aggregation;
   using BrariVan.Synapse.Model.Validation;
 
-  using Common.Logging;
+  using global::Common.Logging;
   using Exception;
 
   using Utility;
@@ -19,6 +20,25 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   /// </summary>
   internal class MetadataModel : DisposableObject, IMetadataModel
   {
+    /// <summary>
+    /// Applies every set the provider pushes. A set that fails validation is logged and skipped,
+    /// so the provider's later sets are still applied.
+    /// </summary>
+    public MetadataModel(IMetadataSetProvider metadataSetProvider)
+    {
+      Anchors.Add(metadataSetProvider.Subscribe(metadataSet =>
+      {
+        try
+        {
+          Update(metadataSet);
+        }
+        catch (ServerModelException exception)
+        {
+          Logger.Error(exception.Message);
+        }
+      }));
+    }
+
     public IMetadataDictionary Metadata
     {
       get

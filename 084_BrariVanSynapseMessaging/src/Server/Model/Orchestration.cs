@@ -11,7 +11,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   using BrariVan.Synapse.Serialization;
   using BrariVan.Synapse.Transport;
 
-  using Common.Logging;
+  using global::Common.Logging;
   using Connection;
   using Exception;
   using Protocol.Invariant.Handshake;

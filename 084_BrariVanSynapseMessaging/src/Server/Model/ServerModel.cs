@@ -4,9 +4,9 @@ namespace BrariVan.Synapse.Messaging.Server.Model
   using System.Threading.Tasks;
   using BrariVan.Synapse.Model.Aggregation;
   using BrariVan.Synapse.Serialization;
-  using Common.Logging;
+  using global::Common.Logging;
   using Connection;
-  using Metadata;
+  using BrariVan.Synapse.Environment.Metadata;
   using PointToPoint;
   using Discovery;
   using Streaming;

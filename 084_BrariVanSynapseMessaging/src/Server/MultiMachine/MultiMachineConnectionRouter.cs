@@ -14,7 +14,7 @@ using BrariVan.Synapse.Transport;
 
 namespace BrariVan.Synapse.Messaging.Server.MultiMachine
 {
-    internal sealed class MultiMachineConnectionRouter : BaseCommunicationObject, IMultiMachineConnectionRouter
+    internal sealed class MultiMachineConnectionRouter : BaseCommunicationObject, IMultiMachineConnectionRouter, IMultiMachineServerHost
     {
         private static readonly ILog Log = LogManager.GetLogger<MultiMachineConnectionRouter>();
 
@@ -161,7 +161,7 @@ namespace BrariVan.Synapse.Messaging.Server.MultiMachine
             Log.DebugFormat("Multi-machine router has accepted a new client: {0}", connection);
             // New connections are announced only while the router is open and a handler is set.
             // Otherwise they are kept but never announced.
-            if (State == CommunicationState.Open && _clientConnectionHandler != null)
+            if (State == CommunicationState.Opened && _clientConnectionHandler != null)
             {
                 _clientConnectionHandler(connection, remoteTarget);
             }

@@ -10,6 +10,7 @@ using BrariVan.Synapse.Messaging.Server.Protocol;
 using BrariVan.Synapse.Messaging.Server.RemoteDiscovery;
 using BrariVan.Synapse.Model.References;
 using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 
 namespace BrariVan.Synapse.Messaging.Server.MultiMachine
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol
 {

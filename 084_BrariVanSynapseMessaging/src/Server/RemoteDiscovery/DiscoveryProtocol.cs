@@ -7,6 +7,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
 {
@@ -115,7 +116,7 @@ namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
             {
                 await _transport.Broadcast(message);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 Log.ErrorFormat("Exception while broadcasting {0}", ex, message.MessageType);
             }

@@ -94,6 +94,18 @@ namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
             }
         }
 
+        public void RefreshAvailableLocalApps(ICollection<IApplicationReference> availableApps)
+        {
+            lock (_sync)
+            {
+                _availableApps.Clear();
+                _availableApps.UnionWith(availableApps);
+            }
+
+            var updatedInfo = UpdateLocalBrokerInfo();
+            BrokerInfoChanged(updatedInfo);
+        }
+
         void IEventListener.RequestStarted(RequestStartedEventArgs args)
         {
         }

@@ -68,7 +68,7 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
 
                     _current.Item2.SetResult(r);
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     // A failure only faults this item's task; the loop keeps going with the next
                     // queued item.

@@ -24,6 +24,12 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
         [NotNull]
         public static readonly Task CompletedTask = new object().ToCompletedTask();
 
+        /// <summary>
+        ///     Represents a task that has already completed with <c>true</c>.
+        /// </summary>
+        [NotNull]
+        public static readonly Task<bool> TrueTask = true.ToCompletedTask();
+
         private static readonly ILog Log = LogManager.GetLogger(typeof(TaskHelper));
 
         [NotNull]
@@ -222,7 +228,7 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
         /// </returns>
         [NotNull]
         [UsedImplicitly]
-        public static Task<TResult> ToFaultedTask<TResult>(this Exception ex)
+        public static Task<TResult> ToFaultedTask<TResult>(this System.Exception ex)
         {
             var tcs = new TaskCompletionSource<TResult>();
             tcs.SetException(ex);
@@ -239,9 +245,27 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
         /// </returns>
         [NotNull]
         [UsedImplicitly]
-        public static Task ToFaultedTask(this Exception ex)
+        public static Task ToFaultedTask(this System.Exception ex)
         {
             return ToFaultedTask<object>(ex);
+        }
+
+        /// <summary>
+        ///     Creates a task that has already completed with <paramref name="result" />.
+        /// </summary>
+        [NotNull]
+        public static Task<TResult> FromResult<TResult>(TResult result)
+        {
+            return result.ToCompletedTask();
+        }
+
+        /// <summary>
+        ///     Creates a task that has already faulted with <paramref name="ex" />.
+        /// </summary>
+        [NotNull]
+        public static Task FromException(System.Exception ex)
+        {
+            return ex.ToFaultedTask();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Model.Context;
+using BrariVan.Synapse.Messaging.Server.Model.PointToPoint;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Model.Request.Action;
 using BrariVan.Synapse.Messaging.Server.Settings;

@@ -42,6 +42,22 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Context
         
         #region Ctor
 
+        /// <summary>
+        /// The elapsed time is measured from construction. The derived context builds its state
+        /// machine afterwards through InitialiseStateMachine.
+        /// </summary>
+        protected BaseInvocationContext(Guid id, IInvocationMetadata invocationMetadata, IApplicationConnection source, TaskScheduler scheduler)
+        {
+            Id = id;
+            InvocationMetadata = invocationMetadata;
+            Source = source;
+            _factory = new TaskFactory(scheduler);
+            _terminalStateSubject = new Subject<Tuple<IRequestContext, RequestExecutionResult>>();
+            _timeoutSubject = new Subject<Response>();
+            _token = new CancellationTokenSource();
+            _stopWatch = Stopwatch.StartNew();
+        }
+
         #endregion
 
         #region IRequestContext Members
@@ -242,15 +258,15 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Context
         {
             if (_machine.State == FaultState.Instance)
             {
-                return RequestExecutionResult.Fault;
+                return RequestExecutionResult.Fail;
             }
 
             if (_machine.State == CompleteState.Instance)
             {
-                return RequestExecutionResult.Complete;
+                return RequestExecutionResult.Success;
             }
 
-            return RequestExecutionResult.Timeout;
+            return RequestExecutionResult.Unknown;
         }
     }
 }

@@ -131,7 +131,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Discovery
                 // handlers pass the IApplicationConnection itself.
                 return new Response(applicationConnection.Connection, response);
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.ErrorFormat("Failed to handle discovery by application request id={0}", exception, discoveryRequest.Id);
                 return exception.HandleException(id, applicationConnection, FaultType.InternalError);
@@ -167,7 +167,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Discovery
                 var response = new DiscoveryResponse(id, available);
                 return new Response(applicationConnection, response);
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.ErrorFormat("Failed to handle discovery by action request id={0}", exception, discoveryRequest.Id);
                 return exception.HandleException(id, applicationConnection, FaultType.InternalError);
@@ -205,7 +205,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Discovery
                 var response = new DiscoveryResponse(id, available);
                 return new Response(applicationConnection, response);
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.ErrorFormat("Failed to handle discovery by parameters request id={0}", exception, discoveryRequest.Id);
                 return exception.HandleException(id, applicationConnection, FaultType.InternalError);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BrariVan.Synapse.Model.Base.RequestResponse;
 using BrariVan.Synapse.Model.References;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.Discovery

@@ -34,6 +34,15 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
         private readonly ReaderWriterLockSlim _lock;
         private readonly Subject<Response> _responseSubject;
 
+        public RequestModel(IEventListener eventListener)
+        {
+            _eventListener = eventListener;
+            _contexts = new Dictionary<Guid, Tuple<IRequestContext, IDisposable>>();
+            _lock = new ReaderWriterLockSlim();
+            _responseSubject = new Subject<Response>();
+            Anchors.Add(_responseSubject);
+        }
+
 
         /// <summary>
         /// Throws if a context with the same id is already registered, because Dictionary.Add
@@ -63,8 +72,8 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
                     Logger.DebugFormat("Request {0} added. Count {1}", context.Id, _contexts.Count);
 
                     RequestType requestType = context is StreamingContext
-                        ? RequestType.Streaming
-                        : RequestType.PointToPoint;
+                        ? RequestType.StreamingStarted
+                        : RequestType.ActionInvoked;
 
                     // Fire and forget: a slow or failing listener must not delay registration or
                     // hold the lock.
@@ -188,7 +197,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
                                     // notifications.
                                     _responseSubject.OnNext(t.Result);
                                 }
-                                catch (Exception e)
+                                catch (System.Exception e)
                                 {
                                     Logger.ErrorFormat(
                                         "Exception while notifying context {0} associated with terminated connection {1}",
@@ -197,7 +206,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
                             }));
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Logger.ErrorFormat("Exception while notifying the requests associated with terminated connection {0}",
                         e, droppedConnection);
@@ -271,7 +280,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
                     Logger.Error(message);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Logger.ErrorFormat("Failed to remove context {0}", e, id);
             }
@@ -293,12 +302,12 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
 
             Remove(id);
 
-            var requestType = RequestType.PointToPoint;
+            var requestType = RequestType.ActionInvoked;
             if (requestContext is StreamingContext)
             {
-                // Streaming requests are reported here as StreamingSubscription, while Add reports
-                // them as Streaming.
-                requestType = RequestType.StreamingSubscription;
+                // Streaming requests are reported here as StreamingCompleted, while Add reports
+                // them as StreamingStarted.
+                requestType = RequestType.StreamingCompleted;
             }
 
             var result = context.Item2;
@@ -342,7 +351,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
 
                 _eventListener.RequestStarted(GetRequestStartedEventArgs(context, requestType));
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Logger.WarnFormat("Exception happened during report about invocation started", e);
             }
@@ -368,7 +377,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Request
 
                 _eventListener.RequestEnded(GetRequestEndedEventArgs(context, requestType, result));
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 Logger.WarnFormat("Exception happened during report about invocation finished", e);
             }

@@ -6,9 +6,6 @@ using BrariVan.Synapse.Messaging.Server.Model.Request.PointToPoint;
 
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.Model.Entities;
-using BrariVan.Synapse.Model.Entities.Application;
-using BrariVan.Synapse.Model.Entities.Definitions;
-using BrariVan.Synapse.Model.Entities.Process;
 using BrariVan.Synapse.Model.Extensions;
 using BrariVan.Synapse.Model.References;
 using BrariVan.Synapse.StateMachine;
@@ -80,7 +77,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.State
             {
                 // The log wording depends on the unavailability kind, whereas the general handler
                 // below chooses it from TargetReference.IsDefault.
-                Logger.WarnFormat("Failed to {0} application {1}", exception.UnavailabilityKind == UnavailabilityKind.NotFound ? "start" : "find online", context.TargetReference);
+                Logger.WarnFormat("Failed to {0} application {1}", exception.UnavailabilityKind == ApplicationUnavailabilityKind.LaunchFailed ? "start" : "find online", context.TargetReference);
                 context.Response = exception.HandleException(context.Id, context.Source, FaultType.RequestTargetUnavailable);
                 return _error;
             }

@@ -17,9 +17,10 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using BrariVan.Synapse.Threading;
 using Common.Logging;
-using CompositeDisposable = BrariVan.Synapse.Reactive.CompositeDisposable;
+using CompositeDisposable = System.Reactive.Disposables.CompositeDisposable;
 using Disposable = System.Reactive.Disposables.Disposable;
 using Guid = System.Guid;
+using FaultMessage = BrariVan.Synapse.Messaging.ProtocolV1.FaultMessage;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
 {

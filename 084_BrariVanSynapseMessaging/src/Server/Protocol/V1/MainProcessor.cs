@@ -7,6 +7,8 @@ using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Utility;
+using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;

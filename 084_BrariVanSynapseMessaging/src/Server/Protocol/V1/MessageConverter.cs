@@ -5,9 +5,8 @@ using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Model.Request.PointToPoint;
 using BrariVan.Synapse.Messaging.Server.Model.Request.Streaming;
 using BrariVan.Synapse.Model.References;
-using BrariVan.Synapse.Utility;
 using DB.ProtoBuf.Common;
-using ProtoBuf;
+using Guid = System.Guid;
 
 namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
 {

@@ -7,7 +7,6 @@ using BrariVan.Synapse.Messaging.Server.Model.Discovery;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Model.Request.PointToPoint;
 using BrariVan.Synapse.Messaging.Server.Model.Request.Streaming;
-using BrariVan.Synapse.Messaging.Server.Protocol.Entities;
 using InstanceReference = BrariVan.Synapse.Model.References.ApplicationInstanceReference;
 using IIInstanceReference = BrariVan.Synapse.Model.References.IApplicationInstanceReference;
 

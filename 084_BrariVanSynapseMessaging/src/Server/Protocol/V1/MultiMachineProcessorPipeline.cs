@@ -6,7 +6,6 @@ using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Model.References;
-using BrariVan.Synapse.Messaging.Server.Validation;
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Utility;
 using System.Reactive.Disposables;
@@ -32,6 +31,16 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
         /// pipeline that reports 1.
         /// </summary>
         public int Version => 2;
+
+        public MultiMachineProcessorPipeline(IConnectivityModel connectivityModel, IMainProcessor mainProcessor)
+        {
+            _connectivityModel = connectivityModel;
+            _mainProcessor = mainProcessor;
+            _requestObservable = new Subject<Request>();
+
+            Anchors.Add(_requestObservable);
+            Anchors.Add(_mainProcessor.Subscribe(OnRequest));
+        }
 
         public void Drop(IMessagingConnection connection)
         {

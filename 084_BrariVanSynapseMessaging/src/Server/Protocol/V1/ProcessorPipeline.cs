@@ -4,9 +4,9 @@ using Common.Logging;
 using BrariVan.Synapse.Messaging.Server.Connection;
 using BrariVan.Synapse.Messaging.Server.Model;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
-using BrariVan.Synapse.Messaging.Server.Validation;
 using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Utility;
+using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -28,6 +28,27 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
         private readonly ConcurrentDictionary<IMessagingConnection, IProtocolProcessor> _context;
 
         public int Version => 1;
+
+        /// <summary>
+        /// Requests from both processors come out of this pipeline. A connection the
+        /// authentication processor is done with moves on to the main processor; the pipeline
+        /// owns the authentication processor.
+        /// </summary>
+        public ProcessorPipeline(IConnectivityModel connectivityModel, IAuthenticationProcessor authenticationProcessor, IMainProcessor mainProcessor)
+        {
+            _connectivityModel = connectivityModel;
+            _authenticationProcessor = authenticationProcessor;
+            _mainProcessor = mainProcessor;
+            _requestObservable = new Subject<Request>();
+            _context = new ConcurrentDictionary<IMessagingConnection, IProtocolProcessor>();
+
+            Anchors.Add(_authenticationProcessor);
+            Anchors.Add(_requestObservable);
+            Anchors.Add(_authenticationProcessor.Subscribe(OnRequest));
+            Anchors.Add(_mainProcessor.Subscribe(OnRequest));
+            Anchors.Add(_authenticationProcessor.SubscribeAuthenticated(Observer.Create<IMessagingConnection>(OnAuthenticated)));
+            Anchors.Add(_authenticationProcessor.SubscribeDoneProcessing(Observer.Create<IMessagingConnection>(OnReadyToSwitch)));
+        }
 
         public void Start(IMessagingConnection connection, IClientSettings settings)
         {

@@ -1,11 +1,13 @@
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
+using BrariVan.Synapse.Messaging.Server.Model.Request.PointToPoint;
 using BrariVan.Synapse.Messaging.Server.Model.State;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.Serialization;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
 {
@@ -73,7 +75,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
                     return _retryApplicationStart;
                 }
 
-                if (context.CheckFault(Logger))
+                if (context.CheckFault(Logger, true))
                 {
                     return _error;
                 }

@@ -9,6 +9,7 @@ using BrariVan.Synapse.Messaging.Server.Model.State;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
 {

@@ -12,6 +12,7 @@ using BrariVan.Synapse.Model.References;
 using BrariVan.Synapse.Serialization.Container;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
 {

@@ -9,6 +9,7 @@ using BrariVan.Synapse.Messaging.Server.Settings;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 {
@@ -90,7 +91,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 
                 return _success;
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.Error("Failed to proceed. Switching to the fault state", exception);
 

@@ -7,6 +7,7 @@ using BrariVan.Synapse.Messaging.Server.Model.State;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 {
@@ -65,7 +66,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
                     return context.FaultBrokenFlow(Logger, _errorResponse);
                 }
 
-                if (context.CheckFault(Logger))
+                if (context.CheckFault(Logger, false))
                 {
                     return _error;
                 }
@@ -80,7 +81,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 
                 return _success;
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.Error("Failed to proceed. Switching to the fault state", exception);
                 context.Response = exception.HandleException(context.Id, context.Source, FaultType.InternalError);

@@ -1,13 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Environment;
 using BrariVan.Synapse.Messaging.Server.Model.Request;
 using BrariVan.Synapse.Messaging.Server.Model.Request.Streaming;
 using BrariVan.Synapse.Messaging.Server.Model.State;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 {
@@ -77,7 +77,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
                 
                 return messageHandler.Process();
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.Error("Failed to proceed. Switching to the fault state", exception);
                 context.Response = exception.HandleException(context.Id, context.Source, FaultType.InternalError);
@@ -289,7 +289,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 
                     return _data;
                 }
-                catch (Exception exception)
+                catch (System.Exception exception)
                 {
                     Logger.ErrorFormat("Failed to complete streaming data response id={0}", exception, response.Id);
                     

@@ -8,6 +8,7 @@ using BrariVan.Synapse.Messaging.Server.Model.State;
 using BrariVan.Synapse.Messaging.Server.StateMachine;
 using BrariVan.Synapse.StateMachine;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 {
@@ -96,7 +97,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
 
                 return _success;
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Logger.Error("Failed to proceed. Switching to the fault state", exception);
 
