@@ -5,6 +5,7 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using BrariVan.Synapse.Threading;
+using BrariVan.Synapse.Messaging.Server.Utility;
 
 namespace BrariVan.Synapse.Environment.Sandbox
 {
