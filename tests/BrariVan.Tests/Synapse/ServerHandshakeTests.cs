@@ -93,5 +93,55 @@ namespace BrariVan.Tests.Synapse
             Assert.Equal("instance-1", connected.ApplicationInstanceId);
             Assert.True(client.IsConnected);
         }
+        [Fact]
+        public void A_protocol_version_the_server_lacks_is_refused_and_the_connection_closed()
+        {
+            var client = _host.Connect();
+
+            CompleteHandshake(client, 2);
+
+            Assert.Equal(Handshake.HandshakePayloadType.VersionNotAcceptedMessageType, client.ReceiveHandshake().PayloadType);
+            Assert.True(client.IsDisposed);
+        }
+
+        [Fact]
+        public void An_application_the_metadata_does_not_name_is_refused_and_the_connection_closed()
+        {
+            var client = _host.Connect();
+            CompleteHandshake(client, 1);
+            client.ReceiveHandshake();
+
+            var reply = SendCredentials(client, "Stranger", Guid.NewGuid());
+
+            Assert.Equal(V1.PayloadMessageType.FaultMessageType, reply.PayloadType);
+            Assert.Equal("Authentication failed: unknown application.", reply.DeserializePayload<V1.FaultMessage>().Reason);
+            Assert.True(client.IsDisposed);
+            Assert.Empty(_environment.Connected);
+        }
+
+        [Fact]
+        public void A_client_that_disconnects_is_dropped_by_the_server()
+        {
+            var client = Register(_host, "Host");
+            Assert.True(_environment.Connected.TryTake(out var connected, TimeSpan.FromSeconds(10)));
+
+            client.Disconnect();
+
+            Assert.True(_environment.Disconnected.TryTake(out var disconnected, TimeSpan.FromSeconds(10)));
+            Assert.Equal(connected.ApplicationInstanceReference, disconnected.ApplicationInstanceReference);
+            Assert.True(client.IsDisposed);
+        }
+
+        /// <summary>Handshake, credentials and ready: the client is then an application of the server.</summary>
+        internal static ServerTestConnection Register(ServerTestHost host, string application)
+        {
+            var client = host.Connect();
+            CompleteHandshake(client, 1);
+            Assert.Equal(Handshake.HandshakePayloadType.VersionAcceptedMessageType, client.ReceiveHandshake().PayloadType);
+            Assert.Equal(V1.PayloadMessageType.AuthenticationSucceededMessageType, SendCredentials(client, application, Guid.NewGuid()).PayloadType);
+            client.Send(new V1.ReadyMessage(), Guid.NewGuid());
+            Assert.Equal(V1.PayloadMessageType.ReadyMessageType, client.Receive().PayloadType);
+            return client;
+        }
     }
 }
