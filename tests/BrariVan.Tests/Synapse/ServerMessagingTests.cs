@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using BrariVan.Synapse.Messaging.Server;
+using BrariVan.Synapse.Messaging.Server.Settings;
+using BrariVan.Synapse.Model.Aggregation;
+using BrariVan.Synapse.Model.Fields;
+using BrariVan.Synapse.Model.References;
+using BrariVan.Synapse.Serialization;
+using BrariVan.Synapse.Serialization.Container;
+using Xunit;
+using V1 = BrariVan.Synapse.Messaging.ProtocolV1;
+
+namespace BrariVan.Tests.Synapse
+{
+    /// <summary>
+    /// Two registered applications, Host (exports Echo) and Caller (imports it from Host), talking
+    /// through the server.
+    /// </summary>
+    public class ServerMessagingTests : IDisposable
+    {
+        private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
+        private readonly ServerTestHost _host = new ServerTestHost();
+        private readonly MessagingServer _server;
+        private readonly ServerTestConnection _hostApp;
+        private readonly IApplicationInstanceReference _hostInstance;
+        private readonly ServerTestConnection _callerApp;
+        private readonly IApplicationInstanceReference _callerInstance;
+
+        public ServerMessagingTests()
+        {
+            _server = new MessagingServer(_host, new MessagingServerSettings(10000, 10000, 10000, 60000), _environment, TaskScheduler.Default);
+            _server.Start();
+            _hostApp = ServerHandshakeTests.Register(_host, "Host");
+            Assert.True(_environment.Connected.TryTake(out var host, TimeSpan.FromSeconds(10)));
+            _hostInstance = host.ApplicationInstanceReference;
+            _callerApp = ServerHandshakeTests.Register(_host, "Caller");
+            Assert.True(_environment.Connected.TryTake(out var caller, TimeSpan.FromSeconds(10)));
+            _callerInstance = caller.ApplicationInstanceReference;
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            _environment.Dispose();
+        }
+
+        private static V1.ActionReferenceMessage Echo => new V1.ActionReferenceMessage("Demo.Apps", "Echo", 1);
+        private static V1.MessageReferenceMessage Text => new V1.MessageReferenceMessage("Demo.Apps", "Text", 1);
+
+        /// <summary>A Text message in the generic binary form, written by the project's message writer.</summary>
+        private byte[] WriteText(IApplicationReference application, string value)
+        {
+            var dictionary = new MetadataDictionary(_environment.MetadataSetProvider.LatestMetadataSet);
+            var message = dictionary.GetMessage(new MessageReference("Demo.Apps", new NameReference("Text", 1)), application);
+            var container = MessageSerializationFactory.CreateDataContainer();
+            container.Add(DataTypes.StringField, (IStringField)message.Fields.Single(), value);
+            using (var stream = new MemoryStream())
+            {
+                MessageSerializationFactory.CreateMessageWriter().Write(application, message, SerializationInfo.GenericBinary, stream, dictionary, container);
+                return stream.ToArray();
+            }
+        }
+
+        [Fact]
+        public void The_action_of_a_registered_application_is_discovered()
+        {
+            _callerApp.Send(new V1.DiscoverByActionRequestMessage { Action = Echo, Location = V1.DiscoveryLocation.Local }, Guid.NewGuid());
+
+            var reply = _callerApp.Receive();
+
+            Assert.Equal(V1.PayloadMessageType.DiscoveryResponseMessageType, reply.PayloadType);
+            var candidate = reply.DeserializePayload<V1.DiscoveryResponseMessage>().Candidates.Single();
+            Assert.Equal("Host", candidate.Application.Name);
+            Assert.Equal("Echo", candidate.Action.Name);
+            Assert.Equal(new[] { _hostInstance.Instance }, candidate.Instances);
+        }
+
+        [Fact]
+        public void A_client_invokes_another_clients_action_and_gets_its_response()
+        {
+            var request = WriteText(_callerInstance.Application, "ping");
+            var requestId = Guid.NewGuid();
+            var route = new V1.RouteMessage
+            {
+                Application = new V1.ApplicationInstanceMessage(new V1.ApplicationReferenceMessage("Demo.Apps", "Host", 1), _hostInstance.Instance, null),
+                ActionReference = Echo
+            };
+
+            _callerApp.Send(new V1.ActionInvocationRequestMessage(route, Text, request, null), requestId);
+
+            var atHost = _hostApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.ActionInvocationRequestMessageType, atHost.PayloadType);
+            var invocation = atHost.DeserializePayload<V1.ActionInvocationRequestMessage>();
+            Assert.Equal(request, invocation.InputMessageData);
+            Assert.Equal("Caller", invocation.Originator.ApplicationReference.Name);
+
+            var response = WriteText(_hostInstance.Application, "pong");
+            _hostApp.Send(new V1.ActionInvocationResponseMessage(Text, response), Converter(atHost));
+
+            var atCaller = _callerApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.ActionInvocationResponseMessageType, atCaller.PayloadType);
+            Assert.Equal(requestId, Converter(atCaller));
+            Assert.Equal(response, atCaller.DeserializePayload<V1.ActionInvocationResponseMessage>().OutputMessageData);
+        }
+
+        private static Guid Converter(V1.EnvelopeMessage envelope) => BrariVan.Synapse.Messaging.Server.Protocol.V1.Converter.Convert(envelope.RequestId);
+    }
+}
