@@ -20,6 +20,11 @@ namespace BrariVan.Tests.Synapse
                       <InputMessage FullName='Demo.Apps.Text' Version='1' />
                       <OutputMessage FullName='Demo.Apps.Text' Version='1' />
                     </Action>
+                    <Action Name='Ticks' Version='1'>
+                      <InputMessage FullName='Demo.Apps.Text' Version='1' />
+                      <OutputMessage FullName='Demo.Apps.Text' Version='1' />
+                      <Attributes><StreamingActionAttribute /></Attributes>
+                    </Action>
                   </Actions>
                   <Messages>
                     <Message Name='Text' Version='1'><StringField Name='Value' /></Message>
@@ -31,13 +36,19 @@ namespace BrariVan.Tests.Synapse
             @"<ServiceMap xmlns='BrariVan.Synapse.ServiceMapSchema'><ServiceMapEntries>
                 <ServiceMapEntry>
                   <ApplicationReference FullName='Demo.Apps.Host' Version='1' />
-                  <ExportedActions><ActionReference FullName='Demo.Apps.Echo' Version='1' /></ExportedActions>
+                  <ExportedActions>
+                    <ActionReference FullName='Demo.Apps.Echo' Version='1' />
+                    <ActionReference FullName='Demo.Apps.Ticks' Version='1' />
+                  </ExportedActions>
                 </ServiceMapEntry>
                 <ServiceMapEntry>
                   <ApplicationReference FullName='Demo.Apps.Caller' Version='1' />
                   <ImportedActions><ServiceActionEntry>
                     <ApplicationReference FullName='Demo.Apps.Host' Version='1' />
-                    <Actions><ActionReference FullName='Demo.Apps.Echo' Version='1' /></Actions>
+                    <Actions>
+                      <ActionReference FullName='Demo.Apps.Echo' Version='1' />
+                      <ActionReference FullName='Demo.Apps.Ticks' Version='1' />
+                    </Actions>
                   </ServiceActionEntry></ImportedActions>
                 </ServiceMapEntry>
               </ServiceMapEntries></ServiceMap>";

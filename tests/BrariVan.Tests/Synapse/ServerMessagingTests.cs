@@ -105,6 +105,41 @@ namespace BrariVan.Tests.Synapse
             Assert.Equal(response, atCaller.DeserializePayload<V1.ActionInvocationResponseMessage>().OutputMessageData);
         }
 
+        [Fact]
+        public void An_event_published_by_one_client_reaches_its_subscriber()
+        {
+            var requestId = Guid.NewGuid();
+            var route = new V1.RouteMessage
+            {
+                Application = new V1.ApplicationInstanceMessage(new V1.ApplicationReferenceMessage("Demo.Apps", "Host", 1), _hostInstance.Instance, null),
+                ActionReference = new V1.ActionReferenceMessage("Demo.Apps", "Ticks", 1)
+            };
+            _callerApp.Send(new V1.StreamingRequestMessage(route, Text, WriteText(_callerInstance.Application, "subscribe"), null), requestId);
+
+            var atHost = _hostApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.StreamingRequestMessageType, atHost.PayloadType);
+            var streamId = Converter(atHost);
+            _hostApp.Send(new V1.StreamingSubscriptionMessage(), streamId);
+
+            Assert.Equal(V1.PayloadMessageType.StreamingSubscriptionMessageType, _callerApp.Receive().PayloadType);
+            _callerApp.Send(new V1.StreamingSubscriptionReadyMessage(), requestId);
+
+            Assert.Equal(V1.PayloadMessageType.StreamingSubscriptionReadyMessageType, _hostApp.Receive().PayloadType);
+            var tick = WriteText(_hostInstance.Application, "tick");
+            _hostApp.Send(new V1.StreamingDataMessage(Text, tick), streamId);
+
+            var data = _callerApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.StreamingDataMessageType, data.PayloadType);
+            Assert.Equal(requestId, Converter(data));
+            Assert.Equal(tick, data.DeserializePayload<V1.StreamingDataMessage>().OutputMessageData);
+            _callerApp.Send(new V1.StreamingDataProcessedMessage(), requestId);
+
+            Assert.Equal(V1.PayloadMessageType.StreamingDataProcessedMessageType, _hostApp.Receive().PayloadType);
+            _hostApp.Send(new V1.StreamingCompleteMessage(), streamId);
+
+            Assert.Equal(V1.PayloadMessageType.StreamingCompleteMessageType, _callerApp.Receive().PayloadType);
+        }
+
         private static Guid Converter(V1.EnvelopeMessage envelope) => BrariVan.Synapse.Messaging.Server.Protocol.V1.Converter.Convert(envelope.RequestId);
     }
 }
