@@ -57,8 +57,8 @@ namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
             var messages = await _protocol.Subscribe(_localBrokerMap.LocalBrokerInfo.BrokerId);
             _subscriptions.Add(messages.Subscribe(OnMessage, e => Log.Error("Discovery message stream failed", e)));
             _localBrokerMap.BrokerInfoChanged += OnLocalBrokerInfoChanged;
-            _subscriptions.Add(_metadataModel.Subscribe(dictionary => RefreshAvailableLocalApps(dictionary).IgnoreAwait(Log, "Error on refreshing the available local apps")));
             await _protocol.BroadcastConnected();
+            _subscriptions.Add(_metadataModel.Subscribe(dictionary => RefreshAvailableLocalApps(dictionary).IgnoreAwait(Log, "Error on refreshing the available local apps")));
         }
 
         public async Task Disconnect()
