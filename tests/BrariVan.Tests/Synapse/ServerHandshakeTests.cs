@@ -143,6 +143,17 @@ namespace BrariVan.Tests.Synapse
             Assert.True(client.IsDisposed);
         }
 
+        [Fact]
+        public void A_first_message_that_is_not_a_protocol_version_ends_the_connection()
+        {
+            var client = _host.Connect();
+            client.ReceiveHandshake();
+
+            client.SendHandshake(Handshake.HandshakePayloadType.VersionAcceptedMessageType, new Handshake.VersionAcceptedMessage());
+
+            Assert.True(client.IsDisposed);
+        }
+
         /// <summary>Handshake, credentials and ready: the client is then an application of the server.</summary>
         internal static ServerTestConnection Register(ServerTestHost host, string application)
         {

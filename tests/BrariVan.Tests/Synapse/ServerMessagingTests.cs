@@ -140,6 +140,24 @@ namespace BrariVan.Tests.Synapse
             Assert.Equal(V1.PayloadMessageType.StreamingCompleteMessageType, _callerApp.Receive().PayloadType);
         }
 
+        [Fact]
+        public void A_call_of_an_action_the_caller_does_not_import_is_refused_with_a_fault()
+        {
+            var requestId = Guid.NewGuid();
+            var route = new V1.RouteMessage
+            {
+                Application = new V1.ApplicationInstanceMessage(new V1.ApplicationReferenceMessage("Demo.Apps", "Caller", 1), _callerInstance.Instance, null),
+                ActionReference = Echo
+            };
+
+            _hostApp.Send(new V1.ActionInvocationRequestMessage(route, Text, WriteText(_hostInstance.Application, "ping"), null), requestId);
+
+            var reply = _hostApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.FaultMessageType, reply.PayloadType);
+            Assert.Equal(requestId, Converter(reply));
+            Assert.Contains("is not used by", reply.DeserializePayload<V1.FaultMessage>().Reason);
+        }
+
         private static Guid Converter(V1.EnvelopeMessage envelope) => BrariVan.Synapse.Messaging.Server.Protocol.V1.Converter.Convert(envelope.RequestId);
     }
 }
