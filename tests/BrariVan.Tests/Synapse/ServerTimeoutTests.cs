@@ -1,0 +1,54 @@
+using System;
+using System.Threading.Tasks;
+using BrariVan.Synapse.Messaging.Server;
+using BrariVan.Synapse.Messaging.Server.Settings;
+using Xunit;
+using Handshake = BrariVan.Synapse.Messaging.Handshake;
+
+namespace BrariVan.Tests.Synapse
+{
+    /// <summary>A server whose handshake and authentication give a client 300 ms.</summary>
+    public class ServerTimeoutTests : IDisposable
+    {
+        private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
+        private readonly ServerTestHost _host = new ServerTestHost();
+        private readonly MessagingServer _server;
+
+        public ServerTimeoutTests()
+        {
+            _server = new MessagingServer(_host, new MessagingServerSettings(300, 300, 10000, 60000), _environment, TaskScheduler.Default);
+            _server.Start();
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+            _environment.Dispose();
+        }
+
+        [Fact]
+        public void A_client_that_does_not_answer_the_greeting_is_told_and_closed()
+        {
+            var client = _host.Connect();
+            Assert.Equal(Handshake.HandshakePayloadType.ServerGreetingMessageType, client.ReceiveHandshake().PayloadType);
+
+            var faulted = client.ReceiveHandshake();
+
+            Assert.Equal(Handshake.HandshakePayloadType.ServerFaultedMessageType, faulted.PayloadType);
+            Assert.True(client.IsDisposed);
+        }
+
+        [Fact]
+        public void A_client_that_does_not_sign_in_after_the_handshake_is_closed()
+        {
+            var client = _host.Connect();
+            client.ReceiveHandshake();
+            client.SendHandshake(Handshake.HandshakePayloadType.ClientProtocolVersionMessageType,
+                                 new Handshake.ClientProtocolVersionMessage { Version = 1, SerializationType = Handshake.SerializationKind.Binary });
+            Assert.Equal(Handshake.HandshakePayloadType.VersionAcceptedMessageType, client.ReceiveHandshake().PayloadType);
+
+            Assert.True(client.IsDisposed);
+            Assert.Empty(_environment.Connected);
+        }
+    }
+}
