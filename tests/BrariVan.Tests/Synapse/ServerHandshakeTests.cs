@@ -155,9 +155,9 @@ namespace BrariVan.Tests.Synapse
         }
 
         /// <summary>Handshake, credentials and ready: the client is then an application of the server.</summary>
-        internal static ServerTestConnection Register(ServerTestHost host, string application)
+        internal static ServerTestConnection Register(ServerTestHost host, string application, bool heartbeatRequired = false)
         {
-            var client = host.Connect();
+            var client = host.Connect(heartbeatRequired);
             CompleteHandshake(client, 1);
             Assert.Equal(Handshake.HandshakePayloadType.VersionAcceptedMessageType, client.ReceiveHandshake().PayloadType);
             Assert.Equal(V1.PayloadMessageType.AuthenticationSucceededMessageType, SendCredentials(client, application, Guid.NewGuid()).PayloadType);

@@ -34,9 +34,9 @@ namespace BrariVan.Tests.Synapse
         public void Close() => State = CommunicationState.Closed;
         public void Dispose() => State = CommunicationState.Closed;
 
-        public ServerTestConnection Connect()
+        public ServerTestConnection Connect(bool heartbeatRequired = false)
         {
-            var connection = new ServerTestConnection();
+            var connection = new ServerTestConnection(heartbeatRequired);
             _handler(connection);
             return connection;
         }
@@ -54,9 +54,14 @@ namespace BrariVan.Tests.Synapse
         private readonly ManualResetEventSlim _disposed = new ManualResetEventSlim();
         private IObserver<byte[]> _reader;
 
+        public ServerTestConnection(bool heartbeatRequired)
+        {
+            IsHeartbeatRequired = heartbeatRequired;
+        }
+
         public long Id { get; } = Interlocked.Increment(ref _lastId);
         public bool IsConnected => !_disposed.IsSet;
-        public bool IsHeartbeatRequired => false;
+        public bool IsHeartbeatRequired { get; }
         public int QueuedMessagesCount => 0;
         public bool IsDisposed => _disposed.Wait(TimeSpan.FromSeconds(10));
 
@@ -89,12 +94,14 @@ namespace BrariVan.Tests.Synapse
 
         public void Send(IProtocolMessage message, Guid requestId) => _reader.OnNext(message.Convert(requestId));
 
+        public V1.EnvelopeMessage ReceiveAny() => V1.EnvelopeMessage.Deserialize(Take());
+
         /// <summary>The next protocol message other than a heartbeat.</summary>
         public V1.EnvelopeMessage Receive()
         {
             while (true)
             {
-                var envelope = V1.EnvelopeMessage.Deserialize(Take());
+                var envelope = ReceiveAny();
                 if (envelope.PayloadType != V1.PayloadMessageType.HeartbeatMessageType)
                 {
                     return envelope;

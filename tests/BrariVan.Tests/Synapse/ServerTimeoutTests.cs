@@ -7,7 +7,7 @@ using Handshake = BrariVan.Synapse.Messaging.Handshake;
 
 namespace BrariVan.Tests.Synapse
 {
-    /// <summary>A server whose handshake and authentication give a client 300 ms.</summary>
+    /// <summary>A server whose handshake and authentication give a client one second.</summary>
     public class ServerTimeoutTests : IDisposable
     {
         private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
@@ -16,7 +16,7 @@ namespace BrariVan.Tests.Synapse
 
         public ServerTimeoutTests()
         {
-            _server = new MessagingServer(_host, new MessagingServerSettings(300, 300, 10000, 60000), _environment, TaskScheduler.Default);
+            _server = new MessagingServer(_host, new MessagingServerSettings(1000, 1000, 10000, 60000), _environment, TaskScheduler.Default);
             _server.Start();
         }
 
