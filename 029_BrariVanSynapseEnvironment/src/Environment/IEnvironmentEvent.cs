@@ -1,7 +1,7 @@
 namespace BrariVan.Synapse.Environment.Environment
 {
 	/// <summary>
-	/// An event of the environment that the broker runs in, published to the environment's subscribers.
+	/// An event an environment publishes to its observers.
 	/// </summary>
 	public interface IEnvironmentEvent
 	{
