@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Security;
 using System.Threading.Tasks;
-using BrariVan.Common.Helpers.ExceptionHandling;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using BrariVan.Common.Instrumentation;
-using BrariVan.Common.Resources;
+using BrariVan.Common.Properties;
 using Common.Logging;
 
 namespace BrariVan.Common.Finalization

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Text;
 using System.Threading;
-using BrariVan.Common.Resources;
+using BrariVan.Common.Properties;
 using BrariVan.Common.ThreadDispatchers;
 using Common.Logging;
 

@@ -4,7 +4,7 @@ using System.Management.Instrumentation;
 using System.Security.Principal;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 using Common.Logging;
-using BrariVan.Common.Resources;
+using BrariVan.Common.Properties;
 
 namespace BrariVan.Common.Instrumentation
 {

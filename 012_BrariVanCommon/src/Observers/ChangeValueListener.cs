@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using BrariVan.Common.Resources;
+using BrariVan.Common.Properties;
 using BrariVan.Common.Threading;
 
 namespace BrariVan.Common.Observers

@@ -68,7 +68,7 @@ namespace BrariVan.Common.ThreadDispatchers
             tsk = _taskFactory.StartNew( taskState =>
                 {
                     var taskName = (string) taskState;
-                    Logger.TraceFormat(Resources.Messages.BackgroundThreadDispatcherStartsTaskLogMessage, taskName);
+                    Logger.TraceFormat(Properties.Messages.BackgroundThreadDispatcherStartsTaskLogMessage, taskName);
                     if (string.IsNullOrEmpty(Thread.CurrentThread.Name)) {
                         Thread.CurrentThread.Name = "Autobahn background";
                     }
@@ -77,11 +77,11 @@ namespace BrariVan.Common.ThreadDispatchers
                     try
                     {
                         InstrumentationContext.InstrumentateAction(action, description, caller).Invoke();
-                        Logger.TraceFormat(Resources.Messages.BackgroundThreadDispatcherFinishesTaskLogMessage, taskName);
+                        Logger.TraceFormat(Properties.Messages.BackgroundThreadDispatcherFinishesTaskLogMessage, taskName);
                     }
                     catch (Exception ex)
                     {
-                        Logger.TraceFormat(Resources.Messages.ExceptionInBackgroundThreadLogMessage, description);
+                        Logger.TraceFormat(Properties.Messages.ExceptionInBackgroundThreadLogMessage, description);
                         dispInfo.UpdateException(ex);
                         // The exception is rethrown, faulting the task, only when the
                         // "UnhandledPolicy" handling returns true. Otherwise it ends here.
@@ -173,7 +173,7 @@ namespace BrariVan.Common.ThreadDispatchers
                 var listOfTasks = String.Join(", ", canceledTasks);
                 if (!String.IsNullOrEmpty(listOfTasks))
                 {
-                    Logger.TraceFormat(Resources.Messages.BackgroundThreadsCannotBeStoppedLogMessage, listOfTasks);
+                    Logger.TraceFormat(Properties.Messages.BackgroundThreadsCannotBeStoppedLogMessage, listOfTasks);
                 }
 
                 _tasks.Clear();

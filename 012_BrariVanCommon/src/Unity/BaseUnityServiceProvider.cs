@@ -29,6 +29,15 @@ namespace BrariVan.Common.Unity
         /// </summary>
         public string DependencyName => _dependencyName;
 
+        /// <summary>
+        /// Resolves the result under the name this provider was requested with, so a named
+        /// provider gives the same-named registration.
+        /// </summary>
+        protected TResult GetService(params ResolverOverride[] overrides)
+        {
+            return (TResult)_container.Resolve(typeof(TResult), _dependencyName, overrides);
+        }
+
         #region IContextInjectionTarget
 
         IBuilderContext IContextInjectionTarget.Context

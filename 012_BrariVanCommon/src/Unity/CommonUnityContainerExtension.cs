@@ -12,6 +12,29 @@ namespace BrariVan.Common.Unity
     public class CommonUnityContainerExtension : UnityContainerExtension
     {
         /// <summary>
+        /// Registers the container-backed service providers and factories, the child-container
+        /// provider under the "UnityChild" name, Lazy support and the constructor selection.
+        /// </summary>
+        protected override void Initialize()
+        {
+            // A named provider or factory is built from its unnamed registration; the name stays on
+            // the original build key and is handed to the provider after it is built.
+            Context.Strategies.Add(new FilterByNamedTypeBuildKeyBuilderStrategy(IgnoreRegisteredNameUnityBuilderStrategyBuildKeyFilter), UnityBuildStage.Setup);
+            Context.Strategies.Add(new ContextInjectionUnityBuilderStrategy<IContextInjectionTarget>((target, context) => target.Context = context), UnityBuildStage.PostInitialization);
+            Context.Policies.SetDefault<IConstructorSelectorPolicy>(new InternalConstructorSelectorPolicy());
+
+            Container.RegisterType(typeof(IServiceProvider<>), typeof(UnityServiceProvider<>), null, null);
+            Container.RegisterType(typeof(IFactory<>), typeof(UnityServiceProvider<>), null, null);
+            Container.RegisterType(typeof(IFactory<,>), typeof(UnityServiceProvider<,>), null, null);
+            Container.RegisterType(typeof(IFactory<,,>), typeof(UnityServiceProvider<,,>), null, null);
+            Container.RegisterType(typeof(IFactory<,,,>), typeof(UnityServiceProvider<,,,>), null, null);
+            Container.RegisterType(typeof(IFactory<,,,,>), typeof(UnityServiceProvider<,,,,>), null, null);
+            Container.RegisterType(typeof(IServiceProvider<>), typeof(UnityChildServiceProvider<>), "UnityChild", null);
+
+            Container.AddExtension(new LazySupportExtension());
+        }
+
+        /// <summary>
         /// Returns true for all named IServiceProvider, IFactory<> and IFactory<,,...> keys which are corresponding IContextInjectionTarget.
         /// </summary>
         internal static bool IgnoreRegisteredNameUnityBuilderStrategyBuildKeyFilter(NamedTypeBuildKey key)

@@ -19,6 +19,15 @@ namespace BrariVan.Common.Unity
             _unityChildContainerProvider = unityChildContainerProvider;
         }
 
+        /// <summary>
+        /// Resolves the service from the child container, under the name this provider was
+        /// requested with.
+        /// </summary>
+        public T GetService()
+        {
+            return (T)_unityChildContainerProvider.GetChildContainer().Resolve(typeof(T), _dependencyName);
+        }
+
         #region IContextInjectionTarget
 
         IBuilderContext IContextInjectionTarget.Context
