@@ -96,7 +96,9 @@ namespace Microsoft.Practices.Unity.ObjectBuilder
                 throw new InvalidOperationException($"The type {type} cannot be constructed. You must configure the container to supply this value.");
             }
             var selector = context.Policies.Get<IConstructorSelectorPolicy>(context.BuildKey);
-            var selected = selector.SelectConstructor(context, context.Policies);
+            // The parameters' resolvers are kept for this build only.
+            var resolvers = new PolicyList((PolicyList)context.Policies);
+            var selected = selector.SelectConstructor(context, resolvers);
             if (selected == null)
             {
                 throw new InvalidOperationException($"The type {type} has no constructor the container can call.");
@@ -107,7 +109,7 @@ namespace Microsoft.Practices.Unity.ObjectBuilder
             for (var i = 0; i < parameters.Length; i++)
             {
                 var resolver = context.GetOverriddenResolver(parameters[i].ParameterType)
-                               ?? context.Policies.Get<IDependencyResolverPolicy>(keys[i]);
+                               ?? resolvers.Get<IDependencyResolverPolicy>(keys[i]);
                 arguments[i] = resolver.Resolve(context);
             }
             context.Existing = selected.Constructor.Invoke(arguments);

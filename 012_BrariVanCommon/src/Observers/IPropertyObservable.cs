@@ -10,7 +10,7 @@ namespace BrariVan.Common
     public interface IPropertyObservable : IObservable<PropertyChange>, IDisposable
     {
         /// <summary>
-        /// Holds back the change reports until the returned object is disposed.
+        /// Reports no change until the returned object is disposed.
         /// </summary>
         IDisposable Suspend();
     }
