@@ -21,5 +21,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
 
         [JsonProperty("order")]
         public int Order { get; set; }
+
+        [JsonProperty("key")]
+        public string Key { get; set; }
+
+        [JsonProperty("predictor")]
+        public double Predictor { get; set; }
     }
 }

@@ -120,9 +120,9 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         {
             switch (identityProviderType)
             {
-                case IdentityProviderType.WebSso:
+                case IdentityProviderType.WebSSO:
                     return "WEBSSO";
-                case IdentityProviderType.Cidp:
+                case IdentityProviderType.CIDP:
                     return "CIDP";
                 default:
                     throw new ArgumentOutOfRangeException(nameof(identityProviderType), identityProviderType, null);

@@ -21,7 +21,7 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
     public class IdentityProviderSelector : IIdentityProviderSelector
     {
         private static readonly ILog Log = LogManager.GetLogger<IdentityProviderSelector>();
-        private const IdentityProviderType FallbackIdentityProvider = IdentityProviderType.WebSso;
+        private const IdentityProviderType FallbackIdentityProvider = IdentityProviderType.WebSSO;
 
         private readonly ICommandLineArguments _commandLineArguments;
         private readonly IToolbarContext _toolbarContext;
@@ -131,8 +131,8 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
 
             // Reached only when reading the flag threw; a flag set to false is handled above and
             // also yields WebSso.
-            Log.Info($"Identity provider not assigned by TBWS. Failed to read FF 'toolbar.default_to_cidp'. Fallback to {IdentityProviderType.WebSso}");
-            return IdentityProviderType.WebSso;
+            Log.Info($"Identity provider not assigned by TBWS. Failed to read FF 'toolbar.default_to_cidp'. Fallback to {IdentityProviderType.WebSSO}");
+            return IdentityProviderType.WebSSO;
         }
 
         private IdentityProviderType? GetDefaultIdentityProvider()
@@ -142,7 +142,7 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
                 // A missing flag reads as false, so the default is WebSso unless the flag is
                 // explicitly on.
                 var defaultToCidp = _publicFeatureFlagManager.GetFlagValue("toolbar.default_to_cidp", false);
-                return defaultToCidp ? IdentityProviderType.Cidp : IdentityProviderType.WebSso;
+                return defaultToCidp ? IdentityProviderType.CIDP : IdentityProviderType.WebSSO;
             }
             catch (Exception ex)
             {

@@ -26,7 +26,7 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
             Issuer = issuer;
             // Any issuer containing "websso", case-sensitive, is WebSso; everything else,
             // including a null issuer, is taken as Cidp, so IssuerType is never null.
-            IssuerType = Issuer != null && Issuer.Contains("websso") ? IdentityProviderType.WebSso : IdentityProviderType.Cidp;
+            IssuerType = Issuer != null && Issuer.Contains("websso") ? IdentityProviderType.WebSSO : IdentityProviderType.CIDP;
             // An empty list replaces null so callers can enumerate without a null check.
             SecondaryLogins = secondaryLogins ?? new string[0];
 

@@ -5,7 +5,7 @@ namespace BrariVan.Toolbar.DataAccess.MyAppsService
     /// <summary>
     /// An attribute assigned to an application. Lower Order values rank first.
     /// </summary>
-    public interface IApplicationAttributeDto
+    public partial interface IApplicationAttributeDto
     {
         /// <summary>
         /// Unique identifier for an application attribute that is assigned to an application.

@@ -20,7 +20,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             {
                 case IdentityProviderType.CitiOnline:
                     return "tbws/api/login";
-                case IdentityProviderType.Cidp:
+                case IdentityProviderType.CIDP:
                     return "tbws/api/cidp-login";
                 // Any provider other than the two listed throws, so a new provider needs a case
                 // here.

@@ -53,7 +53,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             
             // The identity provider decides between the CIDP and WebSSO secondary-account
             // endpoints.
-            var baseUrlFormat = await _identityProviderSelector.GetIdentityProvider() == IdentityProviderType.Cidp ? CidpUrlFormat : WebSsoUrlFormat;
+            var baseUrlFormat = await _identityProviderSelector.GetIdentityProvider() == IdentityProviderType.CIDP ? CidpUrlFormat : WebSsoUrlFormat;
           
             // The login is URL-encoded because it becomes a path segment.
             var url = new Uri(string.Format(baseUrlFormat, System.Web.HttpUtility.UrlEncode(secondaryLogin)), UriKind.Relative);

@@ -33,7 +33,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
             // assertion stays null; otherwise saml is the WebSso assertion.
             return new Session(
                 identityProvider,
-                identityProvider == IdentityProviderType.Cidp ? null : saml,
+                identityProvider == IdentityProviderType.CIDP ? null : saml,
                 username,
                 loginType,
                 isRbasUser,
@@ -43,8 +43,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 sessionExpiryDate,
                 lastLoginTimeUtc,
                 passwordExpiryDate,
-                identityProvider == IdentityProviderType.Cidp ? saml: fullSaml,
-                identityProvider == IdentityProviderType.Cidp ? saml : null,
+                identityProvider == IdentityProviderType.CIDP ? saml: fullSaml,
+                identityProvider == IdentityProviderType.CIDP ? saml : null,
                 linkedSecondaryLogins);
         }
 
@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         {
             return new Session(
                 session.IdentityProvider,
-                session.IdentityProvider == IdentityProviderType.Cidp ? complementarySaml : session.WebSsoSamlAssertion,
+                session.IdentityProvider == IdentityProviderType.CIDP ? complementarySaml : session.WebSsoSamlAssertion,
                 session.UserLogin,
                 session.LoginType,
                 session.IsRbasUser,
@@ -69,7 +69,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 session.LastLoginTimeUtc,
                 session.PasswordExpiryDate,
                 session.FullSamlAssertion,
-                session.IdentityProvider == IdentityProviderType.Cidp ? session.CidpSamlAssertion : complementarySaml,
+                session.IdentityProvider == IdentityProviderType.CIDP ? session.CidpSamlAssertion : complementarySaml,
                 session.LinkedSecondaryLogins);
         }
 
@@ -118,7 +118,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         /// <summary>
         /// The active assertion follows the identity provider.
         /// </summary>
-        public SecureString SamlAssertion => IdentityProvider == IdentityProviderType.Cidp ? CidpSamlAssertion : WebSsoSamlAssertion;
+        public SecureString SamlAssertion => IdentityProvider == IdentityProviderType.CIDP ? CidpSamlAssertion : WebSsoSamlAssertion;
         public SecureString FullSamlAssertion { get; }
         public SecureString WebSsoSamlAssertion { get; }
         public SecureString CidpSamlAssertion { get; }
