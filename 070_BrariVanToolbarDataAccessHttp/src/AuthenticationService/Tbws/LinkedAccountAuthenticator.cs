@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
-using BrariVan.Toolbar.DataAccess.AuthenticationService.Exceptions;
+using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;

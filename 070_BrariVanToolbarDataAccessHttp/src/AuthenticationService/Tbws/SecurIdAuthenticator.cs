@@ -3,7 +3,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
-using BrariVan.Toolbar.DataAccess.AuthenticationService.Exceptions;
+using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Foundation.Authentication;
 using Newtonsoft.Json;
