@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
     using AuthenticationService;
     using Foundation;
     using Http.WebSSOService;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Converts WebSso exceptions to LoginExceptions.

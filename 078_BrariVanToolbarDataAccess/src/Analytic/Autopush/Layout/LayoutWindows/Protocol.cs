@@ -1,6 +1,6 @@
 using Common.Logging;
 using Common.Logging.Simple;
-using BrariVan.Toolbar.DataAccess.Processes;
+using BrariVan.Toolbar.Foundation.Processes;
 
 
 namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.Layout.LayoutWindows
