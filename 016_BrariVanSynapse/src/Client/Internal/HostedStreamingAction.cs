@@ -30,5 +30,13 @@ namespace BrariVan.Synapse.Client.Internal
 
 		[UsedImplicitly]
 		public ActionMetadata Metadata { get; private set; }
+
+		public IObservable<byte[]> Invoke(byte[] message, IInvocationContext invocationContext)
+		{
+			// As in HostedAction: the input is deserialized before the delegate runs, and each
+			// item of the reply stream is serialized on its way out.
+			return _action(_messageSerializer.Deserialize<TIn>(message), invocationContext)
+				.Select(x => _messageSerializer.Serialize(x));
+		}
 	}
 }

@@ -7,7 +7,7 @@ namespace BrariVan.Synapse.Client
     /// kind. Equality and hash code cover all four members, so two instances built from equal parts
     /// are interchangeable as dictionary keys.
     /// </summary>
-    internal sealed class ActionMetadata : IEquatable<ActionMetadata>
+    public sealed class ActionMetadata : IEquatable<ActionMetadata>
     {
         private ActionReference reference;
         private MessageReference inputMessageReference;

@@ -6,7 +6,7 @@ namespace BrariVan.Synapse.Client
 	/// <summary>
 	/// Names an action either by a full name or by namespace, name and version.
 	/// </summary>
-	internal sealed class ActionReference : BaseStrongReference
+	public sealed class ActionReference : BaseStrongReference
 	{
 		public ActionReference(
 			[NotNull] string fullName)

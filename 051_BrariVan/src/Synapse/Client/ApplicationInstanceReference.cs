@@ -2,7 +2,7 @@ namespace BrariVan.Synapse.Client
 {
     using System;
 
-    internal sealed class ApplicationInstanceReference : IEquatable<ApplicationInstanceReference>
+    public sealed class ApplicationInstanceReference : IEquatable<ApplicationInstanceReference>
     {
         private ApplicationReference application;
 

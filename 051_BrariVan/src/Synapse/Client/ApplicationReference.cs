@@ -6,7 +6,7 @@ namespace BrariVan.Synapse.Client
 	/// <summary>
 	/// Names an application either by a full name or by namespace, name and version.
 	/// </summary>
-	internal sealed class ApplicationReference : BaseStrongReference
+	public sealed class ApplicationReference : BaseStrongReference
 	{
 		public ApplicationReference(
 			[NotNull] string fullName)

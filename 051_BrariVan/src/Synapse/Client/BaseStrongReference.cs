@@ -6,7 +6,7 @@ namespace BrariVan.Synapse.Client {
     /// Identifies a component as &lt;Namespace&gt;.&lt;Name&gt;.&lt;Version&gt;. Equality and
     /// hashing use all three parts, and names compare ordinally and case-sensitively.
     /// </summary>
-    internal abstract class BaseStrongReference : IEquatable<BaseStrongReference> {
+    public abstract class BaseStrongReference : IEquatable<BaseStrongReference> {
         private string _namespace;
         private string _name;
 

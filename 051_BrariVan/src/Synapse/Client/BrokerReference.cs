@@ -5,7 +5,7 @@ namespace BrariVan.Synapse.Client {
     /// Names a broker by id and host. Equality and hashing use only the id, so two references with
     /// the same id but different machine names are equal.
     /// </summary>
-    internal sealed class BrokerReference : IEquatable<BrokerReference> {
+    public sealed class BrokerReference : IEquatable<BrokerReference> {
         private readonly Guid _id;
         private readonly string _machineName;
 

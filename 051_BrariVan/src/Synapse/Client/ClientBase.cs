@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Client.Internal;
 using JetBrains.Annotations;
+using NullGuard;
 
 namespace BrariVan.Synapse.Client
 {
@@ -11,7 +12,7 @@ namespace BrariVan.Synapse.Client
 	/// Base for concrete clients: every member forwards to the wrapped connection, so subclasses
 	/// add typed helpers without reimplementing the bus contract.
 	/// </summary>
-	internal abstract class ClientBase : ISynapseClient
+	public abstract class ClientBase : ISynapseClient
 	{
 		/// <summary>
 		/// Shared non-null host passed by the single-argument factory overloads, so hosts that take

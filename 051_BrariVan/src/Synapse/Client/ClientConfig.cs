@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using JetBrains.Annotations;
+using NullGuard;
 
 namespace BrariVan.Synapse.Client
 {
@@ -8,7 +9,7 @@ namespace BrariVan.Synapse.Client
 	/// Self-referencing generic lets OverrideLogin return the concrete config type, keeping fluent
 	/// chains typed.
 	/// </summary>
-	internal abstract class ClientConfig<TClient, TWrapper> : ClientConfig<TClient> where TClient : ISynapseClient where TWrapper : ClientConfig<TClient, TWrapper>
+	public abstract class ClientConfig<TClient, TWrapper> : ClientConfig<TClient> where TClient : ISynapseClient where TWrapper : ClientConfig<TClient, TWrapper>
 	{
 		protected ClientConfig(ClientOptions options) : base(options)
 		{
@@ -43,7 +44,7 @@ namespace BrariVan.Synapse.Client
 		}
 	}
 
-	internal abstract class ClientConfig<TClient> where TClient : ISynapseClient
+	public abstract class ClientConfig<TClient> where TClient : ISynapseClient
 	{
 		[NotNull]
 		private readonly ClientOptions _options;

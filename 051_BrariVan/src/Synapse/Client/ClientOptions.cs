@@ -9,7 +9,7 @@ namespace BrariVan.Synapse.Client
 	/// the object whose actions it hosts. Instances never change after construction; OverrideLogin
 	/// returns a modified copy.
 	/// </summary>
-	internal sealed class ClientOptions
+	public sealed class ClientOptions
 	{
 		[NotNull] private readonly Type uf;
 		[NotNull] private readonly Type ug;

@@ -1,12 +1,13 @@
 using System;
 using JetBrains.Annotations;
+using NullGuard;
 
 namespace BrariVan.Synapse.Client
 {
 	/// <summary>
 	/// Value object: two instances are equal when mode and location match, whatever their identity.
 	/// </summary>
-	internal sealed class DiscoveryOptions : IEquatable<DiscoveryOptions>
+	public sealed class DiscoveryOptions : IEquatable<DiscoveryOptions>
 	{
 		/// <summary>
 		/// Same values as the parameterless constructor; compare with == rather than by reference.

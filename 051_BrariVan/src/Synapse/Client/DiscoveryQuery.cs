@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using NullGuard;
 
 namespace BrariVan.Synapse.Client
 {
@@ -7,7 +8,7 @@ namespace BrariVan.Synapse.Client
 	/// Holds one search criterion. Only the fields set by the chosen constructor are non-null; the
 	/// others stay null, so consumers have to check which one is filled.
 	/// </summary>
-	internal sealed class DiscoveryQuery
+	public sealed class DiscoveryQuery
 	{
 		/// <summary>
 		/// Every constructor rejects null arguments, so a query built this way always has at least

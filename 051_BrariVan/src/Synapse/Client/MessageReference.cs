@@ -6,7 +6,7 @@ namespace BrariVan.Synapse.Client
 	/// The null checks run after the base constructor, so the base sees a null argument before
 	/// these guards can reject it.
 	/// </summary>
-	internal sealed class MessageReference : BaseStrongReference
+	public sealed class MessageReference : BaseStrongReference
 	{
 		public MessageReference(string fullName)
 			: base(fullName)

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Synapse.Messaging.ProtocolV1;
 using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 using JetBrains.Annotations;
 using Nito.AsyncEx;
 using Nito.AsyncEx.Synchronous;

@@ -5,8 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 using Common.Logging;
-using BrariVan.Synapse.Client.Contracts;
 using Nito.AsyncEx;
 
 namespace BrariVan.Synapse.Client.Protocol.Internal

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using JetBrains.Annotations;
 using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 using Nito.AsyncEx;
 
 namespace BrariVan.Synapse.Client.Protocol.Internal

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using Nito.AsyncEx;
 using DB.ProtoBuf.Common;
+using Guid = System.Guid;
 
 namespace BrariVan.Synapse.Client.Protocol.Internal
 {
