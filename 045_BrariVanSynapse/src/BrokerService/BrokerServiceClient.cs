@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Client;
-using BrariVan.Synapse.Client.Contracts;
 using BrariVan.Synapse.Model.Aggregation;
-using BrariVan.Synapse.Model.Contracts;
 using BrariVan.Synapse.Model.Entities;
 using BrariVan.Synapse.Model.Fields;
 

@@ -17,57 +17,57 @@ namespace BrariVan.Synapse.BrokerService
 
 				public void Visit(IBooleanField field)
 				{
-						Value = Type1.BooleanType;
+						Value = Type1.BooleanField;
 				}
 
 				public void Visit(IDoubleField field)
 				{
-						Value = Type1.DoubleType;
+						Value = Type1.DoubleField;
 				}
 
 				public void Visit(IIntegerField field)
 				{
-						Value = Type1.IntegerType;
+						Value = Type1.IntegerField;
 				}
 
 				public void Visit(ILongField field)
 				{
-						Value = Type1.LongType;
+						Value = Type1.LongField;
 				}
 
 				public void Visit(IByteField field)
 				{
-						Value = Type1.ByteType;
+						Value = Type1.ByteField;
 				}
 
 				public void Visit(IStringField field)
 				{
-						Value = Type1.StringType;
+						Value = Type1.StringField;
 				}
 
 				public void Visit(IEnumField field)
 				{
-						Value = Type1.EnumType;
+						Value = Type1.EnumField;
 				}
 
 				public void Visit(IMessageField field)
 				{
-						Value = Type1.MessageType;
+						Value = Type1.MessageField;
 				}
 
 				public void Visit(ICollectionField field)
 				{
-						Value = Type1.CollectionType;
+						Value = Type1.CollectionField;
 				}
 
 				public void Visit(IDateTimeField field)
 				{
-						Value = Type1.DateTimeType;
+						Value = Type1.DateTimeField;
 				}
 
 				public void Visit(IBlobField field)
 				{
-						Value = Type1.BlobType;
+						Value = Type1.BlobField;
 				}
 		}
 

@@ -27,7 +27,7 @@ namespace BrariVan.Synapse.Client.Internal
 			Log.DebugFormat(@"Reading command line argument {0}", argumentPrefix);
 			// Matching is a culture-sensitive prefix test, and the first matching argument wins
 			// when the same prefix is given more than once.
-			var argument = Environment.GetCommandLineArgs().FirstOrDefault(x => x.StartsWith(argumentPrefix));
+			var argument = System.Environment.GetCommandLineArgs().FirstOrDefault(x => x.StartsWith(argumentPrefix));
 			if (argument == null) {
 				Log.DebugFormat(@"Argument {0} not provided in command line", argumentPrefix);
 				return null;

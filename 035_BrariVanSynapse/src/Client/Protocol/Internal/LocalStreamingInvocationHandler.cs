@@ -127,7 +127,7 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
                 {
                     Log.TraceFormat("Request {0}: waiting for next produced item", channelId);
 
-                    Task<AsyncCollection<Task<byte[]>>.TakeResult> nextItemTask = producedItems.TryTakeAsync(combinedCancellation.Token).WithBackgroundContinuations().SuppressUnhandledExceptions();
+                    var nextItemTask = producedItems.TryTakeAsync(combinedCancellation.Token).WithBackgroundContinuations().SuppressUnhandledExceptions();
                     // Each round races the next item against the next caller message. Only dispose
                     // and data-processed messages are accepted; any other type throws a protocol
                     // exception.

@@ -74,7 +74,7 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
             using (var combinedCancellation = cancellationToken.Combine(_disposer.CancellationToken))
             {
                 var handlerMetadata = _messagingHandlerFactory.CreateRemoteActionInvocationHandler(
-                    remoteAction: remoteAction,
+                    remoteActionMetadata: remoteAction,
                     inputMessage: inputMessage
                 );
                 return await _messagingContext.PerformRequest(handlerMetadata, combinedCancellation.Token)
@@ -94,7 +94,7 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
             using (var combinedCancellation = cancellationToken.Combine(_disposer.CancellationToken))
             {
                 var handlerMetadata = _messagingHandlerFactory.CreateRemoteStreamingInvocationHandler(
-                    remoteAction: remoteAction,
+                    remoteActionMetadata: remoteAction,
                     inputMessage: inputMessage
                 );
                 return await _messagingContext.PerformRequest(handlerMetadata, combinedCancellation.Token)
