@@ -204,6 +204,35 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task Discovery_gives_the_service_as_instance_zero_and_each_running_instance_by_its_number()
+        {
+            using (await Connect("Demo.Apps.Host.1", _actions))
+            using (var caller = await Connect("Demo.Apps.Caller.1", null))
+            {
+                var service = await caller.Discover(DiscoveryQuery.ByAction(Echo), DiscoveryMode.Service);
+                var instances = await caller.Discover(DiscoveryQuery.ByAction(Echo), DiscoveryMode.ServiceInstances);
+
+                Assert.Equal(0, Assert.Single(service).Host.Instance);
+                Assert.NotEqual(0, Assert.Single(instances).Host.Instance);
+            }
+        }
+
+        [Fact]
+        public async Task A_fault_in_the_hosting_client_reaches_the_caller_as_a_messaging_exception()
+        {
+            using (await Connect("Demo.Apps.Host.1", null))
+            using (var caller = await Connect("Demo.Apps.Caller.1", null))
+            {
+                var proxy = caller.CreateActionProxy<ClientTextMessage, ClientTextMessage>(new ApplicationInstanceReference(HostApp), Echo, Wait);
+
+                var error = await Assert.ThrowsAsync<MessagingException>(() => proxy.Invoke(new ClientTextMessage { Value = "ping" }));
+
+                var remote = Assert.IsType<RemoteProtocolException>(error.InnerException);
+                Assert.Equal(RemoteFaultType.InternalError, remote.RemoteFaultType);
+            }
+        }
+
+        [Fact]
         public async Task The_handshake_fails_when_the_server_does_not_open_with_Synapse()
         {
             var channel = new ScriptedChannel(Encoding.ASCII.GetBytes("Hello"));

@@ -8,6 +8,6 @@ namespace BrariVan.Toolbar.Opus.Service.Contracts
   {
     Task<byte[]> InvokeAction(IApplicationReference applicationReference, IActionReference actionReference,
       IMessageReference inputMessageReference, IMessageReference outputMessageReference, byte[] message, IApplicationReference user, TimeSpan timeout);
-    Task<Synapse.Client.Protocol.IDiscoveryCandidate[]> Discover(IActionReference actionReference, IApplicationReference user);
+    Task<BrariVan.Synapse.Client.Protocol.IDiscoveryCandidate[]> Discover(IActionReference actionReference, IApplicationReference user);
   }
 }

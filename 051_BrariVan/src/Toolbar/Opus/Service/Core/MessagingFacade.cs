@@ -4,7 +4,7 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 	using System.Threading;
 	using System.Threading.Tasks;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	using BrariVan.Synapse.Client;
 	using BrariVan.Synapse.Client.Protocol;

@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 	using System;
 	using System.Reactive;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	using BrariVan.Synapse.Model.Aggregation;
 	using BrariVan.Toolbar.Opus.Service.Contracts;

@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	using BrariVan.Toolbar.Opus.Service.Contracts;
 

@@ -8,7 +8,6 @@ using BrariVan.Synapse.Client;
 using BrariVan.Synapse.Client.Protocol;
 using BrariVan.Synapse.Model.References;
 using BrariVan.Toolbar.Opus.Service.Contracts;
-using BrariVan.Toolbar.Opus.Service.Generated;
 using BrariVan.Toolbar.Opus.Service.Model;
 using BrariVan.Toolbar.Opus.Service.Serialization;
 
@@ -252,7 +251,7 @@ namespace BrariVan.Toolbar.Opus.Service.Core
       return false;
     }
 
-    private TimeSpan GetInvocationTimeout(Synapse.Model.Entities.IAction action)
+    private TimeSpan GetInvocationTimeout(BrariVan.Synapse.Model.Entities.IAction action)
     {
       var timeout = action.Attributes.OfType<BrariVan.Synapse.Model.Attributes.IActionTimeoutAttribute>().FirstOrDefault();
       if (timeout != null)

@@ -1,0 +1,13 @@
+using System;
+using BrariVan.Synapse.Client;
+
+namespace BrariVan.Toolbar.Opus
+{
+    /// <summary>
+    /// Client of the Opus service (application reference <c>BrariVan.Toolbar.Opus.Service.1</c>); the
+    /// service hosts its actions through IService1ActionHost and calls none through this client.
+    /// </summary>
+    internal interface IService1Client : ISynapseClient, IDisposable
+    {
+    }
+}
