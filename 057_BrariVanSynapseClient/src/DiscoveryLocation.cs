@@ -1,7 +1,8 @@
 namespace BrariVan.Synapse.Client
 {
     /// <summary>
-    ///     Where a discovery looks: this machine's broker, remote brokers, or both.
+    ///     Where a discovery looks: this machine's broker, remote brokers, or both (All, also named
+    ///     Anywhere and Global by callers).
     /// </summary>
     public enum DiscoveryLocation
     {
@@ -9,6 +10,7 @@ namespace BrariVan.Synapse.Client
         Local = 1,
         Remote = 2,
         All = 3,
-        Anywhere = All
+        Anywhere = All,
+        Global = All
     }
 }

@@ -10,6 +10,7 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 	using BrariVan.Synapse.Client.Protocol;
 	using BrariVan.Synapse.Model.References;
 	using BrariVan.Toolbar.Opus.Service.Contracts;
+	using ApplicationInstanceReference = BrariVan.Synapse.Client.ApplicationInstanceReference;
 
 	internal class MessagingFacade : IMessagingFacade
 	{

@@ -10,6 +10,8 @@ using BrariVan.Synapse.Model.References;
 using BrariVan.Toolbar.Opus.Service.Contracts;
 using BrariVan.Toolbar.Opus.Service.Model;
 using BrariVan.Toolbar.Opus.Service.Serialization;
+using ActionReference = BrariVan.Synapse.Model.References.ActionReference;
+using ApplicationReference = BrariVan.Synapse.Model.References.ApplicationReference;
 
 namespace BrariVan.Toolbar.Opus.Service.Core
 {

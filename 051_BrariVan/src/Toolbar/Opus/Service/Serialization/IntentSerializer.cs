@@ -24,7 +24,7 @@ namespace BrariVan.Toolbar.Opus.Service.Serialization {
         public byte[] Serialize(IMessageReference messageReference, IIntentFieldReader intentFieldReader) {
 
             using (var stream = new MemoryStream()) {
-                Synapse.Model.Entities.IMessage message = _metadataService.CurrentMetadataDictionary.GetMessage(messageReference, _metadataService.CurrentMetadataDictionary.SuperUser);
+                BrariVan.Synapse.Model.Entities.IMessage message = _metadataService.CurrentMetadataDictionary.GetMessage(messageReference, _metadataService.CurrentMetadataDictionary.SuperUser);
 
                 var binaryFieldWriter =  new BinaryFieldWriter(stream);
 
