@@ -14,8 +14,6 @@ namespace Nito.AsyncEx
 
         public bool TrySetResult() => _tcs.TrySetResult(null);
 
-        public bool TrySetException(Exception exception) => _tcs.TrySetException(exception);
-
         public bool TrySetException(IEnumerable<Exception> exceptions) => _tcs.TrySetException(exceptions);
 
         public bool TrySetCanceled() => _tcs.TrySetCanceled();

@@ -19,9 +19,6 @@ namespace NullGuard
     {
         public NullGuardAttribute(ValidationFlags flags)
         {
-            Flags = flags;
         }
-
-        public ValidationFlags Flags { get; }
     }
 }
