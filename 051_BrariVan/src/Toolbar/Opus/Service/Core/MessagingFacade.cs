@@ -4,12 +4,13 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 	using System.Threading;
 	using System.Threading.Tasks;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	using BrariVan.Synapse.Client;
 	using BrariVan.Synapse.Client.Protocol;
 	using BrariVan.Synapse.Model.References;
 	using BrariVan.Toolbar.Opus.Service.Contracts;
+	using ApplicationInstanceReference = BrariVan.Synapse.Client.ApplicationInstanceReference;
 
 	internal class MessagingFacade : IMessagingFacade
 	{
