@@ -101,6 +101,14 @@ namespace GarlaTro.Magneto.Ambassador
             return _layoutController.GetLayoutAsync();
         }
 
+        public Task ShutdownApplicationAsync()
+        {
+            Logger.Info("Ambassador shutdown application");
+
+            // The application may only be shut down from its UI thread.
+            return _uiTaskFactory.StartNew(() => _application.Shutdown());
+        }
+
         /// <summary>
         /// Tries linked factory components first, then parameterless factories, then factories
         /// keyed by correlation id. The first match wins.
