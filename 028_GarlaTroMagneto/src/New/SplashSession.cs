@@ -6,7 +6,6 @@ using System.Reactive.Linq;
 using System.Reactive.Concurrency;
 using System.Threading.Tasks;
 
-using BrariVan.Diagnostics;
 
 using Common.Logging;
 
@@ -15,10 +14,8 @@ using GarlaTro.Magneto.Model.Stage;
 
 using GarlaTro.Magneto.ViewModel;
 using GarlaTro.Magneto.Model.Event;
-using GarlaTro.Magneto.Model.Logging;
 using GarlaTro.Magneto.New.Controllers.Events;
 using GarlaTro.Magneto.New.Controllers;
-using GarlaTro.Magneto.Model.Stage.Descriptors;
 using GarlaTro.Magneto.New.Controllers.Commands;
 
 namespace GarlaTro.Magneto.New
