@@ -48,6 +48,37 @@ namespace BrariVan.Tests.Magneto
             Assert.Equal(1000, tab.Title.Length);
         }
 
+        [Fact]
+        public void TabsAddedNextToOpenTabsGetFreshIdsOnlyWhereTheyClash()
+        {
+            var area = new TabsAreaDto
+            {
+                DockableId = UiKey.Create("area-1"),
+                Tabs = new[]
+                {
+                    new TabDto { AreaId = UiKey.Create("open"), Title = "Clashing" },
+                    new TabDto { AreaId = UiKey.Create("new"), Title = "Unique" },
+                },
+            };
+            var layouts = new[]
+            {
+                new SerializedRemoteAreaLayout(UiKey.Create("open"), "{\"zoom\":2}"),
+                new SerializedRemoteAreaLayout(UiKey.Create("open"), "{\"zoom\":3}"),
+            };
+            var deduplicator = new TabsDeduplicator(new[] { UiKey.Create("open") }, layouts);
+
+            area.Accept(deduplicator);
+
+            var renamed = area.Tabs[0].AreaId;
+            Assert.NotEqual(UiKey.Create("open"), renamed);
+            Assert.Equal(UiKey.Create("new"), area.Tabs[1].AreaId);
+            Assert.NotEqual(UiKey.Create("area-1"), area.DockableId);
+            Assert.Equal(UiKey.Create("open"), deduplicator.CoercedTabIdToInitialTabIdMap[renamed]);
+            Assert.Single(deduplicator.CoercedTabIdToInitialTabIdMap);
+            Assert.Equal(renamed, layouts[0].AreaId);
+            Assert.Equal(UiKey.Create("open"), layouts[1].AreaId);
+        }
+
         [Theory]
         [InlineData(typeof(IAttachExtension))]
         [InlineData(typeof(IClientStateExtension))]
