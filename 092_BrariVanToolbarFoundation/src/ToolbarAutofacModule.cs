@@ -12,7 +12,7 @@ namespace BrariVan.Toolbar.Foundation
     /// Base module that scans the subclass's own assembly and registers types by name suffix,
     /// skipping any type marked for manual registration.
     /// </summary>
-    public abstract class ToolbarAutofacModule : Module
+    public abstract class ToolbarAutofacModule : Autofac.Module
     {
         /// <summary>
         /// Static, so every module instance shares the first resolved registry; it is resolved
