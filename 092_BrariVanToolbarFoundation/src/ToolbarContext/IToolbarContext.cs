@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.AutoUpdateService;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
-using BrariVan.Toolbar.Foundation.MagnetoConnection;
 using BrariVan.Toolbar.Foundation.UserSettings;
 
 namespace BrariVan.Toolbar.Foundation.ToolbarContext
