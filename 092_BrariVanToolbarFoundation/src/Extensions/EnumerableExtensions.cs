@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace BrariVan.Toolbar.Foundation.Extensions
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Runs the action on each item, in order.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
+        }
+    }
+}
