@@ -96,11 +96,13 @@ namespace BrariVan.Toolbar.Foundation.CommandLine
                         {
                             currentArg.Append('\\', backslashCount / 2);
                             currentArg.Append('\"', backslashCount % 2);
+                            quoteCount += 1 - backslashCount % 2;
                         }
                     }
                     else if (char.IsWhiteSpace(currentCharacter) && quoteCount % 2 == 0)
                     {
                         // Whitespace runs and empty quotes "" produce no empty arguments.
+                        currentArg.Append('\\', backslashCount);
                         if (currentArg.Length > 0)
                         {
                             args.Add(currentArg.ToString());

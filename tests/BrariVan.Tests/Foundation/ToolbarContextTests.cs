@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using BrariVan.Toolbar.Foundation.Configuration;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
+using Xunit;
+
+namespace BrariVan.Tests.Foundation
+{
+    public class ToolbarContextTests
+    {
+        [Theory]
+        [InlineData("PRODEXTUS", "EXTUS", "US", "PROD")]
+        [InlineData("PRODINTSG", "INTSG", "SG", "PROD")]
+        [InlineData("UATEXT", "UATEXT", "UK", "UAT")]
+        [InlineData("SITUK", "SITUK", "UK", "SIT")]
+        public void Connected_location_name_gives_its_region_subfolder_and_environment(string name, string subfolder, string region, string environment)
+        {
+            var context = new ToolbarContext();
+
+            context.UpdateConnectedLocationName(name, ConnectedLocationUpdateSource.InitialConfiguration);
+
+            Assert.Equal(name, context.ConnectedLocation.Name);
+            Assert.Equal(subfolder, context.ConnectedLocation.LocationSubfolder);
+            Assert.Equal(region, context.ConnectedLocation.Region);
+            Assert.Equal(environment, ((ConnectedLocation)context.ConnectedLocation).EnvironmentNameWithoutIntExtSuffix);
+        }
+
+        [Fact]
+        public void The_same_connected_location_name_keeps_the_existing_location()
+        {
+            var context = new ToolbarContext();
+            context.UpdateConnectedLocationName("PRODEXTUS");
+            var first = context.ConnectedLocation;
+
+            context.UpdateConnectedLocationName("PRODEXTUS");
+            Assert.Same(first, context.ConnectedLocation);
+
+            context.UpdateConnectedLocationName("PRODEXTUK");
+            Assert.NotSame(first, context.ConnectedLocation);
+        }
+
+        [Fact]
+        public async Task Shutdown_starts_once_and_shutting_down_waits_for_every_registered_operation_even_a_failing_one()
+        {
+            var context = new ToolbarContext();
+            var finished = new List<string>();
+            context.ToolbarShuttingDown += register => register(async () =>
+            {
+                await Task.Delay(50);
+                lock (finished) finished.Add("slow");
+            });
+            context.ToolbarShuttingDown += register => register(() => throw new InvalidOperationException("broken handler"));
+            context.ToolbarShuttingDown += register => register(() =>
+            {
+                lock (finished) finished.Add("fast");
+                return Task.CompletedTask;
+            });
+
+            Assert.True(context.TryStartShutdown());
+            Assert.False(context.TryStartShutdown());
+            Assert.True(context.IsShuttingDown);
+
+            await context.OnToolbarShuttingDown();
+
+            Assert.Equal(new[] { "fast", "slow" }, finished);
+        }
+
+        [Fact]
+        public async Task Shutdown_phase_fails_when_a_registered_operation_fails()
+        {
+            var context = new ToolbarContext();
+            context.ToolbarShutdown += register => register(() => Task.FromException(new InvalidOperationException("broken")));
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => context.OnToolbarShutdown());
+        }
+
+        [Fact]
+        public async Task Waiters_for_the_start_are_released_when_the_toolbar_has_started()
+        {
+            var context = new ToolbarContext();
+            var started = 0;
+            context.ToolbarStarted += () => started++;
+            var wait = context.WaitTillToolbarStarted;
+            Assert.False(wait.IsCompleted);
+
+            context.OnToolbarStarted();
+            context.OnToolbarStarted();
+
+            await wait;
+            Assert.True(context.ToolbarHasStarted);
+            Assert.Equal(2, started);
+        }
+    }
+}
