@@ -5,8 +5,6 @@ using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.FileCache;
 using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.Logging;
-using BrariVan.Toolbar.Foundation.Pool;
-using BrariVan.Toolbar.Foundation.ProcessDescription;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.Proxy;
 using BrariVan.Toolbar.Foundation.Scheduler;
@@ -16,7 +14,6 @@ using GarlaTro.Contracts.Logging;
 using System;
 using System.Reflection;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Foundation.Trace;
 
 namespace BrariVan.Toolbar.Foundation
 {
