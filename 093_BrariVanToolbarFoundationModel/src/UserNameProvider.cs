@@ -4,6 +4,7 @@ using System.Text;
 using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Framework;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Foundation.Model
 {

@@ -7,6 +7,7 @@ using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.Threading;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
 {

@@ -3,6 +3,7 @@ using Common.Logging;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.Framework;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
 {

@@ -1,3 +1,4 @@
+using BrariVan.Toolbar.Foundation.ToolbarContext;
 namespace BrariVan.Toolbar.Foundation.UI.Shutdown
 {
     using System;

@@ -3,6 +3,7 @@ using System.ServiceModel.Channels;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.Http.WebSSOService;
 using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
 {
