@@ -49,7 +49,14 @@ namespace BrariVan.Common {
             }
         }
 
-        public static void ArgumentIsNotNull<T>(T value, string paramName, Func<string> errorMessageProvider = null) {
+        public static void ArgumentIsNotNull<T>(T value, Expression<Func<T>> reference, Func<string> errorMessageProvider = null) {
+            if (value == null) {
+                var paramName = ExpressionExtensions.GetParameterName((Expression) reference);
+                throw new ArgumentNullException(paramName, GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments("null")));
+            }
+        }
+
+        public static void ArgumentIsNotNull<T>(this T value, string paramName = null, Func<string> errorMessageProvider = null) {
             if (value == null) {
                 throw new ArgumentNullException(paramName, GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments("null")));
             }

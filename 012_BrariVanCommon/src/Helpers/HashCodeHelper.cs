@@ -20,5 +20,24 @@ namespace BrariVan.Common.Helpers
                 return hashCode;
             }
         }
+
+        /// <summary>
+        /// Order-sensitive: Combine(2, 3) differs from Combine(3, 2). A null value counts as 0.
+        /// </summary>
+        public static int Combine<T>(this int hashCode, T value)
+        {
+            unchecked
+            {
+                return hashCode * PrimeNumber + (ReferenceEquals(value, null) ? 0 : value.GetHashCode());
+            }
+        }
+
+        public static int CombineHashCode(int hashCode, int secondHashCode)
+        {
+            unchecked
+            {
+                return hashCode * PrimeNumber + secondHashCode;
+            }
+        }
     }
 }

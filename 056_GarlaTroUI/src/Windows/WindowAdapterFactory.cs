@@ -5,7 +5,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using BrariVan.Common;
 using BrariVan.Common.Properties;
-using BrariVan.Common.System;
 using GarlaTro.UI.Utility;
 using GarlaTro.UI.WinAPI;
 

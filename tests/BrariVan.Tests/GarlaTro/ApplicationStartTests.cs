@@ -1,11 +1,3 @@
-// These tests run the GarlaTro core as an application start does. The core (006, 033) and the
-// infrastructure (072) build only once the common area gives what they call: HashCodeHelper in
-// BrariVan.Common.Helpers (GetHashCode of several values, Combine<T>, CombineHashCode), the
-// extension forms value.FromValue(), error.FromException<T>() and value.ArgumentIsNotNull(name),
-// Guard.ArgumentIsNotNull(value, () => value), and UtcTime, IClock and DateTimeExtensions.SystemClock
-// of 007, and at run time the Scaffolding resources that Guard reads. With those in, define
-// GARLATRO_CORE_BUILDS (or drop this #if): the tests passed so (10 of 10, under Mono).
-#if GARLATRO_CORE_BUILDS
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -228,4 +220,3 @@ namespace BrariVan.Tests.GarlaTro
         }
     }
 }
-#endif

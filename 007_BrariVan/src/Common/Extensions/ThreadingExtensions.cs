@@ -36,14 +36,14 @@ namespace BrariVan.Common.Extensions
             FalseTask = false_source.Task;
         }
 
-        public static Task<T> FromValue<T>(T value)
+        public static Task<T> FromValue<T>(this T value)
         {
             var source = new TaskCompletionSource<T>();
             source.SetResult(value);
             return source.Task;
         }
 
-        public static Task<T> FromException<T>(Exception exception)
+        public static Task<T> FromException<T>(this Exception exception)
         {
             Guard.ArgumentIsNotNull(exception, "exception");
 

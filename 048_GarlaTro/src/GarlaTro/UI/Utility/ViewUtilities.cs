@@ -19,7 +19,7 @@ namespace GarlaTro.UI.Utility
         /// </summary>
         /// <param name="dependencyObject">The DependencyObject.</param>
         /// <returns>The window.</returns>
-        public static Window GetWindow(DependencyObject dependencyObject)
+        public static Window GetWindow(this DependencyObject dependencyObject)
         {
             // Try to get the window directly from the DependencyObject.
             var window = Window.GetWindow(dependencyObject);

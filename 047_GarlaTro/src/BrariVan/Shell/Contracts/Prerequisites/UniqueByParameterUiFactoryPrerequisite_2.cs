@@ -6,7 +6,6 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
-using IFactory = BrariVan.Common.IFactory;
 
 namespace BrariVan.Shell.Contracts.Prerequisites
 {
