@@ -14,7 +14,6 @@ using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
 using GarlaTro.Contracts;
 using GarlaTro.Core.Metadata;
-using GarlaTro.UI.Scaffolding.Builders;
 
 namespace GarlaTro.UI.Modularity
 {

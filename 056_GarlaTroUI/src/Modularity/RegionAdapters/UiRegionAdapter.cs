@@ -3,7 +3,6 @@ using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
-using BrariVan.Shell.Contracts.Modularity.RegionAdapters;
 using BrariVan.Shell.Core.Modularity;
 using BrariVan.Shell.Core.Modularity.Controllers;
 using System.Collections.Generic;

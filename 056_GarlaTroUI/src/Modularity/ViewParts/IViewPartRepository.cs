@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using BrariVan.Shell.Contracts.Modularity;
+using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
 
 namespace GarlaTro.UI.Modularity.ViewParts
