@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.ServiceModel;
 using BrariVan.Shell.Contracts.Modularity;
-using BrariVan.Toolbar.Foundation.Preferences;
 
 namespace BrariVan.Toolbar.WebBrowsers.Contracts
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using BrariVan.Toolbar.Foundation.Applications;
 using GarlaTro.UI.Contracts.Modularity.Controllers.TabStatusColor;
 
 namespace BrariVan.Toolbar.WebBrowsers.Contracts
@@ -43,11 +42,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
 
         [OperationContract(AsyncPattern = true)]
         IAsyncResult BeginPerformPreferencesOperationAsync(int browserId, PreferencesOperation preferencesOperation, AsyncCallback callback, object asyncState);
-        /// <summary>
-        /// The type name is written out in full, most likely because the name Preferences is also
-        /// the last part of the namespace.
-        /// </summary>
-        BrariVan.Toolbar.Foundation.Preferences.Preferences EndPerformPreferencesOperationAsync(IAsyncResult asyncResult);
+        Preferences EndPerformPreferencesOperationAsync(IAsyncResult asyncResult);
 
         [OperationContract(AsyncPattern = true)]
         IAsyncResult BeginGetLaunchAppDetailsAsync(int browserId, AsyncCallback callback, object asyncState);

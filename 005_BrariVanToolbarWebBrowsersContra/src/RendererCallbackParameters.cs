@@ -1,9 +1,5 @@
 using System;
 using BrariVan.Shell.Contracts.Modularity;
-using BrariVan.Toolbar.Foundation.Applications;
-using BrariVan.Toolbar.Foundation.Authorization;
-using BrariVan.Toolbar.Foundation.Options;
-using BrariVan.Toolbar.Foundation.Preferences;
 using BrariVan.Toolbar.WebBrowsers.Contracts.Analytic;
 
 namespace BrariVan.Toolbar.WebBrowsers.Contracts
