@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 using System.Collections.Immutable;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;

@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using BrariVan.Toolbar.Foundation;
