@@ -80,8 +80,8 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
 
 	public enum PreferencesOperationType
 	{
-		GetPreference,
-		SetPreference,
+		Get,
+		Set,
         OnPreferenceChanged
 	}
 

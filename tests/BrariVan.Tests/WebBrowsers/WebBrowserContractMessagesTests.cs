@@ -29,10 +29,10 @@ namespace BrariVan.Tests.WebBrowsers
         public void Preference_set_request_keeps_key_value_and_operation()
         {
             var request = PreferencesApiMessageProvider.PreferencesRequest
-                .Create("p-2", new PreferencesOperation(PreferencesOperationType.SetPreference, "Apps/Grid/Columns", "[1,2]")).ToMessage();
+                .Create("p-2", new PreferencesOperation(PreferencesOperationType.Set, "Apps/Grid/Columns", "[1,2]")).ToMessage();
 
             Assert.True(PreferencesApiMessageProvider.PreferencesRequest.TryParseMessage(request, out var read));
-            Assert.Equal(PreferencesOperationType.SetPreference, read.MessageContent.OperationType);
+            Assert.Equal(PreferencesOperationType.Set, read.MessageContent.OperationType);
             Assert.Equal("Apps/Grid/Columns", read.MessageContent.Key);
             Assert.Equal("[1,2]", read.MessageContent.Value);
 
