@@ -15,36 +15,7 @@ namespace GarlaTro
     }
 }
 
-namespace BrariVan
-{
-    using Toolbar;
-
-    [GeneratedCode("Synapse.CodeGeneration.CSharp", "4.2.2.0")]
-    [Message( "BrariVan.Void.1" )]
-    public class VoidMessage1
-    {
-        public static readonly VoidMessage1 Instance = new VoidMessage1();
-
-        private VoidMessage1() {}
-
-        [GeneratedCode("Synapse.CodeGeneration.CSharp", "4.2.2.0")]
-        public class Builder
-        {
-            public Builder() {}
-
-            public VoidMessage1 Build()
-            {
-                var message = new VoidMessage1();
-                return message;
-            }
-        }
-
-        public static Builder NewBuilder()
-        {
-            return new Builder();
-        }
-    }
-}
+// VoidMessage1 (BrariVan.Void.1) builds from 087_BrariVan/src/BrariVan.Synapse.BrokerService.Generated.cs
 
 namespace BrariVan.Toolbar
 {

@@ -10,10 +10,10 @@ namespace DB
     [GeneratedCode("Synapse.CodeGeneration.CSharp", "4.3.5.0")]
     internal class TradeGate1Proxy : ITradeGate1Proxy
     {	
-        private readonly Autobahn.Synapse.Client.ISynapseClient _synapseClient;
+        private readonly BrariVan.Synapse.Client.ISynapseClient _synapseClient;
         private readonly ApplicationInstanceReference _applicationInstanceReference;
 
-        private readonly IActionProxy<Autobahn.VoidMessage1, Autobahn.VoidMessage1> _proxyPrepareToShutdown1;
+        private readonly IActionProxy<BrariVan.VoidMessage1, BrariVan.VoidMessage1> _proxyPrepareToShutdown1;
 
 		public int InstanceId => _applicationInstanceReference.Instance;
 
@@ -22,22 +22,22 @@ namespace DB
             _synapseClient = client;
             _applicationInstanceReference = reference;
 
-            _proxyPrepareToShutdown1 = _synapseClient.CreateActionProxy<Autobahn.VoidMessage1, Autobahn.VoidMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Toolbar.PrepareToShutdown.1"));
+            _proxyPrepareToShutdown1 = _synapseClient.CreateActionProxy<BrariVan.VoidMessage1, BrariVan.VoidMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Toolbar.PrepareToShutdown.1"));
         }
 
-        public Task<Autobahn.VoidMessage1> PrepareToShutdown1()
+        public Task<BrariVan.VoidMessage1> PrepareToShutdown1()
         {
-            return _proxyPrepareToShutdown1.Invoke(Autobahn.VoidMessage1.Instance, TimeSpan.FromMilliseconds(60000));
+            return _proxyPrepareToShutdown1.Invoke(BrariVan.VoidMessage1.Instance, TimeSpan.FromMilliseconds(60000));
         }
 
-        public Task<Autobahn.VoidMessage1> PrepareToShutdown1(TimeSpan timeout)
+        public Task<BrariVan.VoidMessage1> PrepareToShutdown1(TimeSpan timeout)
         {
-            return _proxyPrepareToShutdown1.Invoke(Autobahn.VoidMessage1.Instance, timeout);
+            return _proxyPrepareToShutdown1.Invoke(BrariVan.VoidMessage1.Instance, timeout);
         }
 
-        public Task<Autobahn.VoidMessage1> PrepareToShutdown1(System.Threading.CancellationToken cancellationToken)
+        public Task<BrariVan.VoidMessage1> PrepareToShutdown1(System.Threading.CancellationToken cancellationToken)
         {
-            return _proxyPrepareToShutdown1.Invoke(Autobahn.VoidMessage1.Instance, cancellationToken);
+            return _proxyPrepareToShutdown1.Invoke(BrariVan.VoidMessage1.Instance, cancellationToken);
         }
 
         public Task<bool> CanInvokePrepareToShutdown1()
