@@ -140,17 +140,17 @@ namespace BrariVan.Toolbar.Synapse.Host
         }
 
         /// <summary>
-        /// Any start mode other than foreground or background throws, and the task returned by
+        /// Any start mode other than new-or-existing or new instance throws, and the task returned by
         /// LaunchApplication then faults.
         /// </summary>
         private static ApplicationLaunchMode1 ConvertLaunchMode(ApplicationStartMode startMode)
         {
             switch (startMode)
             {
-                case ApplicationStartMode.Foreground:
-                    return ApplicationLaunchMode1.LaunchAndActivateApplicationInstance;
-                case ApplicationStartMode.Background:
-                    return ApplicationLaunchMode1.LaunchApplicationInstanceOnly;
+                case ApplicationStartMode.NewOrExistingInstance:
+                    return ApplicationLaunchMode1.SingleInstance;
+                case ApplicationStartMode.NewInstance:
+                    return ApplicationLaunchMode1.MultiInstance;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(startMode), startMode, null);
             }

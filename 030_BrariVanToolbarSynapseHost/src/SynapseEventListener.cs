@@ -80,9 +80,9 @@ namespace BrariVan.Toolbar.Synapse.Host
 		{
 			Log.Info($"Request started: {args.Action} from app {args.Source} ({args.SourceAppInstanceId}) to {args.Target} ({args.TargetAppInstanceId}).");
 
-			// Only publish requests are recorded at start, as a success with zero elapsed time;
+			// Only streaming (publish) requests are recorded at start, as a success with zero elapsed time;
 			// every request type is recorded again when it ends.
-			if( args.RequestType == RequestType.PUBLISH ) {
+			if( args.RequestType == RequestType.StreamingStarted ) {
 				// next data collection only on "publish" request mode
 				_misEventAggregator.OnNext(args.RequestType, args.Action, args.Source, args.SourceAppInstanceId, args.Target, args.TargetAppInstanceId, RequestExecutionResult.Success, TimeSpan.Zero);
 			}

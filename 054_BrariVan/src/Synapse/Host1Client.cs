@@ -5,7 +5,6 @@ using System.Runtime;
 using System.Threading.Tasks;
 using BrariVan;
 using BrariVan.Synapse.Client;
-using BrariVan.Synapse.Client.Utilities;
 
 namespace BrariVan.Synapse
 {

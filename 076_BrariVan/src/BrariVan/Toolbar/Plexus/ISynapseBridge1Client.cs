@@ -11,15 +11,15 @@ namespace BrariVan.Toolbar.Plexus
 	[BrariVan.Synapse.Client.Implementation(typeof(BrariVan.Toolbar.Plexus.SynapseBridge1Client))]
     public interface ISynapseBridge1Client : ISynapseClient, IDisposable
     {  
-        BrariVan.IMarketColor1Proxy MarketColor1 { get; }
+        global::DB.IMarketColor1Proxy MarketColor1 { get; }
         BrariVan.IToolbar1Proxy Toolbar1 { get; }
         BrariVan.Synapse.IHost1Proxy Host1 { get; }
         
-        Task<BrariVan.IMarketColor1Proxy[]> DiscoverOnlineMarketColor1Instances();
+        Task<global::DB.IMarketColor1Proxy[]> DiscoverOnlineMarketColor1Instances();
         Task<BrariVan.IToolbar1Proxy[]> DiscoverOnlineToolbar1Instances();
         Task<BrariVan.Synapse.IHost1Proxy[]> DiscoverOnlineHost1Instances();
 
-        BrariVan.IMarketColor1Proxy CreateMarketColor1Proxy(int instanceId);
+        global::DB.IMarketColor1Proxy CreateMarketColor1Proxy(int instanceId);
         BrariVan.IToolbar1Proxy CreateToolbar1Proxy(int instanceId);
         BrariVan.Synapse.IHost1Proxy CreateHost1Proxy(int instanceId);
     }  
