@@ -73,7 +73,7 @@ namespace GarlaTro
         /// </summary>
         public Task<IToolbar1Proxy[]> DiscoverOnlineToolbar1Instances()
         {
-            return DiscoverOnlineInstances(_toolbar1ProxyReference, x => new Toolbar1Proxy(_synapseClient, x));
+            return DiscoverOnlineInstances<IToolbar1Proxy>(_toolbar1ProxyReference, x => new Toolbar1Proxy(_synapseClient, x));
         }
         
         /// <summary>
