@@ -12,6 +12,7 @@ using BrariVan.Synapse.Environment.Environment;
 using BrariVan.Synapse.Messaging.Server;
 using BrariVan.Synapse.Messaging.Server.Settings;
 using BrariVan.Synapse.Transport;
+using IEnvironment = BrariVan.Synapse.Environment.Environment.IEnvironment;
 
 namespace BrariVan.Toolbar.Synapse.Host
 {
