@@ -16,7 +16,7 @@ namespace BrariVan.Tests.Synapse
 
         public ServerTimeoutTests()
         {
-            _server = new MessagingServer(_host, new MessagingServerSettings(1000, 1000, 10000, 60000), _environment, TaskScheduler.Default);
+            _server = new MessagingServer(_host, new MessagingServerSettings(3000, 3000, 10000, 60000), _environment, TaskScheduler.Default);
             _server.Start();
         }
 
