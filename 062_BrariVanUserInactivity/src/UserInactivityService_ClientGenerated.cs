@@ -43,37 +43,8 @@ namespace BrariVan.UserInactivity
         }
     }
 }
-namespace BrariVan
-{
-    [MessageAttribute("BrariVan.Void.1")]
-    [GeneratedCode("Synapse.CodeGeneration.CSharp", "4.2.0.0")]
-    public class VoidMessage1
-    {
-        private VoidMessage1()
-        {
-        }
-        
-        public static Builder NewBuilder()
-        {
-            return new Builder();
-        }
-        public static readonly VoidMessage1 Instance = new VoidMessage1();
-        
-        [GeneratedCode("Synapse.CodeGeneration.CSharp", "4.2.0.0")]
-        public class Builder
-        {
-            public Builder()
-            {
-            }
-            
-            public VoidMessage1 Build()
-            {
-                var x = new VoidMessage1();
-                return x;
-            }
-        }
-    }
-}
+// VoidMessage1 (BrariVan.Void.1) builds from 087_BrariVan/src/BrariVan.Synapse.BrokerService.Generated.cs
+
 namespace BrariVan.UserInactivity
 {
     [MessageAttribute("BrariVan.UserInactivity.Inactivity.1")]
