@@ -56,53 +56,12 @@ namespace BrariVan.Tests.Synapse
 
     public class ClientTests : IDisposable
     {
-        private const string Repository =
-            @"<MetadataRepository xmlns='BrariVan.Synapse.MetadataRepositorySchema'><NamespaceList>
-                <Namespace FullName='Demo.Apps'>
-                  <Actions>
-                    <Action Name='Echo' Version='1'>
-                      <InputMessage FullName='Demo.Apps.Text' Version='1' />
-                      <OutputMessage FullName='Demo.Apps.Text' Version='1' />
-                    </Action>
-                    <Action Name='Ticks' Version='1'>
-                      <InputMessage FullName='Demo.Apps.Text' Version='1' />
-                      <OutputMessage FullName='Demo.Apps.Text' Version='1' />
-                      <Attributes><StreamingActionAttribute /></Attributes>
-                    </Action>
-                  </Actions>
-                  <Messages>
-                    <Message Name='Text' Version='1'><StringField Name='Value' /></Message>
-                  </Messages>
-                </Namespace>
-              </NamespaceList></MetadataRepository>";
-
-        private const string ServiceMap =
-            @"<ServiceMap xmlns='BrariVan.Synapse.ServiceMapSchema'><ServiceMapEntries>
-                <ServiceMapEntry>
-                  <ApplicationReference FullName='Demo.Apps.Host' Version='1' />
-                  <ExportedActions>
-                    <ActionReference FullName='Demo.Apps.Echo' Version='1' />
-                    <ActionReference FullName='Demo.Apps.Ticks' Version='1' />
-                  </ExportedActions>
-                </ServiceMapEntry>
-                <ServiceMapEntry>
-                  <ApplicationReference FullName='Demo.Apps.Caller' Version='1' />
-                  <ImportedActions><ServiceActionEntry>
-                    <ApplicationReference FullName='Demo.Apps.Host' Version='1' />
-                    <Actions>
-                      <ActionReference FullName='Demo.Apps.Echo' Version='1' />
-                      <ActionReference FullName='Demo.Apps.Ticks' Version='1' />
-                    </Actions>
-                  </ServiceActionEntry></ImportedActions>
-                </ServiceMapEntry>
-              </ServiceMapEntries></ServiceMap>";
-
         private static readonly ApplicationReference HostApp = new ApplicationReference("Demo.Apps.Host.1");
         private static readonly ActionReference Echo = new ActionReference("Demo.Apps.Echo.1");
         private static readonly ActionReference Ticks = new ActionReference("Demo.Apps.Ticks.1");
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
-        private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(Repository, ServiceMap);
+        private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
         private readonly ClientTestServerHost _host = new ClientTestServerHost();
         private readonly MessagingServer _server;
         private readonly ClientTestActions _actions = new ClientTestActions();
