@@ -5,7 +5,7 @@ using System.IO;
 namespace BrariVan.Synapse.Client
 {
     /// <summary>
-    /// Writes an exception for CreateLogMessage as plain text: the additional info first, then type,
+    /// Writes an exception for the CreateLogMessage extensions as plain text: the additional info first, then type,
     /// message, source, help link and stack trace of the exception and of each inner exception. Every
     /// line starts with indentCount tabs; each inner exception is indented one tab further.
     /// </summary>

@@ -23,7 +23,7 @@ namespace BrariVan.Scaffolding
             try
             {
                 stringWriter = new StringWriter(CultureInfo.InvariantCulture);
-                var formatter = new Extensions.TextExceptionFormatter(stringWriter, exception);
+                var formatter = new BrariVan.Synapse.Client.TextExceptionFormatter(stringWriter, exception, 0);
 
                 foreach (System.Collections.DictionaryEntry entry in exception.Data)
                 {
