@@ -3,21 +3,17 @@ using System.Collections.Generic;
 namespace BrariVan.Synapse.Helpers
 {
     /// <summary>
-    /// Hash codes of the model's entities: values combined in order, collections regardless of order.
+    /// Hash codes of the model's entities: values combined in order (as the common HashCodeHelper does),
+    /// collections regardless of order.
     /// </summary>
     public static class HashCodeHelper
     {
-        private const int PrimeNumber = 31;
-
         /// <summary>
         /// Order-sensitive: Combine(2, 3) differs from Combine(3, 2). A null value counts as 0.
         /// </summary>
         public static int Combine<T>(this int hashCode, T value)
         {
-            unchecked
-            {
-                return hashCode * PrimeNumber + GetHashCode(value);
-            }
+            return Common.Helpers.HashCodeHelper.Combine(hashCode, value);
         }
 
         /// <summary>
