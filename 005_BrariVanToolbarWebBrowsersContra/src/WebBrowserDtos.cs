@@ -169,7 +169,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
     [DataContract]
     public class WebBrowserUiEventDto
     {
-        [DataMember] public DateTime Timestamp { get; set; }
+        [DataMember] public long Timestamp { get; set; }
         [DataMember] public IntPtr Target { get; set; }
         [DataMember] public int WindowsMessage { get; set; }
     }

@@ -1,4 +1,5 @@
 using Common.Logging;
+using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.Proxy;
 using BrariVan.Toolbar.Foundation.Security;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
@@ -170,7 +171,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Common
                         // This may be null when the user name or password is missing. The proxy is
                         // then built without credentials.
                         var credentials = GetProxyCredential(dto.ProxySettings);
-                        var proxyDetails = new ProxyDetails(dto.ProxySettings.Address, credentials);
+                        var proxyDetails = new ProxyDetails(new Uri(dto.ProxySettings.Address), credentials);
                         proxySettings = new ProxySettings(ProxySettingsType.Manual, proxyDetails);
                     }
                     break;

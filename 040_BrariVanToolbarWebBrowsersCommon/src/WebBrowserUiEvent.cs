@@ -1,5 +1,5 @@
 using System;
-using BrariVan.Toolbar.Foundation.Native;
+using GarlaTro.UI.WinAPI;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
 
 namespace BrariVan.Toolbar.WebBrowsers.Common

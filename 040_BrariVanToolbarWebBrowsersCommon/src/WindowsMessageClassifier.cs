@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BrariVan.Toolbar.Foundation.Native;
+using GarlaTro.UI.WinAPI;
 
 namespace BrariVan.Toolbar.WebBrowsers.Common
 {

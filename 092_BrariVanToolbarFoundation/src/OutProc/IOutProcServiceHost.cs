@@ -4,7 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Web;
-using GarlaTro.Core.WCF;
+using GarlaTro.Core.Wcf;
 
 namespace BrariVan.Toolbar.Foundation.OutProc
 {
