@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
 	using System.Windows.Media;
 	using System.Windows.Threading;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	using BrariVan.Toolbar.Foundation;
 	using BrariVan.Toolbar.Foundation.Collections;

@@ -4,7 +4,6 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.InternetExplorer;
 using BrariVan.Toolbar.Foundation.OutProc;
-using BrariVan.Toolbar.Foundation.Remoting;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.WebBrowsers.Common;
 using BrariVan.Toolbar.WebBrowsers.Contracts;

@@ -42,6 +42,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host;
+using WebView2 = Microsoft.Web.WebView2.Wpf.WebView2;
 
 internal sealed class WebView2Browser : IDisposable
 {

@@ -13,6 +13,7 @@ using BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI.LoadFailure;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 {
+    using WebView2 = Microsoft.Web.WebView2.Wpf.WebView2;
   internal sealed partial class WebView2BrowserWindow : Window, IHandleHolder, IDisposable
   {
     private static readonly ILog Log = LogManager.GetLogger<WebView2BrowserWindow>();

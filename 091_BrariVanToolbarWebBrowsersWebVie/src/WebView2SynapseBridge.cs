@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
   using System;
   using System.Threading;
   using System.Threading.Tasks;
-  using Common.Logging;
+  using global::Common.Logging;
   using BrariVan.Synapse.WebBrowser;
   using BrariVan.Toolbar.WebBrowsers.WebView2.Host.Internal;
   using Microsoft.Web.WebView2.Core;

@@ -2,6 +2,7 @@ using Microsoft.Web.WebView2.Wpf;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.EventHandlers
 {
+    using WebView2 = Microsoft.Web.WebView2.Wpf.WebView2;
     /// <summary>
     /// Zoom operations on a single WebView2 control; disabling stops zoom handling for that control
     /// until it is enabled again.

@@ -4,6 +4,7 @@ using Microsoft.Web.WebView2.Wpf;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.EventHandlers
 {
+    using WebView2 = Microsoft.Web.WebView2.Wpf.WebView2;
     internal class ZoomHandler : IZoomHandler
     {
         private static readonly ILog Log = LogManager.GetLogger<ZoomHandler>();
