@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using BrariVan.Toolbar.Foundation.Preferences;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
 using BrariVan.Toolbar.WebBrowsers.Common;
 using Microsoft.Web.WebView2.Wpf;
 

@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.Foundation.Shell;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 {

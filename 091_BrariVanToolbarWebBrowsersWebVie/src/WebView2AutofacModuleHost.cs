@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 
 	internal class WebView2HostContainerBuilder
 	{
-		private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<WebView2HostContainerBuilder>();
+		private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<WebView2HostContainerBuilder>();
 
 		public IContainer Build(OutProcServiceHostConfig serviceHostConfig)
 		{

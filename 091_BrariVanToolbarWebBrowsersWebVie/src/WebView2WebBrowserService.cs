@@ -442,6 +442,28 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
             setDefinedCookiesTask.IgnoreAwait(Log, "WebView2Browser {0} exception while reloading", browserId);
         }
 
+        public void CancelDownload(int browserId, uint downloadId)
+        {
+            Log.InfoFormat("WebView2Browser {0} cancel download {1}", browserId, downloadId);
+            if (_browsers.TryGetValue(browserId, out var browser))
+            {
+                browser.CancelDownload(downloadId);
+                return;
+            }
+
+            Log.WarnFormat("WebView2Browser {0} failed to cancel download: browser not found", browserId);
+        }
+
+        public void RegisterAnalyticEvent(int cefBrowserId, string analyticEvents)
+        {
+            _webBrowserServiceCallbackAdaptor.RegisterAnalyticEvent(analyticEvents);
+        }
+
+        public void RegisterAPIAnalyticEvent(int cefBrowserId, string @object, string context)
+        {
+            _webBrowserServiceCallbackAdaptor.RegisterAPIAnalyticEvent(@object, context);
+        }
+
         public void OpenSupportContacts(int browserId)
         {
             Log.InfoFormat("WebView2Browser {0} open support contacts", browserId);
