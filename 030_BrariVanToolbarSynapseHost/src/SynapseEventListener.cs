@@ -39,7 +39,7 @@ namespace BrariVan.Toolbar.Synapse.Host
 				// Both the connected and disconnected parts are always set; the part not matching
 				// the type carries an empty connection descriptor.
 				_eventStream.OnNext(EventMessage1.NewBuilder()
-					.SetType(EventType1.APP_CONNECTED)
+					.SetType(EventType1.AppConnected)
 					.SetAppConnected(AppConnectedEventMessage1.NewBuilder().SetConnection(AppConnectionDescriptorMessage1.NewBuilder()
 						.SetApplicationId(args.ApplicationInstanceReference.Application.ToString())
 						.SetApplicationInstanceId(args.ApplicationInstanceId)
@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.Synapse.Host
 			_threadPoolActionQueue.Post(() =>
 			{
 				_eventStream.OnNext(EventMessage1.NewBuilder()
-					.SetType(EventType1.APP_DISCONNECTED)
+					.SetType(EventType1.AppDisconnected)
 					.SetAppDisconnected(AppDisconnectedEventMessage1.NewBuilder().SetConnection(AppConnectionDescriptorMessage1.NewBuilder()
 						.SetApplicationId(args.ApplicationInstanceReference.Application.ToString())
 						.SetApplicationInstanceId(args.ApplicationInstanceId)

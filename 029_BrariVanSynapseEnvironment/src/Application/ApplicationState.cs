@@ -9,6 +9,7 @@ namespace BrariVan.Synapse.Environment.Application
 		/// Running is the default value of the enum, 0.
 		/// </summary>
 		Running,
-		Stopped
+		Stopped,
+		Unreachable
 	}
 }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using BrariVan.Toolbar.Foundation.Configuration.ApiHelpers;
-using BrariVan.Toolbar.Foundation.Configuration.FileSystem;
 using Newtonsoft.Json;
 
 namespace BrariVan.Toolbar.Foundation.Configuration.Locations
@@ -15,7 +13,7 @@ namespace BrariVan.Toolbar.Foundation.Configuration.Locations
         /// </summary>
         public static Dictionary<string, T> ReadConfigs<T>(string fileName, byte[] encryptionBytes)
         {
-            var configContentBytes = EmbeddedResourceHelper.GetFileBytes(fileName, ensureFileInUtf8: true);
+            var configContentBytes = EmbeddedResourceHelper.GetFileBytes(fileName, adjustPath: true);
 
             for (var byteIndex = 0; byteIndex < configContentBytes.Length; byteIndex++)
             {

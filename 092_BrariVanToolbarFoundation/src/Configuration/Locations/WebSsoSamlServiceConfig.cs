@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Security;
-using BrariVan.Toolbar.Foundation.Filesystem;
 using BrariVan.Toolbar.Foundation.Security;
 using Newtonsoft.Json;
 using YAXLib;
