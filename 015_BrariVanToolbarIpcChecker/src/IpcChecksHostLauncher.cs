@@ -45,7 +45,7 @@ namespace BrariVan.Toolbar.IpcChecker
                 var arguments = communicationParams.ToCommandLineArguments();
                 var processStartInfo = new ProcessStartInfo(executableCheckerPath, arguments) {UseShellExecute = false};
                 Log.Info("Launching ipc client process " + executableCheckerPath + " with params " + arguments);
-                var processStarter = new JobObject.ProcessStarter();
+                var processStarter = new Foundation.JobObject.ProcessStarter();
                 processStarter.Start(processStartInfo, inheritHandles: true);
                 return processStarter.Process;
             });

@@ -29,11 +29,11 @@ namespace BrariVan.Toolbar.Foundation
 
         protected override void Load(ContainerBuilder builder)
         {
-            var assembly = GetType().Assembly;
+            var types = GetLoadableTypes(GetType().Assembly);
 
             // These types are externally owned, so the container never disposes them; every
             // activated instance is reported to the object registry under "Services".
-            builder.RegisterAssemblyTypes(assembly)
+            builder.RegisterTypes(types)
                 .OnActivated(a =>
                 {
                     if (_objectRegistrations == null)
@@ -49,7 +49,7 @@ namespace BrariVan.Toolbar.Foundation
                 .ExternallyOwned();
 
             // Caches and factories are singletons, so all consumers share one instance.
-            builder.RegisterAssemblyTypes(assembly)
+            builder.RegisterTypes(types)
                 .Where(t => t.Name.EndsWith("Cache") || t.Name.EndsWith("Factory"))
                 .Where(t => !IsManuallyRegistered(t))
                 .AsImplementedInterfaces()
@@ -57,11 +57,42 @@ namespace BrariVan.Toolbar.Foundation
 
             // Jobs get one instance per lifetime scope and are exposed only as IJob, not under
             // their other interfaces.
-            builder.RegisterAssemblyTypes(assembly)
+            builder.RegisterTypes(types)
                 .AssignableTo<IJob>()
                 .Where(t => !IsManuallyRegistered(t))
                 .As<IJob>()
                 .InstancePerLifetimeScope();
+        }
+
+        /// <summary>
+        /// The types of the assembly that load; where the platform lacks an assembly that some
+        /// types build on (WPF under Mono), those types are left out of the scan.
+        /// </summary>
+        private static Type[] GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null && Loads(t)).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// A type given back by a partial load can still fail once its fields are laid out.
+        /// </summary>
+        private static bool Loads(Type type)
+        {
+            try
+            {
+                return typeof(object).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
