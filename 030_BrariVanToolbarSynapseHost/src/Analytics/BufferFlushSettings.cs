@@ -131,9 +131,12 @@ namespace BrariVan.Toolbar.Synapse.Host.Analytics
 		{
 			Log.Info($"ChangeFlushSettings: {flushSettings}");
 			_subscriptionLock.EnterWriteLock();
+			System.Threading.Tasks.Task flushed;
 			try
 			{
-				await Flush();
+				// Flush hands the buffer on before its first await; the bookings are awaited after
+				// the write lock is left, since the lock must be left on the thread that took it.
+				flushed = Flush();
 
 				lock (_disposeLock)
 				{
@@ -153,6 +156,8 @@ namespace BrariVan.Toolbar.Synapse.Host.Analytics
 			{
 				_subscriptionLock.ExitWriteLock();
 			}
+
+			await flushed;
 		}
 
 		private void InitializeSubscription(BufferFlushSettings flushSettings)

@@ -22,9 +22,9 @@ namespace BrariVan.Toolbar.Foundation.Native
             {
                 SetErrorMode(SEM_FAILCRITICALERRORS | SEM_NOGPFAULTERRORBOX | SEM_NOOPENFILEERRORBOX);
             }
-            catch (DllNotFoundException)
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
             {
-                // No Windows error reporting where kernel32 is missing: nothing to disable.
+                // No Windows error reporting where kernel32 or its SetErrorMode is missing: nothing to disable.
             }
         }
     }

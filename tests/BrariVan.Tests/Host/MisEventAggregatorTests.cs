@@ -12,6 +12,7 @@ using BrariVan.Toolbar.Opus.Service.Contracts;
 using BrariVan.Toolbar.Synapse.Host;
 using BrariVan.Toolbar.Synapse.Host.Analytics;
 using BrariVan.Toolbar.Synapse.Host.Configuration;
+using IApplicationMap = BrariVan.Toolbar.Synapse.Host.Configuration.IApplicationMap;
 using Xunit;
 
 namespace BrariVan.Tests.Host
@@ -38,7 +39,8 @@ namespace BrariVan.Tests.Host
         [Fact]
         public async Task Flush_books_one_record_per_call_kind_with_its_count_and_average_duration()
         {
-            using (var aggregator = Create(100, TimeSpan.FromHours(1)))
+            var aggregator = Create(100, TimeSpan.FromHours(1));
+            try
             {
                 Call(aggregator, RequestExecutionResult.Success, 10);
                 Call(aggregator, RequestExecutionResult.Success, 21);
@@ -59,12 +61,17 @@ namespace BrariVan.Tests.Host
                 Assert.Equal("1", failure["count"]);
                 Assert.Equal("5", failure["duration"]);
             }
+            finally
+            {
+                aggregator.Dispose();
+            }
         }
 
         [Fact]
         public void A_batch_is_booked_without_a_flush_when_the_threshold_or_the_timeout_is_reached()
         {
-            using (var byCount = Create(2, TimeSpan.FromHours(1)))
+            var byCount = Create(2, TimeSpan.FromHours(1));
+            try
             {
                 Call(byCount, RequestExecutionResult.Success, 10);
                 Call(byCount, RequestExecutionResult.Success, 30);
@@ -73,20 +80,30 @@ namespace BrariVan.Tests.Host
                 Assert.Equal("2", batch.Item2["count"]);
                 Assert.Equal("20", batch.Item2["duration"]);
             }
+            finally
+            {
+                byCount.Dispose();
+            }
 
-            using (var byTime = Create(100, TimeSpan.FromMilliseconds(200)))
+            var byTime = Create(100, TimeSpan.FromMilliseconds(200));
+            try
             {
                 Call(byTime, RequestExecutionResult.Success, 7);
 
                 Assert.True(_client.Booked.TryTake(out var batch, Wait));
                 Assert.Equal("1", batch.Item2["count"]);
             }
+            finally
+            {
+                byTime.Dispose();
+            }
         }
 
         [Fact]
         public async Task New_flush_settings_take_effect_and_lose_no_pending_call()
         {
-            using (var aggregator = Create(100, TimeSpan.FromHours(1)))
+            var aggregator = Create(100, TimeSpan.FromHours(1));
+            try
             {
                 Call(aggregator, RequestExecutionResult.Success, 10);
 
@@ -98,6 +115,10 @@ namespace BrariVan.Tests.Host
                 Assert.True(_client.Booked.TryTake(out var next, Wait));
                 Assert.Equal("40", next.Item2["duration"]);
                 Assert.Equal(new BufferFlushSettings(1, TimeSpan.FromHours(1)), aggregator.FlushSettings);
+            }
+            finally
+            {
+                aggregator.Dispose();
             }
         }
 
