@@ -200,6 +200,24 @@ namespace BrariVan.Synapse.WebBrowser.Internal
             return ReadScalar(valueToken, field, ParseStandardToken<T>, defaultValue);
         }
 
+        /// <summary>
+        /// A field missing from the JSON takes its metadata default; without one it is an error.
+        /// </summary>
+        private static T ReadScalar<TField, T>(JToken valueToken, TField field, Func<JToken, T> parse, T defaultValue)
+            where TField : IScalarField
+        {
+            TraceLog(field);
+
+            if (valueToken == null)
+            {
+                if (field.HasDefaultValue)
+                    return defaultValue;
+                throw new NotSupportedException("Field was not provided");
+            }
+
+            return parse(valueToken);
+        }
+
         private static T ParseStandardToken<T>(JToken valueToken)
         {
             if (valueToken.Type == JTokenType.Null)

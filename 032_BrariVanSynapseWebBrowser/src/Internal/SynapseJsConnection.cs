@@ -12,8 +12,6 @@ using BrariVan.Synapse.Model.References;
 using Newtonsoft.Json.Linq;
 using BrokerReferenceMetadata = BrariVan.Synapse.Model.References.BrokerReference;
 using ApplicationInstanceReference = BrariVan.Synapse.Model.References.ApplicationInstanceReference;
-using BrariVan.Synapse.Client.Ext;
-using BrariVan.Synapse.Client.Trace;
 
 namespace BrariVan.Synapse.WebBrowser.Internal
 {
@@ -53,7 +51,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 
                         // Single-reply actions emit exactly one result and complete; any other
                         // kind is relayed as a stream.
-                        if (metadata.Action.Kind == ActionKind.Simple)
+                        if (metadata.Action.Kind == ActionKind.Action)
                         {
                             byte[] result =
                                 await _connection.Invoke(metadata, input, cancellationToken).ConfigureAwait(false);
@@ -183,10 +181,10 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 
             // Instance 0 marks the proxy entry; without the Host flag only instance 0 is kept,
             // without the Proxy flag it is removed, and with neither flag nothing is returned.
-            if ((query.Mode & DiscoveryMode.Host) == 0)
+            if ((query.Mode & DiscoveryMode.ServiceInstances) == 0)
                 ret = ret.Where(x => x.Host.Instance != 0);
 
-            if ((query.Mode & DiscoveryMode.Proxy) == 0)
+            if ((query.Mode & DiscoveryMode.Service) == 0)
                 ret = ret.Where(x => x.Host.Instance == 0);
 
             return ret.ToArray();
@@ -243,7 +241,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
                 new ActionMetadata(synapseServiceMetadata.ActionReference.ToClientModel(),
                     synapseServiceMetadata.InputMessageReference.ToClientModel(),
                     synapseServiceMetadata.OutputMessageReference.ToClientModel(),
-                    synapseServiceMetadata.Action.IsStreaming() ? ActionKind.Streaming : ActionKind.Simple));
+                    synapseServiceMetadata.Action.IsStreaming() ? ActionKind.Streaming : ActionKind.Action));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 	{
 		public SynapseJsDiscoveryQuery()
 		{
-			Mode = DiscoveryMode.ConnectToAllFound;
+			Mode = DiscoveryMode.Service | DiscoveryMode.ServiceInstances;
 			Location = DiscoveryLocation.Global;
 		}
 

@@ -28,12 +28,12 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 			// Streaming actions become StreamingHostedAction so the platform subscribes through
 			// the IObservable overload instead of awaiting a single reply.
 			Metadata = new ActionMetadata(
-				actionReference: metadata.ActionReference.ToClientModel(),
+				reference: metadata.ActionReference.ToClientModel(),
 				inputMessageReference: metadata.InputMessageReference.ToClientModel(),
 				outputMessageReference: metadata.OutputMessageReference.ToClientModel(),
-				actionKind: metadata.Action.IsStreaming()
-					? ActionKind.StreamingHostedAction
-					: ActionKind.HostedAction
+				kind: metadata.Action.IsStreaming()
+					? ActionKind.Stream
+					: ActionKind.Action
 				);
 			_metadata = metadata;
 			_synapseJsHostedActionInvoker = synapseJsHostedActionInvoker;

@@ -14,7 +14,6 @@ using Common.Logging;
 using BrariVan.Synapse.Environment.Sandbox;
 using BrariVan.Synapse.Model.Aggregation;
 using BrariVan.Synapse.Model.Entities;
-using BrariVan.Synapse.Model.Entities.Readers;
 using BrariVan.Synapse.Model.Extensions;
 using BrariVan.Synapse.Model.References;
 

@@ -1,7 +1,6 @@
 using System;
 
 using BrariVan.Synapse.Model.Entities;
-using BrariVan.Synapse.Model.Entities.Readers;
 using BrariVan.Synapse.Model.Extensions;
 using BrariVan.Synapse.Model.References;
 

@@ -1,7 +1,6 @@
 using BrariVan.Synapse.Model;
 using BrariVan.Synapse.Model.Entities;
 using BrariVan.Synapse.Model.Extensions;
-using BrariVan.Synapse.Model.Meta;
 using BrariVan.Synapse.Model.References;
 using System;
 using System.Reactive.Linq;
@@ -41,18 +40,18 @@ namespace BrariVan.Synapse.WebBrowser.Internal.JsonSerialization
         public static Client.DiscoveryMode ToClientModel(this DiscoveryModeDto? src)
         {
             if (src == null)
-                return Client.DiscoveryMode.All;
+                return Client.DiscoveryMode.Service | Client.DiscoveryMode.ServiceInstances;
 
             switch (src.Value)
             {
                 case DiscoveryModeDto.Offline:
-                    return Client.DiscoveryMode.Offline;
+                    return Client.DiscoveryMode.Service;
 
                 case DiscoveryModeDto.Online:
                     return Client.DiscoveryMode.Online;
 
                 case DiscoveryModeDto.All:
-                    return Client.DiscoveryMode.All;
+                    return Client.DiscoveryMode.Service | Client.DiscoveryMode.ServiceInstances;
 
                 default:
                     // Reached when a combined or unnamed flag value arrives, because only the
@@ -95,8 +94,8 @@ namespace BrariVan.Synapse.WebBrowser.Internal.JsonSerialization
         /// </summary>
         public static IApplicationReference ToMetadataModel(this ApplicationReferenceDto src)
         {
-            return new ApplicationReference(name: src.Namespace,
-                reference: new NameReference(src.Name, src.Version));
+            return new ApplicationReference(@namespace: src.Namespace,
+                name: new NameReference(src.Name, src.Version));
         }
 
         /// <summary>
@@ -107,29 +106,29 @@ namespace BrariVan.Synapse.WebBrowser.Internal.JsonSerialization
             if (brokerId != default(Guid))
             {
                 return new ApplicationInstanceReference(
-                    hostType: src.ToMetadataModel(),
+                    application: src.ToMetadataModel(),
                     instance: instance,
                     broker: new BrokerReference(brokerId));
             }
             else
             {
                 return new ApplicationInstanceReference(
-                    hostType: src.ToMetadataModel(),
+                    application: src.ToMetadataModel(),
                     instance: instance);
             }
         }
 
         public static IActionReference ToMetadataModel(this ActionReferenceDto src)
         {
-            return new ActionReference(name: src.Namespace,
-                reference: new NameReference(src.Name, src.Version),
+            return new ActionReference(@namespace: src.Namespace,
+                name: new NameReference(src.Name, src.Version),
                 description: src.Description);
         }
 
         public static IMessageReference ToMetadataModel(this MessageReferenceDto src)
         {
-            return new MessageReference(name: src.Namespace,
-                reference: new NameReference(src.Name, src.Version));
+            return new MessageReference(@namespace: src.Namespace,
+                name: new NameReference(src.Name, src.Version));
         }
 
         public static ApplicationReferenceDto ToDto(this IApplicationReference src)

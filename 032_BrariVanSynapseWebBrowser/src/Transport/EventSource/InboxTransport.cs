@@ -10,7 +10,7 @@ namespace BrariVan.Synapse.WebBrowser.Transport.EventSource {
     /// Inbox backed by a Reactive subject: posted requests go only to observers subscribed at that
     /// moment and are not buffered.
     /// </summary>
-    public sealed class InboxTransport: IInboxTransport {
+    public sealed class InboxTransport: IInboxTransport, IMessageInbox {
         private readonly System.Reactive.Subjects.Subject<IRequestMessage> _subject;
         private int _disposed;
 
