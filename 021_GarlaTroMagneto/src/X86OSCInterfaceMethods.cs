@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 
-using BrariVan.Synapse.Client.Contracts;
 using GarlaTro.Magneto.Ambassador;
 
 namespace GarlaTro.Magneto

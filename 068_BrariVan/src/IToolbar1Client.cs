@@ -7,6 +7,7 @@ namespace BrariVan
     using BrariVan.Synapse;
     using BrariVan.Synapse.Client;
     using BrariVan.Toolbar;
+    using DB;
 
     [Synapse.Client.ApplicationAttribute("BrariVan.Toolbar.1")]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Synapse.CodeGeneration.CSharp", "4.3.5.0")]

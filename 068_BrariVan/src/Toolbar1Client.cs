@@ -2,6 +2,7 @@ using BrariVan;
 using BrariVan.ChatInteropService;
 using BrariVan.Synapse;
 using BrariVan.Synapse.Client;
+using DB;
 using System;
 using System.CodeDom.Compiler;
 using System.Threading.Tasks;

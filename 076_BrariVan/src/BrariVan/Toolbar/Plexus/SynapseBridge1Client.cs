@@ -3,6 +3,7 @@ using System;
 using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 using BrariVan.Synapse;
+using DB;
 
 namespace BrariVan.Toolbar.Plexus
 {
