@@ -17,11 +17,11 @@ namespace BrariVan.Toolbar.Applications.Contracts
         /// <summary>
         /// Indicates whether the application has been closed by Toolbar or not.
         /// </summary>
-        public bool ClosedByToolbar => this.Reason != AppClosingReason.Unknown;
+        public bool ClosedByToolbar => this.Reason != AppClosingReason.No;
 
         /// <summary>
         /// The setter is public, so ClosedByToolbar can change after construction. Any reason other
-        /// than Unknown counts as closed by Toolbar.
+        /// than No counts as closed by Toolbar.
         /// </summary>
         public AppClosingReason Reason { get; set; }
     }

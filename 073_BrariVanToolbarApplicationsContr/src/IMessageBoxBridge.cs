@@ -1,6 +1,4 @@
 using BrariVan.Shell.Contracts;
-using BrariVan.Shell.Interfaces;
-using BrariVan.Shell.Interfaces.PopupNotification;
 
 namespace BrariVan.Toolbar.Applications.Contracts
 {

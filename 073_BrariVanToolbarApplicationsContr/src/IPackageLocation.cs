@@ -1,9 +1,5 @@
-using BrariVan.Security.Contracts.GitLab;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
-using BrariVan.Toolbar.Foundation.Utils;
-using Amazon.ECR;
 using BrariVan.Toolbar.Foundation;
-using Amazon.S3.Model;
 
 namespace BrariVan.Toolbar.Applications.Contracts
 {

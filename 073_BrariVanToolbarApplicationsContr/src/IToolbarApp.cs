@@ -1,5 +1,4 @@
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
-using BrariVan.Magneto.LayoutEngine;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
 using System;
 using System.Collections.Generic;

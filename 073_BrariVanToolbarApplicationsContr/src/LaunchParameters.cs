@@ -14,10 +14,10 @@ namespace BrariVan.Toolbar.Applications.Contracts
 	public sealed class LaunchParameters
 	{
 		/// <summary>
-		/// A single shared instance that carries LaunchReferrer.Auto and the defaults for every
+		/// A single shared instance that carries LaunchReferrer.AutoLaunch and the defaults for every
 		/// other option.
 		/// </summary>
-		public static readonly LaunchParameters AutoLaunch = new LaunchParameters(LaunchReferrer.Auto);
+		public static readonly LaunchParameters AutoLaunch = new LaunchParameters(LaunchReferrer.AutoLaunch);
 
 		/// <param name="appInstanceId">
 		/// The optional GUID used by Toolbar to idenity

@@ -2,26 +2,12 @@ using BrariVan.Toolbar.Applications.Contracts.AppLaunch.CommandLine;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Java;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Web;
 using BrariVan.Toolbar.DataAccess.Analytic;
-using BrariVan.Toolbar.DataAccess.MyAppsService.Contracts.Requests;
-using BrariVan.Toolbar.DataAccess.MyAppsService.Contracts.Responses;
-using BrariVan.Toolbar.Shell.Common.Controllers;
-using BrariVan.Toolbar.Shell.UI;
-using BrariVan.Toolbar.Shell.Common;
 using BrariVan.Toolbar.Foundation;
-using BrariVan.Toolbar.Foundation.Authority;
-using BrariVan.Toolbar.Foundation.Commands;
 using BrariVan.Toolbar.Foundation.Configuration;
-using BrariVan.Toolbar.Foundation.Contracts;
-using BrariVan.Toolbar.Foundation.Contracts.BroadcastingChannels;
-using BrariVan.Toolbar.Foundation.Crypto;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.Proxy;
-using BrariVan.Toolbar.Foundation.RestService;
 using BrariVan.Toolbar.Foundation.Time;
-using BrariVan.Toolbar.Foundation.Utils;
-using BrariVan.Toolbar.Foundation.Validations;
-using BrariVan.Toolbar.Foundation.Web;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using System;
@@ -59,7 +45,7 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch
         /// <param name="launchReferrer">The launch referrer.</param>
         /// <returns></returns>
         Task<Dictionary<string, string>> CreateLaunchParameters(string appKey, AppType appType,string appInstanceId ,string appLocationUrl = null, string logDirectory = null, string userName = null,
-                                                              DateTimeOffset? lastLoginTime = null, string appVersion = null, LaunchReferrer launchReferrer = LaunchReferrer.ToolbarShortcut);
+                                                              DateTimeOffset? lastLoginTime = null, string appVersion = null, LaunchReferrer launchReferrer = LaunchReferrer.Toolbar);
 
         /// <summary>
         /// Builds parameters for the NG Lite variant of a launch; unlike the overloads above it

@@ -10,9 +10,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.MyApps
             bool needEntitlements = true)
         {
             this.TokenKind = tokenKind;
-            // With NoToken every Need flag stays false whatever was passed. The true defaults
+            // With None every Need flag stays false whatever was passed. The true defaults
             // apply only when some token kind is requested.
-            if (tokenKind == StartupTokenKind.NoToken)
+            if (tokenKind == StartupTokenKind.None)
             {
                 return;
             }

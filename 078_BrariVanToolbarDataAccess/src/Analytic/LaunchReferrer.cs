@@ -29,6 +29,7 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         Repair,
         Plexus,
         JsApi,
-        HelpCentre
+        HelpCentre,
+        Toolbar
     }
 }

@@ -19,7 +19,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 	using BrariVan.Toolbar.DataAccess.MyAppsService;
 	using BrariVan.Toolbar.DataAccess.FeatureFlags;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	/// <summary>
 	/// Checks that the user authentication meets the app requirements and initiates authentication upgrade when it does not

@@ -5,7 +5,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 
 	using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	/// <summary>
 	/// Provides network-specific configuration data

@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 	using BrariVan.Toolbar.Foundation.Configuration;
 	using BrariVan.Toolbar.Foundation.Configuration.AppLaunch;
 
-	using Common.Logging;
+	using global::Common.Logging;
 
 	[ManualRegistrationAttribute]
 	public class PandoraAvailabilityChecker : IPandoraAvailabilityChecker

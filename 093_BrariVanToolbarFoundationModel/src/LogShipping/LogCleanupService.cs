@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LogShipping
     using System.Text.RegularExpressions;
     using System.Threading.Tasks;
     using BrariVan.Toolbar.Foundation.Model.PreferencesService;
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Foundation.IO;
 
     internal class LogCleanupService : ILogCleanupService

@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SessionExpiry
     using System.Threading;
     using System.Threading.Tasks;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     public class DelayHelper : IDelayHelper
     {

@@ -2,7 +2,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SessionExpiry
 {
     using System;
 
-    using Common.Logging;
+    using global::Common.Logging;
     using Foundation.Configuration;
     using Foundation.Time;
 

@@ -6,7 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Signing
     using System.Security.Cryptography.X509Certificates;
     using System.Xml.Linq;
 
-    using Common.Logging;
+    using global::Common.Logging;
     using DataAccess.Http.Infrastructure;
     using Foundation.Xml;
 

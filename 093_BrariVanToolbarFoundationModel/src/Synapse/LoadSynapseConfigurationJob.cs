@@ -4,7 +4,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse
     using System.Threading.Tasks;
     using BrariVan.Toolbar.Foundation.Configuration;
     using BrariVan.Toolbar.Foundation.Scheduler;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// A scheduled job that refreshes interop metadata from the server every five minutes, unless

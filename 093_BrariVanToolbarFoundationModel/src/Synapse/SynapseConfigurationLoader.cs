@@ -6,7 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse
     using BrariVan.Toolbar.DataAccess.SynapseConfigurationService;
     using BrariVan.Toolbar.Foundation;
     using BrariVan.Toolbar.Foundation.IO;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Downloads interop configuration files and writes them into the metadata directory. It

@@ -1,7 +1,7 @@
 namespace BrariVan.Toolbar.Foundation.Model.Synapse
 {
     using System;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Interop settings, normalised at construction: missing values get defaults, and interop is

@@ -1,8 +1,6 @@
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.PackagedApp;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.Foundation;
-using BrariVan.Foundation.Contracts.Tracing;
-using BrariVan.Security.Contracts.AuthenticationTracing;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Electron;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Java;
 using BrariVan.Shell.Contracts.Modularity;

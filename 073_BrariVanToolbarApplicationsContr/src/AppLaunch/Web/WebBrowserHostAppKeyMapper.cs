@@ -16,9 +16,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web
             {
                 case BrowserEngineType.WebView2:
                     return "WebView2Host";
-                case BrowserEngineType.IE:
+                case BrowserEngineType.InternetExplorer:
                     return "IEHost";
-                case BrowserEngineType.LegacyIE:
+                case BrowserEngineType.InternetExplorerCompatible:
                     return "LegacyIEHost";
                 case BrowserEngineType.Chromium:
                     return "ChromiumHost";

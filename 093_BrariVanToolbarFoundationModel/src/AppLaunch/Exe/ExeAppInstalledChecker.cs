@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Foundation.CommandLine;
     using BrariVan.Toolbar.Foundation.IO;
     using BrariVan.Toolbar.Foundation.Reflection;

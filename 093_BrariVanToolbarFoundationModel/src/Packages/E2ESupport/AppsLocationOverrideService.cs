@@ -6,7 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Packages.E2ESupport
     using BrariVan.Toolbar.Foundation.Configuration;
     using BrariVan.Toolbar.Foundation.Extensions;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Parses the apps location override launch argument once, on first request, into a map keyed

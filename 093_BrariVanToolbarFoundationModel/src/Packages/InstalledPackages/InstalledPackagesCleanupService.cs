@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages
     using BrariVan.Toolbar.Applications.Contracts.AppLaunch.PackagedApp;
     using BrariVan.Toolbar.Applications.Contracts.MyApps;
     using BrariVan.Toolbar.Foundation.Logging;
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Foundation.ToolbarContext;
 
     /// <summary>

@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.MultiMachine
     using System;
     using System.Reactive.Linq;
 
-    using Common.Logging;
+    using global::Common.Logging;
     using DataAccess.SynapseMultiMachineService;
     using Foundation.Threading;
 

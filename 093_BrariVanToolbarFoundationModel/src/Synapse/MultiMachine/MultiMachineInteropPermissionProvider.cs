@@ -3,7 +3,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.MultiMachine
     using System;
     using System.Threading.Tasks;
 
-    using Common.Logging;
+    using global::Common.Logging;
     using Entitlements;
 
     internal sealed class MultiMachineInteropPermissionProvider : IMultiMachineInteropPermissionProvider

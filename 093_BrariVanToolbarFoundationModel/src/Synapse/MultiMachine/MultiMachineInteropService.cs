@@ -5,7 +5,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.MultiMachine
     using System.Reactive;
     using System.Reactive.Disposables;
 
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Synapse.Client.Consume;
     using Foundation.ToolbarContext;
 

@@ -10,7 +10,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.MultiMachine
     using Foundation.Configuration.Locations;
     using Foundation.Synapse;
     using Foundation.ToolbarContext;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Points the interop client at a UK location of the current environment, falling back to the

@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
     using BrariVan.Toolbar.Foundation.Threading;
     using BrariVan.Toolbar.Synapse.Client;
     using BrariVan.Toolbar.Synapse.Client.Provide;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Serves interop requests to query, launch and list applications, and to watch their versions.

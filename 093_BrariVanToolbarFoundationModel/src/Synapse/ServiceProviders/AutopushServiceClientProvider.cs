@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
     using BrariVan.Toolbar.Foundation.Model.AppLaunch;
     using BrariVan.Toolbar.Synapse.Client;
     using BrariVan.Toolbar.Synapse.Client.Provide;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// A provider that enriches interop action analytics and queues them for publishing off the

@@ -2,7 +2,6 @@ using BrariVan.Toolbar.Applications.Contracts.AppLaunch.PackagedApp;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Electron;
-using BrariVan.Toolbar.Applications.Contracts.Foundation;
 
 namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Bundle
 {

@@ -18,9 +18,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces
             switch (dialogAction)
             {
                 case LayoutSelectionDialogAction.SelectRunningLayout:
-                    return Foundation.LayoutSelection.RunningLayout;
+                    return Foundation.LayoutSelection.Running;
                 case LayoutSelectionDialogAction.SelectSavedLayout:
-                    return Foundation.LayoutSelection.SavedLayout;
+                    return Foundation.LayoutSelection.Saved;
                 default:
                     // Other actions are intended for background application 
                     throw new ArgumentOutOfRangeException(nameof(dialogAction), dialogAction, null);
@@ -31,9 +31,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces
         {
             switch (layoutSelection)
             {
-                case Foundation.LayoutSelection.RunningLayout:
+                case Foundation.LayoutSelection.Running:
                     return LayoutSelectionDialogAction.SelectRunningLayout;
-                case Foundation.LayoutSelection.SavedLayout:
+                case Foundation.LayoutSelection.Saved:
                     return LayoutSelectionDialogAction.SelectSavedLayout;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(layoutSelection), layoutSelection, null);
@@ -47,9 +47,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces
             switch (dialogResult.Action)
             {
                 case LayoutSelectionDialogAction.SelectRunningLayout:
-                    return new Foundation.LayoutSelectionResult(Foundation.LayoutSelection.RunningLayout);
+                    return new Foundation.LayoutSelectionResult(Foundation.LayoutSelection.Running);
                 case LayoutSelectionDialogAction.SelectSavedLayout:
-                    return new Foundation.LayoutSelectionResult(Foundation.LayoutSelection.SavedLayout, dialogResult.LayoutId);
+                    return new Foundation.LayoutSelectionResult(Foundation.LayoutSelection.Saved, dialogResult.LayoutId);
                 default:
                     // nameof names the result object, while the reported value is its Action.
                     throw new ArgumentOutOfRangeException(nameof(dialogResult), dialogResult.Action, null);
@@ -61,9 +61,9 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces
             // A round trip keeps the selection and, for saved layouts, the LayoutId.
             switch (layoutSelectionResult.Selection)
             {
-                case Foundation.LayoutSelection.RunningLayout:
+                case Foundation.LayoutSelection.Running:
                     return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.SelectRunningLayout);
-                case Foundation.LayoutSelection.SavedLayout:
+                case Foundation.LayoutSelection.Saved:
                     return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.SelectSavedLayout, layoutSelectionResult.LayoutId);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(layoutSelectionResult), layoutSelectionResult.Selection, null);

@@ -4,7 +4,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Dto;
     using Xml;
 
