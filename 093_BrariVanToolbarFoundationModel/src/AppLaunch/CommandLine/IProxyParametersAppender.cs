@@ -1,0 +1,11 @@
+using BrariVan.Toolbar.Applications.Contracts.AppLaunch.CommandLine;
+
+namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
+{
+    /// <summary>
+    /// Appends the proxy settings to an app's command line parameters.
+    /// </summary>
+    public interface IProxyParametersAppender : ICommandLineParametersAppender
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedJava
+{
+    /// <summary>
+    /// Launch steps of one kind of app; the step provider factory asks for it by this type.
+    /// </summary>
+    public interface IPackagedJavaAppLaunchStepProvider : ILaunchStepProvider
+    {
+    }
+}
