@@ -66,7 +66,7 @@ namespace BrariVan.Toolbar.Lite
         }
 
         /// <summary>Initializes a new instance of the <see cref="App" /> class.</summary>
-        public App() : base(ApplicationInstanceAwareness.Enabled)
+        public App() : base(ApplicationInstanceAwareness.UserSession)
         {
             // Uses the static Log, which the static constructor has already set.
             InitializeLogging();

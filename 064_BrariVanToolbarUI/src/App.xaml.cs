@@ -59,7 +59,7 @@ namespace BrariVan.Toolbar.UI
         /// Every parameter is optional so a caller can swap in its own context, registrations,
         /// migrations or arguments; the defaults give a single global instance.
         /// </summary>
-        public App(ToolbarContext toolbarContext = null, Action<ContainerBuilder> additionalRegistrations = null, Action<IContainer> containerBuiltHook = null, IMigrationsProvider migrationsProvider = null, ApplicationInstanceAwareness awareness = ApplicationInstanceAwareness.SingleInstanceGlobal, ICommandLineArguments commandLineArguments = null)
+        public App(ToolbarContext toolbarContext = null, Action<ContainerBuilder> additionalRegistrations = null, Action<IContainer> containerBuiltHook = null, IMigrationsProvider migrationsProvider = null, ApplicationInstanceAwareness awareness = ApplicationInstanceAwareness.Host, ICommandLineArguments commandLineArguments = null)
             : base(awareness)
         {
             // Construction failures are kept rather than thrown, so OnStartup can show a message

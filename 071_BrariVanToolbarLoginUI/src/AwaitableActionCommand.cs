@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI
 {
