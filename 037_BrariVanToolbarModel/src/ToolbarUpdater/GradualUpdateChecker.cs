@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.AutoUpdateService;
 using BrariVan.Toolbar.Foundation;
@@ -52,7 +54,7 @@ internal sealed class GradualUpdateChecker : IGradualUpdateChecker
             }
 
             var gradualActivatedManifest = autoUpdateResult.AutoUpdateDetails?.Manifest;
-            if (autoUpdateResult.ResultType != AutoUpdateResultType.UpdateRequired || gradualActivatedManifest is null)
+            if (autoUpdateResult.ResultType != AutoUpdateResultType.Success || gradualActivatedManifest is null)
             {
                 return false;
             }

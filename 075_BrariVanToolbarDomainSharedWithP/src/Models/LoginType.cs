@@ -15,6 +15,10 @@ namespace BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models
         IntegratedWindowsAuthentication = 6,
         BotIWA = 7,
         WebSsoLess = 8,
-        LinkedSecondaryLogin = 9
+        LinkedSecondaryLogin = 9,
+        /// <summary>
+        /// A local user signed in without the server; the updater skips gradual rollouts for it.
+        /// </summary>
+        LocalAnonymous = 10
     }
 }

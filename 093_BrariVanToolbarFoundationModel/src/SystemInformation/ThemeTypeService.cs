@@ -2,7 +2,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SystemInformation
 {
     using System;
     using System.Runtime.InteropServices;
-    using Common.Logging;
+    using global::Common.Logging;
 
     /// <summary>
     /// Classifies the active visual style as Classic, XP, Basic or Aero, and re-queries on every
