@@ -55,7 +55,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SystemInformation
                     switch (windowsVersion.Major)
                     {
                         case 3:
-                            version = OSVersion.WindowsNT35;
+                            version = OSVersion.WindowsNT351;
                             break;
                         case 4:
                             version = OSVersion.WindowsNT40;
@@ -86,10 +86,10 @@ namespace BrariVan.Toolbar.Foundation.Model.SystemInformation
                                     version = OSVersion.Windows7;
                                     break;
                                 case 2:
-                                    version = OSVersion.Windows8;
+                                    version = OSVersion.Windows80;
                                     break;
                                 case 3:
-                                    version = OSVersion.Windows8_1;
+                                    version = OSVersion.Windows81;
                                     break;
                             }
                             break;
@@ -118,7 +118,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SystemInformation
 
             // Bitness reflects the OS, not this process. A 32-bit process on 64-bit Windows
             // reports x64.
-            return new OSDescription(version, sp, Environment.Is64BitOperatingSystem ? OSBitness.x64 : OSBitness.x86);
+            return new OSDescription(version, sp, Environment.Is64BitOperatingSystem ? OSBitness.X64 : OSBitness.X86);
         }
     }
 }

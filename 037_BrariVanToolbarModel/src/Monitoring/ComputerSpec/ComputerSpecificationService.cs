@@ -49,7 +49,7 @@ namespace BrariVan.Toolbar.Model.Monitoring.ComputerSpec
             // Runs on the thread pool so the registry and WMI reads below do not block the caller.
             // Each step falls back to a placeholder instead of throwing, so one failing probe
             // never loses the whole profile.
-            return TaskHelper.ScheduleOnThreadPool(async () =>
+            return TaskHelper.ScheduleOnThreadPool<ISystemSpecification>(async () =>
             {
                 bool? autostartEnabled = await RetrieveAutostartEnabledSafe();
                 long availableMemoryMB = TryRetrieveAvailableMemory();
