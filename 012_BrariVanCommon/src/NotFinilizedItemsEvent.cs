@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BrariVan.Common.Collections;
+using System.Collections.ObjectModel;
 
 namespace BrariVan.Common
 {
@@ -11,7 +11,7 @@ namespace BrariVan.Common
     public NotFinilizedItemsEvent(IDictionary<object, string> objects)
     {
       // Exposes a read-only view so handlers cannot change the reported set.
-      Objects = objects.AsReadOnly();
+      Objects = new ReadOnlyDictionary<object, string>(objects);
     }
     public IDictionary<object, string> Objects { get; private set; }
   }

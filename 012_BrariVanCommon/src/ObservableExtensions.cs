@@ -1,5 +1,5 @@
 using BrariVan.Common.Commands;
-using BrariVan.Scaffolding.Diagnostic;
+using JetBrains.Annotations;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ namespace BrariVan.Common {
             actions.ArgumentIsNotNull("actions");
             Action[] copied = new Action[actions.Length];
             for (int i = 0; i < actions.Length; i++) {
-                actions[i].IsNotNull();
+                Guard.IsNotNull(actions[i]);
                 copied[i] = actions[i];
             }
             return source.Subscribe(e => {
@@ -176,7 +176,7 @@ namespace BrariVan.Common {
             public event Func<IObserver<TSource>, IDisposable> Subscribing;
             public IDisposable Subscribe(IObserver<TSource> observer) {
                 observer.ArgumentIsNotNull("observer");
-                Subscribing.IsNotNull();
+                Guard.IsNotNull(Subscribing);
                 _observer = observer;
                 return Subscribing(observer);
             }

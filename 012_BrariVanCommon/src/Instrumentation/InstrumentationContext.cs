@@ -194,9 +194,8 @@ namespace BrariVan.Common.Instrumentation
 
                 if (!steps.IsEmpty)
                 {
-                    steps
-                        .ToArray()
-                        .Reverse()
+                    Enumerable.Reverse(steps
+                        .ToArray())
                         .Foreach(x =>
                         {
                             sb.AppendFormat("{0}{1}{2}", new string('\t', 1), x.ToString(), Environment.NewLine);

@@ -6,7 +6,6 @@ using GarlaTro.Application.Settings;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core;
-using GarlaTro.Core.Extensions;
 
 namespace GarlaTro.Application.MetadataProviders
 {

@@ -56,7 +56,7 @@ namespace GarlaTro.UI.StateSerialization
 					BaseStateDataConverterMetadata[] value = chainTask.Result.Value;
 					// A chain that is found must have at least one step. An empty chain would
 					// leave nothing to deserialize from.
-					Guard.IsTrue(value != null && value.Length != 0, null);
+					Guard.IsTrue(value != null && value.Length != 0, (Func<string>)null);
 					StateHandler.ConvertFactoryBuilderVisitor<TState> convertFactoryBuilderVisitor = new StateHandler.ConvertFactoryBuilderVisitor<TState>(value, this._prerequisiteRepository, this._stateDataSerializer, this._backgroundTaskFactory, stateData);
 					// Only the first element is visited here, to learn the source type that the
 					// stored data must be deserialized as.

@@ -20,10 +20,10 @@ namespace GarlaTro.UI.Themes
 		public DummyThemeStorage([CanBeNull] string theme)
 		{
 			InstalledTheme defaultTheme;
-			// Parsing ignores case; a null, empty or unrecognised name gives WindowsVista.
+			// Parsing ignores case; a null, empty or unrecognised name gives Day.
 			if (string.IsNullOrEmpty(theme) || !Enum.TryParse(theme, true, out defaultTheme))
 			{
-				defaultTheme = InstalledTheme.WindowsVista;
+				defaultTheme = InstalledTheme.Day;
 			}
 
 			// Observable.Return emits the one theme and completes on each subscription.

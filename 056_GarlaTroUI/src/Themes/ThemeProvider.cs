@@ -74,10 +74,10 @@ namespace GarlaTro.UI.Themes
 		{
 			InstalledTheme theme;
 			// Unlike DummyThemeStorage, this parse is case-sensitive; a null, empty or unknown
-			// name gives WindowsVista.
+			// name gives Day.
 			if (string.IsNullOrEmpty(themeValue) || !System.Enum.TryParse(themeValue, out theme))
 			{
-				theme = InstalledTheme.WindowsVista;
+				theme = InstalledTheme.Day;
 			}
 
 			LoadTheme(theme);

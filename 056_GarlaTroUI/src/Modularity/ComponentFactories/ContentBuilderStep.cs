@@ -117,7 +117,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
             }
 
             // UI elements should be built on UI thread.
-            return context.UiTaskFactory.StartNew(() =>
+            return context.UiTaskFactory.StartNew<FrameworkElement>(() =>
             {
                 var content_control = new ContentControl
                     {
@@ -438,7 +438,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
                     // factory arguments are ignored.
                     _componentContentFactoryTask = _componentContext.TaskFactory.ContinueWhenAll(serializerTask,
                         _componentContext.StateHandler.ReadStateAsync(metadata.StateKey, _componentContext.PayloadState),
-                        (serializer, state) => new DelegateFactory<IController, object, object>((x1, x2) =>
+                        (serializer, state) => (IFactory<IController, object, object>)new DelegateFactory<IController, object, object>((x1, x2) =>
                         {
                             using (scope.BeginDefaultScope())
                             {

@@ -57,7 +57,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
         private IInstanceContextScope _context;
         private IContentStateHandlerPart _stateHandlerComponentPart;
 
-        public UiComponentPartBuilder(IUiRepository uiRepository, IUiConstructor constructor, IPrerequisiteRepository repository, IExceptionHandlingStrategy exceptionHandlingStrategy, IUiRegionAdapter regionAdapter, IStateHandler stateHandler, [Prerequisite(UiPrerequisites.UiScheduler)] TaskFactory uiTaskFactory, TaskFactory taskFactory)
+        public UiComponentPartBuilder(IUiRepository uiRepository, IUiConstructor constructor, IPrerequisiteRepository repository, IExceptionHandlingStrategy exceptionHandlingStrategy, IUiRegionAdapter regionAdapter, IStateHandler stateHandler, [Prerequisite(UiPrerequisites.UiBuidling)] TaskFactory uiTaskFactory /* the default key WellKnownUiPrerequisites.UiTaskFactory takes */, TaskFactory taskFactory)
         {
             _uiRepository = uiRepository;
             _constructor = constructor;

@@ -3,6 +3,7 @@ using BrariVan.Common;
 using BrariVan.Shell.Contracts;
 using BrariVan.Shell.Core.Modularity;
 using GarlaTro.Contracts;
+using GarlaTro.Contracts.Builders;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.Prerequisites;
@@ -22,7 +23,7 @@ namespace GarlaTro.UI.Modularity.PrerequisiteProviders
         private readonly IStateHandler _stateHandler;
         private readonly TaskFactory _backgroundTaskFactory;
 
-        [Inject]
+        [RegistrationConstructor]
         public ContentEmbeddedStateSerializerPrerequisiteProvider(
             IPrerequisiteRepository prerequisiteRepository,
             IStateHandler stateHandler,

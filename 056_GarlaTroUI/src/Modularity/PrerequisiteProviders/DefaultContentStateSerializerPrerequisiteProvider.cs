@@ -13,7 +13,7 @@ namespace GarlaTro.UI.Modularity.PrerequisiteProviders
     /// <summary>
     /// Supplies a DefaultUiComponentSerializer keyed by the prerequisite's key type.
     /// </summary>
-    [Require(typeof(IDefaultContentStateSerializerPrerequisite))]
+    [Require(typeof(DefaultContentStateSerializerPrerequisite<>))]
     internal class DefaultContentStateSerializerPrerequisiteProvider : ISyncPrerequisiteProvider<object>
     {
         private readonly IPrerequisiteRepository _repository;

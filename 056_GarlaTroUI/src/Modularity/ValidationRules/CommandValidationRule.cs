@@ -3,6 +3,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Contracts.Modularity.Validation;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 
 namespace GarlaTro.UI.Modularity.ValidationRules
 {

@@ -5,6 +5,7 @@ using BrariVan.Shell.Contracts.Modularity.Validation;
 using System.Collections.Generic;
 using System.Linq;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 
 namespace GarlaTro.UI.Modularity.ValidationRules
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 
 namespace GarlaTro.UI.Modularity.ValidationRules
 {

@@ -5,6 +5,7 @@ using BrariVan.Shell.Contracts.Modularity.MetadataReaders;
 using BrariVan.Shell.Contracts.Modularity.Validation;
 using System;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 
 namespace GarlaTro.UI.Modularity.ValidationRules
 {

@@ -5,6 +5,7 @@ using BrariVan.Shell.Contracts.Modularity.Validation;
 using BrariVan.Shell.Core.Modularity;
 using System.Globalization;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 
 namespace GarlaTro.UI.Modularity.ValidationRules
 {

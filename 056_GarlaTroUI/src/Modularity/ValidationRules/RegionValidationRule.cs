@@ -3,6 +3,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Contracts.Modularity.Validation;
 using GarlaTro.Contracts;
+using MetadataValidationException = GarlaTro.Contracts.MetadataValidationException;
 using GarlaTro.UI.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
 

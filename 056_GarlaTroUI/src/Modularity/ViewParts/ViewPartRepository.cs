@@ -460,7 +460,7 @@ namespace GarlaTro.UI.Modularity.ViewParts
         /// <returns></returns>
         public Task<IViewPart> GetPartsAsync(IUiComponent viewComponent, ComponentMetadata viewMetadata)
         {
-            return GetApplicableComponentsAsync(viewComponent, viewMetadata).ContinueSynchronouslyWith(
+            return GetApplicableComponentsAsync(viewComponent, viewMetadata).ContinueSynchronouslyWith<ApplicableComponentsCollection, IViewPart>(
                 applicableComponentsTask =>
                 {
                     // The root is built already flagged as added to a region, so if the root

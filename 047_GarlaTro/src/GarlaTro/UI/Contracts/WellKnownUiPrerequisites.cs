@@ -56,42 +56,42 @@ namespace GarlaTro.UI.Contracts
         public static readonly Prerequisite<ILayoutController> LayoutController = new Prerequisite<ILayoutController>();
 
         /// <summary>
-        /// AllowDefault lets startup continue when no module supplies a layout source.
+        /// Multiple lets startup continue when no module supplies a layout source (read with ToMultiple).
         /// </summary>
         public static readonly Prerequisite<IObservable<UiComponentLayout[]>> ComponentLayoutSource = 
             new KeyedPrerequisite<UiPrerequisites, IObservable<UiComponentLayout[]>>(
                 UiPrerequisites.Default,
-                PrerequisiteOptions.AllowDefault);
+                PrerequisiteOptions.Multiple);
 
         /// <summary>
-        /// AllowMultiple: several handlers may be registered and all of them are kept.
+        /// Multiple: several handlers may be registered and all of them are kept.
         /// </summary>
         public static readonly Prerequisite<IUiComponentHandler> UiComponentHandler =
-            new Prerequisite<IUiComponentHandler>(PrerequisiteOptions.AllowMultiple);
+            new Prerequisite<IUiComponentHandler>(PrerequisiteOptions.Multiple);
 
         /// <summary>
-        /// Nothing carries no value; this prerequisite only marks a stage, and AllowDefault means
-        /// it need not be supplied.
+        /// Nothing carries no value; this prerequisite only marks a stage, and Multiple means
+        /// it need not be supplied (read with ToMultiple).
         /// </summary>
         public static readonly Prerequisite<Nothing> UiBuidling = 
             new KeyedPrerequisite<UiPrerequisites, Nothing>(
                 UiPrerequisites.UiBuidling, 
-                PrerequisiteOptions.AllowDefault);
+                PrerequisiteOptions.Multiple);
 
         public static readonly Prerequisite<object> DefaultComponentSerializer = new KeyedPrerequisite<UiPrerequisites, object>();
 
         /// <summary>
-        /// Plugins are collected under the Default key with AllowMultiple, separately from the
+        /// Plugins are collected under the Default key with Multiple, separately from the
         /// single LayoutStorage below.
         /// </summary>
         public static readonly Prerequisite<ILayoutStorage> LayoutStoragePlugins =
-            new KeyedPrerequisite<UiPrerequisites, ILayoutStorage>(UiPrerequisites.Default, PrerequisiteOptions.AllowMultiple);
+            new KeyedPrerequisite<UiPrerequisites, ILayoutStorage>(UiPrerequisites.Default, PrerequisiteOptions.Multiple);
 
         public static readonly Prerequisite<ILayoutStorage> LayoutStorage = new Prerequisite<ILayoutStorage>();
 
         // Theme Prerequisites
         public static readonly Prerequisite<IThemeStorage> ThemeStoragePlugins =
-            new KeyedPrerequisite<UiPrerequisites, IThemeStorage>(UiPrerequisites.Default, PrerequisiteOptions.AllowMultiple);
+            new KeyedPrerequisite<UiPrerequisites, IThemeStorage>(UiPrerequisites.Default, PrerequisiteOptions.Multiple);
 
         /// <summary>
         /// Specify icon which will be used in <see cref="IWindow.Icon"/> property of all windows by default.
@@ -107,7 +107,7 @@ namespace GarlaTro.UI.Contracts
         public static readonly Prerequisite<IThemeStorage> ThemeStorage = new Prerequisite<IThemeStorage>();
 
         public static readonly Prerequisite<IThemeLoadHandler> ThemeHandler =
-            new Prerequisite<IThemeLoadHandler>(PrerequisiteOptions.AllowMultiple);
+            new Prerequisite<IThemeLoadHandler>(PrerequisiteOptions.Multiple);
 
         /// <summary>
         /// The three mouse prerequisites differ only by their private MousePrerequisites key, so

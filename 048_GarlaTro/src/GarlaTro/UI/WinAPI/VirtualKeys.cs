@@ -8,5 +8,7 @@ namespace GarlaTro.UI.WinAPI
         LeftButton = 0x01,
         RightButton = 0x02,
         MiddleButton = 0x04,
+        XButton1 = 0x05,
+        XButton2 = 0x06,
     }
 }

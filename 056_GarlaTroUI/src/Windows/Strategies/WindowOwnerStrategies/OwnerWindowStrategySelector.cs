@@ -34,13 +34,13 @@ namespace GarlaTro.UI.Windows.Strategies.WindowOwnerStrategies
         {
             switch (context.WindowStrategyControllerPart.OwnerSpecification)
             {
-                case WindowOwnerOption.None:
+                case WindowOwnerOption.Detached:
                     ApplyDefault(context, context.WindowStrategyControllerPart.WindowPlacement);
                     break;
                 case WindowOwnerOption.Default:
                     _ownerWindowStrategy.Apply(context);
                     break;
-                case WindowOwnerOption.TopOwner:
+                case WindowOwnerOption.Attached:
                     _topOwnerWindowStrategy.Apply(context);
                     break;
             }

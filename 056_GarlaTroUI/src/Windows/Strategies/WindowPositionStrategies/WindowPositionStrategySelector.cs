@@ -82,11 +82,11 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
                         return _centerOwnerStrategy;
                     }
                     break;
-                case WindowPlacement.TopRightScreen:
+                case WindowPlacement.PrimaryScreenTopRight:
                     return _topRightScreenStrategy;
-                case WindowPlacement.CenterScreen:
+                case WindowPlacement.PrimaryScreenCenter:
                     return _centerScreenStrategy;
-                case WindowPlacement.None:
+                case WindowPlacement.AlreadySet:
                     return _positionAlreadySet;
                 case WindowPlacement.PureCenterActiveScreen:
                     return _pureCenterActiveScreenStrategy;

@@ -6,6 +6,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
+using GarlaTro.UI.Contracts;
 
 namespace BrariVan.Shell.Contracts.Prerequisites
 {
@@ -35,13 +36,12 @@ namespace BrariVan.Shell.Contracts.Prerequisites
         /// <summary>
         /// Passes null as the key selector, which leaves the selector out.
         /// </summary>
-        public UniqueByParameterUiFactoryPrerequisite(Prerequisite<IUiFactory<TController, TParam>> prerequisite) : this(prerequisite, null)
+        public UniqueByParameterUiFactoryPrerequisite(Prerequisite<IUiFactory<TController, TParam>> prerequisite) : this(prerequisite, (Prerequisite<BrariVan.Common.IFactory<TParam, object>>)null)
         {
         }
 
         /// <summary>
-        /// Forwards a Func key selector to a two-argument overload of this class that is not
-        /// declared in this file.
+        /// Forwards a Func key selector to the two-argument overload below.
         /// </summary>
         public UniqueByParameterUiFactoryPrerequisite(UiKey factoryKey, Func<TParam, object> keySelector)
             : this(new UiFactoryPrerequisite<TController, TParam>(factoryKey), keySelector)
@@ -52,6 +52,11 @@ namespace BrariVan.Shell.Contracts.Prerequisites
             : this(new UiFactoryPrerequisite<TController, TParam>(factoryKey), keySelectorPrerequisite)
         {
         }
+        public UniqueByParameterUiFactoryPrerequisite(Prerequisite<IUiFactory<TController, TParam>> prerequisite, Func<TParam, object> keySelector)
+            : this(prerequisite, keySelector == null ? null : new ValuePrerequisite<BrariVan.Common.IFactory<TParam, object>>(new DelegateFactory<TParam, object>(keySelector)))
+        {
+        }
+
         public UniqueByParameterUiFactoryPrerequisite(Prerequisite<IUiFactory<TController, TParam>> prerequisite, Prerequisite<BrariVan.Common.IFactory<TParam, object>> keySelectorPrerequisite)
         {
             Guard.ArgumentIsNotNull(prerequisite, "prerequisite");

@@ -24,7 +24,8 @@ namespace GarlaTro.UI.Contracts.Windows
         {
             // Runs the action at once if the window is already loaded; otherwise it runs on the
             // first Loaded event, after which the handler is removed.
-            return window.OnFirstEvent(
+            return EventExtensions.OnFirstEvent(
+                window,
                 w => w.IsLoaded,
                 (w, h) => w.Loaded += h,
                 (w, h) => w.Loaded -= h,
@@ -36,7 +37,8 @@ namespace GarlaTro.UI.Contracts.Windows
         /// </summary>
         public static IDisposable WhenContentRendered(this IWindow window, Action<IWindow> action)
         {
-            return window.OnFirstEvent(
+            return EventExtensions.OnFirstEvent(
+                window,
                 w => w.IsContentRendered,
                 (w, h) => w.ContentRendered += h,
                 (w, h) => w.ContentRendered -= h,

@@ -42,8 +42,8 @@ namespace BrariVan.Shell.Contracts.Modularity.Builders
             // parameter is expected; the parameter is ignored.
             var contentProvider = new FactoryConverterPrerequisite<IController, object>(new FunctionPrerequisite<IFactory<object>>(
                                                                                             controllerProviderPrerequisite.RequiredPrerequisiteMetadata,
-                                                                                            context => (IFactory<object>)contentFactory(context))
-                                                                                        .AppendParameter<object>());
+                                                                                            context => (IFactory<object>)contentFactory(context)))
+                                                                                        .AppendParameter<object>();
 
 
             WithContentPrerequisite(contentProvider);

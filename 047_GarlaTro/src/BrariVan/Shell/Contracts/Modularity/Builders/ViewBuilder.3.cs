@@ -97,7 +97,7 @@ namespace BrariVan.Shell.Contracts.Modularity.Builders
         {
             Guard.ArgumentIsNotNull(contentPrerequisite, nameof(contentPrerequisite));
 
-            SetContent(contentPrerequisite);
+            SetContent<TContent>(contentPrerequisite);
 
             return GetBuilderWithContent<TContent>();
         }

@@ -92,7 +92,7 @@ namespace BrariVan.Shell.Contracts.Modularity.Builders
 		{
 			Guard.ArgumentIsNotNull(contentPrerequisite, nameof(contentPrerequisite));
 
-			SetContent(contentPrerequisite);
+			SetContent<TContent>(contentPrerequisite);
 			return GetBuilderWithContent<TContent>();
 		}
 

@@ -2,6 +2,7 @@ using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using GarlaTro.Contracts.Builders;
 using GarlaTro.Contracts.Prerequisites;
+using GarlaTro.UI.Contracts;
 using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.Modularity.Builders;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
