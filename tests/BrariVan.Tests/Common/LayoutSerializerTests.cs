@@ -51,7 +51,7 @@ namespace BrariVan.Tests.Common
                 Title = "t", Count = 3, Ratio = 0.1, Mode = Mode.Second, Interval = TimeSpan.FromSeconds(90), Saved = saved,
                 Bounds = new Rect(1, 2, 3, 4), Limit = 7, Shape = new Circle { Name = "c", Radius = 2.5 }, NotAField = "x"
             };
-            var section = new Section();
+            var section = new MemorySection();
             var serializer = new LayoutSerializer();
 
             serializer.Serialize(section, settings);
@@ -70,12 +70,12 @@ namespace BrariVan.Tests.Common
         [Fact]
         public void MissingFields_ReadAsTheirDefaults_AndANullNullableStaysNull()
         {
-            var section = new Section();
+            var section = new MemorySection();
             var serializer = new LayoutSerializer();
             serializer.Serialize(section, new Settings { Limit = null });
 
             var read = serializer.Deserialize<Settings>(section);
-            var empty = serializer.Deserialize<Settings>(new Section());
+            var empty = serializer.Deserialize<Settings>(new MemorySection());
 
             Assert.Null(read.Limit);
             Assert.Equal("the_null", section.Metadata("Limit_metavalue_"));
@@ -88,7 +88,7 @@ namespace BrariVan.Tests.Common
         [Fact]
         public void ASubtypeThatIsNotIncluded_IsReadAsTheDeclaredType()
         {
-            var section = new Section();
+            var section = new MemorySection();
             var serializer = new LayoutSerializer();
             serializer.Serialize(section, new Holder { Shape = new Circle { Name = "c", Radius = 1 } });
 
@@ -105,10 +105,10 @@ namespace BrariVan.Tests.Common
         }
 
         /// <summary>An in-memory layout section (the layout manager that keeps them is not in the build).</summary>
-        private sealed class Section : ILayoutSection
+        private sealed class MemorySection : ILayoutSection
         {
             private readonly Dictionary<string, string> _metadata = new Dictionary<string, string>();
-            private readonly List<KeyValuePair<string, Section>> _sections = new List<KeyValuePair<string, Section>>();
+            private readonly List<KeyValuePair<string, MemorySection>> _sections = new List<KeyValuePair<string, MemorySection>>();
 
             public ILayoutSection Section(string name) => Sections(name).FirstOrDefault();
 
@@ -116,8 +116,8 @@ namespace BrariVan.Tests.Common
 
             public ILayoutSection AddSection(string name)
             {
-                var section = new Section();
-                _sections.Add(new KeyValuePair<string, Section>(name, section));
+                var section = new MemorySection();
+                _sections.Add(new KeyValuePair<string, MemorySection>(name, section));
                 return section;
             }
 
