@@ -6,7 +6,6 @@
 using System;
 using System.CodeDom.Compiler;
 using BrariVan.Synapse.Client;
-using BrariVan.Serializer;
 using System.Threading.Tasks;
 using GarlaTro.Magneto;
 

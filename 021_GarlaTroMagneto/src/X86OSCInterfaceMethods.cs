@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 
-using BrariVan.Synapse.Client.Contracts;
+using BrariVan.Synapse.Client;
 using GarlaTro.Magneto.Ambassador;
 
 namespace GarlaTro.Magneto

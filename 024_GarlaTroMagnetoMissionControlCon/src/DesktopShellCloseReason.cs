@@ -6,6 +6,10 @@ namespace GarlaTro.Magneto.MissionControl.Contracts
     public enum DesktopShellCloseReason
     {
         User = 1,
-        Failure = 2
+        Failure = 2,
+        // Closed because its application shut down.
+        ApplicationShutdownEvent = 3,
+        // A component the application closed by itself.
+        ActivationEvent = 4
     }
 }

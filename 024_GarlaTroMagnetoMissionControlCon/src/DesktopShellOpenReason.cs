@@ -7,6 +7,10 @@ namespace GarlaTro.Magneto.MissionControl.Contracts
     {
         User = 1,
         Layout = 2,
-        Workspace = 3
+        Workspace = 3,
+        // Launched into an area prepared beforehand (the application connected back).
+        ReverseConnection = 4,
+        // A component the application opened by itself.
+        ActivationEvent = 5
     }
 }

@@ -149,7 +149,7 @@ namespace GarlaTro.Magneto.Ambassador
 
             // An unknown key yields a faulted task rather than a thrown exception, so callers see
             // the failure only when they observe the task.
-            return FromException<UiKey>(new ArgumentException($"{entryPointComponentKey} is not found in UI repository."));
+            return ThreadingExtensions.FromException<UiKey>(new ArgumentException($"{entryPointComponentKey} is not found in UI repository."));
         }
     }
 }

@@ -37,6 +37,16 @@ namespace GarlaTro.Contracts.Prerequisites
         /// A missing provider shows as an exception when the value is read, not as a metadata
         /// error.
         /// </summary>
-        ExceptionWhenMissing = 0x10
+        ExceptionWhenMissing = 0x10,
+
+        /// <summary>
+        /// The value may be handed to other repositories (the Synapse sandbox reads it there).
+        /// </summary>
+        Shareable = 0x20,
+
+        /// <summary>
+        /// The value may have no provider: the connection to it is optional.
+        /// </summary>
+        OptionalConnection = 0x40
     }
 }

@@ -26,13 +26,13 @@ namespace GarlaTro.Magneto.Ambassador.MetadataProviders
         protected override void Initialize()
         {
             RegisterSingleton<IAmbassador1ActionHost, AmbassadorControllerActionHost>()
-                .WithDependencyOverride<IExceptionHandlingStrategy>(WellKnownExceptionStrategies.LogRethrow)
-                .WithDependencyOverride<ISerializer>(WellKnownInfrastructurePrerequisites.DataContractXmlSerializer);
+                .WithDependencyOverride(WellKnownExceptionStrategies.LogRethrow)
+                .WithDependencyOverride(WellKnownInfrastructurePrerequisites.DataContractXmlSerializer);
 
             RegisterProvider<AmbassadorClientProvider>()
                 .WithDependencyOverride(WellKnownApplicationPrerequisites.SynapseEndpoint)
                 .Handles<IAmbassador1Client>()
-                .WithDisposingInstance<AmbassadorClientProvider>();
+                .WithDisposingInstance();
 
             // The connected flag is derived from whether an IAmbassador1Client can be provided, so
             // it follows the client registration above.
@@ -43,12 +43,12 @@ namespace GarlaTro.Magneto.Ambassador.MetadataProviders
             // workstation.
             RegisterSingleton<SynapseAmbassadorObserver>()
                 .WithDependencyOverride(WellKnownAmbassadorPrerequisites.AmbassadorIdPrerequisite)
-                .WithDependencyOverride<IExceptionHandlingStrategy>(WellKnownExceptionStrategies.Suppressed)
+                .WithDependencyOverride(WellKnownExceptionStrategies.Suppressed)
                 .Handles<IAmbassadorObserver>(AmbassadorObserverPrerequisite);
 
             RegisterSingleton<WcfAmbassadorHostWarmUpper>()
                 .WithDependencyOverride(WellKnownAmbassadorPrerequisites.AmbassadorIdPrerequisite)
-                .WithDisposingInstance<WcfAmbassadorHostWarmUpper>();
+                .WithDisposingInstance();
 
             RegisterSingleton<IMagnetoAmbassadorService, MagnetoAmbassadorService>();
             RegisterSingleton<IMagnetoAmbassadorIpcDescriptor, MagnetoAmbassadorIpcDescriptor>();
@@ -56,8 +56,8 @@ namespace GarlaTro.Magneto.Ambassador.MetadataProviders
             // Consumers depend on the proxy rather than the real observer, so they can resolve it
             // before the real observer's availability is known.
             RegisterSingleton<AmbassadorObserverProxy>()
-                .Handles<IAmbassadorObserver>(AmbassadorObserverProxyPrerequisite)
-                .Handles<AmbassadorObserverProxy>(WellKnownAmbassadorPrerequisites.AmbassadorObserver);
+                .Handles(AmbassadorObserverProxyPrerequisite)
+                .Handles(WellKnownAmbassadorPrerequisites.AmbassadorObserver);
 
             // When the real observer is available, the proxy is handed the real instance.
             RegisterProvider(repository => new { Real = repository.Get(AmbassadorObserverPrerequisite), Proxy = repository.Get(AmbassadorObserverProxyPrerequisite) }, context => context.Proxy.TrySetInstance(context.Real))

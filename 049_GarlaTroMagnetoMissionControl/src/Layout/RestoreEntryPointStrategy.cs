@@ -253,7 +253,7 @@ namespace GarlaTro.Magneto.MissionControl.Layout
             private Task<IEnumerable<BaseAmbassadorComponentLayout>> LoadEntryPointAsync(DesktopShellApplicationEntryPointInstanceDto descriptor, List<BaseAmbassadorComponentLayout> components)
             {
                 RestoreEntryPointStrategy.Logger.DebugFormat("LoadEntryPointAsync({0}, {1} components)", descriptor, components.Count);
-                return _entryPointObserver.OnBeginLaunchEntryPointAsync(descriptor, DesktopShellOpenReason.Restore)
+                return _entryPointObserver.OnBeginLaunchEntryPointAsync(descriptor, DesktopShellOpenReason.Layout)
                             .ContinueWith<IEnumerable<BaseAmbassadorComponentLayout>>(
                             task =>
                             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using BrariVan.Shell.Contracts.Modularity;
-using BrariVan.Synapse.Storage.Contracts;
 using GarlaTro.Magneto.MissionControl.Contracts;
 
 namespace GarlaTro.Magneto.MissionControl.UI

@@ -218,7 +218,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
 				{
 					icon = elementIcon.PngData;
 
-					if (elementIcon.Theme == InstalledTheme.Light.ToString())
+					if (elementIcon.Theme == InstalledTheme.Day.ToString())
 					{
 						break;
 					}

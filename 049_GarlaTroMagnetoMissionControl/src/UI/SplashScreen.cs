@@ -389,7 +389,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
                     report.Percentage.GetValueOrDefault(0) / 100f, "%");
                 // Stages are keyed by message. Completed sends the final value and ends the stage;
                 // a Completed report for an unknown message is ignored.
-                if (report.Kind == DesktopShellProgressKind.Completed)
+                if (report.Kind == DesktopShellProgressKind.StepFinished)
                 {
                     if (_percentageReports.TryRemove(report.Message, out var percentageReport))
                     {
@@ -418,7 +418,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
             {
                 // Message stages have no value; Completed disposes the stage and a repeated
                 // message does not start a second one.
-                if (report.Kind == DesktopShellProgressKind.Completed)
+                if (report.Kind == DesktopShellProgressKind.StepFinished)
                 {
                     if (_messageReports.TryRemove(report.Message, out var report1))
                     {

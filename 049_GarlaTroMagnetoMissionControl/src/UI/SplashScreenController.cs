@@ -56,7 +56,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
 
             // Only a new instance gets a splash at launch. Restored windows get theirs from
             // OnBeginRestoreWindow.
-            if (reason == DesktopShellOpenReason.NewInstance)
+            if (reason == DesktopShellOpenReason.User)
             {
                 var container = CreateSplashScreen(descriptor);
                 container.SplashScreen.Show();

@@ -169,9 +169,9 @@ namespace GarlaTro.Magneto.MissionControl.UI
                     IsRestoredFromLayout = descriptor.IsRestoredFromLayout
                 };
 
-                // Components restored from layout are reported with the RestoredFromLayout reason;
+                // Components restored from layout are reported with the Layout reason;
                 // all others are reported as activations.
-                AddComponent(component, descriptor.IsRestoredFromLayout ? DesktopShellOpenReason.RestoredFromLayout : DesktopShellOpenReason.ActivationEvent);
+                AddComponent(component, descriptor.IsRestoredFromLayout ? DesktopShellOpenReason.Layout : DesktopShellOpenReason.ActivationEvent);
             }
 
             return ThreadingExtensions.TrueTask;

@@ -81,7 +81,7 @@ namespace GarlaTro.Magneto.MissionControl.Integration.MetadataProviders
         {
             // Resolves the source prerequisite from the repository and registers it as the target,
             // so anything that asks for the well-known prerequisite receives the supplied value.
-            RegisterSingleton(repository => repository.Get(from)).Handles(to);
+            RegisterSingleton(repository => repository.Get(from), value => value).Handles(to);
         }
     }
 }

@@ -141,7 +141,7 @@ namespace GarlaTro.Magneto.MissionControl.MissionControlControllerStrategies.Lau
                 _entryPointObserver.OnBeginLaunchEntryPointAsync(_entryPoint,
                         _launchRequest.LaunchInPreparedArea
                             ? DesktopShellOpenReason.ReverseConnection
-                            : DesktopShellOpenReason.Launched)
+                            : DesktopShellOpenReason.User)
                     .ContinueWith(task =>
                     {
                         var exception = task.Exception;

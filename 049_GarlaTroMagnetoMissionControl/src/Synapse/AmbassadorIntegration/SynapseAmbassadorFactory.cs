@@ -13,12 +13,14 @@ using BrariVan.Toolbar.Foundation;
 using GarlaTro.Infrastructure.Contracts;
 using GarlaTro.Magneto;
 using GarlaTro.Magneto.Ambassador.Contracts;
+using ProgressNofification = GarlaTro.Magneto.Ambassador.Contracts.ProgressNofification;
 using GarlaTro.Magneto.MissionControl.AmbassadorIntegration;
 using GarlaTro.Magneto.MissionControl.Contracts;
 using GarlaTro.Magneto.MissionControl.UI;
 using System.Reactive.Linq;
 
 using IAmbassadorController = GarlaTro.Magneto.Ambassador.Contracts.IAmbassadorController;
+using ThreadingExtensions = BrariVan.Common.Extensions.ThreadingExtensions;
 
 namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration
 {
@@ -220,7 +222,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration
         {
             // Only launches opened through an entry point are tracked; every other reason gets no
             // observer and false.
-            if (instance.Reason != DesktopShellOpenReason.EntryPoint)
+            if (instance.Reason != DesktopShellOpenReason.User)
             {
                 observer = null;
                 return false;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using BrariVan;
 using BrariVan.Common;
+using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Synapse.Client;
 using GarlaTro.Magneto.MissionControl.Contracts;

@@ -125,7 +125,7 @@ namespace GarlaTro.Magneto.MissionControl.UI.WindowStrategies
 				Magneto.Contracts.SplashRequest splashRequest = new Magneto.Contracts.SplashRequest(new ApplicationInfo(info.DisplayName, info.Version, img, GetDbBrandIcon()), new WindowInfo(windowRect, windowState ?? defaultWindowState), new IndefiniteStage(message));
 				// The stage-updated mode is chosen only for a fresh launch whose application asks
 				// to skip the splash.
-				return new MissionControlSplashRequest(isRestoredFromLayout || !info.SkipSplashScreen ? SplashScreenMode.Default : SplashScreenMode.StageUpdated, splashRequest);
+				return new MissionControlSplashRequest(isRestoredFromLayout || !info.SkipSplashScreen ? SplashScreenMode.Default : SplashScreenMode.Delay, splashRequest);
 			}, _uiTaskFactory.Scheduler);
 		}
 		

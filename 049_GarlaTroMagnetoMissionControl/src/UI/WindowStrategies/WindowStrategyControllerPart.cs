@@ -49,7 +49,7 @@ namespace GarlaTro.Magneto.MissionControl.UI.WindowStrategies
 
 		public WindowOwnerOption OwnerSpecification
 		{
-			get { return WindowOwnerOption.NoOwner; }
+			get { return WindowOwnerOption.Detached; }
 			set { }
 		}
 

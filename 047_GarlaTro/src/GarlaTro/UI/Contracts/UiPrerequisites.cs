@@ -12,6 +12,9 @@ namespace GarlaTro.UI.Contracts
         UiFactories,
         UniqueByParameterUiFactory,
         UiBuildingCompleted,
-        UiFactoriesBuildingCompleted
+        UiFactoriesBuildingCompleted,
+        // The UI thread's task factory is keyed by the default member (WellKnownUiPrerequisites.UiTaskFactory).
+        UiThread = UiBuidling,
+        MainUiThread = UiBuidling
     }
 }

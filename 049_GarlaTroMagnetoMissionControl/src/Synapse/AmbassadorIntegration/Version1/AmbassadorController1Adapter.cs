@@ -9,6 +9,10 @@ using GarlaTro.Magneto.Ambassador.Contracts;
 
 namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 {
+    // GarlaTro.Magneto.MissionControl holds messages of the same names; the Ambassador proxy takes its own.
+    using BooleanMessage1 = GarlaTro.Magneto.Ambassador.BooleanMessage1;
+    using UiKeyMessage1 = GarlaTro.Magneto.Ambassador.UiKeyMessage1;
+
     /// <summary>
     /// Adapts the version-1 proxy contract to IAmbassadorController, turning UiKey values into
     /// messages and serialized layouts into component layout objects.
@@ -90,7 +94,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
         {
             // Each returned item is deserialized separately, so the result array keeps the proxy's
             // item order. One bad item faults the whole task.
-            return _proxy.GetLayout1().ContinueWith(task => task.Result.Items.Select(_serializer.Deserialize<BaseAmbassadorComponentLayout>).ToArray(), _scheduler);
+            return _proxy.GetLayout1().ContinueWith(task => task.Result.Items.Select(_serializer.DeserializeFromString<BaseAmbassadorComponentLayout>).ToArray(), _scheduler);
         }
 
         public Task ShutdownApplicationAsync()

@@ -7,11 +7,16 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using GarlaTro.Magneto.Ambassador;
 using GarlaTro.Magneto.Ambassador.Contracts;
+using ProgressNofification = GarlaTro.Magneto.Ambassador.Contracts.ProgressNofification;
 using GarlaTro.Magneto.MissionControl.Contracts;
 using GarlaTro.UI.Contracts.Windows;
 
 namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 {
+    // GarlaTro.Magneto.MissionControl holds messages of the same names; these actions take the Ambassador's.
+    using BooleanMessage1 = GarlaTro.Magneto.Ambassador.BooleanMessage1;
+    using UiKeyMessage1 = GarlaTro.Magneto.Ambassador.UiKeyMessage1;
+
     /// <summary>
     /// Represents a host of Ambassador version 1 actions.
     /// </summary>
@@ -128,7 +133,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
             return _ambassadorHostObserver
 
                 // Delegate the reception of access tokens to the hosted observer.
-                .OnConnect(invocationContext.Originator, message.HasApplicationInstanceId ? new Container<string>(message.ApplicationInstanceId) : Container<string>.Empty)
+                .OnConnect(invocationContext.Originator, message.HasApplicationInstanceId ? new Container<string>(message.ApplicationInstanceId) : default(Container<string>))
 
                 // Transform the ignored return value into a message.
                 .ContinueWith(_ => VoidMessage1.Instance,
@@ -530,7 +535,13 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
                                     message.IsActive,
                                     FromMessage(message.WindowState),
                                     message.Title,
-                                    message.Screenshot);
+                                    message.Screenshot,
+                                    false,
+                                    false,
+                                    false,
+                                    0,
+                                    null,
+                                    false);
         }
 
         private static WindowLayout FromMessage(WindowMessage2 message)
@@ -543,17 +554,22 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
                                     FromMessage(message.WindowState),
                                     message.Title,
                                     message.Screenshot,
-                                    message.ShouldSkipSplashOnRestore);
+                                    message.ShouldSkipSplashOnRestore,
+                                    false,
+                                    false,
+                                    0,
+                                    null,
+                                    false);
         }
 
         private static System.Windows.WindowState FromMessage(WindowState1 state)
         {
             switch (state)
             {
-                case WindowState1.MINIMIZED:
+                case WindowState1.Minimized:
                     return System.Windows.WindowState.Minimized;
 
-                case WindowState1.MAXIMIZED:
+                case WindowState1.Maximized:
                     return System.Windows.WindowState.Maximized;
 
                 // Any state other than minimized or maximized, including an unknown value, becomes
@@ -640,7 +656,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
             .SetMessage(string.Empty)
             .SetIsPercentage(false)
             .SetPercentage(0)
-            .SetKind(ProgressKind1.DETERMINATE)
+            .SetKind(ProgressKind1.Started)
             .Build();
 
         private static readonly ApplicationInstanceMessage1 DummyApplicationInstanceMessage = ApplicationInstanceMessage1
@@ -710,9 +726,9 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
         {
             switch (kind)
             {
-                case DesktopShellProgressKind.Determinate: return ProgressKind1.DETERMINATE;
-                case DesktopShellProgressKind.Indeterminate: return ProgressKind1.INDETERMINATE;
-                case DesktopShellProgressKind.PercentageUnknown: return ProgressKind1.INDETERMINATE_PERCENTAGE_UNAWARE;
+                case DesktopShellProgressKind.StepStarted: return ProgressKind1.Started;
+                case DesktopShellProgressKind.StepUpdated: return ProgressKind1.Updated;
+                case DesktopShellProgressKind.StepFinished: return ProgressKind1.Completed;
 
                 // A progress kind with no mapping throws here, and that exception is raised while
                 // the notification is being converted inside the observable's Select.
@@ -765,7 +781,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 
             public void Visit(ProgressNofification.OnStartedNotification<DesktopShellApplicationEntryPointInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.STARTED);
+                Builder.SetKind(NotificationKind1.Started);
                 // Only a started notification carries the subject, so later notifications in the
                 // same sequence keep the placeholder entry point and are tied together by the
                 // correlation identifier alone.
@@ -774,13 +790,13 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 
             public void Visit(ProgressNofification.OnNextNotification<DesktopShellApplicationEntryPointInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.NEXT);
+                Builder.SetKind(NotificationKind1.OnNext);
                 Builder.SetProgress(ToMessage(notification.ProgressReport));
             }
 
             public void Visit(ProgressNofification.OnErrorNotification<DesktopShellApplicationEntryPointInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.ERROR);
+                Builder.SetKind(NotificationKind1.OnError);
                 Builder.SetException(ToMessage(notification.Exception));
             }
 
@@ -788,7 +804,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
             {
                 // A completed notification carries no payload, so every part except the kind and
                 // the correlation identifier stays a placeholder.
-                Builder.SetKind(NotificationKind1.COMPLETED);
+                Builder.SetKind(NotificationKind1.OnCompleted);
             }
         }
 
@@ -812,7 +828,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 
             public void Visit(ProgressNofification.OnStartedNotification<DesktopShellApplicationInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.STARTED);
+                Builder.SetKind(NotificationKind1.Started);
                 // Only a started notification carries the subject, so later notifications in the
                 // same sequence keep the placeholder application and are tied together by the
                 // correlation identifier alone.
@@ -821,13 +837,13 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
 
             public void Visit(ProgressNofification.OnNextNotification<DesktopShellApplicationInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.NEXT);
+                Builder.SetKind(NotificationKind1.OnNext);
                 Builder.SetProgress(ToMessage(notification.ProgressReport));
             }
 
             public void Visit(ProgressNofification.OnErrorNotification<DesktopShellApplicationInstanceDto, DesktopShellProgressDto> notification)
             {
-                Builder.SetKind(NotificationKind1.ERROR);
+                Builder.SetKind(NotificationKind1.OnError);
                 Builder.SetException(ToMessage(notification.Exception));
             }
 
@@ -835,7 +851,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1
             {
                 // A completed notification carries no payload, so every part except the kind and
                 // the correlation identifier stays a placeholder.
-                Builder.SetKind(NotificationKind1.COMPLETED);
+                Builder.SetKind(NotificationKind1.OnCompleted);
             }
         }
 

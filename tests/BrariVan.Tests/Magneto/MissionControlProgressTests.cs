@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using GarlaTro.Infrastructure.Contracts;
+using GarlaTro.Magneto;
+using GarlaTro.Magneto.Ambassador;
+using GarlaTro.Magneto.Ambassador.Contracts;
+using GarlaTro.Magneto.MissionControl.AmbassadorIntegration;
+using GarlaTro.Magneto.MissionControl.Contracts;
+using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration;
+using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1;
+using Xunit;
+
+namespace BrariVan.Tests.Magneto
+{
+    /// <summary>
+    /// Progress of an entry point launch, from mission control's ambassador factory to the
+    /// messages the ambassadors receive over Synapse.
+    /// </summary>
+    public class MissionControlProgressTests
+    {
+        private sealed class Observers : IMissionControlAmbassadorObserver, IRelatedApplicationsAmbassadorObserver, ITimeoutTaskFactory
+        {
+            public Task OnSaveAndClose(string applicationInstanceId) => Task.FromResult(true);
+            public Task<DesktopShellEntryPointRelatedApplicationGroupDescriptorDto[]> OnGetRelatedApplications(string applicationInstanceId, IAmbassadorComponentDescriptor descriptor) =>
+                Task.FromResult(new DesktopShellEntryPointRelatedApplicationGroupDescriptorDto[0]);
+            public Task OnLaunchRelatedApplication(string applicationInstanceId, string applicationIdentifier) => Task.FromResult(true);
+            public Task<T> Create<T>(Task<T> task) => task;
+        }
+
+        /// <summary>The Synapse client is not used on this path; any call on it fails the test.</summary>
+        private sealed class UnusedClient : RealProxy
+        {
+            public UnusedClient() : base(typeof(IMissionControlForAmbassador1Client)) { }
+            public override IMessage Invoke(IMessage msg) => throw new InvalidOperationException("unexpected call");
+        }
+
+        private static readonly DesktopShellApplicationEntryPointInstanceDto EntryPoint =
+            new DesktopShellApplicationEntryPointInstanceDto("Chart", "Chart-1", new DesktopShellApplicationInstanceDto("Charts", "Charts-1"));
+
+        private static (SynapseAmbassadorFactory Factory, List<EntryPointInstanceProgressNotificationMessage1> Messages) Start()
+        {
+            var observers = new Observers();
+            var factory = new SynapseAmbassadorFactory(null, observers, observers, observers, null, null, TaskScheduler.Default,
+                (IMissionControlForAmbassador1Client)new UnusedClient().GetTransparentProxy());
+            var host = new MissionControlForAmbassador1ActionHost(new TaskFactory(TaskScheduler.Default), factory);
+            var messages = new List<EntryPointInstanceProgressNotificationMessage1>();
+            host.GetEntryPointProgressNotifications1(VoidMessage1.Instance, null).Subscribe(messages.Add);
+            return (factory, messages);
+        }
+
+        [Fact]
+        public void LaunchProgressReachesTheAmbassadorsAsOneCorrelatedSequence()
+        {
+            var (factory, messages) = Start();
+
+            Assert.True(factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.User), out var progress));
+            progress.OnNext(new DesktopShellProgressDto("Loading", DesktopShellProgressKind.StepUpdated, 40));
+            progress.OnNext(new DesktopShellProgressDto("Loading", DesktopShellProgressKind.StepFinished, 100));
+            progress.OnCompleted();
+
+            Assert.Equal(new[] { NotificationKind1.Started, NotificationKind1.OnNext, NotificationKind1.OnNext, NotificationKind1.OnCompleted },
+                messages.ConvertAll(m => m.Kind));
+            Assert.Single(new HashSet<string>(messages.ConvertAll(m => m.CorrelationId.Value)));
+            Assert.Equal("Chart-1", messages[0].EntryPoint.EntryPointInstanceId);
+            Assert.Equal("Charts-1", messages[0].EntryPoint.Application.ApplicationInstanceId);
+            Assert.Equal(ProgressKind1.Updated, messages[1].Progress.Kind);
+            Assert.True(messages[1].Progress.IsPercentage);
+            Assert.Equal(40, messages[1].Progress.Percentage);
+            Assert.Equal(ProgressKind1.Completed, messages[2].Progress.Kind);
+        }
+
+        [Fact]
+        public void AFailedLaunchSendsItsErrorAndOtherLaunchesKeepReporting()
+        {
+            var (factory, messages) = Start();
+            factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.User), out var first);
+            factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.User), out var second);
+
+            first.OnError(new InvalidOperationException("launcher failed"));
+            second.OnNext(new DesktopShellProgressDto("Connecting", DesktopShellProgressKind.StepStarted));
+
+            Assert.Equal(NotificationKind1.OnError, messages[2].Kind);
+            Assert.Equal("launcher failed", messages[2].Exception.Message);
+            Assert.Equal(messages[0].CorrelationId.Value, messages[2].CorrelationId.Value);
+            Assert.Equal(NotificationKind1.OnNext, messages[3].Kind);
+            Assert.Equal(messages[1].CorrelationId.Value, messages[3].CorrelationId.Value);
+            Assert.NotEqual(messages[0].CorrelationId.Value, messages[1].CorrelationId.Value);
+            Assert.False(messages[3].Progress.IsPercentage);
+        }
+
+        [Fact]
+        public void LaunchesNotAskedForByTheUserAreNotTracked()
+        {
+            var (factory, messages) = Start();
+
+            Assert.False(factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.Layout), out var progress));
+            Assert.Null(progress);
+            Assert.Empty(messages);
+        }
+    }
+}
