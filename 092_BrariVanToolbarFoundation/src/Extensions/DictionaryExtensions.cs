@@ -26,5 +26,19 @@ namespace BrariVan.Toolbar.Foundation.Extensions
             TValue value;
             return dictionary.TryGetValue(key, out value) ? value : predefined;
         }
+
+        /// <summary>
+        /// The value stored under the key; when there is none, the given value is stored and returned.
+        /// </summary>
+        public static TValue GetOrAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        {
+            if (dictionary.TryGetValue(key, out var existing))
+            {
+                return existing;
+            }
+
+            dictionary.Add(key, value);
+            return value;
+        }
     }
 }
