@@ -6,8 +6,6 @@ namespace BrariVan.Magneto.MultiProcessHost
 {
     using System;
 
-    using Common.Logging;
-
     public sealed class UnhandledExceptionHandlingStrategy : BaseExceptionHandlingStrategy
     {
         private static readonly ILog Logger = LogManager.GetLogger<UnhandledExceptionHandlingStrategy>();
