@@ -42,8 +42,8 @@ namespace BrariVan.Toolbar.Login.Core
                 var step = _stepFactory.CreateInitializingStep(authenticationContext);
                 Log.Debug("Initial step created: " + step.GetType().Name);
                 OnOnNextStep(step);
-                // Non-cancellation errors are logged and the same step is awaited again, so a step
-                // that keeps failing loops here.
+                // A step that fails ends the run with its error; a step can complete only once, so
+                // awaiting it again would never move on.
                 while (!step.IsTerminal)
                 {
                     try
@@ -66,6 +66,7 @@ namespace BrariVan.Toolbar.Login.Core
                     catch (Exception ex)
                     {
                         Log.Error("Failed to transition to the next step.", ex);
+                        throw;
                     }
                 }
                 Log.Info("Authentication state machine finished, terminal step reached.");

@@ -1,5 +1,6 @@
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.AutoUpdateService;
+using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using System.Threading.Tasks;
 

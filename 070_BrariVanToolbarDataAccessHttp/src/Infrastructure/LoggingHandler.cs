@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation;
-using BrariVan.Toolbar.Foundation.Helpers;
 using BrariVan.Toolbar.Foundation.Infrastructure;
 
 namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure

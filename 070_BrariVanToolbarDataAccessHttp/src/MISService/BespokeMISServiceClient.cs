@@ -1,4 +1,5 @@
 using Common.Logging;
+using JetBrains.Annotations;
 using BrariVan.Toolbar.DataAccess.Analytic.MISService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Foundation;

@@ -1,4 +1,5 @@
 using System;
+using ShutdownReason = BrariVan.Toolbar.DataAccess.Analytic.ShutdownReason;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;

@@ -4,6 +4,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.Utils
     using System.Net;
     using System.Net.Http;
     using Foundation;
+    using JetBrains.Annotations;
 
     public static class HttpResponseMessageExtensions
     {

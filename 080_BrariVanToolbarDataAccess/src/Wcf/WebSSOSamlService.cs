@@ -93,9 +93,9 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
     internal class WebSSOSamlFactory:IWebSSOSamlFactory
     {
         private static readonly ILog Log = LogManager.GetLogger<WebSSOSamlFactory>();
-        private readonly ToolbarContext.IToolbarContext _toolbarContext;
+        private readonly Foundation.ToolbarContext.IToolbarContext _toolbarContext;
 
-        public WebSSOSamlFactory(ToolbarContext.IToolbarContext toolbarContext)
+        public WebSSOSamlFactory(Foundation.ToolbarContext.IToolbarContext toolbarContext)
         {
             _toolbarContext = toolbarContext;
         }

@@ -2,7 +2,6 @@ using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Authentication;
-using BrariVan.Toolbar.Foundation.WebAuthentication;
 using BrariVan.Toolbar.Login.Core.Steps.Base;
 
 namespace BrariVan.Toolbar.Login.Core.Steps.AzureMfa

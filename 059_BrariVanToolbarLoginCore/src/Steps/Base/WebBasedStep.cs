@@ -37,8 +37,7 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Base
             LoginType loginType,
             DateTime lastLoginTime)
         {
-            // The raw assertion is used twice below, once as the session credential and once as
-            // the authentication token.
+            // The raw assertion becomes the session's credential.
             var samlSecureString = SecureStringHelper.ToSecureString(saml);
 
             // Parse failures are not caught here and reach the caller before any session is
@@ -49,19 +48,17 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Base
                 $"Set SAML. Username: {parsedSaml.LoginId}, Toolbar login type: {loginType}, SAML auth type: {parsedSaml.AuthenticationType}, valid until: {parsedSaml.ValidUntil}");
 
             var session = Session.CreateNew(
-                identityProviderType: Foundation.Authentication.IdentityProviderType.Azure,
+                Foundation.Authentication.IdentityProviderType.WebSSO,
                 samlSecureString,
                 parsedSaml.LoginId,
                 loginType,
-                isForceChange: false,
-                isFirstLogin: false,
-                goodLogin: true,
+                isRbasUser: false,
+                isDigipassMigration: false,
+                hasSecurityQuestions: false,
                 Foundation.MISService.WebSsoConnectionType.WebSSO,
                 parsedSaml.ValidUntil,
-                currentLoginTime: lastLoginTime,
-                lastAttempt: default,
-                authenticationToken: samlSecureString,
-                secondaryLogins: parsedSaml.SecondaryLogins);
+                lastLoginTime,
+                linkedSecondaryLogins: parsedSaml.SecondaryLogins);
 
             // A non-null session makes the result successful, so HandleLoginResult always takes
             // the success branch here.

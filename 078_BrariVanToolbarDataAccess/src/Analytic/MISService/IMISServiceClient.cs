@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.DataAccess.Authentication;
 using BrariVan.Toolbar.DataAccess.Certificates;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Authentication;
