@@ -39,7 +39,7 @@ namespace BrariVan.Toolbar.Login.Core
                 bool hasPassword = !string.IsNullOrEmpty(authenticationContext.Password);
                 Log.Info($"Authentication state machine started. Username: '{authenticationContext.Username ?? "not set"}', Password provided: {hasPassword}");
 
-                var step = _stepFactory.CreateInitializingStep(authenticationContext);
+                IStep step = _stepFactory.CreateInitializingStep(authenticationContext);
                 Log.Debug("Initial step created: " + step.GetType().Name);
                 OnOnNextStep(step);
                 // A step that fails ends the run with its error; a step can complete only once, so

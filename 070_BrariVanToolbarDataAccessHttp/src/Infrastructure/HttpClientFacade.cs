@@ -105,7 +105,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure
         {
             return TaskHelper.RunOnThreadPool(async () =>
             {
-                var serializer = new JsonSerializer();
+                var serializer = new Newtonsoft.Json.JsonSerializer();
                 using(var memoryStream = new MemoryStream())
                 using(var sw = new StreamWriter(memoryStream))
                 {
