@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using BrariVan.Toolbar.Foundation.Events;
 using BrariVan.Toolbar.Foundation.Native;
-using BrariVan.Core.Common.Behaviours;
 using Common.Logging;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
 using GarlaTro.UI.Utility;

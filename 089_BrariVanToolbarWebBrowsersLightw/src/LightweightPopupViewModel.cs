@@ -6,7 +6,6 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Events;
 using BrariVan.Toolbar.Foundation.Logging;
 using BrariVan.Toolbar.Foundation.Native;
-using BrariVan.Toolbar.Foundation.UI.Common.Events;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
 using BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI;
 using BrariVan.Toolbar.WebBrowsers.LightweightPopup.Helpers;
@@ -192,11 +191,11 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
             {
                 var loadStatusInfo = new LoadStatusInfo(
                                             appKey: loadStatusChangedDto.AppKey,
-                                            initialUrl: loadStatusChangedDto.InitialUrl,
+                                            initalUrl: loadStatusChangedDto.InitialUrl,
                                             failedUrl: loadStatusChangedDto.FailedUrl,
                                             originalErrorCodeName: loadStatusChangedDto.OriginalErrorCodeName,
                                             originalErrorCode: loadStatusChangedDto.OriginalErrorCode,
-                                            errorType: loadStatusChangedDto.ErrorType.Value,
+                                            errorType: loadStatusChangedDto.ErrorType,
                                             errorDescription: loadStatusChangedDto.ErrorDescription,
                                             appName: loadStatusChangedDto.AppName,
                                             browserType: loadStatusChangedDto.BrowserType,
@@ -204,7 +203,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
 
                 // The error view offers reload and support contacts, which are both routed to this
                 // popup's browser.
-                var strategy = new ClientReactionStrategies(Reload: _popupBrowser.Reload, null, OpenSupportContacts: _popupBrowser.OpenSupportContacts);
+                var strategy = new ClientReactionStrategies(refreshRequest: _popupBrowser.Reload, null, openSupportContacts: _popupBrowser.OpenSupportContacts);
 
                 _loadStatusUpdated.SetValue(loadStatusInfo, strategy);
             }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using GarlaTro.Contracts.Logging;
 
 namespace BrariVan.Toolbar.Foundation.Logging
@@ -27,6 +29,32 @@ namespace BrariVan.Toolbar.Foundation.Logging
         public static Func<T> WrapWithCorrelationIdPropagation<T>(this Func<T> func)
         {
             return DefaultLogContextProvider.WrapWithCorrelationIdPropagation(func);
+        }
+
+        public static CorrelationContext ExtractCorrelationContext()
+        {
+            return new CorrelationContext(
+                DefaultLogContextProvider.ExtractLogContextProperty(LogContextProperties.Initiator).ToArray(),
+                DefaultLogContextProvider.ExtractLogContextProperty(LogContextProperties.CorrelationId).ToArray());
+        }
+
+        /// <summary>
+        /// Runs the action under the captured context; a null context runs it under the current one.
+        /// </summary>
+        public static void ExecuteWithCorrelationId(Action action, CorrelationContext correlationContext)
+        {
+            using (DefaultLogContextProvider.PropagateCorrelationIdContext(correlationContext?.Initiators, correlationContext?.CorrelationIds))
+            {
+                action();
+            }
+        }
+
+        public static async Task ExecuteWithCorrelationIdAsync(Func<Task> action, CorrelationContext correlationContext)
+        {
+            using (DefaultLogContextProvider.PropagateCorrelationIdContext(correlationContext?.Initiators, correlationContext?.CorrelationIds))
+            {
+                await action().ConfigureAwait(false);
+            }
         }
     }
 }

@@ -55,7 +55,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI.LoadFailure
             {
                 ShowProgressIndicator("Refreshing...");
                 reloadPageStrategy?.Invoke();
-            }, () => _loadStatusInfo.ErrorType != LoadErrorType.RENDERER_ERROR &&
+            }, () => _loadStatusInfo.ErrorType != LoadErrorType.Renderer &&
                      reloadPageStrategy != null);
 
             // A null strategy is passed straight through, so this command has no null guard of its
@@ -103,9 +103,9 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI.LoadFailure
         /// </summary>
         private static readonly HashSet<LoadErrorType> LocalItIssues = new HashSet<LoadErrorType>(new[]
         {
-            LoadErrorType.DNS_RESOLUTION_ERROR,
-            LoadErrorType.CONNECTION_ERROR,
-            LoadErrorType.CERT_ERROR
+            LoadErrorType.DnsResolution,
+            LoadErrorType.ConnectionRelated,
+            LoadErrorType.Certificate
         });
         public bool IsLocalItIssue => LocalItIssues.Contains(_loadStatusInfo.ErrorType);
         public ICommand ReloadAppCommand { get; }
@@ -161,16 +161,16 @@ Original description:
         {
             switch (errorType)
             {
-                case LoadErrorType.UNKNOWN: return "a system-related error";
-                case LoadErrorType.CONNECTION_ERROR: return "a connection related error";
-                case LoadErrorType.CERT_ERROR: return "a certificate error";
-                case LoadErrorType.HTTP_ERROR: return "an HTTP error";
-                case LoadErrorType.CACHE_ERROR: return "a cache error";
-                case LoadErrorType.UNEXPECTED_ERROR: return "an unexpected error";
-                case LoadErrorType.FTP_ERROR: return "an FTP error";
-                case LoadErrorType.CERT_INVALID: return "a certificate manager error";
-                case LoadErrorType.DNS_RESOLUTION_ERROR: return "a DNS resolution error";
-                case LoadErrorType.RENDERER_ERROR: return "a renderer error";
+                case LoadErrorType.SystemRelated: return "a system-related error";
+                case LoadErrorType.ConnectionRelated: return "a connection related error";
+                case LoadErrorType.Certificate: return "a certificate error";
+                case LoadErrorType.HTTP: return "an HTTP error";
+                case LoadErrorType.Cache: return "a cache error";
+                case LoadErrorType.Unexpected: return "an unexpected error";
+                case LoadErrorType.FTP: return "an FTP error";
+                case LoadErrorType.CertificateManager: return "a certificate manager error";
+                case LoadErrorType.DnsResolution: return "a DNS resolution error";
+                case LoadErrorType.Renderer: return "a renderer error";
 
                 // Error types not listed here get the generic wording.
                 default: return "an error";
