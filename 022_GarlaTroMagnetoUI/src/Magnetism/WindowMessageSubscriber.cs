@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
-using GarlaTro.Magneto.Magnetism;
 using GarlaTro.UI.WinAPI;
 using BrariVan.Common;
 

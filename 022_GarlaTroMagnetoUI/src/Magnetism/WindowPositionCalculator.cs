@@ -1,6 +1,5 @@
 using System.Windows;
 using BrariVan.Common;
-using GarlaTro.Magneto.Magnetism;
 
 namespace GarlaTro.Magneto.UI.Magnetism
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
-using System.Windows;
 using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.Infrastructure.Serializers;
@@ -11,7 +10,6 @@ using GarlaTro.Magneto.Ambassador.Contracts;
 using GarlaTro.Magneto.MissionControl.Contracts.Layout;
 using GarlaTro.Magneto.MissionControl.Layout;
 using GarlaTro.Magneto.MissionControl.ToolbarIntegration;
-using GarlaTro.UI.Contracts.Windows;
 using Xunit;
 
 namespace BrariVan.Tests.Magneto
@@ -85,13 +83,14 @@ namespace BrariVan.Tests.Magneto
         }
 
         [Fact]
-        public void SavedLayoutComesBackWithItsWindows()
+        public void SavedLayoutComesBackAsItWasWritten()
         {
-            var window = new WindowLayout(10, 20, 800, 600, true, WindowState.Maximized, "Charts", new byte[] { 1, 2, 3 }, true, false, false, 42, null, false);
+            // Window layouts carry WPF types that Mono does not have, so the components here are
+            // plain ones.
             var layout = new[]
             {
                 new MissionControlComponentLayout(UiKey.Create("Chart"), "launch-1", "Charts", "Charts-1",
-                    new WindowAmbassadorComponentLayout(UiKey.Create("c1"), UiKey.Create("desktop"), UiKey.Create("f1"), "<inner/>", window, UiKey.Create("k1")), false),
+                    new AmbassadorComponentLayout(UiKey.Create("c1"), UiKey.Create("desktop"), UiKey.Create("f1"), "<inner/>", UiKey.Create("k1")), false),
                 new MissionControlComponentLayout(UiKey.Create("Blotter"), "launch-2", "Trades", "Trades-1",
                     new AmbassadorComponentLayout(UiKey.Create("c2"), UiKey.Create("work"), UiKey.Create("f2"), "{}", UiKey.Create("k2")), true)
             };
@@ -102,12 +101,10 @@ namespace BrariVan.Tests.Magneto
             Assert.True(Directory.Exists(Path.Combine(_temp, "mission-control-screenshots")));
             Assert.Equal(2, read.Length);
             Assert.Equal("Charts-1", read[0].ApplicationInstanceId);
+            Assert.Equal("launch-1", read[0].EntryPointLaunchId);
             Assert.Equal(UiKey.Create("Chart"), read[0].EntryPointId);
-            var readWindow = Assert.IsType<WindowAmbassadorComponentLayout>(read[0].AmbassadorComponent);
-            Assert.Equal("<inner/>", readWindow.ComponentLayout);
-            Assert.Equal(800, readWindow.Window.Width);
-            Assert.Equal(WindowState.Maximized, readWindow.Window.WindowState);
-            Assert.Equal(new byte[] { 1, 2, 3 }, readWindow.Window.Screenshot);
+            Assert.Equal("<inner/>", read[0].AmbassadorComponent.ComponentLayout);
+            Assert.False(read[0].IsInProcAmbassadorComponent);
             Assert.IsType<AmbassadorComponentLayout>(read[1].AmbassadorComponent);
             Assert.True(read[1].IsInProcAmbassadorComponent);
             Assert.Equal(UiKey.Create("work"), read[1].AmbassadorComponent.RegionKey);

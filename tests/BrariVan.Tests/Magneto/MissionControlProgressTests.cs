@@ -47,7 +47,7 @@ namespace BrariVan.Tests.Magneto
                 (IMissionControlForAmbassador1Client)new UnusedClient().GetTransparentProxy());
             var host = new MissionControlForAmbassador1ActionHost(new TaskFactory(TaskScheduler.Default), factory);
             var messages = new List<EntryPointInstanceProgressNotificationMessage1>();
-            host.GetEntryPointProgressNotifications1(VoidMessage1.Instance, null).Subscribe(messages.Add);
+            host.GetEntryPointProgressNotifications1(null, null).Subscribe(messages.Add);
             return (factory, messages);
         }
 
@@ -62,7 +62,7 @@ namespace BrariVan.Tests.Magneto
             progress.OnCompleted();
 
             Assert.Equal(new[] { NotificationKind1.Started, NotificationKind1.OnNext, NotificationKind1.OnNext, NotificationKind1.OnCompleted },
-                messages.ConvertAll(m => m.Kind));
+                messages.ConvertAll(m => m.Kind).ToArray());
             Assert.Single(new HashSet<string>(messages.ConvertAll(m => m.CorrelationId.Value)));
             Assert.Equal("Chart-1", messages[0].EntryPoint.EntryPointInstanceId);
             Assert.Equal("Charts-1", messages[0].EntryPoint.Application.ApplicationInstanceId);
