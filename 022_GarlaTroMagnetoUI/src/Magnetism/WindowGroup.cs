@@ -210,7 +210,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
                     // (6,0). The screen check then runs again.
                     var correctionVector = vector - this._corrections[index];
                     rectangle.Offset(correctionVector);
-                    if (this._screen.TryCorrectPosition(rectangle, ref correctionVector))
+                    if (this._screen.TryCorrectPosition(rectangle, out correctionVector))
                     {
                         rectangle.Offset(correctionVector);
                         this._corrections[index] = correctionVector;
@@ -358,7 +358,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
                 // window's own correction is added to the vector so the other windows follow its
                 // corrected position.
                 if (this.position._handles.Length != 1 &&
-                    this.position._screen.TryCorrectPosition(rectangle, ref correctionVector))
+                    this.position._screen.TryCorrectPosition(rectangle, out correctionVector))
                 {
                     rectangle.Offset(correctionVector);
                     vector += correctionVector;
