@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Threading;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
@@ -30,6 +32,7 @@ namespace BrariVan.Tests.Magneto
             public readonly List<string> Calls = new List<string>();
             public readonly List<object> Messages = new List<object>();
             public readonly Subject<EntryPointInstanceProgressNotificationMessage1> Progress = new Subject<EntryPointInstanceProgressNotificationMessage1>();
+            public readonly ManualResetEventSlim ProgressSubscribed = new ManualResetEventSlim();
             public Exception ConnectFailure;
 
             public MissionControl() : base(typeof(IMissionControlForAmbassador1Proxy)) { }
@@ -51,7 +54,12 @@ namespace BrariVan.Tests.Magneto
                         result = connect.Task;
                         break;
                     case "GetEntryPointProgressNotifications1":
-                        result = Progress;
+                        result = Observable.Create<EntryPointInstanceProgressNotificationMessage1>(o =>
+                        {
+                            var subscription = Progress.Subscribe(o);
+                            ProgressSubscribed.Set();
+                            return subscription;
+                        });
                         break;
                     default:
                         result = Task.FromResult(AmbassadorVoid.Instance);
@@ -129,6 +137,8 @@ namespace BrariVan.Tests.Magneto
             var observer = Create(new Container<string>("Charts-1"));
             var received = new List<BaseNotification<ApplicationEntryPointInstanceDescriptor, ProgressReport>>();
             observer.OnGetEntryPointProgressNotifications().Subscribe(received.Add);
+            // The stream is asked for once the connection is made, which happens on the pool.
+            Assert.True(_missionControl.ProgressSubscribed.Wait(TimeSpan.FromSeconds(10)));
             var key = AmbassadorUiKey.NewBuilder().SetValue("launch-7").Build();
             var entryPoint = EntryPointInstanceMessage1.NewBuilder()
                 .SetEntryPointId(AmbassadorUiKey.NewBuilder().SetValue("Chart").Build())
