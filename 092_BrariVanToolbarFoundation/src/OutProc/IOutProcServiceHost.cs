@@ -4,7 +4,6 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Web;
-using GarlaTro.Core.WCF;
 
 namespace BrariVan.Toolbar.Foundation.OutProc
 {

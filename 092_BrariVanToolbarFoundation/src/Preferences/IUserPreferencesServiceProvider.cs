@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BrariVan.Toolbar.Domain.Shared.WithProd.Preferences.Models.Dtos;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
 
 namespace BrariVan.Toolbar.Foundation.Preferences
 {

@@ -1,6 +1,5 @@
 using YAXLib;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
-using BrariVan.Toolbar.Foundation.Common;
 
 namespace BrariVan.Toolbar.Foundation.UserSettings
 {
