@@ -122,6 +122,40 @@ namespace BrariVan.Tests.Host
             }
         }
 
+        [Fact]
+        public async Task The_manager_books_calls_between_toolbar_services_and_other_calls_by_their_own_settings()
+        {
+            var toolbar = new ApplicationInstanceReference(new ApplicationReference("BrariVan", new NameReference("Toolbar", 1)), 1);
+            var browser = new ApplicationInstanceReference(new ApplicationReference("BrariVan.Toolbar", new NameReference("Browser", 1)), 2);
+            _client.Preferences = "{\"ExternalAggregationThreshold\": 1}";
+            using (var manager = new MisEventAggregatorManager(_client, new MapProvider()))
+            {
+                manager.OnNext(RequestType.ActionInvoked, Echo, Caller, "a", Host, "b", RequestExecutionResult.Success, TimeSpan.FromMilliseconds(3));
+                Assert.True(_client.Booked.TryTake(out var external, Wait));
+                Assert.Equal("Demo.Apps.Caller", external.Item2["int_src"]);
+
+                manager.OnNext(RequestType.ActionInvoked, Echo, toolbar, "a", browser, "b", RequestExecutionResult.Success, TimeSpan.FromMilliseconds(3));
+                Assert.False(_client.Booked.TryTake(out _, TimeSpan.FromMilliseconds(300)));
+                await manager.Flush();
+                Assert.True(_client.Booked.TryTake(out var internalCall, Wait));
+                Assert.Equal("TBNG", internalCall.Item2["int_src_app_key"]);
+                Assert.Equal("TBNG", internalCall.Item2["int_trg_app_key"]);
+            }
+        }
+
+        [Fact]
+        public async Task Calls_are_not_booked_while_the_preferences_disable_analytics()
+        {
+            _client.Preferences = "{\"IsEnabled\": false, \"ExternalAggregationThreshold\": 1}";
+            using (var manager = new MisEventAggregatorManager(_client, new MapProvider()))
+            {
+                manager.OnNext(RequestType.ActionInvoked, Echo, Caller, "a", Host, "b", RequestExecutionResult.Success, TimeSpan.FromMilliseconds(3));
+                await manager.Flush();
+
+                Assert.Empty(_client.Booked);
+            }
+        }
+
         private sealed class BookingClient : IHostSynapseClient
         {
             public BlockingCollection<Tuple<string, IDictionary<string, string>>> Booked { get; } = new BlockingCollection<Tuple<string, IDictionary<string, string>>>();
@@ -137,7 +171,9 @@ namespace BrariVan.Tests.Host
             public Task<ApplicationLaunchResponseMessage2> StartApplication(ApplicationLaunchRequestMessage2 message) => throw new NotSupportedException();
             public Task<ApplicationLaunchResponseMessage2> StartPlexusApplication(ApplicationLaunchRequestMessage2 message) => throw new NotSupportedException();
             public Task<bool> TrySendMultiMachineMessage(string currentBrokerId, string remoteBrokerId, byte[] data) => throw new NotSupportedException();
-            public Task<string> LoadFromPreferences(string key) => throw new NotSupportedException();
+            public string Preferences { get; set; }
+
+            public Task<string> LoadFromPreferences(string key) => Task.FromResult(Preferences);
             public Task SaveToPreferences(string key, string value) => throw new NotSupportedException();
         }
 
