@@ -15,18 +15,5 @@ namespace BrariVan.Toolbar.Foundation.Extensions
                 action(item);
             }
         }
-
-        /// <summary>
-        /// A dictionary of the pairs; a repeated key throws.
-        /// </summary>
-        public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this IEnumerable<KeyValuePair<TKey, TValue>> pairs)
-        {
-            var dictionary = new Dictionary<TKey, TValue>();
-            foreach (var pair in pairs)
-            {
-                dictionary.Add(pair.Key, pair.Value);
-            }
-            return dictionary;
-        }
     }
 }
