@@ -7,11 +7,11 @@ namespace GarlaTro.UI
     public static class WellKnownDeprecatedUiPrerequisites
     {
         /// <summary>
-        /// Mandatory prerequisite keyed by a private enum, so only this field can name the key.
+        /// Mandatory (no options: a missing provider is a metadata error) prerequisite keyed by a private enum, so only this field can name the key.
         /// </summary>
         public static readonly Prerequisite<Nothing> IconThemeLoaded = new KeyedPrerequisite<DeprecatedUiPrerequisites, Nothing>(
             DeprecatedUiPrerequisites.IconThemeLoaded,
-            PrerequisiteOptions.Mandatory);
+            PrerequisiteOptions.None);
 
         private enum DeprecatedUiPrerequisites
         {

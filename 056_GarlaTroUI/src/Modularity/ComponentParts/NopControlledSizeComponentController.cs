@@ -40,7 +40,7 @@ namespace GarlaTro.UI.Modularity.ComponentParts
 		{
 			get
 			{
-				return SizingMode.RenderObserved;
+				return SizingMode.SizeToContent;
 			}
 			set
 			{}

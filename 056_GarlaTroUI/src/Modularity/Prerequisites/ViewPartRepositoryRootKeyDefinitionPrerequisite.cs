@@ -4,12 +4,12 @@ using GarlaTro.Contracts.Prerequisites;
 namespace GarlaTro.UI.Modularity.Prerequisites
 {
     /// <summary>
-    /// Resolved when it is registered, since the root key must be defined before keyed repository
-    /// prerequisites use it.
+    /// Each module that owns a view part repository defines its root key; the UI core reads them
+    /// all together, so the prerequisite is Multiple.
     /// </summary>
     public class ViewPartRepositoryRootKeyDefinitionPrerequisite : Prerequisite<UiKey>
     {
-        public ViewPartRepositoryRootKeyDefinitionPrerequisite() : base(PrerequisiteOptions.OnRegistration)
+        public ViewPartRepositoryRootKeyDefinitionPrerequisite() : base(PrerequisiteOptions.Multiple)
         {
         }
     }

@@ -63,7 +63,7 @@ namespace GarlaTro.UI.Modularity.RegionAdapters
 
             // With no current container, the adapter builds or finds the container for a new
             // component.
-            return adapter.GetContainerController<TComponent>(context, _repository, _constructor, region, currentContainerController: null);
+            return adapter.GetContainerController<TComponent>(context, _repository, _constructor, region, oldRegion: null);
         }
 
         public Task<IContainerController<TComponent>> MoveComponentToContainer<TComponent>(UiKey regionKey, TComponent component, ComponentMetadata componentMetadata) where TComponent : IUiComponent
