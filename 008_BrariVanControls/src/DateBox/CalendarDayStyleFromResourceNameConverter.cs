@@ -6,7 +6,7 @@ namespace BrariVan.Controls.DateBox
     using System.Windows;
     using System.Windows.Data;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     using BrariVan.Controls.Resources;
 
