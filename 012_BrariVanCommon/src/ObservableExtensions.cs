@@ -41,7 +41,7 @@ namespace BrariVan.Common {
             actions.ArgumentIsNotNull("actions");
             Action[] copied = new Action[actions.Length];
             for (int i = 0; i < actions.Length; i++) {
-                Guard.IsNotNull(actions[i]);
+                actions[i].IsNotNull();
                 copied[i] = actions[i];
             }
             return source.Subscribe(e => {
@@ -176,7 +176,7 @@ namespace BrariVan.Common {
             public event Func<IObserver<TSource>, IDisposable> Subscribing;
             public IDisposable Subscribe(IObserver<TSource> observer) {
                 observer.ArgumentIsNotNull("observer");
-                Guard.IsNotNull(Subscribing);
+                Subscribing.IsNotNull();
                 _observer = observer;
                 return Subscribing(observer);
             }

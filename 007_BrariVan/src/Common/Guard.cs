@@ -158,7 +158,7 @@ namespace BrariVan.Common {
             }
         }
 
-        public static void IsNotNull<T>(T value, Func<string> errorMessageProvider = null) where T : class {
+        public static void IsNotNull<T>(this T value, Func<string> errorMessageProvider = null) where T : class {
             if (value == null) {
                 throw new InvalidOperationException(GenerateErrorMessage(errorMessageProvider, ValueShouldNotBeMessage.FormatWithArguments("null")));
             }

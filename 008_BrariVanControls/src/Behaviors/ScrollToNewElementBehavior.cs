@@ -26,7 +26,7 @@ namespace BrariVan.Controls.Behaviors
 
             // Without an enclosing ScrollViewer there is nothing to scroll, so no subscription is
             // made.
-            if (!ViewUtilities.TryFindParent<ScrollViewer>(AssociatedObject, out _))
+            if (!ViewUtilities.TryFindParent<System.Windows.Controls.ScrollViewer>(AssociatedObject, out _))
             {
                 return;
             }

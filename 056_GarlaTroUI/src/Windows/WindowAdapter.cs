@@ -242,7 +242,7 @@ internal sealed class WindowAdapter : IWindow, ITitleComponentPart, ICloseCompon
             if (Location.IsCloseTo(value))
                 return;
             // Moves through the native API with coordinates rounded to whole numbers.
-            _windowsApi.SetWindowLocation(Handle, (int)Math.Round(value.X), (int)Math.Round(value.Y));
+            _windowsApi.SetWindowLocation(Handle, value.X.ToInt(), value.Y.ToInt());
         }
     }
 

@@ -18,5 +18,23 @@ namespace BrariVan.Common.Extensions
             var delta = value - other;
             return -tolerance < delta && tolerance > delta;
         }
+
+        /// <summary>Less than the other value and not close to it.</summary>
+        public static bool LessThan(this double value, double other)
+        {
+            return value < other && !value.IsCloseTo(other);
+        }
+
+        /// <summary>Greater than the other value and not close to it.</summary>
+        public static bool GreaterThan(this double value, double other)
+        {
+            return value > other && !value.IsCloseTo(other);
+        }
+
+        /// <summary>Rounded to the nearest whole number (halves to even).</summary>
+        public static int ToInt(this double value)
+        {
+            return (int)System.Math.Round(value);
+        }
     }
 }
