@@ -31,6 +31,11 @@ namespace BrariVan.Common.Extensions
             return value > other && !value.IsCloseTo(other);
         }
 
+        public static bool IsNaN(this double value)
+        {
+            return double.IsNaN(value);
+        }
+
         /// <summary>Rounded to the nearest whole number (halves to even).</summary>
         public static int ToInt(this double value)
         {
