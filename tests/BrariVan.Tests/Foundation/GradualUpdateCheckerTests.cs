@@ -36,7 +36,7 @@ namespace BrariVan.Tests.Foundation
             var server = new UpdateServer(AutoUpdateResultType.Success, Manifest("2.0"));
 
             Assert.False(await Checker(server, Manifest("1.0")).IsRestartRequired(Manifest("1.0"), new UserSession("jdoe"), "jdoe"));
-            Assert.False(await Checker(server, Manifest("1.0"), "/DisableUpdate").IsRestartRequired(Manifest("1.0"), new UserSession("jdoe"), "asmith"));
+            Assert.False(await Checker(server, Manifest("1.0"), "DisableUpdate").IsRestartRequired(Manifest("1.0"), new UserSession("jdoe"), "asmith"));
             Assert.False(await Checker(server, Manifest("1.0")).IsRestartRequired(Manifest("1.0"), new UserSession("jdoe", LoginType.LocalAnonymous), "asmith"));
             Assert.Empty(server.AskedFor);
         }
@@ -57,7 +57,7 @@ namespace BrariVan.Tests.Foundation
         public async Task A_failing_server_turns_safe_mode_on_and_forces_no_restart()
         {
             var context = new ToolbarContext();
-            var checker = new GradualUpdateChecker(new UpdateServer(null, null), context, ManifestService(Manifest("1.0")), new CommandLineArguments(new string[0]));
+            var checker = new GradualUpdateChecker(new UpdateServer(null, null), context, ManifestService(Manifest("1.0")), CommandLineSwitches.On());
 
             Assert.False(await checker.IsRestartRequired(Manifest("1.0"), new UserSession("jdoe"), "asmith"));
             Assert.True(context.IsToolbarSafeModeOn);
@@ -65,12 +65,12 @@ namespace BrariVan.Tests.Foundation
 
         private static GradualUpdateChecker Checker(UpdateServer server, IToolbarComponentManifestDto current, params string[] args)
         {
-            return new GradualUpdateChecker(server, new ToolbarContext(), ManifestService(current), new CommandLineArguments(args));
+            return new GradualUpdateChecker(server, new ToolbarContext(), ManifestService(current), CommandLineSwitches.On(args));
         }
 
         private static ToolbarComponentManifestService ManifestService(IToolbarComponentManifestDto current)
         {
-            return new ToolbarComponentManifestService(new SavedManifest(current), new BackgroundUpdateChecker(new CommandLineArguments(new string[0]), new Clock()));
+            return new ToolbarComponentManifestService(new SavedManifest(current), new BackgroundUpdateChecker(CommandLineSwitches.On(), new Clock()));
         }
 
         private sealed class UpdateServer : IAutoUpdateServiceClient

@@ -49,8 +49,8 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Theory]
-        [InlineData("/DisableUpdate")]
-        [InlineData("/DisableBackgroundUpdate")]
+        [InlineData("DisableUpdate")]
+        [InlineData("DisableBackgroundUpdate")]
         public void Either_command_line_switch_refuses_a_background_update(string argument)
         {
             var checker = Checker(argument);
@@ -60,19 +60,19 @@ namespace BrariVan.Tests.Foundation
 
         private static BackgroundUpdateChecker Checker(params string[] args)
         {
-            return new BackgroundUpdateChecker(new CommandLineArguments(args), new FixedClock());
+            return new BackgroundUpdateChecker(CommandLineSwitches.On(args), new FixedClock());
         }
 
-        internal static Manifest Manifest(string version, DateTimeOffset? deadline = null, string minPrevious = null)
+        internal static ManifestDto Manifest(string version, DateTimeOffset? deadline = null, string minPrevious = null)
         {
-            return new Manifest
+            return new ManifestDto
             {
                 Version = Version.Parse(version),
                 UpdatePreloadInfo = deadline == null ? null : new Preload { UpdateDeadlineUtc = deadline.Value.UtcDateTime, MinAllowedPreviousVersion = Version.Parse(minPrevious) }
             };
         }
 
-        internal sealed class Manifest : IToolbarComponentManifestDto
+        internal sealed class ManifestDto : IToolbarComponentManifestDto
         {
             public Version Version { get; set; }
             public IToolbarUpdatePreloadDto UpdatePreloadInfo { get; set; }
