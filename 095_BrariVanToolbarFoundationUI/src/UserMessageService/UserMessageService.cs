@@ -21,14 +21,14 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
             _messageBoxService = messageBoxService;
         }
 
-        public async Task<PopupResult> Show(UserMessageType userMessageType, params object[] parameters)
+        public async Task<PopupResult?> Show(UserMessageType userMessageType, params object[] parameters)
         {
             // Uses the default placement and a token that never cancels, so the dialog closes only
             // through its own buttons.
             return await Show(userMessageType, null, CancellationToken.None, parameters);
         }
 
-        public async Task<PopupResult> Show(UserMessageType userMessageType, CancellationToken cancellationToken, params object[] parameters)
+        public async Task<PopupResult?> Show(UserMessageType userMessageType, CancellationToken cancellationToken, params object[] parameters)
         {
             // Uses the default placement. Cancelling the token closes the dialog early.
             return await Show(userMessageType, null, cancellationToken, parameters);
@@ -38,7 +38,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
         /// The message is built before anything is shown, so an unknown message type throws before
         /// any dialog opens.
         /// </summary>
-        public async Task<PopupResult> Show(UserMessageType userMessageType, WindowStartupLocation? windowStartupLocation, CancellationToken cancellationToken, params object[] parameters)
+        public async Task<PopupResult?> Show(UserMessageType userMessageType, WindowStartupLocation? windowStartupLocation, CancellationToken cancellationToken, params object[] parameters)
         {
             var message = GetMessage(userMessageType, parameters);
             // The callback gets the dialog instance, so cancellation can close that particular
@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
         /// This overload does not pass a start location or a close hook, so the placement is
         /// whatever the message box service uses by default.
         /// </summary>
-        public async Task<PopupResult> Show(UserMessage message)
+        public async Task<PopupResult?> Show(UserMessage message)
         {
             return await _messageBoxService.Show(message);
         }
@@ -69,7 +69,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
         /// This is the same close-on-cancel wiring as the type-based overload, but for a message
         /// the caller has already built or formatted.
         /// </summary>
-        public async Task<PopupResult> Show(UserMessage message, CancellationToken cancellationToken, WindowStartupLocation? windowStartupLocation = null)
+        public async Task<PopupResult?> Show(UserMessage message, CancellationToken cancellationToken, WindowStartupLocation? windowStartupLocation = null)
         {
             var task = _messageBoxService.Show(message, windowStartupLocation, dialog => {
                 cancellationToken.Register(() => {
