@@ -50,7 +50,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
                 // calling thread, so the dialog is closed as soon as the message box service hands
                 // it over. With CancellationToken.None the callback never runs.
                 cancellationToken.Register(() => {
-                    dialog.Close();
+                    dialog.Close(null);
                 });
             });
             return await task;
@@ -73,7 +73,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
         {
             var task = _messageBoxService.Show(message, windowStartupLocation, dialog => {
                 cancellationToken.Register(() => {
-                    dialog.Close();
+                    dialog.Close(null);
                 });
             });
             return await task;
@@ -122,7 +122,7 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
                 case UserMessageType.ConfirmationOnCloseToolbarSecondary:
                     // The named arguments leave the two flags and the links at the constructor
                     // defaults, unlike the positional cases that set them explicitly.
-                    return new UserMessage("Autobahn", "Do You Want to Close Secondary Apps?", "For security reasons your session has expired. To re authenticate your secondary applications, please log in.", FeedbackIcon.Question, msgId: "Displayed to end user when he closes Toolbar Secondary. We will now really close all secondary application (.NET and Java included).", positiveButtonText: "Close Secondary Apps", negativeButtonText: "Cancel");
+                    return new UserMessage("Autobahn", "Do You Want to Close Secondary Apps?", "For security reasons your session has expired. To re authenticate your secondary applications, please log in.", FeedbackIcon.Question, description: "Displayed to end user when he closes Toolbar Secondary. We will now really close all secondary application (.NET and Java included).", primaryButtonText: "Close Secondary Apps", secondaryButtonText: "Cancel");
 
                 case UserMessageType.ConfirmationOnReLoginForSecondaryAccount:
                     // This text mixes a "\n" newline with a placeholder for the account name. The
@@ -131,18 +131,18 @@ namespace BrariVan.Toolbar.Foundation.UI.UserMessageService
                     return new UserMessage("Autobahn", "Secondary account session timed out", "Your account, {0}, has been logged out due to security reasons. \n Please click the Log in button to continue using Autobahn.", FeedbackIcon.DoorOpen, "Displayed to end user when his Web SSO session expires for secondary account.", "Log in", "Exit Secondary Account", true, true, FeedbackLinks.None);
 
                 case UserMessageType.ConfirmationOnCloseToolbarInsteadOfRelogin:
-                    return new UserMessage("Autobahn", "Close Toolbar & All Apps", "Are you sure you want to close Toolbar and all Autobahn applications?", FeedbackIcon.Question, msgId: "Displayed to end user when he chooses to close Toolbar on re-login confirmation (Session expiration)", positiveButtonText: "Yes", negativeButtonText: "No");
+                    return new UserMessage("Autobahn", "Close Toolbar & All Apps", "Are you sure you want to close Toolbar and all Autobahn applications?", FeedbackIcon.Question, description: "Displayed to end user when he chooses to close Toolbar on re-login confirmation (Session expiration)", primaryButtonText: "Yes", secondaryButtonText: "No");
 
                 case UserMessageType.ConfirmationOnDeleteLocation:
                     // The Bold tags are inline markup inside the text. Placeholder {0} is the
                     // configuration name and {1} is the app name, both shown in bold.
-                    return new UserMessage("Autobahn", "Do You Want to Delete The Launch Configuration?", "Are you sure you want to delete the <Bold>{0}</Bold> for the <Bold>{1}</Bold> App.", FeedbackIcon.Error, msgId: "Displayed to end user when he tries to remove custom configuration", positiveButtonText: "Delete", negativeButtonText: "Cancel");
+                    return new UserMessage("Autobahn", "Do You Want to Delete The Launch Configuration?", "Are you sure you want to delete the <Bold>{0}</Bold> for the <Bold>{1}</Bold> App.", FeedbackIcon.Error, description: "Displayed to end user when he tries to remove custom configuration", primaryButtonText: "Delete", secondaryButtonText: "Cancel");
 
                 case UserMessageType.ConfirmationOnDeleteAllLocation:
-                    return new UserMessage("Autobahn", "Do You Want to Delete All custom Launch Configurations?", "Are you sure you want to delete <Bold>all custom configurations</Bold> for the <Bold>{0}</Bold> App.", FeedbackIcon.Error, msgId: "Displayed to end user when he tries to remove all custom configurations", positiveButtonText: "Delete", negativeButtonText: "Cancel");
+                    return new UserMessage("Autobahn", "Do You Want to Delete All custom Launch Configurations?", "Are you sure you want to delete <Bold>all custom configurations</Bold> for the <Bold>{0}</Bold> App.", FeedbackIcon.Error, description: "Displayed to end user when he tries to remove all custom configurations", primaryButtonText: "Delete", secondaryButtonText: "Cancel");
 
                 case UserMessageType.ConfirmationOnDeleteSecondaryLogin:
-                    return new UserMessage("Autobahn", "Do You Want to Delete Secondary Login?", "Are you sure you want to delete the <Bold>{0}</Bold> secondary Login?", FeedbackIcon.Error, msgId: "Displayed to end user when he tries to remove secondary login", positiveButtonText: "Delete", negativeButtonText: "Cancel");
+                    return new UserMessage("Autobahn", "Do You Want to Delete Secondary Login?", "Are you sure you want to delete the <Bold>{0}</Bold> secondary Login?", FeedbackIcon.Error, description: "Displayed to end user when he tries to remove secondary login", primaryButtonText: "Delete", secondaryButtonText: "Cancel");
 
                 case UserMessageType.ConfirmationToRestartToolbar:
                     return new UserMessage("Autobahn", "Restart Toolbar & All Running Apps", "Are you sure you want to restart Toolbar and all Autobahn applications?", FeedbackIcon.Question, "Displayed to end user when he clicked to restart Toolbar. We will close all application (.NET and Java included) so we do not have to print the list of applications.", "Restart Toolbar & All Apps", "Cancel", true, false, FeedbackLinks.None);
