@@ -4,13 +4,16 @@ using BrariVan.Toolbar.Foundation.InternetExplorer.Proxy;
 namespace BrariVan.Toolbar.Foundation.InternetExplorer
 {
     /// <summary>
-    /// Registers the Internet Explorer foundation services: the WinINet proxy configurator.
+    /// The Internet Explorer part's module: the WinINet proxy configurator, and the by-name
+    /// registrations of the base module. The browser host and the WinINet option helper are used
+    /// directly (ComWebBrowser.Create, InternetOptionHelper).
     /// </summary>
-    public class FoundationInternetExplorerAutofacModule : Module
+    public class FoundationInternetExplorerAutofacModule : ToolbarAutofacModule
     {
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterType<WinInetProxyConfigurator>().As<IWinInetProxyConfigurator>();
+            base.Load(builder);
         }
     }
 }
