@@ -12,6 +12,7 @@ using BrariVan.Shell.Contracts.Modularity;
 
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
+using GarlaTro.Magneto.RemoteTabs.Host.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Threading;
 using GarlaTro.Magneto.UI;
 using GarlaTro.Magneto.UI.Windows;

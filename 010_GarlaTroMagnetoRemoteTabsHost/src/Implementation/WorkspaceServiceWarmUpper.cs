@@ -9,6 +9,7 @@ using BrariVan.Common;
 using GarlaTro.Contracts.Logging;
 using GarlaTro.Core.Wcf.Infrastructure;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
+using GarlaTro.Magneto.RemoteTabs.Host.Model;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.Implementation
 {

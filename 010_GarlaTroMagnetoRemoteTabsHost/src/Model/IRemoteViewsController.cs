@@ -9,7 +9,6 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model {
 	using GarlaTro.Magneto.RemoteTabs.Contracts;
 	using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 	using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
-	using GarlaTro.UI.Contracts.Modularity.Controllers.Controlled;
 	using GarlaTro.UI.Contracts.Modularity.Controllers.TabStatusColor;
 	using GarlaTro.UI.Windows;
 

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Magneto.RemoteTabs.Host.Automation;
+using GarlaTro.Magneto.RemoteTabs.Host.Implementation;
 using GarlaTro.Magneto.UI;
 using BrariVan.Common.Extensions;
 

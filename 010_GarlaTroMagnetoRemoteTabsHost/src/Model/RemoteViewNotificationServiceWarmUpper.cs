@@ -3,7 +3,6 @@ using System.ServiceModel;
 using Common.Logging;
 using BrariVan.Common;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
-using GarlaTro.Magneto.UI.Contracts;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 {

@@ -17,7 +17,6 @@ using GarlaTro.Contracts.Logging;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core.Wcf.Infrastructure;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
-using GarlaTro.Magneto.RemoteTabs.Host.View.ViewParts.LayoutDescriptors;
 using GarlaTro.Magneto.RemoteTabs.Host.ViewModel;
 using GarlaTro.UI.Contracts.Application;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;

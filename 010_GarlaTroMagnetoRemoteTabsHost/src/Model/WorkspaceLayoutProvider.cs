@@ -12,7 +12,6 @@ using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.StateSerialization;
 using GarlaTro.UI.Contracts.Windows;
-using GarlaTro.UI.Scaffolding;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 {

@@ -1,4 +1,3 @@
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.UI.Contracts.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel

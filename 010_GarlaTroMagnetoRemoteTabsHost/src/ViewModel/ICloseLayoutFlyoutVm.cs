@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GarlaTro.Magneto.Framework.Detection;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.UI.Contracts.Flyout;
 

@@ -3,15 +3,12 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel {
 	using System;
 	using System.AddIn.Contract;
 	using System.Threading.Tasks;
-	using GarlaTro.UI.WPF.ComponentModel;
 	using GarlaTro.Magneto.RemoteTabs.Contracts;
 	using GarlaTro.Magneto.RemoteTabs.Host.Model;
 	using GarlaTro.UI.Contracts.Modularity;
 	using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 	using System.Windows;
-	using BrariVan.Core.Facets;
 	using BrariVan.Shell.Contracts.Modularity;
-	using BrariVan.Shell.Core.UI.Infrastructure;
 
 	/// <summary>
 	/// The view model for a remote view

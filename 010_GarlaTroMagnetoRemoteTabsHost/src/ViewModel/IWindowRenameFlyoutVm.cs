@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.UI.Contracts.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel

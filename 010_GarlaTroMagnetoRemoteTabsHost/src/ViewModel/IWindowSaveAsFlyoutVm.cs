@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.UI.Contracts.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel

@@ -3,7 +3,6 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
 	using System.Collections.Generic;
 	using BrariVan.Shell.Contracts.Modularity;
 	using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
-	using GarlaTro.Magneto.UI.Flyout.WindowsShare;
 
 	internal interface IWindowsShareVmFactory
 	{

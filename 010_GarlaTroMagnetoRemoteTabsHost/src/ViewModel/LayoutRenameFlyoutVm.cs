@@ -3,9 +3,7 @@ using GarlaTro.Magneto.RemoteTabs.Host.Model;
 using GarlaTro.UI.Contracts.Modularity;
 using GarlaTro.Magneto.UI.Flyout;
 using GarlaTro.UI.Contracts.Flyout;
-using GarlaTro.UI.Contracts.Modularity.Legacy;
 using GarlaTro.UI.Modularity;
-using GarlaTro.UI.Modularity.ContainerPackages;
 using System;
 using GarlaTro.Magneto.UI;
 

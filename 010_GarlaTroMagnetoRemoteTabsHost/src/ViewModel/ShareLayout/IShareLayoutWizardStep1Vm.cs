@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.Magneto.UI.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel.ShareLayout

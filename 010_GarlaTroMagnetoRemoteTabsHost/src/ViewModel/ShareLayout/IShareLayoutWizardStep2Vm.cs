@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using BrariVan.Shell.Contracts.Modularity;
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.UI.Contracts.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel.ShareLayout

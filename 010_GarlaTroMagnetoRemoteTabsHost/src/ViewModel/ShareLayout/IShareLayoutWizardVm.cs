@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
-using GarlaTro.Magneto.RemoteTabs.Host.I18N;
 using GarlaTro.UI.Contracts.Flyout;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel.ShareLayout

@@ -13,6 +13,6 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contra
             bool save = true,
             string layoutName = null,
             WindowLayoutData[] precollectedLayout = null,
-            DontAskExitChoice dontAskChoice = DontAskExitChoice.Undefined);
+            DontAskExitChoice dontAskChoice = DontAskExitChoice.None);
     }
 }

@@ -3,18 +3,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using BrariVan.Common;
 using GarlaTro.UI.Contracts.Flyout;
-using GarlaTro.UI.Scaffolding;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity;
-using GarlaTro.Magneto.RemoteTabs.Host.Infrastructure.Contracts.Impl;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Host.Threading;
-using GarlaTro.Magneto.RemoteTabs.Host.UI;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
 using GarlaTro.UI.Modularity;
 using GarlaTro.UI.Windows;
-using GarlaTro.UI.AvalonDock;
 using GarlaTro.Contracts.Logging;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 

@@ -10,13 +10,11 @@ using GarlaTro.Contracts.Logging;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Host.Threading;
-using GarlaTro.Magneto.RemoteTabs.Host.UI;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
 using GarlaTro.UI.Modularity;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.UI.Windows;
 using System;
-using BrariVan.Shell.Contracts.Framework;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
 {

@@ -65,7 +65,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             // back to Ask, so a bad setting means the dialog is shown again.
             if (!Enum.TryParse(rememberedDontAskExitChoice, true, out _rememberedDontAskExitChoice))
             {
-                _rememberedDontAskExitChoice = DontAskExitChoice.Ask;
+                _rememberedDontAskExitChoice = DontAskExitChoice.None;
             }
         }
         

@@ -15,11 +15,9 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
     using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
     using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
     using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts;
-    using GarlaTro.Magneto.RemoteTabs.UI.Modularity;
     using GarlaTro.UI.Contracts.Modularity;
     using GarlaTro.UI.Contracts.Modularity.ComponentParts;
     using GarlaTro.UI.Contracts.Modularity.Controllers;
-    using GarlaTro.UI.FluentAPI;
     using GarlaTro.UI.Modularity;
     using GarlaTro.UI.Windows;
 

@@ -5,7 +5,6 @@ using BrariVan.Shell.Core.Modularity;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using System.Threading.Tasks;
-using GarlaTro.Magneto.RemoteTabs.Host.Model.Workspace.Region;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;

@@ -13,8 +13,6 @@ using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using System.Linq;
 using GarlaTro.UI.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
-using GarlaTro.Magneto.RemoteTabs.Host.Model.Workspace;
-using GarlaTro.Magneto.RemoteTabs.Host.Model.Workspace.Region;
 
 namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl {
     /// <summary>

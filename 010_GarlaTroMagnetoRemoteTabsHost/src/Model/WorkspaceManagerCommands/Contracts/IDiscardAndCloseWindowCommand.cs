@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+using BrariVan.Shell.Contracts.Modularity;
+
+namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts
+{
+    /// <summary>
+    /// Closes one window without saving it.
+    /// </summary>
+    internal interface IDiscardAndCloseWindowCommand
+    {
+        Task Execute(IWorkspaceManagerState state, UiKey windowId);
+    }
+}
