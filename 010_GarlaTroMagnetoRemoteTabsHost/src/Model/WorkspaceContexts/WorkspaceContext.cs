@@ -135,7 +135,7 @@ internal class WorkspaceContext
             {
                 WindowId = w.WindowId,
                 Title = w.Title,
-                State = MagnetoWindowState.Saved,
+                State = MagnetoWindowState.Unloaded,
                 UnloadedOnEpochTimestamp = w.UnloadedOnEpochTimestamp.GetValueOrDefault(),
                 OpenedOnEpochTimestamp = 0L,
                 HasUnsavedChanges = false,

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Common;
 using GarlaTro.UI.Contracts.Flyout;
 using BrariVan.Common.Extensions;

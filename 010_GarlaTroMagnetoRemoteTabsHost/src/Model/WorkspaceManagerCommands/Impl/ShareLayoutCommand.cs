@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Common.Logging;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Common.Extensions;
 using Newtonsoft.Json;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;

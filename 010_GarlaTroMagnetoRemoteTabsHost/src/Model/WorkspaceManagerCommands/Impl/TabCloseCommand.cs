@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
+using BrariVan.Toolbar.Foundation;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity;
