@@ -14,7 +14,7 @@ namespace BrariVan.Toolbar.Foundation.Extensions
             // without a name, such as a bare "flag", are dropped.
             return urlParameters.AllKeys.Where(s => !string.IsNullOrWhiteSpace(s))
                                         .Select(paramKey => new KeyValuePair<string, string>(paramKey, urlParameters.Get(paramKey)))
-                                        .ToDictionary();
+                                        .ToDictionary(p => p.Key, p => p.Value);
         }
 
         public static Uri AppendParamToQueryComponent(this Uri uri, string param)
