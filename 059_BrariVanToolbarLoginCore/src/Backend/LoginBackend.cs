@@ -55,7 +55,7 @@ namespace BrariVan.Toolbar.Login.Core.Backend
             IAuthenticator authenticator = new BasicAuthenticator();
             var credential = new NetworkCredential(username, password);
 
-            return await Login(authenticator, credential, cancellationToken, LoginType.PasswordAndQuestion);
+            return await Login(authenticator, credential, cancellationToken, LoginType.Password);
         }
 
         public async Task<LoginAttemptResult> LoginDigipass(string username,
@@ -75,7 +75,7 @@ namespace BrariVan.Toolbar.Login.Core.Backend
             IAuthenticator authenticator = new NORTENOAuthenticator();
             var credential = new NetworkCredential(username, otp);
 
-            return await Login(authenticator, credential, cancellationToken, LoginType.NORTENO);
+            return await Login(authenticator, credential, cancellationToken, LoginType.NorteNo);
         }
 
         /// <summary>

@@ -159,53 +159,17 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Base
                     case null:
                         return;
 
-                    case LoginErrorType.NoPasswordFoundInDb:
-                        ShowError("Your password has expired. Please reset your password.");
-                        return;
-
-                    case LoginErrorType.PasswordMismatch:
-                    case LoginErrorType.LoginFailure:
+                    case LoginErrorType.InvalidCredentials:
                         ShowError(
                             "Incorrect login details. Please verify the combination of username and password and try again.");
                         return;
 
-                    case LoginErrorType.LockedAccount:
+                    case LoginErrorType.AccountLocked:
                         ShowError(
                             "Your account is locked. Please contact support or try again later.");
                         return;
 
-                    case LoginErrorType.IncorrectPasswordEntered:
-                        return;
-
-                    case LoginErrorType.GeneralError:
-                        ShowError("General error.");
-                        return;
-
                     case LoginErrorType.PasswordExpired:
-                        return;
-
-                    case LoginErrorType.InValidRismUser:
-                        return;
-
-                    case LoginErrorType.UserNameError:
-                        return;
-
-                    case LoginErrorType.UnableToLockAccount:
-                        return;
-                    
-                    case LoginErrorType.WrongDigipassCode:
-                        return;
-
-                    case LoginErrorType.WrongNORTENO:
-                        return;
-
-                    case LoginErrorType.FirstTimeDigipassUser:
-                        return;
-
-                    case LoginErrorType.FirstTimeNortenoUser:
-                        return;
-
-                    case LoginErrorType.SecurityAwareness:
                         return;
 
                     // Any error type not listed here throws, so adding a new enum value requires a

@@ -32,16 +32,16 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Common
                     case LoginType.Password:
 
                         return Task.FromResult(
-                            AuthenticationContext.RequiredAuthentication == RequiredAuthentication.ActiveDirectoryAccount
+                            AuthenticationContext.RequiredAuthentication == RequiredAuthentication.Any
                                 ? (Step)_stepFactory.CreatePasswordPromptStep(AuthenticationContext)
                                 : _stepFactory.CreateSelectLoginTypeStep(AuthenticationContext));
 
                     // Single sign-on always goes through the selection screen rather than starting
                     // directly.
-                    case LoginType.Adfs3:
+                    case LoginType.AzureMFA:
                         return Task.FromResult((Step)_stepFactory.CreateSelectLoginTypeStep(AuthenticationContext));
 
-                    case LoginType.Norteno:
+                    case LoginType.NorteNo:
                         return Task.FromResult((Step)_stepFactory.CreateNortenoStep(AuthenticationContext));
 
                     case LoginType.Digipass:

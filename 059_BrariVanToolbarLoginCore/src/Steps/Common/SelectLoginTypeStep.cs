@@ -24,10 +24,10 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Common
                 case LoginType.Password:
                     step = _stepFactory.CreatePasswordPromptStep(AuthenticationContext);
                     break;
-                case LoginType.Adfs3:
+                case LoginType.AzureMFA:
                     step = _stepFactory.CreateAzureMfaStep(AuthenticationContext);
                     break;
-                case LoginType.Norteno:
+                case LoginType.NorteNo:
                     step = _stepFactory.CreateNortenoStep(AuthenticationContext);
                     break;
                 case LoginType.Digipass:

@@ -18,7 +18,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
         {
             switch (identityProvider)
             {
-                case IdentityProviderType.CitiOnline:
+                case IdentityProviderType.WebSSO:
                     return "tbws/api/login";
                 case IdentityProviderType.CIDP:
                     return "tbws/api/cidp-login";
