@@ -11,6 +11,8 @@ using System;
 
 namespace BrariVan.Toolbar.Synapse.Client
 {
+    using VoidMessage1 = GarlaTro.Magneto.Ambassador.VoidMessage1;
+
     /// <summary>
     /// Routes each call by caller: if the originator is a registered ambassador, the call is
     /// handled here; otherwise it is forwarded unchanged to the legacy action host.

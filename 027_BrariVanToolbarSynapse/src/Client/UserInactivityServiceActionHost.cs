@@ -14,6 +14,8 @@ namespace BrariVan.Toolbar.Synapse.Client
     /// </summary>
     public partial class UserInactivityServiceActionHost : IUserInactivityService1ActionHost
     {
+        private readonly Func<IInactivityServiceProvider> _inactivityServiceProviderFactory;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="UserInactivityServiceActionHost"/> class
         /// with the given inactivity provider factory.
@@ -48,9 +50,9 @@ namespace BrariVan.Toolbar.Synapse.Client
             switch (inactivityActionType)
             {
                 case InactivityActionType.Lock:
-                    return InactivityAction1.Locked;
+                    return InactivityAction1.Lock;
                 case InactivityActionType.Unlock:
-                    return InactivityAction1.Unlocked;
+                    return InactivityAction1.Unlock;
                 case InactivityActionType.ActivationCanceled:
                     return InactivityAction1.ActivationCanceled;
                 default:

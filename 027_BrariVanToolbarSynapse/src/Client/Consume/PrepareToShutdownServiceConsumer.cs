@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.Synapse.Client.Consume
                 // Only hosts reporting an online instance are notified; virtual hosts are excluded
                 // from discovery, so an empty result means no app is told anything.
                 var activeApplications = (await _synapseConnection.Client
-                        .Discover<IPrepareToShutdown1>(DiscoveryMode.ExcludeVirtualHosts))
+                        .Discover<IPrepareToShutdown1>(DiscoveryMode.ServiceInstances))
                     .Where(x => x.Host.IsOnlineInstance)
                     .ToArray();
 
@@ -62,8 +62,8 @@ namespace BrariVan.Toolbar.Synapse.Client.Consume
 
                 // App failures are logged and swallowed so one failing app cannot stop the bus
                 // host from being shut down afterwards.
-                await ShutdownApps(cancellationToken, activeApplications)
-                    .LogAndIgnoreExceptions(Log, "Exception while shutting down apps");
+                await TaskHelper.LogAndIgnoreExceptions(ShutdownApps(cancellationToken, activeApplications),
+                    Log, "Exception while shutting down apps");
 
                 // The host is stopped last because the other apps' notifications travel over it.
                 await ShutdownSynapseHost(cancellationToken, synapseHost);
@@ -90,9 +90,9 @@ namespace BrariVan.Toolbar.Synapse.Client.Consume
 
             // All apps are invoked concurrently and awaited together, so one slow app delays the
             // host step by its full duration, not by the sum.
-            await activeApplications.Select(x =>
-                    x.Invoke(VoidMessage1.Instance, cancellationToken))
-                .WhenAll(cancellationToken);
+            await TaskHelper.WhenAll(activeApplications.Select(x =>
+                    x.Invoke(VoidMessage1.Instance, cancellationToken)),
+                cancellationToken);
 
             Log.InfoFormat("Shutdown notification sent to apps");
         }
