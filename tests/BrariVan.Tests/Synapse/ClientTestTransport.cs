@@ -4,11 +4,35 @@ using System.Reactive.Subjects;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using BrariVan.Synapse.Client;
+using BrariVan.Synapse.Client.Internal;
 using BrariVan.Synapse.Client.Protocol;
+using BrariVan.Synapse.Client.Protocol.Internal;
+using BrariVan.Synapse.Client.Serialization;
 using BrariVan.Synapse.Transport;
 
 namespace BrariVan.Tests.Synapse
 {
+    internal static class ClientTestClients
+    {
+        /// <summary>What ConnectionFactory.Connect assembles, over the in-memory transport.</summary>
+        public static async Task<ISynapseClient> Connect(ClientTestServerHost host, string application, object actionHost)
+        {
+            var serializer = new MessageSerializer();
+            var messageTypeMapper = new MessageTypeMapper();
+            var client = new SynapseClient(
+                new ClientIdentity(new ApplicationReference(application), "instance-1"),
+                new ActionHost(actionHost, new HostedActionFactory(serializer, messageTypeMapper)),
+                new ActionProxyFactory(serializer, messageTypeMapper),
+                new ActionTypeMapper(messageTypeMapper));
+            using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(20)))
+            {
+                await client.Initialize(new MessagingConnectionFactory(host), timeout.Token);
+            }
+            return client;
+        }
+    }
+
     /// <summary>
     /// The messaging server's host side of in-memory pipes: each client transport that connects
     /// hands the server its end of the pipe, as the named pipe server does for each connection.

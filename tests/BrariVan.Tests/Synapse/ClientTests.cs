@@ -78,22 +78,7 @@ namespace BrariVan.Tests.Synapse
             _environment.Dispose();
         }
 
-        /// <summary>What ConnectionFactory.Connect assembles, over the in-memory transport.</summary>
-        private async Task<ISynapseClient> Connect(string application, object actionHost)
-        {
-            var serializer = new MessageSerializer();
-            var messageTypeMapper = new MessageTypeMapper();
-            var client = new SynapseClient(
-                new ClientIdentity(new ApplicationReference(application), "instance-1"),
-                new ActionHost(actionHost, new HostedActionFactory(serializer, messageTypeMapper)),
-                new ActionProxyFactory(serializer, messageTypeMapper),
-                new ActionTypeMapper(messageTypeMapper));
-            using (var timeout = new CancellationTokenSource(Wait))
-            {
-                await client.Initialize(new MessagingConnectionFactory(_host), timeout.Token);
-            }
-            return client;
-        }
+        private Task<ISynapseClient> Connect(string application, object actionHost) => ClientTestClients.Connect(_host, application, actionHost);
 
         [Fact]
         public async Task A_client_completes_the_handshake_and_registers_its_application()

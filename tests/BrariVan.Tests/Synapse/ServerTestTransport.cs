@@ -136,6 +136,9 @@ namespace BrariVan.Tests.Synapse
             MetadataSetProvider = new MetadataSetProvider(Path.Combine(_directory, "MetadataRepository.xml"), Path.Combine(_directory, "ServiceMap.xml"));
         }
 
+        /// <summary>The folder holding MetadataRepository.xml and ServiceMap.xml.</summary>
+        public string MetadataDirectory => _directory;
+
         public IApplicationControl ApplicationControl { get; } = new ApplicationControl();
         public IMetadataSetProvider MetadataSetProvider { get; }
         public IEventListener EventListener => this;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
+using BrariVan.Synapse.Client;
 using BrariVan.Toolbar;
 using BrariVan.Toolbar.Foundation;
 
@@ -29,7 +30,7 @@ namespace BrariVan.Toolbar.Synapse.Client.Consume
             try
             {
                 Log.InfoFormat($"Sending flush notification to synapse host");
-                var versions = (await _synapseConnection.Client.Discover<IFlushEvents1>()).Where(x => x.Host.IsOnlineInstance).ToArray();
+                var versions = (await _synapseConnection.Client.Discover<IFlushEvents1>(DiscoveryMode.ServiceInstances)).Where(x => x.Host.IsOnlineInstance).ToArray();
                 var brariVanSynapseHostVersion = versions.FirstOrDefault(x => $"{x.Host.Application.Namespace}.{x.Host.Application.Name}" == BrariVanSynapseHost);
                 await ShutdownSynapseHost(cancellationToken, brariVanSynapseHostVersion);
             }

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading.Tasks;
+using BrariVan.Synapse.Client.Protocol;
+using BrariVan.Synapse.Messaging.Server;
+using BrariVan.Synapse.Messaging.Server.Settings;
+using BrariVan.Synapse.WebBrowser;
+using BrariVan.Synapse.WebBrowser.Internal;
+using BrariVan.Synapse.WebBrowser.Internal.JsonSerialization;
+using BrariVan.Synapse.WebBrowser.Transport;
+using BrariVan.Synapse.WebBrowser.Transport.Message;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace BrariVan.Tests.Synapse
+{
+    /// <summary>What the bridge sends to the page, in order.</summary>
+    internal sealed class PageOutbox : IOutboxTransport
+    {
+        public BlockingCollection<IResponseMessage> Sent { get; } = new BlockingCollection<IResponseMessage>();
+
+        public Task SendAsync(IResponseMessage message)
+        {
+            Sent.Add(message);
+            return Task.FromResult(0);
+        }
+
+        /// <summary>The JSON of the next message of the given kind (sent escaped for a script's string literal).</summary>
+        public JToken NextJson<T>() where T : IResponseMessage
+        {
+            return JToken.Parse((string)JToken.Parse("\"" + Next<T>().Payload + "\""));
+        }
+
+        /// <summary>The next message of the given kind, skipping the others.</summary>
+        public T Next<T>() where T : IResponseMessage
+        {
+            while (Sent.TryTake(out var message, TimeSpan.FromSeconds(20)))
+            {
+                if (message is T found)
+                {
+                    return found;
+                }
+            }
+
+            throw new TimeoutException("The bridge sent no " + typeof(T).Name);
+        }
+    }
+
+    public class WebBrowserBridgeTests : IDisposable
+    {
+        private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
+        private readonly ClientTestServerHost _host = new ClientTestServerHost();
+        private readonly MessagingServer _server;
+        private readonly PageOutbox _outbox = new PageOutbox();
+        private readonly SynapseJsMetadataService _metadata;
+        private readonly SynapseJsContext _context;
+
+        public WebBrowserBridgeTests()
+        {
+            _server = new MessagingServer(_host, new MessagingServerSettings(10000, 10000, 10000, 60000), _environment, TaskScheduler.Default);
+            _server.Start();
+
+            // What SynapseJsContextFactory.Create assembles, connecting over the in-memory transport.
+            var options = new SynapseJsOptions("unused", _environment.MetadataDirectory, () => Task.FromResult("page-1"));
+            _metadata = new SynapseJsMetadataService(options.MetadataDirectory, options.DefaultActionTimeout);
+            var translator = new SynapseJsMessageTranslator(_metadata);
+            var serializer = new SynapseJsonSerializer();
+            var invoker = new SynapseJsHostedActionInvoker(_outbox, serializer, translator);
+            var connections = new SynapseJsConnectionFactory(new MessagingConnectionFactory(_host), translator,
+                new SynapseJsActionHostFactory(_metadata, invoker), _metadata, options);
+            _context = new SynapseJsContext(_outbox, serializer, _metadata, connections, invoker);
+        }
+
+        public void Dispose()
+        {
+            _context.Dispose();
+            _metadata.Dispose();
+            _server.Dispose();
+            _environment.Dispose();
+        }
+
+        /// <summary>Configures the page's context as the application; gives the services sent for its proxies.</summary>
+        private JArray Configure(string application)
+        {
+            _context.Configure(@"{ requestId: 'configure', contextId: 'page', application: { name: '" + application + "', version: 1 } }");
+            var services = (JArray)_outbox.NextJson<GenerateProxiesMessage>();
+            Assert.Equal("configure", (string)_outbox.NextJson<OnNextNotificationMessage>()["guid"]);
+            return services;
+        }
+
+        [Fact]
+        public async Task A_page_request_in_JSON_becomes_a_Synapse_call_and_its_answer_comes_back_in_JSON()
+        {
+            using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", new ClientTestActions()))
+            {
+                Configure("Demo.Apps.Caller");
+
+                _context.Invoke(@"{ requestId: 'r1', application: { name: 'Demo.Apps.Host', version: 1 },
+                                    action: { name: 'Demo.Apps.Echo', version: 1 }, data: { value: 'ping' } }");
+
+                var answer = _outbox.NextJson<OnNextNotificationMessage>();
+                Assert.Equal("r1", (string)answer["guid"]);
+                Assert.Equal("ping from Demo.Apps.Caller.1", (string)answer["value"]["value"]);
+                Assert.Equal("r1", (string)_outbox.NextJson<OnCompleteNotificationMessage>()["guid"]);
+            }
+        }
+
+        [Fact]
+        public async Task A_fault_of_the_called_application_reaches_the_page_as_an_error_of_that_request()
+        {
+            using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", null))
+            {
+                Configure("Demo.Apps.Caller");
+
+                _context.Invoke(@"{ requestId: 'r2', application: { name: 'Demo.Apps.Host', version: 1 },
+                                    action: { name: 'Demo.Apps.Echo', version: 1 }, data: { value: 'ping' } }");
+
+                Assert.Equal("r2", (string)_outbox.NextJson<OnErrorNotificationMessage>()["guid"]);
+            }
+        }
+
+        [Fact]
+        public void The_configured_page_gets_proxies_for_the_services_its_application_imports()
+        {
+            var services = Configure("Demo.Apps.Caller");
+
+            Assert.Equal(new[] { "Demo.Apps.Echo:False", "Demo.Apps.Ticks:True" },
+                         services.Select(x => (string)x["action"]["name"] + ":" + (bool)x["stream"]).OrderBy(x => x));
+        }
+    }
+}
