@@ -121,6 +121,24 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task A_request_that_lacks_a_field_without_a_default_is_refused_before_the_call()
+        {
+            var actions = new ClientTestActions();
+            using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", actions))
+            {
+                Configure("Demo.Apps.Caller");
+
+                _context.Invoke(@"{ requestId: 'r3', application: { name: 'Demo.Apps.Host', version: 1 },
+                                    action: { name: 'Demo.Apps.Echo', version: 1 }, data: { } }");
+
+                var error = _outbox.NextJson<OnErrorNotificationMessage>();
+                Assert.Equal("r3", (string)error["guid"]);
+                Assert.StartsWith("Failed to convert message 'Demo.Apps.Text", (string)error["message"]);
+                Assert.Contains("Field was not provided", (string)error["stack"]);
+            }
+        }
+
+        [Fact]
         public void The_configured_page_gets_proxies_for_the_services_its_application_imports()
         {
             var services = Configure("Demo.Apps.Caller");
