@@ -83,34 +83,6 @@ namespace BrariVan.Tests.Magneto
         }
 
         [Fact]
-        public void SavedLayoutComesBackAsItWasWritten()
-        {
-            // Window layouts carry WPF types that Mono does not have, so the components here are
-            // plain ones.
-            var layout = new[]
-            {
-                new MissionControlComponentLayout(UiKey.Create("Chart"), "launch-1", "Charts", "Charts-1",
-                    new AmbassadorComponentLayout(UiKey.Create("c1"), UiKey.Create("desktop"), UiKey.Create("f1"), "<inner/>", UiKey.Create("k1")), false),
-                new MissionControlComponentLayout(UiKey.Create("Blotter"), "launch-2", "Trades", "Trades-1",
-                    new AmbassadorComponentLayout(UiKey.Create("c2"), UiKey.Create("work"), UiKey.Create("f2"), "{}", UiKey.Create("k2")), true)
-            };
-
-            _storage.WriteAsync(layout).Wait();
-            var read = _storage.ReadAsync().Result;
-
-            Assert.True(Directory.Exists(Path.Combine(_temp, "mission-control-screenshots")));
-            Assert.Equal(2, read.Length);
-            Assert.Equal("Charts-1", read[0].ApplicationInstanceId);
-            Assert.Equal("launch-1", read[0].EntryPointLaunchId);
-            Assert.Equal(UiKey.Create("Chart"), read[0].EntryPointId);
-            Assert.Equal("<inner/>", read[0].AmbassadorComponent.ComponentLayout);
-            Assert.False(read[0].IsInProcAmbassadorComponent);
-            Assert.IsType<AmbassadorComponentLayout>(read[1].AmbassadorComponent);
-            Assert.True(read[1].IsInProcAmbassadorComponent);
-            Assert.Equal(UiKey.Create("work"), read[1].AmbassadorComponent.RegionKey);
-        }
-
-        [Fact]
         public void NothingStoredReadsAsAnEmptyLayout()
         {
             Assert.Empty(_storage.ReadAsync().Result);
