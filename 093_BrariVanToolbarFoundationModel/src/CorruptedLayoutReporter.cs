@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.UserPreferencesService;
 using BrariVan.Toolbar.Foundation.FileCache;
-using BrariVan.Toolbar.Foundation.FileCache.History;
 using BrariVan.Toolbar.Foundation.Model.LogShipping;
 using BrariVan.Toolbar.Foundation.Serialization;
 using BrariVan.Toolbar.Foundation.ToolbarContext;

@@ -20,7 +20,6 @@ using BrariVan.Toolbar.Foundation.Model.SessionExpiry;
 using BrariVan.Toolbar.Foundation.Synapse;
 using BrariVan.Toolbar.Synapse.Client;
 using BrariVan.Toolbar.Synapse.Client.Provide;
-using BrariVan.Magneto.Web.Contracts;
 using Plexus.Channels;
 using GarlaTro.Core.Wcf.Infrastructure;
 using GarlaTro.Magneto.Ambassador.Contracts.Wcf;

@@ -3,15 +3,10 @@ using System.Threading.Tasks;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation.Configuration;
-using BrariVan.Toolbar.Foundation.Configuration.Interfaces;
 using BrariVan.Toolbar.Foundation.Logging;
-using BrariVan.Toolbar.Foundation.Model.Analytics;
 using BrariVan.Toolbar.Foundation.Model.Packages;
-using BrariVan.Toolbar.Foundation.Model.PackageSettings;
-using BrariVan.Toolbar.Foundation.Model.Toolbar;
 using BrariVan.Toolbar.Foundation.Model.UserInactivity;
 using BrariVan.Toolbar.Foundation.Processes;
-using BrariVan.Toolbar.Foundation.Registrations;
 
 namespace BrariVan.Toolbar.Foundation.Model
 {

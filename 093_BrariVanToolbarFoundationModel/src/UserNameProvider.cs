@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Text;
 using Autofac;
 using Common.Logging;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Foundation.Model

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Threading.Tasks;
-using BrariVan.Toolbar.Foundation.JobObject;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.ProcessLauncher;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch

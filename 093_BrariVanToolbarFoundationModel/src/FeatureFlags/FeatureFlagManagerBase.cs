@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 

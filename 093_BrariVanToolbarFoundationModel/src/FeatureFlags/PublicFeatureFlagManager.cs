@@ -3,7 +3,6 @@ using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags

@@ -2,15 +2,12 @@ using System;
 using System.Threading.Tasks;
 using Autofac;
 using Common.Logging;
-using BrariVan.Toolbar.DataAccess.AsyncMode.Framework.Pools;
-using BrariVan.Toolbar.DataAccess.Settings;
 using BrariVan.Toolbar.DataAccess.UserPreferencesService;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using BrariVan.Toolbar.Foundation.Time;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using System.IO;
-using BrariVan.Toolbar.Foundation.Model.PreferencesService.Sync;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Layout.LayoutWindows;
 
 namespace BrariVan.Toolbar.Foundation.Model.LayoutService

@@ -1,7 +1,6 @@
 using System;
 using System.IO.Pipes;
 using BrariVan.Toolbar.Applications.Contracts;
-using BrariVan.Toolbar.Foundation.JobObject;
 
 namespace BrariVan.Toolbar.Foundation.Model.Lite
 {

@@ -9,7 +9,6 @@ using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
-using BrariVan.Toolbar.Foundation.JobObject;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 

@@ -466,10 +466,10 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
         {
             switch (dto)
             {
-                case BrowserContainerTypeDto.InternetExplorer:
-                    return BrowserContainerType.InternetExplorer;
-                case BrowserContainerTypeDto.ChromiumBrowser:
-                    return BrowserContainerType.ChromiumBrowser;
+                case BrowserContainerTypeDto.Default:
+                    return BrowserContainerType.Default;
+                case BrowserContainerTypeDto.DesktopShell:
+                    return BrowserContainerType.DesktopShell;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(dto), dto, null);
             }

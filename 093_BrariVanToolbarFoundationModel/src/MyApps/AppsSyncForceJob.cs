@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
-using BrariVan.Toolbar.Foundation.Scheduling;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Foundation.Tracing;
 
 namespace BrariVan.Toolbar.Foundation.Model.MyApps
 {

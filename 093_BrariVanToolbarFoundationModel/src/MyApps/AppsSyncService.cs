@@ -8,7 +8,6 @@ using BrariVan.Toolbar.DataAccess.MyAppsService;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Foundation.Tracing;
 using BrariVan.Toolbar.Foundation.Logging;
 
 namespace BrariVan.Toolbar.Foundation.Model.MyApps

@@ -179,8 +179,8 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
             get
             {
                 // Every embedded app is attached, plus a few fixed keys and any app whose type is
-                // Embedded.
-                return IsEmbeddedApp || AppKey == "ElectronNotifier" || AppKey == "PlexusBroker" || AppKey == "Pandora" || Type == AppType.Embedded;
+                // DesktopShellBundle.
+                return IsEmbeddedApp || AppKey == "ElectronNotifier" || AppKey == "PlexusBroker" || AppKey == "Pandora" || Type == AppType.DesktopShellBundle;
             }
         }
 

@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                     // this reason.
                     Restrict64BitWebApp(webApp);
                     break;
-                case AppType.Net:
+                case AppType.DotNet:
                     app = new DotNetApp(appDetails, _toolbarDirectoriesProvider);
                     break;
                 case AppType.Electron:
@@ -68,7 +68,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                 case AppType.PackagedJava:
                     app = new PackagedJavaApp(appDetails, _toolbarDirectoriesProvider);
                     break;
-                case AppType.Embedded:
+                case AppType.DesktopShellBundle:
                     // MagnetoWeb, or any bundle whose SupportsWorkspaces is not false, becomes a
                     // Magneto bundle; everything else becomes a desktop shell bundle.
                     app = !string.Equals(appDetails.AppKey, "MagnetoWeb", System.StringComparison.InvariantCulture) && appDetails.SupportsWorkspaces == false
@@ -81,7 +81,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                 case AppType.Exe:
                     app = CreateExeApp(appDetails, _toolbarDirectoriesProvider);
                     break;
-                case AppType.DesktopShell:
+                case AppType.DesktopShellEntryPoint:
                     app = appDetails.SupportsWorkspaces
                         ? (IModifiableToolbarApp)new MagnetoApp(appDetails, _toolbarDirectoriesProvider)
                         : new DesktopShellApp(appDetails, _toolbarDirectoriesProvider);

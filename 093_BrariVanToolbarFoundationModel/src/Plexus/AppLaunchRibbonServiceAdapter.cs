@@ -7,7 +7,6 @@ using Generated.BrariVan;
 using Generated.BrariVan.AppLaunchRibbonService;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Interop;
-using BrariVan.Toolbar.Foundation.Framework.Logging;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

@@ -9,7 +9,6 @@ using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.Model.Download;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Foundation.ToolbarState.SyncJobs;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

@@ -12,7 +12,6 @@ using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Interop;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
-using BrariVan.Toolbar.Foundation.Model.Plexus.Generated.Interop;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Plexus;
 

@@ -6,7 +6,6 @@ using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
-using BrariVan.Magneto.WindowManager.PlexusApi.Generated.Contracts;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;

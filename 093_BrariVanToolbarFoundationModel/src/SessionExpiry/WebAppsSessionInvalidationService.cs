@@ -13,7 +13,6 @@ using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Authentication;
-using BrariVan.Toolbar.Foundation.Infrastructure;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrategy;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Model.Authentication;

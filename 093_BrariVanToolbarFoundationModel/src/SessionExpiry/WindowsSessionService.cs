@@ -1,7 +1,6 @@
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
-using BrariVan.Shell.Contracts.Infrastructure;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Scheduler;
 using Microsoft.Win32;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.IO;
-using BrariVan.Toolbar.Foundation.IO.Utils;
 using Polly.Retry;
 using static Polly.Policy;
 

@@ -52,14 +52,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
 
         public override AppType Type
         {
-            get { return AppType.DesktopShellApp; }
+            get { return AppType.DesktopShellEntryPoint; }
         }
 
         public override ProgressType ProgressType
         {
             // Progress covers only the App Market data update, because no package is downloaded
             // for this app type.
-            get { return ProgressType.UpdateAppMarketDataOnly; }
+            get { return ProgressType.DesktopShellAppLaunch; }
         }
 
         public override void Accept(ILaunchableVisitor visitor)

@@ -3,7 +3,6 @@ using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.DesktopShell;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.DesktopShellApp;
-using BrariVan.Toolbar.Applications.Contracts.Launch;
 using System;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using GarlaTro.Magneto.MissionControl.Contracts;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BrariVan.Toolbar.Applications.Contracts;
-using BrariVan.Toolbar.Applications.Contracts.Launch;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
 {

@@ -25,7 +25,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         /// A bundle is never launched on startup, never offers secondary login or custom locations,
         /// and may open several windows.
         /// </summary>
-        public override AppType Type => AppType.DesktopShell;
+        public override AppType Type => AppType.DesktopShellBundle;
         public override bool SupportsLaunchOnStartup => false;
         public override bool SupportsSecondaryLogin => false;
         public override bool SupportCustomLocations => false;

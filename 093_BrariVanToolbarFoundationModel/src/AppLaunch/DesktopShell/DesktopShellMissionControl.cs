@@ -10,7 +10,6 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PersonaToPerWindowMigration;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWindowStorage;
-using BrariVan.Toolbar.Foundation.Model.ErrorNotification;
 using BrariVan.Toolbar.Foundation.Model.LogShipping;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.Threading;

@@ -18,7 +18,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DotNet
 
         public override AppType Type => AppType.DotNet;
 
-        public override ProgressType ProgressType => ProgressType.DotNet;
+        public override ProgressType ProgressType => ProgressType.DotNetAppLaunch;
 
         public override void Accept(ILaunchableVisitor visitor)
         {

@@ -19,7 +19,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
 
         public override ProgressType ProgressType
         {
-            get { return ProgressType.DownloadOnlyWithProgress; }
+            get { return ProgressType.ElectronAppLaunch; }
         }
 
         public string ElectronRuntimeAlias

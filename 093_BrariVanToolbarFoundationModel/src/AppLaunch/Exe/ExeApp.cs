@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
         {
             get
             {
-                return AppType.AUTOBAHN_EXE;
+                return AppType.Exe;
             }
         }
 
@@ -68,7 +68,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
         {
             get
             {
-                return ProgressType.LoaderLite;
+                return ProgressType.ExeAppLaunch;
             }
         }
 

@@ -7,15 +7,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
-using BrariVan.Toolbar.DataAccess.Core.Entity.Integration;
 using BrariVan.Toolbar.Foundation.CommandLine;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.ProcessLauncher;
-using BrariVan.Toolbar.Foundation.Model.AppLaunch.WebAppStartup.Tokens;
 using BrariVan.Toolbar.Foundation.Model.Packages;
 using BrariVan.Toolbar.Foundation.Model.Packages.E2ESupport;
 using BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages;
-using BrariVan.Toolbar.Foundation.Model.ProcessFinding;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.Processes;
 

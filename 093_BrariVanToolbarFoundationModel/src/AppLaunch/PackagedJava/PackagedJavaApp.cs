@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedJava
 
         public IJavaAppLaunchDetails JavaAppLaunchDetails { get; }
 
-        public override ProgressType ProgressType => ProgressType.Apex;
+        public override ProgressType ProgressType => ProgressType.PackagedJavaLaunch;
 
         public override bool CanRepairApp => true;
 

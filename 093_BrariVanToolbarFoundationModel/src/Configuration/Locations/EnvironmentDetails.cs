@@ -1,7 +1,4 @@
 using System;
-using BrariVan.Toolbar.Foundation.Model.Argumentation;
-using BrariVan.Toolbar.Foundation.Model.Configuration.SsoSamlServiceConfig;
-using BrariVan.Toolbar.Foundation.Model.Configuration.WebSsoConfig;
 
 namespace BrariVan.Toolbar.Foundation.Model.Configuration.Locations
 {

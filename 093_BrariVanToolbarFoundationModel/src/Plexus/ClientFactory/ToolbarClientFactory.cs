@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.Foundation.Model.Generated.BrariVan;
 using Plexus.Interop;
 using System;
 

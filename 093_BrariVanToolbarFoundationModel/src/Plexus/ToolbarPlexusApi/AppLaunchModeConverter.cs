@@ -1,5 +1,4 @@
 using System;
-using BrariVan.Toolbar.Foundation.Events.Applications;
 using BrariVan.Toolbar.Synapse.Client;
 using Generated.BrariVan;
 

@@ -7,7 +7,6 @@ using Autofac.Features.OwnedInstances;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.Analytic;
-using BrariVan.Toolbar.Foundation.ApplicationsPackaging.Plexus.Contract;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.IntegratedApps;
 using BrariVan.Toolbar.Foundation.Model.AppRepair;

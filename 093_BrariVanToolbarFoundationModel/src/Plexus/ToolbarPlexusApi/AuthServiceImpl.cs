@@ -9,7 +9,6 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Synapse.Client.Provide;
-using BrariVan.Toolbar.Synapse.Client.SamlStreamingService;
 using Generated.BrariVan;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Channels;

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
-using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.Common;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Toolbar.Foundation.Time;
 using BrariVan.Toolbar.Foundation.Workspaces;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Threading.Tasks;
-using BrariVan.Magneto.WindowManager.PlexusApi;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;

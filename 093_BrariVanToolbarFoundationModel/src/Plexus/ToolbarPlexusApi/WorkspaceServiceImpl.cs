@@ -19,7 +19,6 @@ using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using WorkspaceStatus = Generated.BrariVan.WorkspaceStatus;
 using WindowEvent = Generated.BrariVan.WindowEvent;
 using WindowEventType = Generated.BrariVan.WindowEventType;
-using GarlaTro.Core.Wcf.Serialization;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 {

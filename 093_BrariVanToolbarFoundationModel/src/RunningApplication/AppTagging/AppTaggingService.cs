@@ -12,8 +12,6 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents.EventMessages;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutStream;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWindowStorage;
-using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Utils;
-using BrariVan.Toolbar.Foundation.Model.AppStorage;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.Magneto.RemoteTabs.Contracts.FluentAPI;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;

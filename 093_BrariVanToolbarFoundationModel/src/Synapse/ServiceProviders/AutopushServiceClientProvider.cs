@@ -2,7 +2,6 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
 {
     using System.Collections.Generic;
     using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
-    using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Dto;
     using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Interop;
     using BrariVan.Toolbar.Foundation.Model.AppLaunch;
     using BrariVan.Toolbar.Synapse.Client;

@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Common.Logging;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.Security;
 using BrariVan.Toolbar.Foundation.Scheduler;
 using BrariVan.Toolbar.Foundation.ToolbarContext;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using BrariVan.Toolbar.Foundation.Preferences;
 

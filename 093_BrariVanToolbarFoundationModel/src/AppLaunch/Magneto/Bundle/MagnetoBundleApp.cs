@@ -33,8 +33,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle
         public bool IsChecksumVerificationNecessary => AppDetails.IsChecksumVerificationNecessary;
 
         public override string Version => DefaultPackageLocation?.PackageVersion ?? base.Version;
-        public override AppType Type => AppType.MagnetoBundle;
-        public override ProgressType ProgressType => ProgressType.ProgressBar;
+        public override AppType Type => AppType.DesktopShellBundle;
+        public override ProgressType ProgressType => ProgressType.DesktopShellAppLaunch;
         public override bool CanRepairApp => false;
         public override bool SupportCustomLocations => false;
         public override bool SupportsLaunchOnStartup => true;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Bundle;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.PackagedApp;
-using BrariVan.Toolbar.Applications.Contracts.AppLaunch.WebApp;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedApp;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 

@@ -9,7 +9,6 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle.Wcf;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
 using BrariVan.Toolbar.Foundation.Model.Packages;
 using BrariVan.Toolbar.Foundation.Model.Packages.E2ESupport;
-using BrariVan.Toolbar.Foundation.Model.ProgressNotifications;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Synapse.Client.Consume;
 using System;

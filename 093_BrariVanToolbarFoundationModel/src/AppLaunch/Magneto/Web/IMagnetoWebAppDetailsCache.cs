@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BrariVan.Magneto.Web.Contracts;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
 {

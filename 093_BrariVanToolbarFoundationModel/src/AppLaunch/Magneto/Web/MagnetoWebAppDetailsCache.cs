@@ -1,5 +1,4 @@
 using BrariVan.Toolbar.Foundation.Collections;
-using BrariVan.Magneto.Web.Contracts;
 using System;
 using System.Threading.Tasks;
 

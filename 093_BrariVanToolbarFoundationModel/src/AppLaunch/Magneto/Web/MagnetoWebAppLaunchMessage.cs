@@ -59,7 +59,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
         public IMagnetoAppLaunchDetails MagnetoAppLaunchDetails { get; }
         public string ProvidedInnerLayout { get; }
         public bool SkipPopupSetting { get; }
-        public ProgressType ProgressType => ProgressType.MagnetoWebApp;
+        public ProgressType ProgressType => ProgressType.DesktopShellWebAppLaunch;
 
         public void Accept(ILaunchMessageVisitor visitor)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Magneto.Web.Contracts;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Web;
 using BrariVan.Toolbar.Foundation;

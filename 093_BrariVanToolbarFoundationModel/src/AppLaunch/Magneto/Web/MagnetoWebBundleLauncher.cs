@@ -1,5 +1,4 @@
 using System;
-using BrariVan.Magneto.Web.Contracts;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Foundation.OutProc;

@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Magneto.Web.Contracts;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Model.ContactSupport;
 using BrariVan.Toolbar.Foundation.Model.SessionExpiry;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage;
-using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.RestorerStrategy;
 using BrariVan.Toolbar.Foundation.Logging;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces

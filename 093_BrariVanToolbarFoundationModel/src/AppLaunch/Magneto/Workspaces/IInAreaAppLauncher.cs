@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
-using BrariVan.Toolbar.Foundation.Applications.Running;
 using BrariVan.Toolbar.Foundation.Workspaces;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces

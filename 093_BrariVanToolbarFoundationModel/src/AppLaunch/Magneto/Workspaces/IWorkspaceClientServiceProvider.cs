@@ -1,7 +1,6 @@
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
-using BrariVan.Toolbar.Foundation.Applications.Running;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 {

@@ -1,7 +1,6 @@
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.Foundation.Workspaces;
-using BrariVan.Toolbar.Foundation.SurfacesStructure;
 using System;
 using System.Windows;
 

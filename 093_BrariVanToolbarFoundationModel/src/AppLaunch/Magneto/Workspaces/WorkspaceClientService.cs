@@ -13,7 +13,6 @@ using BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Layout;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.Layout.LayoutWindows;
 using BrariVan.Toolbar.Foundation;
-using BrariVan.Toolbar.Foundation.Exceptions;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Logging;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrategy;

@@ -17,7 +17,6 @@ using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
-using BrariVan.Toolbar.Foundation.Model.Splash;
 using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Synapse.Client.Provide;

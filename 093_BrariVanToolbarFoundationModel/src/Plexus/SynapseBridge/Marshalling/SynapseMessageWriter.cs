@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BrariVan.Synapse.Environment.Contracts.MetadataRepositories;
 using BrariVan.Synapse.Model.Entities;
 using BrariVan.Synapse.Model.Fields;
 using BrariVan.Synapse.Model.References;

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Xml.Serialization;
-using BrariVan.Synapse.Environment.Contracts;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata;
 

@@ -7,7 +7,6 @@ using BrariVan.Toolbar.Foundation.Logging;
 using BrariVan.Toolbar.Foundation.Workspaces;
 using System.Windows;
 using System.ServiceModel;
-using BrariVan.Toolbar.Foundation.Workspaces.ADKCustomization;
 using BrariVan.Shell.Contracts.Modularity;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutStream

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage;
-using BrariVan.Toolbar.Foundation.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.Foundation.Collections;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Extensions;

@@ -6,7 +6,6 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Model.SystemInformation;
-using BrariVan.Toolbar.Foundation.Toolbar.Core.Contracts;
 
 namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web
 {
