@@ -1,5 +1,5 @@
 using BrariVan.Toolbar.DataAccess.UserPreferencesService;
-using BrariVan.Toolbar.Foundation.Preferences;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
 using System;
 using System.Threading.Tasks;
 

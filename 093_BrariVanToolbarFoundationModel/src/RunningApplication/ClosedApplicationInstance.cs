@@ -25,7 +25,7 @@ namespace BrariVan.Toolbar.Foundation.Model.RunningApplication
 		{
 			// A missing exit code is reported as 0; values above int.MaxValue wrap to negative
 			// numbers.
-			add => value(this, new ApplicationClosedEventArgs((int)(_exitCode ?? 0), AppClosingReason.Crash));
+			add => value(this, new ApplicationClosedEventArgs((int)(_exitCode ?? 0), AppClosingReason.No));
 			remove { }
 		}
 

@@ -6,6 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
     using global::Common.Logging;
     using BrariVan.Toolbar.Foundation.CommandLine;
     using BrariVan.Toolbar.Foundation.IO;
+    using BrariVan.Toolbar.Foundation.Reflection;
     using Applications.Contracts.AppLaunch.Exe;
 
     /// <summary>

@@ -87,7 +87,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
             IProcess process;
             try
             {
-                process = await package.StartAsync(executable, args, null, launchMessage.EnvironmentVariables, launchMessage.StartupToken,  trackProcess: !launchMessage.SkipAppTracking).ConfigureAwait(false);
+                process = await package.StartAsync(executable, args, null, launchMessage.EnvironmentVariables, launchMessage.StartupToken).ConfigureAwait(false);
                 perfMonitor.RecordStep("Launch Process " + process.ProcessName);
 
                 if (!launchMessage.SkipWaitingForUI)
@@ -116,7 +116,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
 
         private async Task<IRunningApplication> RunLegacy(ILaunchMessage launchMessage, IProgress<IProgressStatus> progressMediator, CancellationToken cancellationToken, IPerformanceMonitor perfMonitor)
         {
-            ProcessAdapter process = await TaskHelper.ScheduleOnThreadPool(async () =>
+            ProcessWrapper process = await TaskHelper.ScheduleOnThreadPool(async () =>
             {
                 progressMediator.Report(ProgressStatus.LoadingApplication);
 
@@ -156,7 +156,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
                     await p.StandardInput.WriteAsync(launchMessage.StartupToken);
                 }
 
-                return new ProcessAdapter(p);
+                return new ProcessWrapper(p);
             }, cancellationToken);
 
             var application = _runningApplicationFactory.Create(process, launchMessage);
