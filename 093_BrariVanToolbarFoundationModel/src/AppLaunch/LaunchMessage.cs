@@ -71,9 +71,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
             InteropAppInstanceId = parameters.InteropAppInstanceId ?? UniqueId.Generate().ToString();
             AppVersion = app.Version ?? DefaultVersion;
             AppId = app.AppId;
-            // && binds tighter than ||: SingleInstance always forces a single window, NewWindow
+            // && binds tighter than ||: SingleInstance always forces a single window, MultiInstance
             // overrides a single-window app, and any other mode follows the app setting.
-            IsSingleWindow = app.IsSingleWindow && parameters.LaunchMode != LaunchMode.NewWindow || parameters.LaunchMode == LaunchMode.SingleInstance;
+            IsSingleWindow = app.IsSingleWindow && parameters.LaunchMode != LaunchMode.MultiInstance || parameters.LaunchMode == LaunchMode.SingleInstance;
             LogDirectory = app.LogDirectory;
             // Falls back to the app default name when the requested location is not found, so
             // LocationName is set even with an unknown or null name.
