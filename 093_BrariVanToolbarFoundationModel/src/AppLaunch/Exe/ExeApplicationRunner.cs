@@ -7,15 +7,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
-using BrariVan.Toolbar.DataAccess.Core.Entity.Integration;
 using BrariVan.Toolbar.Foundation.CommandLine;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.ProcessLauncher;
-using BrariVan.Toolbar.Foundation.Model.AppLaunch.WebAppStartup.Tokens;
 using BrariVan.Toolbar.Foundation.Model.Packages;
 using BrariVan.Toolbar.Foundation.Model.Packages.E2ESupport;
 using BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages;
-using BrariVan.Toolbar.Foundation.Model.ProcessFinding;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.Processes;
 
@@ -90,7 +87,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
             IProcess process;
             try
             {
-                process = await package.StartAsync(executable, args, null, launchMessage.EnvironmentVariables, launchMessage.StartupToken,  trackProcess: !launchMessage.SkipAppTracking).ConfigureAwait(false);
+                process = await package.StartAsync(executable, args, null, launchMessage.EnvironmentVariables, launchMessage.StartupToken).ConfigureAwait(false);
                 perfMonitor.RecordStep("Launch Process " + process.ProcessName);
 
                 if (!launchMessage.SkipWaitingForUI)
@@ -119,7 +116,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
 
         private async Task<IRunningApplication> RunLegacy(ILaunchMessage launchMessage, IProgress<IProgressStatus> progressMediator, CancellationToken cancellationToken, IPerformanceMonitor perfMonitor)
         {
-            ProcessAdapter process = await TaskHelper.ScheduleOnThreadPool(async () =>
+            ProcessWrapper process = await TaskHelper.ScheduleOnThreadPool(async () =>
             {
                 progressMediator.Report(ProgressStatus.LoadingApplication);
 
@@ -159,7 +156,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
                     await p.StandardInput.WriteAsync(launchMessage.StartupToken);
                 }
 
-                return new ProcessAdapter(p);
+                return new ProcessWrapper(p);
             }, cancellationToken);
 
             var application = _runningApplicationFactory.Create(process, launchMessage);
