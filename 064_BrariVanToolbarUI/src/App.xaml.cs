@@ -8,7 +8,6 @@ using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.WebApps.UI;
 using BrariVan.Toolbar.Foundation;
-using BrariVan.Toolbar.Foundation.Applications;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.UI;
 using BrariVan.Toolbar.Foundation.UI.Framework;
@@ -185,7 +184,7 @@ namespace BrariVan.Toolbar.UI
 
         private void ShowStartupFailureMessage()
         {
-            ShowFailureMessage(UserMessageType.AutobahnStartupError);
+            ShowFailureMessage(UserMessageType.ErrorOnToolbarStartup);
         }
 
         private void OnAppDomainUnhandledException(object sender, UnhandledExceptionEventArgs unhandledExceptionEventArgs)

@@ -119,7 +119,7 @@ namespace BrariVan.Toolbar.UI
                 Log.Fatal(e);
                 var toolbarFailedToStartEventArgs = new FailedToStartEventArgs(e);
                 _toolbarContext.OnToolbarFailedToStart(toolbarFailedToStartEventArgs);
-                shutdownReason = ShutdownReason.Unknown;
+                shutdownReason = ShutdownReason.Crash;
 
                 // A full disk gets its own message, as the generic one would not tell the user
                 // what to do.
@@ -137,18 +137,18 @@ namespace BrariVan.Toolbar.UI
                 {
                     throw new Exception("Failed to build container");
                 }
-                // Only unknown failures show a message; a planned interruption shuts down without
+                // Only crashes show a message; a planned interruption shuts down without
                 // one.
-                if (shutdownReason.Value == ShutdownReason.Unknown)
+                if (shutdownReason.Value == ShutdownReason.Crash)
                 {
                     UserMessageType type;
                     switch (crashCause)
                     {
                         case CrashCause.InsufficientDiskSpace:
-                            type = UserMessageType.ToolbarCrashedDiskFull;
+                            type = UserMessageType.ErrorOnToolbarStartupInsufficientDiskSpace;
                             break;
                         default:
-                            type = UserMessageType.AutobahnStartupError;
+                            type = UserMessageType.ErrorOnToolbarStartup;
                             break;
                     }
 

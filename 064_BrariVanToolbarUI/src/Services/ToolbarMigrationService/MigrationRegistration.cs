@@ -8,7 +8,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService
     /// Autofac module that registers every discovered migration type once and one MigrationWithMeta
     /// per attribute on it.
     /// </summary>
-    public class MigrationRegistration : Module
+    public class MigrationRegistration : Autofac.Module
     {
         readonly Assembly _assembly;
 

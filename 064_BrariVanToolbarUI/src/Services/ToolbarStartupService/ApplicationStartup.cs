@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Autofac.Features.Metadata;
+using Common.Logging;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.UI.Dialogs;
+using BrariVan.Toolbar.Foundation.UI.Startup;
+using ToolbarContextClass = BrariVan.Toolbar.Foundation.ToolbarContext.ToolbarContext;
+
+namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
+{
+    /// <summary>
+    /// Runs the startup steps in ExecutionOrder behind the splash screen, then the post-startup
+    /// steps in theirs. A failing startup step ends the start (the bootstrapper reports it); a
+    /// failing post-startup step is logged and the others still run, as the toolbar is up by then.
+    /// </summary>
+    public class ApplicationStartup : IApplicationStartup
+    {
+        private static readonly ILog Log = LogManager.GetLogger<ApplicationStartup>();
+
+        private readonly IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> _startupSteps;
+        private readonly IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> _postStartupSteps;
+        private readonly ISplashScreenService _splashScreenService;
+
+        public ApplicationStartup(
+            IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> startupSteps,
+            IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> postStartupSteps,
+            ISplashScreenService splashScreenService)
+        {
+            _startupSteps = startupSteps;
+            _postStartupSteps = postStartupSteps;
+            _splashScreenService = splashScreenService;
+        }
+
+        public async Task StartAsync(ToolbarContextClass toolbarContext, PerfMonitor startupPerfMonitor)
+        {
+            var splashScreen = _splashScreenService?.ShowSplashScreen();
+            startupPerfMonitor.RecordStep("Show splash screen");
+            var startupContext = new StartupContext(toolbarContext, startupPerfMonitor, splashScreen, new Progress<IProgressStatus>(status => Log.Debug($"Startup progress: {status}")));
+
+            foreach (var step in _startupSteps.OrderBy(s => s.Metadata.ExecutionOrder))
+            {
+                var startupStep = step.Value.Value;
+                Log.InfoFormat("Performing startup step: {0}.", startupStep.GetType().Name);
+                await startupStep.Perform(startupContext);
+                startupPerfMonitor.RecordStep(startupStep.Description ?? startupStep.GetType().Name);
+            }
+
+            startupPerfMonitor.LogStartupInstrumentationReport("Toolbar");
+
+            foreach (var step in _postStartupSteps.OrderBy(s => s.Metadata.ExecutionOrder))
+            {
+                IPostStartupStep postStartupStep = null;
+                try
+                {
+                    postStartupStep = step.Value.Value;
+                    await postStartupStep.Perform(startupContext);
+                }
+                catch (Exception e)
+                {
+                    Log.Error($"Post-startup step {postStartupStep?.GetType().Name ?? "(not created)"} failed.", e);
+                }
+            }
+        }
+    }
+}

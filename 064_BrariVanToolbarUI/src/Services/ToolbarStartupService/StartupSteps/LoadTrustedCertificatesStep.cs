@@ -1,0 +1,36 @@
+using System.Threading.Tasks;
+using BrariVan.Toolbar.DataAccess;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.Certificates;
+using Common.Logging;
+
+namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
+{
+    /// <summary>
+    /// Startup step that hands the trusted certificate collection to the server certificate
+    /// validator.
+    /// </summary>
+    internal class LoadTrustedCertificatesStep : IStartupStep
+    {
+        private static readonly ILog Log = LogManager.GetLogger<LoadTrustedCertificatesStep>();
+        private readonly ICertificateService _certificateService;
+        private readonly IServerCertificateValidator _serverCertificateValidator;
+
+        public LoadTrustedCertificatesStep(ICertificateService certificateService, IServerCertificateValidator serverCertificateValidator)
+        {
+            _certificateService = certificateService;
+            _serverCertificateValidator = serverCertificateValidator;
+        }
+
+        public async Task Perform(StartupContext startupContext)
+        {
+            var certCollection = await _certificateService.GetTrustedCertificateCollection();
+            // The validator is initialized only after the collection has been fully loaded; an
+            // exception from either call propagates out of the step.
+            _serverCertificateValidator.Initialize(certCollection);
+        }
+
+        public string Description => "Load trusted certificates from embedded trusted store.";
+    }
+}
