@@ -1,17 +1,18 @@
-using Db.LanriTia.Foundation;
-using Db.LanriTia.Foundation.IO;
-using Db.LanriTia.UI.Services;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.IO;
+using BrariVan.Toolbar.UI.Services;
 using System.IO;
 using System.Linq;
-using static Db.LanriTia.UI.Services.ToolbarMigrationService;
+using BrariVan.Toolbar.UI.Services.ToolbarMigrationService;
+using ToolbarStartupService = BrariVan.Toolbar.UI.Services.ToolbarStartupService;
 
-namespace Db.LanriTia.UI.Migrations._2021._6._0
+namespace BrariVan.Toolbar.UI.Migrations._2021._6._0
 {
     /// <summary>
     /// This runs once. An exception still marks it complete, so a partial move is not retried.
     /// </summary>
     [Migration(
-        name: "JavaRuntimeMigration",
+        id: "JavaRuntimeMigration",
         step: MigrationStep.StartupAfterLocalSettingsLoaded,
         occurrence: MigrationOccurrence.Once,
         errorTolerance: MigrationErrorTolerance.MarkAsCompletedOnException

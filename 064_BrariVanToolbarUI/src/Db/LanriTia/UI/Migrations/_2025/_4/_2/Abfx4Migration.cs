@@ -4,30 +4,31 @@ using System.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Shell.Contracts.Modularity;
-using Db.LanriTia.Applications.Contracts.AppLaunch.Magneto.Workspaces;
-using Db.LanriTia.Applications.Contracts.MyApps;
-using Db.LanriTia.DataAccess.FeatureFlags;
-using Db.LanriTia.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWindowStorage;
-using Db.LanriTia.Foundation.Model.PreferencesService;
-using Db.LanriTia.Foundation.ToolbarContext;
-using Db.LanriTia.Foundation.UI.Shutdown;
-using Db.LanriTia.UI.Services;
-using Db.LanriTia.Foundation;
-using Db.LanriTia.Foundation.Model.AppLaunch.Web;
-using Db.LanriTia.Foundation.Model.MyApps;
+using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
+using BrariVan.Toolbar.Applications.Contracts.MyApps;
+using BrariVan.Toolbar.DataAccess.FeatureFlags;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWindowStorage;
+using BrariVan.Toolbar.Foundation.Model.PreferencesService;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
+using BrariVan.Toolbar.Foundation.UI.Shutdown;
+using BrariVan.Toolbar.UI.Services;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
+using BrariVan.Toolbar.Foundation.Model.MyApps;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
-using static Db.LanriTia.UI.Services.ToolbarMigrationService;
-using StorableWindow = Db.LanriTia.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage.StorableWindow;
-using WindowLayoutItem = Db.LanriTia.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage.WindowLayoutItem;
+using BrariVan.Toolbar.UI.Services.ToolbarMigrationService;
+using ToolbarStartupService = BrariVan.Toolbar.UI.Services.ToolbarStartupService;
+using StorableWindow = BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage.StorableWindow;
+using WindowLayoutItem = BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage.WindowLayoutItem;
 
-namespace Db.LanriTia.UI.Migrations._2025._4._2
+namespace BrariVan.Toolbar.UI.Migrations._2025._4._2
 {
     /// <summary>
     /// Because of Always occurrence and DoNotMarkAsCompletedOnException, this class itself decides
     /// when to stop by writing CompletionPreferenceKey.
     /// </summary>
     [Migration(
-        name: "Abfx4Migration",
+        id: "Abfx4Migration",
         step: MigrationStep.StartupAfterUserAppsLoaded,
         occurrence: MigrationOccurrence.Always, // Always: re-runs until the completion flag (Toolbar/Migrations/Abfx4/Completed) is set to true.
         errorTolerance: MigrationErrorTolerance.DoNotMarkAsCompletedOnException // to retry on next startup if exception occurs
