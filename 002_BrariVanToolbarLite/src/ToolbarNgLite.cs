@@ -5,7 +5,6 @@ using Common.Logging;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Configuration;
-using BrariVan.Toolbar.Foundation.EnvironmentMode;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.Threading;
@@ -13,7 +12,6 @@ using BrariVan.Toolbar.Foundation.UI;
 using BrariVan.Toolbar.Foundation.UI.Startup;
 using BrariVan.Toolbar.Lite.Workflow.LaunchApp;
 using BrariVan.Toolbar.Lite.Workflow.Startup;
-using BrariVan.Toolbar.UI.Services.ToolbarSimulatorUIService;
 
 namespace BrariVan.Toolbar.Lite
 {

@@ -21,8 +21,8 @@ namespace BrariVan.Toolbar.Lite.Model.Configuration
 		public Task<LayoutChoice> GetLayoutChoice()
 		{
 			Log.Warn($"{nameof(GetLayoutChoice)} should not be executed from NG Lite");
-			// Fixed default, so every launch behaves as if the user had chosen their own tab.
-			return Task.FromResult(LayoutChoice.OwnTab);
+			// Fixed default, so every launch behaves as if the user had chosen no layout.
+			return Task.FromResult(LayoutChoice.None);
 		}
 		public void SetDontAskExitChoice(DontAskExitChoice dontAskChoice)
 		{
@@ -33,7 +33,7 @@ namespace BrariVan.Toolbar.Lite.Model.Configuration
 		{
 			Log.Warn($"{nameof(GetDontAskExitChoice)} should not be executed from NG Lite");
 			// Fixed default, so the exit prompt is always shown.
-			return Task.FromResult(DontAskExitChoice.AlwaysAsk);
+			return Task.FromResult(DontAskExitChoice.None);
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.Lite.Model.Proxy
 					return Task.FromResult(ProxySettings.System);
 				}
 
-				var proxyType = ProxySettingsType.UseCustom;
+				var proxyType = ProxySettingsType.Manual;
 				NetworkCredential cred = null;
 
 				// Credentials are attached only when a user name is given. A whitespace-only

@@ -65,7 +65,7 @@ internal class LiteSession : ISession
     /// A Cidp provider uses the CIDP assertion; any other provider, or none, uses the WebSSO one.
     /// </summary>
     public SecureString SamlAssertion
-        => IdentityProvider == Foundation.Authentication.IdentityProviderType.Cidp
+        => IdentityProvider == Foundation.Authentication.IdentityProviderType.CIDP
             ? CidpSamlAssertion
             : WebSsoSamlAssertion;
 

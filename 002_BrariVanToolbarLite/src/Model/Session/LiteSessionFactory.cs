@@ -27,12 +27,12 @@ internal class LiteSessionFactory : ILiteSessionFactory
     }
 
     /// <summary>
-    /// A session without SAML assertions, of API login type, that expires 15 hours after it is
+    /// A session without SAML assertions, of SSO-less login type, that expires 15 hours after it is
     /// created.
     /// </summary>
     public LiteSession Create(IdentityProviderType? identityProvider, string username)
     {
-        return Create(identityProvider, null, null, username, DateTimeOffset.UtcNow.AddHours(15), LoginType.Api, _argumentsProvider.LiteCommandLineArguments.LastLoginDateTime);
+        return Create(identityProvider, null, null, username, DateTimeOffset.UtcNow.AddHours(15), LoginType.WebSsoLess, _argumentsProvider.LiteCommandLineArguments.LastLoginDateTime);
     }
 
     public LiteSession Create(IdentityProviderType? identityProvider, SecureString saml, SecureString cidpSaml, string username, DateTimeOffset sessionExpiryDate, LoginType loginType, DateTimeOffset? lastLoginTime, bool isRbasUser = false, bool isDigipassMigration = false, bool hasSecurityQuestions = true, DateTimeOffset? passwordExpiryDate = default)

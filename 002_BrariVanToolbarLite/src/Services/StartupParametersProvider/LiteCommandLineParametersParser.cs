@@ -80,11 +80,11 @@ namespace BrariVan.Toolbar.Lite.Services.StartupParametersProvider
             }
 
             var loginTypeValue= ResolveSingleValue(inputParams, "ngl.loginType");
-            // Missing or unparsable login type defaults to GeneralLogin, while the parent login
+            // Missing or unparsable login type defaults to Password (value 0), while the parent login
             // type below stays null.
             result.LoginType = Enum.TryParse<LoginType>(loginTypeValue, out var loginType)
                 ? loginType
-                : LoginType.GeneralLogin;
+                : LoginType.Password;
 
             var parentLoginTypeValue = ResolveSingleValue(inputParams, "ngl.parentLoginType");
             result.ParentLoginType = Enum.TryParse<LoginType>(parentLoginTypeValue, out var parentLoginType)

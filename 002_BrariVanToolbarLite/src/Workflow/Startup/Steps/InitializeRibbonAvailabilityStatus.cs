@@ -25,7 +25,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
             // are not caught and surface through the returned task.
             return TaskHelper.RunOnThreadPool(() =>
             {
-                _workspaceManager.SetRibbonWindowAvailabilityStatus(RibbonWindowAvailabilityStatus.IsHidden);
+                _workspaceManager.SetRibbonWindowAvailabilityStatus(RibbonWindowAvailabilityStatus.Unavailable);
             });
         }
 

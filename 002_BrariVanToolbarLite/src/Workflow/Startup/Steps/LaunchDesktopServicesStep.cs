@@ -61,7 +61,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
                             Log.InfoFormat("Auto-starting application {0}...", appToLaunch.AppKey);
                             await _launchService.LaunchApp(
                                 appToLaunch,
-                                new LaunchParameters(LaunchReferrer.AutoStart)).ConfigureAwait(false);
+                                new LaunchParameters(LaunchReferrer.AutoLaunch)).ConfigureAwait(false);
                         }),
                     Log,
                     "Exception during auto-starting {0}",
