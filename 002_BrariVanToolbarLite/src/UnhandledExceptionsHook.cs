@@ -28,7 +28,7 @@ namespace BrariVan.Toolbar.Lite
         /// </summary>
         public UnhandledExceptionsHook(Dispatcher dispatcher)
         {
-            dispatcher.RequireNotNull("dispatcher");
+            Argument.RequireNotNull(dispatcher, "dispatcher");
 
             _dispatcher = dispatcher;
 
@@ -97,7 +97,8 @@ namespace BrariVan.Toolbar.Lite
                           "The LanriTia encountered an error. " +
                           "Please try again and if the problem persists, restart the LanriTia or contact your support representative.",
                         FeedbackIcon.Error,
-                        "Displayed if any uncaught exception occurs while Toolbar Lite is running (could be any unhandled exception dev team forgot to cover with try/catch block)");
+                        "Displayed if any uncaught exception occurs while Toolbar Lite is running (could be any unhandled exception dev team forgot to cover with try/catch block)",
+                        "OK");
                     userMessage.Format();
 
                     await messageBoxService.Show(userMessage);

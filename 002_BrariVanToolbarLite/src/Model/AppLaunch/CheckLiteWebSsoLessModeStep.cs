@@ -51,7 +51,7 @@ namespace BrariVan.Toolbar.Lite.Model.AppLaunch
 			var appName = launchMessage.Launchable.DisplayName;
 			// Uses CancellationToken.None, so the message is still shown even if the launch itself
 			// has been cancelled. The step waits until the message completes before cancelling.
-			await _userMessageService.Show(UserMessageType.AppDoesNotSupportSsoLessMode, CancellationToken.None, appName);
+			await _userMessageService.Show(UserMessageType.ErrorOnWebSsoLessApplicationStartup, CancellationToken.None, appName);
 			return StepResult.Cancelled($"Application `{appName}` does not support WebSSO less mode");
 		}
 	}

@@ -171,20 +171,20 @@ internal class AppLauncherService : IAppLauncherService
     {
         if (exception is InsufficientPermissionsException)
         {
-            return UserMessageType.AppLaunchInsufficientPermissions;
+            return UserMessageType.InsufficientPermissionsOnLaunchApp;
         }
 
         if (exception is RestrictedEnvironmentException)
         {
-            return UserMessageType.AppLaunchInvalidEnvironment;
+            return UserMessageType.RestrictedEnvironmentOnLaunchApp;
         }
 
         if (exception.IsDiskFull())
         {
-            return UserMessageType.AppLaunchDiskIsFull;
+            return UserMessageType.ErrorOnLaunchAppDueInsufficientDiskSpace;
         }
 
-        return UserMessageType.AppLaunchFailed;
+        return UserMessageType.ErrorOnLaunchApp;
     }
 
     private async Task LaunchPackage(UiKey areaId, string appKey, ILiteCommandLineArguments commandLineParameters, bool launchInPreparedArea)

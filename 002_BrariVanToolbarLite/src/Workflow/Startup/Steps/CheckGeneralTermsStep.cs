@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
             {
                 // Rejecting the terms stops startup with its own shutdown reason, and no later
                 // step runs.
-                throw new StartupInterruptedException("General T&C rejected.", ShutdownReason.GENERAL_T_AND_C_REJECTED);
+                throw new StartupInterruptedException("General T&C rejected.", ShutdownReason.ShutdownOnUserRejectionOfGeneralTermsAndConditionsOnStartup);
             }
         }
 

@@ -72,10 +72,10 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
             // Settings mix both sources: the endpoint comes from the parsed arguments, the flags
             // and action timeout from the toolbar arguments, and the metadata directory from the
             // directories provider.
-            var synapseSettings = new SynapseSettings(isEnabled: toolbaArguments.EnableSynapse,
-                                                      useSynapseEventSource: toolbaArguments.UseSynapseEventSource,
-                                                      endpoint: liteArgs.SynapseEndpoint,
-                                                      actionTimeout: toolbaArguments.SynapseDefaultActionTimeout,
+            var synapseSettings = new SynapseSettings(enableSynapse: toolbaArguments.EnableSynapse,
+                                                      useEventSource: toolbaArguments.UseSynapseEventSource,
+                                                      synapseEndpoint: liteArgs.SynapseEndpoint,
+                                                      actionTimeoutMs: toolbaArguments.SynapseDefaultActionTimeout,
                                                       metadataDirectory: _toolbarDirectoriesProvider.SynapseMetadataDirectory);
 
             _synapseSettingsWrapper.SetSettings(synapseSettings);
