@@ -102,12 +102,12 @@ namespace BrariVan.Toolbar.Lite.Model.Proxy
 		/// </summary>
 		private static void LogProxySettings(ProxySettings result)
 		{
-			var address = result.Details.Address;
+			var address = result.Details?.Address;
 			Log.InfoFormat("Proxy Type: '{0}'", result.Type);
 			Log.InfoFormat("Proxy Host: '{0}'", address?.Host ?? string.Empty);
 			Log.InfoFormat("Proxy Port: '{0}'", address?.Port.ToString() ?? string.Empty);
 
-			var credentials = result.Details.Credential;
+			var credentials = result.Details?.Credential;
 			Log.InfoFormat("Proxy Use Credentials: '{0}'", credentials != null);
 
 			if (credentials != null)
