@@ -7,7 +7,6 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
-using BrariVan.Toolbar.Lite.Synapse.StartUp.Steps;
 
 namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps;
 
