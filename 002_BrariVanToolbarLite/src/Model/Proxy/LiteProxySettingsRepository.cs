@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.Lite.Model.Proxy
 					return Task.FromResult(ProxySettings.System);
 				}
 
-				var proxyType = ProxySettingsType.UseCustom;
+				var proxyType = ProxySettingsType.Manual;
 				NetworkCredential cred = null;
 
 				// Credentials are attached only when a user name is given. A whitespace-only
@@ -102,12 +102,12 @@ namespace BrariVan.Toolbar.Lite.Model.Proxy
 		/// </summary>
 		private static void LogProxySettings(ProxySettings result)
 		{
-			var address = result.Details.Address;
+			var address = result.Details?.Address;
 			Log.InfoFormat("Proxy Type: '{0}'", result.Type);
 			Log.InfoFormat("Proxy Host: '{0}'", address?.Host ?? string.Empty);
 			Log.InfoFormat("Proxy Port: '{0}'", address?.Port.ToString() ?? string.Empty);
 
-			var credentials = result.Details.Credential;
+			var credentials = result.Details?.Credential;
 			Log.InfoFormat("Proxy Use Credentials: '{0}'", credentials != null);
 
 			if (credentials != null)
