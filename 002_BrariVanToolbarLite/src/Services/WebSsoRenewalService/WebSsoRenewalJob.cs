@@ -15,7 +15,7 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.Foundation.UserSettings;
 using BrariVan.Toolbar.Lite.Services.StartupParametersProvider;
-using IInternalShutdownService = BrariVan.Toolbar.Foundation.Model.IInternalShutdownService;
+using IInternalShutdownService = BrariVan.Toolbar.Foundation.IInternalShutdownService;
 
 /// <summary>
 /// Scheduled job that keeps the single sign-on session alive: renews it, asks the user to log in
