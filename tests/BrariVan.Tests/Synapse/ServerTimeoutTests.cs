@@ -7,7 +7,7 @@ using Handshake = BrariVan.Synapse.Messaging.Handshake;
 
 namespace BrariVan.Tests.Synapse
 {
-    /// <summary>A server whose handshake gives a client ten seconds (room for a slow test machine) and whose authentication gives it three.</summary>
+    /// <summary>A server whose handshake gives a client six seconds (room for a slow test machine, inside the test transport's ten) and whose authentication gives it three.</summary>
     public class ServerTimeoutTests : IDisposable
     {
         private readonly ServerTestEnvironment _environment = new ServerTestEnvironment(ServerHandshakeTests.Repository, ServerHandshakeTests.ServiceMap);
@@ -16,7 +16,7 @@ namespace BrariVan.Tests.Synapse
 
         public ServerTimeoutTests()
         {
-            _server = new MessagingServer(_host, new MessagingServerSettings(10000, 3000, 10000, 60000), _environment, TaskScheduler.Default);
+            _server = new MessagingServer(_host, new MessagingServerSettings(6000, 3000, 10000, 60000), _environment, TaskScheduler.Default);
             _server.Start();
         }
 
