@@ -196,6 +196,6 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
             Interlocked.Exchange(ref _disposeAction, null)?.Dispose();
         }
 
-        private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<InternalComponentCrashReporter>();
+        private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<InternalComponentCrashReporter>();
     }
 }

@@ -26,7 +26,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
         /// between about 20 and 27 minutes after it closed.
         /// </summary>
         private static readonly TimeSpan StorageTimeout = TimeSpan.FromMinutes(20);
-        private static Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<InteropAppInstancesRepository>();
+        private static global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<InteropAppInstancesRepository>();
         private static readonly TimeSpan CleanUpJobFrequency = TimeSpan.FromMinutes(6) + TimeSpan.FromSeconds(47);
         private readonly string _toolbarAppInstanceId;
         private readonly IAppLaunchEventProvider _appLaunchEventProvider;

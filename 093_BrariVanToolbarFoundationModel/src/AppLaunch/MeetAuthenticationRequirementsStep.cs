@@ -16,6 +16,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 	using BrariVan.Toolbar.Foundation.Security;
 	using BrariVan.Toolbar.Foundation.ToolbarContext;
 	using BrariVan.Toolbar.DataAccess.AuthenticationService;
+	using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 	using BrariVan.Toolbar.DataAccess.MyAppsService;
 	using BrariVan.Toolbar.DataAccess.FeatureFlags;
 

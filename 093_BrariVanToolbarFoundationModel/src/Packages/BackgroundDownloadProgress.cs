@@ -6,7 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Packages
     /// </summary>
     internal sealed class BackgroundDownloadProgress : System.IProgress<IProgressStatus>
     {
-        private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<BackgroundDownloadProgress>();
+        private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<BackgroundDownloadProgress>();
 
         private readonly string _appKey;
         private readonly string _version;

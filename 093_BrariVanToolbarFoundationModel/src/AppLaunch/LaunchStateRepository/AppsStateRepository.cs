@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents.EventMessages;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchStateRepository
 {

@@ -23,7 +23,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.WhatsNew
 
     private readonly IAppsCache _appsCache;
 
-    private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<WhatsNewController>();
+    private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<WhatsNewController>();
 
     public WhatsNewController(IHelpServiceAdapter helpServiceAdapter,
       IWindowsLayoutController windowsLayoutController,

@@ -12,7 +12,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.WhatsNew
   {
     private readonly IWhatsNewServiceClient _whatsNewServiceClient;
     private readonly IPandoraAvailabilityChecker _pandoraAvailabilityChecker;
-    private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<WhatsNewRepository>();
+    private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<WhatsNewRepository>();
     /// <summary>
     /// Platform-wide entries carry no app key and are grouped under this key.
     /// </summary>

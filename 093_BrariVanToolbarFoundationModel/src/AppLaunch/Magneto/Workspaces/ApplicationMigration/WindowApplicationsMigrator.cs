@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Applica
   [ManualRegistration]
   public class WindowApplicationsMigrator : IWindowApplicationsMigrator
   {
-    private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<WindowApplicationsMigrator>();
+    private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<WindowApplicationsMigrator>();
     private const string MigrationPath = "ApplicationMigrations";
     private readonly IApplicationMigrationPermissionProvider _applicationMigrationPermissionProvider;
     private readonly ILayoutManager _layoutManager;
