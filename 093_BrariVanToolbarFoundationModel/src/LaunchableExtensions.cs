@@ -119,13 +119,13 @@ namespace BrariVan.Toolbar.Foundation.Model
 		}
 
 		/// <summary>
-		/// Only web apps whose strategy is RestartBrowser qualify. Every other app kind, and a web
+		/// Only web apps whose strategy is RestartApp qualify. Every other app kind, and a web
 		/// app with null details, returns false.
 		/// </summary>
 		public static bool ShouldRestartOnSessionTimeout(this ILaunchable launchable)
 		{
 			return launchable is IWebApp webApp &&
-				   webApp.WebAppDetails?.ExpiredSsoCookieStrategy == ExpiredSsoCookieStrategy.RestartBrowser;
+				   webApp.WebAppDetails?.ExpiredSsoCookieStrategy == ExpiredSsoCookieStrategy.RestartApp;
 		}
 	}
 }

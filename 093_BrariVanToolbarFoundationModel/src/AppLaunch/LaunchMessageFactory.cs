@@ -57,15 +57,15 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
                 {
                     switch (launchable.LaunchRestrictionReason.Value)
                     {
-                        case LaunchRestrictionReason.ExtAppsOnly:
+                        case LaunchRestrictionReason.NotAllowedInCurrentEnvironment:
                             throw new RestrictedEnvironmentException("Cannot launch '" + launchable.Name +
                                                                      "' of type " + launchable.GetType().Name +
                                                                      " because /ExtAppsOnly specified");
-                        case LaunchRestrictionReason.ExternalAppNotInstalled:
+                        case LaunchRestrictionReason.NotInstalled:
                             throw new RestrictedEnvironmentException("Cannot launch external app '" + launchable.Name +
                                                                      "' of type " + launchable.GetType().Name +
                                                                      " because it is not installed in the current environment");
-                        case LaunchRestrictionReason.RequireOS64Bit:
+                        case LaunchRestrictionReason.Requrires64BitOS:
                             throw new RestrictedEnvironmentException("Application '" + launchable.AppKey +
                                                                      "' could not be launched since it requires 64-Bit Operating System");
                     }

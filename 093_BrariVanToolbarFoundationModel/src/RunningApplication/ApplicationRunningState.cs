@@ -9,6 +9,7 @@ using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
+using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.Synchronization;
 

@@ -92,7 +92,7 @@ namespace BrariVan.Toolbar.Foundation.Model.RunningApplication
 
             // Stopped states are removed so the next launch creates a fresh state through the
             // factory.
-            if (applicationState.NewState == EnumApplicationRunningState.Stopped)
+            if (applicationState.NewState == ApplicationState.Stopped)
             {
                 StopTrackingApp(applicationRunningState);
             }
@@ -152,7 +152,7 @@ namespace BrariVan.Toolbar.Foundation.Model.RunningApplication
             // With the flag on, strong two-factor apps count as narrow session as well as those
             // that restart on session timeout.
             var narrow = consider2FaAppsAsNarrowSession
-                ? GetRunningApplications().Where(x => x.Launchable.ShouldRestartOnSessionTimeout() || x.Launchable.RequiredAuthentication == MyAppsService.RequiredAuthentication.Strong2fa).ToArray()
+                ? GetRunningApplications().Where(x => x.Launchable.ShouldRestartOnSessionTimeout() || x.Launchable.RequiredAuthentication == DataAccess.MyAppsService.RequiredAuthentication.TwoFA).ToArray()
                 : GetRunningApplications().Where(x => x.Launchable.ShouldRestartOnSessionTimeout()).ToArray();
             
             Log.DebugFormat("Retrieved {0} narrow session applications", narrow.Length);

@@ -143,7 +143,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             {
                 // The message is removed once preparation ends, whatever the outcome, since the
                 // continuation does not check the task status.
-                launchState.PrepareCompletion.ContinueWithSynchronously(_ =>
+                launchState.PrepareCompletion.ContinueWithSynchronously(prepared =>
                 {
                     _currentLaunchMessages.TryRemove(ToEntryPointKey(instance), out _);
                 });

@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                 Log.InfoFormat("Entry point instance closed {0}", applicationEntryPointInstance.EntryPoint.EntryPointInstanceId);
 
                 // The running app exists only after SetLaunched; a close before launch only logs.
-                _application?.OnEntryPointClosed(AppClosingReason.UserWindowClose);
+                _application?.OnEntryPointClosed(AppClosingReason.No);
             });
         }
 

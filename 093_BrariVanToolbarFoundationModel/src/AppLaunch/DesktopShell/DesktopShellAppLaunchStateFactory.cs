@@ -33,7 +33,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                 var bundleApp = _desktopShellAppsCache.GetEntryPointApp(applicationEntryPointInstance.EntryPoint.EntryPointId,
                     applicationEntryPointInstance.Application.ApplicationId);
 
-                var launchParameters = new LaunchParameters(LaunchReferrer.Internal, entryPointInstanceId: applicationEntryPointInstance.EntryPoint.EntryPointInstanceId);
+                var launchParameters = new LaunchParameters(LaunchReferrer.Toolbar, appInstanceId: applicationEntryPointInstance.EntryPoint.EntryPointInstanceId);
                 // The cast throws if the factory returns a message that is not a desktop-shell
                 // message.
                 launchMessage = (IDesktopShellAppLaunchMessage)_launchMessageFactory.Create(bundleApp, launchParameters);

@@ -93,7 +93,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             {
                 // Only a crash counts as failure; every other close reason ends the state as
                 // closed.
-                if (closedEvent.Reason == DesktopShellCloseReason.Crashed)
+                if (closedEvent.Reason == DesktopShellCloseReason.Failure)
                 {
                     var message = $"Desktop shell entry point closed because of failure: {closedEvent}";
                     applicationEntryPointLaunchState.SetFailed(new InvalidOperationException(message));
