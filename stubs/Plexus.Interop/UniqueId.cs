@@ -48,6 +48,8 @@ namespace Plexus
 
         public static bool operator !=(UniqueId left, UniqueId right) => !left.Equals(right);
 
+        public string String => ToString();
+
         public override string ToString() => Hi.ToString("X16", CultureInfo.InvariantCulture) + Lo.ToString("X16", CultureInfo.InvariantCulture);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using BrariVan.Toolbar.Foundation.Collections;
 
 namespace BrariVan.Toolbar.Foundation.Extensions
 {
@@ -14,6 +16,23 @@ namespace BrariVan.Toolbar.Foundation.Extensions
             {
                 action(item);
             }
+        }
+
+        /// <summary>
+        /// A read-only copy of the items, taken now.
+        /// </summary>
+        public static IReadOnlyArray<T> ToReadOnlyArray<T>(this IEnumerable<T> items)
+        {
+            return new ReadOnlyArray<T>(items.ToList());
+        }
+
+        /// <summary>
+        /// Keeps the first item seen for each key, in order.
+        /// </summary>
+        public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> items, Func<T, TKey> keySelector)
+        {
+            var seen = new HashSet<TKey>();
+            return items.Where(item => seen.Add(keySelector(item)));
         }
     }
 }

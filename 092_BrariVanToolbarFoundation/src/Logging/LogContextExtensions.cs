@@ -18,6 +18,14 @@ namespace BrariVan.Toolbar.Foundation.Logging
         }
 
         /// <summary>
+        /// A fresh correlation context for a background routine, named after the method that opens it.
+        /// </summary>
+        public static IDisposable CreateRoutineScope([System.Runtime.CompilerServices.CallerMemberName] string routine = null)
+        {
+            return DefaultLogContextProvider.CreateCorrelationIdContext(routine, Guid.NewGuid().ToString(), true);
+        }
+
+        /// <summary>
         /// Captures the current correlation context so the action, run later on another thread,
         /// logs under it.
         /// </summary>

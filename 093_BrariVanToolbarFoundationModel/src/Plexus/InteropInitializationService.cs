@@ -13,6 +13,7 @@ using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Newtonsoft.Json;
 using Plexus;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

@@ -9,6 +9,7 @@ using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation.IO;
 using Plexus;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

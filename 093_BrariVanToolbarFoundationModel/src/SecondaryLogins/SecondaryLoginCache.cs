@@ -45,7 +45,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SecondaryLogins
 			try
 			{
 				// If the flag lookup throws, the comparison stays case-sensitive.
-				if (_featureFlagManager.GetFlagValue("toolbar.secondary.filter_ignore_case"))
+				if (_featureFlagManager.GetFlagValue("toolbar.secondary.filter_ignore_case", false))
 					comparisonType = StringComparison.InvariantCultureIgnoreCase;
 			}
 			catch (Exception exception)
@@ -70,7 +70,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SecondaryLogins
 			var ignoreCase = false;
 			try
 			{
-				ignoreCase = _featureFlagManager.GetFlagValue("toolbar.secondary.filter_ignore_case");
+				ignoreCase = _featureFlagManager.GetFlagValue("toolbar.secondary.filter_ignore_case", false);
 			}
 			catch (Exception exception)
 			{
@@ -111,7 +111,7 @@ namespace BrariVan.Toolbar.Foundation.Model.SecondaryLogins
 
 			// Both branches raise the update event once, so listeners always learn that
 			// initialization is done.
-			if (await _featureFlagManager.GetFlagValueAsync("toolbar.secondary.enable_linked_logins"))
+			if (await _featureFlagManager.GetFlagValueAsync("toolbar.secondary.enable_linked_logins", false))
 			{
 				_toolbarContext.Authenticated += UpdateLinkedSecondaryLogins;
 				UpdateLinkedSecondaryLogins(_toolbarContext.Session);

@@ -1,5 +1,5 @@
 using BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient.MessageDescriptorTypes.ProtoTypeInfo;
-using Google.Protobuf.WireFormat;
+using static Google.Protobuf.WireFormat;
 using Newtonsoft.Json.Linq;
 using Plexus.Interop;
 

@@ -1,6 +1,6 @@
 using BrariVan.Synapse.Model.Fields;
 using BrariVan.Synapse.Model.Visitors;
-using Google.Protobuf.WireFormat;
+using static Google.Protobuf.WireFormat;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Marshalling
 {

@@ -10,23 +10,6 @@ using System.Xml.Serialization;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata
 {
-    internal sealed class ActionMapItem
-    {
-        public ActionMapItem(
-            ActionReference synapseName,
-            string plexusServiceName,
-            string plexusMethodName)
-        {
-            SynapseName = synapseName;
-            PlexusServiceName = plexusServiceName;
-            PlexusMethodName = plexusMethodName;
-        }
-
-        public ActionReference SynapseName { get; }
-        public string PlexusServiceName { get; }
-        public string PlexusMethodName { get; }
-    }
-
     /// <summary>
     /// Loads PlexusActionMap.xml and maps Synapse actions to Plexus service/method pairs in both
     /// directions. It reloads about 100 ms after the file is written.

@@ -1,5 +1,5 @@
 using Google.Protobuf;
-using Google.Protobuf.WireFormat;
+using static Google.Protobuf.WireFormat;
 using Newtonsoft.Json.Linq;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient.MessageDescriptorTypes.ProtoTypeInfo

@@ -6,17 +6,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
     /// One application entry of the XML application map, binding a name to its Synapse and Plexus
     /// names and client type.
     /// </summary>
-    public sealed class ApplicationDto
+    public sealed partial class ApplicationDto
     {
-        [XmlAttribute("Name")]
-        public string? Name { get; set; }
-
-        [XmlAttribute("SynapseName")]
-        public string? SynapseName { get; set; }
-
-        [XmlAttribute("PlexusName")]
-        public string? PlexusName { get; set; }
-
         [XmlAttribute("ClientType")]
         public ApplicationClientType ClientType { get; set; }
     }

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
 {
-    public sealed class ApplicationDto
+    public sealed partial class ApplicationDto
     {
         /// <summary>
         /// Nullable, so an absent attribute stays null rather than 0.
