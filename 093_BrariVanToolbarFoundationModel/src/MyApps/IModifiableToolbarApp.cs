@@ -15,6 +15,8 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
 
         void SetPosition(int position);
 
+        void SetVisibleInMyApps();
+
         void AddCustomLocation(string locationName, string locationUrl);
 
         void ModifyCustomLocation(AppLocation location, string locationName, string locationUrl);
