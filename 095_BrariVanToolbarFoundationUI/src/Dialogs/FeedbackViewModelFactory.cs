@@ -1,5 +1,4 @@
 using BrariVan.Toolbar.Foundation.Model;
-using BrariVan.Toolbar.Foundation.Scaffolding;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 using BrariVan.Common;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.MessageBox;

@@ -1,5 +1,4 @@
 using BrariVan.Toolbar.Applications.Contracts;
-using BrariVan.Toolbar.Foundation.Scaffolding;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.MessageBox;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media;
+using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.Foundation.IO;

@@ -14,6 +14,7 @@ using BrariVan.Toolbar.Foundation.Model.UserInactivity;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using JetBrains.Annotations;
 using Common.Logging;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Foundation.UI.LaunchService
 {

@@ -2,6 +2,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using System;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 
 namespace BrariVan.Toolbar.Foundation.UI.MyApps
 {

@@ -13,6 +13,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
     using Model.PreferencesService;
     using Foundation.Processes;
     using Threading;
+    using Foundation.Threading;
+    using Model.RunningApplication;
+    using ShutdownReason = BrariVan.Toolbar.Foundation.UserSettings.ShutdownReason;
     using UserSettings;
 
     /// <summary>

@@ -6,7 +6,6 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
     using System;
 
     using global::Common.Logging;
-    using Confirm;
     using Model;
     using UserSettings;
 

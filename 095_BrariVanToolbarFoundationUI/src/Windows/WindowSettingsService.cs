@@ -1,6 +1,5 @@
 using Common.Logging;
 using BrariVan.Scaffolding;
-using BrariVan.Scaffolding.Startup;
 using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.ScreenManagement;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Autofac;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
-using BrariVan.Toolbar.Foundation.UI.WindowManaging;
 
 namespace BrariVan.Toolbar.Foundation.UI.Workspaces
 {

@@ -7,12 +7,10 @@ using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.DataAccess.Analytic;
-using BrariVan.Toolbar.Domain.WindowManaging;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces;
-using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Analytics;
 using BrariVan.Toolbar.Foundation.UI.IconService;
 using BrariVan.Shell.Contracts.Modularity;
 

@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.Foundation.Interfaces.ClientDiagnostics;
 using BrariVan.Toolbar.Foundation.Model.ClientDiagnostics;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.ClientDiagnostics

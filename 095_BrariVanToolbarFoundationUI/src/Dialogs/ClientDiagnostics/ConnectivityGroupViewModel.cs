@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using BrariVan.Toolbar.Foundation.Collections;
 using BrariVan.Toolbar.Foundation.Extensions;
-using BrariVan.Toolbar.Foundation.Interfaces;
-using BrariVan.Toolbar.Foundation.Interfaces.ClientDiagnostics;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.ClientDiagnostics
 {

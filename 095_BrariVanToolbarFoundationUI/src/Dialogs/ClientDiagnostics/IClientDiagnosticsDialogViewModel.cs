@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using BrariVan.Toolbar.Foundation.Collections;
 using BrariVan.Toolbar.Foundation.Proxy;
-using BrariVan.Toolbar.Foundation.UI.Flavor;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.ClientDiagnostics{
   /// <summary>

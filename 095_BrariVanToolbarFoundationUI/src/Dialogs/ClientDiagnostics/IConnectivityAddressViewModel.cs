@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using BrariVan.Toolbar.Foundation.Model.ClientDiagnostics;
-using BrariVan.Toolbar.Foundation.UI.Flavor;
 using JetBrains.Annotations;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.ClientDiagnostics {

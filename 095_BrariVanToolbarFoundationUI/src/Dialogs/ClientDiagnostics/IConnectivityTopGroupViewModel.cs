@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Collections;
 using BrariVan.Toolbar.Foundation.Model.ClientDiagnostics;
 using BrariVan.Toolbar.Foundation.Proxy;
-using BrariVan.Toolbar.Foundation.UI.Flavor;
 using JetBrains.Annotations;
 using System.Threading;
 

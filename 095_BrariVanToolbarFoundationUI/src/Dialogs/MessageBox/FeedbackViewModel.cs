@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Input;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
-using BrariVan.Toolbar.Foundation.WpfExt.Annotations;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.MessageBox
 {

@@ -10,6 +10,8 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin;
 using BrariVan.Toolbar.Foundation.UI.SplashScreen;
 using BrariVan.Toolbar.Foundation.WinRegistry;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin;
+using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen
 {

@@ -20,6 +20,7 @@ using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 using System.Threading;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
 {

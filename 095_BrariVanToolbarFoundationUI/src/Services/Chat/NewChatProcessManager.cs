@@ -2,7 +2,6 @@ using Autofac;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.Model.Packages;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using System;

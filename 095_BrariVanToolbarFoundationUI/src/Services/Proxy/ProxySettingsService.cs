@@ -3,9 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Autofac;
 using Common.Logging;
-using BrariVan.Toolbar.Foundation.Framework;
-using BrariVan.Toolbar.Foundation.Platform;
-using BrariVan.Toolbar.Foundation.UI.Commands;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.Proxy;
 namespace BrariVan.Toolbar.Foundation.UI.Services.Proxy

@@ -5,6 +5,7 @@ using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.TermsConditions;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
+using BrariVan.Toolbar.Foundation.UI.Dialogs.TermConfirmationDialog;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.Foundation;
 using System;

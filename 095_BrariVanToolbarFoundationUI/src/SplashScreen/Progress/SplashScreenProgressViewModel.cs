@@ -5,6 +5,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
     using System.Windows.Input;
 
     using Applications.Contracts;
+    using Common;
     using Common.Commands;
     using Dialogs.SplashScreen;
     using Dialogs.SplashScreen.Login;

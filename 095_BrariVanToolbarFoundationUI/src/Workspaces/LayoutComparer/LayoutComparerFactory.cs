@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces.LayoutComparer
         /// </summary>
         private const CompareLayoutMode DefaultCompareMode = 
             CompareLayoutMode.CompareUiKeys | 
-            CompareLayoutMode.EmptyEqualNull | 
+            CompareLayoutMode.ConsiderEmptyEqualToNull | 
             CompareLayoutMode.CompareSize | 
             CompareLayoutMode.CompareLocation |
             CompareLayoutMode.CompareTabs;

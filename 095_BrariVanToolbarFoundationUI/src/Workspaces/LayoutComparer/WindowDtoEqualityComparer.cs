@@ -24,7 +24,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces.LayoutComparer
         {
             _compareUiKeys = compareLayoutMode.HasFlag(CompareLayoutMode.CompareUiKeys);
             _compareActiveStatus = compareLayoutMode.HasFlag(CompareLayoutMode.CompareActiveStatus);
-            _considerEmptyEqualToNull = compareLayoutMode.HasFlag(CompareLayoutMode.EmptyEqualNull);
+            _considerEmptyEqualToNull = compareLayoutMode.HasFlag(CompareLayoutMode.ConsiderEmptyEqualToNull);
             _compareSize = compareLayoutMode.HasFlag(CompareLayoutMode.CompareSize);
             _compareLocation = compareLayoutMode.HasFlag(CompareLayoutMode.CompareLocation);
             _compareTabs = compareLayoutMode.HasFlag(CompareLayoutMode.CompareTabs);
@@ -35,7 +35,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces.LayoutComparer
         {
             if (ReferenceEquals(x, y))
                 return true;
-            // With EmptyEqualNull set, a null window equals a window with no tabs. Without it,
+            // With ConsiderEmptyEqualToNull set, a null window equals a window with no tabs. Without it,
             // null equals only null.
             if (ReferenceEquals(x, null) || ReferenceEquals(y, null))
                 return _considerEmptyEqualToNull && IsEmpty(x ?? y);
@@ -67,7 +67,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces.LayoutComparer
             if (x.IsTitleOverriden != y.IsTitleOverriden)
                 return false;
 
-            // Tabs are compared as sets, so their order does not matter; EmptyEqualNull also makes
+            // Tabs are compared as sets, so their order does not matter; ConsiderEmptyEqualToNull also makes
             // a null tab list match an empty one.
             if (_compareTabs &&
                 !ComparerHelper.EqualSets(x.GetTabs(), y.GetTabs(), _tabsEqualityComparer, _considerEmptyEqualToNull))

@@ -5,11 +5,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
     using System.Text;
     using System.Threading.Tasks;
     using BrariVan.Toolbar.Foundation.Configuration;
-    using BrariVan.Toolbar.Foundation.Registration;
     using BrariVan.Toolbar.Foundation.ToolbarContext;
     using System.Reactive.Linq;
     using System.Reactive.Subjects;
-    using BrariVan.Utils;
 
     [ManualRegistration]
     internal class AutomationCredentialsProvider : IAutomationCredentialsProvider

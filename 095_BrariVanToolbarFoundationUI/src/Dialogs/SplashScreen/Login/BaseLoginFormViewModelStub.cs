@@ -2,7 +2,6 @@ using System.Net;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
-using BrariVan.Common.Windows;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.CredentialControl;
 

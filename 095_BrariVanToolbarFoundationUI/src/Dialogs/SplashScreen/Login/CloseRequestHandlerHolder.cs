@@ -1,7 +1,6 @@
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
 {
     using System;
-    using BrariVan.Utils;
 
     /// <summary>
     /// Holds a close action that may be unset; callers must check for null before invoking it.

@@ -2,7 +2,6 @@ using System;
 using System.Reactive.Subjects;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.ViewModels;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
-using BrariVan.Toolbar.Foundation.Model.Meta.InterfaceCompliance;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login

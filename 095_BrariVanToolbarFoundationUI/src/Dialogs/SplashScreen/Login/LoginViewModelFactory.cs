@@ -11,7 +11,6 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoHelpScree
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoLoginForm;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLoginForm;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLoginForm;
-using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.SyncStatus;
 using BrariVan.Toolbar.Foundation.UI.Services;
 using BrariVan.Toolbar.Foundation.UI.Services.Analytic;
 using BrariVan.Toolbar.Foundation.UI.Services.PasswordServices;

@@ -8,7 +8,6 @@ using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.InternetExplorer.Proxy;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
-using BrariVan.Toolbar.Foundation.UI.Common.Extensions;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LoginError;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LoginSelection;
@@ -16,6 +15,7 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin;
 using BrariVan.Toolbar.Foundation.UI.SplashScreen;
 using BrariVan.Toolbar.Foundation.WinRegistry;
 using Microsoft.Win32;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
 {

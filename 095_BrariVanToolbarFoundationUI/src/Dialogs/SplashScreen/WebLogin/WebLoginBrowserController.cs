@@ -14,7 +14,6 @@ using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.InternetExplorer;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin.IE;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
 {

@@ -8,7 +8,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.CredentialCo
     /// <summary>
     /// State of the user name and password fields, bound two-way.
     /// </summary>
-    public interface ICredentialControlViewModel : INotifyPropertyChanged
+    public interface ICredentialControlViewModel : INotifyPropertyChanged, IDataErrorInfo
     {
         SecureString Password { get; set; }
 

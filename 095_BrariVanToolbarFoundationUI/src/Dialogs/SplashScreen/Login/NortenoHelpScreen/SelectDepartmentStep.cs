@@ -5,7 +5,6 @@ using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 using BrariVan.Common;
 using BrariVan.Scaffolding;
 using Common.Logging;
-using BrariVan.Toolbar.Foundation.Framework;
 
 namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoHelpScreen;
 

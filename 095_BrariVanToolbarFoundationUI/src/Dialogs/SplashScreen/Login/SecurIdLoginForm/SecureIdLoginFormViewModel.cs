@@ -7,7 +7,6 @@ using Common.Logging;
 using BrariVan.Common;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
-using BrariVan.Toolbar.Foundation.UI.Common.Extensions;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.CredentialControl;
 using BrariVan.Toolbar.Foundation.UI.Services;
 using BrariVan.Toolbar.Foundation.UI.Services.Analytic;
