@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace BrariVan.Toolbar.Foundation.UI.Common
@@ -13,6 +15,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Common
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> property)
+        {
+            OnPropertyChanged(PropertySupport.ExtractPropertyName(property));
         }
     }
 }
