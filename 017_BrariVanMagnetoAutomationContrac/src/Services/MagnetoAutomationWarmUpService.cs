@@ -123,7 +123,8 @@ namespace BrariVan.Magneto.Automation.Contracts.Services
 			var magnetoAutomationPackageInfo = new OnlinePackageInfo(
 				"TBNG-MAGNETO-AUTOMATION",
 				location,
-				version);
+				version,
+				true);
 			var package = await _packageManager.InstallOrUpdatePackage(magnetoAutomationPackageInfo,
 				NoOpLaunchProgress.Instance,
 				cancellationTokenSource.Token);

@@ -35,7 +35,7 @@ namespace GarlaTro.Magneto.Ambassador.RelatedApplications
         public ComponentMetadata CreateSeparatedGroupRegion(UiKey parentRegionKey, string title = null)
         {
             RegionBuilder regionBuilder = new RegionBuilder()
-                .WithStyle(GarlaTro.UI.Contracts.Constants.RegionStyle.Separated)
+                .WithStyle(GarlaTro.UI.Contracts.Constants.RegionStyle.Separator)
                 .WithComponentKey(UiKey.Create())
                 .WithRegion(parentRegionKey);
 

@@ -47,7 +47,7 @@ namespace GarlaTro.Magneto.Ambassador.RelatedApplications
             IAmbassadorComponentDescriptor ownerComponentDescriptor = GetOwnerComponentDescriptor(context);
             if (ownerComponentDescriptor == null)
             {
-                return CreateMenuTree(context, BuildMenuMetadata(context.Position, new ComponentRelatedApplicationGroupDescriptor[0]));
+                return CreateMenuTree(context, BuildMenuMetadata((MetadataOrder)context.Position, new ComponentRelatedApplicationGroupDescriptor[0]));
             }
 
             // Building the tree continues on the context's task factory and scheduler, so
@@ -55,7 +55,7 @@ namespace GarlaTro.Magneto.Ambassador.RelatedApplications
             // through t.Result.
             return _ambassadorObserver.OnGetRelatedApplications(ownerComponentDescriptor)
                                       .ContinueWith(
-                                          t => CreateMenuTree(context, BuildMenuMetadata(context.Position, t.Result)),
+                                          t => CreateMenuTree(context, BuildMenuMetadata((MetadataOrder)context.Position, t.Result)),
                                           context.TaskFactory)
                                       .Unwrap(context.TaskFactory.Scheduler);
         }

@@ -19,7 +19,7 @@ namespace GarlaTro.Magneto.Ambassador.RelatedApplications
         /// </summary>
         public BaseMetadata Build()
         {
-            BaseMetadata metadataRegion = new RelatedApplicationMenuRegionComponentMetadataBuilder().Build();
+            ComponentMetadata metadataRegion = new RelatedApplicationMenuRegionComponentMetadataBuilder().Build();
             return metadataRegion.CloneWithChild(new ParameterTypeMetadata(typeof(IUiComponent)));
         }
 

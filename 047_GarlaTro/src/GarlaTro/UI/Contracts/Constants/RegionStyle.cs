@@ -6,6 +6,8 @@ namespace GarlaTro.UI.Contracts.Constants
   public enum RegionStyle
   {
     Default,
-    Separator
+    Separator,
+    Menu,
+    Thick
   }
 }
