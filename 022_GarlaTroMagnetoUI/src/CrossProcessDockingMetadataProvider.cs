@@ -5,8 +5,8 @@ using GarlaTro.Contracts.Builders.Decorators;
 namespace GarlaTro.Magneto.UI
 {
     /// <summary>
-    /// Registers a constant true, and the registration depends on the cross-process docking
-    /// prerequisite, so it only takes effect where that prerequisite is met.
+    /// Registers a constant true for the cross-process docking prerequisite, so cross-process
+    /// docking resolves to on when this provider is loaded.
     /// </summary>
     [ExcludeFromCodeCoverage]
     internal sealed class CrossProcessDockingMetadataProvider : BaseRegistrationMetadataProvider
@@ -14,7 +14,7 @@ namespace GarlaTro.Magneto.UI
         protected override void Initialize()
         {
             RegisterSingleton(() => true)
-                .DependsOn(WellKnownMagnetoPrerequisites.CrossProcessDockingEnabled);
+                .Handles<PrerequisiteBuilderDecorator<bool>, MagnetoPrerequisites, bool>(WellKnownMagnetoPrerequisites.CrossProcessDockingEnabled);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace GarlaTro.Magneto.UI
         protected override void Initialize()
         {
             RegisterSingleton(() => false)
-                .DependsOn(WellKnownMagnetoPrerequisites.DockingEnabled);
+                .Handles<PrerequisiteBuilderDecorator<bool>, MagnetoPrerequisites, bool>(WellKnownMagnetoPrerequisites.DockingEnabled);
         }
     }
 }

@@ -32,8 +32,8 @@ internal sealed class MagnetoUiServicesMetadataProvider : BaseRegistrationMetada
     }
 
     private void RegisterDeprecatedPreferencesUiFactory() {
-        RegisterSingleton(() => new DeprecatedPreferencesUiFactory())
-             .Handles<PrerequisiteBuilderDecorator<DeprecatedPreferencesUiFactory>, IUiFactory>(DeprecatedUiPrerequisites.UserPreferencesViewFactory);
+        RegisterSingleton<IUiFactory>(() => new DeprecatedPreferencesUiFactory())
+             .Handles<PrerequisiteBuilderDecorator<IUiFactory>, IUiFactory>(DeprecatedUiPrerequisites.UserPreferencesViewFactory);
     }
 
     private void RegisterMessageBoxBuilder() {

@@ -6,6 +6,7 @@ using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.WinAPI;
 using BrariVan.Common;
 using ResizeMode = System.Windows.ResizeMode;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 
 namespace GarlaTro.Magneto.UI.Magnetism
 {

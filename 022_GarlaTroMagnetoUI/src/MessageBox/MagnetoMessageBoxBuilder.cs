@@ -197,7 +197,7 @@ namespace GarlaTro.Magneto.UI.MessageBox
                 .ClearApplicabilityContexts()
                 .WithMinimumSize(350, 50)
                 .WithButtons(ViewButtons.None)
-                .WithSizeMode(SizingMode.Automatic)
+                .WithSizeMode(SizingMode.SizeToContent)
                 .WithStyle(ViewStyle.FixedToolWindow)
                 .AsFactory(MessageBoxFactoryKey)
                 .WithComponentKey(UiKey.Create())
@@ -224,7 +224,7 @@ namespace GarlaTro.Magneto.UI.MessageBox
                 ? DesktopRegionBuilder.Key
                 : this._ownerKey;
             var componentMetadata = builder.Build().CloneWithRegion(region).CloneWithChild(parametersMetadata);
-            var uiFactory = new UiFactoryAdapter<IMagnetoMessageBoxViewModel>(this._constructor, componentMetadata, 0, this._backgroundTaskScheduler);
+            var uiFactory = new UiFactoryAdapter<IMagnetoMessageBoxViewModel>(this._constructor, componentMetadata, (GarlaTro.Core.Metadata.MetadataOrder)0, this._backgroundTaskScheduler);
 
             return this._messageBoxFactory.Create(uiFactory);
         }

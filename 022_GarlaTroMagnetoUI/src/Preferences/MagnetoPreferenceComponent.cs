@@ -14,7 +14,7 @@ namespace GarlaTro.Magneto.UI.Preferences
     internal sealed class MagnetoPreferenceComponent : BaseViewComponent
     {
         public MagnetoPreferenceComponent(UiKey componentKey, UiKey regionKey, IMagnetoMenuCommandComponent commandPart, IMagnetoPreferenceViewPart viewPart)
-            : base(componentKey, regionKey)
+            : base(componentKey, regionKey, null)
         {
             Guard.ArgumentIsNotNull(commandPart, "commandPart");
             Guard.ArgumentIsNotNull(viewPart, "viewPart");

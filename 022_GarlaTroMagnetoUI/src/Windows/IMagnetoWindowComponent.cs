@@ -11,7 +11,6 @@ using GarlaTro.UI.Modularity.Controllers;
 using GarlaTro.UI.Windows;
 using BrariVan.Shell.Core.Modularity;
 using BrariVan.Shell.Core.Modularity.Controllers;
-using BrariVan.Shell.Core.Modularity.Factories;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.UI.Modularity;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;

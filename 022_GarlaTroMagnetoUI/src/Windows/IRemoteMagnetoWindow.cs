@@ -1,4 +1,3 @@
-using BrariVan.Shell.Contracts.Data;
 using BrariVan.Shell.Contracts.Modularity;
 using System.AddIn.Contract;
 using System.Threading.Tasks;

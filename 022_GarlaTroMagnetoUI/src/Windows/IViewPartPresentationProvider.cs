@@ -1,9 +1,6 @@
 using System.Threading.Tasks;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
-using GarlaTro.UI.Contracts.Modularity.RegionKeys;
-using BrariVan.Shell.Core.Integration;
 using BrariVan.Shell.Core.Modularity;
-using BrariVan.Shell.Core.Modularity.Factories;
 
 namespace GarlaTro.Magneto.UI.Windows
 {

@@ -78,7 +78,7 @@ namespace GarlaTro.Magneto.UI.Windows
             }
             // Fixed-size views are kept out of the dock, since docked panes get resized by the
             // layout.
-            if (visitor.SizeMode != SizingMode.Resizable)
+            if (visitor.SizeMode != SizingMode.Manual)
             {
                 return true;
             }

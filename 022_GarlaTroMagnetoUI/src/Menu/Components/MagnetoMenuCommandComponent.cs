@@ -56,7 +56,7 @@ namespace GarlaTro.Magneto.UI.Menu.Components
         /// <inheritdoc cref="BaseCommandComponent.BaseCommandComponent" />
         /// </summary>
         public MagnetoMenuCommandComponent(UiKey componentKey, UiKey regionKey)
-            : base(componentKey, regionKey)
+            : base(componentKey, regionKey, null)
         {
             // The title part is the only part held separately; the other parts are implemented by
             // this class and exposed as this.

@@ -26,7 +26,7 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
         public bool IsFavorite
         {
             get { return _isFavorite; }
-            set { UpdateProperty(ref _isFavorite, value, () => IsFavorite); }
+            set { UpdateProperty(() => IsFavorite, ref _isFavorite, value); }
         }
     }
 }

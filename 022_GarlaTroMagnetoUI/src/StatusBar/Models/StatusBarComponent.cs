@@ -13,7 +13,7 @@ namespace GarlaTro.Magneto.UI.StatusBar.Models
         private readonly TitleComponentPart _titlePart;
 
         public StatusBarComponent(UiKey componentKey, UiKey regionKey)
-            : base(componentKey, regionKey)
+            : base(componentKey, regionKey, null)
         {
             _titlePart = new TitleComponentPart();
         }

@@ -77,7 +77,7 @@ namespace GarlaTro.Magneto.UI.StatusBar.Models
         #region Construction
 
         public StatusBarItemComponent(UiKey componentKey, UiKey regionKey)
-            : base(componentKey, regionKey)
+            : base(componentKey, regionKey, null)
         {
             _availability = new Availability();
             _titleComponentPart = new TitleComponentPart();

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using BrariVan.Shell.Contracts.Modularity.UserEnvironment;
 using GarlaTro.Magneto.UI.Windows.TabContainer;
 
 namespace GarlaTro.Magneto.UI.Windows.TabContainer

@@ -7,6 +7,10 @@ namespace BrariVan.Shell.Contracts.Modularity {
     Floating = 1,
     Abfx2 = 2,
     Detached = 3,
-    Info = 4
+    Info = 4,
+    ToolWindow = 5,
+    FixedToolWindow = 6,
+    Primary = 7,
+    Fixed = 8
   }
 }
