@@ -1,5 +1,6 @@
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
+using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -7,7 +8,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// One tab of a Magneto window: a view component held by a tab parent (the window or its tab
     /// control region).
     /// </summary>
-    internal interface IMagnetoTabComponent : IUiComponent
+    internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart
     {
         IMagnetoTabParentComponent Container { get; }
 
@@ -15,5 +16,7 @@ namespace GarlaTro.Magneto.UI.Windows
         /// Metadata the tab was created with.
         /// </summary>
         ComponentMetadata Metadata { get; }
+
+        bool IsModal { get; }
     }
 }

@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
-using GarlaTro.UI.Contracts.Modularity.RegionKeys;
-using GarlaTro.UI.Modularity.Factories;
 using GarlaTro.UI.Windows;
 using BrariVan.Shell.Core.Modularity;
 using BrariVan.Shell.Core.Modularity.Controllers;
-using BrariVan.Shell.Core.Modularity.Factories;
 using GarlaTro.UI.Modularity;
 
 namespace GarlaTro.Magneto.UI.Windows
