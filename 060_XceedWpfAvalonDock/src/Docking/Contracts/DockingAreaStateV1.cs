@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using BrariVan.Shell.Contracts.Modularity;
 using Newtonsoft.Json;
-using Xceed.Wpf.AvalonDock.Layout.Serialization;
 
 namespace Xceed.Wpf.AvalonDock.Docking.Contracts
 {

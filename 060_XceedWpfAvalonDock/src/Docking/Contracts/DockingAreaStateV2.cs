@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using BrariVan.Shell.Contracts.Modularity;
 using Newtonsoft.Json;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
-using Xceed.Wpf.AvalonDock.Layout.Serialization;
 
 namespace Xceed.Wpf.AvalonDock.Docking.Contracts
 {    
