@@ -293,7 +293,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Implementation
 
         public void RequestLayoutRename(UiKey id)
         {
-            _workspaceManager.RequestLayoutRename(id);
+            _workspaceManager.RequestLayoutRename(id, null);
         }
 
         public void RequestLayoutSwitch(UiKey id)
@@ -301,7 +301,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Implementation
             // An empty key is passed on as null rather than as an id.
             UiKey? targetLayoutId = id.IsEmpty ? (UiKey?)null : id;
 
-            _workspaceManager.RequestLayoutSwitch(targetLayoutId);
+            _workspaceManager.RequestLayoutSwitch(targetLayoutId, null);
         }
 
         public void RequestLayoutDelete(UiKey id)
@@ -309,13 +309,13 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Implementation
             // The returned task is not awaited; a failure is only logged and never reaches the
             // caller.
             _workspaceManager
-                .RequestLayoutDelete(id)
+                .RequestLayoutDelete(id, null)
                 .LogAndIgnoreExceptions(Logger, "Failed to handle layout delete request");
         }
 
         public void RequestLayoutSaveAs(UiKey id)
         {
-            _workspaceManager.RequestLayoutSaveAs(id);
+            _workspaceManager.RequestLayoutSaveAs(id, null);
         }
 
         public void RequestSavedLayoutSharing(UiKey id, WindowLayoutData[] layoutWindows)

@@ -57,8 +57,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Metadata
             RegisterSingleton<IWinEventHookSubscriber, WinEventHookSubscriber>();
 
             // Docking permission comes from the remote dock manager mode. It is granted only when
-            // the mode is Compatibility, and every other mode denies it.
-            RegisterSingleton<RemoteDockManagerMode, bool>(c => c.Get<RemoteDockManagerMode>(WellKnownRemoteTabsPrerequisites.RemoteDockManagerMode), mode => mode == RemoteDockManagerMode.Compatibility)
+            // the mode is TabbingAndDocking, and every other mode denies it.
+            RegisterSingleton<RemoteDockManagerMode, bool>(c => c.Get<RemoteDockManagerMode>(WellKnownRemoteTabsPrerequisites.RemoteDockManagerMode), mode => mode == RemoteDockManagerMode.TabbingAndDocking)
                 .Handles(DockingEnabledPermission);
             // This registration and the one below are gated by the permission and its negation.
             // Exactly one IRemoteViewFocusHandler applies for any given mode.

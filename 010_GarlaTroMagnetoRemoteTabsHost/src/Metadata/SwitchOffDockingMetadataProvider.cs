@@ -11,9 +11,9 @@ public class SwitchOffDockingMetadataProvider : BaseRegistrationMetadataProvider
     protected override void Initialize()
     {
         // Docking is switched off, leaving tabbing only, exactly when the remote mode is
-        // RestrictedDocking; every other mode yields false.
+        // TabbingOnly; every other mode yields false.
         RegisterSingleton(c => c.Get<RemoteDockManagerMode>(WellKnownRemoteTabsPrerequisites.RemoteDockManagerMode),
-                          mode => mode == RemoteDockManagerMode.RestrictedDocking )
+                          mode => mode == RemoteDockManagerMode.TabbingOnly )
            .Handles<bool>(WellKnownDockingPrerequisites.TabbingEnabledDockingDisabled);
     }
 }

@@ -483,12 +483,12 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
         public void StartAttractingAttention()
         {
-            this._controllerSet.VisualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(FlashWindowOptions.AllForever, uint.MaxValue, 0u);
+            this._controllerSet.VisualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(FlashWindowOptions.FlashAll | FlashWindowOptions.FlashTimer, uint.MaxValue, 0u);
         }
 
         public void StopAttractingAttention()
         {
-            this._controllerSet.VisualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(FlashWindowOptions.Stop, uint.MaxValue, 0u);
+            this._controllerSet.VisualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(FlashWindowOptions.FlashStop, uint.MaxValue, 0u);
         }
 
         public void SetContentSize(Size desiredContentSize)

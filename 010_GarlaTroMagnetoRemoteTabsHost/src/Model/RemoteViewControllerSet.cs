@@ -235,7 +235,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
             // The view model is taken from the content controller, not from the component itself,
             // so the content controller must be resolved first.
-            if (!contentController.TryGetContent(ref _remoteViewVm))
+            if (!contentController.TryGetContent(out _remoteViewVm))
             {
                 throw new InvalidOperationException(
                     $"Cannot create RemoteViewVm for client {_remoteViewId}");

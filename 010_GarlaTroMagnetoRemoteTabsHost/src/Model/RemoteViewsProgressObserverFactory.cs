@@ -144,7 +144,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 _subject =
                     new BehaviorSubject<ProgressReport>(
                         new ProgressReport(
-                            ProgressKind.Undetermined, Resources.RemoteViewsSerializerInitializingStep));
+                            ProgressKind.Started, Resources.RemoteViewsSerializerInitializingStep));
 
             public ProgressObsrver(string entityId, IScheduler uiScheduler)
             {

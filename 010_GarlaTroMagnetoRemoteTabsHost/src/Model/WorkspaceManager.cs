@@ -447,7 +447,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
         private void OnCloseWorkspaceWithoutSavingRequested()
         {
-            _workspaceCommandsRegistry.ExitCommand.Execute(this, saveLayout: false);
+            _workspaceCommandsRegistry.ExitCommand.Execute(this, save: false);
         }
 
         private void OnSaveWorkspaceRequested()
@@ -533,7 +533,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         private void TabOnCloseByUserRequested(UiKey areaId)
         {
             WorkspaceContext areaOwnerWorkspaceContext = GetTabWorkspaceContext(areaId);
-            _workspaceCommandsRegistry.TabCloseCommand.Execute(areaId, areaOwnerWorkspaceContext);
+            _workspaceCommandsRegistry.TabCloseCommand.Execute(areaId, areaOwnerWorkspaceContext, force: false);
         }
 
         private void TabOnCloseAllOtherTabsByUserRequested(UiKey areaId)
@@ -543,7 +543,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             {
                 if (tabId != areaId)
                 {
-                    _workspaceCommandsRegistry.TabCloseCommand.Execute(tabId, areaOwnerWorkspaceContext);
+                    _workspaceCommandsRegistry.TabCloseCommand.Execute(tabId, areaOwnerWorkspaceContext, force: false);
                 }
             }
         }
@@ -742,8 +742,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         public void RequestLayoutSwitch(UiKey? layoutId, UiKey? parentWindowId)
         {
             var dialogType = layoutId.HasValue
-                ? CloseLayoutDialogType.Switch
-                : CloseLayoutDialogType.CreateNew;
+                ? CloseLayoutDialogType.SwitchToAnotherLayout
+                : CloseLayoutDialogType.SwitchToNewLayout;
             // t.Result rethrows if the confirmation faulted. The fault then stays inside this
             // continuation, which nobody observes.
             _workspaceCommandsRegistry.ExitWorkspaceWithConfirmationCommand.Execute(this, parentWindowId, dialogType: dialogType).ContinueWith(t =>
