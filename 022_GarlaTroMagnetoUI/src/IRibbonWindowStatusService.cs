@@ -1,13 +1,15 @@
 using System;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 
-namespace GarlaTro.Magneto.UI;
+namespace GarlaTro.Magneto.UI
+{
+    /// <summary>
+    /// The ribbon window's availability, set by the workspace service and watched by windows and tab regions.
+    /// </summary>
+    public interface IRibbonWindowStatusService
+    {
+        RibbonWindowAvailabilityStatus Status { get; set; }
 
-/// <summary>
-/// Whether a ribbon window may be opened now; StatusChanged tells of each change.
-/// </summary>
-public interface IRibbonWindowStatusService {
-    RibbonWindowAvailabilityStatus Status { get; set; }
-
-    event Action<RibbonWindowAvailabilityStatus> StatusChanged;
+        event Action<RibbonWindowAvailabilityStatus> StatusChanged;
+    }
 }

@@ -1,13 +1,15 @@
 using System;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 
-namespace GarlaTro.Magneto.UI;
+namespace GarlaTro.Magneto.UI
+{
+    /// <summary>
+    /// The secondary login state the toolbar last sent, watched by the Magneto windows.
+    /// </summary>
+    public interface ISecondaryLoginStatusService
+    {
+        SecondaryLoginStatusDto State { get; set; }
 
-/// <summary>
-/// The secondary login's last known state; StateChanged tells of each change.
-/// </summary>
-public interface ISecondaryLoginStatusService {
-    SecondaryLoginStatusDto State { get; set; }
-
-    event Action<SecondaryLoginStatusDto> StateChanged;
+        event Action<SecondaryLoginStatusDto> StateChanged;
+    }
 }

@@ -1,12 +1,14 @@
 using System;
 
-namespace GarlaTro.Magneto.UI;
+namespace GarlaTro.Magneto.UI
+{
+    /// <summary>
+    /// Whether window navigation is enabled, watched by windows, tab regions and tabs.
+    /// </summary>
+    public interface IWindowNavigationStatusService
+    {
+        bool IsEnabled { get; set; }
 
-/// <summary>
-/// Whether navigation between windows is enabled; StatusChanged tells of each change.
-/// </summary>
-public interface IWindowNavigationStatusService {
-    bool IsEnabled { get; set; }
-
-    event Action StatusChanged;
+        event Action StatusChanged;
+    }
 }
