@@ -20,10 +20,10 @@ namespace BrariVan.Toolbar.DataAccess.Http
     {
         private static readonly ILog Log = LogManager.GetLogger<AppIconService>();
         /// <summary>
-        /// Shared by icons and screenshots; both downloads use the same non-debug MyApps download
-        /// options.
+        /// Shared by icons and screenshots; both downloads use the same default download
+        /// options (no WebSSO token, concurrent).
         /// </summary>
-        private static readonly DownloadOptions IconDownloadOptions = new DownloadOptions(isDebug:false, type:DownloadType.MyApps);
+        private static readonly DownloadOptions IconDownloadOptions = new DownloadOptions();
         private readonly IDownloadServiceClient _downloadServiceClient;
         private readonly IToolbarContext _toolbarContext;
 

@@ -2,8 +2,6 @@ using System;
 using System.Net;
 using System.Security;
 using System.Threading.Tasks;
-using BrariVan.Toolbar.Business;
-using BrariVan.Toolbar.Business.SecurityBCMachine;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct;
 using BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws;

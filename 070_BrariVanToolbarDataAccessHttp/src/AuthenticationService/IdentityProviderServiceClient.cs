@@ -45,7 +45,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
         /// <summary>
         /// Returns null on any failure, including a non-success status, a timeout or a bad body, so
-        /// callers must treat null as "unknown" rather than Standard.
+        /// callers must treat null as "unknown" rather than WebSSO.
         /// </summary>
         public async Task<IdentityProviderType?> GetAssignedIdentityProvider(string lastUserName)
         {
@@ -60,11 +60,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
                 var identityProviderResponse = await response.ReadContentAsAsync<string>();
 
-                // Only the text "true", in any letter case, selects SecureData. Any other text,
-                // including a null body, selects Standard.
+                // Only the text "true", in any letter case, selects CIDP. Any other text,
+                // including a null body, selects WebSSO.
                 return identityProviderResponse?.ToLower() == "true"
-                           ? IdentityProviderType.SecureData
-                           : IdentityProviderType.Standard;
+                           ? IdentityProviderType.CIDP
+                           : IdentityProviderType.WebSSO;
             }
             catch (Exception ex)
             {

@@ -61,13 +61,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 switch (sessionContext.Items[index].ToString())
                 {
                     case "urn:oasis:names:tc:SAML:2.0:ac:classes:Password":
-                        return SamlAuthenticationType.PasswordAuthentication;
+                        return SamlAuthenticationType.Password;
                     case "urn:oasis:names:tc:SAML:2.0:ac:classes:Kerberos":
-                        return SamlAuthenticationType.KerberosAuthentication;
+                        return SamlAuthenticationType.Kerberos;
                     case "urn:oasis:names:tc:SAML:2.0:ac:classes:TimeSyncToken":
-                        return SamlAuthenticationType.SecurID;
+                        return SamlAuthenticationType.TimeSyncToken;
                     case "urn:oasis:names:tc:SAML:2.0:ac:classes:TLSClient":
-                        return SamlAuthenticationType.TLSClient;
+                        return SamlAuthenticationType.TlsClient;
                     default:
                         return SamlAuthenticationType.Unknown;
                 }

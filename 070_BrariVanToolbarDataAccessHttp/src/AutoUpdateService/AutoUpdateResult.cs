@@ -8,14 +8,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.AutoUpdateService
     /// </summary>
     internal sealed class AutoUpdateResult : IAutoUpdateResult
     {
-        public static readonly AutoUpdateResult Timeout = new AutoUpdateResult(AutoUpdateResultType.TimeoutException);
+        public static readonly AutoUpdateResult Timeout = new AutoUpdateResult(AutoUpdateResultType.Timeout);
         public static readonly AutoUpdateResult ProxyError = new AutoUpdateResult(AutoUpdateResultType.ProxyError);
         public static readonly AutoUpdateResult OtherError = new AutoUpdateResult(AutoUpdateResultType.OtherError);
 
         public AutoUpdateResult(IToolbarAutoUpdateDetailsDto autoUpdateDetails)
         {
             AutoUpdateDetails = autoUpdateDetails;
-            ResultType = AutoUpdateResultType.ResultFromServer;
+            ResultType = AutoUpdateResultType.Success;
         }
 
         private AutoUpdateResult(AutoUpdateResultType resultType)

@@ -18,9 +18,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.ClientDiagnostics
         private static readonly BiDictionary<string, CheckConnectivityMethod> MethodsSerializationMap = new BiDictionary<string, CheckConnectivityMethod>
         {
             { "HEAD", CheckConnectivityMethod.Head },
-            { "HEAD_IGNORE_CERTIFICATE", CheckConnectivityMethod.HeadIgnoreCertificateValidation },
+            { "HEAD_IGNORE_CERTIFICATE", CheckConnectivityMethod.HeadIgnoreCertificate },
             { "GET", CheckConnectivityMethod.Get },
-            { "HANDSHAKE", CheckConnectivityMethod.DownloadSslCertificate }
+            { "HANDSHAKE", CheckConnectivityMethod.Handshake }
         };
 
         [JsonProperty(PropertyName = "url", Required = Required.Always)]

@@ -65,7 +65,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.DownloadService
 
             downloadResponse.MimeType = (source.ContentHeaders.ContentType != null) && (source.ContentHeaders.ContentType.MediaType != null)
                                         ? _mediaTypeConverter.Convert(source.ContentHeaders.ContentType.MediaType)
-                                        : MediaType.NotSet;
+                                        : MediaType.Unknown;
 
             downloadResponse.LastModifiedDate = source.ContentHeaders.LastModified;
             downloadResponse.Name = source.ContentHeaders.ContentDisposition != null

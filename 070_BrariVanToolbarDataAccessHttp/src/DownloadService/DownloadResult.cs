@@ -10,7 +10,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.DownloadService
             IDownloadStatistics statistics = null)
         {
             // Metadata is required, unlike statistics, which has a default.
-            metadata.RequireNotNull("metadata");
+            Argument.RequireNotNull(metadata, "metadata");
 
             // A null statistics argument becomes an empty DownloadStatistics, so Statistics is
             // never null and ToString and callers need no null check.

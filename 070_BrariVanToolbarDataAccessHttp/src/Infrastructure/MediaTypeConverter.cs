@@ -12,9 +12,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure
         /// </summary>
         private static readonly Dictionary<string, MediaType> Map = new Dictionary<string, MediaType>
         {
-            {"application/xml", MediaType.Xml},
-            {"text/xml", MediaType.XmlGdBinary},
-            {"application/x-java-jnlp-file", MediaType.Jnlp}
+            {"application/xml", MediaType.ApplicationXml},
+            {"text/xml", MediaType.TextXml},
+            {"application/x-java-jnlp-file", MediaType.ApplicationXJavaJnlpFile}
         };
 
         public MediaType Convert(string value)

@@ -98,8 +98,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
                 using var httpClient = _httpClientFactory.Create(
                     RequestOption.EnableKeepAlive,
                     RequestOption.TimeoutIs10Sec,
-                    RequestOption.DisableRetry,
-                    skipQueryStringEncryption: true
+                    RequestOption.DisableRetry
                 );
                 var result = await httpClient.PutJsonAsync(url, json).ConfigureAwait(false);
                 // A non-success status is only logged; no exception reaches the caller.

@@ -1,6 +1,6 @@
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Time;
-using BrariVan.Toolbar.Foundation.UserSettings;
+using BrariVan.Toolbar.DataAccess.Analytic;
 using System;
 using System.Collections.Generic;
 

@@ -36,8 +36,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
             _httpClient = new Lazy<IHttpClientFacade>(() => httpClientFactory.Create(
                     RequestOption.EnableKeepAlive,
                     RequestOption.TimeoutIs10Sec,
-                    RequestOption.DisableRetry,
-                    skipQueryStringEncryption: true
+                    RequestOption.DisableRetry
                 ));
         }
 

@@ -68,12 +68,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
             // Created on first send. Keep-alive and retry are off, and each request times out
             // after 10 s, so a slow server cannot stall a send for long.
             _httpClient = new Lazy<IHttpClientFacade>(() => httpClientFactory.Create(
-                isKeepAlive: RequestOption.DisableKeepAlive,
+                keepAlive: RequestOption.DisableKeepAlive,
                 requestTimeout : RequestOption.TimeoutIs10Sec,
-                retrySupported: RequestOption.DisableRetry,
-                enableSsoSupport: true,
-                cookieContainer: null,
-                userToken: null));
+                retryOnFail: RequestOption.DisableRetry,
+                overrideCookieContainer: null,
+                sessionId: null));
 
 
             // The default source tag sent with every event. It can be changed through the public
@@ -287,7 +286,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
                 {"details", _versionProvider.Version}
             };
             await RegisterAppLaunched(new MISAppLaunchEvent("LanriTia NG", "TBNG", String.Empty,
-                LaunchReferrer.System, null, toolbarStartupDuration, TimeSpan.Zero, toolbarUpdateDuration, string.Empty,
+                LaunchReferrer.Toolbar, null, toolbarStartupDuration, TimeSpan.Zero, toolbarUpdateDuration, string.Empty,
                 string.Empty));
 
             await PublishEventAndRegisterTask("load-event", data);
@@ -354,18 +353,17 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
 
         /// <summary>
         /// Reports a close from an earlier run under that run's session id, using a one-off client
-        /// passed as userToken. The client is disposed only after the send completes, because the
+        /// created with that sessionId. The client is disposed only after the send completes, because the
         /// publish is awaited inside the using block.
         /// </summary>
         public async Task RegisterPreviousToolbarClosed(Guid sessionId, ShutdownReason shutdownReason, bool gracefully, DateTime closeDate, long upTimeMs = 0L)
         {
             using (var httpClient = _httpClientFactory.Create(
-                                                                isKeepAlive: RequestOption.DisableKeepAlive,
+                                                                keepAlive: RequestOption.DisableKeepAlive,
                                                                requestTimeout : RequestOption.TimeoutIs10Sec,
-                                                               retrySupported : RequestOption.DisableRetry,
-                                                               enableSsoSupport : true,
-                                                            cookieContainer : null,
-                                                            userToken : sessionId.ToString()))
+                                                               retryOnFail : RequestOption.DisableRetry,
+                                                            overrideCookieContainer : null,
+                                                            sessionId : sessionId.ToString()))
             {
                 var closeEvent = new CloseEvent(upTimeMs, shutdownReason, gracefully, closeDate);
                 await PublishEvent(closeEvent, httpClient);
@@ -543,11 +541,10 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
 
             HttpClientFacade = httpClientFactory.Create(
                 baseUrl,
-                isKeepAlive: RequestOption.DisableKeepAlive,
+                keepAlive: RequestOption.DisableKeepAlive,
                 requestTimeout: RequestOption.TimeoutIs10Sec,
-                retrySupported: RequestOption.DisableRetry,
-                enableSsoSupport: true,
-                cookieContainer: cookieContainer);
+                retryOnFail: RequestOption.DisableRetry,
+                overrideCookieContainer: cookieContainer);
         }
 
         public void Dispose()

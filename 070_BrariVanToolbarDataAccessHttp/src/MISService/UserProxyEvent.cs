@@ -56,9 +56,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService
         {
             switch (proxySettingsType)
             {
-                case ProxySettingsType.NoProxy:
+                case ProxySettingsType.None:
                     return "NONE";
-                case ProxySettingsType.AutoDetect:
+                case ProxySettingsType.System:
                     return "AUTODETECT";
                 case ProxySettingsType.Manual:
                     return "MANUAL";

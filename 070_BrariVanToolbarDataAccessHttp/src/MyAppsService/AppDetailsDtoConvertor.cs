@@ -17,11 +17,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
     {
         private static readonly ILog Log = LogManager.GetLogger<AppDetailsDtoConvertor>();
 
-        private static readonly HashSet<AppTechnology> _supportedAppTechnologies = new HashSet<AppTechnology> { AppTechnology.Win32,
-                                                                                                                AppTechnology.Net2,
+        private static readonly HashSet<AppTechnology> _supportedAppTechnologies = new HashSet<AppTechnology> { AppTechnology.Native,
+                                                                                                                AppTechnology.DesktopShellEntryPoint,
                                                                                                                 AppTechnology.Java,
-                                                                                                                AppTechnology.DesktopShell40,
-                                                                                                                AppTechnology.WebAppDesktopShell40,
+                                                                                                                AppTechnology.DesktopShellBundle,
+                                                                                                                AppTechnology.Web,
                                                                                                                 AppTechnology.DotNet,
                                                                                                                 AppTechnology.Electron
         };

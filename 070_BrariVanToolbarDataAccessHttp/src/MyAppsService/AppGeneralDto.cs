@@ -62,9 +62,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
         public RequiredAuthentication RequiredAuthentication { get; set; }
 
         /// <summary>
-        /// Only an explicit "Live" status counts; a missing or unknown status yields false.
+        /// Only an explicit "Open" status counts; a missing or unknown status yields false.
         /// </summary>
-        public bool IsBrowsable => StatusImpl == StatusDtoEnum.Live;
+        public bool IsBrowsable => StatusImpl == StatusDtoEnum.Open;
 
         [JsonProperty(PropertyName = "logsRetrievalEnabled")]
         public bool? IsLogsRetrievalEnabled { get; private set; }

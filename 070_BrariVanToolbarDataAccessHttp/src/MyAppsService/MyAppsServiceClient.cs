@@ -110,7 +110,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
                 {
                     // Put and delete both go through EnsureSuccessStatusCode, so a non-success
                     // status throws and is retried like any other exception.
-                    var response = add ? await _httpClient.Value.PutAsync(uri, null) : await _httpClient.Value.DeleteAsync(uri);
+                    IResponse response = add ? (IResponse)await _httpClient.Value.PutAsync(uri, null) : await _httpClient.Value.DeleteAsync(uri);
                     response.EnsureSuccessStatusCode();
                 });
         }

@@ -121,7 +121,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.TermsService
             var uri = new Uri(string.Format("/tbws/api/user/terms/accept/{0}", termVersionId), UriKind.Relative);
             await Policy.Handle<Exception>().RetryAndLogAsync(Log).ExecuteAsync(async () =>
             {
-                var result = await _httpClient.Value.PostAsync(uri, null).ConfigureAwait(false);
+                var result = await _httpClient.Value.PostAsync(uri, (string)null).ConfigureAwait(false);
                 using (result)
                     result.EnsureSuccessStatusCode();
             });
@@ -132,7 +132,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.TermsService
             var uri = new Uri(string.Format("/tbws/api/user/terms/reject/{0}", termVersionId), UriKind.Relative);
             await Policy.Handle<Exception>().RetryAndLogAsync(Log).ExecuteAsync(async () =>
             {
-                var result = await _httpClient.Value.PostAsync(uri, null).ConfigureAwait(false);
+                var result = await _httpClient.Value.PostAsync(uri, (string)null).ConfigureAwait(false);
                 using (result)
                     result.EnsureSuccessStatusCode();
             });

@@ -88,7 +88,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.TestConnection
 						await httpClient.EnsureHandshakeHappened(uri, cancellationToken).ConfigureAwait(false);
 						return new ConnectionResult()
 						{
-							Result = ConnectionResultType.Valid,
+							Result = ConnectionResultType.Success,
 							UserMessage = "Handshake happened"
 						};
 					default:
@@ -126,11 +126,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.TestConnection
 			var httpStatusCode = (int)response.StatusCode;
 			Log.DebugFormat("Checking connectivity to '{0}' done. Response {1} ({2})", url, response.StatusCode, httpStatusCode);
 			// 403, 404 and 409 still prove the server answered, so they count as connected; e.g.
-			// 404 is Valid, 500 is Invalid.
+			// 404 is Success, 500 is BadResponse.
 			var valid = httpStatusCode < 400 || httpStatusCode == 404 || httpStatusCode == 403 || httpStatusCode == 409;
 			return new ConnectionResult()
 			{
-				Result = valid ? ConnectionResultType.Valid : ConnectionResultType.Invalid,
+				Result = valid ? ConnectionResultType.Success : ConnectionResultType.BadResponse,
 				UserMessage = string.Format("Response code: {0}", httpStatusCode),
 			};
 		}
@@ -144,12 +144,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.TestConnection
 			var valid = httpStatusCode < 400;
 			return new ConnectionResult()
 			{
-				Result = valid ? ConnectionResultType.Valid : ConnectionResultType.Invalid,
+				Result = valid ? ConnectionResultType.Success : ConnectionResultType.BadResponse,
 				UserMessage = string.Format("Response code: {0}", httpStatusCode),
 			};
 		}
 
 		private static readonly ILog Log = LogManager.GetLogger<CheckConnectivityService>();
+		private readonly IHttpClientFactory _httpClientFactory;
+		private readonly IWebProxyFactory _webProxyFactory;
 		private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim(10);
 	}
 }

@@ -52,7 +52,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.UserActionsService
 			// One POST per id, all started together; an empty array completes at once with no
 			// requests.
 			var tasks = actionIds.Select( actionId => _userActionsService.Value.UpdateUserActionStatus( actionId, actionStatus, comment ) );
-			await tasks.WhenAll();
+			await Task.WhenAll( tasks );
 		}
 
 		private readonly Lazy<IUserActionsServiceClient> _userActionsService;

@@ -49,9 +49,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.UserActionsService
 	    {
 		    switch( actionStatus )
 		    {
-			    case UserActionStatus.Completed:
+			    case UserActionStatus.Success:
 				    return "COMPLETED";
-			    case UserActionStatus.Failed:
+			    case UserActionStatus.Fail:
 				    return "FAILED";
 			    case UserActionStatus.PartiallyFailed:
 				    return "PARTIALLY_FAILED";

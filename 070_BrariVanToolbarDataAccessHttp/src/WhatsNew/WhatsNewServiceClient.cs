@@ -171,7 +171,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.WhatsNew
             var sinceDate = DateTime.UtcNow.AddDays(-DaysPeriod);
             var request = new SearchWhatsNewRequest
             {
-                Channel = WhatsNewChannelType.DESKTOP,
+                Channel = WhatsNewChannelType.Desktop,
                 SinceTs = UnixTimeConverter.GetUnixTimestampMillis(sinceDate),
                 WithImage = false,
                 AppKeys = appKeys
@@ -220,7 +220,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.WhatsNew
         {
             var sinceDate = DateTime.UtcNow.AddDays(-DaysPeriod);
             var qs = HttpUtility.ParseQueryString("");
-            qs.Add("channel", WhatsNewChannelType.DESKTOP.ToString());
+            qs.Add("channel", WhatsNewChannelType.Desktop.ToString());
             qs.Add("sinceTs", UnixTimeConverter.GetUnixTimestampMillis(sinceDate).ToString());
 
             return qs.ToString();
@@ -276,7 +276,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.WhatsNew
         /// </summary>
         private async Task<bool> IsWhatsNewDisabled()
         {
-            var isWhatsNewEnabled = await _featureFlagManager.GetFlagValueAsync("toolbar.ui.whats_new_enabled");
+            var isWhatsNewEnabled = await _featureFlagManager.GetFlagValueAsync("toolbar.ui.whats_new_enabled", false);
 
             if (_isWhatsNewEnabled != isWhatsNewEnabled)
             {

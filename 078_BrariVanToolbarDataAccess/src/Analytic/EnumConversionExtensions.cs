@@ -130,26 +130,22 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         }
 
         /// <summary>
-        /// OIDC has no case and is sent as an empty string.
+        /// Types without a case (SecurId, BotIWA, WebSsoLess and the rest) are sent as an empty string.
         /// </summary>
         public static string ToWireFormat(this LoginType loginType)
         {
             switch (loginType)
             {
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Webssso:
+                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Password:
                     return "WEBSSO";
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Dbras:
-                    return "DBRAS";
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.DigiPasS:
+                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Digipass:
                     return "DIGIPASS";
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Norteno:
+                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.NorteNo:
                     return "NORTENO";
                 case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Smartcard:
                     return "SMARTCARD";
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Iwa:
+                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.IntegratedWindowsAuthentication:
                     return "IWA";
-                case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.Kerberos:
-                    return "KERBEROS";
                 case BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.AzureMFA:
                     return "AZURE_MFA";
                 default:

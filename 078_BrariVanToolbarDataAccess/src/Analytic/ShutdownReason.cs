@@ -58,5 +58,11 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         LiteShutdownOnUserCancelledStartup,
         LiteShutdownOnUserRejectionOfGeneralTermsAndConditionsOnStartup,
         LiteShutdownOnParentProcessExit,
+
+        /// <summary>
+        /// The close event (MISService/CloseEvent) reports these two as their own shutdown type.
+        /// </summary>
+        UserRequest,
+        AlreadyAnotherInstanceRunning,
     }
 }

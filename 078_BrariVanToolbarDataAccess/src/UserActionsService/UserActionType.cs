@@ -9,6 +9,11 @@ namespace BrariVan.Toolbar.DataAccess.UserActionsService
         CLOSE_TOOLBAR,
         CLEAR_CACHES,
         CHECK_CONNECTIVITY,
-        CONNECTIVITY_REPORT
+        CONNECTIVITY_REPORT,
+
+        /// <summary>
+        /// What the XML reader gives an action whose type is missing.
+        /// </summary>
+        Unknown
     }
 }

@@ -9,6 +9,20 @@ namespace BrariVan.Toolbar.Foundation.Extensions
         private const int ErrorDiskFull = unchecked((int)0x80070070);
 
         /// <summary>
+        /// The message of the exception and of each exception it wraps, outermost first, joined by " -> ".
+        /// </summary>
+        public static string GetChainedMessage(this Exception exception)
+        {
+            var messages = new System.Collections.Generic.List<string>();
+            for (var current = exception; current != null; current = current.InnerException)
+            {
+                messages.Add(current.Message);
+            }
+
+            return string.Join(" -> ", messages);
+        }
+
+        /// <summary>
         /// True when the exception, or one it wraps, is an IO error saying the disk is full.
         /// </summary>
         public static bool IsDiskFull(this Exception exception)

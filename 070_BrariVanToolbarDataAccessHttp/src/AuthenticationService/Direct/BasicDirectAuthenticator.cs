@@ -3,8 +3,6 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.Http.WebSSOService;
-using BrariVan.Toolbar.Domain.Shared.WithProd.WebSSO.Proxies;
-using BrariVan.Toolbar.Foundation.Reactive;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
 {

@@ -2,11 +2,9 @@ using System.Net;
 using System.Web;
 using Autofac;
 using Common.Logging;
-using BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Ioc;
 using BrariVan.Toolbar.DataAccess.Http.WebSSOService;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Security;
-using BrariVan.Toolbar.Domain.Shared.WithProd.WebSSO.Proxies;
 using BrariVan.Toolbar.Foundation.Infrastructure;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct

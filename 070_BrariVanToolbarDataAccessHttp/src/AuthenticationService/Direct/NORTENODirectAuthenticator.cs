@@ -3,8 +3,6 @@ using BrariVan.Toolbar.DataAccess.Http.WebSSOService;
 using System.Net;
 using System.Reactive;
 using System.Reactive.Linq;
-using BrariVan.Toolbar.Foundation.Reactive;
-using BrariVan.Toolbar.Domain.Shared.WithProd.WebSSO.Proxies;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
 {

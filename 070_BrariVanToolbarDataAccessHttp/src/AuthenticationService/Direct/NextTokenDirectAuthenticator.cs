@@ -4,9 +4,7 @@ using System.Net;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Security;
-using BrariVan.Toolbar.Foundation.Reactive;
 using BrariVan.Toolbar.Foundation.Security;
-using BrariVan.Toolbar.Domain.Shared.WithProd.WebSSO.Proxies;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
 {

@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                 _webSsoCookieAppender.AppendToDefaultUrls(samlAssertion.ToPlainString(), cookieContainer);
             }
 
-            var httpClient = _httpClientFactory.Create(RequestOption.EnableKeepAlive, RequestOption.TimeoutIs40Sec, RequestOption.EnableRetry, cookieContainer: cookieContainer);
+            var httpClient = _httpClientFactory.Create(RequestOption.EnableKeepAlive, RequestOption.TimeoutIs40Sec, RequestOption.EnableRetry, overrideCookieContainer: cookieContainer);
             IGetResponse response;
             try
             {

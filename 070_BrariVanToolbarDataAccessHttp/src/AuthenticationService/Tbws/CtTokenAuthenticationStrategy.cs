@@ -43,7 +43,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             catch (Exception e)
             {
                 // Any send failure is reported as the authentication service being unreachable.
-                throw new LoginException("Exception while sending WebSSO request with CT token.", LoginErrorType.AuthenticationServiceUnreachable, e);
+                throw new LoginException("Exception while sending WebSSO request with CT token.", LoginErrorType.ConnectivityError, e);
             }
 
             return await _webSsoResponseParser.ParseCtTokenAuthenticationResponse(response, _ctToken, loginType);

@@ -44,12 +44,12 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             _samlComplementer = samlComplementer;
         }
 
-        public async Task<ISession> Authenticate(string secondaryLogin, ISession mainSession, System.Threading.CancellationToken cancellationToken, LoginScope scope = LoginScope.Complete)
+        public async Task<ISession> Authenticate(string secondaryLogin, ISession mainSession, System.Threading.CancellationToken cancellationToken, LoginScope scope = LoginScope.SideLogin)
         {
             // Logs the secondary login name at info level.
             Log.Info($"Performing linked login authentication for: {secondaryLogin} in {scope}");
 
-            var httpClient = _httpClientFactory.Create(RequestOption.EnableKeepAlive, RequestOption.TimeoutIs40Sec, RequestOption.EnableRetry, cookieContainer: CookieExtensions.CreateContainer());
+            var httpClient = _httpClientFactory.Create(RequestOption.EnableKeepAlive, RequestOption.TimeoutIs40Sec, RequestOption.EnableRetry, overrideCookieContainer: CookieExtensions.CreateContainer());
             
             // The identity provider decides between the CIDP and WebSSO secondary-account
             // endpoints.
@@ -81,16 +81,16 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             var rawSaml = await secondarySaml.ReadContentAsStringAsync();
             var parsedSaml = _samlParser.Parse(rawSaml);
 
-            // MainOnly keeps the main login type; the complete scope marks the session as a linked
+            // MainLogin keeps the main login type; SideLogin marks the session as a linked
             // login.
-            var session = Session.CreateNew(mainSession.IdentityProvider, parsedSaml.OriginalSamlXml, parsedSaml.LoginId, (scope == LoginScope.MainOnly) ? mainSession.LoginType : LoginType.LinkedMisid, false, false, false,
+            ISession session = Session.CreateNew(mainSession.IdentityProvider, parsedSaml.OriginalSamlXml, parsedSaml.LoginId, (scope == LoginScope.MainLogin) ? mainSession.LoginType : LoginType.LinkedSecondaryLogin, false, false, false,
                 Foundation.MISService.WebSsoConnectionType.Undefined, parsedSaml.ValidUntil,
                 mainSession.LastLoginTimeUtc);
 
-            if (scope == LoginScope.MainOnly)
+            if (scope == LoginScope.MainLogin)
             {
                 Log.Info($"Secondary session created. Not complementary SAML at this point - it will be done by a subsequent startup step.");
-                // In MainOnly scope only the WebSSO cookies are set; complementing is left to a
+                // In MainLogin scope only the WebSSO cookies are set; complementing is left to a
                 // later startup step.
                 _webSsoCookieAppender.AppendToDefaultUrls(session.SamlAssertion.ToPlainString());
             }

@@ -14,9 +14,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             IdentityProviderType identityProvider,
             System.Threading.CancellationToken cancellationToken)
         {
-            // Only SsoAuthentication asks for a CT session; every other identity provider goes to
+            // Only WebSSO asks for a CT session; every other identity provider goes to
             // the Kerberos path.
-            var location = identityProvider == IdentityProviderType.SsoAuthentication 
+            var location = identityProvider == IdentityProviderType.WebSSO 
                 ? "/appmarket/auth_res/getCTSession" 
                 : "/appmarket/kerberos";
 

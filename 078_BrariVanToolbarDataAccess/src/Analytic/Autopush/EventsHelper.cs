@@ -13,10 +13,10 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush
         {
             switch (layoutSelection)
             {
-                case LayoutSelection.ForRunningInstances:
+                case LayoutSelection.Running:
                     return LayoutSelectionType.RunningLayout;
 
-                case LayoutSelection.ForNextSession:
+                case LayoutSelection.Saved:
                     return LayoutSelectionType.SavedLayout;
 
                 default:
