@@ -13,7 +13,7 @@ namespace  BrariVan.Toolbar.Login.UI.UserControls
         /// Hooks the named XAML WebView2 and the Entra ID login type into the shared wrapper logic.
         /// </summary>
         protected override Microsoft.Web.WebView2.Wpf.WebView2 WebView => AzureWebView;
-        protected override LoginType LoginType => LoginType.EntraID;
+        protected override LoginType LoginType => LoginType.AzureMFA;
         protected override ILog Log { get; }= LogManager.GetLogger<AzureWebViewWrapper>();
         
         public AzureWebViewWrapper()

@@ -13,7 +13,7 @@ namespace BrariVan.Toolbar.Login.UI.UserControls
         /// </summary>
         protected override WebView2 WebView => IwaWebView;
         protected override ILog Log { get; } = LogManager.GetLogger<IwaWebViewWrapper>();
-        protected override LoginType LoginType => LoginType.IWA;
+        protected override LoginType LoginType => LoginType.IntegratedWindowsAuthentication;
 
         public IwaWebViewWrapper()
         {

@@ -31,7 +31,7 @@ namespace BrariVan.Toolbar.Login.UI.UserControls
         private string _currentCrontoBase64;
         protected override WebView2 WebView => NortenoWebView;
         protected override ILog Log { get; } = LogManager.GetLogger<NortenoWebViewWrapper>();
-        protected override LoginType LoginType => LoginType.NORTENO;
+        protected override LoginType LoginType => LoginType.NorteNo;
 
         public NortenoWebViewWrapper()
         {

@@ -1,7 +1,6 @@
 using Autofac;
 using BrariVan.Common;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
-using BrariVan.Toolbar.Domain.Login;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Model;

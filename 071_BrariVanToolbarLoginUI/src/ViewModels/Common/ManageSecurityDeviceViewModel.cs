@@ -1,4 +1,3 @@
-using BrariVan.Scaffolding.Client;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.ToolbarContext;

@@ -5,7 +5,6 @@ using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login;
-using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.ViewModels;
 using BrariVan.Toolbar.Login.Core.Steps.Base;
 using BrariVan.Toolbar.Login.Core.Steps.Common;
 using BrariVan.Toolbar.Login.UI.ViewModels.Common;
@@ -57,7 +56,7 @@ namespace  BrariVan.Toolbar.Login.UI.ViewModels.Common
         }
 
         /// <summary>
-        /// Sets the Is*Enabled flags. Password is offered only when SamlPassword authentication is
+        /// Sets the Is*Enabled flags. Password is offered only when Any authentication (not TwoFA) is
         /// required, unless it is the fixed login type.
         /// </summary>
         private void DetermineAvailableLoginTypes()
@@ -66,7 +65,7 @@ namespace  BrariVan.Toolbar.Login.UI.ViewModels.Common
             {
                 IsNortenoEnabled = true;
                 IsAzureMFAEnabled = true;
-                IsPasswordEnabled = Step.AuthenticationContext.RequiredAuthentication == RequiredAuthentication.SamlPassword;
+                IsPasswordEnabled = Step.AuthenticationContext.RequiredAuthentication == RequiredAuthentication.Any;
                 IsDigipassEnabled = true;
             }
             else
@@ -78,10 +77,10 @@ namespace  BrariVan.Toolbar.Login.UI.ViewModels.Common
                     case LoginType.Password:
                         IsPasswordEnabled = true;
                         break;
-                    case LoginType.EntraID:
+                    case LoginType.AzureMFA:
                         IsAzureMFAEnabled = true;
                         break;
-                    case LoginType.NORTENO:
+                    case LoginType.NorteNo:
                         IsNortenoEnabled = true;
                         break;
                     case LoginType.Digipass:
@@ -94,7 +93,7 @@ namespace  BrariVan.Toolbar.Login.UI.ViewModels.Common
 
                         IsNortenoEnabled = true;
                         IsAzureMFAEnabled = true;
-                        IsPasswordEnabled = Step.AuthenticationContext.RequiredAuthentication == RequiredAuthentication.SamlPassword;
+                        IsPasswordEnabled = Step.AuthenticationContext.RequiredAuthentication == RequiredAuthentication.Any;
                         IsDigipassEnabled = true;
 
                         break;

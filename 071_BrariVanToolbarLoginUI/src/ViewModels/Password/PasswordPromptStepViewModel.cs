@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.Domain.Login;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model;
