@@ -5,6 +5,7 @@ using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Login.Core.Steps.Base;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels
 {

@@ -7,6 +7,7 @@ using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Login.Core.Steps.AzureMfa;
 using BrariVan.Toolbar.Login.UI.ViewModels.Common;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace  BrariVan.Toolbar.Login.UI.ViewModels.AzureMfa
 {

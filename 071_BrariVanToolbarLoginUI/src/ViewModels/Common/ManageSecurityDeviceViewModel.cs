@@ -7,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Windows.Input;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Common
 {

@@ -4,6 +4,7 @@ using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login;
 using BrariVan.Toolbar.Login.Core.Steps.Common;
 using System.Windows.Input;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Common
 {

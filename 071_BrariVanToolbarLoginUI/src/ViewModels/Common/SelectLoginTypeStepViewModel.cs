@@ -8,6 +8,7 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login;
 using BrariVan.Toolbar.Login.Core.Steps.Base;
 using BrariVan.Toolbar.Login.Core.Steps.Common;
 using BrariVan.Toolbar.Login.UI.ViewModels.Common;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace  BrariVan.Toolbar.Login.UI.ViewModels.Common
 {

@@ -3,6 +3,7 @@ using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Login.Core.Steps.Digipass;
 using BrariVan.Toolbar.Login.UI.ViewModels.Common;
 using System.Windows.Input;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Digipass
 {

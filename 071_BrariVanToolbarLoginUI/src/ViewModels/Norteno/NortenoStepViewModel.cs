@@ -6,6 +6,7 @@ using BrariVan.Toolbar.Login.Core.Steps.Norteno;
 using BrariVan.Toolbar.Login.UI.ViewModels.Common;
 using System;
 using System.Windows.Input;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Norteno
 {

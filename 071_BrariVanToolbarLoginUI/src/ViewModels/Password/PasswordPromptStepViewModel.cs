@@ -7,6 +7,7 @@ using BrariVan.Toolbar.Login.Core.Steps.Password;
 using BrariVan.Toolbar.Foundation.Security;
 using System.Security;
 using System.Windows.Input;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Password
 {
