@@ -1,4 +1,3 @@
-using BrariVan.Scaffolding.Client;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
@@ -8,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Windows.Input;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Common
 {

@@ -1,4 +1,3 @@
-using BrariVan.Toolbar.Domain.Login;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model;
@@ -8,6 +7,7 @@ using BrariVan.Toolbar.Login.Core.Steps.Password;
 using BrariVan.Toolbar.Foundation.Security;
 using System.Security;
 using System.Windows.Input;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 
 namespace BrariVan.Toolbar.Login.UI.ViewModels.Password
 {
