@@ -65,7 +65,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
     [DataContract]
     public class WebBrowserDialogDescriptorDto
     {
-        [DataMember] public int Id { get; set; }
+        [DataMember] public Guid Id { get; set; }
         [DataMember] public string Title { get; set; }
         [DataMember] public string Caption { get; set; }
         [DataMember] public string Content { get; set; }
@@ -86,7 +86,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
     [DataContract]
     public class WebBrowserDialogResultDto
     {
-        [DataMember] public int Id { get; set; }
+        [DataMember] public Guid Id { get; set; }
         [DataMember] public WebBrowserDialogResultStatus Status { get; set; }
     }
 
@@ -301,6 +301,8 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
         {
             Tags = tags;
         }
+
+        public static AppTags Empty => new AppTags(new string[0]);
 
         [DataMember] public string[] Tags { get; private set; }
     }

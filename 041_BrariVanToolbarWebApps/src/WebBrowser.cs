@@ -177,7 +177,7 @@ namespace BrariVan.Toolbar.WebApps
                     Log.ErrorFormat($"Browser {Id} exception while showing dialog", exception);
                     // A failing dialog is reported to the host as cancelled so the host is not
                     // left waiting for a close.
-                    dialogResult = WebBrowserDialogResultStatus.Cancelled;
+                    dialogResult = WebBrowserDialogResultStatus.Cancel;
                 }
 
                 // A null result means the handler closed nothing, and the host is not notified.

@@ -273,7 +273,7 @@ namespace BrariVan.Toolbar.WebApps
             {
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.Clipboard,
+                        FeatureCategories.Apps,
                         "Show Placeholder",
                         "Load Error",
                         loadStatusChangedDto.ToString()));
@@ -651,20 +651,20 @@ $@"
         }
 
         /// <summary>
-        /// Slider mode leaves the page's overflow style untouched, and any unlisted mode throws.
+        /// Default mode leaves the page's overflow style untouched, and any unlisted mode throws.
         /// </summary>
         private async Task SetupScrollBars()
         {
             string scrollbarmode;
             switch (_properties.ScrollBarMode)
             {
-                case ScrollBarMode.None:
+                case ScrollBarMode.Hidden:
                     scrollbarmode = "hidden";
                     break;
-                case ScrollBarMode.Available:
+                case ScrollBarMode.Forced:
                     scrollbarmode = "auto";
                     break;
-                case ScrollBarMode.Slider:
+                case ScrollBarMode.Default:
                     return;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -757,7 +757,7 @@ $@"
             _browserUrl = browserProperties.Url;
 
             IWebBrowser webBrowser = await webBrowserHost
-                .CreateWebBrowser(browserProperties, progress: null, performance: null, cancellationToken: cancellationToken)
+                .CreateWebBrowser(browserProperties, progress: null, perfMonitor: null, cancellationToken: cancellationToken)
                 .ConfigureAwait(false);
             SetWebBrowser(webBrowser);
         }

@@ -17,14 +17,10 @@ using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
-using BrariVan.Toolbar.Foundation.Model.RunningApplication.RemoteInspector.CDP;
 using BrariVan.Toolbar.Foundation.Preferences;
-using BrariVan.Toolbar.Foundation.ProgressReporter;
 using BrariVan.Toolbar.Foundation.Threading;
-using BrariVan.Toolbar.Foundation.Util;
 using BrariVan.Toolbar.WebApps.BrowsersCache;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
-using BrariVan.Toolbar.WebBrowsers.Contracts.ServiceContracts;
 // ReSharper disable MethodSupportsCancellation
 // ReSharper disable ConsiderUsingConfigureAwait
 

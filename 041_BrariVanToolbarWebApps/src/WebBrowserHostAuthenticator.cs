@@ -205,7 +205,7 @@ namespace BrariVan.Toolbar.WebApps
 
         private void OnRunningApplicationStateChanged(IApplicationRunningState applicationRunningState, ApplicationStateChangedArgs applicationStateChangedArgs)
         {
-            if (applicationStateChangedArgs.NewState == ApplicationState.Inactive)
+            if (applicationStateChangedArgs.NewState == ApplicationState.Stopped)
             {
                 _authenticatedAppKeys.Remove(applicationRunningState.ApplicationKey);
             }
@@ -256,12 +256,11 @@ namespace BrariVan.Toolbar.WebApps
         }
 
         /// <summary>
-        /// Only the UfgCef3 and UfgCef61 engines support cookie authentication; for them the
-        /// settings provider decides, and for all other engines it is always false.
+        /// Only the Chromium engine supports cookie authentication; for it the settings provider
+        /// decides, and for all other engines it is always false.
         /// </summary>
         private async Task<bool> IsCookieAuthenticationEnabled() {
-            var isCookieAuthenticationEnabled = _browserEngineDescriptor.Type == BrowserEngineType.UfgCef3
-                                                || _browserEngineDescriptor.Type == BrowserEngineType.UfgCef61;
+            var isCookieAuthenticationEnabled = _browserEngineDescriptor.Type == BrowserEngineType.Chromium;
             if (isCookieAuthenticationEnabled)
             {
                 return await _authenticationSettingsProvider.IsCookieAuthenticationEnabled(_browserEngineDescriptor);
@@ -322,7 +321,7 @@ namespace BrariVan.Toolbar.WebApps
 
             // Authenticates the fixed appmarket/auth_res resource under app key "APP0" with full
             // authentication disabled, only to obtain the master session cookie.
-            return await _webAppAuthenticationServiceClient.GetAuthenticatedUriAsync(originalUri.ToString(), "APP0", timeout: null, allowFullAuthentication: false, cancellationToken: cancellationToken);
+            return await _webAppAuthenticationServiceClient.GetAuthenticatedUriAsync(originalUri.ToString(), "APP0", appSessionTimeout: null, useCidp: false, cancellationToken: cancellationToken);
         }
 
         
@@ -354,7 +353,7 @@ namespace BrariVan.Toolbar.WebApps
 
             // InternetExplorer and EdgeWebView2 use the short route only when both WebSSO and CIDP
             // are available. Otherwise they fall through to the WebSSO/CIDP chain below.
-            if (_browserEngineDescriptor.Type == BrowserEngineType.InternetExplorer || _browserEngineDescriptor.Type == BrowserEngineType.EdgeWebView2)
+            if (_browserEngineDescriptor.Type == BrowserEngineType.InternetExplorer || _browserEngineDescriptor.Type == BrowserEngineType.WebView2)
             {
                 if (isWebSsoAvailable && isCidpAvailable)
                 {

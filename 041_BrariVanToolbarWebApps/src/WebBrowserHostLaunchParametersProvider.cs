@@ -50,7 +50,7 @@ namespace BrariVan.Toolbar.WebApps
             var hostAppKey = WebBrowserHostAppKeyMapper.GetHostAppKey(engineDescriptor.Type, true);
             var logDirectory = GetLogDirectory(engineDescriptor);
             // A new GUID is passed on every call, so no two launches get the same value.
-            var parameters = await _commandLineParametersProvider.CreateLaunchParameters(hostAppKey, AppType.WebApp, Guid.NewGuid().ToString(), null, logDirectory);
+            var parameters = await _commandLineParametersProvider.CreateLaunchParameters(hostAppKey, AppType.Web, Guid.NewGuid().ToString(), null, logDirectory);
 
             // These addresses must match the ones the cache keys on and the factory opens the
             // callback service at, or the host and toolbar cannot reach each other.
@@ -81,8 +81,8 @@ namespace BrariVan.Toolbar.WebApps
             }
 
             // This switch is added only when the DPI is not the default and Windows is at least
-            // version 10 RS5; both conditions must hold.
-            if (_dpiService.IsMachineWithNonDefaultDpi() && _osVersionService.Description.Version >= Foundation.Model.SystemInformation.WindowsVersions.Windows10RS5)
+            // 10; both conditions must hold.
+            if (_dpiService.IsMachineWithNonDefaultDpi() && _osVersionService.Description.Version >= OSVersion.Windows10)
             {
                 Log.Warn("Adding '--disable-gpu-compositing' flag to fix dpi-related glitches");
                 commandLine += " --disable-gpu-compositing";
@@ -103,7 +103,7 @@ namespace BrariVan.Toolbar.WebApps
                 return _toolbarDirectoriesProvider.GetChromiumLogFolder(browserEngineDescriptor.Id);
             }
 
-            if (browserEngineDescriptor.Type == BrowserEngineType.WebView)
+            if (browserEngineDescriptor.Type == BrowserEngineType.WebView2)
             {
                 return Path.Combine(_toolbarDirectoriesProvider.ToolbarLogDirectory, "WebView2");
             }

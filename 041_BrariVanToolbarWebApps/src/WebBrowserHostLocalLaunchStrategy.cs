@@ -76,7 +76,7 @@ namespace BrariVan.Toolbar.WebApps
                     return _toolbarDirectoriesProvider.GetLocalChromiumHostExePath(alias);
                 case BrowserEngineType.InternetExplorer:
                     return _toolbarDirectoriesProvider.IEHostFilePath;
-                case BrowserEngineType.InternetExplorerEngine:
+                case BrowserEngineType.InternetExplorerCompatible:
                     return _toolbarDirectoriesProvider.IECompatibleHostFilePath;
                 case BrowserEngineType.WebView2:
                     return _toolbarDirectoriesProvider.WebView2HostFilePath;

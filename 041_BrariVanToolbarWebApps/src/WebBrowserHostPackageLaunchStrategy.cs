@@ -87,7 +87,7 @@ namespace BrariVan.Toolbar.WebApps
             var installedPackage = await _packageManager.InstallOrUpdatePackage(hostApp, aliasPackage, packageProgress, cancellationToken).ConfigureAwait(false);
             var args = await _webBrowserHostLaunchParametersProvider.CreateCommandLineArguments(engineDescriptor,
                 parameters => parameters["/WaitHandler"] = completionMarker, aliasPackage.CustomParameters);
-            var startInfo = new LaunchParameters(LaunchReferrer.WebBrowserHost, null, engineDescriptor.VersionAlias);
+            var startInfo = new LaunchParameters(LaunchReferrer.Toolbar, null, engineDescriptor.VersionAlias);
 
             var launchMessage = _dotNetAppLaunchMessageFactory.Create(hostApp, startInfo);
             var environmentVariables = new Dictionary<string, string>();
@@ -119,7 +119,7 @@ namespace BrariVan.Toolbar.WebApps
             // returned the process.
             TaskHelper.IgnoreAwait(process.WaitForExit().ContinueWith(existedTask =>
             {
-                _reporter.ReportClosed(launchMessage, existedTask.Result, AppClosingReason.None);
+                _reporter.ReportClosed(launchMessage, existedTask.Result, AppClosingReason.No);
             }));
             return process;
         }

@@ -39,7 +39,7 @@ namespace BrariVan.Toolbar.WebApps
             {
                 // These engines are only ever started from local executables.
                 case BrowserEngineType.InternetExplorer:
-                case BrowserEngineType.InternetExplorerEngine:
+                case BrowserEngineType.InternetExplorerCompatible:
                 case BrowserEngineType.WebView2:
                     return _localLaunchStrategyFactory();
                 case BrowserEngineType.Chromium:

@@ -12,7 +12,6 @@ using BrariVan.Toolbar.Foundation.UI.Services.BrowserService;
 using BrariVan.Toolbar.WebApps.Analytic;
 using BrariVan.Toolbar.WebApps.Download;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
-using BrariVan.Toolbar.WebViewers.WindowsPresentationFoundation;
 
 namespace BrariVan.Toolbar.WebApps
 {

@@ -6,6 +6,7 @@ using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 
 namespace BrariVan.Toolbar.WebApps.UI
@@ -35,15 +36,15 @@ namespace BrariVan.Toolbar.WebApps.UI
         /// </summary>
         public void OnWebBrowserHostCrashed(BrowserEngineDescriptor browserEngineDescriptor, int exitCode)
         {
-            _userMessageServiceFactory().ShowAndForget(UserMessageType.BrowserHostCrashedWarning);
+            _userMessageServiceFactory().ShowAndForget(UserMessageType.ErrorWebBrowserHostTerminated);
 
             Log.InfoFormat("Closing all the web apps running in {0}", browserEngineDescriptor);
 
             // Each close task is left to finish on its own, and its failures are only logged, so
             // one app that fails to close does not stop the rest.
-            _runningApplicationServiceFactory().CloseRunningApps(AppClosingReason.AppCrashedOrStopped,
+            _runningApplicationServiceFactory().CloseRunningApps(AppClosingReason.No,
                 l => l is IWebApp && ((IWebApp)l).WebAppDetails.BrowserTechnology.Engine == browserEngineDescriptor)
-            .ForEach(t => t.IgnoreAwait(Log, errorMessage: "Exception while closing web app after the host crash."));
+            .ForEach(t => t.IgnoreAwait(Log, messageFormat: "Exception while closing web app after the host crash."));
         }
     }
 }

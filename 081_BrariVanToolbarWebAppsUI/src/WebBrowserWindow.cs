@@ -491,7 +491,7 @@ namespace BrariVan.Toolbar.WebApps.UI
         }
 
         private async Task UpdateContentSize(int contentsWidth, int contentsHeight,
-            AppInitialWindowState initialWindowState = AppInitialWindowState.Normal)
+            AppInitialWindowState initialWindowState = AppInitialWindowState.Default)
         {
             await InvokeInDispatcherAsync(() =>
             {

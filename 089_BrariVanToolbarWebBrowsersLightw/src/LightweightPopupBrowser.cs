@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
         {
             get
             {
-                var rect = default(RECT);
+                var rect = default(GarlaTro.UI.WinAPI.RECT);
                 WindowsAPI.GetWindowRect(_request.PopupHwnd, ref rect);
                 return new Size(rect.Width, rect.Height);
             }
@@ -203,10 +203,14 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
 
         private static Rect GetScreenRectOfWindow(IntPtr hwnd)
         {
-            var screen = Screen.FromWindow(hwnd);
+            var workingArea = System.Windows.Forms.Screen.FromHandle(hwnd).WorkingArea;
             // The working area is converted with the screen's DPI so it matches the units of the
             // popup size and location.
-            return screen.ConvertRectWithDpi(screen.WorkingArea);
+            using (var graphics = System.Drawing.Graphics.FromHwnd(hwnd))
+            {
+                return new Rect(workingArea.Left * 96d / graphics.DpiX, workingArea.Top * 96d / graphics.DpiY,
+                                workingArea.Width * 96d / graphics.DpiX, workingArea.Height * 96d / graphics.DpiY);
+            }
         }
 
         #endregion Utility

@@ -199,7 +199,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
                                             errorDescription: loadStatusChangedDto.ErrorDescription,
                                             appName: loadStatusChangedDto.AppName,
                                             browserType: loadStatusChangedDto.BrowserType,
-                                            engineVersion: loadStatusChangedDto.EngineVersion);
+                                            browserVersion: loadStatusChangedDto.EngineVersion);
 
                 // The error view offers reload and support contacts, which are both routed to this
                 // popup's browser.

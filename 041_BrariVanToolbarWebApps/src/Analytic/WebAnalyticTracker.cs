@@ -45,7 +45,7 @@ namespace BrariVan.Toolbar.WebApps.Analytic
 			{
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureUsageEvent.Create(
-                        FeatureCategories.WebAPIs,
+                        FeatureCategories.ApiUsage,
                         "Invoke",
                         @object,
                         context,
@@ -83,30 +83,30 @@ namespace BrariVan.Toolbar.WebApps.Analytic
 
         public void RegisterPopupLaunch(AppLaunchEventDto appLaunchEventDto)
         {
-			// The referrer is matched case-insensitively; an unknown value falls back to Unknown
+			// The referrer is matched case-insensitively; an unknown value falls back to Popup
 			// rather than dropping the event.
 			if (!Enum.TryParse(appLaunchEventDto.Referrer, true, out LaunchReferrer referrer))
             {
-                referrer = LaunchReferrer.Unknown;
+                referrer = LaunchReferrer.Popup;
             }
 
-            // Popups are recorded as successful browser launches with zero timings, since no
+            // Popups are recorded as successful web launches with zero timings, since no
             // timing is measured here.
             _misServiceClient.RegisterAppLaunchTech(
                 new MISAppLaunchTechEvent(
                     appName: appLaunchEventDto.AppName,
                     appKey: appLaunchEventDto.AppKey,
-                    appLocation: appLaunchEventDto.AppLocation,
-                    appLocationUrl: appLaunchEventDto.AppLocationUrl,
-                    appLaunchType: AppLaunchType.Popup,
+                    location: appLaunchEventDto.AppLocation,
+                    locationUrl: appLaunchEventDto.AppLocationUrl,
+                    appType: AppLaunchType.Web,
                     referrer: referrer,
                     referrerAppKey: appLaunchEventDto.ReferrerAppKey,
-                    launchResult: LaunchResult.Success,
-                    launchMessage: string.Empty,
-                    visualContainer: VisualContainer.Browser,
+                    result: LaunchResult.Launched,
+                    reason: string.Empty,
+                    visualContainer: VisualContainer.Simple,
                     appInstanceId: appLaunchEventDto.AppInstanceId,
-                    userEndToEndResponseTime: TimeSpan.Zero,
-                    userClientProcessingTime: TimeSpan.Zero));
+                    updateDuration: TimeSpan.Zero,
+                    startupDuration: TimeSpan.Zero));
             _misServiceClient.RegisterAppLaunched(
                 new MISAppLaunchEvent(
                     appLaunchEventDto.AppName,
@@ -129,7 +129,7 @@ namespace BrariVan.Toolbar.WebApps.Analytic
                 appClosedEventDto.AppKey,
                 appClosedEventDto.AppInstanceId,
                 0,
-                appClosedEventDto.Shutdown ? AppClosingReason.Forced : AppClosingReason.UserRegular);
+                appClosedEventDto.Shutdown ? AppClosingReason.ToolbarClosing : AppClosingReason.No);
         }
     }
 }

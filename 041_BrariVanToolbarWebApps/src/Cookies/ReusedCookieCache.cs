@@ -42,7 +42,7 @@ namespace BrariVan.Toolbar.WebApps.Cookies
 
 		public void AddCookieReceiver(IBrowserCookieReceiver cookieReceiver)
 		{
-			cookieReceiver.RequireNotNull(nameof(cookieReceiver));
+			Argument.RequireNotNull(cookieReceiver, nameof(cookieReceiver));
 
 			Log.InfoFormat("Setting common cookies to Chrome/IE apps");
 

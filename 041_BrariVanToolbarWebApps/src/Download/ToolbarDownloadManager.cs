@@ -117,7 +117,7 @@ namespace BrariVan.Toolbar.WebApps.Download
             string availableFreeSpaceString = FileSizeHelper.GetFileSizeRepresentation(driveInfo.TotalFreeSpace);
 
             var userMessageBody = this._userMessageService.GetMessage(
-                UserMessageType.ErrorMessageFileSizeLargerThanDirSize,
+                UserMessageType.ErrorOnFileDownloadInsufficientDiskSpace,
                 rootDir.Substring(0, 2),
                 fileSizeRepresentation,
                 availableFreeSpaceString,

@@ -48,9 +48,9 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Renderer
             // the options are created.
             return new SynapseJsOptions(synapseSettings.Endpoint,
                                         synapseSettings.MetadataDir,
-                                        applicationInstanceIdResolver: () => GetApplicationInstanceId(identifier),
+                                        appInstanceIdFactory: () => GetApplicationInstanceId(identifier),
                                         connectionTimeout: ConnectionTimeout,
-                                        actionTimeout: synapseSettings.ActionTimeout);
+                                        defaultInvocationTimeout: synapseSettings.ActionTimeout);
         }
 
         /// <summary>

@@ -8,6 +8,11 @@ namespace BrariVan.Toolbar.Foundation.Progress
     /// </summary>
     public class InlineProgress<T> : IProgress<T>
     {
+        /// <summary>
+        /// A progress that drops every report.
+        /// </summary>
+        public static InlineProgress<T> NoOp { get; } = new InlineProgress<T>(_ => { });
+
         private readonly Action<T> _handler;
 
         public InlineProgress(Action<T> handler)

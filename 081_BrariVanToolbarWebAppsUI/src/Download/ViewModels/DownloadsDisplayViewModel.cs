@@ -14,7 +14,7 @@ namespace BrariVan.Toolbar.WebApps.UI.Download.ViewModels
     /// Download list shown in the toolbar. It holds the entries and hands user commands to
     /// callbacks that the owner assigns.
     /// </summary>
-    public class DownloadsDisplayViewModel : ViewModelBase, IDownloadDisplayViewModel
+    public class DownloadsDisplayViewModel : ViewModelBase, IDownloadDisplay
     {
         public DownloadsDisplayViewModel()
         {
@@ -157,7 +157,7 @@ namespace BrariVan.Toolbar.WebApps.UI.Download.ViewModels
                     var download = _downloads[index];
                     // Only finished entries, failed or succeeded, are removed. Downloads still
                     // running stay in the list.
-                    if (download.Status == DownloadStatus.Failed || download.Status == DownloadStatus.Succeeded)
+                    if (download.Status == DownloadStatus.Failed || download.Status == DownloadStatus.Complete)
                         _downloads.RemoveAt(index);
                 }
             });
