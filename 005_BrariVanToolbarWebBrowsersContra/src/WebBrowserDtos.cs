@@ -26,7 +26,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
         [DataMember] public string AppInstanceId { get; set; }
         [DataMember] public string LogFolder { get; set; }
         [DataMember] public Dictionary<string, string> EnvironmentVariables { get; set; }
-        [DataMember] public double ZoomScale { get; set; }
+        [DataMember] public int? ZoomScale { get; set; }
         [DataMember] public bool AnalyticInjection { get; set; }
     }
 

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows.Interop;
 using BrariVan.Toolbar.Foundation.Native;
 using BrariVan.Toolbar.WebBrowsers.Common;
+using GarlaTro.UI.WinAPI;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 {

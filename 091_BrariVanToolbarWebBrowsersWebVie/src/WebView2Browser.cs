@@ -408,7 +408,7 @@ internal sealed class WebView2Browser : IDisposable
                         failedUrl,
                         "InitializationTimeout",
                         0,
-                        Contracts.LoadErrorType.Timeout,
+                        Contracts.LoadErrorType.ConnectionRelated,
                         "The page could not be loaded in time.",
                         _browserApplicationDescriptor?.AppName,
                         "WebView2",
@@ -425,7 +425,7 @@ internal sealed class WebView2Browser : IDisposable
         var signal = new WebBrowserLoadStatusChangedDto
         {
             Successfully = false,
-            ErrorType = Contracts.LoadErrorType.Timeout,
+            ErrorType = Contracts.LoadErrorType.ConnectionRelated,
             FailedUrl = failedUrl,
             OriginalErrorCodeName = "InitializationTimeout",
             OriginalErrorCode = 0,
@@ -2029,7 +2029,7 @@ internal sealed class WebView2Browser : IDisposable
     {
         Log.InfoFormat("Browser {0} bringing window to front", Id);
         _webView2HostObjectScript?.StopFlashingIfActiveOnHostFocus("BringToFront");
-        ApplyWindowAction(NativeWindowUtil.ActivateWindow, id => _callbackAdaptor.ApplyWindowAction(id, WebBrowserWindowAction.BringToFront));
+        ApplyWindowAction(NativeWindowUtil.ActivateWindow, id => _callbackAdaptor.ApplyWindowAction(id, WebBrowserWindowAction.Activate));
     }
 
     public void CloseApp()
@@ -2391,7 +2391,7 @@ internal sealed class WebView2Browser : IDisposable
                         _navigatingUrl,
                         CoreWebView2WebErrorStatus.Timeout.ToString(),
                         (int)CoreWebView2WebErrorStatus.Timeout,
-                        Contracts.LoadErrorType.Timeout,
+                        Contracts.LoadErrorType.ConnectionRelated,
                         "Popup navigation timed out",
                         _browserApplicationDescriptor?.AppName,
                         "WebView2",
@@ -2414,7 +2414,7 @@ internal sealed class WebView2Browser : IDisposable
         switch (errorStatus)
         {
             case CoreWebView2WebErrorStatus.Timeout:
-                return LoadErrorType.Timeout;
+                return LoadErrorType.ConnectionRelated;
 
             case CoreWebView2WebErrorStatus.ServerUnreachable:
             case CoreWebView2WebErrorStatus.ConnectionAborted:
@@ -2422,7 +2422,7 @@ internal sealed class WebView2Browser : IDisposable
             case CoreWebView2WebErrorStatus.Disconnected:
             case CoreWebView2WebErrorStatus.CannotConnect:
             case CoreWebView2WebErrorStatus.HostNameNotResolved:
-                return LoadErrorType.Timeout;
+                return LoadErrorType.ConnectionRelated;
 
             case CoreWebView2WebErrorStatus.CertificateCommonNameIsIncorrect:
             case CoreWebView2WebErrorStatus.CertificateExpired:
@@ -2432,21 +2432,21 @@ internal sealed class WebView2Browser : IDisposable
                 return LoadErrorType.Certificate;
 
             case CoreWebView2WebErrorStatus.ErrorHttpInvalidServerResponse:
-                return LoadErrorType.HttpError;
+                return LoadErrorType.HTTP;
 
             case CoreWebView2WebErrorStatus.RedirectFailed:
-                return LoadErrorType.Unknown;
+                return LoadErrorType.Unexpected;
 
             case CoreWebView2WebErrorStatus.Unknown:
             case CoreWebView2WebErrorStatus.OperationCanceled:
-                return LoadErrorType.Unknown;
+                return LoadErrorType.Unexpected;
 
             case CoreWebView2WebErrorStatus.ValidAuthenticationCredentialsRequired:
             case CoreWebView2WebErrorStatus.ValidProxyAuthenticationRequired:
-                return LoadErrorType.Authentication;
+                return LoadErrorType.HTTP;
 
             default:
-                return LoadErrorType.Unknown;
+                return LoadErrorType.Unexpected;
         }
     }
 
@@ -2570,7 +2570,7 @@ internal sealed class WebView2Browser : IDisposable
             ");
             _window?.ShowWebView();
             Log.Info("LoadStatusChanged Success");
-            _callbackAdaptor.LoadStatusChanged(Id, WebBrowserLoadStatusChangedDto.Success);
+            _callbackAdaptor.LoadStatusChanged(Id, new WebBrowserLoadStatusChangedDto { Successfully = true });
             if (_browserType == WebView2BrowserType.Popup)
             {
                 Log.Info($"Browser {Id} popup loaded (navigation completed); sending default layout message");

@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
       var browser = new WebView2Browser(id, _callbackAdaptor,
         _timedTaskFactory, _webBrowserEventsListenerFactory,
         WebView2BrowserType.Ordinary, _webView2DialogService,
-        _consoleLoggerRegistry, _consoleLogger, _hostAreaIdCache);
+        _consoleLoggerRegistry, _consoleLogger, _hostAreaIdCache, disableOnBeforeUnloadDialogs: false);
       // IntPtr.Zero is passed in place of a window handle, and passing this lets popups opened
       // from this browser be created by this factory.
       var handler = new EventHandlers.WebView2NewWindowHandler(
@@ -81,7 +81,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
       return new WebView2Browser(id, _callbackAdaptor,
         _timedTaskFactory, _webBrowserEventsListenerFactory,
         WebView2BrowserType.Authentication, _webView2DialogService,
-        _consoleLoggerRegistry, _consoleLogger, _hostAreaIdCache);
+        _consoleLoggerRegistry, _consoleLogger, _hostAreaIdCache, disableOnBeforeUnloadDialogs: false);
     }
 
     /// <summary>
@@ -95,8 +95,8 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
         id, _callbackAdaptor, _timedTaskFactory,
         _webBrowserEventsListenerFactory, WebView2BrowserType.Popup,
         _webView2DialogService, _consoleLoggerRegistry, _consoleLogger,
-        _hostAreaIdCache, disposableEnvironment: false, parentBrowserId,
-        resolveParentBrowser: browserId
+        _hostAreaIdCache, disableOnBeforeUnloadDialogs: false, parentBrowserId,
+        browserLookup: browserId
           => _webBrowserService.Value.GetBrowser(browserId));
       var handler = new EventHandlers.WebView2NewWindowHandler(
         id, IntPtr.Zero, _callbackAdaptor, _directLinkHandler.Value, this,

@@ -344,8 +344,8 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
         {
             registerAPIAnalyticEvent("JSAPI", "ab_toolbar.startFlashing");
 
-            var flashOptions = WebBrowserWindowFlashingOptions.All;
-            flashOptions |= WebBrowserWindowFlashingOptions.Timer;
+            var flashOptions = WebBrowserWindowFlashingOptions.CaptionAndTray;
+            flashOptions |= WebBrowserWindowFlashingOptions.UntilCounter;
             count = count == 0 ? uint.MaxValue : count;
 
             Interlocked.Exchange(ref _isFlashingActive, 1);
@@ -355,9 +355,9 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 
             var descriptorDto = new WebBrowserWindowFlashingDescriptorDto()
             {
-                Count = count,
+                Count = (int)count,
                 Options = flashOptions,
-                PeriodMs = periodMs
+                PeriodMs = (int)periodMs
             };
 
             TaskHelper.IgnoreAwait(
@@ -374,7 +374,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
             {
                 Count = 0,
                 PeriodMs = 0,
-                Options = WebBrowserWindowFlashingOptions.NoActions
+                Options = WebBrowserWindowFlashingOptions.Stop
             };
 
             TaskHelper.IgnoreAwait(
@@ -395,7 +395,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
             {
                 Count = 0,
                 PeriodMs = 0,
-                Options = WebBrowserWindowFlashingOptions.NoActions
+                Options = WebBrowserWindowFlashingOptions.Stop
             };
 
             TaskHelper.IgnoreAwait(
@@ -921,12 +921,12 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
                 TabStatusColor color;
                 switch (tabStatusColor.ToLower())
                 {
-                    case "status-aquamarine": color = TabStatusColor.Aquamarine; break;
-                    case "status-blue":       color = TabStatusColor.Blue;       break;
-                    case "status-brown":      color = TabStatusColor.Brown;      break;
-                    case "status-green":      color = TabStatusColor.Green;      break;
-                    case "status-purple":     color = TabStatusColor.Purple;     break;
-                    case "status-red":        color = TabStatusColor.Red;        break;
+                    case "status-aquamarine": color = TabStatusColor.StatusAquamarine; break;
+                    case "status-blue":       color = TabStatusColor.StatusBlue;       break;
+                    case "status-brown":      color = TabStatusColor.StatusBrown;      break;
+                    case "status-green":      color = TabStatusColor.StatusGreen;      break;
+                    case "status-purple":     color = TabStatusColor.StatusPurple;     break;
+                    case "status-red":        color = TabStatusColor.StatusRed;        break;
                     default:
                         Log.Error($"Browser {_browser.Id} attempted to set unknown tab status color: {tabStatusColor}");
                         return;
@@ -1285,7 +1285,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
                     ParentKey = jsParameters.MenuItemKeyDescriptor.ParentKey,
                     Key = jsParameters.MenuItemKeyDescriptor.Key
                 },
-                Order = jsParameters.Order
+                Order = jsParameters.Order.GetValueOrDefault()
             };
 
             var createResult = TaskHelper.ScheduleOnThreadPool(() =>

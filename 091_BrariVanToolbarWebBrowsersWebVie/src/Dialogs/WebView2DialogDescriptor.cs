@@ -41,6 +41,6 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Dialogs
         public MessageBoxImage Image { get; set; }
 
         [JsonProperty(PropertyName = "defaultResult")]
-        public DialogResult DefaultResult { get; set; }
+        public MessageBoxResult DefaultResult { get; set; }
     }
 }

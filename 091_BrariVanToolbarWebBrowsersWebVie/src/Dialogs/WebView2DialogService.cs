@@ -64,7 +64,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Dialogs
                         CancelButtonText = dialogDescriptor.CancelButtonText,
                         OkButtonText = dialogDescriptor.OkButtonText,
                         Image = Convert(dialogDescriptor.Image),
-                        DefaultResult = dialogDescriptor.DefaultResult
+                        DefaultResult = Convert(dialogDescriptor.DefaultResult)
                     };
                     Log.InfoFormat("WebView2 Browser {0} showing dialog {1}", browserId, dialogDescriptorDto);
                     // Registered before TryShowDialog, so a reply that arrives before the call
@@ -133,11 +133,11 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Dialogs
                 case MessageBoxImage.None:
                     return WebBrowserDialogImageType.None;
                 case MessageBoxImage.Hand:
-                    return WebBrowserDialogImageType.Stop;
+                    return WebBrowserDialogImageType.Error;
                 case MessageBoxImage.Question:
                     return WebBrowserDialogImageType.Question;
                 case MessageBoxImage.Exclamation:
-                    return WebBrowserDialogImageType.Exclamation;
+                    return WebBrowserDialogImageType.Warning;
                 case MessageBoxImage.Asterisk:
                     return WebBrowserDialogImageType.Information;
                 default:
@@ -161,6 +161,25 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Dialogs
                     return WebBrowserDialogButtonType.YesNo;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(button), button, null);
+            }
+        }
+
+        private WebBrowserDialogResultStatus Convert(MessageBoxResult result)
+        {
+            switch (result)
+            {
+                case MessageBoxResult.None:
+                    return WebBrowserDialogResultStatus.None;
+                case MessageBoxResult.OK:
+                    return WebBrowserDialogResultStatus.Ok;
+                case MessageBoxResult.Cancel:
+                    return WebBrowserDialogResultStatus.Cancel;
+                case MessageBoxResult.Yes:
+                    return WebBrowserDialogResultStatus.Yes;
+                case MessageBoxResult.No:
+                    return WebBrowserDialogResultStatus.No;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(result), result, null);
             }
         }
 

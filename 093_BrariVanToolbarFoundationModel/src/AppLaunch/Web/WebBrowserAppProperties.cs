@@ -23,7 +23,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web
         public bool TrackTimeout { get; set; }
         public bool LaunchExlusively { get; set; }
         public IDictionary<string, string> EnvironmentVariables { get; set; }
-        public double ZoomScale { get; set; }
+        public int? ZoomScale { get; set; }
         public bool AnalyticInjection { get; set; }
         public ScrollBarMode ScrollBarMode { get; set; }
         public string CustomStartupScript { get; set; }

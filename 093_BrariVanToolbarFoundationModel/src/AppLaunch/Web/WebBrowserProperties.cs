@@ -12,7 +12,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web
         public WebBrowserProperties(string url, string appKey, string appName, string appInstanceId,
                                     bool needAuthentication, TimeSpan? sessionTimeout, bool launchExclusively,
                                     IDictionary<string, string> environmentVariables,
-                                    double zoomScale = 0, bool analyticInjection = false)
+                                    int? zoomScale = null, bool analyticInjection = false)
         {
             Url = url;
             AppKey = appKey;
@@ -35,7 +35,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web
         public TimeSpan? SessionTimeout { get; }
         public bool LaunchExclusively { get; }
         public IDictionary<string, string> EnvironmentVariables { get; }
-        public double ZoomScale { get; }
+        public int? ZoomScale { get; }
         public bool AnalyticInjection { get; }
 
         public static WebBrowserProperties CreateFrom(WebBrowserAppProperties properties)
