@@ -119,15 +119,17 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
             {
                 await _host.PreloadWebBrowser(browserId, _preloadUrl, _appKey, CancellationToken.None);
                 Log.Debug($"Created cached browser id:{browserId} url:{_preloadUrl} appKey:{_appKey}.");
-                Interlocked.Decrement(ref _runningCreateCachedBrowserTaskCount);
                 return browserId;
             }
             catch (Exception e)
             {
                 Log.Error($"An exception occured while creating cached browser {browserId} {_preloadUrl}", e);
-                // On failure the running count is not lowered, and the failed task stays in the
-                // queue until it is taken.
+                // The failed task stays in the queue until it is taken.
                 throw;
+            }
+            finally
+            {
+                Interlocked.Decrement(ref _runningCreateCachedBrowserTaskCount);
             }
         }
     }
