@@ -7,7 +7,6 @@ using Common.Logging;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.Model;
-using BrariVan.Toolbar.Foundation.Tracing;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.Lite.Model;

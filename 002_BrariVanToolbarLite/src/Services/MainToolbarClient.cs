@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.Lite.Services
         /// <inheritdoc />
         public event Action<LiteMessage> OnMessage = message => { };
 
-        private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<MainToolbarClient>();
+        private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<MainToolbarClient>();
         private readonly ILiteCommandLineArgumentsProvider _argumentsProvider;
         private readonly CancellationTokenSource _cts = new CancellationTokenSource();
 

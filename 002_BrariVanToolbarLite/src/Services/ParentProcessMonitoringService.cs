@@ -6,7 +6,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 
-using Common.Logging;
+using global::Common.Logging;
 
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model;
@@ -55,6 +55,6 @@ internal sealed class ParentProcessMonitoringService : IParentProcessMonitoringS
         Log.InfoFormat("Parent process exited. Shutting down");
         // The shutdown service is resolved only when the parent exits, and shutdown failures are
         // logged rather than thrown from the event handler.
-        _shutdownServiceFactory().ShutdownAsync(UserSettings.ShutdownReason.ParentExited).IgnoreAwait(Log, "Exception during shutdown due to parent process exited");
+        _shutdownServiceFactory().ShutdownAsync(Foundation.UserSettings.ShutdownReason.LiteShutdownOnParentProcessExit).IgnoreAwait(Log, "Exception during shutdown due to parent process exited");
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Reactive;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Toolbar.DataAccess.AccountService;
 using BrariVan.Toolbar.DataAccess.Analytic.MISService;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Foundation;

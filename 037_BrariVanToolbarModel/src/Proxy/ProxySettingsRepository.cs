@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.Model.Proxy
             Log.InfoFormat("Proxy settings were passed through command line");
 
             var proxySettingsType = _commandLineArguments.ProxyType.Value;
-            if (proxySettingsType != ProxySettingsType.Custom)
+            if (proxySettingsType != ProxySettingsType.Manual)
             {
                 return new ProxySettings(proxySettingsType, null);
             }
@@ -84,7 +84,7 @@ namespace BrariVan.Toolbar.Model.Proxy
         /// </summary>
         private static ProxySettings FromSerializable(SerializableProxySettings serializableProxySettings)
         {
-            if (serializableProxySettings.Type != ProxySettingsType.Custom)
+            if (serializableProxySettings.Type != ProxySettingsType.Manual)
             {
                 return new ProxySettings(serializableProxySettings.Type, null);
             }

@@ -1,3 +1,7 @@
+using System.Linq;
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.AutoUpdateService;

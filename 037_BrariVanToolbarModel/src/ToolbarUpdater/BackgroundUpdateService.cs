@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
@@ -158,7 +161,7 @@ internal sealed class BackgroundUpdateService : IBackgroundUpdateNotifications, 
         try
         {
             var manifestServiceClient = _manifestServiceClientFactory();
-            IToolbarComponentManifestDto? newManifest = await manifestServiceClient.GetCurrentToolbarManifest(cancellationToken).ConfigureAwait(false);
+            IToolbarComponentManifestDto? newManifest = await manifestServiceClient.LoadManifest(newManifestVersion, cancellationToken).ConfigureAwait(false);
             
             if (newManifest == null)
             {

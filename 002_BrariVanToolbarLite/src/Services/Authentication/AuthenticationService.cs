@@ -15,6 +15,7 @@ using BrariVan.Toolbar.Lite.Model.Session;
 using BrariVan.Toolbar.Lite.Services.StartupParametersProvider;
 using BrariVan.Toolbar.Login.Core;
 using BrariVan.Toolbar.Foundation.Model.Lite;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Lite.Services.Authentication;
 

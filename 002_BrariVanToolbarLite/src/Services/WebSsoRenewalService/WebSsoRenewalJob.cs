@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Authentication;
-using Common.Logging;
+using global::Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;

@@ -89,7 +89,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup
             {
                 if (cancellationToken.IsCancellationRequested)
                 {
-                    throw new StartupInterruptedException("User cancelled startup", ShutdownReason.TOOLBAR_STARTUP_INTERRUPTED);
+                    throw new StartupInterruptedException("User cancelled startup", ShutdownReason.LiteShutdownOnUserCancelledStartup);
                 }
 
                 // The stopwatch is stopped at once, so the logged Resolve time is always about 0

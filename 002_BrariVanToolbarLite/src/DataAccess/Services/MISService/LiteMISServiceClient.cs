@@ -16,6 +16,7 @@ using BrariVan.Toolbar.Foundation.Proxy;
 using BrariVan.Toolbar.Foundation.Serialization;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UserSettings;
+using ShutdownReason = BrariVan.Toolbar.DataAccess.Analytic.ShutdownReason;
 
 namespace BrariVan.Toolbar.Lite.DataAccess.Services.MISService
 {

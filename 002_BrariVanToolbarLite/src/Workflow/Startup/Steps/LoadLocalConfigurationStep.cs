@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Configuration;
-using BrariVan.Toolbar.Foundation.ConnectedLocationExtensions;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.Proxy;
 using BrariVan.Toolbar.Foundation.Proxy;
