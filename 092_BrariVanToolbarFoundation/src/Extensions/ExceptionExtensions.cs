@@ -48,19 +48,5 @@ namespace BrariVan.Toolbar.Foundation.Extensions
 
             return false;
         }
-
-        /// <summary>
-        /// The messages of the exception and of the exceptions it wraps, outermost first.
-        /// </summary>
-        public static string GetChainedMessage(this Exception exception)
-        {
-            var messages = new System.Collections.Generic.List<string>();
-            for (var current = exception; current != null; current = current.InnerException)
-            {
-                messages.Add(current.Message);
-            }
-
-            return string.Join(" ---> ", messages);
-        }
     }
 }
