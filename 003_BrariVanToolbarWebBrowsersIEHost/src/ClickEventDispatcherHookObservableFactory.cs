@@ -5,6 +5,7 @@ using System.Windows.Interop;
 
 using BrariVan.Toolbar.Foundation.Native;
 using BrariVan.Toolbar.WebBrowsers.Common;
+using GarlaTro.UI.WinAPI;
 
 namespace BrariVan.Toolbar.WebBrowsers.IE.Host
 {

@@ -458,7 +458,7 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
 			// handler unsubscribes itself first.
 			Hwnd = new WindowInteropHelper(window).Handle;
 			Log.InfoFormat("Browser {0} window handle initialized: {1}", Id, Hwnd);
-			_callbackAdaptor.LoadStatusChanged(Id, WebBrowserLoadStatusChangedDto.Success);
+			_callbackAdaptor.LoadStatusChanged(Id, new WebBrowserLoadStatusChangedDto { Successfully = true });
 		}
 
 		private void UnSubscribeOnWindowEvents(Window window)
@@ -972,7 +972,7 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
 			Log.InfoFormat("Browser {0} bringing window to front", Id);
 			ApplyWindowAction(
 				NativeWindowUtil.ActivateWindow,
-				id => _callbackAdaptor.ApplyWindowAction(id, WebBrowserWindowAction.BringToFront));
+				id => _callbackAdaptor.ApplyWindowAction(id, WebBrowserWindowAction.Activate));
 		}
 
 		private void ApplyWindowAction(Action<IntPtr> nativeAction, Action<int> callbackAction)
