@@ -288,10 +288,13 @@ namespace BrariVan.Toolbar.Foundation.IO
             }
 
             public string FullName => _fileInfo.FullName;
+            public string Name => _fileInfo.Name;
             public string Extension => _fileInfo.Extension;
             public long Length => _fileInfo.Length;
             public DateTime CreationTime => _fileInfo.CreationTime;
             public DateTime LastWriteTime => _fileInfo.LastWriteTime;
+
+            public void MoveTo(string destFileName) => _fileInfo.MoveTo(destFileName);
 
             public string GetSha1()
             {

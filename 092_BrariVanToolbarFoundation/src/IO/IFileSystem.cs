@@ -67,6 +67,7 @@ namespace BrariVan.Toolbar.Foundation.IO
     public interface IFileInfo
     {
         string FullName { get; }
+        string Name { get; }
         string Extension { get; }
         long Length { get; }
         DateTime CreationTime { get; }
@@ -76,5 +77,7 @@ namespace BrariVan.Toolbar.Foundation.IO
         /// The SHA-1 of the content, as hex.
         /// </summary>
         string GetSha1();
+
+        void MoveTo(string destFileName);
     }
 }
