@@ -12,14 +12,6 @@ namespace BrariVan.Toolbar.Foundation.Logging
     {
         public static ILogContextProvider DefaultLogContextProvider { get; } = new LogContextProvider();
 
-        /// <summary>
-        /// A correlation context for work the toolbar does on its own, with no user action behind it.
-        /// </summary>
-        public static IDisposable CreateRoutineScope()
-        {
-            return CreateCorrelationIdContext("Routine");
-        }
-
         public static IDisposable CreateCorrelationIdContext(string initiator, string correlationId = null, bool @override = false)
         {
             return DefaultLogContextProvider.CreateCorrelationIdContext(initiator, correlationId, @override);
