@@ -6,6 +6,7 @@ using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 
 using Plexus;
+using LogManager = Common.Logging.LogManager;
 
 using System;
 using System.Collections.Generic;

@@ -30,7 +30,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.EnvironmentVariables
 
         public void PopulateEnvironmentVariables(ILaunchMessage launchMessage, IDictionary<string, string> environmentDictionary)
         {
-            var appUri = launchMessage.Launchable.Type == AppType.WebApp && !string.IsNullOrEmpty(launchMessage.LocationUrl)
+            var appUri = launchMessage.Launchable.Type == AppType.Web && !string.IsNullOrEmpty(launchMessage.LocationUrl)
                 ? new Uri(launchMessage.LocationUrl, UriKind.Absolute) 
                 : _toolbarContext.Location.ToolbarServerUri;
 
@@ -41,10 +41,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.EnvironmentVariables
 
             switch (proxySettings.Type)
             {
-                case ProxySettingsType.Direct:
+                case ProxySettingsType.None:
                     environmentDictionary["AUTOBAHN_PROXY_TYPE"] = "direct";
                     break;
-                case ProxySettingsType.FromSystem:
+                case ProxySettingsType.System:
                     environmentDictionary["AUTOBAHN_PROXY_TYPE"] = "system";
                     try
                     {

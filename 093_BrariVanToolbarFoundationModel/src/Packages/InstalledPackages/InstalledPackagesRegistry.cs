@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages
             string appPackagesDir = _toolbarDirectoriesProvider.GetApplicationDirectory(appKey);
             // A location folder counts only if it holds at least one file somewhere below it;
             // empty folders are skipped.
-            IEnumerable<IPackage> packages =
+            IEnumerable<IEnumerable<IPackage>> packages =
                 _fileSystem.GetDirectoryInfos(appPackagesDir)
                     .Select(directory => new { directory, directoryPath = directory.FullName })
                     .Where(a => _fileSystem.GetFileInfos(a.directoryPath, true).Any())

@@ -7,6 +7,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents;
 using BrariVan.Toolbar.Foundation.Synchronization;
 using Plexus;
+using LogManager = Common.Logging.LogManager;
 using UiKey = BrariVan.Shell.Contracts.Modularity.UiKey;
 
 namespace BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging
