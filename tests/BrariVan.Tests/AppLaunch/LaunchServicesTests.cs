@@ -90,7 +90,7 @@ namespace BrariVan.Tests.AppLaunch
 
             Assert.Equal("Blotter", missionControl.Request.EntryPoint.EntryPointId);
             Assert.Equal(message.AppInstanceId, missionControl.Request.LaunchId);
-            Assert.True(message.IsLaunchPrepared);
+            await Eventually(() => message.IsLaunchPrepared);
             Assert.False(run.IsCompleted);
 
             service.OnEntryPointLaunched(missionControl.Instance);
