@@ -315,6 +315,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
         Boolean IEnableComponentPart.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 
