@@ -14,12 +14,24 @@ namespace BrariVan.Tests.Magneto
     /// </summary>
     public class WhatsNewProviderBridgeTests
     {
+        /// <summary>
+        /// Runs each task at once on the caller's thread, so the test needs no thread pool.
+        /// </summary>
+        private sealed class InlineScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task) => TryExecuteTask(task);
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => TryExecuteTask(task);
+
+            protected override IEnumerable<Task> GetScheduledTasks() => new Task[0];
+        }
+
         private static WhatsNewDto Item(string appKey) => new WhatsNewDto { Id = Guid.NewGuid(), AppKey = appKey, Link = "about:blank" };
 
         [Fact]
         public void MarkingAsReadAsksTheServingSideAndTellsOfItOnlyOnceItAnswered()
         {
-            var bridge = new WhatsNewProviderBridge(TaskScheduler.Default);
+            var bridge = new WhatsNewProviderBridge(new InlineScheduler());
             MarkAsReadArgs request = null;
             var marked = new TaskCompletionSource<WhatsNewDto[]>();
             bridge.MarkAsReadRequest += args => request = args;
@@ -29,10 +41,10 @@ namespace BrariVan.Tests.Magneto
             Task operation = bridge.MarkAsRead(new[] { item });
 
             Assert.Equal(new[] { item }, request.WhatsNewToMarkList);
-            Assert.False(marked.Task.Wait(100));
+            Assert.False(marked.Task.IsCompleted);
             request.CompleteOperation();
-            Assert.True(operation.Wait(5000));
-            Assert.True(marked.Task.Wait(5000));
+            Assert.True(operation.IsCompleted);
+            Assert.True(marked.Task.IsCompleted);
             Assert.Equal(new[] { item }, marked.Task.Result);
         }
 
