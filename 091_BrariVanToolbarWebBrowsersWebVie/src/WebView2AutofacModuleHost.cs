@@ -25,6 +25,8 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 
 			builder.RegisterType<WebView2Browser>();
 			builder.RegisterType<WebView2BrowserFactory>().As<IWebView2BrowserFactory>().SingleInstance();
+			builder.RegisterType<WebAppDetailsProvider>().As<IWebAppDetailsProvider>().SingleInstance();
+			builder.RegisterType<DirectLinkHandler>().As<IDirectLinkHandler>().SingleInstance();
 
 			// AsSelf on the same singleton lets the app's cast to WebView2WebBrowserService find
 			// the instance it was given as IWebBrowserService.
