@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 
 namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 {
+    [ManualRegistration]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     internal partial class WebView2WebBrowserService : IWebBrowserService, IWebBrowserDownloadService, IRendererCallbackHandler
     {
