@@ -50,11 +50,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
                         unsatisfiedRequirements, progressTracker.WindowContext);
                     switch (decision)
                     {
-                        // Blocker cancels the launch and Warning lets it continue. Any new
+                        // Shutdown cancels the launch and Warn lets it continue. Any new
                         // severity value must be added here, or it throws.
-                        case SystemRequirementSeverity.Blocker:
+                        case SystemRequirementSeverity.Shutdown:
                             return StepResult.Cancelled("System requirements unsatisfied");
-                        case SystemRequirementSeverity.Warning:
+                        case SystemRequirementSeverity.Warn:
                             return StepResult.Successful();
                         default:
                             throw new ArgumentOutOfRangeException($"Unknown severity {decision}");

@@ -52,10 +52,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 			{
 				switch (forceMainUiTypeOverride.Value)
 				{
-					case MainUiType.ToolbarUi:
+					case MainUiType.Toolbar:
 						Log.Info("ToolbarUi forced by command line argument");
 						return false;
-					case MainUiType.PandoraUi:
+					case MainUiType.Pandora:
 						Log.Info("PandoraUi forced by command line argument");
 						return true;
 				}

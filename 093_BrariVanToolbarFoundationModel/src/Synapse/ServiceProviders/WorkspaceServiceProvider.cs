@@ -45,15 +45,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
             _autopushAnalyticServiceClient.EnqueueEventPublish(
                 LayoutActionEvent.Create(
                     LayoutAction.Open,
-                    LayoutActionSource.Applications,
-                    LayoutSelectionType.Layout
+                    LayoutActionSource.Interop,
+                    LayoutSelectionType.SavedLayout
                 )
             );
             var launchRequestResult = await _workspaceManager.MergeWorkspace(
                 workspaceDto, 
                 areaToAppKeyMapping,
                 areaToInnerLayoutMap,
-                LaunchReferrer.ProtocolSynapse);
+                LaunchReferrer.Synapse);
             // Completes only when the launched workspace has finished loading, not just when the
             // request is accepted.
             await launchRequestResult.Loaded;
