@@ -76,11 +76,11 @@ internal class BasicAuthenticationDialog : IBasicAuthenticationDialog
                     Log.Debug("Authenticating...");
                     using (var splashWorkflow = splashScreenWindowViewModel.StartSplashScreenWorkflow())
                     {
-                        var loginSettings = new AuthSettings(LoginScope.User, RequiredAuthentication.None,
+                        var loginSettings = new AuthSettings(LoginScope.MainLogin, RequiredAuthentication.Any,
                             lastSession.UserLogin, true, lastSession.LoginType, false, null, false, false,
                             string.Empty, false
                         );
-                        var loginWorkflow = _loginWorkflowFactory.Create(splashWorkflow, LoginMode.Logout, loginSettings);
+                        var loginWorkflow = _loginWorkflowFactory.Create(splashWorkflow, LoginMode.Primary, loginSettings);
                         var authenticator = _authenticatorFactory.Create(loginWorkflow, loginSettings);
                         //Bring to front due to closing toolbar causes splashscreen closing and so dialog going behind another windows
                         bringToFrontDialog.Invoke();
@@ -110,12 +110,12 @@ internal class BasicAuthenticationDialog : IBasicAuthenticationDialog
                         _sessionRestartState.SessionRestartConfirmed += cancellation.Cancel;
                         try
                         {
-                            PopupResult answer =
-                                await _userMessageService.Show(UserMessageType.CancelReauthentication,
+                            PopupResult? answer =
+                                await _userMessageService.Show(UserMessageType.ConfirmationOnCloseToolbarInsteadOfRelogin,
                                     cancellation.Token);
                             // Yes leaves the loop with a null session; any other answer, including
                             // a cancelled prompt, shows login again.
-                            if (answer == PopupResult.Yes)
+                            if (answer == PopupResult.PrimaryButton)
                             {
                                 Log.Info("User confirmed he wants to close toolbar, calling shutdown procedure...");
                                 break;
@@ -135,7 +135,7 @@ internal class BasicAuthenticationDialog : IBasicAuthenticationDialog
                     _sessionRestartState.SessionRestartConfirmed += bringToFrontDialog;
                 }
                 if(exceptionHappened)
-                    await _userMessageService.Show(UserMessageType.ReLoginError);
+                    await _userMessageService.Show(UserMessageType.ErrorOnRelogin);
             }
         }
         finally

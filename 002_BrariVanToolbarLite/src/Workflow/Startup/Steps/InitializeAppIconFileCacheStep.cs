@@ -31,7 +31,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
                 }
                 catch (System.Exception ex)
                 {
-                    Log.Warn($"Caught exception during initialization of {nameof(AppIconFileCache)}", ex);
+                    Log.Warn($"Caught exception during initialization of {nameof(IAppIconFileCache)}", ex);
                 }
             });
         }

@@ -99,13 +99,11 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
             // Most values are fixed here; only the toolbar version and the local Chromium host
             // flag come from outside this step.
             var localConfiguration = new LocalConfiguration(
-                    toolbarVersion: _toolbarVersionProvider.Version,
-                    isDiagnosticConnectionsEnabled: false,
-                    preferenceFilePath: string.Empty,
-                    isLogLevelSet: false,
-                    stopLiteOnToolbarStop: false,
-                    useLocalChromiumHost: toolbarArguments.UseLocalChromiumHost,
-                    toolbarContinuationsUrl: "");
+                    version: _toolbarVersionProvider.Version,
+                    useTransparentAuthentication: false,
+                    privateTrustStorePath: string.Empty,
+                    useWebLoginPage: false,
+                    useLocalChromiumHost: toolbarArguments.UseLocalChromiumHost);
 
             toolbarContext.UpdateLocalConfiguration(localConfiguration);
 

@@ -28,10 +28,10 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
 
         public async Task Perform(ToolbarContext toolbarContext, IWindowContext windowContext)
         {
-            var certCollection = await _certificateService.GetTrustedCertificateCollection();
+            var certCollection = await _certificateService.GetCertificatesFromEmbeddedTrustStoreAsync();
             // The validator is initialized only after the collection has been fully loaded; an
             // exception from either call propagates out of the step.
-            _serverCertificateValidator.Initialize(certCollection);
+            _serverCertificateValidator.ExtraTrustStore.AddRange(certCollection);
         }
 
         public string Description => "Load trusted certificates from embedded trusted store.";

@@ -115,7 +115,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
             if (apps.Length == 0 && placeHolderAppKeys.Length == 0)
             {
                 Log.Info("There are no applications running/starting - quitting");
-                await _shutdownServiceFactory().ShutdownAsync(ShutdownReason.NoRunningApps);
+                await _shutdownServiceFactory().ShutdownAsync(ShutdownReason.LiteShutdownAfterAllAppsHaveBeenClosed);
             }
             else
             {
@@ -164,7 +164,7 @@ namespace BrariVan.Toolbar.Lite.Workflow.Startup.Steps
                 Log.InfoFormat("Performing cut off shutdown...");
                 TaskHelper.IgnoreAwait(
                     TaskHelper.LogAndIgnoreExceptions(
-                        _shutdownServiceFactory().ShutdownAsync(ShutdownReason.SchedulledAppRestart),
+                        _shutdownServiceFactory().ShutdownAsync(ShutdownReason.LiteShutdownOnCutOff),
                         Log,
                         "Exception while shutting down"));
             }
