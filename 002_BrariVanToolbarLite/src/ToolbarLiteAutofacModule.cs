@@ -126,6 +126,12 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterType<LiteCommandLineParametersParser>().As<ILiteCommandLineParametersParser>();
             containerBuilder.RegisterType<CheckLiteWebSsoLessModeStep>()
                             .As<ICheckWebSsoLessModeStep>();
+            containerBuilder.RegisterType<LiteDotNetAppLaunchMessageFactory>()
+                            .As<IDotNetAppLaunchMessageFactory>()
+                            .SingleInstance();
+            containerBuilder.RegisterType<AppLauncherService>()
+                                                .As<IAppLauncherService>()
+                                                .SingleInstance();
 
             containerBuilder.RegisterType<LiteProxySettingsRepository>().As<IProxySettingsRepository>();
 
@@ -207,15 +213,22 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterModule(
                 new FoundationAutofacModule_Standard(typeof(ToolbarLiteContainerBuilder).Assembly, toolbarContext));
             containerBuilder.RegisterModule(new FoundationAutofacModule_Framework());
+            containerBuilder.RegisterModule<DataAccessAutofacModule>();
+            containerBuilder.RegisterModule<BrariVan.Toolbar.DataAccess.Http.DataAccessHttpAutofacModule>();
+            containerBuilder.RegisterModule<BrariVan.Toolbar.DataAccess.Wcf.DataAccessWcfAutofacModule>();
             containerBuilder.RegisterModule<BrariVan.Toolbar.DataAccess.Http.DataAccessServiceBoundariesAutofacModule>();
             containerBuilder.RegisterModule<OutProcServicesAutofacModule>();
             containerBuilder.RegisterModule(new FoundationInternetExplorerAutofacModule());
+            // The application objects passed in reach the container only through this module.
+            containerBuilder.RegisterModule(new ToolbarUIFoundationAutofacModule(application, applicationDebug));
+            containerBuilder.RegisterModule(new FoundationModelAutofacModule());
 
             containerBuilder.RegisterModule<ToolbarLiteAutofacModule>();
             containerBuilder.RegisterModule<SynapseAutofacModule>();
             containerBuilder.RegisterModule<StartupStepRegistrationModule>();
             containerBuilder.RegisterModule<BrariVan.Toolbar.WebApps.WebAppsAutofacModule>();
             containerBuilder.RegisterModule<BrariVan.Toolbar.WebApps.UI.WebAppsUIAutofacModule>();
+            containerBuilder.RegisterModule<PlexusBrokerAutofacModule>();
             containerBuilder.RegisterModule<BrariVan.Toolbar.Login.Core.LoginCoreAutofacModule>();
             containerBuilder.RegisterModule<LoginUiAutofacModule>();
             // The builder is returned unbuilt, so the caller can add registrations before calling
