@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 				.Where(message => message.LaunchMessage.AppKey == "Pandora")
 				.Subscribe(ReportLaunchFailed);
 
-			_disposable = new BrariVan.Synapse.Reactive.CompositeDisposable(launchEventDisposable, launchFailEventDisposable);
+			_disposable = new System.Reactive.Disposables.CompositeDisposable(launchEventDisposable, launchFailEventDisposable);
 
 			return TaskHelper.CompletedTask;
 		}

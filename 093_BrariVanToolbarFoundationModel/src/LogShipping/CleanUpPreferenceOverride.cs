@@ -4,7 +4,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LogShipping
 	/// Null members keep the current preference. Through LoggingPreferences.Override a value can
 	/// tighten a limit but never loosen it.
 	/// </summary>
-	public sealed class CleanUpPreferenceOverride
+	public sealed record CleanUpPreferenceOverride
 	{
 		/// <summary>
 		/// Maximum total log size to send, bytes

@@ -18,7 +18,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
 {
     internal sealed class ToolbarAppFactory : IToolbarAppFactory
     {
-        private static readonly Common.Logging.ILog Log = GetLogger<ToolbarAppFactory>();
+        private static readonly global::Common.Logging.ILog Log = GetLogger<ToolbarAppFactory>();
 
         private readonly IToolbarDirectoriesProvider _toolbarDirectoriesProvider;
         private readonly ICommandLineArguments _commandLineArguments;
@@ -95,11 +95,11 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
             // allow to launch.
             if (!appDetails.AllowLaunch)
             {
-                app.RestrictLaunch(LaunchRestrictionReason.LaunchNotAllowed);
+                app.RestrictLaunch(LaunchRestrictionReason.NoPermissions);
             }
             else if (_commandLineArguments.ExtAppsOnly && !IsEmbeddedOrExtApp(app))
             {
-                app.RestrictLaunch(LaunchRestrictionReason.ExtAppsOnly);
+                app.RestrictLaunch(LaunchRestrictionReason.NotAllowedInCurrentEnvironment);
             }
 
             return app;
@@ -108,12 +108,12 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
         private void Restrict64BitWebApp(WebApp app)
         {
             // 64-bit browsers are not allowed if Disable64BitChromiumApps is in effect or the OS is 32-bit
-            if (_commandLineArguments.Disable64BitChromiumApps || _osVersionService.Description.Bitness == OSBitness.Bit32)
+            if (_commandLineArguments.Disable64BitChromiumApps || _osVersionService.Description.Bitness == OSBitness.X86)
             {
                 // if app uses 64 bit browser - restrict it
                 if (app.WebAppDetails.BrowserTechnology.Engine.Is64BitBrowser)
                 {
-                    ((IModifiableToolbarApp)app).RestrictLaunch(LaunchRestrictionReason.This64BitWebAppNotSupportedInCurrentTbng);
+                    ((IModifiableToolbarApp)app).RestrictLaunch(LaunchRestrictionReason.Requrires64BitOS);
                 }
             }
         }
@@ -135,7 +135,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
             // IsNotInstalled.
             if (!_exeAppInstalledChecker.IsAppInstalled(exeApp))
             {
-                ((IModifiableToolbarApp)exeApp).RestrictLaunch(LaunchRestrictionReason.IsNotInstalled);
+                ((IModifiableToolbarApp)exeApp).RestrictLaunch(LaunchRestrictionReason.NotInstalled);
             }
 
             return exeApp;
