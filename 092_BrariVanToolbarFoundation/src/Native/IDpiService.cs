@@ -1,5 +1,6 @@
 using System;
-using System.Runtime.InteropServices;
+using GarlaTro.UI.Internal;
+using GarlaTro.UI.WinAPI;
 
 namespace BrariVan.Toolbar.Foundation.Native
 {
@@ -13,29 +14,19 @@ namespace BrariVan.Toolbar.Foundation.Native
 
     internal class DpiService : IDpiService
     {
-        private const int LOGPIXELSX = 88;
         private const int DefaultDpi = 96;
 
         public bool IsMachineWithNonDefaultDpi()
         {
-            IntPtr screen = GetDC(IntPtr.Zero);
+            IntPtr screen = NativeMethods.GetDC(IntPtr.Zero);
             try
             {
-                return GetDeviceCaps(screen, LOGPIXELSX) != DefaultDpi;
+                return NativeMethods.GetDeviceCaps(screen, DeviceProperty.LogPixelsX) != DefaultDpi;
             }
             finally
             {
-                ReleaseDC(IntPtr.Zero, screen);
+                NativeMethods.ReleaseDC(IntPtr.Zero, screen);
             }
         }
-
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetDC(IntPtr hwnd);
-
-        [DllImport("user32.dll")]
-        private static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
-
-        [DllImport("gdi32.dll")]
-        private static extern int GetDeviceCaps(IntPtr hdc, int index);
     }
 }
