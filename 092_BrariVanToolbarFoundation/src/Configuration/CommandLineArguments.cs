@@ -645,6 +645,17 @@ namespace BrariVan.Toolbar.Foundation.Configuration
             get { return GetIntCommandLineArgumentValue("IwaTimeoutSec"); }
         }
 
+        public int SubscriptionRefreshTimeoutInSeconds
+        {
+            // Without the argument the hooks are held for a day.
+            get { return GetIntCommandLineArgumentValue("SubscriptionRefreshTimeout") ?? 24 * 60 * 60; }
+        }
+
+        public bool EnableSubscriptionProlongCancellation
+        {
+            get { return CommandLineArgumentExists("EnableSubscriptionProlongCancellation"); }
+        }
+
         private static readonly ILog Log = LogManager.GetLogger<CommandLineArguments>();
 
         private static bool TryParseEnum<T>(string value, out T result)

@@ -223,5 +223,15 @@ namespace BrariVan.Toolbar.Foundation.Configuration
         /// A whole number of seconds; null keeps the default timeout.
         /// </summary>
         int? IwaTimeoutSec { get; }
+
+        /// <summary>
+        /// How long user inactivity holds its input hooks before releasing them.
+        /// </summary>
+        int SubscriptionRefreshTimeoutInSeconds { get; }
+
+        /// <summary>
+        /// Whether user inactivity keeps pushing back the release of its input hooks.
+        /// </summary>
+        bool EnableSubscriptionProlongCancellation { get; }
     }
 }

@@ -108,13 +108,13 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 
 		private void OnActivationRequested(IRunningApplication runningApp)
 		{
-			TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(runningApp.LaunchMessage.Launchable.Name, InactivityEventType.SynapeRequestedAppActivation));
+			TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(runningApp.LaunchMessage.Launchable.Name, InactivityEventType.AppAskedForActivation));
 			ActivationRequired(runningApp);
 		}
 
 		private void OnAppSubscribed(IRunningApplication runningApp)
 		{
-			TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(runningApp.LaunchMessage.Launchable.Name, InactivityEventType.SubscribedToInactivity));
+			TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(runningApp.LaunchMessage.Launchable.Name, InactivityEventType.AppSubscribed));
 		}
 
 		private void ToolbarContextOnAuthenticated(ISession session)
@@ -142,7 +142,7 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 		{
 			try
 			{
-				TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.LaunchMessage.Launchable.Name, InactivityEventType.ActivationCancelled));
+				TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.LaunchMessage.Launchable.Name, InactivityEventType.ActivationCanceled));
 				_inactivityNotificator.ActivationCanceled(app);
 			}
 			catch (Exception ex)
@@ -171,7 +171,7 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 			{
 				try
 				{
-					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(launchableApp.LaunchMessage.Launchable.Name, InactivityEventType.Activated));
+					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(launchableApp.LaunchMessage.Launchable.Name, InactivityEventType.UnlockApp));
 					Activate(launchableApp);
 				}
 				catch (Exception)
@@ -224,20 +224,20 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 				// inactive set, and RestartRequired asks for a restart instead.
 				if (_inactivityNotificator.Inactivate(runningApp))
 				{
-					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.Inactivated));
+					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.LockApp));
 					_inactiveRunningApps.Add(runningApp);
 				}
 				else
 				{
 					Log.InfoFormat("Cannot deactivate app. App restart required - {0}", app.AppKey);
-					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.InactivationNotPossible));
+					TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.KillApp));
 					RestartRequired(runningApp);
 				}
 			}
 			catch (Exception ex)
 			{
 				Log.ErrorFormat("Failed to deactivate app. App restart required - {0}", ex, app.AppKey);
-				TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.InactivationNotPossible));
+				TaskHelper.IgnoreAwait(_misServiceClient.RegisterInactivityEvent(app.Name, InactivityEventType.KillApp));
 				RestartRequired(runningApp);
 			}
 		}
