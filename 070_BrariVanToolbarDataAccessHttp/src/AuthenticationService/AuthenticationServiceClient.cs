@@ -63,7 +63,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         /// <summary>
         /// Each Perform*Authentication method follows the same pattern. It goes straight to its
         /// direct variant when fallback is forced, and otherwise uses the normal strategy with
-        /// LoginState.Normal. The non-CT methods never retry the direct variant on failure; callers
+        /// LoginState.Prime. The non-CT methods never retry the direct variant on failure; callers
         /// must invoke it themselves.
         /// </summary>
         public async Task<ISession> PerformBasicAuthentication(NetworkCredential credentials, LoginScope loginScope)
@@ -75,14 +75,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateBasicStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.Basic, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.Password, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformBasicAuthenticationFallback(NetworkCredential credentials, LoginScope loginScope)
         {
             var strategy = await _authenticationStrategyFactory.CreateBasicDirectStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.Basic, loginScope, LoginState.Fallback, credentials);
+            return await PerformAuthentication(strategy, LoginType.Password, loginScope, LoginState.Fallback, credentials);
         }
 
         public async Task<ISession> PerformNORTENOAuthentication(NetworkCredential credentials, LoginScope loginScope)
@@ -94,14 +94,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateNORTENOStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.Norteno, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.NorteNo, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformNORTENOAuthenticationFallback(NetworkCredential credentials, LoginScope loginScope)
         {
             var strategy = await _authenticationStrategyFactory.CreateNORTENODirectStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.Norteno, loginScope, LoginState.Fallback, credentials);
+            return await PerformAuthentication(strategy, LoginType.NorteNo, loginScope, LoginState.Fallback, credentials);
         }
 
         public async Task<ISession> PerformDigipassAuthentication(NetworkCredential credentials, LoginScope loginScope)
@@ -113,7 +113,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateDigipassStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.Digipass, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.Digipass, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformDigipassAuthenticationFallback(NetworkCredential credentials, LoginScope loginScope)
@@ -132,7 +132,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateSecurIdStrategy(credentials);
 
-            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformSecurIdAuthenticationFallback(NetworkCredential credentials, LoginScope loginScope)
@@ -155,7 +155,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateNextTokenStrategy(credentials, nextToken, secureIdState);
 
-            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformSecurIdAuthenticationNextTokenFallback(NetworkCredential credentials, SecureString nextToken, string secureIdState, LoginScope loginScope)
@@ -174,7 +174,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
             var strategy = await _authenticationStrategyFactory.CreateNewPinStrategy(credentials, newPin, secureIdState);
 
-            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Normal, credentials);
+            return await PerformAuthentication(strategy, LoginType.SecurId, loginScope, LoginState.Prime, credentials);
         }
 
         public async Task<ISession> PerformSecurIdAuthenticationNewPinFallback(NetworkCredential credentials, SecureString newPin, string secureIdState, LoginScope loginScope)
@@ -193,11 +193,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         {
             if (_commandLineArguments.EnableBotIWA)
             {
-                return await PerformAuthentication(_transparentAuthenticationStrategyFactory(), LoginType.BotIwa, LoginScope.MyApps, LoginState.Normal, null);
+                return await PerformAuthentication(_transparentAuthenticationStrategyFactory(), LoginType.BotIWA, LoginScope.MainLogin, LoginState.Prime, null);
             }
             else
             {
-                return await PerformAuthentication(_transparentAuthenticationStrategyFactory(), LoginType.Iwa, LoginScope.MyApps, LoginState.Normal, null);
+                return await PerformAuthentication(_transparentAuthenticationStrategyFactory(), LoginType.IntegratedWindowsAuthentication, LoginScope.MainLogin, LoginState.Prime, null);
             }
         }
 
@@ -231,7 +231,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
                 try
                 {
-                    return await PerformAuthentication(authenticationStrategy, loginType, loginScope, LoginState.Normal,
+                    return await PerformAuthentication(authenticationStrategy, loginType, loginScope, LoginState.Prime,
                         null);
                 }
                 catch (Exception e)
@@ -271,7 +271,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 if (loginState == LoginState.Fallback)
                 {
                     _autopushAnalyticServiceClient.EnqueuePublicEventPublish(FeatureUsageEvent
-                        .Create(FeatureCategories.Login, "Perform", "Direct Authentication", loginType.ToString()));
+                        .Create(FeatureCategories.Authentication, "Perform", "Direct Authentication", loginType.ToString()));
                 }
 
                 Log.InfoFormat("Successfully authenticated using {0}: {{{1}}}, checking user is entitled...", authenticationStrategy.GetType(), session);
@@ -294,7 +294,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 if (_featureFlagManager.GetFlagValueIfInitializedOrDefault("toolbar.secondary.suppress.twofa", false))
                 {
                     //do not check for mas login with passwords if user logged-in with loginType that don't need 2fa
-                    if (loginScope == LoginScope.MyApps ||
+                    if (loginScope == LoginScope.MainLogin ||
                         (_toolbarContext.Session != null &&
                          !_requiredAuthenticationProvider.Matches(RequiredAuthentication.Password,
                              _toolbarContext.Session.LoginType)))
@@ -309,7 +309,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
                 // Cookies reach the default URLs only after the restriction check has passed, so a
                 // blocked login never leaves SSO cookies behind. Only MyApps scope sets them.
-                if (loginScope == LoginScope.MyApps)
+                if (loginScope == LoginScope.MainLogin)
                 {
                     _webSsoCookieAppender.AppendToDefaultUrls(saml, null);
                 }
@@ -318,7 +318,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 // stopped here. The exception carries the session and the raw credentials so the
                 // caller can finish setup. This path relies on credentials being non-null, which
                 // the Basic entry points always pass.
-                if (!session.HasSecurityQuestions && loginType == LoginType.Basic && !session.IsUserInternal && !session.IsRbasUser)
+                if (!session.HasSecurityQuestions && loginType == LoginType.Password && !session.IsUserInternal && !session.IsRbasUser)
                 {
                     throw new SecurityQuestionsNotSetException(session, credentials.UserName, credentials.Password);
                 }
@@ -337,7 +337,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 if (loginState == LoginState.Fallback)
                 {
                     _autopushAnalyticServiceClient.EnqueuePublicEventPublish(FeatureFailureEvent
-                        .Create(FeatureCategories.Login, "Perform", "Direct Authentication", loginType.ToString(), ex.GetChainedMessage()));
+                        .Create(FeatureCategories.Authentication, "Perform", "Direct Authentication", loginType.ToString(), ex.GetChainedMessage()));
                 }
                 Log.Error($"Failed to authenticate login type: {loginType}, login scope: {loginScope}, login loginState: {loginState}", ex);
 
@@ -354,7 +354,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
             Log.Info("Checking for MAS restriction");
 
             var authType = session.LoginType;
-            if (authType != LoginType.Basic && authType != LoginType.Iwa)
+            if (authType != LoginType.Password && authType != LoginType.IntegratedWindowsAuthentication)
             {
                 return;
             }

@@ -19,6 +19,10 @@ namespace BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models
         /// <summary>
         /// A local user signed in without the server; the updater skips gradual rollouts for it.
         /// </summary>
-        LocalAnonymous = 10
+        LocalAnonymous = 10,
+        Kerberos = 11,
+        OIDC = 12,
+        EssoLogin = 13,
+        ChangeOldPassword = 14
     }
 }

@@ -10,6 +10,7 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
         WebLoginRequest,
         SecureIdDecomission,
         MsaUnavailable,
-        DdsaUnavailable
+        DdsaUnavailable,
+        MasBotCredentialsNotAllowed
     }
 }

@@ -9,5 +9,6 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
         ResetPassword,
         RegisterSecurityDevice,
         QRCodeLogin,
+        ChangePassword,
     }
 }

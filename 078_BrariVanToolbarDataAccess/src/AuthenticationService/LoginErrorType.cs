@@ -21,6 +21,11 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
         InvalidAzureMfaAccount,
         MissingWebSsoIWAMapping,
         UnsupportedIeVersion,
-        LoginUrlUnavailable
+        LoginUrlUnavailable,
+        Unknown,
+        Other,
+        InvalidServerResponse,
+        TooLongPasscode,
+        NotAuthenticatedUser
     }
 }

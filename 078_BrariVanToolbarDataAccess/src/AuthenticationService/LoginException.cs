@@ -32,6 +32,14 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
             ErrorType = errorType;
         }
 
+        /// <summary>
+        /// Leaves ErrorType at its default, the first member.
+        /// </summary>
+        public LoginException(string message)
+            : base(message)
+        {
+        }
+
         protected LoginException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {

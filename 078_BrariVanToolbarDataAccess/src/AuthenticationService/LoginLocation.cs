@@ -7,6 +7,7 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
     {
         Passcode,
         NextToken,
-        NewPin
+        NewPin,
+        Default
     }
 }

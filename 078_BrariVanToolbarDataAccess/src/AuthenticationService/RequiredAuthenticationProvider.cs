@@ -16,27 +16,28 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
         /// one set to be matched under Any.
         /// </summary>
         private static readonly HashSet<LoginType> NoFATypes = new HashSet<LoginType> { LoginType.Kerberos };
-        private static readonly HashSet<LoginType> OneFATypes = new HashSet<LoginType> { LoginType.Iwa, LoginType.Webssso };
-        private static readonly HashSet<LoginType> TwoFATypes = new HashSet<LoginType> { LoginType.Dbras, LoginType.Norteno, LoginType.AzureMFA, LoginType.DigiPasS, LoginType.Smartcard, LoginType.OIDC };
+        private static readonly HashSet<LoginType> OneFATypes = new HashSet<LoginType> { LoginType.IntegratedWindowsAuthentication, LoginType.Password };
+        private static readonly HashSet<LoginType> TwoFATypes = new HashSet<LoginType> { LoginType.SecurId, LoginType.NorteNo, LoginType.AzureMFA, LoginType.Digipass, LoginType.Smartcard, LoginType.OIDC };
 
         private static readonly IDictionary<RequiredAuthentication, LoginType[]> AuthenticationTypes = new Dictionary<RequiredAuthentication, LoginType[]>
         {
             {RequiredAuthentication.Any, NoFATypes.Concat(OneFATypes).Concat(TwoFATypes).OrderBy((LoginType type) => (int)type).ToArray()},
             {RequiredAuthentication.TwoFA, TwoFATypes.OrderBy((LoginType type) => (int)type).ToArray()},
+            {RequiredAuthentication.Password, OneFATypes.OrderBy((LoginType type) => (int)type).ToArray()},
         };
 
         /// <summary>
-        /// Kerberos, Iwa and OIDC match but are never listed for the user to pick.
+        /// Kerberos, IntegratedWindowsAuthentication and OIDC match but are never listed for the user to pick.
         /// </summary>
         private static readonly IDictionary<RequiredAuthentication, LoginType[]> VisibleAuthenticationTypes = new Dictionary<RequiredAuthentication, LoginType[]>
         {
-            {RequiredAuthentication.Any, new LoginType[] { LoginType.Webssso }.Concat(TwoFATypes.Where(lt => lt != LoginType.OIDC)).OrderBy((LoginType type) => (int)type).ToArray()},
+            {RequiredAuthentication.Any, new LoginType[] { LoginType.Password }.Concat(TwoFATypes.Where(lt => lt != LoginType.OIDC)).OrderBy((LoginType type) => (int)type).ToArray()},
             {RequiredAuthentication.TwoFA, TwoFATypes.Where(lt => lt != LoginType.OIDC).OrderBy((LoginType type) => (int)type).ToArray() },
         };
 
         /// <summary>
-        /// Only Any and TwoFA have entries; any other RequiredAuthentication throws
-        /// KeyNotFoundException.
+        /// Any, TwoFA and Password (the one-factor types) have entries; any other
+        /// RequiredAuthentication throws KeyNotFoundException. Only Any and TwoFA have visible types.
         /// </summary>
         public LoginType[] GetMatchingLoginTypes(RequiredAuthentication requiredAuthentication)
         {
@@ -55,9 +56,9 @@ namespace BrariVan.Toolbar.DataAccess.AuthenticationService
 
         public LoginType? GetInitialLoginType(LoginType? lastLoginType, RequiredAuthentication requiredAuthentication, bool useSecondaryMsaLoginId)
         {
-            // Kerberos and Iwa are preselected as Webssso. The match check below still tests the
+            // Kerberos and IntegratedWindowsAuthentication are preselected as Password. The match check below still tests the
             // original last type, so Kerberos under TwoFA gives null.
-            var defaultType = lastLoginType == LoginType.Kerberos || lastLoginType == LoginType.Iwa ? (LoginType?)LoginType.Webssso : lastLoginType;
+            var defaultType = lastLoginType == LoginType.Kerberos || lastLoginType == LoginType.IntegratedWindowsAuthentication ? (LoginType?)LoginType.Password : lastLoginType;
             if (defaultType.HasValue && !Matches(requiredAuthentication, lastLoginType.Value))
             {
                 defaultType = null;

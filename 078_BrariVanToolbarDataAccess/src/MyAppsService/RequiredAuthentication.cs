@@ -8,6 +8,7 @@ namespace BrariVan.Toolbar.DataAccess.MyAppsService
     public enum RequiredAuthentication
     {
         [EnumMember(Value = "ANY")] Any,
-        [EnumMember(Value = "TWO_FA")] TwoFA
+        [EnumMember(Value = "TWO_FA")] TwoFA,
+        [EnumMember(Value = "PASSWORD")] Password
     }
 }

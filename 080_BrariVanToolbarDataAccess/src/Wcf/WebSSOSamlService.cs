@@ -31,12 +31,12 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
 
             if (exception is FaultException<AccountLockedFault>)
             {
-                return new LoginException("User account is locked.", LoginErrorType.AccountSusspended);
+                return new LoginException("User account is locked.", LoginErrorType.AccountLocked);
             }
 
             if (exception is FaultException<IllegalUserFault>)
             {
-                return new LoginException("User provided invalid credentials.", LoginErrorType.AccessDenied);
+                return new LoginException("User provided invalid credentials.", LoginErrorType.InvalidCredentials);
             }
 
             // The SecurID follow-up faults carry the state the next login step must send back, so
@@ -44,7 +44,7 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
             var nextTokenRequired = exception as FaultException<NextTokenRequiredFault>;
             if (nextTokenRequired != null)
             {
-                return new LoginRedirectException(nextTokenRequired.Detail.SecurIdState, LoginLocation.NextSecurid);
+                return new LoginRedirectException(nextTokenRequired.Detail.SecurIdState, LoginLocation.NextToken);
             }
 
             var newPinRequired = exception as FaultException<NewPinRequiredFault>;
@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
             var finalLoginRequired = exception as FaultException<FinalLoginRequiredFault>;
             if (finalLoginRequired != null)
             {
-                return new LoginRedirectException(finalLoginRequired.Detail.SecurIdState, LoginLocation.Final);
+                return new LoginRedirectException(finalLoginRequired.Detail.SecurIdState, LoginLocation.Default);
             }
 
             var invalidState = exception as FaultException<InvalidCookieFault>;
@@ -71,7 +71,7 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
                 // The fault detail is passed as an extra format argument, but the format string
                 // uses only the fault itself.
                 log.ErrorFormat("Web SSO Invalid cookie fault: {0}", invalidState, invalidState.Detail.Message);
-                return new LoginException("Web SSO Invalid cookie fault.", LoginErrorType.UnexpectedError);
+                return new LoginException("Web SSO Invalid cookie fault.", LoginErrorType.Unknown);
             }
 
             var systemFault = exception as FaultException<SystemFault>;
@@ -79,13 +79,13 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
             {
                 log.ErrorFormat("Web SSO system fault", systemFault);
                 // The detail may be null here, in which case the message ends after the colon.
-                return new LoginException("Web SSO system fault: " + systemFault.Detail?.Message, LoginErrorType.UnexpectedError);
+                return new LoginException("Web SSO system fault: " + systemFault.Detail?.Message, LoginErrorType.Unknown);
             }
 
             // Any other exception, including transport and timeout errors, is treated as the
             // service being unavailable and kept as the inner exception.
             log.ErrorFormat("Unexpected exception on Web SSO request", exception);
-            return new LoginException("WebSSO Direct: Unexpected exception while sending WebSSO basic authentication request.", LoginErrorType.ServiceUnavailable, exception);
+            return new LoginException("WebSSO Direct: Unexpected exception while sending WebSSO basic authentication request.", LoginErrorType.ConnectivityError, exception);
         }
     }
 

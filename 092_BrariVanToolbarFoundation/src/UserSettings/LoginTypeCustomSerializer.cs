@@ -18,8 +18,8 @@ namespace BrariVan.Toolbar.Foundation.UserSettings
         private static readonly BiDictionary<LoginType, string> LoginTypeMap =
             new BiDictionary<LoginType, string>
             {
-                { LoginType.WebSSO, "WebSSO" },
-                { LoginType.DBRAS, "DBRAS" },
+                { LoginType.Password, "WebSSO" },
+                { LoginType.SecurId, "DBRAS" },
                 { LoginType.Smartcard, "Smartcard" },
                 { LoginType.Digipass, "Digipass" },
                 { LoginType.NorteNo, "NorteNo" },

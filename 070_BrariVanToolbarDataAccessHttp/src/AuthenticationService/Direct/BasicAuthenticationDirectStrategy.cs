@@ -56,19 +56,19 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
             // Direct logins have no server flags, so fixed values are used and no full SAML is
             // stored.
             return Session.CreateNew(
-                IdentityProviderType.SsoAuthentication,
-                securePassword: samlUntokenized.ToSecureString(),
+                IdentityProviderType.WebSSO,
+                saml: samlUntokenized.ToSecureString(),
                 username: userId,
                 loginType: loginType,
-                rbasUser: false,
-                requiresMigration: false,
-                securityQuestionsSet: true,
-                connectionType: WebSsoConnectionType.Direct,
-                expires: saml.ValidUntil,
-                lastLogin: lastLogin,
-                passwordExpires: passwordExpires,
-                fullSamlXml: null,
-                secondaryLogins: saml.SecondaryLogins);
+                isRbasUser: false,
+                isDigipassMigration: false,
+                hasSecurityQuestions: true,
+                webSsoConnectionType: WebSsoConnectionType.Direct,
+                sessionExpiryDate: saml.ValidUntil,
+                lastLoginTimeUtc: lastLogin,
+                passwordExpiryDate: passwordExpires,
+                fullSaml: null,
+                linkedSecondaryLogins: saml.SecondaryLogins);
         }
     }
 }

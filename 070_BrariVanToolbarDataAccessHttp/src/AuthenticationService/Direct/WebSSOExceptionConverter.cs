@@ -28,21 +28,21 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
             }
             catch (FaultException<AccountLockedFault>)
             {
-                throw new LoginException("User account is locked.", LoginErrorType.LogonAccountLocked);
+                throw new LoginException("User account is locked.", LoginErrorType.AccountLocked);
             }
             catch (FaultException<IllegalUserFault>)
             {
-                throw new LoginException("User provided invalid credentials.", LoginErrorType.IllegalUser);
+                throw new LoginException("User provided invalid credentials.", LoginErrorType.InvalidCredentials);
             }
             catch (FaultException<NextTokenRequiredFault> exception)
             {
                 // A redirect carries the SecurID state forward so the next login step can continue
                 // the same challenge.
-                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.NextTokenRequiredFault);
+                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.NextToken);
             }
             catch (FaultException<NewPinRequiredFault> exception)
             {
-                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.NewPinRequiredFault);
+                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.NewPin);
             }
             catch (FaultException<NewPinRejectedFault>)
             {
@@ -52,7 +52,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
             {
                 // A final login step sends the user back to the login page, still carrying the
                 // SecurID state.
-                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.LoginPage);
+                throw new LoginRedirectException(exception.Detail.SecurIdState, LoginLocation.Default);
             }
             catch (FaultException<InvalidCookieFault> exception)
             {
@@ -72,8 +72,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Direct
             {
                 log.ErrorFormat("Unexpected exception on Web SSO request", exception);
                 // Anything not recognised above, such as transport or timeout errors, becomes a
-                // generic Logon error with the original exception kept as the inner exception.
-                throw new LoginException("WebSSO Direct: Unexpected exception while sending WebSSO basic authentication request.", LoginErrorType.Logon, exception);
+                // generic Unknown error with the original exception kept as the inner exception.
+                throw new LoginException("WebSSO Direct: Unexpected exception while sending WebSSO basic authentication request.", LoginErrorType.Unknown, exception);
             }
         }
     }

@@ -64,7 +64,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                 // Any failure while sending is reported as a connection error, apart from failures
                 // parsing the response.
                 throw new LoginException("Exception while sending WebSSO authentication request by " + authenticatorName,
-                    LoginErrorType.ConnectionException, ex);
+                    LoginErrorType.ConnectivityError, ex);
             }
 
             try
@@ -84,7 +84,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             {
                 // A must-change-password failure forces web login except when the user is already
                 // changing an old password; other login errors pass through unchanged.
-                if (loginException.ErrorType == LoginErrorType.MustChangePassword && loginType != LoginType.ChangeOldPassword)
+                if (loginException.ErrorType == LoginErrorType.PasswordExpired && loginType != LoginType.ChangeOldPassword)
                 {
                     throw new ForceWebLoginException(ForceWebLoginCommand.ChangePassword, _credentials.UserName, _credentials.Password);
                 }

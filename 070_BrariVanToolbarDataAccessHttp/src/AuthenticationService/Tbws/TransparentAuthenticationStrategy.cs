@@ -54,14 +54,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                 RequestOption.EnableKeepAlive,
                 RequestOption.TimeoutIs40Sec,
                 RequestOption.EnableRetry,
-                isAutopushRequest: true,
-                cookieContainer: ctSessionCookieContainer);
+                overrideCookieContainer: ctSessionCookieContainer);
 
             IGetResponse ctSessionResponse;
             try
             {
                 Log.Info($"Attempting to get CTSESSION cookie for loginType: {loginType}");
-                // For NtfcLogin the URI is absolute from config; otherwise it is relative and
+                // For BotIWA the URI is absolute from config; otherwise it is relative and
                 // resolved by the client's base address.
                 ctSessionResponse = await httpClient.GetAsync(GetCtSessionUri(loginType));
             }
@@ -109,7 +108,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
 
         private Uri GetCtSessionUri(LoginType loginType)
         {
-            if (loginType == LoginType.NtfcLogin)
+            if (loginType == LoginType.BotIWA)
                 return _toolbarContext.Location.WebLoginConfig.BotLoginUri;
 
             return new Uri("/appmarket/auth_res/getCTSession", UriKind.Relative);           
@@ -126,7 +125,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             }
 
             var cookieCollection = cookieContainer.GetCookies(getResponse.RequestUri);
-            // The command line flag forces the missing cookie path, so the IdentityNotEstablished
+            // The command line flag forces the missing cookie path, so the MissingWebSsoIWAMapping
             // error can be produced on demand.
             var ctSessionCookie = _commandLineArguments.EmulateCtSessionFailure ? null: cookieCollection["CTSESSION"];
 
@@ -138,7 +137,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                     "Failed to extract CTSESSION cookie from the response provided by the server. " +
                     "Note to support: to enable integrated windows authentication, 'ssoactivedirectoryid' value should be mapped to user's windows account. " +
                     "Please contact WEBSSO support team to apply this mapping.",
-                    LoginErrorType.IdentityNotEstablished
+                    LoginErrorType.MissingWebSsoIWAMapping
                 );
             }
 

@@ -30,21 +30,21 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             new Dictionary<AuthenticationFailureReason, LoginErrorType>
             {
                 { AuthenticationFailureReason.ACCOUNT_LOCKED, LoginErrorType.AccountLocked },
-                { AuthenticationFailureReason.ILLEGAL_USER, LoginErrorType.IncorrectUsernameOrPassword },
-                { AuthenticationFailureReason.AUTHENTICATION_FAILURE, LoginErrorType.IncorrectUsernameOrPassword },
+                { AuthenticationFailureReason.ILLEGAL_USER, LoginErrorType.InvalidCredentials },
+                { AuthenticationFailureReason.AUTHENTICATION_FAILURE, LoginErrorType.InvalidCredentials },
                 { AuthenticationFailureReason.INVALID_COOKIE, LoginErrorType.Unknown },
-                { AuthenticationFailureReason.NEW_PIN_REJECTED, LoginErrorType.NewPinRequired },
-                { AuthenticationFailureReason.PASSWORD_EXPIRED, LoginErrorType.PasswordChangeRequired },
+                { AuthenticationFailureReason.NEW_PIN_REJECTED, LoginErrorType.NewPinRejected },
+                { AuthenticationFailureReason.PASSWORD_EXPIRED, LoginErrorType.PasswordExpired },
                 { AuthenticationFailureReason.INCORRECT_AUTHENTICATION_TYPE, LoginErrorType.IncorrectAuthenticationType },
-                { AuthenticationFailureReason.INACTIVE_NORTENO_LICENSE, LoginErrorType.InactiveNorteno },
-                { AuthenticationFailureReason.RETIRED_NORTENO_LICENSE, LoginErrorType.RetiredNorteno },
+                { AuthenticationFailureReason.INACTIVE_NORTENO_LICENSE, LoginErrorType.InactiveNortenoLicense },
+                { AuthenticationFailureReason.RETIRED_NORTENO_LICENSE, LoginErrorType.RetiredNortenoLicense },
                 { AuthenticationFailureReason.NON_NORTENO_USER, LoginErrorType.NonNortenoUser }
             };
 
         private static readonly Dictionary<AuthenticationFailureReason, LoginLocation> RedirectMap =
             new Dictionary<AuthenticationFailureReason, LoginLocation>
             {
-                { AuthenticationFailureReason.FINAL_LOGIN_REQUIRED, LoginLocation.Login },
+                { AuthenticationFailureReason.FINAL_LOGIN_REQUIRED, LoginLocation.Default },
                 { AuthenticationFailureReason.NEW_PIN_REQUIRED, LoginLocation.NewPin },
                 { AuthenticationFailureReason.NEXT_TOKEN_REQUIRED, LoginLocation.NextToken }
             };
@@ -77,7 +77,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
 
             SamlAssertionToken fullSaml = null;
             
-            if (identityProvider == IdentityProviderType.SsoAuthentication)
+            if (identityProvider == IdentityProviderType.WebSSO)
             {
                 try
                 {
@@ -124,8 +124,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                 expires,
                 lastLoginTime,
                 passwordExpires,
-                fullSamlXml: fullSaml?.OriginalSamlXml,
-                secondaryLogins: fullSaml?.SecondaryLogins
+                fullSaml: fullSaml?.OriginalSamlXml,
+                linkedSecondaryLogins: fullSaml?.SecondaryLogins
             );
         }
 
@@ -170,7 +170,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
             var lastLoginTime = ExtractLastLoginTime(response.LastLogin);
 
             return Session.CreateNew(
-                IdentityProviderType.SsoAuthentication,
+                IdentityProviderType.WebSSO,
                 securePassword,
                 userId,
                 loginType,
@@ -180,8 +180,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
                 WebSsoConnectionType.Unknown,
                 expires,
                 lastLoginTime,
-                fullSamlXml: fullSaml?.OriginalSamlXml,                
-                secondaryLogins: fullSaml?.SecondaryLogins
+                fullSaml: fullSaml?.OriginalSamlXml,                
+                linkedSecondaryLogins: fullSaml?.SecondaryLogins
             );
         }
 

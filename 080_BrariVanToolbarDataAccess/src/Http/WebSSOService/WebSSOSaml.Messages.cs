@@ -10,6 +10,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
         public string Username;
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=1)]
         public string Password;
+
+        public AuthenticateBasicRequest() {
+        }
+
+        public AuthenticateBasicRequest(string Username, string Password) {
+            this.Username = Username;
+            this.Password = Password;
+        }
     }
 
     [MessageContract(WrapperName="AuthenticateBasicResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]
@@ -26,6 +34,15 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
         public string Passcode;
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=2)]
         public string SecurIdState;
+
+        public AuthenticateSecurIdRequest() {
+        }
+
+        public AuthenticateSecurIdRequest(string Username, string Passcode, string SecurIdState) {
+            this.Username = Username;
+            this.Passcode = Passcode;
+            this.SecurIdState = SecurIdState;
+        }
     }
 
     [MessageContract(WrapperName="AuthenticateSecurIdResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]
@@ -118,6 +135,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
     public partial class AuthenticateCookieRequest {
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=0)]
         public string Cookie;
+
+        public AuthenticateCookieRequest() {
+        }
+
+        public AuthenticateCookieRequest(string Cookie) {
+            this.Cookie = Cookie;
+        }
     }
 
     [MessageContract(WrapperName="AuthenticateCookieResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]
@@ -144,6 +168,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
         public string Assertion;
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=1)]
         public string TargetUrl;
+
+        public GetBrowserSSOUrlRequest() {
+        }
+
+        public GetBrowserSSOUrlRequest(string Assertion, string TargetUrl) {
+            this.Assertion = Assertion;
+            this.TargetUrl = TargetUrl;
+        }
     }
 
     [MessageContract(WrapperName="GetBrowserSSOUrlResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]
@@ -186,6 +218,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
         public string Username;
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=1)]
         public string OTP;
+
+        public AuthenticateNortenoSoftTokenRequest() {
+        }
+
+        public AuthenticateNortenoSoftTokenRequest(string Username, string OTP) {
+            this.Username = Username;
+            this.OTP = OTP;
+        }
     }
 
     [MessageContract(WrapperName="AuthenticateNortenoSoftTokenResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]
@@ -236,6 +276,14 @@ namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
         public string Username;
         [MessageBodyMember(Namespace="http://websso.db.com/ws/saml/", Order=1)]
         public string OTP;
+
+        public AuthenticateVascoDigipassRequest() {
+        }
+
+        public AuthenticateVascoDigipassRequest(string Username, string OTP) {
+            this.Username = Username;
+            this.OTP = OTP;
+        }
     }
 
     [MessageContract(WrapperName="AuthenticateVascoDigipassResponse", WrapperNamespace="http://websso.db.com/ws/saml/", IsWrapped=true)]

@@ -36,7 +36,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         InAppNavigation,
         UnitTests,
         CogMenu,
-        ApiUsage
+        ApiUsage,
+        System
     }
 
     /// <summary>
