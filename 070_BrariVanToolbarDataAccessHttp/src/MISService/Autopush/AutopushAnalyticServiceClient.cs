@@ -17,8 +17,8 @@ using Polly;
 namespace BrariVan.Toolbar.DataAccess.Http.MISService.Autopush
 {
     /// <summary>
-    /// Queues autopush events and sends them to the toolbar server in batches, a JSON array per
-    /// POST. Each enqueue starts a send in the background; FlushEvents sends what is queued and
+    /// Queues autopush events and sends them to the location's autopush analytic server (where the
+    /// web SSO cookie is installed) in batches, a JSON array per POST. Each enqueue starts a send in the background; FlushEvents sends what is queued and
     /// waits for it. Signed-in events wait in the queue until the toolbar is authenticated; public
     /// events go at once, with the user name, and only those whose descriptor allows the public API.
     /// </summary>
@@ -26,8 +26,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService.Autopush
     public class AutopushAnalyticServiceClient : IComprehensiveAutopushAnalyticServiceClient, IDisposable
     {
         private static readonly ILog Log = LogManager.GetLogger<AutopushAnalyticServiceClient>();
-        private static readonly Uri EventsUri = new Uri("/tbws/api/autopush/events", UriKind.Relative);
-        private static readonly Uri PublicEventsUri = new Uri("/tbws/api/public/autopush/events", UriKind.Relative);
+        private static readonly Uri EventsUri = new Uri("/api/events", UriKind.Relative);
+        private static readonly Uri PublicEventsUri = new Uri("/api/public/events", UriKind.Relative);
         private const string EventSource = "TOOLBAR_NG";
 
         private readonly IToolbarContext _toolbarContext;
@@ -46,6 +46,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MISService.Autopush
             _versionProvider = versionProvider;
             // Retry is off at the client level: the Polly policy of each send is the only retry layer.
             _httpClient = new Lazy<IHttpClientFacade>(() => httpClientFactory.Create(
+                toolbarContext.Location.AutopushAnalyticServerUri,
                 RequestOption.EnableKeepAlive,
                 RequestOption.TimeoutIs10Sec,
                 RequestOption.DisableRetry));
