@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.AuthSystems;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
