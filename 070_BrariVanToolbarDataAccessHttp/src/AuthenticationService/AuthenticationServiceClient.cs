@@ -185,8 +185,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         }
 
         /// <summary>
-        /// Both branches use a new transparent strategy with MyApps scope and no credentials. Only
-        /// the reported login type differs, which decides whether the Basic/Iwa restriction check
+        /// Both branches use a new transparent strategy with MainLogin scope and no credentials. Only
+        /// the reported login type differs, which decides whether the Password/IntegratedWindowsAuthentication restriction check
         /// applies later.
         /// </summary>
         public async Task<ISession> PerformTransparentAuthentication()
@@ -256,7 +256,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
 
         /// <summary>
         /// This is the shared pipeline. It authenticates, reports fallback use, builds SSO cookies,
-        /// applies the restriction check, sets default cookies for MyApps, and enforces security
+        /// applies the restriction check, sets default cookies for MainLogin, and enforces security
         /// questions, in that order. Any exception is logged and rethrown with its original stack.
         /// </summary>
         private async Task<ISession> PerformAuthentication(IAuthenticationStrategy authenticationStrategy, LoginType loginType, LoginScope loginScope, LoginState loginState, NetworkCredential credentials)
@@ -288,7 +288,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 _webSsoCookieAppender.AppendToDefaultUrls(saml, cookieContainerWithNoMasCookies);
 
                 // With the flag off, every login is checked. With it on, the check only runs for
-                // MyApps scope, or when an existing session's login type does not match the
+                // MainLogin scope, or when an existing session's login type does not match the
                 // Password requirement. A secondary login made while a session that needs no
                 // second factor is active therefore skips the check.
                 if (_featureFlagManager.GetFlagValueIfInitializedOrDefault("toolbar.secondary.suppress.twofa", false))
@@ -308,16 +308,16 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
                 }
 
                 // Cookies reach the default URLs only after the restriction check has passed, so a
-                // blocked login never leaves SSO cookies behind. Only MyApps scope sets them.
+                // blocked login never leaves SSO cookies behind. Only MainLogin scope sets them.
                 if (loginScope == LoginScope.MainLogin)
                 {
                     _webSsoCookieAppender.AppendToDefaultUrls(saml, null);
                 }
 
-                // Only Basic logins by external, non-RBAS users without security questions are
+                // Only Password logins by external, non-RBAS users without security questions are
                 // stopped here. The exception carries the session and the raw credentials so the
                 // caller can finish setup. This path relies on credentials being non-null, which
-                // the Basic entry points always pass.
+                // the Password entry points always pass.
                 if (!session.HasSecurityQuestions && loginType == LoginType.Password && !session.IsUserInternal && !session.IsRbasUser)
                 {
                     throw new SecurityQuestionsNotSetException(session, credentials.UserName, credentials.Password);
@@ -346,7 +346,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
         }
 
         /// <summary>
-        /// Only Basic and Iwa sessions are checked. Token-based and BotIwa logins return at once
+        /// Only Password and IntegratedWindowsAuthentication sessions are checked. Token-based and BotIWA logins return at once
         /// without calling the entitlements service.
         /// </summary>
         private async Task CheckMasRestrictionOnPassword(CookieContainer cookieContainer, ISession session)

@@ -63,7 +63,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
         }
 
         /// <summary>
-        /// For SsoAuthentication the full SAML is fetched separately and its failure only logs; for
+        /// For WebSSO the full SAML is fetched separately and its failure only logs; for
         /// other providers the basic SAML doubles as the full one.
         /// </summary>
         public async Task<ISession> ParseBasicAuthenticationResponse(IGetResponse httpResponseMessage,
@@ -130,7 +130,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
         }
 
         /// <summary>
-        /// Always builds an SsoAuthentication session; the full SAML is looked up by CT token, not
+        /// Always builds a WebSSO session; the full SAML is looked up by CT token, not
         /// by SAML, and password expiry is not passed.
         /// </summary>
         public async Task<ISession> ParseCtTokenAuthenticationResponse(IGetResponse httpResponseMessage, string ctToken,
