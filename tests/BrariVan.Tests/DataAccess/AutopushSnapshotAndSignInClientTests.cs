@@ -29,9 +29,9 @@ using JsonSerializer = BrariVan.Toolbar.Foundation.Serialization.JsonSerializer;
 
 namespace BrariVan.Tests.DataAccess
 {
-    // The autopush analytics and snapshot clients, made by the data access's own HTTP client
+    // The autopush analytics, snapshot and transparent sign-in clients and the web SSO answer parser, made by the data access's own HTTP client
     // factory against a listener on 127.0.0.1 that answers from the request it got.
-    public class AnalyticAndSnapshotClientTests : IDisposable
+    public class AutopushSnapshotAndSignInClientTests : IDisposable
     {
         private readonly HttpListener _server;
         private readonly ToolbarContext _toolbarContext = new ToolbarContext();
@@ -39,7 +39,7 @@ namespace BrariVan.Tests.DataAccess
         private readonly List<string> _requests = new List<string>();
         private readonly List<string> _bodies = new List<string>();
 
-        public AnalyticAndSnapshotClientTests()
+        public AutopushSnapshotAndSignInClientTests()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -267,6 +267,28 @@ namespace BrariVan.Tests.DataAccess
             Assert.Equal(LoginErrorType.MissingWebSsoIWAMapping, noCookie.ErrorType);
             Assert.Equal(LoginErrorType.Unknown, failed.ErrorType);
             Assert.Empty(steps.Steps);
+        }
+        [Fact]
+        public async Task A_web_sso_answer_ends_the_login_with_its_mapped_error_or_redirects_to_the_next_securid_step()
+        {
+            var serving = Serve(3, (request, body) =>
+                request.Url.AbsolutePath == "/locked" ? (401, "{\"success\":false,\"reason\":\"ACCOUNT_LOCKED\"}")
+                : request.Url.AbsolutePath == "/next" ? (401, "{\"success\":false,\"reason\":\"NEXT_TOKEN_REQUIRED\",\"securIdState\":\"s1\"}")
+                : (500, ""));
+            var parser = new WebSsoResponseParser(new JsonSerializer(), new SamlAssertionParser(), null);
+            var http = _httpClientFactory.Create(RequestOption.DisableKeepAlive, RequestOption.TimeoutIs10Sec, RequestOption.DisableRetry);
+            async Task<ISession> Answer(string path) => await parser.ParseBasicAuthenticationResponse(
+                await http.GetAsync(new Uri(path, UriKind.Relative)), LoginType.Password, IdentityProviderType.CIDP);
+
+            var locked = await Assert.ThrowsAsync<LoginException>(() => Answer("/locked"));
+            var next = await Assert.ThrowsAsync<LoginRedirectException>(() => Answer("/next"));
+            var broken = await Assert.ThrowsAsync<LoginException>(() => Answer("/broken"));
+
+            Assert.True(serving.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(LoginErrorType.AccountLocked, locked.ErrorType);
+            Assert.Equal(LoginLocation.NextToken, next.Location);
+            Assert.Equal("s1", next.SecureIdState);
+            Assert.Equal(LoginErrorType.InvalidServerResponse, broken.ErrorType);
         }
     }
 }
