@@ -4,7 +4,7 @@ using Common.Logging;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.Configuration;
 using Plexus;
-using CommandLineArgument = BrariVan.Toolbar.Foundation.Configuration.CommandLineArgument;
+using CommandLineArgument = BrariVan.Toolbar.Foundation.Configuration.CommandLineArgumentNames;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

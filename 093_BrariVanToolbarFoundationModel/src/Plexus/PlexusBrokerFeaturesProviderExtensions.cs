@@ -10,8 +10,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 		public static bool UseWSS(
 			this IPlexusBrokerFeaturesProvider provider)
 		{
-			// True only when the broker reports the ExternalWssEnabled flag.
-			return (provider.Features).HasFlag(BrokerFeatures.ExternalWssEnabled);
+			// True when the features provider turned WSS on.
+			return (provider.Features).HasFlag(BrokerFeatures.Wss);
 		}
 	}
 }
