@@ -180,8 +180,25 @@ namespace Plexus.Channels
             return item;
         }
 
-        public static Task ConsumeAsync<T>(this IReadableChannel<T> channel, Action<T> handle, CancellationToken cancellationToken = default)
-            => channel.ConsumeAsync(item => { handle(item); return Task.FromResult(true); }, cancellationToken);
+        /// <summary>As below; complete runs when the channel ends, and terminate (if given) takes its
+        /// fault instead of the returned task.</summary>
+        public static async Task ConsumeAsync<T>(this IReadableChannel<T> channel, Action<T> handle, CancellationToken cancellationToken = default,
+            Func<Task> complete = null, Func<Exception, Task> terminate = null)
+        {
+            try
+            {
+                await channel.ConsumeAsync(item => { handle(item); return Task.FromResult(true); }, cancellationToken).ConfigureAwait(false);
+            }
+            catch (Exception e) when (terminate != null)
+            {
+                await terminate(e).ConfigureAwait(false);
+                return;
+            }
+            if (complete != null)
+            {
+                await complete().ConfigureAwait(false);
+            }
+        }
 
         /// <summary>Handles every item until the channel completes; ends with the channel's fault.</summary>
         public static async Task ConsumeAsync<T>(this IReadableChannel<T> channel, Func<T, Task> handle, CancellationToken cancellationToken = default)

@@ -109,15 +109,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
             try
             {
                 Log.InfoFormat("Re-loading interop metadata from {0}, force = {1}", RelativeUri, forceReload);
-                // forceCheckChange is passed through so a forced reload asks the server again
+                // forceReload is passed through so a forced reload asks the server again
                 // instead of trusting cached change information.
                 var downloadResult = await _fileDownloadService.DownloadAsync(
-                    new FileDownloadInfo(RelativeUri, _dirProvider.MetadataZipFile), forceCheckChange: forceReload);
+                    new FileDownloadInfo(RelativeUri, _dirProvider.MetadataZipFile), System.Threading.CancellationToken.None, force: forceReload);
 
                 // The archive is unpacked when forced, when new content arrived, or when the
                 // metadata directory is missing. The last case rebuilds a deleted directory from
                 // an unchanged zip.
-                if (forceReload || downloadResult.Status == BrariVan.Toolbar.DataAccess.DownloadService.DownloadStatus.Downloaded ||
+                if (forceReload || downloadResult.Status == BrariVan.Toolbar.DataAccess.DownloadService.DownloadStatus.Ok ||
                     !_fileSystem.DirectoryExists(_dirProvider.MetadataDir))
                 {
                     Log.Info($"Interop metadata re-loaded from server. Last modified date: {downloadResult.Metadata.LastModifiedDate}, size: {downloadResult.Metadata.Length}");

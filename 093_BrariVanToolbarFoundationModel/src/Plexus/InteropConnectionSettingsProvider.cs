@@ -12,6 +12,7 @@ using BrariVan.Toolbar.Foundation.Threading;
 using Plexus;
 using Polly;
 using Polly.Retry;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

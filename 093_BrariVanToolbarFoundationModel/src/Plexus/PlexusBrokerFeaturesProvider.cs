@@ -5,6 +5,7 @@ using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.Configuration;
 using Plexus;
 using CommandLineArgument = BrariVan.Toolbar.Foundation.Configuration.CommandLineArgumentNames;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

@@ -36,7 +36,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         InAppNavigation,
         UnitTests,
         CogMenu,
-        ApiUsage
+        ApiUsage,
+        BrokerOperation
     }
 
     /// <summary>
@@ -49,6 +50,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         MissionControl,
         Toolbar,
         [Description("Plexus Broker")]
-        PlexusBroker
+        PlexusBroker,
+        InteropConfiguration,
+        BrokerOS
     }
 }
