@@ -37,7 +37,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         UnitTests,
         CogMenu,
         ApiUsage,
-        System
+        System,
+        BrokerOperation
     }
 
     /// <summary>
@@ -50,6 +51,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         MissionControl,
         Toolbar,
         [Description("Plexus Broker")]
-        PlexusBroker
+        PlexusBroker,
+        InteropConfiguration,
+        BrokerOS
     }
 }
