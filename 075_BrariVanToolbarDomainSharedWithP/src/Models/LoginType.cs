@@ -19,6 +19,8 @@ namespace BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models
         /// <summary>
         /// A local user signed in without the server; the updater skips gradual rollouts for it.
         /// </summary>
-        LocalAnonymous = 10
+        LocalAnonymous = 10,
+        WebSSO = 11,
+        DBRAS = 12
     }
 }
