@@ -229,7 +229,7 @@ namespace BrariVan.Toolbar.Model
     {
       Log.InfoFormat("Sending 'closed' event to MIS");
       var isSucceed = await _misService
-        .RegisterToolbarClosed(upTimeMs, shutdownReason, gracefully);
+        .RegisterToolbarClosed(upTimeMs, (DataAccess.Analytic.ShutdownReason)shutdownReason, gracefully);
       
       if (isSucceed)
         await UpdateLifeTimeSettings(

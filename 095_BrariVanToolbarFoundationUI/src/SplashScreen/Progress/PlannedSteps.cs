@@ -43,7 +43,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
                     return ElectronAppLaunchSteps;
                 case ProgressType.JavaAppLaunch:
                     return JavaAppLaunchSteps;
-                case ProgressType.PackagedJavaAppLaunch:
+                case ProgressType.PackagedJavaLaunch:
                     return PackagedJavaAppLaunchSteps;
                 case ProgressType.WebAppLaunch:
                     return WebAppLaunchSteps;
@@ -176,21 +176,21 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
         /// </summary>
         private static readonly PlannedStep[] DesktopShellWebAppLaunchSteps =
         {
-            new PlannedStep(Progress.ProgressStep.DesktopShellAppUpdatingEmbeddedWebApp, 0, 0),
-            new PlannedStep(Progress.ProgressStep.LaunchCheckingTermsAndConditions, 5, 1000),
-            new PlannedStep(Progress.ProgressStep.ExeAuthenticating, 0, 0),
-            new PlannedStep(Progress.ProgressStep.KeyFromMetadataLoading, 10, 7000),
-            new PlannedStep(Progress.ProgressStep.CefUpdaterInstallingEmbeddedWebApp, 0, 0),
-            new PlannedStep(Progress.ProgressStep.WebUpdaterVerifyingPackage, 30, 0),
-            new PlannedStep(Progress.ProgressStep.ActiveXInstallerInstallingEmbeddedWebApp, 10, 3000),
-            new PlannedStep(Progress.ProgressStep.LightweightPopupInstallerInstallingEmbeddedWebApp, 5, 1000),
-            new PlannedStep(Progress.ProgressStep.DesktopShellCheckingForUpdate, 0, 0),
-            new PlannedStep(Progress.ProgressStep.DesktopShellDownloadingNewUpdate, 0, 0),
-            new PlannedStep(Progress.ProgressStep.DesktopShellIntegrationInstallingNewUpdate, 0, 0),
-            new PlannedStep(Progress.ProgressStep.DesktopShellIntegrationLoadingPackage, 15, 0),
-            new PlannedStep(Progress.ProgressStep.DesktopShellIntegrationIntegrating, 5, 1000),
-            new PlannedStep(Progress.ProgressStep.DesktopShellIntegrationAwaitingNomination, 5, 1000),
-            new PlannedStep(Progress.ProgressStep.ShellExecutingApp, 15, 10000),
+            new PlannedStep(ProgressStep.DesktopShellAppUpdatingEmbeddedWebApp, 0, 0),
+            new PlannedStep(ProgressStep.LaunchCheckingTermsAndConditions, 5, 1000),
+            new PlannedStep(ProgressStep.ExeAuthenticating, 0, 0),
+            new PlannedStep(ProgressStep.KeyFromMetadataLoading, 10, 7000),
+            new PlannedStep(ProgressStep.CefUpdaterInstallingEmbeddedWebApp, 0, 0),
+            new PlannedStep(ProgressStep.WebUpdaterVerifyingPackage, 30, 0),
+            new PlannedStep(ProgressStep.ActiveXInstallerInstallingEmbeddedWebApp, 10, 3000),
+            new PlannedStep(ProgressStep.LightweightPopupInstallerInstallingEmbeddedWebApp, 5, 1000),
+            new PlannedStep(ProgressStep.DesktopShellCheckingForUpdate, 0, 0),
+            new PlannedStep(ProgressStep.DesktopShellDownloadingNewUpdate, 0, 0),
+            new PlannedStep(ProgressStep.DesktopShellIntegrationInstallingNewUpdate, 0, 0),
+            new PlannedStep(ProgressStep.DesktopShellIntegrationLoadingPackage, 15, 0),
+            new PlannedStep(ProgressStep.DesktopShellIntegrationIntegrating, 5, 1000),
+            new PlannedStep(ProgressStep.DesktopShellIntegrationAwaitingNomination, 5, 1000),
+            new PlannedStep(ProgressStep.ShellExecutingApp, 15, 10000),
         };
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
         /// </summary>
         private static readonly PlannedStep[] AuthenticationLaunchSteps =
         {
-            new PlannedStep(Progress.ProgressStep.KeyFromMetadataLoading, 100, 3500),
+            new PlannedStep(ProgressStep.KeyFromMetadataLoading, 100, 3500),
         };
     }
 }

@@ -39,7 +39,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
         /// <summary>
         /// A new ProgressInfo is created on every read.
         /// </summary>
-        public ProgressInfo ProgressInfo => new ProgressInfo("Application Title", "1.0.0.99", AppImageViewModel.DefaultGray);
+        public ProgressInfo ProgressInfo => new ProgressInfo("Application Title", "1.0.0.99", AppImageViewModel.DefaultGray, global::BrariVan.Toolbar.Applications.Contracts.ProgressType.ToolbarStartup);
 
         public void Close() {}
 
