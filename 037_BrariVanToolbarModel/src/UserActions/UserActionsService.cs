@@ -106,7 +106,7 @@ namespace BrariVan.Toolbar.Model.UserActions
             var needFullConfig = userActionDtos.Any(x => string.IsNullOrEmpty(x.Parameters));
             if (needFullConfig)
             {
-                await _clientDiagnosticsReportGeneratorFactory().GenerateFullReportFileAsync();
+                await _clientDiagnosticsReportGeneratorFactory().GenerateFullReportFileAsync(true, System.Threading.CancellationToken.None);
             }
 
             // "ALL" only labels the shipped message when no app keys were given; it is not passed
@@ -120,7 +120,7 @@ namespace BrariVan.Toolbar.Model.UserActions
             }
 
             var message = $"Toolbar NG: Addressing CONNECTIVITY_REPORT request from admin panel, full check='{needFullConfig}', app keys='{appKeysString}'";
-            await _logShippingServiceFactory().SendToolbarLogs(message, LogSource.ConnectivityReport);
+            await _logShippingServiceFactory().SendToolbarLogs(message, LogSource.AdminConnectivity);
         }
 
         private IEnumerable<string> ExtractAppKeys(IUserActionDto dto)
@@ -160,7 +160,7 @@ namespace BrariVan.Toolbar.Model.UserActions
             {
                 var app = _appsCache.GetAppOrNull(logRequest.AppKey);
                 logRequests = logRequests
-                    .Merge(app != null ? app.GetAppLogRequest() : LogRequestHelper.GetAppLogRequest(logRequest.AppKey))
+                    .Merge(app != null ? LogRequestHelper.GetAppLogRequest(app) : LogRequestHelper.GetAppLogRequest(logRequest.AppKey))
                     .ToList();
             }
 
@@ -169,7 +169,7 @@ namespace BrariVan.Toolbar.Model.UserActions
 
         private Task HandleCheckConnectivity(IEnumerable<IUserActionDto> userActions)
         {
-            return Task.WhenAll(userActions.Where(x => x.UserActionType == UserActionType.CheckConnectivity)
+            return Task.WhenAll(userActions.Where(x => x.UserActionType == UserActionType.CHECK_CONNECTIVITY)
                 .Select(CheckConnectivity));
         }
 
@@ -193,16 +193,16 @@ namespace BrariVan.Toolbar.Model.UserActions
                 // GET.
                 var result = u.Scheme == "ws" || u.Scheme == "wss"
                     ? await _webSocketChecker.CheckConnectivity(uri)
-                    : await _testConnectivityServiceFactory().CheckConnectivitySafe(uri, null, CheckConnectivityMethod.Get);
+                    : await _testConnectivityServiceFactory().CheckConnectivitySafe(uri, null, DataAccess.ClientDiagnostics.CheckConnectivityMethod.Get);
 
-                status = result.Success ? UserActionStatus.Success : UserActionStatus.Failure;
+                status = result.Success ? UserActionStatus.Success : UserActionStatus.Fail;
                 message = result.UserMessage;
             }
             catch (Exception ex)
             {
-                status = UserActionStatus.Failure;
+                status = UserActionStatus.Fail;
                 message = "Exception: " + ex.Message;
-                Log.Error($"Failed to handle {UserActionType.CheckConnectivity} request", ex);
+                Log.Error($"Failed to handle {UserActionType.CHECK_CONNECTIVITY} request", ex);
             }
 
             await OnActionsHandled(status, message, id);
@@ -210,7 +210,7 @@ namespace BrariVan.Toolbar.Model.UserActions
 
         private async Task HandleConnectivityReports(IEnumerable<IUserActionDto> userActionDtos)
         {
-            await HandleActions(userActionDtos, GetConnectivityReport, UserActionType.ConnectivityReport);
+            await HandleActions(userActionDtos, GetConnectivityReport, UserActionType.CONNECTIVITY_REPORT);
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace BrariVan.Toolbar.Model.UserActions
             }
             catch (Exception ex)
             {
-                status = UserActionStatus.Failure;
+                status = UserActionStatus.Fail;
                 message = "Exception: " + ex.Message;
                 Log.Error($"Failed to handle {actionType} request", ex);
             }
@@ -264,7 +264,7 @@ namespace BrariVan.Toolbar.Model.UserActions
 
         private async Task HandleSendLogs(IUserActionDto[] userActionDtos)
         {
-            var actionType = UserActionType.SendLogs;
+            var actionType = UserActionType.SEND_LOGS;
 
             var userActions = userActionDtos.Where(x => x.UserActionType == actionType).ToArray();
             if (!userActions.Any())
@@ -303,7 +303,7 @@ namespace BrariVan.Toolbar.Model.UserActions
             
             // Every unspecified action gets the outcome of a single SendAllLogs call, however many
             // actions there are.
-            await HandleActions(userActions, (actions) => _logShippingServiceFactory().SendAllLogs(Message, LogSource.AdminPanelAnyLogs), UserActionType.SendLogs);
+            await HandleActions(userActions, (actions) => _logShippingServiceFactory().SendAllLogs(Message, LogSource.Admin), UserActionType.SEND_LOGS);
         }
 
         private sealed class UserActionTypeParametersEqualityComparer : IEqualityComparer<IUserActionDto>
@@ -356,7 +356,7 @@ namespace BrariVan.Toolbar.Model.UserActions
                     string request = string.Join(", ", logRequests.Select(r => r.ToString()));
                     Log.Info($"Sending logs: original request = '{userAction.Parameters}' enriched request = '{request}', for log request id {userAction.Id}");
                     var message = Message + ", appKeys = " + request;
-                    var task = _logShippingServiceFactory().SendAppLogs(message, LogSource.AdminPanelAnyLogs, logRequests);
+                    var task = _logShippingServiceFactory().SendAppLogs(message, LogSource.Admin, logRequests);
 
                     // Each task is stored before it is awaited, so a send that throws is still
                     // recorded here and turns into Failure below instead of aborting the loop.
@@ -374,8 +374,8 @@ namespace BrariVan.Toolbar.Model.UserActions
                     // failed app keys downgrade it to PartialSuccess, and a faulted or cancelled
                     // task gives Failure.
                     UserActionStatus status = task.Status == TaskStatus.RanToCompletion && task.Result.Success
-                        ? task.Result.FailedAppKeys.Any() ? UserActionStatus.PartialSuccess : UserActionStatus.Success
-                        : UserActionStatus.Failure;
+                        ? task.Result.FailedAppKeys.Any() ? UserActionStatus.PartiallyFailed : UserActionStatus.Success
+                        : UserActionStatus.Fail;
 
                     // A message is only built when the task completed and listed failed app keys,
                     // so Result is never read on a faulted task.
