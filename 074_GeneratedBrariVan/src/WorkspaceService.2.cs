@@ -11,7 +11,6 @@ using Google.Protobuf.WellKnownTypes;
 using Plexus;
 using Plexus.Channels;
 using Plexus.Interop;
-using Plexus.Interop.Internal;
 namespace Generated.BrariVan {
   /// <summary>
   /// Window event message: a list of window ids plus one event type. Unknown fields read from the
