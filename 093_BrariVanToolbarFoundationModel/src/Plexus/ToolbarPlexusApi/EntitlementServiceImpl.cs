@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Collections.Immutable;
 using BrariVan.Toolbar.Synapse.Client.Provide;
 using Generated.BrariVan;

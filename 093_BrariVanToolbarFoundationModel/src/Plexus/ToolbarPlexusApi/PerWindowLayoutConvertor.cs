@@ -588,9 +588,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 			};
 		}
 
-		private StorableWindow Convert(IStorableWindow<IWindowLayoutItem> storableWindow)
+		private Generated.BrariVan.StorableWindow Convert(IStorableWindow<IWindowLayoutItem> storableWindow)
 		{
-			return new StorableWindow
+			return new Generated.BrariVan.StorableWindow
 			{
 				Running = ConvertOptional(storableWindow.Running, true),
 				Saved = ConvertOptional(storableWindow.Saved, false),

@@ -9,7 +9,7 @@ using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Shell.Contracts.Modularity;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.ToolbarClient;
 using Google.Protobuf.WellKnownTypes;
 using Plexus;
 using Plexus.Channels;

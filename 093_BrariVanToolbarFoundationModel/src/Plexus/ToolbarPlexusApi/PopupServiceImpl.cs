@@ -5,7 +5,7 @@ using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrategy;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.ToolbarClient;
 using Google.Protobuf.WellKnownTypes;
 using Plexus;
 using Plexus.Interop;

@@ -14,7 +14,7 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchAs;
 using BrariVan.Toolbar.Foundation.Model.SecondaryLogins;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.ToolbarClient;
 using Google.Protobuf.WellKnownTypes;
 using Plexus;
 using Plexus.Interop;

@@ -5,8 +5,8 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
-using Generated.BrariVan.ToolbarUIFeedbackService;
+using static Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.ToolbarUIFeedbackService;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Interop;
 

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
-using Generated.BrariVan.UtilitiesService;
+using static Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.UtilitiesService;
 using Plexus.Interop;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi

@@ -4,8 +4,8 @@ using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Generated.BrariVan;
-using Generated.BrariVan.ToolbarClient;
-using Generated.BrariVan.WebAppAuthenticationService;
+using static Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.WebAppAuthenticationService;
 using Plexus.Interop;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
