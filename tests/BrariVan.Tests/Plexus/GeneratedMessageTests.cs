@@ -27,5 +27,27 @@ namespace BrariVan.Tests.Plexus
             Assert.Equal("db/autobahn/entitlement_service.proto", GetPermissionsResponse.Descriptor.File.Name);
             Assert.Equal(new[] { "news:read" }, (System.Collections.Generic.IEnumerable<string>)field.Accessor.GetValue(message));
         }
+
+        [Fact]
+        public void AppListResponseSerializesAndParsesBackThroughItsServiceFile()
+        {
+            var app = new AppInfo
+            {
+                AppKey = "news",
+                DisplayName = "News",
+                DefaultWorkspace = new Workspace { Id = new WorkspaceId { Value = "ws-1" } },
+                LastLoginTime = new Google.Protobuf.WellKnownTypes.Timestamp { Seconds = 1700000000 },
+                AppRestrictions = new AppRestrictions { BrowserSupported = true },
+            };
+            var message = new GetAppListResponse { Apps = { app } };
+
+            var parsed = GetAppListResponse.Parser.ParseFrom(message.ToByteArray());
+
+            Assert.Equal(message, parsed);
+            Assert.Equal("ws-1", parsed.Apps[0].DefaultWorkspace.Id.Value);
+            Assert.True(parsed.Apps[0].AppRestrictions.BrowserSupported);
+            Assert.Equal("db/autobahn/app_management_service.proto", AppInfo.Descriptor.File.Name);
+            Assert.Equal("AppInfo", GetAppListResponse.Descriptor.FindFieldByNumber(GetAppListResponse.AppsFieldNumber).MessageType.Name);
+        }
     }
 }
