@@ -49,5 +49,23 @@ namespace BrariVan.Tests.Plexus
             Assert.Equal("db/autobahn/app_management_service.proto", AppInfo.Descriptor.File.Name);
             Assert.Equal("AppInfo", GetAppListResponse.Descriptor.FindFieldByNumber(GetAppListResponse.AppsFieldNumber).MessageType.Name);
         }
+
+        [Fact]
+        public void EveryServiceFileBindsItsMessageClasses()
+        {
+            // Building a file descriptor binds each message of the file to the class and properties
+            // its reflection holder names; a name the class lacks fails the type initializer.
+            var files = new[]
+            {
+                Generated.BrariVan.Pandora.PandoraReflection.Descriptor,
+                PopupReflection.Descriptor,
+                AppLaunchServiceReflection.Descriptor,
+                AppLaunchRibbonServiceReflection.Descriptor,
+            };
+
+            Assert.Equal(new[] { "PandoraCommand", "OpenLinkRequest", "LaunchAppRequest", "NewWindowLaunchContext" },
+                new[] { files[0].MessageTypes[0].Name, files[1].MessageTypes[0].Name, files[2].MessageTypes[1].Name, files[3].MessageTypes[3].Name });
+            Assert.Equal(typeof(LaunchAppRequest), files[2].MessageTypes[1].ClrType);
+        }
     }
 }
