@@ -86,7 +86,7 @@ namespace BrariVan.Toolbar.Foundation.UI
             builder.RegisterType<NativeHandleHostFactory>().As<INativeHandleHostFactory>();
             // Theme resources are loaded while the container is being built, not on resolve, so
             // loading this module changes the theme once as a side effect.
-            BrariVan.Controls.ThemeSupport.CommonThemeResourceDictionary.Instance.Load(BrariVan.Controls.ThemeSupport.InstalledTheme.CleanBlack);
+            BrariVan.Controls.ThemeSupport.CommonThemeResourceDictionary.Instance.Load(BrariVan.Controls.ThemeSupport.InstalledTheme.Night);
             // Several services register as IToolbarApplicationService; consumers resolving a
             // collection receive all of them, and resolving a single one returns the last
             // registered.

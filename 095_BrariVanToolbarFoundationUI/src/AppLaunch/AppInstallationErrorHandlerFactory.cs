@@ -25,7 +25,7 @@ namespace BrariVan.Toolbar.Foundation.UI.AppLaunch
         public void HandleError(string appKey, string appName, int exitCode, string appInstanceId)
         {          
             _autopushAnalyticServiceClient.EnqueueEventPublish(
-                FeatureFailureEvent.Create(FeatureCategories.Install, "Exit", appKey, exitCode.ToString(), null, appInstanceId)
+                FeatureFailureEvent.Create(FeatureCategories.ApplicationManagement, "Exit", appKey, exitCode.ToString(), null, appInstanceId)
             );
             _userMessageService.ShowAndForget(UserMessageType.PossibleAppInstallationError, appName);
         }

@@ -354,8 +354,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
             if (windowContext is not null || forceOwner)
             {
                 // forceowner, no contextref - owner main window if available
-                var owner = windowContext?.GetHandle() ?? _mainWindow?.GetHandle() ?? 0;
-                if (owner != 0)
+                var owner = windowContext?.GetHandle() ?? _mainWindow?.GetHandle() ?? (nint)0;
+                if (owner != (nint)0)
                 {
                     SetOwner(window, owner);
                     return;

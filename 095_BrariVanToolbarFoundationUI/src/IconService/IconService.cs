@@ -84,7 +84,7 @@ namespace BrariVan.Toolbar.Foundation.UI.IconService
 
         private BitmapImage LoadAppIcon24(IToolbarApp app)
         {
-            var path = _appIconFileCache.GetIconCacheFilePathForApp(app.AppKey, AppIconSize.Size24x24);
+            var path = _appIconFileCache.GetIconCacheFilePathForApp(app.AppKey, AppIconSize.Icon24);
             // A missing path or file falls back to the default 24x24 image, not the full-size one.
             if (string.IsNullOrEmpty(path) || !_fileSystem.FileExists(path))
                 return _defaultAppImageProvider.Default.Image24;

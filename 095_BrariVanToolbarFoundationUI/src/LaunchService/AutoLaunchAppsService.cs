@@ -12,6 +12,7 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrat
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.Model.UserInactivity;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
+using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using JetBrains.Annotations;
 using Common.Logging;
 using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
@@ -51,9 +52,9 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
         {
             Log.Info($"Auto launching {apps.Length} apps: {string.Join(", ", apps.Select(x => x.DisplayName))}");
 
-            // With no session, or a session whose login type equals Session.EmptyLoginType, every
+            // With no session, or a session whose login type is LocalAnonymous, every
             // app launches directly with no authentication or inactivity check.
-            if (_toolbarContext.Session != null && _toolbarContext.Session.LoginType != Session.EmptyLoginType)
+            if (_toolbarContext.Session != null && _toolbarContext.Session.LoginType != LoginType.LocalAnonymous)
             {
                 var currentLoginType = _toolbarContext.Session.LoginType;
 
@@ -81,8 +82,8 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
                 // All three launches start before any is awaited, so matching apps are not held
                 // back by authentication prompts for the other groups.
                 var launchMatching = AutoLaunchGroup(matchingApps);
-                var launchNotMatching = LaunchNotMatching(pseudoLockedApps, AuthenticationReason.AutoRunningPseudoLockedApps);
-                var launchNotMatching1 = LaunchNotMatching(authenticationRequired, AuthenticationReason.AutoRunningNotMatchingApps);
+                var launchNotMatching = LaunchNotMatching(pseudoLockedApps, AuthenticationReason.StartPseudoLockedApp);
+                var launchNotMatching1 = LaunchNotMatching(authenticationRequired, AuthenticationReason.UpgradeAuthenticationLevel);
 
                 // Failures in any group are logged and swallowed here, but the fallback path
                 // without a session returns the launch task without this wrapping.
@@ -104,14 +105,14 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
 
         /// <summary>
         /// Each app becomes a launch task handed to the ordered launch manager without a strategy,
-        /// with the referrer set to Shortcut.
+        /// with the referrer set to AutoLaunch.
         /// </summary>
         private Task AutoLaunchGroup(IEnumerable<ILaunchable> apps)
         {
             var launchTasks = apps
                 .Select(app =>
                     new LaunchTask<string>(null, () => 
-                        _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(referrer: LaunchReferrer.Shortcut))));
+                        _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(referrer: LaunchReferrer.AutoLaunch))));
 
             return _orderedAppLaunchManager.LaunchAppsWithoutStrategy(launchTasks);
         }

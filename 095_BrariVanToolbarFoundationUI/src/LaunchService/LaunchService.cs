@@ -149,7 +149,7 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
                                     launchable?.AppKey != "TBNG-STATISTICS" &&
                                     launchable?.AppKey != "TBNG-SYSTEM-INFO")
                                     _userMessageService.ShowAndForget(
-                                        ex.IsDiskFull() ? UserMessageType.ErrorOnLaunchAppDueToFullDisk : UserMessageType.ErrorOnLaunchAppGeneric,
+                                        ex.IsDiskFull() ? UserMessageType.ErrorOnLaunchAppDueInsufficientDiskSpace : UserMessageType.ErrorOnLaunchAppGeneric,
                                         GetDisplayNameOrDefault(launchable));
                                 return ex;
                             }
@@ -270,13 +270,13 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
             return TaskHelper.SuppressNonAwaitedExceptions(TaskHelper.ScheduleOnThreadPool(
                     () => _desktopShellAppLauncherFactory().StartLaunch(desktopShellAppLaunchMessage)))
                 .ContinueWithOnThreadPool(
-                    async t => await (await t.ConfigureAwait(false)).LaunchCompletion.ConfigureAwait(false));
+                    async t => (IRunningApplication)await (await t.ConfigureAwait(false)).LaunchCompletion.ConfigureAwait(false));
         }
 
         private Task<Task<IRunningApplication>> StartMagnetoBundleAppLaunch(ILaunchMessage launchMessage)
         {
             return FromResult(TaskHelper.SuppressNonAwaitedExceptions(TaskHelper.ScheduleOnThreadPool(
-                async () => await _magnetoBundleRepository.LaunchBundle(launchMessage))));
+                async () => (IRunningApplication)await _magnetoBundleRepository.LaunchBundle(launchMessage))));
         }
 
         private Task<Task<IRunningApplication>> StartMagnetoWebAppLaunch(

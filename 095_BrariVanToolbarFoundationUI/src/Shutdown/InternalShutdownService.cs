@@ -98,10 +98,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
                 }
 
                 Log.Debug("Shutting down the current application");
-                // Exit code -1 for a regular shutdown or a product update, 0 for every other
-                // reason.
-                await _application.Shutdown((shutdownReason == ShutdownReason.RegularShutdown
-                    || shutdownReason == ShutdownReason.ProductUpdate) ? -1 : 0);
+                // Exit code -1 for a tray-menu shutdown or a restart into a new required version, 0
+                // for every other reason.
+                await _application.Shutdown((shutdownReason == ShutdownReason.ShutdownFromToolbarTrayMenu
+                    || shutdownReason == ShutdownReason.RestartWithNewRequiredToolbarVersion) ? -1 : 0);
 
                 // If the process is still alive 5 seconds after Shutdown, it is killed.
                 await _timedTaskFactory.Delay(DefaultShutdownStepTimeout);
@@ -139,7 +139,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
 
             await PerformShutdownStep("Raising Shutdown event", () => _toolbarContext.OnToolbarShutdown(), perf);
 
-            perf.LogReport("Toolbar shutdown", Log);
+            perf.LogStartupInstrumentationReport("Toolbar shutdown");
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
             {
                 // If starting the close throws, the result is an empty set, so this step ends
                 // without closing anything.
-                return _runningApplicationService.CloseRunningApps(AppClosingReason.ToolbarExiting);
+                return _runningApplicationService.CloseRunningApps(AppClosingReason.ToolbarClosing);
             }
             catch (Exception e)
             {

@@ -37,8 +37,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
                 {
                     case ShutdownMethod.SilentPassive:
                     case ShutdownMethod.SilentActive:
-                        // SilentPassive keeps the stored layout; SilentActive uses the preset.
-                        LayoutSelection layoutSelection = shutdownMethod == ShutdownMethod.SilentPassive ? LayoutSelection.Stored : LayoutSelection.Preset;
+                        // SilentPassive keeps the saved layout; SilentActive uses the running one.
+                        LayoutSelection layoutSelection = shutdownMethod == ShutdownMethod.SilentPassive ? LayoutSelection.Saved : LayoutSelection.Running;
                         await ShutdownWithPreselectLayout(reason, layoutSelection, actionBeforeExit);
                         return;
 
@@ -66,7 +66,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
                         if (confirmed || shutdownMethod == ShutdownMethod.PromptActive)
                         {
                             Log.Info("User confirmed shutdown of toolbar");
-                            await ShutdownWithPreselectLayout(reason, LayoutSelection.Preset, actionBeforeExit);
+                            await ShutdownWithPreselectLayout(reason, LayoutSelection.Running, actionBeforeExit);
                         }
                         else
                         {

@@ -67,7 +67,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
             // wait is capped at 5 seconds so exit is not held up.
             if (!_toolbarContext.IsShuttingDown)
             {
-                _lifeTimeService.ReportToolbarClosed(ShutdownReason.ProcessExit)
+                _lifeTimeService.ReportToolbarClosed(ShutdownReason.TerminationSignal)
                     .Wait(TimeSpan.FromSeconds(5));
             }
         }
@@ -147,7 +147,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Shutdown
             await TaskHelper.LogAndIgnoreExceptions(TaskHelper.RunOnThreadPool(async () =>
             {
                 // The shutdown service is resolved only when it is needed, at session end.
-                await _shutdownServiceFactory().ShutdownAsync(ShutdownReason.Windows);
+                await _shutdownServiceFactory().ShutdownAsync(ShutdownReason.ShutdownOnSystemSessionEnding);
             }), Log, "Failed to shutdown");
         }
     }

@@ -112,7 +112,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces
                 areaId,
                 windowSize,
                 launchMessage.Title,
-                LaunchReferrer.Undefined,
+                LaunchReferrer.Toolbar,
                 launchMessage.AppKey,
                 details.IsInitiallyMaximized,
                 launchMessage.IsTopmost);

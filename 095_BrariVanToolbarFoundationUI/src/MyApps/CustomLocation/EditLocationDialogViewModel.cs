@@ -53,7 +53,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.CustomLocation
         protected override void ApplyLocationChange()
         {
             _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(
-                FeatureCategories.MyAppsView, "Edit Configuration", "Application", LocationName));
+                FeatureCategories.Apps, "Edit Configuration", "Application", LocationName));
 
             AppsCache.ModifyCustomLocation(ToolbarApp.AppKey, _location, LocationName, LocationUrl);
         }

@@ -77,7 +77,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.CustomLocation
                 OnPropertyChanged("Item");
                 OnPropertyChanged(nameof(Error));
                 OnPropertyChanged();
-                ApplyCommand.RaiseCanExecuteChanged();
+                ((ActionCommand)ApplyCommand).RaiseCanExecuteChanged();
             }
         }
 
@@ -94,7 +94,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.CustomLocation
                 OnPropertyChanged("Item");
                 OnPropertyChanged(nameof(Error));
                 OnPropertyChanged();
-                ApplyCommand.RaiseCanExecuteChanged();
+                ((ActionCommand)ApplyCommand).RaiseCanExecuteChanged();
             }
         }
 

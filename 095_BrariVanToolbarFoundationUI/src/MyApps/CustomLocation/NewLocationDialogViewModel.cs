@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.CustomLocation
         protected override void ApplyLocationChange()
         {
             _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(
-                FeatureCategories.MyAppsView, "Create Configuration", "Application", LocationName));
+                FeatureCategories.Apps, "Create Configuration", "Application", LocationName));
 
             // Queues the analytics event, then adds the configuration under the entered name and
             // address.

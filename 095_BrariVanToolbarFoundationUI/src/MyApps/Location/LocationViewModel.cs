@@ -75,7 +75,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.Location
         private void ChangeDefaultLocation()
         {
             _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(
-                FeatureCategories.MyAppsView, "Toggle Configuration", "Application", Name));
+                FeatureCategories.Apps, "Toggle Configuration", "Application", Name));
             _appsCache.ChangeDefaultLocationName(_app.AppKey, Name);
         }
 
@@ -93,10 +93,10 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.Location
         {
             // Awaits the confirmation message, so nothing below runs until the user has answered.
             var result = await _userMessageService.Show(UserMessageType.ConfirmationOnDeleteLocation, _location.Name, _app.DisplayName);
-            if (result == UserMessageResult.Ok)
+            if (result == PopupResult.PrimaryButton)
             {
                 _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(
-                    FeatureCategories.MyAppsView, "Remove Configuration", "Application", Name));
+                    FeatureCategories.Apps, "Remove Configuration", "Application", Name));
 
                 _appsCache.DeleteCustomLocation(_app.AppKey, _location);
             }

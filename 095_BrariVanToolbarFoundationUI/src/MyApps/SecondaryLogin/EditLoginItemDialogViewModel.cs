@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using BrariVan.Toolbar.Foundation.Model.SecondaryLogins;
 using BrariVan.Toolbar.Foundation.UI.Common;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
@@ -17,7 +18,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
         readonly ISecondaryLoginCache _secondaryLoginCache;
         readonly ILoginItem _loginItem;
         readonly ICommand _cancelCommand;
-        readonly ICommand _applyCommand;
+        readonly ActionCommand _applyCommand;
         readonly IAutopushAnalyticServiceClient _autopushAnalyticServiceClient;
         String _name;
 
@@ -91,7 +92,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
         private void Apply()
         {
             _autopushAnalyticServiceClient.EnqueueEventPublish(
-                GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.ActiveDirectory, "Edit", "Secondary Login"));
+                GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.SecondaryLogins, "Edit", "Secondary Login"));
 
             // Analytics is queued before the rename; if the cache call throws, the event has
             // already been enqueued.

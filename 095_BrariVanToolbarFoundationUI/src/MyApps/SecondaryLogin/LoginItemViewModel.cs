@@ -6,6 +6,7 @@ using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
@@ -143,11 +144,11 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
 
             // The name is masked only in the confirmation text; the log lines use the unmasked
             // name.
-            if (await _userMessageService.Show(UserMessageType.ConfirmationOnDeleteSecondaryLogin, WebssoIdMasker.MaskWebSsoId(Name)) == UserMessageResult.Ok)
+            if (await _userMessageService.Show(UserMessageType.ConfirmationOnDeleteSecondaryLogin, WebssoIdMasker.MaskWebSsoId(Name)) == PopupResult.PrimaryButton)
             {
                 Log.InfoFormat("User confirmed deleting user name '{0}'", Name);
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
-                    GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.ActiveDirectory, "Delete", "Secondary Login"));
+                    GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.SecondaryLogins, "Delete", "Secondary Login"));
 
                 // Deletion happens only after an explicit Ok; any other result just logs and
                 // leaves the cache untouched.
@@ -187,13 +188,13 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
             }
 
             RequiredAuthentication requiredAuthentication = app.RequiredAuthentication;
-            // With the flag on and the primary session signed in via token client, the app's
+            // With the flag on and the primary session signed in with two factors, the app's
             // strength requirement is dropped for this launch. The flag defaults to off if flags
             // are not yet initialized.
             if (_featureFlagManager.GetFlagValueIfInitializedOrDefault("toolbar.secondary.suppress.twofa", false) &&
-                _toolbarContext.Session != null && _requiredAuthenticationProvider.Matches(RequiredAuthentication.TokenClient, _toolbarContext.Session.LoginType))
+                _toolbarContext.Session != null && _requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFA, _toolbarContext.Session.LoginType))
             {
-                requiredAuthentication = RequiredAuthentication.None;
+                requiredAuthentication = RequiredAuthentication.Any;
             }
 
             ISession session = _loginItem.Session;
@@ -210,7 +211,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
             {
                 // The session is complemented before caching so the cached copy and the launched
                 // app use the same complemented session.
-                session = await _samlComplementer.Complement(session);
+                session = await _samlComplementer.Complement(session, CancellationToken.None);
                 _secondaryLoginCache.AddOrUpdateSecondaryLogin(session);
                 await LaunchApplicationAsync(app, launchReferrer, session);
             }

@@ -77,7 +77,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
             Log.DebugFormat("Opening app market by browser request");
             try
             {
-                await _integratedAppLauncherFactory().StartLaunchAppMarket(LaunchReferrer.AppMarketFromWeb).ConfigureAwait(false);
+                await _integratedAppLauncherFactory().StartLaunchAppMarket(LaunchReferrer.EmbeddedAppMarket).ConfigureAwait(false);
             }
             catch (Exception ex)
             {

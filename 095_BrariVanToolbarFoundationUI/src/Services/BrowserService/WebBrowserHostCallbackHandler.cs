@@ -41,7 +41,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
         {
             Log.Info($"LaunchApp: {nameof(appKey)}={appKey}, {nameof(parameters)}={parameters}");
 
-            const LaunchReferrer launchReferrer = LaunchReferrer.EmbeddedApplicationInWebBrowser;
+            const LaunchReferrer launchReferrer = LaunchReferrer.EmbeddedAppBrowseApp;
 
             string locationName = parameters?.LocationName;
             string locationUrl = parameters?.LocationUrl;
@@ -172,7 +172,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
             Log.DebugFormat("{0}", nameof(OnClientClicked));
             NativeWindowsMessage nativeWindowsMessage = new NativeWindowsMessage
                                                         {
-                                                            WindowsMessage = (WindowsMessage) eventData.WindowsMessage,
+                                                            WindowsMessage = (GarlaTro.UI.WinAPI.WindowsMessage) eventData.WindowsMessage,
                                                             Target = eventData.Target,
                                                             Timestamp = eventData.Timestamp
                                                         };

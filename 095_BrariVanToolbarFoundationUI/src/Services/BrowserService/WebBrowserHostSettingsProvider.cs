@@ -143,7 +143,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
             switch (browserEngineDescriptor.Type)
             {
                 case BrowserEngineType.InternetExplorer:
-                case BrowserEngineType.Autobahn:
+                case BrowserEngineType.InternetExplorerCompatible:
                     // With per-user storage on, the cache sits under the user's data folder. With
                     // no session there is no user folder, so it falls back to the shared
                     // application folder.
@@ -155,7 +155,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
                             : _toolbarDirectoriesProvider.GetApplicationDirectory(@"IECache");
                     }
                     return _toolbarDirectoriesProvider.GetApplicationDirectory(@"IECache");
-                case BrowserEngineType.EdgeChromium:
+                case BrowserEngineType.WebView2:
                     if (GetFeatureFlag("toolbar.browsers.separated_per_user_storage", false))
                     {
                         string userDataDirectory = GetUserDataDirectory(browserEngineDescriptor);
@@ -190,15 +190,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
 
             switch (toolbarProxySettings.Type)
             {
-                case ProxySetting.ProxySettingsType.NoProxy:
-                    return WebBrowserProxyType.NoProxy;
-                case ProxySetting.ProxySettingsType.AutomaticDetection:
-                    return WebBrowserProxyType.SystemProxySettings;
+                case ProxySetting.ProxySettingsType.None:
+                    return WebBrowserProxyType.None;
+                case ProxySetting.ProxySettingsType.System:
+                    return WebBrowserProxyType.System;
                 case ProxySetting.ProxySettingsType.Manual:
                     NetworkCredential credential = toolbarProxySettings.Details.Credential;
                     manualSettings = new WebBrowserProxySettingsDto()
                     {
-                        Address = toolbarProxySettings.Details.Address,
+                        Address = toolbarProxySettings.Details.Address?.ToString(),
                         UserName = credential?.UserName,
                         Domain = credential?.Domain,
                         EncryptedPassword = credential != null
@@ -207,7 +207,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
                                 credential.UserName)
                             : null
                     };
-                    return WebBrowserProxyType.ManualSettings;
+                    return WebBrowserProxyType.Manual;
                 default:
                     throw new NotSupportedException(
                         $"Cannot convert toolbar proxy settings to web browser proxy settings: {toolbarProxySettings}");
@@ -250,8 +250,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
         private int GetAutomationPort(BrowserEngineDescriptor engineDescriptor)
         {
             // Each engine and version has a fixed port so several hosts can run side by side.
-            // Chromium has 20479–20484, EdgeChromium has 20490, and other engines get 0.
-            if (engineDescriptor.Type == BrowserEngineType.EdgeChromium)
+            // Chromium has 20479–20484, WebView2 has 20490, and other engines get 0.
+            if (engineDescriptor.Type == BrowserEngineType.WebView2)
             {
                 return 20490;
             }

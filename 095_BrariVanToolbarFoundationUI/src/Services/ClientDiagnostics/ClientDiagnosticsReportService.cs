@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.ClientDiagnostics;
@@ -56,7 +57,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.ClientDiagnostics
                 Log.ErrorFormat("Cannot show connectivity report", ex);
                 // Publishing is enqueued, not awaited, so reporting the failure does not block the
                 // error message below.
-                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.Resiliency, "Show Report",
+                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.ConnectivitySettings, "Show Report",
                     "Connectivity Report", ex.ToString()));
                 // A full disk gets its own message naming the action; every other failure gets the
                 // generic connectivity report message.
@@ -84,7 +85,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.ClientDiagnostics
             catch (Exception ex)
             {
                 Log.ErrorFormat("Cannot show connectivity report", ex);
-                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.Resiliency, "Show Report",
+                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.ConnectivitySettings, "Show Report",
                     "Connectivity Report", ex.ToString())); 
                 var message = ex.IsDiskFull()
                                   ? _userMessageService.GetMessage(
@@ -112,7 +113,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.ClientDiagnostics
             catch (Exception ex)
             {
                 Log.ErrorFormat("Cannot copy connectivity report for e-mail", ex);
-                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.Resiliency, "Copy For Email",
+                _autopushAnalyticServiceClientFactory().EnqueueEventPublish( GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.ConnectivitySettings, "Copy For Email",
                     "Connectivity Report", ex.ToString()));
                 showError = true;
             }
@@ -137,7 +138,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.ClientDiagnostics
             {
                 var notesForLogShipping = "Sending logs after client tried connectivity check";
                 
-                await _logShippingServiceFactory().SendToolbarLogs(notesForLogShipping, LogSource.ConnectivityDiagnostics);
+                await _logShippingServiceFactory().SendToolbarLogs(notesForLogShipping, LogSource.UserConnectivity);
             }
         }
     }

@@ -62,7 +62,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Proxy
                 // otherwise a failed show would leave a stale dialog that later calls would only
                 // try to activate.
                 await TaskHelper.LogAndIgnoreExceptions(
-                    _dialogService.Show(_currentlyOpenNonModalDialog, startupLocation: WindowStartupLocation.CenterScreen),
+                    _dialogService.Show(_currentlyOpenNonModalDialog, windowStartupLocation: WindowStartupLocation.CenterScreen),
                     Log,
                     "Error on showing proxy settings dialog" );
 

@@ -113,7 +113,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Synapse
                 .ConfigureAwait(false);
 
             await _applicationServiceProviderFactory.Invoke().LaunchApplication(
-                new ApplicationLaunchRequestDto(message.ApplicationId, referrerAppKey),
+                new ApplicationLaunchRequestDto(message.ApplicationId, referrerAppKey, ApplicationLaunchModeDto.Default),
                 InteropRequestSource.Synapse).ConfigureAwait(false);
 
             return VoidMessage1.Instance;
@@ -673,10 +673,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Synapse
         {
             switch (launchMode)
             {
-                case ApplicationLaunchMode1.NewInstance:
-                    return ApplicationLaunchModeDto.NewInstance;
-                case ApplicationLaunchMode1.NewInstanceAndMoveWindow:
-                    return ApplicationLaunchModeDto.NewInstanceAndMoveWindow;
+                case ApplicationLaunchMode1.Default:
+                    return ApplicationLaunchModeDto.Default;
+                case ApplicationLaunchMode1.MultiInstance:
+                    return ApplicationLaunchModeDto.MultiInstance;
                 case ApplicationLaunchMode1.SingleInstance:
                     return ApplicationLaunchModeDto.SingleInstance;
                 default:
@@ -685,19 +685,19 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Synapse
         }
 
         /// <summary>
-        /// Only Opened, Closed and Renamed have bus equivalents; any other status throws
+        /// Only NotFound, Running and Unloaded have bus equivalents; any other status throws
         /// NotSupportedException.
         /// </summary>
         private static BrariVan.Toolbar.WorkspaceStatus1 ConvertWorkspaceStatus(WorkspaceStatus workspaceStatus)
         {
             switch (workspaceStatus)
             {
-                case WorkspaceStatus.Opened:
-                    return BrariVan.Toolbar.WorkspaceStatus1.Opened;
-                case WorkspaceStatus.Closed:
-                    return BrariVan.Toolbar.WorkspaceStatus1.Closed;
-                case WorkspaceStatus.Renamed:
-                    return BrariVan.Toolbar.WorkspaceStatus1.Renamed;
+                case WorkspaceStatus.NotFound:
+                    return BrariVan.Toolbar.WorkspaceStatus1.NotFound;
+                case WorkspaceStatus.Running:
+                    return BrariVan.Toolbar.WorkspaceStatus1.Running;
+                case WorkspaceStatus.Unloaded:
+                    return BrariVan.Toolbar.WorkspaceStatus1.Unloaded;
                 default:
                     throw new NotSupportedException($"Status {workspaceStatus} is not supported");
             }
@@ -712,14 +712,14 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Synapse
 
             switch (workspaceStatus)
             {
-                case WorkspaceStatus.Opened:
-                    message = BrariVan.Toolbar.WorkspaceStatus1.Opened;
+                case WorkspaceStatus.NotFound:
+                    message = BrariVan.Toolbar.WorkspaceStatus1.NotFound;
                     break;
-                case WorkspaceStatus.Closed:
-                    message = BrariVan.Toolbar.WorkspaceStatus1.Closed;
+                case WorkspaceStatus.Running:
+                    message = BrariVan.Toolbar.WorkspaceStatus1.Running;
                     break;
-                case WorkspaceStatus.Renamed:
-                    message = BrariVan.Toolbar.WorkspaceStatus1.Renamed;
+                case WorkspaceStatus.Unloaded:
+                    message = BrariVan.Toolbar.WorkspaceStatus1.Unloaded;
                     break;
                 default:
                     throw new NotSupportedException($"Status {workspaceStatus} is not supported");

@@ -41,11 +41,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.SystemInformation
                 throw new ArgumentNullException("requirements");
             }
 
-            // One blocking requirement makes the whole result Blocking; otherwise, including an
-            // empty list, it is Warning.
-            var severity = requirements.Any(r => r.Severity == SystemRequirementSeverity.Blocking)
-                ? SystemRequirementSeverity.Blocking
-                : SystemRequirementSeverity.Warning;
+            // One blocking requirement makes the whole result Shutdown; otherwise, including an
+            // empty list, it is Warn.
+            var severity = requirements.Any(r => r.Severity == SystemRequirementSeverity.Shutdown)
+                ? SystemRequirementSeverity.Shutdown
+                : SystemRequirementSeverity.Warn;
 
             await _dialogService.Show(
                 _viewModelFactory.Create(requirements, appName, severity),
