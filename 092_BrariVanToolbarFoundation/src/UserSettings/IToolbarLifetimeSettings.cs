@@ -82,6 +82,7 @@ namespace BrariVan.Toolbar.Foundation.UserSettings
         LiteShutdownOnUserCancelledStartup = 37,
         LiteShutdownOnUserRejectionOfGeneralTermsAndConditionsOnStartup = 38,
         LiteShutdownOnParentProcessExit = 39,
+        FeatureBranchSwitch = 40,
 
     }
 }
