@@ -13,6 +13,10 @@ namespace BrariVan.Toolbar.Applications.Contracts
 		Exe,
 		DesktopShellBundle,
 		DesktopShellEntryPoint,
-		Electron
+		Electron,
+		Undefined,
+		MultiConfigJava,
+		MultiConfigNet,
+		MultiConfigDesktopShell
 	}
 }

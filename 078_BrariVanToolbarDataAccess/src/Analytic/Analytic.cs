@@ -31,6 +31,9 @@ namespace BrariVan.Toolbar.DataAccess
         [EnumMember(Value = "Chrome")]
         Chromium,
         [EnumMember(Value = "EdgeWebView2")]
-        EdgeWebView2
+        EdgeWebView2,
+        Undefined,
+        Default,
+        Electron
     }
 }

@@ -19,6 +19,8 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         [Description("RemovingApp")]
         RemovingApp,
         [Description("RepairingApp")]
-        RepairingApp
+        RepairingApp,
+        [Description("RestartApp")]
+        ReStartApp
     }
 }

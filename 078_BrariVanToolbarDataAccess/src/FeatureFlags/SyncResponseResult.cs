@@ -7,6 +7,7 @@ namespace BrariVan.Toolbar.DataAccess.FeatureFlags
     {
         FlagReceived,
         Failed,
-        NotModified
+        NotModified,
+        Timeout
     }
 }

@@ -37,6 +37,12 @@ namespace BrariVan.Toolbar.DataAccess.MyAppsService
         Lens,
 
         [EnumMember( Value = "Template" )]
-        Template
+        Template,
+
+        Plugin,
+
+        MultiConfigNet,
+
+        MultiConfigDesktopShell
     }
 }

@@ -8,7 +8,8 @@ namespace BrariVan.Toolbar.Foundation.Authentication
     public enum IdentityProviderType
     {
         WebSSO,
-        CIDP
+        CIDP,
+        RSA
     }
 
     public interface IIdentityProviderSelector

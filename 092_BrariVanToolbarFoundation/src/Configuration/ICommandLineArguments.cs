@@ -14,7 +14,8 @@ namespace BrariVan.Toolbar.Foundation.Configuration
         NotSpecified,
         Disabled,
         TabbingOnly,
-        TabbingAndDocking
+        TabbingAndDocking,
+        Docking
     }
 
     public interface ICommandLineArguments

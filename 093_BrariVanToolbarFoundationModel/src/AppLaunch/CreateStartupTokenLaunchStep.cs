@@ -39,7 +39,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
                     // fresh generator from the factory on each launch.
                     launchMessage.StartupToken = CreateSamlAssertionStartupToken(launchMessage);
                     break;
-                case StartupTokenKind.Jwt:
+                case StartupTokenKind.SignedStartupToken:
                     launchMessage.StartupToken = await _startupTokenGeneratorFactory().Generate(launchMessage);
                     break;
                 case StartupTokenKind.None:

@@ -4,6 +4,7 @@ using Common.Logging;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 
 namespace BrariVan.Toolbar.Foundation.Model.Authentication
 {

@@ -80,7 +80,7 @@ namespace BrariVan.Toolbar.Foundation.Model.ContactSupport
             {
                 if (_toolbarContext.AuthenticatedWithSaml)
                 {
-                    await _launchService.LaunchApp("AUTOBAHN_HELP", new LaunchParameters(LaunchReferrer.WAIfromToolbarHelpCenter)).ConfigureAwait(false);
+                    await _launchService.LaunchApp("AUTOBAHN_HELP", new LaunchParameters(LaunchReferrer.HelpCentre)).ConfigureAwait(false);
                     return;
                 }
             }

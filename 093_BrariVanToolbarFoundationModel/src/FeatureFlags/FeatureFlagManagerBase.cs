@@ -7,6 +7,7 @@ using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
+using IToolbarContextWriter = BrariVan.Toolbar.Foundation.ToolbarContext.IToolbarContextWriter;
 
 namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
 {
@@ -43,7 +44,7 @@ namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
     {
       // A timeout or any other non-success result leads to the local copy; an unchanged server
       // response that is not Success takes this path too.
-      if (await UpdateFeatureFlagInternal() != SyncResponseResult.Success)
+      if (await UpdateFeatureFlagInternal() != SyncResponseResult.FlagReceived)
       {
         Log.Warn("Failed to update feature flags from server, try to load from local storage");
         var featureFlagResponse = await _featureFlagServiceClient.LoadFeatureFlagsFromLocalStorageSafe();
@@ -84,7 +85,7 @@ namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
         return featureFlagResponse.Result;
       }
 
-      if (featureFlagResponse.Result == SyncResponseResult.Success)
+      if (featureFlagResponse.Result == SyncResponseResult.FlagReceived)
       {
         if (_safeModeNotified && _toolbarContext.IsToolbarSafeModeOn)
         {

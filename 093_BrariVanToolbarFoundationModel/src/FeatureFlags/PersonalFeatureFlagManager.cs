@@ -3,6 +3,7 @@ using Common.Logging;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
+using IToolbarContextWriter = BrariVan.Toolbar.Foundation.ToolbarContext.IToolbarContextWriter;
 
 namespace BrariVan.Toolbar.Foundation.Model.FeatureFlags
 {

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using Common.Logging;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
@@ -136,7 +137,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Lite
                 Log.Debug($"Authenticate linked secondary account {userLogin}");
                 // Any failure here ends the whole renewal, so later accounts in the loop are not
                 // renewed on this sign-in.
-                var secondarySession = await _linkedAccountAuthenticator.Authenticate(userLogin, mainSession, _disposeCTS.Token, LoginScope.SelectedUserOnly);
+                var secondarySession = await _linkedAccountAuthenticator.Authenticate(userLogin, mainSession, _disposeCTS.Token, LoginScope.SideLogin);
                 secondarySession = await _samlComplementer.Complement(secondarySession, default);
                 // One encoded line is built per account and written unchanged to every live helper
                 // of that account.

@@ -175,7 +175,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                 ScrollBarMode = ConvertToScrollBarMode(application.WebDetails.ScrollBarMode),
                 WebAuthenticationType = ConvertToWebAuthenticationType(application.WebDetails.StartupAuthenticationType),
                 ExpiredSsoCookieStrategy = ConvertExpiredSsoCookieStrategy(application.WebDetails.ExpiredSsoCookieStrategy),
-                WebAppPreloadEnabled = application.WebDetails.WarmUpStatus == WarmUpStatusDto.Complete,
+                WebAppPreloadEnabled = application.WebDetails.WarmUpStatus == WarmUpStatusDto.Enabled,
                 EnableCloseConfirmation = IsCloseConfirmationEnabled(application),
                 OmitAppmarketUrlParameter = application.WebDetails.OmitAppmarketUrlParameter,
                 SamlCookieDomains = application.WebDetails.SamlCookieDomains,
@@ -222,8 +222,8 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                 IsLogsRetrievalEnabled = application.GeneralDetails.IsLogsRetrievalEnabled != false,
                 SystemRequirements = application.SystemRequirements,
                 IsMultiConfigApp = IsMultiConfigApp(appType, application),
-                LaunchExclusively = application.GeneralDetails.ExclusiveLaunch == ExclusiveLaunch.All
-                                    || application.GeneralDetails.ExclusiveLaunch == ExclusiveLaunch.OnByDefault,
+                LaunchExclusively = application.GeneralDetails.ExclusiveLaunch == ExclusiveLaunch.AccessPoint
+                                    || application.GeneralDetails.ExclusiveLaunch == ExclusiveLaunch.Toolbar,
                 IsChecksumVerificationNecessary = source.Application.IsChecksumVerificationNecessary
             };
 
@@ -242,7 +242,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
             // A desktop-shell entry point inherits workspace support from its bundle app and
             // overrides its own flag. If the bundle key is null or the bundle is absent from this
             // catalogue, the entry point's own value is kept and a warning is logged.
-            if (appType == AppType.DesktopShell)
+            if (appType == AppType.DesktopShellEntryPoint)
             {
                 var bundleAppKey = by.DesktopShellBundleAppKey;
                 if (bundleAppKey != null && apps.TryGetValue(bundleAppKey, out var val))
@@ -439,16 +439,22 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                     }
 
                     return AppType.DotNet;
-                case AppTechnology.HTML:
+                case AppTechnology.Web:
                     return AppType.Web;
+                case AppTechnology.Java:
+                    return AppType.Java;
+                case AppTechnology.Native:
+                    return AppType.Exe;
+                case AppTechnology.Electron:
+                    return AppType.Electron;
                 case AppTechnology.Plugin:
                     return AppType.Undefined;
-                case AppTechnology.Magneto:
-                    return AppType.Magneto;
+                case AppTechnology.DesktopShellBundle:
+                    return AppType.DesktopShellBundle;
                 case AppTechnology.MultiConfigNet:
                     return AppType.MultiConfigNet;
-                case AppTechnology.DesktopShell:
-                    return AppType.DesktopShell;
+                case AppTechnology.DesktopShellEntryPoint:
+                    return AppType.DesktopShellEntryPoint;
                 case AppTechnology.MultiConfigDesktopShell:
                     return AppType.MultiConfigDesktopShell;
                 default:
@@ -487,6 +493,12 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                     return BrowserEngineType.Electron;
                 case BrowserEngineTypeDto.Chromium:
                     return BrowserEngineType.Chromium;
+                case BrowserEngineTypeDto.InternetExplorer:
+                    return BrowserEngineType.InternetExplorer;
+                case BrowserEngineTypeDto.InternetExplorerCompatible:
+                    return BrowserEngineType.InternetExplorerCompatible;
+                case BrowserEngineTypeDto.EdgeWebView2:
+                    return BrowserEngineType.WebView2;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(browserEngineTypeDto), browserEngineTypeDto, null);
             }
@@ -503,10 +515,10 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                 case ScrollBarModeDto.Default:
                 case null:
                     return ScrollBarMode.Default;
-                case ScrollBarModeDto.Enabled:
-                    return ScrollBarMode.Enabled;
-                case ScrollBarModeDto.Disabled:
-                    return ScrollBarMode.Disabled;
+                case ScrollBarModeDto.Forced:
+                    return ScrollBarMode.Forced;
+                case ScrollBarModeDto.Hidden:
+                    return ScrollBarMode.Hidden;
             }
 
             throw new ArgumentOutOfRangeException(nameof(scrollBarMode), scrollBarMode, null);
@@ -516,11 +528,11 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
         {
             switch (startupAuthenticationType)
             {
-                case StartupAuthenticationTypeDto.Css:
+                case StartupAuthenticationTypeDto.ProvideWebSSOCookies:
                 case null:
-                    return WebAuthenticationType.Css;
-                case StartupAuthenticationTypeDto.StartupToken:
-                    return WebAuthenticationType.StartupToken;
+                    return WebAuthenticationType.ProvideWebSSOCookies;
+                case StartupAuthenticationTypeDto.None:
+                    return WebAuthenticationType.None;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(startupAuthenticationType), startupAuthenticationType, null);
             }
@@ -530,11 +542,11 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
         {
             switch (expiredSsoCookieStrategyDto)
             {
-                case ExpiredSsoCookieStrategyDto.AcquireNew:
+                case ExpiredSsoCookieStrategyDto.DoNothing:
                 case null:
-                    return ExpiredSsoCookieStrategy.AcquireNew;
-                case ExpiredSsoCookieStrategyDto.FailAndLogOut:
-                    return ExpiredSsoCookieStrategy.FailAndLogOut;
+                    return ExpiredSsoCookieStrategy.DoNothing;
+                case ExpiredSsoCookieStrategyDto.RestartApp:
+                    return ExpiredSsoCookieStrategy.RestartApp;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(expiredSsoCookieStrategyDto), expiredSsoCookieStrategyDto, null);
             }

@@ -179,7 +179,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
 		{
 			if (!string.IsNullOrEmpty(connectedLocation))
 			{
-				_toolbarContextWriter.UpdateConnectedLocationName(connectedLocation, ConnectedLocationUpdateSource.ApplicationList);
+				_toolbarContextWriter.UpdateConnectedLocationName(connectedLocation, ConnectedLocationUpdateSource.SyncWithSever);
 			}
 			else
 			{

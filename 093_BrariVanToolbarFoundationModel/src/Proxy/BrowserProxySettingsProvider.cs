@@ -80,17 +80,17 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
         {
             Log.Info("Check for localhost bypassed because Manual or Direct proxy is configured");
             
-            if (ProxySettings.Type == ProxySettingsType.Direct)
+            if (ProxySettings.Type == ProxySettingsType.None)
                 _analyticServiceClient.EnqueueEventPublish(
                     ProxyResolvingReasonEvent.Create(
-                        ProxySelectionReason.UserDefinedDirect,
+                        ProxySelectionReason.PreconfiguredDirect,
                         _proxySettings?.Details?.Address?.ToString() ?? ""
                     )
                 );
             else if (ProxySettings.Type == ProxySettingsType.Manual)
                 _analyticServiceClient.EnqueueEventPublish(
                     ProxyResolvingReasonEvent.Create(
-                        ProxySelectionReason.UserDefinedManual,
+                        ProxySelectionReason.PreconfiguredManual,
                         _proxySettings?.Details?.Address?.ToString() ?? ""
                     )
                 );
@@ -144,7 +144,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
             Log.Info("Forcibly falling back to fixed proxy because of feature flag toolbar.browsers.forcibly_fallback_to_manual_proxy");
             _analyticServiceClient.EnqueueEventPublish(
                 ProxyResolvingReasonEvent.Create(
-                    ProxySelectionReason.FeatureFlagOverrideManual,
+                    ProxySelectionReason.ForciblyFallbackToManualFlag,
                     fixedProxySettings?.Details?.Address?.ToString() ?? ""
                 )
             );
@@ -161,7 +161,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
                 Log.Info("Current environment is internal, so skipping websocket resolving checks and continue using System proxy for browsers.");
                 _analyticServiceClient.EnqueueEventPublish(
                     ProxyResolvingReasonEvent.Create(
-                        ProxySelectionReason.InternalRegionConfigSystem,
+                        ProxySelectionReason.InternalLocation,
                         ProxySettings.System?.Details?.Address?.ToString() ?? ""
                     )
                 );
@@ -176,7 +176,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
                 Log.Info("Toolbar url proxy resolved to Direct, so skipping websocket resolving checks and continue using System proxy for browsers");
                 _analyticServiceClient.EnqueueEventPublish(
                     ProxyResolvingReasonEvent.Create(
-                        ProxySelectionReason.ToolbarUrlProxyIsDirectConfigSystem,
+                        ProxySelectionReason.TbwsProxyResolvedAsDirect,
                         ProxySettings.System?.Details?.Address?.ToString() ?? ""
                     )
                 );
@@ -189,7 +189,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
                 Log.Info("Continue using System proxy for browsers, because plexus url is bypassed by system proxy and test web-sockets urls have been resolved correctly by the proxy");
                 _analyticServiceClient.EnqueueEventPublish(
                     ProxyResolvingReasonEvent.Create(
-                        ProxySelectionReason.KnownWssDomainProxyResolvedCorrectlyConfigSystem,
+                        ProxySelectionReason.ConnectivityChecksSameAsTbwsProxy,
                         ProxySettings.System?.Details?.Address?.ToString() ?? ""
                     )
                 );
@@ -200,7 +200,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
             Log.Info("Tests web-socket urls have been resolved incorrectly. Falling back to manual proxy");
             _analyticServiceClient.EnqueueEventPublish(
                 ProxyResolvingReasonEvent.Create(
-                    ProxySelectionReason.KnownWssDomainProxyResolvedIncorrectlyConfigManual,
+                    ProxySelectionReason.ConnectivityChecksDifferentFromTbwsProxy,
                     fixedProxySettings?.Details?.Address?.ToString() ?? ""
                 )
             );
@@ -211,7 +211,7 @@ internal sealed class BrowserProxySettingsProvider : IBrowserProxySettingsProvid
         Log.Info("Plexus url is not bypassed by system proxy. Falling back to manual proxy");
         _analyticServiceClient.EnqueueEventPublish(
             ProxyResolvingReasonEvent.Create(
-                ProxySelectionReason.KnownWssDomainProxyTriggeredConfigManual,
+                ProxySelectionReason.PlexusUriNotBypassedBySystemProxy,
                 fixedProxySettings?.Details?.Address?.ToString() ?? ""
             )
         );

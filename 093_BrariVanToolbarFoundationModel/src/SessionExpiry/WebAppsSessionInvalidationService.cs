@@ -21,6 +21,7 @@ using BrariVan.Toolbar.Foundation.Model.UserInactivity;
 using BrariVan.Toolbar.Foundation.Threading;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Common.Logging;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 using BrariVan.Toolbar.Foundation.Logging;
 
 namespace BrariVan.Toolbar.Foundation.Model.SessionExpiry
@@ -159,12 +160,12 @@ namespace BrariVan.Toolbar.Foundation.Model.SessionExpiry
         private bool CanReauthenticate(IRunningWebApplication application, ISession session)
         {
             var webAppDetails = (application.LaunchMessage as IWebAppLaunchMessage)?.WebApp.WebAppDetails;
-            var requiresSsoAuth = webAppDetails?.StartupAuthenticationType == WebAuthenticationType.SSO;
+            var requiresSsoAuth = webAppDetails?.StartupAuthenticationType == WebAuthenticationType.ProvideWebSSOCookies;
             var samlUrlsCount = webAppDetails?.SamlCookieDomains?.Length ?? 0;
 
             // Checks the assertion for the session's identity provider, used for SSO startup.
             var hasSamlAssertion =
-                session.IdentityProvider == IdentityProviderType.MagnetoCIDP
+                session.IdentityProvider == IdentityProviderType.CIDP
                     ? session.CidpSamlAssertion != null
                     : session.SamlAssertion != null;
 

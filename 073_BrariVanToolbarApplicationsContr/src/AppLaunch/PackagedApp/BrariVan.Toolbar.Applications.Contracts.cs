@@ -262,6 +262,7 @@ namespace BrariVan.Toolbar.Applications.Contracts.MyApps
         None = 0,
         SamlAssertion = 1,
         Composite = 2,
+        SignedStartupToken = 3,
     }
     public enum WebAuthenticationType
     {

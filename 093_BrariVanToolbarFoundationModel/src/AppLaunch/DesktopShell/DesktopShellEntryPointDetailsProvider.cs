@@ -54,7 +54,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                 // The cast assumes the factory builds a desktop shell message for a desktop shell
                 // app; any other type throws here.
                 launchMessage = (IDesktopShellAppLaunchMessage)_launchMessageFactory.Create(desktopShellApp,
-                    new LaunchParameters(LaunchReferrer.AutoLaunched, null, null, null, null, null, null, null, null,
+                    new LaunchParameters(LaunchReferrer.AutoLaunch, null, null, null, null, null, null, null, null,
                         false));
             }
 

@@ -79,7 +79,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                 // Just report percentage to observer if needed
                 if (percentage.HasValue && percentage.Value > _currentStepPercentage.GetValueOrDefault(-1))
                 {
-                    observer.OnNext(new DesktopShellProgressDto(progressStep, DesktopShellProgressKind.StepContinued, percentage));
+                    observer.OnNext(new DesktopShellProgressDto(progressStep, DesktopShellProgressKind.StepUpdated, percentage));
                 }
             }
             else
@@ -108,7 +108,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             {
                 return _currentStep == null
                     ? null
-                    : new DesktopShellProgressDto(_currentStep, DesktopShellProgressKind.StepCompleted, _currentStepPercentage == null ? (int?)null : 100);
+                    : new DesktopShellProgressDto(_currentStep, DesktopShellProgressKind.StepFinished, _currentStepPercentage == null ? (int?)null : 100);
             }
             finally
             {

@@ -21,7 +21,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         /// </summary>
         private static readonly string MagnetoHostId = "MagnetoHost-" + Guid.NewGuid();
 
-        private static readonly DockManagerMode DefaultDockMangerMode = DockManagerMode.Hybrid;
+        private static readonly DockManagerMode DefaultDockMangerMode = DockManagerMode.TabbingAndDocking;
 
         private readonly ICommandLineArguments _commandLineArguments;
         private readonly IPreferencesManager _preferencesManager;
@@ -105,7 +105,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         private async Task<DockManagerMode> CalculateDockManagerMode()
         {
             // A command line mode other than None overrides preferences.
-            if (_commandLineArguments.MagnetoDockManagerMode != DockManagerMode.None)
+            if (_commandLineArguments.MagnetoDockManagerMode != DockManagerMode.NotSpecified)
             {
                 Log.Info($"Using dock manager mode [{_commandLineArguments.MagnetoDockManagerMode}] from command line");
                 return _commandLineArguments.MagnetoDockManagerMode;
@@ -113,7 +113,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
 
             // Tabbing is the fallback only when reading preferences throws; a stored None becomes
             // the Hybrid default below.
-            var dockManagerModeFromPreferences = DockManagerMode.Tabbing;
+            var dockManagerModeFromPreferences = DockManagerMode.TabbingOnly;
 
             try
             {
@@ -126,7 +126,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
 
             Log.Info($"Dock manager mode [{dockManagerModeFromPreferences}] is received from preferences");
 
-            if (dockManagerModeFromPreferences == DockManagerMode.None)
+            if (dockManagerModeFromPreferences == DockManagerMode.NotSpecified)
             {
                 dockManagerModeFromPreferences = DefaultDockMangerMode;
             }

@@ -34,9 +34,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Packages.OnlinePackages
                 version: launchDetails.PackageVersion,
                 needsChecksumVerification: launchMessage.IsChecksumVerificationNecessary,
                 source: launchDetails.PackageVerificationInfo == null ? null : new FileDownloadSourceInfo(
-                    site: new Uri(launchDetails.PackageUrl, UriKind.RelativeOrAbsolute),
-                    sizeInBytes: launchDetails.PackageVerificationInfo.PackageSizeBytes,
-                    contentHash: new ContentHash(launchDetails.PackageVerificationInfo.PackageHashAlgorithm, launchDetails.PackageVerificationInfo.PackageHash)));
+                    uri: new Uri(launchDetails.PackageUrl, UriKind.RelativeOrAbsolute),
+                    length: launchDetails.PackageVerificationInfo.PackageSizeBytes,
+                    hash: new ContentHash(launchDetails.PackageVerificationInfo.PackageHashAlgorithm, launchDetails.PackageVerificationInfo.PackageHash)));
         }
 
         public OnlinePackageInfo Create(IPackagedApp packagedApp)

@@ -4,7 +4,7 @@ using System;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
-using Common.Logging;
+using global::Common.Logging;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Synapse.Client.Provide;
 using BrariVan.Toolbar.Foundation.Citrix;

@@ -36,7 +36,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
             if (!_analyticEventSent)
             {
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
-                    FeatureUsageEvent.Create(FeatureCategories.DcoSynapseGatewayMultiMachine, "Invoke", "Synapse", "multi-machine")
+                    FeatureUsageEvent.Create(FeatureCategories.Synapse, "Invoke", "Synapse", "multi-machine")
                 );
 
                 _analyticEventSent = true;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model.PreferencesService;
 using BrariVan.Toolbar.Foundation.Preferences;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
 
 namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
 {
@@ -57,7 +58,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
             var length = data?.Length ?? 0;
             Log.DebugFormat("Saving to user preferences by key {0} data ({2} characters):\n{1}", key, StringHelper.TruncateLongString(data, 50), length);
             // The new value is requested to reload at once rather than waiting for a later sync.
-            await _preferencesManager.Set(key, data : data,reloadImmediately : true);
+            await _preferencesManager.Set(key, data, raiseEventOnChange: true);
             Log.DebugFormat("Saved to user preferences {1} characters by key {0}", key, length);
         }
 

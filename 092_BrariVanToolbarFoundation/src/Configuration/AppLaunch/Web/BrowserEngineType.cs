@@ -8,6 +8,9 @@ namespace BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web
         InternetExplorer,
         InternetExplorerCompatible,
         Chromium,
-        WebView2
+        WebView2,
+        Undefined,
+        Default,
+        Electron
     }
 }

@@ -39,8 +39,8 @@ internal class ExclusiveLaunchWrapperLaunchStep : IExclusiveLaunchWrapperLaunchS
         var webAppDetails = webAppLaunchDetails.WebAppDetails;
         if (webAppDetails.LaunchExclusively)
         {
-            if (webAppDetails.BrowserTechnology.Engine.Type == BrowserEngineType.Edge
-                || webAppDetails.BrowserTechnology.Engine.Type == BrowserEngineType.EmbeddedIe)
+            if (webAppDetails.BrowserTechnology.Engine.Type == BrowserEngineType.WebView2
+                || webAppDetails.BrowserTechnology.Engine.Type == BrowserEngineType.InternetExplorer)
             {
                 var cidpSupported = IsCidpSupported(webAppLaunchDetails.AppKey);
                 // The service call can throw or be cancelled through the token, and any such

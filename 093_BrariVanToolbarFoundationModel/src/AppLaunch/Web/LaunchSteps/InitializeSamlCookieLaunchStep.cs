@@ -80,7 +80,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.LaunchSteps {
             BrowserEngineDescriptor domainEngineDescriptor = webAppLaunchDetails.WebAppDetails.BrowserTechnology.Engine;
             // Only Chromium and Edge WebView hosts take the cookie; any other engine skips the
             // step but still reports success.
-            if (domainEngineDescriptor.Type != BrowserEngineType.Chromium && domainEngineDescriptor.Type != BrowserEngineType.ChromiumEdgeWebView) {
+            if (domainEngineDescriptor.Type != BrowserEngineType.Chromium && domainEngineDescriptor.Type != BrowserEngineType.WebView2) {
                 Log.Debug($"Skipping setting SAML cookies for {appKey} application because no-chromium host is used ({domainEngineDescriptor})");
                 return StepResult.Successful();
             }

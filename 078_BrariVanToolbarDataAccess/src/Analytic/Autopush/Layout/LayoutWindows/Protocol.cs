@@ -31,6 +31,7 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.Layout.LayoutWindows
     {
         Running,
         Saved,
-        SavedLayout
+        SavedLayout,
+        NewWindow
     }
 }

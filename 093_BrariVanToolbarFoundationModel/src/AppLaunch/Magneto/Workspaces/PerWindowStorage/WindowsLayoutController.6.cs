@@ -15,8 +15,6 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
     using System.Linq;
     using System.Threading.Tasks;
 
-    using Storage;
-
     using Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.PerWindowStorage;
 
     internal partial class WindowsLayoutController : IWindowsLayoutController, IPerWindowLayoutStreamProvider, IWindowEventsStreamProvider, IRunningTabClosedStreamProvider, IMissingAreaToAppKeyMappingDetector, IDisposable

@@ -44,7 +44,7 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web
         public BrowserEngineDescriptor PreviousChromium => GetEngineDescriptor(BrowserEngineType.Chromium, PreviousVersionAlias);
         public BrowserEngineDescriptor LatestChromium => GetEngineDescriptor(BrowserEngineType.Chromium, LatestVersionAlias);
         public BrowserEngineDescriptor DefaultIE => GetEngineDescriptor(BrowserEngineType.InternetExplorer);
-        public BrowserEngineDescriptor CompatibleIE => GetEngineDescriptor(BrowserEngineType.CompatibleInternetExplorer);
+        public BrowserEngineDescriptor CompatibleIE => GetEngineDescriptor(BrowserEngineType.InternetExplorerCompatible);
         public BrowserEngineDescriptor DefaultWebView2 => GetEngineDescriptor(BrowserEngineType.WebView2);
 
 
