@@ -18,7 +18,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             // Handlers of NotifyConnected run on the default scheduler, so the caller of
             // NotifyConnected is not blocked by slow subscribers.
             Connected = Observable.FromEvent(x => ConnectedInternal += x, x => ConnectedInternal -= x)
-                .ObserveOn(Scheduler.Default);
+                .ObserveOn(System.Reactive.Concurrency.Scheduler.Default);
         }
 
         public IObservable<System.Reactive.Unit> Connected { get; private set; }

@@ -84,7 +84,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
 			{
 				// The three status checks are independent ifs, but a single status matches at most
 				// one of them.
-				if (status.Status == WorkspaceStatus.Loaded)
+				if (status.Status == WorkspaceStatus.Running)
 				{
 			        // Unloaded windows are left out; only active and minimized windows of a loaded
 			        // workspace are activated.
@@ -163,7 +163,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
             _workspaceChannelProvider = workspaceChannelProvider;
 
             _layoutSubscription = _layoutStreamProvider.DesktopLayoutStream
-                .ObserveOn(Scheduler.Default)
+                .ObserveOn(System.Reactive.Concurrency.Scheduler.Default)
                 .Subscribe(
                     (DesktopLayoutStreamUnit unit) =>
                     {
@@ -213,12 +213,12 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
                                     neededStatus.OnNext(new WorkspaceStatusResult
                                     {
                                         WorkspaceId = workspaceToAppKeys.Key,
-                                        Status = WorkspaceStatus.Loaded,
+                                        Status = WorkspaceStatus.Running,
                                         WorkspaceWindowStates = relevantWindows.Select(wnd => new WorkspaceWindowDescriptionDto
                                         {
                                             WindowId = wnd.WindowId,
                                             State = wnd.IsUnloaded ? MagnetoWindowState.Unloaded :
-                                                wnd.IsActive ? MagnetoWindowState.Active : MagnetoWindowState.Minimized,
+                                                wnd.IsActive ? MagnetoWindowState.Active : MagnetoWindowState.Inactive,
                                             Title = wnd.Title,
                                             UnloadedOn = wnd.UnloadedOnEpochTimestamp
                                         }).ToArray()
@@ -236,7 +236,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
                                         {
                                             WindowId = wnd.WindowId,
                                             State = wnd.IsUnloaded ? MagnetoWindowState.Unloaded :
-                                                wnd.IsActive ? MagnetoWindowState.Active : MagnetoWindowState.Minimized,
+                                                wnd.IsActive ? MagnetoWindowState.Active : MagnetoWindowState.Inactive,
                                             Title = wnd.Title,
                                             UnloadedOn = wnd.UnloadedOnEpochTimestamp
                                         }).ToArray()
