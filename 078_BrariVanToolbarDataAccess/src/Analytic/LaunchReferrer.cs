@@ -30,6 +30,7 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         Plexus,
         JsApi,
         HelpCentre,
-        Toolbar
+        Toolbar,
+        MagnetoRelatedApp
     }
 }

@@ -214,7 +214,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle
 
             // A replay event, so subscribers attaching after exit still receive the close
             // notification.
-            _applicationClosedEvent.SetValue(this, new ApplicationClosedEventArgs(exitCode, AppClosingReason.None));
+            _applicationClosedEvent.SetValue(this, new ApplicationClosedEventArgs(exitCode, AppClosingReason.No));
 
             foreach (var correlationId in _correlationIdToRunningApp.Keys)
             {
@@ -254,7 +254,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle
         {
             if (_correlationIdToRunningApp.TryRemove(correlationId, out var runningApp))
             {
-                runningApp.OnEntryPointClosed(AppClosingReason.None);
+                runningApp.OnEntryPointClosed(AppClosingReason.No);
             }
 
             // Takes the components lock again; this is reentrant when called from
