@@ -24,9 +24,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
         public async Task<IProcess> Launch(ElectronRuntimeLaunchParameters launchParameters)
         {
             return await _runtimePackage.StartAsync(
-                executable: _runtimeExecutable,
-                commandLineArgs: launchParameters.Arguments,
-                workingDirectory: launchParameters.WorkingDirectory,
+                entryPoint: _runtimeExecutable,
+                parameters: launchParameters.Arguments,
+                workingDir: launchParameters.WorkingDirectory,
                 environmentVariables: launchParameters.EnvironmentVariables,
                 standardInput: launchParameters.StandardInput,
                 runUnderToolbarJobObject: launchParameters.RunUnderToolbarJobObject,

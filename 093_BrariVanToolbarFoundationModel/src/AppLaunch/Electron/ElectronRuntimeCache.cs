@@ -86,7 +86,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
             var runtimeInstallationProgress = new RuntimeInstallationProgress(progress);
             
             var package = await _packageManager
-                .InstallOrUpdatePackage(launchableId: ElectronRuntimeAppId, packageLocation: packageLocation, progress: runtimeInstallationProgress, cancellationToken: cancellationToken)
+                .InstallOrUpdatePackage(appKey: ElectronRuntimeAppId, packageLocation: packageLocation, progressMediator: runtimeInstallationProgress, cancellationToken: cancellationToken)
                 .ConfigureAwait(false);
 
             var runtimeExecutable = packageLocation.ExecutableName;
@@ -108,9 +108,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
             var packageLocation = GetRuntimePackageLocation(alias);
 
             var package = _packageFactory.Create(
-                launchableId: ElectronRuntimeAppId,
-                packageName: packageLocation.Name,
-                packageVersion: packageLocation.PackageVersion,
+                appKey: ElectronRuntimeAppId,
+                locationName: packageLocation.Name,
+                version: packageLocation.PackageVersion,
                 installationDirectory: null);
             
             package.Uninstall();
@@ -135,9 +135,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
                     .Distinct()
                     .Select(GetRuntimePackageLocation)
                     .Where(packageLocation => !_installedPackagesRegistry.IsPackageInstalled(
-                        launchableId: ElectronRuntimeAppId,
-                        packageName: packageLocation.Name,
-                        packageVersion: packageLocation.PackageVersion))
+                        appKey: ElectronRuntimeAppId,
+                        locationName: packageLocation.Name,
+                        version: packageLocation.PackageVersion))
                     .ToArray();
 
                 if (packageLocations.Length == 0)
