@@ -401,16 +401,16 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation
         {
             switch (requestTarget)
             {
-                case RequestDropTargetType.Center:
-                    return DropTargetType.Center;
+                case RequestDropTargetType.Inside:
+                    return DropTargetType.AnchorablePaneDockInside;
                 case RequestDropTargetType.Left:
-                    return DropTargetType.Left;
+                    return DropTargetType.AnchorablePaneDockLeft;
                 case RequestDropTargetType.Right:
-                    return DropTargetType.Right;
+                    return DropTargetType.AnchorablePaneDockRight;
                 case RequestDropTargetType.Top:
-                    return DropTargetType.Top;
+                    return DropTargetType.AnchorablePaneDockTop;
                 case RequestDropTargetType.Bottom:
-                    return DropTargetType.Bottom;
+                    return DropTargetType.AnchorablePaneDockBottom;
                 default:
                     // Only the five listed values map to an AvalonDock drop target; any other
                     // value is rejected here.

@@ -16,7 +16,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation
     /// </summary>
     public class WorkspaceAutomationServiceWarmUpper : IDisposable
     {
-        private static readonly ILog Logger = LogManager.GetLogger<GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceServiceWarmUpper>();
+        private static readonly ILog Logger = LogManager.GetLogger<GarlaTro.Magneto.RemoteTabs.Host.Implementation.WorkspaceServiceWarmUpper>();
 
         private readonly bool _automationEnabled;
 

@@ -11,6 +11,7 @@ using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Automation;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Automation;
+using GarlaTro.Magneto.RemoteTabs.Host.Implementation;
 using GarlaTro.Magneto.RemoteTabs.Host.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contracts;

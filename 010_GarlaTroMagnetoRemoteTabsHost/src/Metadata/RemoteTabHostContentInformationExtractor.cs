@@ -17,13 +17,13 @@ internal sealed class RemoteTabHostContentInformationExtractor : IFactory<Remote
         ThreadingExtensions.FromValue( new MissionControlComponentLayout( ExtractEntryPointInstanceId( state ), ExtractAmbassadorComponentLayout( state ) ) );
 
     /// <summary>
-    /// The assets folder name is always empty because the saved state carries none.
+    /// The component layout is always empty because the saved state carries none.
     /// </summary>
     private static AmbassadorComponentLayout ExtractAmbassadorComponentLayout( RemoteViewModelState state ) =>
-        new( contentKey: state.RemoteContentKey,
-             viewId: state.RemoteViewId,
+        new( componentKey: state.RemoteContentKey,
+             regionKey: state.RemoteViewId,
              factoryKey: state.RemoteContentFactoryKey,
-             assetsFolderName: string.Empty,
+             componentLayout: string.Empty,
              state.RemoteWindowCorrelationId );
 
     /// <summary>

@@ -18,7 +18,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         private static Shape ActionShareIcon
         {
             // Looked up from application resources on every access; a missing key yields null.
-            get { return (Shape) Application.Current.Resources["ShareLayoutIcon"]; }
+            get { return (Shape) System.Windows.Application.Current.Resources["ShareLayoutIcon"]; }
         }
     }
 }

@@ -20,6 +20,6 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         /// <summary>
         /// Throws InvalidCastException if the resource is not a Shape.
         /// </summary>
-        private static Shape ContextHelpIcon => (Shape)Application.Current.Resources["ContextHelpIcon"];
+        private static Shape ContextHelpIcon => (Shape)System.Windows.Application.Current.Resources["ContextHelpIcon"];
     }
 }

@@ -102,7 +102,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
             var actions = new List<FlyoutAction>
             {
-                new FlyoutAction("Delete", WorkspaceFlyoutResult.Delete, isDefault: true),
+                new FlyoutAction("Delete", WorkspaceFlyoutResult.Delete, isPrimary: true),
                 new FlyoutAction("Don't delete", FlyoutResult.Cancel, isCancel: true)
             };
 
@@ -111,15 +111,15 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
         public IFlyoutViewModel CreateLayoutRenameFlyout(ILayoutRenameFlyoutVm layoutRenameViewModel)
         {
-            // Rename and save-as share the same 450 width and accept on Enter.
+            // Rename and save-as share the same 450 width.
             return new FlyoutViewModel(layoutRenameViewModel.FlyoutTitle, ActionContextHelpIcon,
-                layoutRenameViewModel, 450, acceptOnEnter: true);
+                layoutRenameViewModel, 450);
         }
 
         public IFlyoutViewModel CreateLayoutSaveAsFlyout(ILayoutRenameFlyoutVm layoutSaveAsViewModel)
         {
             return new FlyoutViewModel(layoutSaveAsViewModel.FlyoutTitle, ActionContextHelpIcon,
-                layoutSaveAsViewModel, 450, acceptOnEnter: true);
+                layoutSaveAsViewModel, 450);
         }
 
         public IFlyoutViewModel CreateWorkspaceRevertFlyout(IEnumerable<AreaBeforeCloseResult> confirmations)
@@ -132,7 +132,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             var actions = new List<FlyoutAction>
             {
                 new FlyoutAction("Cancel", FlyoutResult.Cancel, isCancel: true),
-                new FlyoutAction("Reload", FlyoutResult.Close, isDefault: true)
+                new FlyoutAction("Reload", FlyoutResult.Close, isPrimary: true)
             };
 
             // Content is null when no application is affected, so no empty list is shown.
@@ -144,7 +144,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         public IFlyoutViewModel CreateCollectingChangesOnSaveFlyout()
         {
             return new FlyoutViewModel("Collecting changes...", ActionContextHelpIcon,
-                new FlyoutPreloaderViewModel(), acceptOnEnter: true);
+                new FlyoutPreloaderViewModel());
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 {
                     cancel,
                     new FlyoutAction("Close without Saving", WorkspaceFlyoutResult.DiscardAndExit),
-                    new FlyoutAction("Save & Close", WorkspaceFlyoutResult.SaveAndExit, isDefault: true)
+                    new FlyoutAction("Save & Close", WorkspaceFlyoutResult.SaveAndExit, isPrimary: true)
                 };
             }
             if (needToAskUser)
@@ -214,7 +214,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 {
                     new FlyoutAction("Don't save", WorkspaceFlyoutResult.DiscardAndExit, false, null, false),
                     cancel,
-                    new FlyoutAction("Save", WorkspaceFlyoutResult.SaveAndExit, isDefault: true)
+                    new FlyoutAction("Save", WorkspaceFlyoutResult.SaveAndExit, isPrimary: true)
                 };
             }
             if (hasConfirmations)
@@ -223,7 +223,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 return new[]
                 {
                     cancel,
-                    new FlyoutAction("Confirm & Close", WorkspaceFlyoutResult.DiscardAndExit, isDefault: true)
+                    new FlyoutAction("Confirm & Close", WorkspaceFlyoutResult.DiscardAndExit, isPrimary: true)
                 };
             }
             return new[]
@@ -240,7 +240,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             var actions = new List<FlyoutAction>
             {
                 new FlyoutAction("Cancel", FlyoutResult.Cancel, isCancel: true),
-                new FlyoutAction("Confirm & Close", WorkspaceFlyoutResult.SaveAndExit, isDefault: true),
+                new FlyoutAction("Confirm & Close", WorkspaceFlyoutResult.SaveAndExit, isPrimary: true),
             };
 
             // Wraps the single confirmation in a one-item sequence; it is not checked for null.
@@ -257,7 +257,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             var actions = new List<FlyoutAction>
             {
                 new FlyoutAction("Cancel", FlyoutResult.Cancel, isCancel: true),
-                new FlyoutAction("Try Again", ShareLayoutFlyoutResult.TryAgain, isDefault: true)
+                new FlyoutAction("Try Again", ShareLayoutFlyoutResult.TryAgain, isPrimary: true)
             };
 
             return new FlyoutViewModel(message, description, icon, actions);
@@ -280,7 +280,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             var actions = new List<FlyoutAction>
             {
                 new FlyoutAction("Cancel", FlyoutResult.Cancel, isCancel: false),
-                new FlyoutAction("Delete", WorkspaceFlyoutResult.Delete, isDefault: true)
+                new FlyoutAction("Delete", WorkspaceFlyoutResult.Delete, isPrimary: true)
             };
 
             var content = new FlyoutConfirmationsVm(confirmationsArray, appOpeningMessage, _uiRepository);
@@ -309,8 +309,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         /// Resolved from application resources on every access; a missing key yields null and a
         /// non-Shape resource throws on the cast.
         /// </summary>
-        private static Shape ActionContextHelpIcon => (Shape)Application.Current.Resources["ContextHelpIcon"];
-        private static Shape ActionWarningTriangleIcon => (Shape)Application.Current.Resources["WarningTriangleIcon"];
-        private static Shape ActionErrorTriangleIcon => (Shape)Application.Current.Resources["ErrorTriangleIcon"];
+        private static Shape ActionContextHelpIcon => (Shape)System.Windows.Application.Current.Resources["ContextHelpIcon"];
+        private static Shape ActionWarningTriangleIcon => (Shape)System.Windows.Application.Current.Resources["WarningTriangleIcon"];
+        private static Shape ActionErrorTriangleIcon => (Shape)System.Windows.Application.Current.Resources["ErrorTriangleIcon"];
     }
 }

@@ -746,7 +746,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 : CloseLayoutDialogType.SwitchToNewLayout;
             // t.Result rethrows if the confirmation faulted. The fault then stays inside this
             // continuation, which nobody observes.
-            _workspaceCommandsRegistry.ExitWorkspaceWithConfirmationCommand.Execute(this, parentWindowId, dialogType: dialogType).ContinueWith(t =>
+            _workspaceCommandsRegistry.ExitWorkspaceWithConfirmationCommand.Execute(this, parentWindowId, requestShutdown: false, layoutDialogType: dialogType).ContinueWith(t =>
             {
                 if (t.Result)
                 {

@@ -61,7 +61,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
                     if (window.WindowState == System.Windows.WindowState.Minimized)
                     {
                         // ShowNoActivate restores the minimized window without moving focus to it.
-                        WinApi.ShowWindow(window.Handle, WindowShowOption.ShowNoActivate);
+                        WinApi.Default.ShowWindow(window.Handle, WindowShowOption.ShowNoActivate);
                     }
 
                     // Repeated after ShowWindow so that the final placement after _handle is the

@@ -18,7 +18,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation.FlyoutAdapters
             _viewModel = viewModel;
         }
 
-        protected override FlyoutType Type => FlyoutType.LayoutRename;
+        protected override FlyoutType Type => FlyoutType.RenameLayout;
 
         protected override GenericFlyoutContent Content => new LayoutRenameContentDto
         {

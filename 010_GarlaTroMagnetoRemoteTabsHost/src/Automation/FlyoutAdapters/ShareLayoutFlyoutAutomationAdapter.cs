@@ -22,7 +22,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation.FlyoutAdapters
             _viewModel = viewModel;
         }
 
-        protected override FlyoutType Type => FlyoutType.ShareView;
+        protected override FlyoutType Type => FlyoutType.ShareLayout;
 
         protected override GenericFlyoutContent Content
         {

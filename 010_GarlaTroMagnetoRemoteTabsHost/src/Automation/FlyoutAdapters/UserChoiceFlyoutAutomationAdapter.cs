@@ -19,7 +19,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation.FlyoutAdapters
             _viewModel = viewModel;
         }
 
-        protected override FlyoutType Type => FlyoutType.UserChoiceFromActions;
+        protected override FlyoutType Type => FlyoutType.UserChoice;
 
         protected override GenericFlyoutContent Content => new UserChoiceContentDto
         {

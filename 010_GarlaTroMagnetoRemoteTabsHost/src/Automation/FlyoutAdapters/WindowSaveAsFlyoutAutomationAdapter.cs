@@ -17,7 +17,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation.FlyoutAdapters
             _viewModel = viewModel;
         }
 
-        protected override FlyoutType Type => FlyoutType.SaveAsView;
+        protected override FlyoutType Type => FlyoutType.WindowSaveAs;
         protected override GenericFlyoutContent Content => new WindowRenameContentDto
         {
             WindowTitle = _viewModel.WindowTitle

@@ -6,7 +6,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contra
     /// <summary>
     /// Closes one window without saving it.
     /// </summary>
-    internal interface IDiscardAndCloseWindowCommand
+    internal interface IDiscardAndCloseWindowCommand : IWindowCloseOperationCommand
     {
         Task Execute(IWorkspaceManagerState state, UiKey windowId);
     }

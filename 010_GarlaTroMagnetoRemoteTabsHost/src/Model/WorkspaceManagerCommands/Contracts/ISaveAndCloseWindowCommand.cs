@@ -6,7 +6,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Contra
     /// <summary>
     /// Saves one window, then closes it.
     /// </summary>
-    internal interface ISaveAndCloseWindowCommand
+    internal interface ISaveAndCloseWindowCommand : IWindowCloseOperationCommand
     {
         Task Execute(IWorkspaceManagerState state, UiKey windowId);
     }

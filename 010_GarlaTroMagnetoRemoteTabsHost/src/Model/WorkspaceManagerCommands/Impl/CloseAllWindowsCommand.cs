@@ -149,7 +149,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
           var flyoutOwnerWindow = GetParentWindow(runningWindowsSnapshot);
           // The flyout is shown at once; its content is filled in later when change detection
           // completes.
-          var result = flyout.ShowAsync(flyoutOwnerWindow, requestForeground: hwnd => _workspaceClientService.RequestSetForeground(hwnd));
+          var result = flyout.ShowAsync(flyoutOwnerWindow, onContentRenderedAction: hwnd => _workspaceClientService.RequestSetForeground(hwnd));
           AreWindowsChanged(runningWindowsSnapshot)
             .ContinueWith(t =>
             {
@@ -213,7 +213,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
       if (isChanged)
         return ThreadingExtensions.TrueTask;
 
-      return _workspaceLayoutProvider.CollectWindows(applyFilters: true)
+      return _workspaceLayoutProvider.CollectWindows(collectInnerLayouts: true)
         .ContinueWith(windowLayoutsTask =>
         {
           if (windowLayoutsTask.IsCanceled || windowLayoutsTask.Exception != null)

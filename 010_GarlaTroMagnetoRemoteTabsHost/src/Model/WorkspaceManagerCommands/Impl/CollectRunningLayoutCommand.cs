@@ -44,7 +44,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             }
 
             // Called outside the lock, so the unloading check and the collection are not atomic.
-            return _workspaceLayoutProvider.CollectWindows(includeContent: true);
+            return _workspaceLayoutProvider.CollectWindows(collectInnerLayouts: true);
         }
 
         private static readonly ILog Logger = LogManager.GetLogger<CollectRunningLayoutCommand>();

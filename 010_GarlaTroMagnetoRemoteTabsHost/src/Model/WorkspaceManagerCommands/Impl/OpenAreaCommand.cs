@@ -73,7 +73,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             {
                 // The correlation scope is disposed only by the last continuation, so it spans
                 // every step of the chain.
-                var loggingScope = _logContextProvider.CreateCorrelationIdContext(root: nameof(OpenAreaCommand));
+                var loggingScope = _logContextProvider.CreateCorrelationIdContext(initiator: nameof(OpenAreaCommand));
 
                 // Both controllers are required; Guard throws synchronously here, before any task
                 // is started.

@@ -71,7 +71,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
         {
             // This scope is only disposed at the end of the continuation chain, so the whole
             // asynchronous operation logs under one correlation id.
-            var loggingScope = _logContextProvider.CreateCorrelationIdContext(root: nameof(OpenNewTabCommand));
+            var loggingScope = _logContextProvider.CreateCorrelationIdContext(initiator: nameof(OpenNewTabCommand));
 
             // The layout is collected after the tab is shown, so it includes the new tab.
             return OpenNewTabCore(state, newTab, nextTo)
