@@ -7,7 +7,6 @@ using BrariVan.Toolbar.DataAccess.AutoUpdateService;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
-using BrariVan.Toolbar.Foundation.Framework;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 
 namespace BrariVan.Toolbar.UI.Services
@@ -98,7 +97,7 @@ namespace BrariVan.Toolbar.UI.Services
                 return null;
             }
 
-            if (!defaultLocation.IsRadianz && autoUpdateResult.ResultType == AutoUpdateResultType.TimeOut)
+            if (!defaultLocation.IsRadianz && autoUpdateResult.ResultType == AutoUpdateResultType.Timeout)
             {
                 Log.Info("Cache not used - timeout got");
                 return null;

@@ -1,4 +1,4 @@
-using BrariVan.Toolbar.UI.Services;
+using ToolbarStartupService = BrariVan.Toolbar.UI.Services.ToolbarStartupService;
 
 namespace BrariVan.Toolbar.UI.Framework.MainWindow
 {

@@ -38,11 +38,11 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 
 		public async Task Perform(StartupContext startupContext)
 		{
-			// If Pandora is not the main UI, the status is set to NotUsed right away, so the
+			// If Pandora is not the main UI, the status is set to Unavailable right away, so the
 			// workspace manager is never left without a status.
 			if (!await _pandoraAvailabilityChecker.UsePandoraAsMainUi())
 			{
-				_workspaceManager.SetRibbonWindowAvailabilityStatus(RibbonWindowAvailabilityStatus.NotUsed);
+				_workspaceManager.SetRibbonWindowAvailabilityStatus(RibbonWindowAvailabilityStatus.Unavailable);
 				return;
 			}
 
@@ -59,7 +59,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 		}
 
 		/// <summary>
-		/// The result is NotUsed when the flag is off or Pandora is not available for the user,
+		/// The result is Unavailable when the flag is off or Pandora is not available for the user,
 		/// Available when it starts successfully, and Unavailable when starting fails.
 		/// </summary>
 		private async Task<RibbonWindowAvailabilityStatus> TryLaunchPandora()
@@ -69,14 +69,14 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 			if (!usePandoraAsRibbonServiceFlag)
 			{
 				Log.Info("Pandora will not be used as ribbon because of feature flag");
-				return RibbonWindowAvailabilityStatus.NotUsed;
+				return RibbonWindowAvailabilityStatus.Unavailable;
 			}
 
 			var pandoraAvailable = await _pandoraAvailabilityChecker.IsPandoraAvailable();
 			if (!pandoraAvailable)
 			{
 				Log.Info("Pandora is not available for user");
-				return RibbonWindowAvailabilityStatus.NotUsed;
+				return RibbonWindowAvailabilityStatus.Unavailable;
 			}
 
 			return await StartAndWaitPandora() ? RibbonWindowAvailabilityStatus.Available : RibbonWindowAvailabilityStatus.Unavailable;

@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 			await _orderedAppLaunchManager.LaunchApp("TBNG-STATISTICS", () =>
 			{
 				Log.Info($"Auto launching of 'TBNG-STATISTICS' app");
-				return _launchService.LaunchAppWithErrorHandling(checkerApp, new LaunchParameters(LaunchReferrer.AutomaticLaunchViaMagneto));
+				return _launchService.LaunchAppWithErrorHandling(checkerApp, new LaunchParameters(LaunchReferrer.AutoLaunch));
 			});
 		}
 

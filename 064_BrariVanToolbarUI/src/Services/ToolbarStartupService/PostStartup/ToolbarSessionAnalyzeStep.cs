@@ -47,16 +47,16 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 
             if (strategy is MainWindowService)
             {
-                return MainUiType.Default;
+                return MainUiType.Toolbar;
             }
 
             if (strategy is PandoraMainWindowStrategy)
             {
-                return MainUiType.Tabs;
+                return MainUiType.Pandora;
             }
 
             Log.Error("Unknown main ui type");
-            return MainUiType.Default;
+            return MainUiType.Toolbar;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
 
         /// <summary>
         /// Cancelling the login dialog becomes a StartupInterruptedException carrying
-        /// ShutdownReason.UserCause. Any other failure from authentication propagates unchanged.
+        /// ShutdownReason.ShutdownOnUserCanceledAuthenticationStep. Any other failure from authentication propagates unchanged.
         /// </summary>
         public async Task Perform(StartupContext startupContext)
         {
@@ -65,7 +65,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
             {
                 throw new StartupInterruptedException(
                     "User pressed Cancel on login dialog",
-                    ShutdownReason.UserCause);
+                    ShutdownReason.ShutdownOnUserCanceledAuthenticationStep);
             }
 
             // Reporting the proxy runs fire-and-forget on the thread pool, so startup neither
@@ -76,19 +76,19 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
             // also takes the new session and the previous login name into account.
             if (await _gradualUpdateChecker.IsRestartRequired(startupContext.AutoUpdateDetails?.Manifest, session, startupContext.LastLoginName))
             {
-                await _restartToolbarService.RestartAsync(ShutdownReason.AutoUpdatePossible);
+                await _restartToolbarService.RestartAsync(ShutdownReason.RestartBecauseOfGradualUpdateOnAuthenticationStep, false);
             }
         }
 
         public string Description => "Perform authentication";
 
         /// <summary>
-        /// Guest sessions are skipped. For all other login types, the stored proxy settings and the
+        /// Local anonymous sessions are skipped. For all other login types, the stored proxy settings and the
         /// connected certificate are sent through a fresh MIS client from the factory.
         /// </summary>
         private async Task PublishProxyMisEvent(ISession session)
         {
-            if (session.LoginType == LoginType.Guest)
+            if (session.LoginType == LoginType.LocalAnonymous)
             {
                 return;
             }

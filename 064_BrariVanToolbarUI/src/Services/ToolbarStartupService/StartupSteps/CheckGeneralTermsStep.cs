@@ -8,7 +8,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
 {
     /// <summary>
     /// Stops startup when the user declines the general terms, using
-    /// ShutdownReason.GeneralTermsRejected.
+    /// ShutdownReason.ShutdownOnUserRejectionOfGeneralTermsAndConditionsOnStartup.
     /// </summary>
     internal class CheckGeneralTermsStep : IStartupStep
     {
@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                 startupContext.SplashScreen.WindowContext);
             if (!accepted)
             {
-                throw new StartupInterruptedException("General T&C rejected.", ShutdownReason.GeneralTermsRejected);
+                throw new StartupInterruptedException("General T&C rejected.", ShutdownReason.ShutdownOnUserRejectionOfGeneralTermsAndConditionsOnStartup);
             }
         }
 

@@ -33,6 +33,6 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
         public string Description => "Checking WebView2 Runtime Installed";
 
         private readonly IPackageManager _packageManager;
-        private ILog Log = LogManager.GetLogger<ToolbarSessionAnalyzeStep>();
+        private ILog Log = LogManager.GetLogger<CheckWebView2RuntimeInstalledStep>();
     }
 }

@@ -34,7 +34,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
             {
                 // The session is read when the step runs, so it reflects whatever earlier steps
                 // wrote into the context.
-                var samlComplementedSession = await _samlComplementer.Complement(_toolbarContext.Session);
+                var samlComplementedSession = await _samlComplementer.Complement(_toolbarContext.Session, System.Threading.CancellationToken.None);
                 // Runs only if Complement succeeded; on failure the stored session stays
                 // unchanged.
                 _toolbarContextWriter.UpdateSaml(samlComplementedSession);

@@ -30,7 +30,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                 }
                 catch (System.Exception ex)
                 {
-                    Log.Warn($"Caught exception during initialization of {nameof(AppIconFileCache)}", ex);
+                    Log.Warn($"Caught exception during initialization of {nameof(IAppIconFileCache)}", ex);
                 }
             });
         }

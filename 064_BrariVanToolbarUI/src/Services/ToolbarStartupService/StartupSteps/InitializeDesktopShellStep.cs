@@ -49,7 +49,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                 // ConfigureAwait(false) lets the code after this await, including the catch block,
                 // run off the captured context. CancellationToken.None means this initialization
                 // cannot be cancelled.
-                await _desktopShellMissionControl.Initialize(startupContext.Progress, System.Threading.CancellationToken.None, subscribeToScreenUpdate: true).ConfigureAwait(false);
+                await _desktopShellMissionControl.Initialize(startupContext.Progress, System.Threading.CancellationToken.None).ConfigureAwait(false);
             }
             catch (Exception e)
             {

@@ -25,10 +25,10 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
 
         public async Task Perform(StartupContext startupContext)
         {
-            var certCollection = await _certificateService.GetTrustedCertificateCollection();
-            // The validator is initialized only after the collection has been fully loaded; an
+            var certCollection = await _certificateService.GetCertificatesFromEmbeddedTrustStoreAsync();
+            // The validator gets the certificates only after the collection has been fully loaded; an
             // exception from either call propagates out of the step.
-            _serverCertificateValidator.Initialize(certCollection);
+            _serverCertificateValidator.ExtraTrustStore.AddRange(certCollection);
         }
 
         public string Description => "Load trusted certificates from embedded trusted store.";

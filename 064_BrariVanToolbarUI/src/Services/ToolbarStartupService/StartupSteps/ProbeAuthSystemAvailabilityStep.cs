@@ -6,7 +6,6 @@ using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.Model.ToolbarStartupService;
 using Microsoft.Practices.Unity.Utility;
 using Newtonsoft.Json;
 using System;
