@@ -1,6 +1,6 @@
 namespace BrariVan.Toolbar.UI.Services.SessionExpiry
 {
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.Foundation;
     using BrariVan.Toolbar.Foundation.Model.SessionExpiry;
     using BrariVan.Toolbar.Model.SessionExpiry;

@@ -17,6 +17,7 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.Foundation.UserSettings;
+using ShutdownReason = BrariVan.Toolbar.Foundation.UserSettings.ShutdownReason;
 using BrariVan.Toolbar.UI.Framework.MainWindow;
 using BrariVan.Toolbar.UI.Screens.SessionExpired;
 using System;

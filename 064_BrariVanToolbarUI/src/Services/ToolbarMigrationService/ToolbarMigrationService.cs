@@ -50,7 +50,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService
                     continue;
                 }
 
-                using (migration.Meta.Id.CreateCorrelationIdContext())
+                using (LogContextExtensions.CreateCorrelationIdContext(migration.Meta.Id))
                 {
                     // Always migrations are never pre-marked, since they run every time regardless
                     // of the log.

@@ -292,5 +292,5 @@ public class ToolbarTrayIconService : IToolbarTrayIconService, IDisposable
 
     #endregion
 
-    private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<ToolbarTrayIconService>();
+    private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<ToolbarTrayIconService>();
 }

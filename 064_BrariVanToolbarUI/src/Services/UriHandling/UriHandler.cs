@@ -90,7 +90,7 @@ namespace BrariVan.Toolbar.UI.Services.UriHandling
 					{
 						var commandLineArgumentParser = new CommandLineArgumentParser(eventArgs.Args);
 
-						var uri = commandLineArgumentParser.GetCommandLineArgumentValue(nameof(CommandLineArgumentKeys.UriAction));
+						var uri = commandLineArgumentParser.GetCommandLineArgumentValue(nameof(CommandLineArgumentNames.UriAction));
 						if (string.IsNullOrEmpty(uri))
 						{
 							Log.DebugFormat("Uri is not specified in command line of started instance. Skipping uri handling.");

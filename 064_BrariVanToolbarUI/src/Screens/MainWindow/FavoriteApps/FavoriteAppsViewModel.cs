@@ -31,7 +31,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
     [ManualRegistration]
     internal class FavoriteAppsViewModel : ViewModelBase, IFavoriteAppsViewModel
     {
-        private static readonly Common.Logging.ILog Log = Common.Logging.LogManager.GetLogger<FavoriteAppsViewModel>();
+        private static readonly global::Common.Logging.ILog Log = global::Common.Logging.LogManager.GetLogger<FavoriteAppsViewModel>();
         private const int FavoritePlaceholdersCount = 5;
         private readonly IAppsCache _appsCache;
         private readonly IAppIconViewModelFactory _appIconViewModelFactory;

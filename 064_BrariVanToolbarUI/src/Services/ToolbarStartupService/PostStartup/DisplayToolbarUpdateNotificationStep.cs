@@ -24,7 +24,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 	/// </summary>
 	public class DisplayToolbarUpdateNotificationStep : IPostStartupStep
 	{
-		private static readonly ILog Log = Common.Logging.LogManager.GetLogger<DisplayToolbarUpdateNotificationStep>();
+		private static readonly ILog Log = global::Common.Logging.LogManager.GetLogger<DisplayToolbarUpdateNotificationStep>();
 
 		private readonly ISettingsProvider _settingsProvider;
 		private readonly IBackgroundUpdateNotifications _toolbarUpdateNotifications;
