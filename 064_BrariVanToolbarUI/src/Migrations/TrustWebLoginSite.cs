@@ -32,7 +32,7 @@ namespace BrariVan.Toolbar.UI.Migrations
 
         public void Perform(StartupContext startupContext)
         {
-            var rootKey = _winRegistryService.OpenUserRegistryKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\ZoneMap\Domains", writeable: true);
+            var rootKey = _winRegistryService.OpenUserRegistryKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\ZoneMap\Domains", writable: true);
 
             var host = startupContext.ToolbarContext.Location.WebLoginConfig.WebSsoUri.Host;
             // The last two labels form the root and the rest is the subdomain. For example, with

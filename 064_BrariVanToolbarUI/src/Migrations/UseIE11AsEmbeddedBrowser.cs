@@ -26,8 +26,8 @@ namespace BrariVan.Toolbar.UI.Migrations
         {
             // Both the native and the 32-bit view of the user's Software key are written, so the
             // setting applies whichever bitness the browser host runs as.
-            CreateRegistryValues(_winRegistryService.OpenUserRegistryKey("Software", writeable: true));
-            CreateRegistryValues(_winRegistryService.OpenUserRegistryKey(@"Software\Wow6432Node", writeable: true));
+            CreateRegistryValues(_winRegistryService.OpenUserRegistryKey("Software", writable: true));
+            CreateRegistryValues(_winRegistryService.OpenUserRegistryKey(@"Software\Wow6432Node", writable: true));
         }
 
         private static void CreateRegistryValues(IWinRegistryKey baseKey)
