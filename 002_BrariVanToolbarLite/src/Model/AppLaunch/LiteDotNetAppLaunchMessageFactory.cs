@@ -31,7 +31,7 @@ namespace BrariVan.Toolbar.Lite.Model.AppLaunch
 
 			// Arguments are added only for URL-type apps launched normally: no direct link, and
 			// adding toolbar arguments not suppressed.
-			var isUrlLaunchType = dotNetApp.Type == AppType.AppUrl;
+			var isUrlLaunchType = dotNetApp.Type == AppType.DotNet;
 			var isLaunchingForNormalAppLaunch = launchParameters.DirectLinkParameters == null;
 			if (isUrlLaunchType && isLaunchingForNormalAppLaunch && launchParameters.SkipAddingToolbarCommandLineArguments == false)
 			{

@@ -194,11 +194,10 @@ internal class AppLauncherService : IAppLauncherService
         await _appsCache.Initialized;
 
         await _launchService.LaunchApp(appKey, new LaunchParameters(
-            LaunchReferrer.Unknown,
-            appLocationName: commandLineParameters.PackageLocation ?? commandLineParameters.AppLocationName,
-            appLocationUrl: commandLineParameters.AppLocationUrl,
-            launchArguments: commandLineParameters.PackageArguments,
-            areaId: areaId.ToString(),
+            LaunchReferrer.Toolbar,
+            locationName: commandLineParameters.PackageLocation ?? commandLineParameters.AppLocationName,
+            locationUrl: commandLineParameters.AppLocationUrl,
+            appInstanceId: areaId.ToString(),
             launchInPreparedArea: launchInPreparedArea));
     }
 }

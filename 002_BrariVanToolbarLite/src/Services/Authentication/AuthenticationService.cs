@@ -1,5 +1,6 @@
 using System;
 using System.Security;
+using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
@@ -145,7 +146,7 @@ internal class AuthenticationService : IAuthenticationService
         }
         // The identity provider decides which assertion is compared and parsed for expiry, yet
         // both assertions are passed on to the session.
-        var currentSaml = (commandLineArguments.IdentityProvider == IdentityProviderType.WebSso ? saml.WebSsoSaml : saml.CidpSaml).ToPlainString();
+        var currentSaml = (commandLineArguments.IdentityProvider == IdentityProviderType.WebSSO ? saml.WebSsoSaml : saml.CidpSaml).ToPlainString();
         // Comparing plain text keeps a repeated assertion from resetting cookies and the context
         // again.
         if (_toolbarContext.Session != null && _toolbarContext.Session.SamlAssertion.ToPlainString() == currentSaml)
@@ -169,7 +170,7 @@ internal class AuthenticationService : IAuthenticationService
         Log.InfoFormat("Authenticating transparently...");
         var session =
             await _authenticationServiceClient.PerformTransparentAuthentication();
-        session = await _samlComplementer.Complement(session);
+        session = await _samlComplementer.Complement(session, CancellationToken.None);
         ActivateSession(_liteSessionFactory.Create(session));
         Log.InfoFormat("Successfully authenticated transparently");
     }
@@ -179,22 +180,22 @@ internal class AuthenticationService : IAuthenticationService
         Log.InfoFormat("Re-authenticating transparently...");
         var session =
             await _authenticationServiceClient.PerformTransparentAuthenticationAs(userName);
-        session = await _samlComplementer.Complement(session);
+        session = await _samlComplementer.Complement(session, CancellationToken.None);
         ActivateSession(_liteSessionFactory.Create(session));
         Log.InfoFormat("Successfully re-authenticated transparently");
     }
 
     /// <summary>
     /// Returns false when the chosen login flow yields no session, such as when the user closes the
-    /// toolbar from the dialog; any provider other than WebSso or CidpSso throws.
+    /// toolbar from the dialog; any provider other than WebSSO or CIDP throws.
     /// </summary>
     public async Task<bool> ReauthenticateBasic(ISession lastSession)
     {
         var identityProvider = await _identityProviderSelector.GetIdentityProvider();
         var newSession = identityProvider switch
         {
-            IdentityProviderType.WebSso => await ReauthenticateBasic_WebSSO(lastSession),
-            IdentityProviderType.CidpSso => await ReauthenticateBasic_CIDP(lastSession),
+            IdentityProviderType.WebSSO => await ReauthenticateBasic_WebSSO(lastSession),
+            IdentityProviderType.CIDP => await ReauthenticateBasic_CIDP(lastSession),
             _ => throw new ArgumentOutOfRangeException()
         };
         if (newSession != null)
@@ -208,7 +209,7 @@ internal class AuthenticationService : IAuthenticationService
     private async Task<ISession> ReauthenticateBasic_WebSSO(ISession lastSession)
     {
         var session = await _basicAuthenticationDialog.Authenticate(lastSession);
-        session = await _samlComplementer.Complement(session);
+        session = await _samlComplementer.Complement(session, CancellationToken.None);
         return session;
     }
 
@@ -218,14 +219,14 @@ internal class AuthenticationService : IAuthenticationService
         // users.
         var auth = new AuthenticationContext
         {
-            LoginScope = LoginScope.Company,
+            LoginScope = LoginScope.MainLogin,
             Username = lastSession.UserLogin,
             CanChangeUsername = false,
-            RequiredAuthentication = _requiredAuthenticationProvider.Matches(RequiredAuthentication.Basic, lastSession.LoginType) ? RequiredAuthentication.Basic : RequiredAuthentication.None,
+            RequiredAuthentication = _requiredAuthenticationProvider.Matches(RequiredAuthentication.Password, lastSession.LoginType) ? RequiredAuthentication.Password : RequiredAuthentication.Any,
             UseTransparentAuthentication = false
         };
         var session = await _loginService.Login(auth);
-        session = await _samlComplementer.Complement(session);
+        session = await _samlComplementer.Complement(session, CancellationToken.None);
         return session;
     }
 

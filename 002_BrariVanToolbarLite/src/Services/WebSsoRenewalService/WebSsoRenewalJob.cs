@@ -179,15 +179,14 @@ internal class WebSsoRenewalJob : IJob, IDisposable
 
                 // Linked sessions cannot prompt for credentials here; they wait for a new token
                 // from the main toolbar and shut down if none arrives.
-                if (lastSession.LoginType == LoginType.VmLinked)
+                if (lastSession.LoginType == LoginType.LinkedSecondaryLogin)
                 {
                     Log.Info("Linked secondary login session renewal. Wait for new saml from main toolbar.");
                     await _appPlaceHolderService.ShowSessionExpiredScreen();
 
                     var appPlaceHolderSuccess = await _authenticationServiceFactory().ReauthenticateWithProvidedArguments(
                         _commandLineArgumentsProvider.LiteCommandLineArguments,
-                        reshowMainWindow: true,
-                        ensureExistingTokenDoesNotHavePrecedence: false);
+                        waitForNewSaml: true);
                     if (appPlaceHolderSuccess)
                     {
                         await _appPlaceHolderService.CloseScreen();
@@ -196,7 +195,7 @@ internal class WebSsoRenewalJob : IJob, IDisposable
                     else
                     {
                         Log.Debug("ReauthenticateWithProvidedArguments failed, shutdown.");
-                        await Shutdown(ShutdownReason.MainToolbarSessionExpiredOrRevoked);
+                        await Shutdown(ShutdownReason.LiteShutdownBecauseErrorOccuredDuringReauthentication);
                     }
 
                     return;
@@ -213,13 +212,13 @@ internal class WebSsoRenewalJob : IJob, IDisposable
 
                 if (!confirmed)
                 {
-                    await Shutdown(ShutdownReason.ExplicitlyLoggedOut);
+                    await Shutdown(ShutdownReason.LiteShutdownWhenUserChooseToCloseToolbarOnReauthentication);
                     return;
                 }
 
                 if (!await TryRelogin(lastSession))
                 {
-                    await Shutdown(ShutdownReason.AuthenticationManagerFailed);
+                    await Shutdown(ShutdownReason.LiteShutdownWhenUserDidntReloginOnReauthentication);
                     return;
                 }
 
@@ -230,7 +229,7 @@ internal class WebSsoRenewalJob : IJob, IDisposable
             catch (Exception ex)
             {
                 Log.Error("Cannot reauthenticate. Exiting...", ex);
-                Shutdown(ShutdownReason.MainToolbarSessionExpiredOrRevoked).IgnoreAwait();
+                Shutdown(ShutdownReason.LiteShutdownBecauseErrorOccuredDuringReauthentication).IgnoreAwait();
             }
         }
         finally
@@ -275,17 +274,17 @@ internal class WebSsoRenewalJob : IJob, IDisposable
             _sessionRestartState.SessionRestartConfirmed += combinedCancellation.Cancel;
             try
             {
-                var result = await _userMessageServiceFactory().Show(UserMessageType.ReauthenticationRequired, combinedCancellation.Token, GetMaskedUserId());
+                var result = await _userMessageServiceFactory().Show(UserMessageType.ConfirmationOnReLoginForSecondaryAccount, combinedCancellation.Token, GetMaskedUserId());
 
                 // Only the restart confirmation cancels the linked source without cancelling the
                 // outer token, so that case counts as OK; an outer cancel keeps the prompt's own
                 // result.
                 if (!cancellationToken.IsCancellationRequested && combinedCancellation.IsCancellationRequested)
                 {
-                    result = PopupResult.OK;
+                    result = PopupResult.PrimaryButton;
                 }
 
-                return result == PopupResult.OK;
+                return result == PopupResult.PrimaryButton;
             }
             finally
             {
