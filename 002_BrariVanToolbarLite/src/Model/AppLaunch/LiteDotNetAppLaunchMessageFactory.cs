@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Lite.Model.AppLaunch
 			Log.InfoFormat("Creating launch message for {0}", dotNetApp.AppKey);
 			var launchMessage = _baseLaunchMessageFactory.Create(dotNetApp, launchParameters);
 
-			// Arguments are added only for URL-type apps launched normally: no direct link, and
+			// Arguments are added only for .NET-type apps launched normally: no direct link, and
 			// adding toolbar arguments not suppressed.
 			var isUrlLaunchType = dotNetApp.Type == AppType.DotNet;
 			var isLaunchingForNormalAppLaunch = launchParameters.DirectLinkParameters == null;

@@ -261,7 +261,7 @@ internal class WebSsoRenewalJob : IJob, IDisposable
     }
 
     /// <summary>
-    /// Returns true if the user presses OK, or if a session restart is confirmed elsewhere while
+    /// Returns true if the user presses Log in (the primary button), or if a session restart is confirmed elsewhere while
     /// the prompt is open.
     /// </summary>
     private async Task<bool> ConfirmRelogin(CancellationToken cancellationToken)
