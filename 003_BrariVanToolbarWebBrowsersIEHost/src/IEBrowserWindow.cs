@@ -3,7 +3,6 @@ using System.Windows;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.InternetExplorer;
 using BrariVan.Toolbar.Foundation.InternetExplorer.OLE.Interop;
-using BrariVan.Toolbar.WebBrowsers.WebView2.Host;
 
 namespace BrariVan.Toolbar.WebBrowsers.IE.Host
 {

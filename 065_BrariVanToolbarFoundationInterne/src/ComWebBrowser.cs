@@ -9,6 +9,7 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
     using BrariVan.Toolbar.Foundation.Threading;
     using OLE.Interop;
     using ComTypes = System.Runtime.InteropServices.ComTypes;
+    using IServiceProvider = OLE.Interop.IServiceProvider;
     using MSHTML;
     using mshtml;
 

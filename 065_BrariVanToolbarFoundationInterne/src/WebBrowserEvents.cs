@@ -10,6 +10,7 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
     public delegate void DocumentCompleteEventHandler(object sender, DocumentCompleteEventArgs e);
     public delegate void NavigateComplete2EventHandler(object sender, NavigateComplete2EventArgs e);
     public delegate void NavigateErrorEventHandler(object sender, NavigateErrorEventArgs e);
+    public delegate void NewWindow2EventHandler(object sender, NewWindow2EventArgs e);
     public delegate void NewWindow3EventHandler(object sender, NewWindow3EventArgs e);
     public delegate void OnVisibleEventHandler(object sender, OnVisibleEventHandlerArgs e);
     public delegate void WindowClosingEventHandler(object sender, WindowClosingEventArgs e);
@@ -19,6 +20,7 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
     public delegate void WindowSetWidthEventHandler(object sender, WindowSetWidthEventArgs e);
     public delegate void SecurityProblemEventHandler(object sender, SecurityProblemEventArgs e);
     public delegate void TitleChangeEventHandler(object sender, TitleChangeEventArgs e);
+    public delegate void ScriptErrorEventHandler(object sender, EventArgs e);
 
     public class BeforeNavigate2EventArgs : EventArgs
     {
@@ -114,6 +116,17 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
         public string urlcontext { get; }
 
         public object browser { get; set; }
+    }
+
+    /// <summary>
+    /// A page opens a new window (older form, no addresses); a handler hands back the new browser's COM
+    /// object or cancels.
+    /// </summary>
+    public class NewWindow2EventArgs : EventArgs
+    {
+        public object browser { get; set; }
+
+        public bool Cancel { get; set; }
     }
 
     public class OnVisibleEventHandlerArgs : EventArgs

@@ -16,6 +16,14 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
         [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool InternetGetCookieEx(string url, string cookieName, StringBuilder cookieData, ref int size, int flags, IntPtr reserved);
 
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        internal static extern bool GetClientRect(IntPtr hWnd, out OLE.Interop.tagRECT lpRect);
+
+        [DllImport("ole32.dll")]
+        internal static extern int CreateStreamOnHGlobal(IntPtr hGlobal, [MarshalAs(UnmanagedType.Bool)] bool fDeleteOnRelease,
+            out System.Runtime.InteropServices.ComTypes.IStream ppstm);
+
         /// <summary>
         /// An empty container when WinInet holds no cookie for the address.
         /// </summary>

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.mshtml (MSHTML type library interop): the HTML document interface. The project
-// only tests a document for it and calls the document through IDispatch, so no members are declared.
+// tests a document for it and calls the document through IDispatch; only the members it reads are declared.
 using System.Runtime.InteropServices;
 
 namespace mshtml
@@ -9,5 +9,10 @@ namespace mshtml
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument2
     {
+        [DispId(1004)]
+        IHTMLElement body { get; }
+
+        [DispId(1005)]
+        IHTMLElement activeElement { get; }
     }
 }
