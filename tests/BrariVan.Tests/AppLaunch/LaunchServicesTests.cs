@@ -57,6 +57,8 @@ namespace BrariVan.Tests.AppLaunch
 
             Assert.Equal("launched-by-toolbar", (await WithTimeout(_output.Output.Task)).Trim());
             Assert.Equal(0, (await WithTimeout(closed.Task)).ExitCode);
+            // The close is reported to the listener on another thread, after ApplicationClosed.
+            await Eventually(() => _events.Log.Count == 3);
             Assert.Equal(new[] { "launching Notes", "launched Notes", "closed Notes 0" }, _events.Log);
             await Eventually(() => !_repository.TryGetApplicationRunningState("Notes", out _));
         }
