@@ -343,7 +343,7 @@ namespace BrariVan.Toolbar.Foundation.Model
 
             builder.RegisterType<LayoutService.AppKeyMappingsValidator>().As<LayoutService.IAppKeyMappingsValidator>().SingleInstance();
             builder.RegisterType<SamlExchangeService>().As<ISamlExchangeService>().SingleInstance();
-            builder.RegisterType<DelayHelper>().As<IDelayHelper>().SingleInstance();
+            builder.RegisterType<SessionExpiry.DelayHelper>().As<IDelayHelper>().SingleInstance();
 
             builder.RegisterType<CorruptedLayoutReporter>().As<ICorruptedLayoutReporter>().SingleInstance();
             builder.RegisterType<SamlCompletenessWatcher>().As<IToolbarApplicationService>().SingleInstance();
