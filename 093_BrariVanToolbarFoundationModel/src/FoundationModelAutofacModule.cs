@@ -321,7 +321,7 @@ namespace BrariVan.Toolbar.Foundation.Model
             // The instance id map is one object serving both its interface and the application
             // service collection.
             builder.RegisterType<RunningApplication.AppTagging.AppInstanceIdsMap>().As<RunningApplication.AppTagging.IAppInstanceIdsMap, IToolbarApplicationService>().SingleInstance();
-            builder.RegisterType<RunningApplication.AppTagging.AppsStateRepository>().As<RunningApplication.AppTagging.IAppStateRepository, IToolbarApplicationService>().SingleInstance();
+            builder.RegisterType<AppLaunch.LaunchStateRepository.AppsStateRepository>().As<RunningApplication.AppTagging.IAppStateRepository, IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<RunningApplication.AppTagging.AppTaggingService>().As<RunningApplication.AppTagging.IAppTaggingService, IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<SessionExpiry.CloseRunningWebAppsOnSessionInvalidateService>().As<IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<AppLaunch.Magneto.Workspaces.LaunchStrategy.OrderedAppLaunchManager>().As<AppLaunch.Magneto.Workspaces.LaunchStrategy.IOrderedAppLaunchManager>().SingleInstance();

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Subjects;
+using BrariVan.Toolbar.DataAccess.AppIcons;
 using BrariVan.Toolbar.Foundation.IO;
 using Common.Logging;
 
@@ -20,11 +21,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppIcons
         private static readonly AppIconSize[] IconSizes = { AppIconSize.Icon24, AppIconSize.Icon32, AppIconSize.Icon64 };
 
         private readonly IAppIconsCacheFolderProvider _folderProvider;
-        private readonly DataAccess.AppIcons.IAppIconsServiceClient _appIconsServiceClient;
+        private readonly IAppIconsServiceClient _appIconsServiceClient;
         private readonly IFileSystem _fileSystem;
         private readonly Subject<Unit> _cachedIconsUpdated = new Subject<Unit>();
 
-        public AppIconFileCache(IAppIconsCacheFolderProvider folderProvider, DataAccess.AppIcons.IAppIconsServiceClient appIconsServiceClient, IFileSystem fileSystem)
+        public AppIconFileCache(IAppIconsCacheFolderProvider folderProvider, IAppIconsServiceClient appIconsServiceClient, IFileSystem fileSystem)
         {
             _folderProvider = folderProvider;
             _appIconsServiceClient = appIconsServiceClient;
@@ -88,7 +89,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppIcons
             return Path.Combine(_folderProvider.GetFolderForAppIconsCache(size), appKey + ".png");
         }
 
-        private static byte[] GetIcon(DataAccess.AppIcons.IAppIconsInfo info, AppIconSize size)
+        private static byte[] GetIcon(IAppIconsInfo info, AppIconSize size)
         {
             switch (size)
             {
