@@ -30,7 +30,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
         public void AddTabRequested(UiKey activeTabComponentKey, Rectangle windowPosition, Rectangle newTabButtonPosition)
         {
-            // The ribbon window is used only when watermarks and ribbon tabs are both available;
+            // The ribbon window is used only when its status is Available;
             // any other status falls back to opening a blank tab.
             if (IsRibbonWindowServiceAvailable)
             {
@@ -50,7 +50,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
             // The continuation runs on the background scheduler, so neither the workspace call's
             // result nor the fill step blocks the caller.
-            _workspaceManager.OpenNewTab(newTab, activeTabComponentKey)
+            _workspaceManager.OpenNewTab(newTab, activeTabComponentKey, null)
                 .ContinueWith((t) =>
                 {
                     OpenNewAreaResponse result = default(OpenNewAreaResponse);
@@ -95,7 +95,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             get
             {
                 return _ribbonWindowStatusService.Status ==
-                       RibbonWindowAvailabilityStatus.WatermarksAndRibbonTabsAvailable;
+                       RibbonWindowAvailabilityStatus.Available;
             }
         }
 
