@@ -8,6 +8,7 @@ using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
+using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.IO;
@@ -25,6 +26,9 @@ using BrariVan.Toolbar.Foundation.Model.Packages.InstalledPackages;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.Threading;
+using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
+using GarlaTro.UI.Contracts.Modularity.Controllers.TabStatusColor;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using GarlaTro.Magneto.MissionControl.Contracts;
 using Xunit;
@@ -74,6 +78,32 @@ namespace BrariVan.Tests.AppLaunch
             Assert.Same(running, Assert.Single(state.Instances));
 
             _webRunner.Browser.Exit(0);
+            await Eventually(() => !_repository.TryGetApplicationRunningState("Portal", out _));
+            Assert.Equal("closed Portal 0", _events.Log[_events.Log.Count - 1]);
+        }
+
+        [Fact]
+        public async Task A_web_app_opens_on_its_engine_in_a_window_and_ends_when_the_window_closes()
+        {
+            var engine = new BrowserEngineDescriptor(BrowserEngineType.Chromium, "chromium", "default", false, true);
+            var message = new WebLaunchMessage(CreateApp<ExeApp>(AppType.Web, "Portal", "https://portal.test/"), new LaunchParameters(LaunchReferrer.Search))
+            {
+                WebAppDetails = new WebAppLaunchDetails(true, ScrollBarMode.Hidden, false, 800, 600, AppInitialWindowState.Default, new BrowserTechnology(engine, BrowserContainerType.Default),
+                    false, null, WebAuthenticationType.ProvideWebSSOCookies, ExpiredSsoCookieStrategy.DoNothing, false, false, null, false),
+            };
+            var browsers = new WebBrowsers();
+            var runner = new WebApplicationRunner(new WebBrowserAppLauncher(browsers, browsers, browsers), browsers);
+
+            var running = await CreateLauncher(runner).LaunchAsync(message, CancellationToken.None);
+
+            Assert.Same(engine, browsers.Engine);
+            Assert.Equal(("Portal", "https://portal.test/", true, 125, ScrollBarMode.Hidden), (browsers.App.AppKey, browsers.App.Url, browsers.App.NeedAuthentication, browsers.App.ZoomScale, browsers.App.ScrollBarMode));
+            Assert.Equal(LaunchReferrer.Search, browsers.LaunchContext.Referrer);
+            Assert.Equal(("Portal", 800, 600), (browsers.Window.Title, browsers.Window.Width, browsers.Window.Height));
+            Assert.True(_repository.TryGetApplicationRunningState("Portal", out var state));
+            Assert.Same(running, Assert.Single(state.Instances));
+
+            await running.CloseApplication(AppClosingReason.No);
             await Eventually(() => !_repository.TryGetApplicationRunningState("Portal", out _));
             Assert.Equal("closed Portal 0", _events.Log[_events.Log.Count - 1]);
         }
@@ -140,11 +170,11 @@ namespace BrariVan.Tests.AppLaunch
             Assert.False(_repository.TryGetApplicationRunningState("Portal", out _));
         }
 
-        private AppLauncher CreateLauncher()
+        private AppLauncher CreateLauncher(IWebApplicationRunner webRunner = null)
         {
             var packages = new PackageFactory(() => new AppProcessLauncher(), () => new FileSystem(), _context, () => _output, null, new NoOverrides());
             var exeRunner = new ExeApplicationRunner(new OutProcApps(), null, packages, new Visible(), new NoOverrides());
-            var runners = new ApplicationRunnerFactory(() => _webRunner, null, null, () => exeRunner, () => new DesktopShellAppRunner(), null, null, null, null, null);
+            var runners = new ApplicationRunnerFactory(() => webRunner ?? _webRunner, null, null, () => exeRunner, () => new DesktopShellAppRunner(), null, null, null, null, null);
             _repository = new RunningApplicationRepository(
                 new ApplicationRunningStateFactory(() => new AppInstanceLauncher(new Splash(), new Steps(_steps), runners, _events, null, null)), null);
             return new AppLauncher(_repository, _context, new NoDefaultState());
@@ -210,7 +240,7 @@ namespace BrariVan.Tests.AppLaunch
             {
             }
 
-            public IWebAppLaunchDetails WebAppDetails => null;
+            public IWebAppLaunchDetails WebAppDetails { get; set; }
             public bool IsMultiConfigApp => false;
             public IWebApp WebApp => null;
 
@@ -230,6 +260,84 @@ namespace BrariVan.Tests.AppLaunch
                 Launched = launchMessage;
                 return Task.FromResult<IRunningApplication>(new OutProcRunningApplication(Browser, launchMessage));
             }
+        }
+
+        // The engine host, the browser it opens and the toolbar window that holds it (WPF in the
+        // toolbar) are the test's.
+        private sealed class WebBrowsers : IWebBrowserHostCache, IWebBrowserAppFactory, IWebBrowserAppSettingProvider, IWebBrowserWindowFactory, IWebBrowserWindow
+        {
+            public BrowserEngineDescriptor Engine;
+            public WebBrowserAppProperties App;
+            public AppLaunchContext LaunchContext;
+            public WebBrowserWindowProperties Window;
+            private readonly BrowserApp _browserApp = new BrowserApp();
+            public event Action Closed = delegate { };
+
+            public Task<IWebBrowserHost> GetHost(BrowserEngineDescriptor browserEngineDescriptor, IProgress<IProgressStatus> progress, CancellationToken cancellationToken)
+            {
+                Engine = browserEngineDescriptor;
+                return Task.FromResult<IWebBrowserHost>(null);
+            }
+
+            public IWebBrowserHost GetBrowserHostByBrowserId(int browserId) => null;
+
+            public Task<IWebBrowserApp> Create(WebBrowserAppProperties properties, IWebBrowserHost host, AppLaunchContext launchContext = null, IProgress<IProgressStatus> progress = null, IPerformanceMonitor perfMonitor = null, CancellationToken cancellationToken = default)
+            {
+                App = properties;
+                LaunchContext = launchContext;
+                return Task.FromResult<IWebBrowserApp>(_browserApp);
+            }
+
+            public Task<int> GetZoomScale(string appKey) => Task.FromResult(125);
+            public Task SetZoomScale(string appKey, int zoomScale) => Task.CompletedTask;
+
+            public Task<IWebBrowserWindow> Create(IWebBrowserApp webBrowserApp, WebBrowserWindowProperties properties, CancellationToken cancellationToken)
+            {
+                Window = properties;
+                return Task.FromResult<IWebBrowserWindow>(this);
+            }
+
+            public void BringToFront() { }
+            public void OnSessionExpired() { }
+            public void OnSessionRestoring() { }
+            public Task<WebBrowserDialogResultStatus> ShowOwnedDialog(WebBrowserDialogDescriptorDto dialogDescriptor) => Task.FromResult(default(WebBrowserDialogResultStatus));
+
+            public Task ForceClose()
+            {
+                Closed();
+                return Task.CompletedTask;
+            }
+        }
+
+        private sealed class BrowserApp : IWebBrowserApp
+        {
+            public event Action<WebBrowserWindowAction> WindowActionRequested = delegate { };
+            public event Action<string> TitleChanged = delegate { };
+            public event Action<BrowserSize> SizeChanged = delegate { };
+            public event Action Closed = delegate { };
+            public event Action<WebBrowserLoadStatusChangedDto> LoadStatusChanged = delegate { };
+            public event Action<WebBrowserWindowFlashingDescriptorDto> WindowFlashingChanged = delegate { };
+            public event Action<IntPtr> BrowserWindowChanged = delegate { };
+            public event Action<BrowserBadgeDto> BadgeChanged = delegate { };
+            public event Func<BrowserBadgeDto> BadgeRequested = () => null;
+            public event Action<TabStatusColor> TabStatusColorChanged = delegate { };
+            public string AppKey => "Portal";
+            public int BrowserAppId => 1;
+            public IntPtr BrowserHwnd => IntPtr.Zero;
+            public int? BrowserId => 1;
+            public int? ProcessId => 4242;
+            public string BrowserHostAddress => null;
+            public Task ForceClose() => Task.CompletedTask;
+            public Task Close() => Task.CompletedTask;
+            public Task Reauthenticate() => Task.CompletedTask;
+            public void Refresh() { }
+            public void ChangeQueryString(string queryString) { }
+            public void SetDialogHandler(IWebBrowserDialogHandler handler) { }
+            public void SetMenuHandler(IWebBrowserApplicationMenuHandler handler) { }
+            public void SetLayoutHandler(IWebBrowserLayoutHandler handler) { }
+            public Task OnSessionExpired() => Task.CompletedTask;
+            public Task OnSessionRestored() => Task.CompletedTask;
+            public Task ReloadApp() => Task.CompletedTask;
         }
 
         private sealed class BrowserProcess : IProcess
