@@ -68,7 +68,7 @@ namespace BrariVan.Toolbar.Foundation.Model
             builder.RegisterType<AppLaunch.OSVersionRequirementsChecker>().As<AppLaunch.ISystemRequirementsChecker>();
 
             builder.RegisterType<AppLaunch.CommandLine.ProxyParametersAppender>().As<AppLaunch.CommandLine.IProxyParametersAppender>();
-            builder.RegisterType<AppLaunch.CommandLine.LegacyProxyParametersAppender>().As<ILegacyProxyParametersAppender>();
+            builder.RegisterType<AppLaunch.CommandLine.LegacyProxyParametersAppender>().As<AppLaunch.CommandLine.ILegacyProxyParametersAppender>();
 
             builder.RegisterType<AppLaunch.DotNet.DotNetApplicationRunner>().As<AppLaunch.DotNet.IDotNetApplicationRunner>();
 
@@ -321,7 +321,7 @@ namespace BrariVan.Toolbar.Foundation.Model
             // The instance id map is one object serving both its interface and the application
             // service collection.
             builder.RegisterType<RunningApplication.AppTagging.AppInstanceIdsMap>().As<RunningApplication.AppTagging.IAppInstanceIdsMap, IToolbarApplicationService>().SingleInstance();
-            builder.RegisterType<RunningApplication.AppTagging.AppsStateRepository>().As<RunningApplication.AppTagging.IAppStateRepository, IToolbarApplicationService>().SingleInstance();
+            builder.RegisterType<AppLaunch.LaunchStateRepository.AppsStateRepository>().As<RunningApplication.AppTagging.IAppStateRepository, IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<RunningApplication.AppTagging.AppTaggingService>().As<RunningApplication.AppTagging.IAppTaggingService, IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<SessionExpiry.CloseRunningWebAppsOnSessionInvalidateService>().As<IToolbarApplicationService>().SingleInstance();
             builder.RegisterType<AppLaunch.Magneto.Workspaces.LaunchStrategy.OrderedAppLaunchManager>().As<AppLaunch.Magneto.Workspaces.LaunchStrategy.IOrderedAppLaunchManager>().SingleInstance();
@@ -343,7 +343,7 @@ namespace BrariVan.Toolbar.Foundation.Model
 
             builder.RegisterType<LayoutService.AppKeyMappingsValidator>().As<LayoutService.IAppKeyMappingsValidator>().SingleInstance();
             builder.RegisterType<SamlExchangeService>().As<ISamlExchangeService>().SingleInstance();
-            builder.RegisterType<DelayHelper>().As<IDelayHelper>().SingleInstance();
+            builder.RegisterType<SessionExpiry.DelayHelper>().As<IDelayHelper>().SingleInstance();
 
             builder.RegisterType<CorruptedLayoutReporter>().As<ICorruptedLayoutReporter>().SingleInstance();
             builder.RegisterType<SamlCompletenessWatcher>().As<IToolbarApplicationService>().SingleInstance();
