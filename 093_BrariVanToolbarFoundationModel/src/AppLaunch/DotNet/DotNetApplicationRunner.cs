@@ -81,7 +81,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DotNet
             try
             {
                 progress.Report(ProgressStatus.LoadingApplication);
-                var process = await package.StartAsync(details.ExecutableName, commandLine, details.WorkingDir, dotNetLaunchMessage.EnvironmentVariables, launchMessage.StartupToken, dotNetLaunchMessage.RunUnderToolbarJobObject, skipWaitingForUI: dotNetLaunchMessage.SkipWaitingForUI).ConfigureAwait(false);
+                var process = await package.StartAsync(details.ExecutableName, commandLine, details.WorkingDir, dotNetLaunchMessage.EnvironmentVariables, launchMessage.StartupToken, dotNetLaunchMessage.RunUnderToolbarJobObject).ConfigureAwait(false);
                 perfMonitor.RecordStep("Launch Process " + process.ProcessName);  
 
                 // When waiting is skipped, the running application is created as soon as the

@@ -16,7 +16,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
     /// Pairs one web browser app with its window in the external host. Events raised by the browser
     /// app are forwarded through the adapter, and closing either side closes the other.
     /// </summary>
-    internal sealed class MagnetoWebRunningApp : MagnetoRunningApplication, IMagnetoWebRunningApp
+    internal sealed class MagnetoWebRunningApp : MagnetoRunningApplication, IMagnetoWebRunningApp, IWebBrowserDialogHandler, IWebBrowserApplicationMenuHandler, IWebBrowserLayoutHandler
     {
         private static readonly ILog Log = LogManager.GetLogger<MagnetoWebRunningApp>();
         private IWebBrowserApp _webBrowserApp;
@@ -162,7 +162,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
 
         public override void BringToFront()
         {
-            OnWindowActionRequested(WebBrowserWindowAction.BringToFront);
+            OnWindowActionRequested(WebBrowserWindowAction.Activate);
         }
 
         private void OnBrowserWindowFlashingChanged(WebBrowserWindowFlashingDescriptorDto descriptor)
