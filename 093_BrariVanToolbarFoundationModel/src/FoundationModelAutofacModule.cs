@@ -68,7 +68,7 @@ namespace BrariVan.Toolbar.Foundation.Model
             builder.RegisterType<AppLaunch.OSVersionRequirementsChecker>().As<AppLaunch.ISystemRequirementsChecker>();
 
             builder.RegisterType<AppLaunch.CommandLine.ProxyParametersAppender>().As<AppLaunch.CommandLine.IProxyParametersAppender>();
-            builder.RegisterType<AppLaunch.CommandLine.LegacyProxyParametersAppender>().As<ILegacyProxyParametersAppender>();
+            builder.RegisterType<AppLaunch.CommandLine.LegacyProxyParametersAppender>().As<AppLaunch.CommandLine.ILegacyProxyParametersAppender>();
 
             builder.RegisterType<AppLaunch.DotNet.DotNetApplicationRunner>().As<AppLaunch.DotNet.IDotNetApplicationRunner>();
 
