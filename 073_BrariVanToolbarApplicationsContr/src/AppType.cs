@@ -17,6 +17,8 @@ namespace BrariVan.Toolbar.Applications.Contracts
 		Undefined,
 		MultiConfigJava,
 		MultiConfigNet,
-		MultiConfigDesktopShell
+		MultiConfigDesktopShell,
+		Online,
+		Offline
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Common.Logging;
+using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;

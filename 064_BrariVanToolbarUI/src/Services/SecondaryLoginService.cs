@@ -18,6 +18,7 @@ using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UserSettings;
 using BrariVan.Toolbar.Model.Authentication;
 using YAXLib;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.UI.Services
 {

@@ -93,6 +93,29 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
         }
 
         /// <summary>
+        /// Lets go of the single-instance mutex and the listening host before a new instance is
+        /// started; a failure is logged and the caller goes on.
+        /// </summary>
+        public void TryDisposeSynchronizationObjects()
+        {
+            try
+            {
+                _priorInstanceHost?.Abort();
+                _priorInstanceHost = null;
+                if (_instanceMutex != null)
+                {
+                    _instanceMutex.ReleaseMutex();
+                    _instanceMutex.Dispose();
+                    _instanceMutex = null;
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Warn("Could not release the single-instance objects.", ex);
+            }
+        }
+
+        /// <summary>
         /// Names the instance; by default the entry assembly's Guid attribute.
         /// </summary>
         protected virtual string GenerateInstanceId(StartupEventArgs startupEventArgs)

@@ -180,7 +180,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
                     // rather than forced to Normal.
                     var maximized = await _windowSettingsService.Value.Attach(_currentMainWindow,
                                                                               _currentMainWindowViewModel.GetType().FullName,
-                                                                              WindowSaveOptions.SaveAtTheEnd);
+                                                                              WindowSaveOptions.Size | WindowSaveOptions.Position);
 
                     // A minimised-to-tray start keeps the window minimised even if the saved size
                     // is maximised.
@@ -286,10 +286,10 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
 
             switch (state)
             {
-                // Normal and Maximized both count as Opened for analytics.
+                // Normal and Maximized both count as Maximized for analytics.
                 case WindowState.Normal:
                 case WindowState.Maximized:
-                    SendToolbarStateMisEventSafe(ToolbarWindowState.Opened);
+                    SendToolbarStateMisEventSafe(ToolbarWindowState.Maximized);
                     break;
                 case WindowState.Minimized:
                     SendToolbarStateMisEventSafe(ToolbarWindowState.Minimized);
@@ -321,7 +321,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
             // Closed.
             _windowStateSubscription.Disposable     = null;
 
-            SendToolbarStateMisEventSafe(ToolbarWindowState.Closed);
+            SendToolbarStateMisEventSafe(ToolbarWindowState.MinimizedToTray);
         }
 
         private void SendToolbarStateMisEventSafe(ToolbarWindowState state)

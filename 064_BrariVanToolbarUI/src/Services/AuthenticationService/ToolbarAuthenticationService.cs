@@ -28,6 +28,7 @@ using BrariVan.Toolbar.DataAccess.Analytic.MISService;
 using BrariVan.Toolbar.DataAccess.MyAppsService;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen;
 using Common.Logging;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 {
@@ -86,9 +87,9 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 		public async Task PerformReauthentication(ISplashScreenWindowViewModel splashScreenWindowViewModel, string reauthenticateAs)
 		{
 			var appRunningStates = _runningAppRepository.GetRunningOrStartingApplications();
-			// With no running or starting apps the level is NoLogin; otherwise the highest level
+			// With no running or starting apps the level is Any; otherwise the highest level
 			// any of them requires, so re-login never drops below what a running app needs.
-			var requiredAuthentication = appRunningStates.Length == 0 ? RequiredAuthentication.NoLogin : appRunningStates.Max(x => x.Launchable.RequiredAuthentication);
+			var requiredAuthentication = appRunningStates.Length == 0 ? RequiredAuthentication.Any : appRunningStates.Max(x => x.Launchable.RequiredAuthentication);
 			Log.InfoFormat("Perform re-authentication for {0} with minimum required level {1}", reauthenticateAs, requiredAuthentication);
 			await PerformAuthentication(splashScreenWindowViewModel, reauthenticateAs, true, true, requiredAuthentication, initiatedByUser: true);
 		}
@@ -147,10 +148,10 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 			}
 		}
 
-		private async Task<ISession> PerformAuthentication(ISplashScreenWindowViewModel splashScreenWindowViewModel, string providedLoginName, bool keepLastUser, bool complementSaml, RequiredAuthentication requiredAuthentication = RequiredAuthentication.NoLogin, IPerformanceMonitor performanceMonitor = null, ILaunchable[] apps = null, bool initiatedByUser = false)
+		private async Task<ISession> PerformAuthentication(ISplashScreenWindowViewModel splashScreenWindowViewModel, string providedLoginName, bool keepLastUser, bool complementSaml, RequiredAuthentication requiredAuthentication = RequiredAuthentication.Any, IPerformanceMonitor performanceMonitor = null, ILaunchable[] apps = null, bool initiatedByUser = false)
 		{
 			// Use transparent authentication only for first login
-			bool useTransparentAuthentication = requiredAuthentication == RequiredAuthentication.NoLogin && _toolbarContext.Configuration.UseTransparentAuthentication;
+			bool useTransparentAuthentication = requiredAuthentication == RequiredAuthentication.Any && _toolbarContext.Configuration.UseTransparentAuthentication;
 			// An explicitly supplied name wins over the remembered one.
 			var lastLoginName = providedLoginName ?? await LoadLastToolbarLoginName();
 			var lastLoginType = await LoadLastAuthenticationType(requiredAuthentication);
@@ -300,11 +301,11 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 		{
 			Log.InfoFormat("Get Last Login type for {0}", requiredAuthentication);
 			var toolbarSettings = await _settingsProvider.GetSettingsAsync<ToolbarSettings>();
-			// NoLogin falls back to the default login type when none is stored; TwoFA may return
+			// Any falls back to the default login type when none is stored; TwoFA may return
 			// null when no 2FA login was ever saved. Any other level throws.
 			switch (requiredAuthentication)
 			{
-				case RequiredAuthentication.NoLogin:
+				case RequiredAuthentication.Any:
 					return toolbarSettings.LastLoginType.GetValueOrDefault();
 				case RequiredAuthentication.TwoFA:
 					return toolbarSettings.LastTwoFALoginType;

@@ -6,8 +6,10 @@ using Autofac.Features.Metadata;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.Startup;
+using BrariVan.Toolbar.Foundation.UserSettings;
 using ToolbarContextClass = BrariVan.Toolbar.Foundation.ToolbarContext.ToolbarContext;
 
 namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
@@ -24,15 +26,18 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
         private readonly IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> _startupSteps;
         private readonly IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> _postStartupSteps;
         private readonly ISplashScreenService _splashScreenService;
+        private readonly ISettingsProvider _settingsProvider;
 
         public ApplicationStartup(
             IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> startupSteps,
             IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> postStartupSteps,
-            ISplashScreenService splashScreenService)
+            ISplashScreenService splashScreenService,
+            ISettingsProvider settingsProvider = null)
         {
             _startupSteps = startupSteps;
             _postStartupSteps = postStartupSteps;
             _splashScreenService = splashScreenService;
+            _settingsProvider = settingsProvider;
         }
 
         public async Task StartAsync(ToolbarContextClass toolbarContext, PerfMonitor startupPerfMonitor)
@@ -40,6 +45,10 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
             var splashScreen = _splashScreenService?.ShowSplashScreen();
             startupPerfMonitor.RecordStep("Show splash screen");
             var startupContext = new StartupContext(toolbarContext, startupPerfMonitor, splashScreen, new Progress<IProgressStatus>(status => Log.Debug($"Startup progress: {status}")));
+            if (_settingsProvider != null)
+            {
+                startupContext.LastToolbarSettings = _settingsProvider.GetSettings<ToolbarSettings>();
+            }
 
             foreach (var step in _startupSteps.OrderBy(s => s.Metadata.ExecutionOrder))
             {

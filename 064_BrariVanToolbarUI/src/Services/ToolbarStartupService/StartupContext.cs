@@ -3,6 +3,7 @@ using BrariVan.Toolbar.DataAccess.AutoUpdateService;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen;
+using BrariVan.Toolbar.Foundation.UserSettings;
 using ToolbarContextClass = BrariVan.Toolbar.Foundation.ToolbarContext.ToolbarContext;
 
 namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
@@ -32,6 +33,11 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
         public string LastLoginName { get; set; }
 
         public IToolbarAutoUpdateDetailsDto AutoUpdateDetails { get; set; }
+
+        /// <summary>
+        /// The toolbar settings as the last session left them, read before any step runs.
+        /// </summary>
+        public ToolbarSettings LastToolbarSettings { get; set; }
 
         public void ReportProgress(IProgressStatus status)
         {

@@ -30,7 +30,7 @@ internal class ShutdownToolbarMenuItem : BaseCogMenuItemViewModel
     {
         // The shutdown service is resolved lazily on first click and the confirmation flow runs on
         // the thread pool rather than the click handler's thread.
-        await TaskHelper.RunOnThreadPool(() => _shutdownServiceFactory.Value.ShutdownWithConfirmationAsync(ShutdownReason.AppExit));
+        await TaskHelper.RunOnThreadPool(() => _shutdownServiceFactory.Value.ShutdownWithConfirmationAsync(ShutdownReason.ShutdownFromToolbarTrayMenu, ShutdownMethod.Standard));
     }
 
     public override IAsyncCommand<ModifierKeys> Command => _command;

@@ -8,6 +8,7 @@ using BrariVan.Toolbar.Model.Autostart;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 
 namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
 {
@@ -54,11 +55,11 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
         {
             if (isChecked)
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.ToolbarManagement, "Disabled", "Autostart Toolbar"));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.CogMenu, "Disabled", "Autostart Toolbar"));
             }
             else
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.ToolbarManagement, "Enabled", "Autostart Toolbar"));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(GenericFeatureEvents.FeatureCategories.CogMenu, "Enabled", "Autostart Toolbar"));
             }
             // IsChecked is read again here, not the isChecked argument, and is only updated when
             // the service reports the new state.

@@ -6,7 +6,7 @@ using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model.ContactSupport;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
-using static BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
+using BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using FeatureCategories = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureCategories;
 
 namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings

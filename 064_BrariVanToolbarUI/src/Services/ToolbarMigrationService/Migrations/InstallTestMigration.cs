@@ -37,7 +37,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService.Migrations
             }
 
             // The message is shown without awaiting, so the migration completes right away.
-            TaskHelper.IgnoreAwait(_userMessageService.Show(UserMessageType.RunMigrationTest));
+            TaskHelper.IgnoreAwait(_userMessageService.Show(UserMessageType.TestMigrationInstallMessage));
         }
 
         public async Task Uninstall()
@@ -49,8 +49,8 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService.Migrations
 
             // The exception is raised only when the user confirms with OK, and it surfaces to the
             // awaiting caller.
-            var result = await _userMessageService.Show(UserMessageType.RunUnMigrationTest);
-            if (result == PopupResult.Ok)
+            var result = await _userMessageService.Show(UserMessageType.TestMigrationUninstallMessage);
+            if (result == PopupResult.PrimaryButton)
             {
                 await TaskHelper.ScheduleOnThreadPool(
                     () =>

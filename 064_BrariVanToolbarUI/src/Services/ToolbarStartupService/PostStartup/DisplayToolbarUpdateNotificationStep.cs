@@ -15,6 +15,7 @@ using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.Model.RestartService;
 using BrariVan.Toolbar.Model.ToolbarUpdater;
 using BrariVan.Toolbar.UI.Screens.ToolbarWarningPopup;
+using ShutdownReason = BrariVan.Toolbar.Foundation.UserSettings.ShutdownReason;
 
 namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 {
@@ -94,11 +95,11 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 			if (await _semaphore.WaitAsync(0))
 			{
 				var res = await _userMessageService
-					.Show(UserMessageType.ToolbarUpdateInProgress, WindowStartupLocation.CenterScreen, CancellationToken.None, restartSettings.NewManifestVersion);
+					.Show(UserMessageType.ConfirmationToRestartToolbar, WindowStartupLocation.CenterScreen, CancellationToken.None, restartSettings.NewManifestVersion);
 
-				if (res == PopupResult.Ok)
+				if (res == PopupResult.PrimaryButton)
 				{
-					await _restartToolbarService.RestartAsync(ShutdownReason.BackgroundUpdate, restartSettings.UseNewFolder, restartSettings.TargetToolbarPackageVersion);
+					await _restartToolbarService.RestartAsync(ShutdownReason.RestartUserClickedOnToolbarUpdateNotification, restartSettings.UseNewFolder, restartSettings.TargetToolbarPackageVersion);
 				}
 
 				// Written whatever the answer, so a declined prompt stays quiet for one day for

@@ -120,7 +120,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 				{
 					Log.InfoFormat("Auto starting desktop service {0}...", app.AppKey);
 					return _launchService.LaunchApp(app,
-						new LaunchParameters(LaunchReferrer.AutomaticLaunchViaMagneto));
+						new LaunchParameters(LaunchReferrer.AutoLaunch));
 				}, correlationContext));
 
 			TaskHelper.IgnoreAwait(_orderedAppLaunchManager.LaunchAppsWithoutStrategy(launchDesktopServicesTask));
@@ -168,7 +168,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 					// now.
 					x.ApplicationsToRestore = x.ApplicationsToRestore.Except(notFoundApps).ToArray();
 					return x;
-				}, Log, "Exception during saving toolbar settings"));
+				}), Log, "Exception during saving toolbar settings");
 			}
 
 			return foundApps;

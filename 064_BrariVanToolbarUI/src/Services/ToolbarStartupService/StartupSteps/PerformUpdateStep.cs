@@ -71,7 +71,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                 // Any updater failure is treated as "no update needed", so startup continues in
                 // safe mode instead of aborting.
                 Log.Warn("SAFE MODE: An error occurred while checking for Toolbar update, Toolbar will not be updated and is continuing startup sequence.", ex);
-                var userMessage = _userMessageService.GetMessage(UserMessageType.ToolbarSafemodeTriggered);
+                var userMessage = _userMessageService.GetMessage(UserMessageType.ErrorToolbarNotUpdated);
                 // Not awaited, so the message never blocks the remaining startup steps.
                 _userMessageService.Show(userMessage).IgnoreAwait();
                 _toolbarContextWriter.NotifyToolbarSafeModeOn();
@@ -81,7 +81,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
             // Checked even when no restart follows, so a low-disk warning is shown on its own.
             if (updateResult.InsufficientDiskSpace)
             {
-                var userMessage = _userMessageService.GetMessage(UserMessageType.ToolbarInsufficientDiskSpaceWarning, updateResult.Drive, updateResult.MinDiskSpaceRequiredInGB, updateResult.DriveDiskSpaceInGB);
+                var userMessage = _userMessageService.GetMessage(UserMessageType.ErrorOnUpdateInsufficientDiskSpace, updateResult.Drive, updateResult.MinDiskSpaceRequiredInGB, updateResult.DriveDiskSpaceInGB);
                 Log.Warn(userMessage.Message);
                 _userMessageService.Show(userMessage).IgnoreAwait();
             }
@@ -104,7 +104,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                     modifyCommandLine = arguments => arguments.RemoveArgument("SpecificVersion");
                 }
 
-                await _restartToolbarService.Value.RestartAsync(ShutdownReason.AutoUpdate, true, updateResult.TargetVersion, ShutdownMethod.RestartWithoutHealthCheck, restartFinished: null, modifyCommandLine);
+                await _restartToolbarService.Value.RestartAsync(ShutdownReason.RestartWithNewRequiredToolbarVersion, true, updateResult.TargetVersion, ShutdownMethod.RestartWithoutHealthCheck, shutdownConfirmedAction: null, modifyCommandLine);
             }
         }
 
