@@ -8,6 +8,7 @@ using BrariVan.Toolbar.Foundation.Model.ContactSupport;
 using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 using FeatureCategories = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureCategories;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 
 namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
 {
@@ -30,7 +31,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
             {
                 // The usage event is only enqueued, not awaited, so analytics never delays or
                 // blocks opening the help center.
-                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(FeatureCategories.MainWindow, "Invoked", "Support Material"));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureUsageEvent.Create(FeatureCategories.CogMenu, "Invoked", "Support Material"));
                 return ShowHelpCenter();
             });
 
