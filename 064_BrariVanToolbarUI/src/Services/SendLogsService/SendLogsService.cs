@@ -39,14 +39,14 @@ namespace BrariVan.Toolbar.UI.Services.SendLogsService
         {
             // The "sending" message is applied before the upload starts so the dialog never shows
             // an empty or stale state while waiting.
-            var feedbackSentMessage = _userMessageService.GetMessage(ErrorDialogFeedbackSendLogs);
+            var feedbackSentMessage = _userMessageService.GetMessage(SendingLogs);
             viewModel.ApplyUserMessage(feedbackSentMessage);
 
             try
             {
                 await _logShippingService.SendAllLogsOrShowInFolder(text, source);
 
-                var feedbackConfirmationMessage = _userMessageService.GetMessage(ErrorDialogFeedbackSent);
+                var feedbackConfirmationMessage = _userMessageService.GetMessage(SuccessOnSendLogs);
                 viewModel.ApplyUserMessage(feedbackConfirmationMessage);
                 return true;
             }
@@ -55,8 +55,8 @@ namespace BrariVan.Toolbar.UI.Services.SendLogsService
                 // A full disk gets its own message naming the action; every other failure maps to
                 // the generic "feedback unavailable" message.
                 var feedbackErrorMessage = e.IsDiskFull()
-                    ? _userMessageService.GetMessage(DiskSpace, "send logs")
-                    : _userMessageService.GetMessage(ErrorDialogFeedbackUnavailable);
+                    ? _userMessageService.GetMessage(ErrorInsufficientDiskSpace, "send logs")
+                    : _userMessageService.GetMessage(ErrorOnSendLogs);
                 viewModel.ApplyUserMessage(feedbackErrorMessage);
 
                 Log.Warn("An error occurred while sending logs.", e);
@@ -80,7 +80,7 @@ namespace BrariVan.Toolbar.UI.Services.SendLogsService
             var sendLogTaskCompletionSource = new TaskCompletionSource<bool>();
 
             _messageBoxService.ShowAndForget(
-                _userMessageService.GetMessage(ErrorDialogFeedbackSendLogs),
+                _userMessageService.GetMessage(SendingLogs),
                 vm =>
                 {
                     var task = SendLogs(vm, text, source);

@@ -111,7 +111,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete
                 // record the app key.
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureUsageEvent.Create(
-                        FeatureCategories.Search, 
+                        FeatureCategories.QuickSearch, 
                         "App not Found", 
                         "Application", 
                         query, 
@@ -180,12 +180,12 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete
                 {
                     // The launch runs on the thread pool so the UI thread is not blocked while it
                     // starts.
-                    await TaskHelper.RunOnThreadPool(() => _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(LaunchReferrer.AutoComplete)));
+                    await TaskHelper.RunOnThreadPool(() => _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(LaunchReferrer.Search)));
                     Log.InfoFormat("Application '{0}' was launched from auto complete box", item.AppKey);
                                         
                     _autopushAnalyticServiceClient.EnqueueEventPublish(
                         FeatureUsageEvent.Create(
-                            FeatureCategories.Search, 
+                            FeatureCategories.QuickSearch, 
                             "App Found", 
                             "Application", 
                             item.AppKey, 
@@ -197,7 +197,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete
                 if (app.AllowView)
                 {
                     // Launch application information
-                    await TaskHelper.RunOnThreadPool(() => _integratedAppLauncherFactory().LaunchAppInfo(LaunchReferrer.AutoComplete, app)).ConfigureAwait(false);
+                    await TaskHelper.RunOnThreadPool(() => _integratedAppLauncherFactory().LaunchAppInfo(LaunchReferrer.Search, app)).ConfigureAwait(false);
                     Log.InfoFormat("Application details were shown for '{0}' from auto complete box", item.AppKey);
                     return;
                 }
