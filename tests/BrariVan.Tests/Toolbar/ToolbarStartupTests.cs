@@ -9,8 +9,10 @@ using BrariVan.Toolbar.Foundation.AutoUpdateService;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Startup;
+using BrariVan.Toolbar.Foundation.UserSettings;
 using BrariVan.Toolbar.UI.Services;
 using BrariVan.Toolbar.UI.Services.ToolbarStartupService;
 using BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps;
@@ -54,6 +56,21 @@ namespace BrariVan.Tests.Toolbar
                 null);
             await failingPost.StartAsync(new ToolbarContext(), new PerfMonitor());
             Assert.Equal(new[] { "hook", "show", "launch", "ipc" }, _performed);
+        }
+
+        [Fact]
+        public async Task Steps_get_the_toolbar_settings_the_last_session_left()
+        {
+            var seen = new List<string>();
+            var startup = new ApplicationStartup(
+                new[] { new Meta<Lazy<IStartupStep>, StartupStepMetaData>(new Lazy<IStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 60 }) },
+                new[] { new Meta<Lazy<IPostStartupStep>, StartupStepMetaData>(new Lazy<IPostStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 5 }) },
+                null,
+                new SavedSettings(new ToolbarSettings { LastUserName = "jdoe", ApplicationsToRestore = new[] { "MAIL" } }));
+
+            await startup.StartAsync(new ToolbarContext(), new PerfMonitor());
+
+            Assert.Equal(new[] { "jdoe:MAIL", "jdoe:MAIL" }, seen);
         }
 
         [Fact]
@@ -156,6 +173,47 @@ namespace BrariVan.Tests.Toolbar
         private static Func<Task<IAutoUpdateResult>> Failed(AutoUpdateResultType resultType)
         {
             return () => Task.FromResult<IAutoUpdateResult>(new Result(null, resultType));
+        }
+
+        private sealed class SettingsReader : IStartupStep, IPostStartupStep
+        {
+            private readonly List<string> _seen;
+
+            public SettingsReader(List<string> seen)
+            {
+                _seen = seen;
+            }
+
+            public string Description => "settings";
+
+            public Task Perform(StartupContext startupContext)
+            {
+                _seen.Add(startupContext.LastToolbarSettings.LastUserName + ":" + string.Join(",", startupContext.LastToolbarSettings.ApplicationsToRestore));
+                return Task.CompletedTask;
+            }
+        }
+
+        // Holds the settings file's ToolbarSettings; nothing else is read at start.
+        private sealed class SavedSettings : ISettingsProvider
+        {
+            private readonly ToolbarSettings _toolbarSettings;
+
+            public SavedSettings(ToolbarSettings toolbarSettings)
+            {
+                _toolbarSettings = toolbarSettings;
+            }
+
+            public T GetSettings<T>() where T : new() => _toolbarSettings is T settings ? settings : new T();
+            public Task<T> GetSettingsAsync<T>() where T : new() => Task.FromResult(GetSettings<T>());
+            public Task<T> GetUserAccountSettingsAsync<T>() where T : new() => throw new NotSupportedException();
+            public bool TryLoadSettings<T>(out T value, bool isPerUserSettings = false) => throw new NotSupportedException();
+            public Task SaveSettingsAsync<T>(T settings) => throw new NotSupportedException();
+            public Task UpdateSettings<T>(Func<T, T> settings) where T : new() => throw new NotSupportedException();
+            public Task UpdateSettings<T>(ActionRef<T> updateAction) where T : struct => throw new NotSupportedException();
+            public Task UpdateSettings<T>(Action<T> updateAction) where T : class, new() => throw new NotSupportedException();
+            public Task UpdateUserAccountSettings<T>(Func<T, T> settings) where T : new() => throw new NotSupportedException();
+            public Task UpdateUserAccountSettings<T>(Action<T> updateAction) where T : class, new() => throw new NotSupportedException();
+            public void ClearCaches() { }
         }
 
         private sealed class FakeStep : IStartupStep, IPostStartupStep
