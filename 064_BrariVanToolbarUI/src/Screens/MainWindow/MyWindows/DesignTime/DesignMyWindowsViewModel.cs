@@ -17,31 +17,31 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.MyWindows.DesignTime
             // look in the list.
             var runningWindows = new IMyWindowViewModel[]
             {
-                new DesignMyWindowViewModel("Win1", isVisible:true, isPinned:true),
-                new DesignMyWindowViewModel("Win 2", isVisible:true, isPinned:true),
-                new DesignMyWindowViewModel("Window 3 with a very long name", isVisible:true, isPinned:true){IsSelected = true},
-                new DesignMyWindowViewModel("Window 3 with a very long name", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 4", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 5", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 6", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 7", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 8", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 4 (2)", isVisible:true, isPinned:true),
-                new DesignMyWindowViewModel("Win 4 (2)", isVisible:true, isPinned:false),
-                new DesignMyWindowViewModel("Win 4 (3)", isVisible:true, isPinned:false),
+                new DesignMyWindowViewModel("Win1", isOpened:true, pinned:true),
+                new DesignMyWindowViewModel("Win 2", isOpened:true, pinned:true),
+                new DesignMyWindowViewModel("Window 3 with a very long name", isOpened:true, pinned:true){IsSelected = true},
+                new DesignMyWindowViewModel("Window 3 with a very long name", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 4", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 5", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 6", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 7", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 8", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 6", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 7", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 8", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 6", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 7", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 8", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 4 (2)", isOpened:true, pinned:true),
+                new DesignMyWindowViewModel("Win 4 (2)", isOpened:true, pinned:false),
+                new DesignMyWindowViewModel("Win 4 (3)", isOpened:true, pinned:false),
 
             };
             var savedWindows = new IMyWindowViewModel[]
             {
-                new DesignMyWindowViewModel("Win 1", isVisible:false, isPinned:true),
-                new DesignMyWindowViewModel("Win 2", isVisible:false, isPinned:false),
-                new DesignMyWindowViewModel("Win 4", isVisible:false, isPinned:false),
+                new DesignMyWindowViewModel("Win 1", isOpened:false, pinned:true),
+                new DesignMyWindowViewModel("Win 2", isOpened:false, pinned:false),
+                new DesignMyWindowViewModel("Win 4", isOpened:false, pinned:false),
             };
 
             // Set before the collections are built because they take the initial term from it.
