@@ -16,6 +16,20 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
         [return: MarshalAs(UnmanagedType.Bool)]
         private static extern bool InternetGetCookieEx(string url, string cookieName, StringBuilder cookieData, ref int size, int flags, IntPtr reserved);
 
+        private const int InternetOptionEndBrowserSession = 42;
+
+        [DllImport("wininet.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool InternetSetOption(IntPtr hInternet, int option, IntPtr buffer, int bufferLength);
+
+        /// <summary>
+        /// Ends the WinInet browser session, so its session cookies are dropped.
+        /// </summary>
+        public static void InternetResetSession()
+        {
+            InternetSetOption(IntPtr.Zero, InternetOptionEndBrowserSession, IntPtr.Zero, 0);
+        }
+
         /// <summary>
         /// An empty container when WinInet holds no cookie for the address.
         /// </summary>

@@ -23,6 +23,7 @@ namespace BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models
         Kerberos = 11,
         OIDC = 12,
         EssoLogin = 13,
-        ChangeOldPassword = 14
+        ChangeOldPassword = 14,
+        Nsids = 15
     }
 }

@@ -11,6 +11,11 @@ namespace BrariVan.Toolbar.Foundation.AutoUpdateService
     {
         Version Version { get; }
 
+        /// <summary>
+        /// The version as the manifest writes it, before normalization.
+        /// </summary>
+        string VersionString { get; }
+
         IToolbarUpdatePreloadDto UpdatePreloadInfo { get; }
 
         IDictionary<string, IToolbarComponentVersionDto> AppKeyToVersionMap { get; }

@@ -41,7 +41,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
         public SecureString CidpSamlAssertion => null;
         public SecureString FullSamlAssertion => null;
 
-        public LoginType LoginType => LoginType.UsernamePassword;
+        public LoginType LoginType => LoginType.WebSsoLess;
         public bool IsRbasUser => false;
         public bool IsDigipassMigration => false;
         public bool HasSecurityQuestions => true;

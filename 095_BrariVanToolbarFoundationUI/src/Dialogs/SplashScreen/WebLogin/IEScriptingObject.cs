@@ -184,11 +184,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             // values must be unique. AzureMFA keeps its mixed case.
             _loginTypeMap = new BiDictionary<LoginType, string>
             {
-                { LoginType.Basic, "BASIC" },
-                { LoginType.Secure, "SECURID" },
-                { LoginType.SmartCard, "SMARTCARD" },
-                { LoginType.DigiPass, "DIGIPASS" },
-                { LoginType.Norteno, "NORTENO" },
+                { LoginType.Password, "BASIC" },
+                { LoginType.SecurId, "SECURID" },
+                { LoginType.Smartcard, "SMARTCARD" },
+                { LoginType.Digipass, "DIGIPASS" },
+                { LoginType.NorteNo, "NORTENO" },
                 { LoginType.AzureMFA, "AzureMFA" }
             };
         }

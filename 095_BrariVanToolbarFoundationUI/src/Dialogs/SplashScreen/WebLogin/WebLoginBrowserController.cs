@@ -110,7 +110,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
 
         private string GetLoginUrl(LoginSettings loginSettings)
         {
-            if (loginSettings.LoginType == LoginType.TeamsMfa)
+            if (loginSettings.LoginType == LoginType.AzureMFA)
             {
                 return GetWebLoginConfig().AzureMfaLoginUri.ToString();
             }
@@ -200,10 +200,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
 
             if (string.Equals(e.url, _initialUrl, StringComparison.InvariantCultureIgnoreCase))
             {
-                // For TeamsMfa these three codes fail straight away without trying fallbacks;
+                // For AzureMFA these three codes fail straight away without trying fallbacks;
                 // SetError maps them to specific error types.
                 var isBadRequestOrNotFoundOrInternalServerError = (int)e.statuscode == 400 || (int)e.statuscode == 404 || (int)e.statuscode == 500;
-                if (_loginType == LoginType.TeamsMfa && isBadRequestOrNotFoundOrInternalServerError)
+                if (_loginType == LoginType.AzureMFA && isBadRequestOrNotFoundOrInternalServerError)
                 {
                     SetError(err, browser, e.url);
                 }
@@ -260,7 +260,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
         {
             try
             {
-                const CheckConnectivityMethod checkConnectivityMethod = CheckConnectivityMethod.OnlyHttpRequest;
+                const CheckConnectivityMethod checkConnectivityMethod = CheckConnectivityMethod.Get;
 
                 var result = await _checkConnectivityService.CheckAccessibilitySafe(uri.ToString(), null, checkConnectivityMethod, checkCancellation.Token);
 
@@ -276,7 +276,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             {
                 return new ConnectionResult
                 {
-                    Result = ConnectionResultType.HandshakeFailure
+                    Result = ConnectionResultType.Exception
                 };
             }
             catch (Exception e)
@@ -284,7 +284,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
                 Log.Warn("Unexpected exception on checking accessibility", e);
                 return new ConnectionResult
                 {
-                    Result = ConnectionResultType.HandshakeFailure
+                    Result = ConnectionResultType.Exception
                 };
             }
         }
@@ -311,16 +311,16 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
         {
             LoginErrorType errorType = LoginErrorType.Other;
 
-            if (_loginType == LoginType.TeamsMfa)
+            if (_loginType == LoginType.AzureMFA)
             {
                 switch (statusCode)
                 {
                     case WinInetErrors.HTTP_STATUS_BAD_REQUEST:
-                        errorType = LoginErrorType.AuthenticationFailed;
+                        errorType = LoginErrorType.InvalidCredentials;
                         break;
                     case WinInetErrors.HTTP_STATUS_NOT_FOUND:
                     case WinInetErrors.HTTP_STATUS_SERVER_ERROR:
-                        errorType = LoginErrorType.AzureMfaPageNotFound;
+                        errorType = LoginErrorType.LoginUrlUnavailable;
                         break;
                 }
             }
@@ -441,7 +441,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
         }
 
         /// <summary>
-        /// Returns the first CTSESSION cookie found over the login servers, or null; for TeamsMfa
+        /// Returns the first CTSESSION cookie found over the login servers, or null; for AzureMFA
         /// the web SSO server is checked before the others.
         /// </summary>
         private Cookie GetCtCookie()
@@ -449,7 +449,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             var config = _toolbarContext.Location.WebLoginConfig;
 
             IEnumerable<Uri> servers = config.GetAllLoginServers();
-            if (_loginType == LoginType.TeamsMfa)
+            if (_loginType == LoginType.AzureMFA)
             {
                 servers = new Uri[] { config.WebSsoUri }.Concat(servers);
             }

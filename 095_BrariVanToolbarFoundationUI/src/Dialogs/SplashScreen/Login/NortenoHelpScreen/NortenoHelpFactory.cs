@@ -64,10 +64,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoHelpS
         {
             _publicAutopushAnalyticServiceClient.EnqueuePublicEventPublish(
                 FeatureUsageEvent.Create(
-                    FeatureCategories.WindowsAutomaticSystems,
+                    FeatureCategories.Authentication,
                     "Open Link",
                     "Open Contacts",
-                    EnumConversionExtensions.ToWireFormat(LoginType.B7)));
+                    EnumConversionExtensions.ToWireFormat(LoginType.NorteNo)));
             TaskHelper.RunOnThreadPool(() => _supportServiceFactory().OpenContactDetailsAsync());
         }
     }
