@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
-using BrariVan.Toolbar.WebBrowsers.WebView2.Host;
 
 namespace BrariVan.Toolbar.Foundation.InternetExplorer
 {

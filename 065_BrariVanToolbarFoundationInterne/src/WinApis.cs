@@ -30,6 +30,14 @@ namespace BrariVan.Toolbar.Foundation.InternetExplorer
             InternetSetOption(IntPtr.Zero, InternetOptionEndBrowserSession, IntPtr.Zero, 0);
         }
 
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        internal static extern bool GetClientRect(IntPtr hWnd, out OLE.Interop.tagRECT lpRect);
+
+        [DllImport("ole32.dll")]
+        internal static extern int CreateStreamOnHGlobal(IntPtr hGlobal, [MarshalAs(UnmanagedType.Bool)] bool fDeleteOnRelease,
+            out System.Runtime.InteropServices.ComTypes.IStream ppstm);
+
         /// <summary>
         /// An empty container when WinInet holds no cookie for the address.
         /// </summary>
