@@ -75,6 +75,7 @@ namespace BrariVan.Tests.Foundation
         internal sealed class ManifestDto : IToolbarComponentManifestDto
         {
             public Version Version { get; set; }
+            public string VersionString => Version?.ToString();
             public IToolbarUpdatePreloadDto UpdatePreloadInfo { get; set; }
             public IDictionary<string, IToolbarComponentVersionDto> AppKeyToVersionMap { get; set; }
             public override string ToString() => Version.ToString();
