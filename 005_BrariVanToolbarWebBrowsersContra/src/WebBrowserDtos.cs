@@ -177,6 +177,8 @@ namespace BrariVan.Toolbar.WebBrowsers.Contracts
     [DataContract]
     public class ConnectivityCheckResultDto
     {
+        [DataMember] public bool Succeeded { get; set; }
+        [DataMember] public string Message { get; set; }
     }
 
     [DataContract]

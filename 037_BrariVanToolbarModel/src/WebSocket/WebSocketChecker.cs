@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
@@ -55,7 +56,7 @@ namespace BrariVan.Toolbar.Model.WebSocket
       {
         result = new ConnectionResult
         {
-          Result = ConnectionResultType.NoActiveProcess,
+          Result = ConnectionResultType.Timeout,
           UserMessage = $"No response from browser for {ConnectivityTimeout}"
         };
       }
@@ -65,7 +66,7 @@ namespace BrariVan.Toolbar.Model.WebSocket
         var connectivityChecked = await connectivityCheckedTask;
         result = new ConnectionResult
         {
-          Result = connectivityChecked.Succeeded ? ConnectionResultType.Success : ConnectionResultType.Failure,
+          Result = connectivityChecked.Succeeded ? ConnectionResultType.Success : ConnectionResultType.BadResponse,
           UserMessage = connectivityChecked.Message
         };
       }
@@ -84,21 +85,19 @@ namespace BrariVan.Toolbar.Model.WebSocket
     private async Task<IWebBrowser> CreateInvisibleWebBrowser(BrowserEngineDescriptor browserEngineDescriptor)
     {
       var webBrowserHostCache = await _webBrowserHostCache
-        .GetHost(browserEngineDescriptor, progress: new Progress<IProgressStatus>())
+        .GetHost(browserEngineDescriptor, progress: new Progress<IProgressStatus>(), cancellationToken: CancellationToken.None)
         .ConfigureAwait(continueOnCapturedContext: false);
       var webBrowserProperties = new WebBrowserProperties(
         "about:blank",
-        cookiesFilePath: null,
-        customUserAgent: null,
-        id: Guid.NewGuid().ToString(),
-        popupHandlingEnabled: false,
-        affectingDocumentsLoadTimeout: null,
-        isTrustedDomain: false,
-        hostParameters: null, 
-        debuggerPort: null, 
-        shouldAllowAutoZoom: false);
+        appKey: null,
+        appName: null,
+        appInstanceId: Guid.NewGuid().ToString(),
+        needAuthentication: false,
+        sessionTimeout: null,
+        launchExclusively: false,
+        environmentVariables: null);
       var invisibleWebBrowser = await webBrowserHostCache.CreateWebBrowser(
-        webBrowserProperties, progress: null, performanceMonitor: null, cancellationToken: default)
+        webBrowserProperties, progress: null, perfMonitor: null, cancellationToken: default)
         .ConfigureAwait(continueOnCapturedContext: false);
       return invisibleWebBrowser;
     }
