@@ -66,17 +66,17 @@ namespace BrariVan.Toolbar.Model.AppRepair
             switch (app.Type)
             {
                 case AppType.Java:
-                case AppType.Jfx:
-                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.Silently).ConfigureAwait(false);
+                case AppType.MultiConfigJava:
+                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.RemovingApp).ConfigureAwait(false);
                     RemoveJreSafely((IJavaApp) app);
                     break;
 
                 case AppType.Electron:
-                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.Silently).ConfigureAwait(false);
+                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.RemovingApp).ConfigureAwait(false);
                     break;
 
-                case AppType.Csgo:
-                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.Silently).ConfigureAwait(false);
+                case AppType.Exe:
+                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.RemovingApp).ConfigureAwait(false);
                     break;
             }
 
@@ -94,11 +94,11 @@ namespace BrariVan.Toolbar.Model.AppRepair
             switch (app.Type)
             {
                 case AppType.Electron:
-                case AppType.Csgo:
+                case AppType.Exe:
                     // Repair closes apps forcibly, while Remove closes them silently.
-                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.Forcibly).ConfigureAwait(false);
+                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.RepairingApp).ConfigureAwait(false);
 
-                    // Csgo apps share this branch but are not Electron apps unless they implement
+                    // Exe apps share this branch but are not Electron apps unless they implement
                     // IElectronApp, so the runtime step is skipped for them.
                     if (app is IElectronApp electronApp)
                     {
@@ -111,18 +111,18 @@ namespace BrariVan.Toolbar.Model.AppRepair
                     break;
 
                 case AppType.Java:
-                case AppType.Jfx:
-                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.Forcibly).ConfigureAwait(false);
+                case AppType.MultiConfigJava:
+                    await KillApplicationIfRequired(app, killIfRunning, AppClosingReason.RepairingApp).ConfigureAwait(false);
                     RemoveJreSafely((IJavaApp) app);
                     await RepairApp(app.AppKey);
                     break;
 
-                case AppType.DesktopShell:
+                case AppType.DesktopShellEntryPoint:
                     await RepairDesktopShellApp(app).ConfigureAwait(false);
                     break;
 
                 default:
-                    // Only Electron, Csgo, Java, Jfx and DesktopShell apps can be repaired; any
+                    // Only Electron, Exe, Java, MultiConfigJava and DesktopShellEntryPoint apps can be repaired; any
                     // other type is rejected before anything is changed.
                     throw new InvalidOperationException("Repair is not supported for application type " + app.Type);
             }
@@ -230,11 +230,11 @@ namespace BrariVan.Toolbar.Model.AppRepair
             switch (app.Type)
             {
                 case AppType.Electron:
-                case AppType.Csgo:
+                case AppType.Exe:
                     return GetExeAppProcesses(app);
 
                 case AppType.Java:
-                case AppType.Jfx:
+                case AppType.MultiConfigJava:
                     return GetJavaAppProcesses(((IJavaApp) app).JavaAppLaunchDetails.RuntimeVersion, app.AppKey);
 
                 default:
@@ -291,7 +291,7 @@ namespace BrariVan.Toolbar.Model.AppRepair
                     _fileSystem.DeleteDirectoryAsTransaction(jreDirPath, backupDir);
                 }
             }
-            catch (FileSystemIOException ex)
+            catch (System.IO.IOException ex)
             {
                 Log.WarnFormat("Unable to remove JRE", ex);
             }
@@ -357,7 +357,7 @@ namespace BrariVan.Toolbar.Model.AppRepair
 
                 void OnStateChanged(IApplicationRunningState st, ApplicationStateChangedArgs args)
                 {
-                    if (args.NewState == ApplicationState.Closed)
+                    if (args.NewState == ApplicationState.Stopped)
                         taskCompletionSource.TryComplete();
                 }
 
@@ -378,7 +378,7 @@ namespace BrariVan.Toolbar.Model.AppRepair
         {
             if (_runningApplicationRepository.TryGetApplicationRunningState(appKey, out var state))
             {
-                await state.Close(AppClosingReason.Forcibly).ConfigureAwait(false);  // kill all process tree correctly
+                await state.Close(AppClosingReason.RepairingApp).ConfigureAwait(false);  // kill all process tree correctly
             }
         }
     }

@@ -54,8 +54,8 @@ namespace BrariVan.Toolbar.Model.Authentication
                     // reason.
                     switch (ex.ErrorType)
                     {
-                        case LoginErrorType.TransparentAuthenticationFailed:
-                        case LoginErrorType.OfflineLoginFailed:
+                        case LoginErrorType.IntegratedWindowsAuthenticationError:
+                        case LoginErrorType.NotAuthenticatedUser:
                             noTransparentSessionReason = ex;
                             break;
                         default:
@@ -100,13 +100,13 @@ namespace BrariVan.Toolbar.Model.Authentication
             }
 
             // ignoring error here: can't do nothing If misEvent can't be send.
-            TaskHelper.IgnoreAwait(_misPublicServiceClient.RegisterFailedLoginEvent(Domain.Shared.WithProd.Login.Models.LoginType.TransparentLogin, DataAccess.Analytic.LoginResult.NoToolbarSession, userName ?? UnknownUser));
+            TaskHelper.IgnoreAwait(_misPublicServiceClient.RegisterFailedLoginEvent(Domain.Shared.WithProd.Login.Models.LoginType.IntegratedWindowsAuthentication, DataAccess.Analytic.LoginResult.AuthenticationFailure, userName ?? UnknownUser));
         }
 
         private static LoginException WrapExceptionAsTransparent(Exception exception)
         {
             // The original exception is kept as the inner exception so its detail is not lost.
-            return new LoginException("Unexpected exception on transparent login", LoginErrorType.TransparentAuthenticationFailed, exception);
+            return new LoginException("Unexpected exception on transparent login", LoginErrorType.IntegratedWindowsAuthenticationError, exception);
         }
     }
 }

@@ -10,6 +10,6 @@ namespace Xceed.Wpf.AvalonDock.Docking.Contracts
         public static readonly Permission<DockingPrerequisites> TabbingEnabledDockingDisabled =
             new Permission<DockingPrerequisites>(
                 DockingPrerequisites.TabbingEnabledDockingDisabled,
-                PrerequisiteOptions.FailFast);
+                PrerequisiteOptions.None);
     }
 }

@@ -36,15 +36,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers
             {
                 case LoginType.Password:
                     return "Password";
-                case LoginType.RsaId:
+                case LoginType.SecurId:
                     return "RSA SecurID";
-                case LoginType.SmartCardGd:
+                case LoginType.Smartcard:
                     return "Smartcard G&D";
                 case LoginType.Digipass:
                     return "Digipass";
-                case LoginType.SecureAuthenticator:
+                case LoginType.NorteNo:
                     return "DB Secure Authenticator";
-                case LoginType.MicrosoftAuthenticator:
+                case LoginType.AzureMFA:
                     return "Microsoft Authenticator";
                 default:
                     throw new ArgumentOutOfRangeException(nameof(_loginType), _loginType, "Unsupported login type");
@@ -59,7 +59,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers
         {
             get
             {
-                if (LoginMode == LoginMode.Normal)
+                if (LoginMode == LoginMode.Primary)
                     return "Autobahn: " + LoginTypeText;
 
                 if (App == null)
@@ -73,7 +73,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers
         {
             get
             {
-                if (LoginMode == LoginMode.Normal)
+                if (LoginMode == LoginMode.Primary)
                     return null;
 
                 if (App == null)
@@ -90,7 +90,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers
         {
             get
             {
-                if (LoginMode == LoginMode.Normal)
+                if (LoginMode == LoginMode.Primary)
                     return null;
 
                 return App?.ImageData;
@@ -106,7 +106,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Headers
             get
             {
                 string loginType = GetLoginTypeString();
-                if (LoginMode == LoginMode.Normal)
+                if (LoginMode == LoginMode.Primary)
                 {
                     return $"Login with {loginType}";
                 }

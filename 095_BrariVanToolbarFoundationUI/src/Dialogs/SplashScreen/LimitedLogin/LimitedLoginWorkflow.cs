@@ -76,15 +76,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin
         {
             switch (exception.ErrorType)
             {
-                case LoginErrorType.InvalidUser:
+                case LoginErrorType.InvalidAzureMfaAccount:
                     return "Authentication Error";
-                case LoginErrorType.AdApiTimedOut:
+                case LoginErrorType.LoginUrlUnavailable:
                     return "Authentication Error";
-                case LoginErrorType.UnsupportedDeviceAccount:
+                case LoginErrorType.MissingWebSsoIWAMapping:
                     return "LanriTia Authentication Failed Due to Account Configuration Issue";
-                case LoginErrorType.GeneralFailure:
+                case LoginErrorType.WebSSOError:
                     return "LanriTia Authentication Failed: WebSSO System Fault";
-                case LoginErrorType.UnsupportedLoginType:
+                case LoginErrorType.IncorrectAuthenticationType:
                     return "LanriTia is unable to login using current login type";
                 default:
                     return "LanriTia Authentication Failed Due to Technical Issue";
@@ -95,16 +95,16 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin
         {
             switch (exception.ErrorType)
             {
-                case LoginErrorType.InvalidUser:
+                case LoginErrorType.InvalidAzureMfaAccount:
                     // Message strings are XAML fragments, so quotes, entities and bindings must
                     // stay valid markup.
                     return "<Run Foreground = \"{StaticResource FillTextErrorBrush}\"> Invalid Microsoft Authenticator account.</Run>";
-                case LoginErrorType.AdApiTimedOut:
+                case LoginErrorType.LoginUrlUnavailable:
                     return "<Run>Login with Microsoft Authenticator is currently unavailable because of a technical problem &#x2014; our team is working to solve this. Please contact our support team if the problem persists:&#160;</Run> "
                         + "<Hyperlink Command=\"{Binding MailtoCommand}\" CommandParameter=\"mailto:sso-support@helpdesk.example\">sso-support@helpdesk.example</Hyperlink>";
-                case LoginErrorType.UnsupportedDeviceAccount:
+                case LoginErrorType.MissingWebSsoIWAMapping:
                     return "To enable integrated windows authentication, 'SsoActiveDirectoryId' value should be mapped to user's Windows login. Please contact WebSSO support team to apply this mapping.";
-                case LoginErrorType.UnsupportedLoginType:
+                case LoginErrorType.IncorrectAuthenticationType:
                     // For an unsupported login type the exception message is shown as is, so it is
                     // parsed as XAML too.
                     return exception.Message;
@@ -145,11 +145,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin
         {
             switch (exception.ErrorType)
             {
-                case LoginErrorType.InvalidUser:
-                case LoginErrorType.UnsupportedDeviceAccount:
-                case LoginErrorType.AdApiTimedOut:
+                case LoginErrorType.InvalidAzureMfaAccount:
+                case LoginErrorType.MissingWebSsoIWAMapping:
+                case LoginErrorType.LoginUrlUnavailable:
                     return LoginErrorButtons.GoToLogin;
-                case LoginErrorType.UnsupportedLoginType:
+                case LoginErrorType.IncorrectAuthenticationType:
                     return LoginErrorButtons.Cancel;
                 default:
                     // The buttons are flags, so the default case can offer TryAgain and
@@ -168,9 +168,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin
         public bool IsLimitedModeApplicable(LoginErrorType? loginErrorType = null)
         {
             return
-                loginErrorType != LoginErrorType.InvalidUser &&
-                loginErrorType != LoginErrorType.AdApiTimedOut &&
-               _loginMode == LoginMode.Normal &&
+                loginErrorType != LoginErrorType.InvalidAzureMfaAccount &&
+                loginErrorType != LoginErrorType.LoginUrlUnavailable &&
+               _loginMode == LoginMode.Primary &&
                !_isLoginUpgradeForApp &&
                _toolbarContext.Location.IsInternal &&
                !ReferenceEquals(_lastLoginName, null);

@@ -14,23 +14,23 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
         {
             if (exception is LoginException l)
                 return l.ErrorType;
-            return LoginErrorType.TechnicalError;
+            return LoginErrorType.Unknown;
         }
 
         public static LoginResult ConvertLoginErrorType(LoginErrorType loginErrorType)
         {
             switch (loginErrorType)
             {
-                case LoginErrorType.UserLockedOut: return LoginResult.ErrorUsernameIsDisabled;
-                case LoginErrorType.UserWithoutPin: return LoginResult.ErrorSecureIdPinNeedsRequest;
+                case LoginErrorType.AccountLocked: return LoginResult.AccountLocked;
+                case LoginErrorType.NewPinRejected: return LoginResult.AuthenticationFailure;
                 // Wrong credentials and an inactive login report the same analytics result.
-                case LoginErrorType.WrongCredentials:
-                case LoginErrorType.InactiveLogin: return LoginResult.ErrorUsernameOrPasswordIsWrong;
-                case LoginErrorType.NetworkError: return LoginResult.ErrorTechnicalProblem;
-                case LoginErrorType.WrongPin: return LoginResult.ErrorSecureidRsa;
+                case LoginErrorType.InvalidCredentials:
+                case LoginErrorType.NotAuthenticatedUser: return LoginResult.InvalidPassword;
+                case LoginErrorType.ConnectivityError: return LoginResult.ConnectivityFailure;
+                case LoginErrorType.TooLongPasscode: return LoginResult.AuthenticationFailure;
                 // Any error type not listed, including TechnicalError, is reported as ErrorOther
                 // rather than as a technical problem.
-                default: return LoginResult.ErrorOther;
+                default: return LoginResult.AuthenticationFailure;
             }
         }
     }

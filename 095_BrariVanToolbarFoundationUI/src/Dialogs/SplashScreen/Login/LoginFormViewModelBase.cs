@@ -183,18 +183,18 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
         // Only LoginCommand is gated by CanLogin; the link commands stay available during
         // authentication.
         LoginCommand = new ActionCommand(OnLogin, CanLogin);
-        RegisterSecurityDeviceCommand = new ActionCommand(ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnRegisterSecurityDevice, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Register Security Device", LoginSettings.LoginType.ToWireFormat())));
-        ContactsCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Open Contacts", LoginSettings.LoginType.ToWireFormat())));
+        RegisterSecurityDeviceCommand = new ActionCommand(ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnRegisterSecurityDevice, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Register Security Device", LoginSettings.LoginType.ToWireFormat())));
+        ContactsCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Open Contacts", LoginSettings.LoginType.ToWireFormat())));
         // Wraps the same handler as ContactsCommand but reports under "Open Notification Link", so
         // analytics can tell link clicks inside notifications from those on the form.
         // NotificationMyDeviceCommand follows the same pattern.
-        NotificationContactsCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Notification Link", "Open Contacts", LoginSettings.LoginType.ToWireFormat())));
-        SecurityAwarenessCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnSecurityAwareness, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Security Awareness", LoginSettings.LoginType.ToWireFormat())));
-        MyDeviceCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnMyDeviceCommand, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "My Device", LoginSettings.LoginType.ToWireFormat())));
-        NotificationMyDeviceCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnMyDeviceCommand, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Notification Link", "My Device", LoginSettings.LoginType.ToWireFormat())));
-        DbUnityWebSsoCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(() => OnSupportServiceCommand(() => SupportServiceFactory().OpenDbUnityWebSsoAsync(), "Open Db Unity Websso ticket"), () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "DbUnity", LoginSettings.LoginType.ToWireFormat())));
-        WebSsoSl1Command = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(() => OnSupportServiceCommand(() => SupportServiceFactory().OpenWebSsoSl1EmailAsync(), "Send websso.sl1 email"), () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Websso Sl1 email", LoginSettings.LoginType.ToWireFormat())));
-        InstructionCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnInstructionsClicked, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Expander", "Instructions for WebSSO ticket", LoginSettings.LoginType.ToWireFormat())));
+        NotificationContactsCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Notification Link", "Open Contacts", LoginSettings.LoginType.ToWireFormat())));
+        SecurityAwarenessCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnSecurityAwareness, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Security Awareness", LoginSettings.LoginType.ToWireFormat())));
+        MyDeviceCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnMyDeviceCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "My Device", LoginSettings.LoginType.ToWireFormat())));
+        NotificationMyDeviceCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnMyDeviceCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Notification Link", "My Device", LoginSettings.LoginType.ToWireFormat())));
+        DbUnityWebSsoCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(() => OnSupportServiceCommand(() => SupportServiceFactory().OpenDbUnityWebSsoAsync(), "Open Db Unity Websso ticket"), () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "DbUnity", LoginSettings.LoginType.ToWireFormat())));
+        WebSsoSl1Command = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(() => OnSupportServiceCommand(() => SupportServiceFactory().OpenWebSsoSl1EmailAsync(), "Send websso.sl1 email"), () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Websso Sl1 email", LoginSettings.LoginType.ToWireFormat())));
+        InstructionCommand = new AwaitableActionCommand(ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnInstructionsClicked, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Expander", "Instructions for WebSSO ticket", LoginSettings.LoginType.ToWireFormat())));
 
         // Abstract members are called here from the base constructor, so derived overrides run
         // before the derived constructor body. They must not depend on derived fields set in that
@@ -243,27 +243,27 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
     }
 
     /// <summary>
-    /// INVALID_USER_PASS and PASSWORD_NOT_MODIFIED share one message. Any type not listed,
+    /// InvalidCredentials and PasswordExpired share one message. Any type not listed,
     /// including new ones, falls back to the technical error with a support link.
     /// </summary>
     public virtual void SetBusinessError(LoginErrorType errorType)
     {
         switch (errorType)
         {
-        case LoginErrorType.INVALID_USER_PASS:
-        case LoginErrorType.PASSWORD_NOT_MODIFIED:
+        case LoginErrorType.InvalidCredentials:
+        case LoginErrorType.PasswordExpired:
             SetInvalidCredentialsError();
             break;
-        case LoginErrorType.FILESHARING_ERROR:
+        case LoginErrorType.IntegratedWindowsAuthenticationError:
             SetTransparentAuthenticationError();
             break;
-        case LoginErrorType.ACCOUNT_LOCKED:
+        case LoginErrorType.AccountLocked:
             SetAccountLockedError();
             break;
-        case LoginErrorType.MAS_AUTHENTICATION_REQUIRED:
+        case LoginErrorType.MasAuthenticationRequired:
             SetMasAuthenticationRequired();
             break;
-        case LoginErrorType.INCORRECT_AUTHENTICATION_TYPE:
+        case LoginErrorType.IncorrectAuthenticationType:
             SetIncorrectAuthenticationTypeError();
             break;
         default:
@@ -314,7 +314,7 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
 
     private void RevalidateLoginCommand()
     {
-        LoginCommand.RaiseCanExecuteChanged();
+        ((ActionCommand)LoginCommand).RaiseCanExecuteChanged();
     }
 
     protected void SetWarning(string message, IAsyncCommand? handler = null, IAsyncCommand? handler2 = null, string supplementaryMessage = null)
@@ -357,7 +357,7 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
     {
         // The proxy dialog task is not awaited, so the action returns immediately.
         // TaskHelper.IgnoreAwait handles the ignored task.
-        TaskHelper.IgnoreAwait(ProxySettingsService.ShowProxySettingsDialog(fromPopup: true));
+        TaskHelper.IgnoreAwait(ProxySettingsService.ShowProxySettingsDialog(restartRequired: false));
     }
 
     private void OnRegisterSecurityDevice()
@@ -452,10 +452,10 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
         SetError("An error occurred while authenticating transparently, if the problem persists contact " + SupportLinkFormat.FormatWithArguments("Handler"), NotificationCause.Global, NotificationContactsCommand);
     }
 
-    protected LoginViewButtonAction CreateInfoAndSupportAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("InfoIcon"), "Info & Support", "InfoAndSupportButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Info & Support", LoginSettings.LoginType.ToWireFormat())));
-    protected LoginViewButtonAction RegisterSecurityDeviceAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("RegisterSecurityDeviceIcon"), "Register Security Device", "RegisterSecurityDeviceButton", ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnRegisterSecurityDevice, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Register Security Device", LoginSettings.LoginType.ToWireFormat())));
-    protected LoginViewButtonAction CreateProxySettingAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("CogOutlineRegularIcon"), "Connectivity Settings", "ProxySettingsButton", ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnShowProxySettings, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Connectivity Settings", LoginSettings.LoginType.ToWireFormat())));
-    protected LoginViewButtonAction CreateSecurityAwarenessAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("ShieldIcon"), "Security Awareness", "SecurityAwarenessButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnSecurityAwareness, () => FeatureUsageEvent.Create(FeatureCategories.Login, "Open Link", "Security Awareness", LoginSettings.LoginType.ToWireFormat())));
+    protected LoginViewButtonAction CreateInfoAndSupportAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("InfoIcon"), "Info & Support", "InfoAndSupportButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Info & Support", LoginSettings.LoginType.ToWireFormat())));
+    protected LoginViewButtonAction RegisterSecurityDeviceAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("RegisterSecurityDeviceIcon"), "Register Security Device", "RegisterSecurityDeviceButton", ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnRegisterSecurityDevice, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Register Security Device", LoginSettings.LoginType.ToWireFormat())));
+    protected LoginViewButtonAction CreateProxySettingAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("CogOutlineRegularIcon"), "Connectivity Settings", "ProxySettingsButton", ActionWithAnalyticFactory.WrapActionWithAnalyticReport(OnShowProxySettings, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Connectivity Settings", LoginSettings.LoginType.ToWireFormat())));
+    protected LoginViewButtonAction CreateSecurityAwarenessAction() => new LoginViewButtonAction(ResourceFinder.FindImageResource("ShieldIcon"), "Security Awareness", "SecurityAwarenessButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnSecurityAwareness, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Security Awareness", LoginSettings.LoginType.ToWireFormat())));
     protected abstract string GetPasswordLabel();
 
     protected abstract string GetPasswordWatermark();

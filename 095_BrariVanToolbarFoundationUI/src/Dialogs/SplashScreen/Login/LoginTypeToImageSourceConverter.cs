@@ -21,7 +21,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             }
 
             var loginType = (LoginType)value;
-            var imageResourceName = LoginFormConstantsAndReferences.LoginTypeToImageResourceName(loginType);
+            var imageResourceName = Domain.Shared.WithProd.Login.ViewModels.LoginFormConstantsAndReferences.LoginTypeToImageResourceName(loginType);
 
             // The white variant is looked up as a separate resource whose key is the base name
             // with "White" appended.

@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 return Binding.DoNothing;
             }
 
-            return LoginFormConstantsAndReferences.LoginTypeToPresentableString((LoginType)value);
+            return Domain.Shared.WithProd.Login.ViewModels.LoginFormConstantsAndReferences.LoginTypeToPresentableString((LoginType)value);
         }
 
         /// <summary>

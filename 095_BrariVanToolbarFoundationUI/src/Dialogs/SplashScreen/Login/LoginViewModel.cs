@@ -55,7 +55,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             // It is hidden before Login is published, so subscribers that react at once see it
             // already invisible.
             IsVisible = false;
-            _workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.Login));
+            _workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.Cancel));
         }
     }
 }

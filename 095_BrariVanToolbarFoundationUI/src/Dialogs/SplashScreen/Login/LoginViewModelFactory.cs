@@ -69,10 +69,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             // One subject per Create call is shared by header, form and view model, so each login
             // screen has its own workflow stream.
             var workflowActionsSubject = new Subject<WorkflowAction>();
-            // The header's switch callback raises RequestUpdateData, which asks the workflow to
-            // refresh settings rather than finish login.
+            // The header's switch callback raises ChangeLoginType, which asks the workflow to
+            // change the login type rather than finish login.
             var header = new LoginSwitchHeaderViewModel(loginSettings.LoginMode, loginSettings.LoginType,
-                () => workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.RequestUpdateData)), 
+                () => workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.ChangeLoginType)), 
                 authSettings.GetPrimaryApp());
 
             // The form is built before the LoginViewModel because the view model constructor
@@ -100,7 +100,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             // can report workflow actions.
             switch (loginSettings.LoginType)
             {
-                case LoginType.UsernameAndPassword:
+                case LoginType.Password:
                     return new PasswordLoginFormViewModel(_supportServiceFactory, _passwordServiceFactory(),
                         _toolbarContext, _proxySettingsService, _automationCredentialsProviderFactory(), _applicationResourceFinder, _defaultBrowserService, _actionWithAnalyticFactory, authSettings, loginSettings, workflowActionsSubject);
                 case LoginType.SecurId:
@@ -110,7 +110,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                         _toolbarContext, _proxySettingsService, _securIdHelpServiceFactory(),
                         _automationCredentialsProviderFactory(), _applicationResourceFinder, _defaultBrowserService, _publicFeatureFlagManager, _actionWithAnalyticFactory, authSettings,
                         loginSettings, workflowActionsSubject);
-                case LoginType.Norteno:
+                case LoginType.NorteNo:
                     // Norteno also takes the help factory, which is passed last.
                     return new NortenoLoginFormViewModel(_supportServiceFactory, _passwordServiceFactory(),
                         _toolbarContext, _proxySettingsService, _automationCredentialsProviderFactory(), _applicationResourceFinder, _defaultBrowserService, _actionWithAnalyticFactory, authSettings, 
@@ -119,11 +119,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     return new DigipassLoginFormViewModel(_supportServiceFactory, _passwordServiceFactory(),
                         _toolbarContext, _proxySettingsService, _automationCredentialsProviderFactory(), _applicationResourceFinder, _defaultBrowserService, _actionWithAnalyticFactory, authSettings,
                         loginSettings, workflowActionsSubject);
-                // For an unknown type RequestUpdateData is raised and null is returned. It fires
+                // For an unknown type ChangeLoginType is raised and null is returned. It fires
                 // during Create, before the subject is handed back, so only observers already
                 // subscribed would see it.
                 default:
-                    workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.RequestUpdateData));
+                    workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.ChangeLoginType));
                     // Callers then get a LoginViewModel without a form. Its constructor calls
                     // SetCloseRequestHandler on this null value.
                     return null;

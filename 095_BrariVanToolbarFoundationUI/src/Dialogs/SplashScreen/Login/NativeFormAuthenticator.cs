@@ -104,9 +104,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 {
                     // Only basic logins may be redirected to web login to set questions; otherwise
                     // the session carried by the exception is accepted as is.
-                    if (_loginType == LoginType.Basic && await ShowSetSecurityQuestionsIfRequired(exception.Session))
+                    if (_loginType == LoginType.Password && await ShowSetSecurityQuestionsIfRequired(exception.Session))
                     {
-                        throw new ForceWebLoginException(ForceWebLoginCommand.Login, exception.UserName, exception.Password);
+                        throw new ForceWebLoginException(ForceWebLoginCommand.AutoLogin, exception.UserName, exception.Password);
                     }
                     else
                     {
@@ -118,18 +118,18 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 {
                     switch (lastWorkflowAction.ActionType)
                     {
-                        case WorkflowActionType.LoginTypeChange:
-                            throw new ChangeLoginTypeException();
-                        case WorkflowActionType.WebLogin:
-                            throw new ForceWebLoginException(ForceWebLoginCommand.WebLogin, _authSettings.LastLoginName);
-                        case WorkflowActionType.RegisterToken:
-                            throw new ForceWebLoginException(ForceWebLoginCommand.RegisterToken, _authSettings.LastLoginName);
-                        case WorkflowActionType.SoftToken:
-                            throw new ForceWebLoginException(ForceWebLoginCommand.SoftToken, lastWorkflowAction.UserName);
-                        case WorkflowActionType.SelfService:
-                            throw new ChangeLoginTypeException(ChangeLoginTypeReason.SwitchToSelfService);
-                        case WorkflowActionType.SwitchToBasic:
-                            throw new ChangeLoginTypeException(ChangeLoginTypeReason.SwitchToBasic);
+                        case WorkflowActionType.ChangeLoginType:
+                            throw new ChangeLoginTypeException(ChangeLoginTypeReason.UserChoice);
+                        case WorkflowActionType.OpenSecureId:
+                            throw new ForceWebLoginException(ForceWebLoginCommand.AutoLogin, _authSettings.LastLoginName);
+                        case WorkflowActionType.RegisterSecurityDevice:
+                            throw new ForceWebLoginException(ForceWebLoginCommand.RegisterSecurityDevice, _authSettings.LastLoginName);
+                        case WorkflowActionType.QRCodeLogin:
+                            throw new ForceWebLoginException(ForceWebLoginCommand.QRCodeLogin, lastWorkflowAction.UserName);
+                        case WorkflowActionType.ResetPassword:
+                            throw new ChangeLoginTypeException(ChangeLoginTypeReason.WebLoginRequest);
+                        case WorkflowActionType.OpenMSA:
+                            throw new ChangeLoginTypeException(ChangeLoginTypeReason.UserChoice);
                         default:
                             break;
                     }
@@ -217,7 +217,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     cancelledByUser = true;
                     Log.Info("User cancelled entering new pin");
 
-                    throw new LoginRedirectException(secureIdState: null);
+                    throw new LoginRedirectException(secureIdState: null, LoginLocation.Default);
                 }
 
                 ISession session;
@@ -265,7 +265,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             }
             Log.Warn("Exception happened during new pin request", exception);
             // Any other failure restarts at the default location with a fresh redirect.
-            throw new LoginRedirectException();
+            throw new LoginRedirectException(null, LoginLocation.Default);
         }
 
         private async Task<ISession> RequestNextToken(BasicAuthenticationState state)
@@ -283,7 +283,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     Log.Info("User cancelled next token");
 
                     // A user cancel drops the SecurID state and returns to the default prompt.
-                    throw new LoginRedirectException(secureIdState: null);
+                    throw new LoginRedirectException(secureIdState: null, LoginLocation.Default);
                 }
 
                 ISession session;
@@ -315,7 +315,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 Log.Warn("Exception happened during next token request", ex);
                 // Non-redirect failures are shown to the user if they are login errors, then the
                 // flow restarts at the default prompt.
-                throw new LoginRedirectException();
+                throw new LoginRedirectException(null, LoginLocation.Default);
             }
         }
 
@@ -337,10 +337,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             {
                 switch (loginAttemptResult.ResultType)
                 {
-                    case LoginAttemptResultType.NoWebSso:
+                    case LoginAttemptResultType.LimitedModeSelected:
                         session = AuthenticateWithoutWebSso(loginAttemptResult.Credential.UserName);
                         break;
-                    case LoginAttemptResultType.Credentials:
+                    case LoginAttemptResultType.CredentialEntered:
                         ISession basicSession;
                         if (state.UseFallbackAuthentication)
                         {
@@ -354,7 +354,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                         break;
                     // When transparent authentication is off, TryAgain falls through with a null
                     // session and the user is prompted again.
-                    case LoginAttemptResultType.TryAgain:
+                    case LoginAttemptResultType.TryAgainSelected:
                         if (_authSettings.UseTransparentAuthentication)
                         {
                             try
@@ -437,13 +437,13 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 var credential = state.Credentials;
                 switch (_loginType)
                 {
-                    case LoginType.Basic:
+                    case LoginType.Password:
                         session = await _authenticationServiceClient.PerformBasicAuthentication(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
                         break;
                     case LoginType.SecurId:
                         session = await _authenticationServiceClient.PerformSecurIdAuthentication(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
                         break;
-                    case LoginType.NORTENO:
+                    case LoginType.NorteNo:
                         session = await _authenticationServiceClient.PerformNORTENOAuthentication(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
                         break;
                     case LoginType.Digipass:
@@ -487,11 +487,11 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 var credential = state.Credentials;
                 switch (_loginType)
                 {
-                    case LoginType.Basic:
+                    case LoginType.Password:
                         return await _authenticationServiceClient.PerformBasicAuthenticationFallback(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
                     case LoginType.SecurId:
                         return await _authenticationServiceClient.PerformSecurIdAuthenticationFallback(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
-                    case LoginType.NORTENO:
+                    case LoginType.NorteNo:
                         return await _authenticationServiceClient.PerformNORTENOAuthenticationFallback(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
                     case LoginType.Digipass:
                         return await _authenticationServiceClient.PerformDigipassAuthenticationFallback(credential, _loginScope).WithWaitCancellation(state.CancellationToken);
@@ -532,14 +532,14 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
 
             switch (loginException.ErrorType)
             {
-                case LoginErrorType.AccessDenied:
+                case LoginErrorType.AccountLocked:
                 case LoginErrorType.InvalidCredentials:
-                case LoginErrorType.InvalidPassword:
+                case LoginErrorType.NewPinRejected:
                 case LoginErrorType.PasswordExpired:
-                case LoginErrorType.UserAlreadyLoggedOn:
-                case LoginErrorType.RequiresBroadBand:
-                case LoginErrorType.WebSSOLessToolbarAccess:
-                case LoginErrorType.IWAMappingsMissing:
+                case LoginErrorType.MasAuthenticationRequired:
+                case LoginErrorType.IncorrectAuthenticationType:
+                case LoginErrorType.IntegratedWindowsAuthenticationError:
+                case LoginErrorType.TooLongPasscode:
                     _basicLoginController.SetBusinessError(loginException.ErrorType);
                     break;
                 case LoginErrorType.MissingWebSsoIWAMapping:
@@ -572,7 +572,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
         private async Task<Boolean> ShowSetSecurityQuestionsIfRequired(ISession session)
         {
             Log.Debug("Checking if security questions are set.");
-            if (session.LoginType == LoginType.Basic && !session.HasSecurityQuestions && !session.IsUserInternal && !session.IsRbasUser)
+            if (session.LoginType == LoginType.Password && !session.HasSecurityQuestions && !session.IsUserInternal && !session.IsRbasUser)
             {
                 Log.InfoFormat("Security questions are not set. Showing set security questions dialog.");
                 return await _basicLoginController.ShowSetSecurityQuestions();

@@ -106,8 +106,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                         // A null text from the limited login maps to Max and any other text maps
                         // to Abandon. The text becomes the user name with a null password.
                         var result = text is null
-                            ? LoginAttemptResultType.Max
-                            : LoginAttemptResultType.Abandon;
+                            ? LoginAttemptResultType.TryAgainSelected
+                            : LoginAttemptResultType.LimitedModeSelected;
 
                         var networkCredential = new NetworkCredential(text, (string)null);
 
@@ -116,7 +116,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
 
                     var value = await credentials;
 
-                    return new LoginAttemptResult(LoginAttemptResultType.Default, value);
+                    return new LoginAttemptResult(LoginAttemptResultType.CredentialEntered, value);
                 }
                 finally
                 {

@@ -28,7 +28,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
         private static readonly ILog Log = LogManager.GetLogger<SplashScreenLoginWorkflow>();
 
         /// <summary>
-        /// Passed as the value of INTERNET_OPTION_SUPPRESS_BEHAVIOR; applied only for Insight
+        /// Passed as the value of INTERNET_OPTION_SUPPRESS_BEHAVIOR; applied only for OIDC
         /// logins.
         /// </summary>
         private const int InternetSuppressCookiePersist = 3;
@@ -121,7 +121,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             catch (LoginException ex)
             {
                 await limitedLoginWorkflow.ShowError(ex);
-                throw new ChangeLoginTypeException(ChangeLoginTypeReason.ForcePreviousLoginError);
+                throw new ChangeLoginTypeException(ChangeLoginTypeReason.UserChoice);
             }
 
             // Must run before the first web view is shown, so cookie behaviour is set for the
@@ -129,7 +129,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             ApplyInternetSettings(loginType);
 
             // Loops until success, cancellation, a login-type change, or a non-null result from
-            // the error dialog; only types other than Insight and Msa retry here.
+            // the error dialog; only types other than OIDC and AzureMFA retry here.
             while (true)
             {
                 LoginException loginException;
@@ -168,7 +168,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 catch (Exception ex)
                 {
                     Log.Error("Error on web login", ex);
-                    loginException = new LoginException("Unhandled error occurred during login. See inner exception for details", LoginErrorType.UnhandledError, ex);
+                    loginException = new LoginException("Unhandled error occurred during login. See inner exception for details", LoginErrorType.Unknown, ex);
                 }
 
                 command = sourceCommand;
@@ -187,23 +187,23 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     return new WebSSOLessSession(shouldRetry);
                 }
 
-                // Insight and Msa do not retry in place; each tells the caller to switch type with
+                // OIDC and AzureMFA do not retry in place; each tells the caller to switch type with
                 // its own reason.
-                if (loginType == LoginType.Insight)
+                if (loginType == LoginType.OIDC)
                 {
-                    throw new ChangeLoginTypeException(ChangeLoginTypeReason.LoginFailed);
+                    throw new ChangeLoginTypeException(ChangeLoginTypeReason.UserChoice);
                 }
 
-                if (loginType == LoginType.Msa)
+                if (loginType == LoginType.AzureMFA)
                 {
-                    throw new ChangeLoginTypeException(ChangeLoginTypeReason.RetryRejected);
+                    throw new ChangeLoginTypeException(ChangeLoginTypeReason.MsaUnavailable);
                 }
             }
         }
 
         private void ApplyInternetSettings(LoginType loginType)
         {
-            if (loginType == LoginType.Insight)
+            if (loginType == LoginType.OIDC)
             {
                 InternetOptionHelper.SetOption(
                     InternetOption.INTERNET_OPTION_SUPPRESS_BEHAVIOR,
@@ -259,7 +259,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
             await _splashScreenWorkflow.Show(vm);
             var loginTypeName = new LoginTypeToStringConverter()
                .Convert(loginType, typeof(string), null, System.Globalization.CultureInfo.InvariantCulture);
-            throw new LoginException($"LanriTia is unable to login using {loginTypeName}. Your Microsoft Internet Explorer {version} is out of date. Internet Explorer of version 8 or higher is required. Please contact your local IT support for assistance.", LoginErrorType.IEVersionError);
+            throw new LoginException($"LanriTia is unable to login using {loginTypeName}. Your Microsoft Internet Explorer {version} is out of date. Internet Explorer of version 8 or higher is required. Please contact your local IT support for assistance.", LoginErrorType.UnsupportedIeVersion);
         }
     }
 }

@@ -103,7 +103,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoLogin
                 return;
             }
             // Passes the user name untrimmed.
-            WorkflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.QrCode, CredentialViewModel.UserName));
+            WorkflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.QRCodeLogin, CredentialViewModel.UserName));
         }
 
         public ICommand QrCodeLoginCommand { get; }
@@ -129,7 +129,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoLogin
         {
             yield return CreateInfoAndSupportAction();
 
-            if (LoginMode == LoginModes.Normal)
+            if (LoginMode == LoginMode.Primary)
             {
                 yield return CreateProxySettingAction();
             }

@@ -24,7 +24,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.NortenoLogin
                 CreateButtonAction("CogOutlineRegularIcon", "Connectivity Settings"),
                 CreateButtonAction("ShieldIcon", "Security Awareness")
             };
-            CredentialViewModel = new CredentialControlViewModel("OTP", "Enter your One Time Password","Username:");
+            CredentialViewModel = new CredentialControlViewModel("OTP", "Enter your One Time Password","Username:", false, "");
             
             
             NortenoHelpVisible = false;

@@ -67,7 +67,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
             yield return RegisterSecurityDeviceAction();
             yield return CreateInfoAndSupportAction();
             
-            if (LoginMode == LoginMode.FirstUser)
+            if (LoginMode == LoginMode.Primary)
             {
                 yield return CreateProxySettingAction();
             }

@@ -18,7 +18,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
                 CreateButtonAction("ShieldIcon", "Security Awareness"),
             };
             // Label text must match the real view model so the preview shows the same wording.
-            CredentialViewModel = new CredentialControlViewModel(PasswordLabel: "Security Code", PasswordWatermark: "Enter Security Code", UsernameLabel:"Username:", UsernameIsVisible: false, Username:"");
+            CredentialViewModel = new CredentialControlViewModel(passwordLabel: "Security Code", passwordWatermark: "Enter Security Code", loginLabel:"Username:", keepLastUserName: false, userName:"");
         }
     }
 }

@@ -62,12 +62,12 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
             NotificationResetPasswordCommand = new AwaitableActionCommand(
                 actionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     OnResetPassword,
-                    () => FeatureUsageEvent.Create(FeatureCategories.WindowsAutomaticSystems, "Open Notification Link", "Reset Password", LoginSettings.LoginType.ToWireFormat()),
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Notification Link", "Reset Password", LoginSettings.LoginType.ToWireFormat()),
                     AnalyticType.Public));
             NotificationChangeYourPasswordCommand = new AwaitableActionCommand(
                 actionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     OnChangeYourPassword,
-                    () => FeatureUsageEvent.Create(FeatureCategories.WindowsAutomaticSystems, "Open Notification Link", "Change Password", LoginSettings.LoginType.ToWireFormat()),
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Notification Link", "Change Password", LoginSettings.LoginType.ToWireFormat()),
                     AnalyticType.Public));
         }
 
@@ -103,10 +103,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
                     break;
                 case LoginErrorType.InvalidCredentials:
                 // A missing password is reported the same as a wrong one.
-                case LoginErrorType.NotProvided:
+                case LoginErrorType.NotAuthenticatedUser:
                     SetInvalidCredentialsError();
                     break;
-                case LoginErrorType.UserAccountIsLocked:
+                case LoginErrorType.AccountLocked:
                     SetAccountLockedError();
                     break;
                 default:
@@ -173,7 +173,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
             yield return RegisterSecurityDeviceAction();
             yield return CreateInfoAndSupportAction();
 
-            if (LoginMode == LoginModes.Normal)
+            if (LoginMode == LoginMode.Primary)
             {
                 var proxySettingAction = CreateProxySettingAction();
                 yield return proxySettingAction;
@@ -190,7 +190,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
                 "ResetPasswordButton",
                 ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     OnResetPassword,
-                    () => FeatureUsageEvent.Create(FeatureCategories.WindowsAutomaticSystems, "Open Link", "Reset Password", LoginSettings.LoginType.ToWireFormat()),
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Reset Password", LoginSettings.LoginType.ToWireFormat()),
                     AnalyticType.Public));
         }
     }

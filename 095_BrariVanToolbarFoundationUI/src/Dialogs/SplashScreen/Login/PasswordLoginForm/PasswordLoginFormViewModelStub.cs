@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.PasswordLogi
                 CreateButtonAction("ShieldIcon", "Security Awareness")
             };
             // Label and watermark match the real password form.
-            CredentialViewModel = new CredentialControlViewModel("Password", "Enter your Password", "Username:");
+            CredentialViewModel = new CredentialControlViewModel("Password", "Enter your Password", "Username:", false, "");
         }
     }
 }

@@ -75,26 +75,26 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLogin
             HelpWithSecurIdCommand = new AwaitableActionCommand(
                 actionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     HelpWithSecureId,
-                    () => FeatureUsageEvent.Create(FeatureCategories.ToolbarUi, "Open Link", "Help With SecureId",
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Help With SecureId",
                         LoginSettings.LoginType.ToWireFormat()),
                     AnalyticType.Public));
             
             OpenActivationInstructionCommand = new AwaitableActionCommand(
                 actionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     OnOpenActivationInstruction,
-                    () => FeatureUsageEvent.Create(FeatureCategories.ToolbarUi, "Open Link", "Open Activation Instruction",
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Open Activation Instruction",
                         LoginSettings.LoginType.ToWireFormat()), AnalyticType.Public));
             
             LoginWithMsaCommand = new ActionCommand(
                 actionWithAnalyticFactory.WrapActionWithAnalyticReport(
                     OnChangeLoginTypeToMsa,
-                    () => FeatureUsageEvent.Create(FeatureCategories.ToolbarUi, "Open Link", "Login With MSA",
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Login With MSA",
                         LoginSettings.LoginType.ToWireFormat()), AnalyticType.Public));
             
             NotificationDbSupportPlusCommand = new AwaitableActionCommand(
                 actionWithAnalyticFactory.WrapFuncWithAnalyticReport(
                     OnDbSupportPlusCommand,
-                    () => FeatureUsageEvent.Create(FeatureCategories.ToolbarUi, "Open Link", "Open DbSupport Plus",
+                    () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Open DbSupport Plus",
                         LoginSettings.LoginType.ToWireFormat()), AnalyticType.Public));
         }
 
@@ -148,15 +148,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLogin
         
         private void OnChangeLoginTypeToMsa()
         {
-            WorkflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.ChangeLoginTypeToMsa));
+            WorkflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.OpenMSA));
         }
 
         public override void SetBusinessError(LoginErrorType errorType)
         {
             switch (errorType)
             {
-                // UserNotFound is ignored on purpose for this form, so no message appears.
-                case LoginErrorType.UserNotFound:
+                // NotAuthenticatedUser is ignored on purpose for this form, so no message appears.
+                case LoginErrorType.NotAuthenticatedUser:
                     return;
 
                 case LoginErrorType.AccountLocked:
@@ -216,7 +216,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLogin
             
             // Connectivity settings appear only for a first-time user; the stub always lists them
             // for design time.
-            if (LoginMode == LoginMode.FirstUser)
+            if (LoginMode == LoginMode.Primary)
             {
                 yield return CreateProxySettingAction();
             }
@@ -226,7 +226,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLogin
 
         private LoginViewButtonAction CreateResetPinCommand()
         {
-            return new LoginViewButtonAction(ResourceFinder.FindImageResource("ResetPasswordIcon"), "Reset PIN", "ResetPinButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.ToolbarUi, "Open Link", "Reset PIN", LoginSettings.LoginType.ToWireFormat()), AnalyticType.Public));
+            return new LoginViewButtonAction(ResourceFinder.FindImageResource("ResetPasswordIcon"), "Reset PIN", "ResetPinButton", ActionWithAnalyticFactory.WrapFuncWithAnalyticReport(OnContactsCommand, () => FeatureUsageEvent.Create(FeatureCategories.Authentication, "Open Link", "Reset PIN", LoginSettings.LoginType.ToWireFormat()), AnalyticType.Public));
         }
         
         private Task HelpWithSecureId()

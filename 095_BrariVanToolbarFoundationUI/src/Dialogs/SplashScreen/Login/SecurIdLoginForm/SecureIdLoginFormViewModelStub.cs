@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login.SecurIdLogin
             };
             // Labels must match GetPasswordLabel and GetPasswordWatermark in the real view model
             // to keep the preview accurate.
-            CredentialViewModel = new CredentialControlViewModel(PasswordLabel: "Passcode", PasswordWatermark: "Enter your Passcode", UsernameLabel:"Username:", UsernameIsVisible: false, Username:"");
+            CredentialViewModel = new CredentialControlViewModel(passwordLabel: "Passcode", passwordWatermark: "Enter your Passcode", loginLabel:"Username:", keepLastUserName: false, userName:"");
         }
         
         public ICommand OpenActivationInstructionCommand { get; }
