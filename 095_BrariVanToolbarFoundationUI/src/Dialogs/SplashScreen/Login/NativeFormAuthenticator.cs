@@ -184,6 +184,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
         {
             switch (state.Location)
             {
+                // A new state starts at Passcode, the first step: the credentials prompt, as Default.
+                case LoginLocation.Passcode:
                 case LoginLocation.Default:
                     return await LoginDefaultMode(state).WithWaitCancellation(state.CancellationToken);
                 case LoginLocation.NextToken:
@@ -191,7 +193,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 case LoginLocation.NewPin:
                     return await RequestNewPin(state).WithWaitCancellation(state.CancellationToken);
                 default:
-                    // Any location other than the three handled ones is rejected rather than
+                    // Any location other than the handled ones is rejected rather than
                     // looping forever.
                     throw new ArgumentOutOfRangeException(nameof(state));
             }
