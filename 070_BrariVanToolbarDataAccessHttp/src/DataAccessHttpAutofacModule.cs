@@ -78,6 +78,9 @@ namespace BrariVan.Toolbar.DataAccess.Http
             builder.RegisterType<ContentHashChecker>()
                 .As<IContentHashChecker>();
 
+            builder.RegisterType<DownloadContentFactory>()
+                .As<IDownloadContentFactory>();
+
             builder.RegisterType<MediaTypeConverter>()
                 .As<IConverter<string, MediaType>>();
 

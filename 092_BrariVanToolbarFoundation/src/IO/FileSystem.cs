@@ -237,7 +237,17 @@ namespace BrariVan.Toolbar.Foundation.IO
 
         public void SetFileCreationTimeUtc(string path, DateTime creationTimeUtc) => File.SetCreationTimeUtc(path, creationTimeUtc);
 
-        public Stream OpenFileForRead(string path) => new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+        public Stream OpenFileForRead(string path)
+        {
+            try
+            {
+                return new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+            }
+            catch (IOException ex)
+            {
+                throw new FileSystemIOException(path, ex);
+            }
+        }
 
         public Stream OpenFileForWrite(string path) => new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 

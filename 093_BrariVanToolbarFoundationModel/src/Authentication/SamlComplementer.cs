@@ -86,9 +86,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 _toolbarContextWriter.NotifyToolbarSafeModeOn();
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: string.Empty,
+                        @object: string.Empty,
                         AnalyticsContextError));
             }
 
@@ -112,7 +112,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
 
             // Any provider other than Cidp is treated as WebSSO, so its WebSSO assertion must be
             // the non-null one.
-            if (session.IdentityProvider == IdentityProviderType.Cidp)
+            if (session.IdentityProvider == IdentityProviderType.CIDP)
             {
                 var complementedWebSsoSaml = await GetWebSsoSaml(cancellationToken, session.CidpSamlAssertion);
                 // If the exchange fell back, the new session holds the CIDP assertion in place of
@@ -157,9 +157,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 Log.Error("Error getting CIDP SAML by WebSSO SAML. Will fallback to WebSSO SAML.", ex);
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: CidpSamlName,
+                        @object: CidpSamlName,
                         AnalyticsContextError));
 
                 if (disableFallback)
@@ -199,9 +199,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 Log.Error("Error getting WebSSO SAML by CIDP SAML. Will fallback to CIDP SAML.", ex);
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: WebSsoSamlName,
+                        @object: WebSsoSamlName,
                         AnalyticsContextError));
 
                 return cidpSaml;
@@ -228,9 +228,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 Log.Warn($"Could not obtain {receivedSamlName} SAML.Will use {sourceSamlName} instead.");
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: receivedSamlName,
+                        @object: receivedSamlName,
                         AnalyticsContextNoSaml));
 
                 return sourceSamlStr;
@@ -250,9 +250,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                     $"Will use {sourceSamlName} instead.");
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: receivedSamlName,
+                        @object: receivedSamlName,
                         AnalyticsContextWrongAuthenticationType));
                 // Both checks run so that every mismatch found is logged and reported before
                 // falling back.
@@ -267,9 +267,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                     $"Will use {sourceSamlName} instead.");
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.AuthenticationFlow,
+                        FeatureCategories.Authentication,
                         AnalyticsGetComplementarySaml,
-                        additionalIdentifier: receivedSamlName,
+                        @object: receivedSamlName,
                         AnalyticsContextWrongUsername));
                 fallback = true;
             }

@@ -19,8 +19,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Download
     internal sealed class FileDownloadService
     {
         private static readonly ILog Log = LogManager.GetLogger<FileDownloadService>();
-        private static readonly DownloadOptions DefaultOptions = new DownloadOptions(false, DownloadType.General);
-        private static readonly DownloadOptions ProvideWebSsoOptions = new DownloadOptions(true, DownloadType.General);
+        private static readonly DownloadOptions DefaultOptions = new DownloadOptions(false, DownloadType.ConcurrentOrSequential);
+        private static readonly DownloadOptions ProvideWebSsoOptions = new DownloadOptions(true, DownloadType.ConcurrentOrSequential);
 
         private readonly IDownloadServiceClient _fileDownloadServiceClient;
         private readonly ISubProgressProvider _subProgressProvider;
@@ -109,7 +109,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Download
 
                 try
                 {
-                    if (result.Status == DownloadStatus.Downloaded)
+                    if (result.Status == DownloadStatus.Ok)
                     {
                         Log.DebugFormat("Downloaded successfully {0} on disk to {1}", Path.GetFileName(fileDownloadInfo.TargetFilePath), downloadPath);
                         _fileSystem.CopyFile(sourceFileName: downloadPath, destinationFileName: fileDownloadInfo.TargetFilePath, overwrite: true);

@@ -23,8 +23,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
     {
         private const int JnlpDownloadPercent = 20;
         private static readonly ILog Log = LogManager.GetLogger<JnlpServiceClient>();
-        private static readonly DownloadOptions JnlpDownloadOptions = new DownloadOptions(true, DownloadType.WebClientGet);
-        private static readonly DownloadOptions JnlpDownloadOptionsWithoutWebSso = new DownloadOptions(false, DownloadType.WebClientGet);
+        private static readonly DownloadOptions JnlpDownloadOptions = new DownloadOptions(true, DownloadType.Sequential);
+        private static readonly DownloadOptions JnlpDownloadOptionsWithoutWebSso = new DownloadOptions(false, DownloadType.Sequential);
         private readonly IToolbarContext _toolbarContext;
         private readonly IJnlpDeserializer _jnlpDeserializer;
         private readonly IFileDownloadService _fileDownloadService;
@@ -151,7 +151,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
             {
                 // Only freshly downloaded natives are unpacked, so a skipped or unchanged native
                 // is not extracted again.
-                if (downloadResults[i].Status == DownloadStatus.Downloaded)
+                if (downloadResults[i].Status == DownloadStatus.Ok)
                 {
                     this.UnpackNative(filesToDownload[i], codebaseFolder);
                 }
@@ -304,11 +304,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
                 // Any status other than Downloaded raises NotSupportedException. Content with a
                 // MIME type other than the JNLP type is rejected, and only its first 1024
                 // characters are logged.
-                if (result.Status == DownloadStatus.Downloaded)
+                if (result.Status == DownloadStatus.Ok)
                 {
                     stream.Position = 0;
                     var jnlpContent = new StreamReader(stream).ReadToEnd();
-                    if (result.Metadata.MimeType != MediaType.ApplicationJnlpXml)
+                    if (result.Metadata.MimeType != MediaType.ApplicationXJavaJnlpFile)
                     {
                         Log.DebugFormat("Improper JNLP:\n{0}", jnlpContent.TruncateLongString(1024));
                         throw new ApplicationException($"Unexpected jnlp media type: '{result.Metadata.MimeType}'.");

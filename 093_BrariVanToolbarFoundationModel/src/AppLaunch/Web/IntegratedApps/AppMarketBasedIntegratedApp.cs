@@ -28,7 +28,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.IntegratedApps {
             _appMarketApp = appMarketApp;
             // The given URL becomes the only location, so location lookups and custom locations
             // never reach the wrapped app.
-            DefaultLocation = new AppLocation("Default", url);
+            DefaultLocation = new AppLocation("Default", url, 0);
             Locations = new [] { DefaultLocation };
             PredefinedLocations = Locations;
             CustomLocations = new AppLocation[0];

@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
                 Version = root.GetAttributeValueOrDefault("version"),
                 InitialHeapSize = root.GetAttributeValueOrDefault("initial-heap-size"),
                 MaxHeapSize = root.GetAttributeValueOrDefault("max-heap-size"),
-                JavaVmArgs = root.GetAttributeValueOrDefault("java-vm-args", nullable: false)
+                JavaVmArgs = root.GetAttributeValueOrDefault("java-vm-args", useDefaultForEmptyValue: true)
             };
 
             return result;

@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
             // The href attribute is required: if it is absent, Attribute returns null and this
             // line throws. Leading slashes are removed, so "/lib/app.jar" becomes "lib/app.jar".
             result.Href = root.Attribute("href").Value.TrimStart('/', '\\');
-            result.Version = root.GetAttributeValueOrDefault("version", nullable: false);
+            result.Version = root.GetAttributeValueOrDefault("version", useDefaultForEmptyValue: true);
             return result;
         }
     }

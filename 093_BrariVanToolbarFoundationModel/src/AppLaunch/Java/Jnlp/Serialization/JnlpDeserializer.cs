@@ -43,7 +43,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
             var root = ParseContentAsXDocument(content).Root;
             var result = new JnlpDto
                          {
-                             Codebase = root.GetAttributeValueOrDefault("codebase", nullable: false),
+                             Codebase = root.GetAttributeValueOrDefault("codebase", useDefaultForEmptyValue: true),
                              Resources = DeserializeResources(root).ToArray(),
                              ApplicationDescription = _applicationDescriptionDtoDeserializer
                                  .Deserialize(root.Descendants("application-desc").Single())
@@ -62,12 +62,12 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
 
             foreach (var resource in resources)
             {
-                var os = resource.GetAttributeValueOrDefault("os", nullable: false);
+                var os = resource.GetAttributeValueOrDefault("os", useDefaultForEmptyValue: true);
                 // A missing os means the resources suit every system. Otherwise this is a
                 // substring match, so "Windows 10" also counts.
                 var suitsWindows = os == null || os.Contains("Windows");
                 
-                var arch = resource.GetAttributeValueOrDefault("arch", nullable: false);
+                var arch = resource.GetAttributeValueOrDefault("arch", useDefaultForEmptyValue: true);
                 // A missing arch suits both CPUs. A given arch must match exactly, so "amd64"
                 // suits neither.
                 var suitsX86 = arch == null || arch == "x86";
