@@ -27,13 +27,13 @@ namespace BrariVan.Toolbar.Foundation.Model.Download
             bool provideWebSsoToken = false,
             bool force = false)
         {
-            // If the inner download faults or is cancelled, t.Result rethrows it wrapped in an
-            // AggregateException. If the token is cancelled before the continuation runs, the
-            // returned task is cancelled and the result is dropped.
+            // If the inner download faults or is cancelled, GetResult rethrows its own exception.
+            // If the token is cancelled before the continuation runs, the returned task is
+            // cancelled and the result is dropped.
             return _inner.DownloadAsync(fileDownloadInfo, cancellationToken, progressPercentage, provideWebSsoToken, force)
                 .ContinueWith(t =>
                 {
-                    var result = t.Result;
+                    var result = t.GetAwaiter().GetResult();
                     if (result.Statistics.BandwidthKBytesPerSecond.HasValue)
                     {
                         _toolbarStatistics.AddBandwidthMeasure(result.Statistics.BandwidthKBytesPerSecond.Value);
@@ -57,7 +57,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Download
             return await _inner.DownloadAsync(filesToDownload, cancellationToken, totalProgress, provideWebSsoToken, force)
                 .ContinueWith(t =>
                 {
-                    var results = t.Result;
+                    var results = t.GetAwaiter().GetResult();
                     foreach (var result in results)
                     {
                         if (result.Statistics.BandwidthKBytesPerSecond.HasValue)

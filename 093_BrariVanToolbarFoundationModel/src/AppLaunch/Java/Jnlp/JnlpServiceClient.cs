@@ -92,6 +92,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
 
             var codebaseFolder = isToBeCached ? targetFolder : Path.Combine(targetFolder, this._pathService.EscapePathPart(codebaseUri.ToString()));
             var jnlpFilePath = this.GetJnlpFilePath(jnlpUri, codebaseFolder);
+            // On an app's first launch its folder does not exist yet.
+            this._fileSystem.CreateDirectory(codebaseFolder);
             this._fileSystem.WriteAllText(jnlpFilePath, jnlpContent);
 
             var jarResources = jnlpDto.Resources.OfType<IJarResourceDto>().ToArray();
