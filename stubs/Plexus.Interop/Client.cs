@@ -23,13 +23,14 @@ namespace Plexus.Interop
         UniqueId ApplicationInstanceId { get; }
         UniqueId ConnectionId { get; }
         IClientCallInvoker CallInvoker { get; }
+        IClientDiscoveryInvoker DiscoveryInvoker { get; }
         Task Completion { get; }
         Task ConnectAsync();
         void Disconnect();
         Task DisconnectAsync();
     }
 
-    public class ClientBase : IClient
+    public partial class ClientBase : IClient
     {
         private readonly TaskCompletionSource<bool> _completion = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly CancellationTokenSource _disconnected = new CancellationTokenSource();
@@ -39,6 +40,7 @@ namespace Plexus.Interop
         {
             Options = options;
             CallInvoker = new CallInvokerImpl(this);
+            DiscoveryInvoker = new DiscoveryInvokerImpl(this);
         }
 
         internal ClientOptions Options { get; }
@@ -46,6 +48,7 @@ namespace Plexus.Interop
         public UniqueId ApplicationInstanceId => Options.ApplicationInstanceId;
         public UniqueId ConnectionId => _connection?.Id ?? UniqueId.Empty;
         public IClientCallInvoker CallInvoker { get; }
+        public IClientDiscoveryInvoker DiscoveryInvoker { get; }
         public Task Completion => _completion.Task;
         internal CancellationToken DisconnectedToken => _disconnected.Token;
 

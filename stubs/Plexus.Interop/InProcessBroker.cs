@@ -109,6 +109,20 @@ namespace Plexus.Interop
                 return (method, new MethodCallContext(_client.ApplicationId, _client.ApplicationInstanceId, Id, cancellationToken));
             }
 
+            /// <summary>The connections that provide the method, as references to each provider.</summary>
+            public IReadOnlyList<ProvidedMethodReference> FindOnline(MethodReference reference, MethodType type)
+            {
+                lock (_broker._connections)
+                {
+                    return _broker._connections
+                        .Where(c => c.Services.Any(s => s.Id == reference.ServiceId
+                                                        && (reference.ServiceAlias == null || reference.ServiceAlias == s.Alias)
+                                                        && s.Methods.TryGetValue(reference.MethodId, out var m) && m.Type == type))
+                        .Select(c => ProvidedMethodReference.CreateWithConnectionId(reference.ServiceId, reference.MethodId, c.ApplicationId, c.Id))
+                        .ToList();
+                }
+            }
+
             public void Close()
             {
                 lock (_broker._connections)
