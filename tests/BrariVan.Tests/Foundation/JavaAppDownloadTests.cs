@@ -17,7 +17,13 @@ using BrariVan.Toolbar.Foundation.Compression;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Runtime;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.ProcessLauncher;
+using BrariVan.Toolbar.Foundation.Model.Packages;
+using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization;
 using BrariVan.Toolbar.Foundation.Model.Download;
 using BrariVan.Toolbar.Foundation.Model.Progress;
@@ -210,6 +216,58 @@ namespace BrariVan.Tests.Foundation
             Assert.Contains("Content hash is not equal", ex.Message);
             Assert.False(File.Exists(target));
             Assert.Empty(_bandwidths);
+        }
+
+        [Fact]
+        public async Task The_runtime_starts_the_package_main_class_with_its_jars_settings_and_the_launch_parameters()
+        {
+            var jnlp = CreateJnlpDeserializer().Deserialize(
+                "<jnlp><resources><j2se version=\"1.8\" initial-heap-size=\"64m\" max-heap-size=\"512m\" java-vm-args=\"-Dsun.java2d.d3d=false\"/>" +
+                "<property name=\"env\" value=\"prod site\"/></resources><application-desc main-class=\"com.example.Main\"><argument>-mode</argument></application-desc></jnlp>");
+            var package = new JavaPackage(jnlp, new[] { @"lib\1.2app.jar", "b.jar" }, "/apps/code");
+            var runtimePackage = new RuntimePackage();
+            var started = new List<IProcess>();
+            var runtime = new JavaRuntimeFactory(() => _fileSystem, new Output(), new Visibility(started)).Create(runtimePackage);
+
+            var process = await runtime.LaunchApp("JAPP", package, new[] { new KeyValuePair<string, string>("user", "jo") }, null, "token",
+                new Progress<IProgressStatus>(), CancellationToken.None, new PerfMonitor(), customParameters: "--direct");
+
+            Assert.Equal(Path.Combine("/opt/jre", "bin", "javaw.exe"), runtimePackage.EntryPoint);
+            Assert.Equal("-Dsun.java2d.d3d=false -Xms64m -Xmx512m \"-Denv=prod site\" -Djava.library.path=/apps/code -cp lib\\1.2app.jar;b.jar com.example.Main -mode user=\"jo\" --direct", runtimePackage.Parameters);
+            Assert.Equal(("/apps/code", "token"), (runtimePackage.WorkingDir, runtimePackage.StandardInput));
+            Assert.Equal(new[] { process }, started);
+            Assert.False(runtime.IsX64);
+        }
+
+        private sealed class RuntimePackage : IPackage
+        {
+            public string EntryPoint, Parameters, WorkingDir, StandardInput;
+            public string AppKey => "tb_java_runtime";
+            public string LocationName => "Default";
+            public string Version => "1.8";
+            public string InstallationDirectory => "/opt/jre";
+
+            public Task<IProcess> StartAsync(string entryPoint, string parameters = null, string workingDir = null, IEnumerable<KeyValuePair<string, string>> environmentVariables = null,
+                string standardInput = null, bool runUnderToolbarJobObject = false, Action<StreamReader, StreamReader> standardOutputAction = null, bool createNoWindow = false)
+            {
+                (EntryPoint, Parameters, WorkingDir, StandardInput) = (entryPoint, parameters, workingDir, standardInput);
+                return Task.FromResult<IProcess>(null);
+            }
+
+            public bool IsInstalled() => true;
+            public void Uninstall() { }
+        }
+
+        private sealed class Output : IStandardOutputRedirector
+        {
+            public void RedirectStandardOutputToLogFile(string appKey, StreamReader output, StreamReader error) { }
+        }
+
+        private sealed class Visibility : IProcessVisibilityDetector
+        {
+            private readonly List<IProcess> _waited;
+            public Visibility(List<IProcess> waited) => _waited = waited;
+            public Task WaitForAppVisible(IProcess process) { _waited.Add(process); return Task.CompletedTask; }
         }
 
         private sealed class BandwidthRecorder : IToolbarStatisticsRecorder
