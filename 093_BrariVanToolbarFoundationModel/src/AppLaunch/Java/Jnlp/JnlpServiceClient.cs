@@ -23,8 +23,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
     {
         private const int JnlpDownloadPercent = 20;
         private static readonly ILog Log = LogManager.GetLogger<JnlpServiceClient>();
-        private static readonly DownloadOptions JnlpDownloadOptions = new DownloadOptions(true, DownloadType.WebClientGet);
-        private static readonly DownloadOptions JnlpDownloadOptionsWithoutWebSso = new DownloadOptions(false, DownloadType.WebClientGet);
+        private static readonly DownloadOptions JnlpDownloadOptions = new DownloadOptions(true, DownloadType.Sequential);
+        private static readonly DownloadOptions JnlpDownloadOptionsWithoutWebSso = new DownloadOptions(false, DownloadType.Sequential);
         private readonly IToolbarContext _toolbarContext;
         private readonly IJnlpDeserializer _jnlpDeserializer;
         private readonly IFileDownloadService _fileDownloadService;
@@ -92,6 +92,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
 
             var codebaseFolder = isToBeCached ? targetFolder : Path.Combine(targetFolder, this._pathService.EscapePathPart(codebaseUri.ToString()));
             var jnlpFilePath = this.GetJnlpFilePath(jnlpUri, codebaseFolder);
+            // On an app's first launch its folder does not exist yet.
+            this._fileSystem.CreateDirectory(codebaseFolder);
             this._fileSystem.WriteAllText(jnlpFilePath, jnlpContent);
 
             var jarResources = jnlpDto.Resources.OfType<IJarResourceDto>().ToArray();
@@ -151,7 +153,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
             {
                 // Only freshly downloaded natives are unpacked, so a skipped or unchanged native
                 // is not extracted again.
-                if (downloadResults[i].Status == DownloadStatus.Downloaded)
+                if (downloadResults[i].Status == DownloadStatus.Ok)
                 {
                     this.UnpackNative(filesToDownload[i], codebaseFolder);
                 }
@@ -304,11 +306,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp
                 // Any status other than Downloaded raises NotSupportedException. Content with a
                 // MIME type other than the JNLP type is rejected, and only its first 1024
                 // characters are logged.
-                if (result.Status == DownloadStatus.Downloaded)
+                if (result.Status == DownloadStatus.Ok)
                 {
                     stream.Position = 0;
                     var jnlpContent = new StreamReader(stream).ReadToEnd();
-                    if (result.Metadata.MimeType != MediaType.ApplicationJnlpXml)
+                    if (result.Metadata.MimeType != MediaType.ApplicationXJavaJnlpFile)
                     {
                         Log.DebugFormat("Improper JNLP:\n{0}", jnlpContent.TruncateLongString(1024));
                         throw new ApplicationException($"Unexpected jnlp media type: '{result.Metadata.MimeType}'.");
