@@ -99,10 +99,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 			// ToUpperInvariant below and the data-folder lookup never see null.
 			userName = userName ?? _toolbarContext.Session?.UserLogin ?? string.Empty;
 			logDirectory = logDirectory ?? _toolbarDirectoriesProvider.GetAppLogDirectory(appKey);
-			// Only an OuterHost app with a non-empty location URL uses its own address for proxy
+			// Only a Java app with a non-empty location URL uses its own address for proxy
 			// resolution; every other app resolves against the toolbar server. A relative or
 			// malformed URL throws UriFormatException here.
-			Uri locationUri = ((appType == AppType.OuterHost && !string.IsNullOrEmpty(appLocationUrl)) ? new Uri(appLocationUrl, UriKind.Absolute) : _toolbarContext.Location.ToolbarServerUri);
+			Uri locationUri = ((appType == AppType.Java && !string.IsNullOrEmpty(appLocationUrl)) ? new Uri(appLocationUrl, UriKind.Absolute) : _toolbarContext.Location.ToolbarServerUri);
 			IdentityProviderType identityProvider = await _identityProviderSelector.GetIdentityProvider();
 			Dictionary<string, string> dictionary = new Dictionary<string, string>
 			{
@@ -186,7 +186,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 				string networkSpecificSettings = await _networkSpecificProvider.GetNetworkSpecificSettings();
 				dictionary.Add("toolbar.networkspecific", networkSpecificSettings);
 			}
-			bool value = await _featureFlagManager.GetFlagValueAsync("toolbar.force_software_rendering", defaultFlagValue: false);
+			bool value = await _featureFlagManager.GetFlagValueAsync("toolbar.force_software_rendering", defaultValue: false);
 			// Software rendering is switched on when the Aero theme is not in use, or when the
 			// feature flag forces it.
 			if (!_themeTypeService.IsAeroThemeUsed() || value)
@@ -219,13 +219,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 				dictionary.Add("toolbar.initialLayoutChoice", layoutChoice.ToString());
 				DontAskExitChoice dontAskExitChoice = await _rememberedLayoutSettingProvider.GetDontAskExitChoice();
 				dictionary.Add("toolbar.initialDontAskExitChoice", dontAskExitChoice.ToString());
-				bool flagValue = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.gestures_enabled", defaultFlagValue: false);
+				bool flagValue = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.gestures_enabled", defaultValue: false);
 				dictionary.Add("enableGestures", flagValue.ToString());
-				bool flagValue2 = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.wh_cbt_hook_enabled", defaultFlagValue: true);
+				bool flagValue2 = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.wh_cbt_hook_enabled", defaultValue: true);
 				dictionary.Add("enableAvalonDockHook", flagValue2.ToString());
 				// The flag disables the feature, so its value is negated; with the default false
 				// this writes "True".
-				bool flagValue3 = !await _featureFlagManager.GetFlagValueAsync("toolbar.disable_launchapps_for_topmost_windows", defaultFlagValue: false);
+				bool flagValue3 = !await _featureFlagManager.GetFlagValueAsync("toolbar.disable_launchapps_for_topmost_windows", defaultValue: false);
 				dictionary.Add("toolbar.isTopmostNavigationEnabled", flagValue3.ToString());
 			}
 			if (_magnetoSettingsProvider.EnableWADKMetadataValidation)
@@ -242,9 +242,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 				// 03:04:05Z".
 				dictionary.Add("toolbar.lastLogin", lastLoginTime.Value.ToString("u"));
 			}
-			// Browser-type apps and the three named hosts take the browser proxy settings; every
+			// Web apps and the three named hosts take the browser proxy settings; every
 			// other app takes the general ones.
-			ProxySettings proxySettings = ((appType == AppType.Browser || appKey == "Pandora" || appKey == "ElectronNotifier" || appKey == "ChromiumHost") ? _browserProxySettingsProvider.ProxySettings : _proxySettingsProvider.ProxySettings);
+			ProxySettings proxySettings = ((appType == AppType.Web || appKey == "Pandora" || appKey == "ElectronNotifier" || appKey == "ChromiumHost") ? _browserProxySettingsProvider.ProxySettings : _proxySettingsProvider.ProxySettings);
 			// Both formats are appended to the same dictionary. Their key sets do not overlap, so
 			// both calls can add entries without a duplicate-key exception.
 			_legacyProxyParametersAppender.AppendParameters(proxySettings, appType, locationUri, dictionary);
@@ -297,8 +297,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 			{
 			case ProxySettingsType.System:
 			{
-				// Desktop apps never receive the autodetect hint; every other app type does.
-				if (appType != AppType.Desktop)
+				// Exe apps never receive the autodetect hint; every other app type does.
+				if (appType != AppType.Exe)
 				{
 					dictionary.Add("abprof.proxyAutodetect", "true");
 				}

@@ -116,7 +116,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             {
                 Log.DebugFormat("Closing bundle instance {0}", appInstanceId);
                 await runningApplication
-                    .CloseApplication(AppClosingReason.Unspecified)
+                    .CloseApplication(AppClosingReason.No)
                     .ConfigureAwait(false);
             }
         }
@@ -132,7 +132,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                         Log.DebugFormat("Closing bundle instance {0}", x.Key);
                         _runningBundlesCache.TryRemove(x.Key, out _);
 
-                        await x.Value.CloseApplication(AppClosingReason.Unspecified)
+                        await x.Value.CloseApplication(AppClosingReason.No)
                             .ConfigureAwait(false);
                     })))
                 .ConfigureAwait(false);
@@ -219,8 +219,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         {
             var bundleApp = _desktopShellAppsCache.GetBundleForApp(bundleInstanceDto.ApplicationId);
 
-            var parameters = null == additionalParameters ? new LaunchParameters(LaunchReferrer.AutoLaunched)
-                : new LaunchParameters(additionalParameters.Referer, directLinkAppParams: additionalParameters.DirectLinkAppParams);
+            var parameters = null == additionalParameters ? new LaunchParameters(LaunchReferrer.AutoLaunch)
+                : new LaunchParameters(additionalParameters.Referer, directLinkParameters: additionalParameters.DirectLinkAppParams);
 
             var message = _launchMessageFactory.Create(bundleApp, parameters);
 

@@ -112,7 +112,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             Log.InfoFormat("OnOpenView: {0}", openViewEvent);
             // A view reopened from storage already matches the saved layout. Notifying here would
             // mark the layout as changed during a restore.
-            if (openViewEvent.Reason == DesktopShellOpenReason.ReopenFromStorage)
+            if (openViewEvent.Reason == DesktopShellOpenReason.Layout)
             {
                 // no need to notify, it is restoring from stored close event
                 return;
@@ -141,7 +141,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         public Task LaunchRelatedApplication(string appKey)
         {
             Log.InfoFormat("LaunchRelatedApplication: {0}", appKey);
-            return _launchServiceFactory().LaunchApp(appKey, new LaunchParameters(LaunchReferrer.RelatedApplication));
+            return _launchServiceFactory().LaunchApp(appKey, new LaunchParameters(LaunchReferrer.MagnetoRelatedApp));
         }
 
         public async Task WriteMissionControlLayout(string layout)
@@ -178,8 +178,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             {
                 Log.Error($"Unable to migrate layout from WinADK version less than 17.0");
             }
-            var launchRef = LaunchReferrer.LayoutRestore;
-            var shellLaunchParameters = new LaunchParameters(launchRef, appInstanceId: appInstanceId, interopAppInstanceId: interopAppInstanceId, innerLayout: innerLayout);
+            var launchRef = LaunchReferrer.RestoreLayout;
+            var shellLaunchParameters = new LaunchParameters(launchRef, appInstanceId: appInstanceId, interopAppInstanceId: interopAppInstanceId, providedInnerLayout: innerLayout);
             var app = await _launchService.LaunchApp(appKey, shellLaunchParameters);
             var magnetoApp = app as IMagnetoRunningApplication;
             if (magnetoApp == null)

@@ -34,7 +34,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             // A fresh GUID per launch gives each boot its own instance id.
             var startParameters = await _commandLineParametersProvider.CreateLaunchParameters(
                 "TBWMNG",
-                AppType.WPF,
+                AppType.DotNet,
                 Guid.NewGuid().ToString());
 
             // Mission control must not be started as an ambassador.

@@ -45,9 +45,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
         {
             var launchParameters = await _commandLineParametersProvider.CreateLaunchParameters(
                 "MPHOST",
-                AppType.WPF,
+                AppType.DotNet,
                 Guid.NewGuid().ToString(),
-                logFilesDirectory: Path.Combine(_toolbarDirectoriesProvider.ToolbarLogDirectory, "MPHOST"));
+                logDirectory: Path.Combine(_toolbarDirectoriesProvider.ToolbarLogDirectory, "MPHOST"));
 
             // The host must not be started as an ambassador.
             if (launchParameters.ContainsKey("ambassadorInstanceId"))

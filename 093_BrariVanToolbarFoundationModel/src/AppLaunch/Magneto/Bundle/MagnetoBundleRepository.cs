@@ -105,13 +105,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle
         {
             var bundleInfo = GetBundleForApp(magnetoAppLaunchMessage.MagnetoAppLaunchDetails.BundleAppKey);
 
-            // The bundle is always opened in New mode, carrying only the referer and direct-link
+            // The bundle is always opened as a new instance, carrying only the referer and direct-link
             // parameters of the entry point that asked for it.
             var webParameters = new LaunchParameters(
                 magnetoAppLaunchMessage.Referer,
                 null, null, null,
                 magnetoAppLaunchMessage.DirectLinkAppParams,
-                LaunchMode.New,
+                LaunchMode.MultiInstance,
                 null, null, null,
                 true,
                 false,

@@ -161,8 +161,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
             var entryPointInstanceId = magnetoWebAppLaunchMessage.AppInstanceId;
             var magnetoAppLaunchDetails = magnetoWebAppLaunchMessage.MagnetoAppLaunchDetails;
 
-            // Edge host, WebView2 and the Internet Explorer host are all counted as Microsoft Edge
-            // engines for the descriptor flag below.
+            // WebView2 and the Internet Explorer engines (the IE host and its compatible mode) are
+            // all counted as Microsoft Edge engines for the descriptor flag below.
             var engineType = magnetoWebAppLaunchMessage.WebAppDetails.BrowserTechnology.Engine.Type;
             
             _magnetoWebAppDetailsCache.Set(
@@ -183,9 +183,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
                         isMainWindow: !magnetoAppLaunchDetails.IsPopup,
                         isPopup: magnetoAppLaunchDetails.IsPopup,
                         isBeforeUnloadPermitted: magnetoAppLaunchDetails.IsBeforeUnloadPermitted,
-                        isOnMicrosoftEdgeBrowserEngine: engineType == BrowserEngineType.MicrosoftEdgeHost
-                                                        || engineType == BrowserEngineType.MicrosoftEdgeWebView2
-                                                        || engineType == BrowserEngineType.InternetExplorerHost),
+                        isOnMicrosoftEdgeBrowserEngine: engineType == BrowserEngineType.InternetExplorerCompatible
+                                                        || engineType == BrowserEngineType.WebView2
+                                                        || engineType == BrowserEngineType.InternetExplorer),
                     new BrowserUserLoginInfoDto(_toolbarContext.Session?.UserLogin ?? string.Empty, magnetoWebAppLaunchMessage.Launchable.LastLoginTime)));
 
             // remove info about app when web app closed
