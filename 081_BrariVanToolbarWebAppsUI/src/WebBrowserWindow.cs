@@ -7,10 +7,9 @@ namespace BrariVan.Toolbar.WebApps.UI
     using System.Windows;
     using System.Windows.Interop;
     using System.Windows.Media;
-    using Common.Logging;
+    using global::Common.Logging;
     using BrariVan.Toolbar.DataAccess;
     using BrariVan.Toolbar.Foundation;
-    using BrariVan.Toolbar.Foundation.Exceptions;
     using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
     using BrariVan.Toolbar.Foundation.Native;
     using BrariVan.Toolbar.Foundation.UI;
@@ -19,7 +18,7 @@ namespace BrariVan.Toolbar.WebApps.UI
     using BrariVan.Toolbar.Foundation.UI.IconService;
     using BrariVan.Toolbar.Foundation.UI.ScreenManagement;
     using BrariVan.Toolbar.Foundation.UI.Windows;
-    using BrariVan.Toolbar.WebApps.UI.SessionExpiration;
+    using BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI.SessionExpiration;
     using BrariVan.Toolbar.WebBrowsers.Contracts;
     using GarlaTro.UI.WinAPI;
     using AppInitialWindowState = BrariVan.Toolbar.DataAccess.AppInitialWindowState;
@@ -227,7 +226,7 @@ namespace BrariVan.Toolbar.WebApps.UI
                         // is not left stuck open.
                         ForceClose().IgnoreAwait(Log, "Cannot close web browser {0}", _webBrowserApp.BrowserAppId);
                     }
-                }).IgnoreAwait(Log, errorMessage: "Error during close");
+                }).IgnoreAwait(Log, messageFormat: "Error during close");
             }
 
             base.OnClosing(e);
@@ -273,7 +272,7 @@ namespace BrariVan.Toolbar.WebApps.UI
         // ReSharper disable once InconsistentNaming
         public override void BringToFront()
         {
-            OnWindowActionRequested(WebBrowserWindowAction.ActivateWindow);
+            OnWindowActionRequested(WebBrowserWindowAction.Activate);
         }
 
         private void OnWindowActionRequested(WebBrowserWindowAction windowAction)
@@ -284,20 +283,20 @@ namespace BrariVan.Toolbar.WebApps.UI
 
                 switch (windowAction)
                 {
-                    case WebBrowserWindowAction.ActivateWindow:
+                    case WebBrowserWindowAction.Activate:
                         BringToFrontUtil.ActivateWindow(this);
                         break;
-                    case WebBrowserWindowAction.MinimizeWindow:
+                    case WebBrowserWindowAction.Minimize:
                         WindowState = WindowState.Minimized;
                         break;
-                    case WebBrowserWindowAction.MaximizeWindow:
+                    case WebBrowserWindowAction.Maximize:
                         WindowState = WindowState.Maximized;
                         break;
                     case WebBrowserWindowAction.ShowInactive:
                         var handle = new WindowInteropHelper(this).EnsureHandle();
                         WinApi.ShowInactive(handle);
                         break;
-                    case WebBrowserWindowAction.CloseWindow:
+                    case WebBrowserWindowAction.CloseApp:
                         Close();
                         break;
                     case WebBrowserWindowAction.ActivateContainer:
@@ -308,7 +307,7 @@ namespace BrariVan.Toolbar.WebApps.UI
                         // nothing is thrown back to the browser.
                         throw new ArgumentOutOfRangeException(nameof(windowAction), windowAction, null);
                 }
-            }).IgnoreAwait(Log, errorMessage: $"Browser {_webBrowserApp.BrowserAppId}: Failed to proceed {windowAction}");
+            }).IgnoreAwait(Log, messageFormat: $"Browser {_webBrowserApp.BrowserAppId}: Failed to proceed {windowAction}");
         }
 
         /// <summary>
@@ -523,9 +522,9 @@ namespace BrariVan.Toolbar.WebApps.UI
             // The key depends only on the app id, so every window of the same app shares its saved
             // position and size.
             var settingsKey = string.Format("WebAppId{0}", properties.AppId);
-            var windowSaveOptions = WindowSaveOptions.WindowPosition;
+            var windowSaveOptions = WindowSaveOptions.Position;
             if (properties.IsResizable)
-                windowSaveOptions |= WindowSaveOptions.WindowSize;
+                windowSaveOptions |= WindowSaveOptions.Size;
 
             bool isRestored = await _windowSettingsService.Attach(this, settingsKey, windowSaveOptions).ConfigureAwait(true);
 
