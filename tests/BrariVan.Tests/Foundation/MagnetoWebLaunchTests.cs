@@ -14,6 +14,7 @@ using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
@@ -62,6 +63,30 @@ namespace BrariVan.Tests.Foundation
             // Once the browser closes, its details are gone: a host asking again waits.
             _browsers.App.RaiseClosed();
             Assert.False(_details.Get(message.AppInstanceId).IsCompleted);
+        }
+
+        [Fact]
+        public async Task A_workspace_entry_point_opens_in_its_magneto_bundle_and_closes_with_it()
+        {
+            var app = CreateApp<MagnetoApp>(AppType.DesktopShellEntryPoint, "Blotter", details =>
+            {
+                details.SupportsWorkspaces = true;
+                details.DesktopShellBundleAppKey = "Desk";
+                details.DesktopShellEntryPointKey = "Blotter";
+            });
+            var messages = new LaunchMessageFactory(CreateWebMessages(), null, null, null, null, new MagnetoAppLaunchMessageFactory(), null, null, null);
+
+            var message = Assert.IsAssignableFrom<IMagnetoAppLaunchMessage>(messages.Create(app, new LaunchParameters(LaunchReferrer.RestoreLayout, providedInnerLayout: "<layout/>")));
+            var running = (IMagnetoRunningApplication)await new MagnetoAppRunner(_magneto).Run(message, new InlineProgress<IProgressStatus>(_ => { }), CancellationToken.None, new PerfMonitor());
+
+            Assert.Equal(("Blotter", "Desk", "<layout/>"), (message.MagnetoAppLaunchDetails.CalculatedEntryPointKey, message.MagnetoAppLaunchDetails.BundleAppKey, message.ProvidedInnerLayout));
+            Assert.Same(message, _magneto.BundleRequest);
+            Assert.Same(running, _magneto.LaunchedEntryPoint);
+            var closed = new List<AppClosingReason>();
+            running.ApplicationClosed += (_, args) => closed.Add(args.Reason);
+            running.OnEntryPointClosed(AppClosingReason.No);
+            running.OnEntryPointClosed(AppClosingReason.ToolbarClosing);
+            Assert.Equal(AppClosingReason.No, Assert.Single(closed));
         }
 
         [Fact]
@@ -120,32 +145,46 @@ namespace BrariVan.Tests.Foundation
 
         private static IWebAppLaunchMessage CreateMessage(WebApp app)
         {
-            return new WebAppLaunchMessageFactory(new MagnetoWebAppLaunchMessageFactory()).Create(app, new LaunchParameters(LaunchReferrer.MyApps));
+            return CreateWebMessages().Create(app, new LaunchParameters(LaunchReferrer.MyApps));
         }
+
+        private static WebAppLaunchMessageFactory CreateWebMessages() => new WebAppLaunchMessageFactory(new MagnetoWebAppLaunchMessageFactory());
 
         private static WebApp CreateWebApp(string bundleAppKey)
         {
             var engine = new BrowserEngineDescriptor(BrowserEngineType.WebView2, "webview2", "default", false, true);
+            var app = CreateApp<WebApp>(AppType.Web, "Portal", details =>
+            {
+                details.DesktopShellBundleAppKey = bundleAppKey;
+                details.WindowWidth = 800;
+                details.WindowHeight = 600;
+                details.Resizeable = true;
+                details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default);
+            });
+            return app;
+        }
+
+        private static T CreateApp<T>(AppType type, string key, Action<AppDetails> more)
+        {
             var details = new AppDetails
             {
                 AppId = 7,
-                AppType = AppType.Web,
-                AppKey = "Portal",
-                Name = "Portal",
-                DisplayName = "Portal",
+                AppType = type,
+                AppKey = key,
+                Name = key,
+                DisplayName = key,
                 AllowLaunch = true,
                 DefaultLocationName = "Default",
                 Locations = new[] { new AppLocation("Default", "https://portal.test/", 0) },
                 PackageLocations = new PackageLocation[0],
                 Attributes = new List<AppAttribute>(),
-                DesktopShellBundleAppKey = bundleAppKey,
-                WindowWidth = 800,
-                WindowHeight = 600,
-                Resizeable = true,
-                BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default),
             };
+            more(details);
             var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            return new WebApp(details, new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly), details.BrowserTechnology, null);
+            var directories = new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly);
+            return typeof(T) == typeof(WebApp)
+                ? (T)(object)new WebApp(details, directories, details.BrowserTechnology, null)
+                : (T)Activator.CreateInstance(typeof(T), details, directories);
         }
 
         // The bundle process and the host's side of each entry point launched in it.
