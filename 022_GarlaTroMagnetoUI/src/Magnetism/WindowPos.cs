@@ -8,7 +8,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
     /// The native WINDOWPOS a window receives with WM_WINDOWPOSCHANGING and WM_WINDOWPOSCHANGED.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
-    internal struct WindowPos
+    public struct WindowPos
     {
         public IntPtr Handle;
 

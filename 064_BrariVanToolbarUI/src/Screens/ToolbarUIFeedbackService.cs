@@ -9,6 +9,7 @@ using Autofac;
 using Autofac.Core.Activators.Reflection;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.ContactSupport;
 using BrariVan.Toolbar.Foundation.Model.LogShipping;
@@ -49,7 +50,7 @@ namespace BrariVan.Toolbar.UI.Screens
 		/// Starts at Ok so a new subscriber always gets a current state at once; the stream below
 		/// drops repeats such as two expiries in a row.
 		/// </summary>
-		private readonly BehaviorSubject<ToolbarState> _toolbarStateSubject = new BehaviorSubject<ToolbarState>(ToolbarState.Ok);
+		private readonly BehaviorSubject<ToolbarState> _toolbarStateSubject = new BehaviorSubject<ToolbarState>(ToolbarState.Normal);
 		/// <summary>
 		/// Keeps only the logins of the last three minutes, so a subscriber that arrives late still
 		/// sees apps that started just before it, but not older ones.
@@ -130,16 +131,16 @@ namespace BrariVan.Toolbar.UI.Screens
 				_toolbarShutdownSubject.OnNext("ToolbarShutdown");
 				return TaskHelper.CompletedTask;
 			});
-			_toolbarCutOffService.CutOffHappened += () => _toolbarStateSubject.OnNext(ToolbarState.SessionCutOff);
+			_toolbarCutOffService.CutOffHappened += () => _toolbarStateSubject.OnNext(ToolbarState.PerformingSaturdayCutoff);
 			_sessionExpiryService.SessionExpired += () => _toolbarStateSubject.OnNext(ToolbarState.SessionExpired);
-			_sessionExpiryService.SessionReauthenticated += () => _toolbarStateSubject.OnNext(ToolbarState.Ok);
+			_sessionExpiryService.SessionReauthenticated += () => _toolbarStateSubject.OnNext(ToolbarState.Normal);
 			_runningApplicationRepository.RunningApplicationStateChanged += OnRunningApplicationStateChanged;
 			return TaskHelper.CompletedTask;
 		}
 
 		public Task SendLogs()
 		{
-			return _sendLogsService.Value.ShowSendLogsAsync("Toolbar NG: Logs sent by user from plexus API", LogSource.Toolbar);
+			return _sendLogsService.Value.ShowSendLogsAsync("Toolbar NG: Logs sent by user from plexus API", LogSource.Unknown);
 		}
 
 		public Task<bool> RestartToolbar()
@@ -150,7 +151,7 @@ namespace BrariVan.Toolbar.UI.Screens
 			var restartConfirmedTaskCompletionSource = new TaskCompletionSource<bool>();
 			// Runs on the thread pool so the caller is not held by the restart work; failures
 			// after confirmation are only logged by IgnoreAwait.
-			_ = TaskHelper.RunOnThreadPool(async () =>
+			TaskHelper.RunOnThreadPool(async () =>
 			{
 				try
 				{
@@ -158,7 +159,7 @@ namespace BrariVan.Toolbar.UI.Screens
 					// then never used and no target version is passed.
 					var useNewFolder = _toolbarUpdateNotifications.IsRestartRequired(out var restartSettings) && restartSettings.UseNewFolder;
 					await _restartToolbarService.Value.RestartAsync(
-						ShutdownReason.Upgrade,
+						ShutdownReason.RestartRequestedFromToolbarPlexusApi,
 						useNewFolder,
 						restartSettings?.TargetToolbarPackageVersion,
 						ShutdownMethod.SilentMode,
@@ -312,12 +313,12 @@ namespace BrariVan.Toolbar.UI.Screens
 			// As with RestartToolbar, the task reports only whether the user confirmed the exit. A
 			// failure before that answer faults the task; the first result or error set wins.
 			var shutdownConfirmedTaskCompletionSource = new TaskCompletionSource<bool>();
-			_ = TaskHelper.RunOnThreadPool(async () =>
+			TaskHelper.RunOnThreadPool(async () =>
 			{
 				try
 				{
 					await _shutdownService.Value.ShutdownWithConfirmationAsync(
-						ShutdownReason.Userlevel,
+						ShutdownReason.ShutdownRequestedFromToolbarPlexusApi,
 						ShutdownMethod.SilentMode,
 						null,
 						confirmed => shutdownConfirmedTaskCompletionSource.TrySetResult(confirmed));
@@ -337,16 +338,16 @@ namespace BrariVan.Toolbar.UI.Screens
 		{
 			return _logShippingService.SendAllLogsOrGetArchivePath(
 				"Toolbar NG: Logs sent by user from plexus API",
-				LogSource.Toolbar,
+				LogSource.Unknown,
 				cancellationToken);
 		}
 
 		private void OnRunningApplicationStateChanged(IApplicationRunningState appState, ApplicationStateChangedArgs args)
 		{
 			var lastLoginTime = appState.Launchable.LastLoginTime;
-			// Publishes only on a move to Started, and only for apps that have a last login time
+			// Publishes only on a move to Running, and only for apps that have a last login time
 			// and are set to show it.
-			if (args.NewState == ApplicationState.Started && 
+			if (args.NewState == ApplicationState.Running && 
 				lastLoginTime != null && 
 				appState.Launchable.ShowLastLoginTime)
 			{

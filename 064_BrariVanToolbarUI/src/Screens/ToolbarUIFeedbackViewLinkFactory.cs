@@ -68,7 +68,7 @@ namespace BrariVan.Toolbar.UI.Screens
         {
             var resourceFinder = _toolbarApplicationResourceFinderFactory();
 
-            if (message.FeedbackLinks.HasFlag(MessageBox.FeedbackLinks.Settings))
+            if (message.FeedbackLinks.HasFlag(Foundation.UI.Dialogs.MessageBox.FeedbackLinks.OpenSettings))
             {
                 yield return new FeedbackLinkViewModel("Settings", resourceFinder.FindImageResource("CogOutlineRegularIcon"), feedbackViewModel =>
                 {
@@ -76,7 +76,7 @@ namespace BrariVan.Toolbar.UI.Screens
                 });
             }
 
-            if (message.FeedbackLinks.HasFlag(MessageBox.FeedbackLinks.Support))
+            if (message.FeedbackLinks.HasFlag(Foundation.UI.Dialogs.MessageBox.FeedbackLinks.OpenContacts))
             {
                 yield return new FeedbackLinkViewModel("Contacts", resourceFinder.FindImageResource("PhoneOutlineRegularIcon"), feedbackViewModel =>
                 {
@@ -86,7 +86,7 @@ namespace BrariVan.Toolbar.UI.Screens
                 });
             }
 
-            if (message.FeedbackLinks.HasFlag(MessageBox.FeedbackLinks.SendLogs))
+            if (message.FeedbackLinks.HasFlag(Foundation.UI.Dialogs.MessageBox.FeedbackLinks.SendOrOpenLogs))
             {
                 // Sending logs needs a session; without one the user can only open the local log
                 // folder.
@@ -112,7 +112,7 @@ namespace BrariVan.Toolbar.UI.Screens
                     FeedbackLinkViewModel sendLogsLinkViewModel = null;
                     sendLogsLinkViewModel = new FeedbackLinkViewModel("Send Logs", resourceFinder.FindImageResource("ListRegularIcon"), async feedbackViewModel =>
                     {
-                        var sendLogsOk = await _sendLogsServiceFactory().SendLogs(feedbackViewModel, logsText, LogSource.Toolbar);
+                        var sendLogsOk = await _sendLogsServiceFactory().SendLogs(feedbackViewModel, logsText, LogSource.ErrorDialog);
                         // Hides the link after a successful send, so the same logs are not sent
                         // twice; it stays visible after a failure so the user can retry.
                         sendLogsLinkViewModel.Hidden = sendLogsOk;
@@ -129,7 +129,7 @@ namespace BrariVan.Toolbar.UI.Screens
                 }
             }
 
-            if (message.FeedbackLinks.HasFlag(MessageBox.FeedbackLinks.BrowseLogs))
+            if (message.FeedbackLinks.HasFlag(Foundation.UI.Dialogs.MessageBox.FeedbackLinks.OpenLastLogsArchive))
             {
                 yield return new FeedbackLinkViewModel("Open Logs", resourceFinder.FindImageResource("ListRegularIcon"), model =>
                 {
@@ -137,7 +137,7 @@ namespace BrariVan.Toolbar.UI.Screens
                 });
       }
 
-      if (message.FeedbackLinks.HasFlag(MessageBox.FeedbackLinks.SupportChat) && _supportChatEnabledFlagProvider())
+      if (message.FeedbackLinks.HasFlag(Foundation.UI.Dialogs.MessageBox.FeedbackLinks.ShowSupportChat) && _supportChatEnabledFlagProvider())
       {
         yield return new FeedbackLinkViewModel("Support Chat", resourceFinder.FindImageResource("ChatOutlineRegularIcon"), feedbackViewModel =>
         {

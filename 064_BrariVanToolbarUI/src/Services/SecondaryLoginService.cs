@@ -85,15 +85,15 @@ namespace BrariVan.Toolbar.UI.Services
             // the environment variable is true and the primary login was web sso with MFA when launching Magneto."
             if (_featureFlagManager.GetFlagValueIfInitializedOrDefault("toolbar.secondary.suppress.twofa", false) &&
                 _toolbarContext.Session != null && _requiredAuthenticationProvider.Matches(
-                    RequiredAuthentication.TwoFactor, _toolbarContext.Session.LoginType))
+                    RequiredAuthentication.TwoFA, _toolbarContext.Session.LoginType))
             {
                 // Only the local requirement is relaxed. The linked-account check below still
                 // compares against app.RequiredAuthentication.
-                requiredAuthentication = RequiredAuthentication.None;
+                requiredAuthentication = RequiredAuthentication.Any;
             }
             
             string footer = null;
-            if (requiredAuthentication != RequiredAuthentication.None)
+            if (requiredAuthentication != RequiredAuthentication.Any)
             {
                 footer = "Please login with your security device to launch " + app.DisplayName;
             }
@@ -102,7 +102,7 @@ namespace BrariVan.Toolbar.UI.Services
             // first if its type does not satisfy the app.
             if (isLinked && !_requiredAuthenticationProvider.Matches(app.RequiredAuthentication , _toolbarContext.Session.LoginType))
             {
-                await _upgradeAuthenticationService.UpgradeAuthentication(cancellationToken, AuthenticationReason.LaunchingRestrictedApp, new ILaunchable[] {app});
+                await _upgradeAuthenticationService.UpgradeAuthentication(cancellationToken, AuthenticationReason.UpgradeAuthenticationLevel, new ILaunchable[] {app});
             }
 
             using (var splashScreenViewModel = _splashScreenService.ShowSplashScreen(null, new SplashScreenSettings()
@@ -116,7 +116,7 @@ namespace BrariVan.Toolbar.UI.Services
                 if (isLinked)
                 {
                     session = await _linkedAccountAuthenticator.Authenticate(username, _toolbarContext.Session,
-                        cancellationToken, LoginScope.Secondary);
+                        cancellationToken, LoginScope.SideLogin);
                 }
                 else
                 {
@@ -125,7 +125,7 @@ namespace BrariVan.Toolbar.UI.Services
                     // A failure while loading gives a null last login type, so the login still
                     // proceeds.
                     var lastLoginType = await TaskHelper.LogAndIgnoreExceptions(LoadLastLoginType(requiredAuthentication), Log, "error on loading last login type");
-                    var authSettings = new Foundation.Model.Authentication.AuthSettings(LoginScope.Secondary,
+                    var authSettings = new Foundation.Model.Authentication.AuthSettings(LoginScope.SideLogin,
                         requiredAuthentication, username, !string.IsNullOrEmpty(username), lastLoginType, false,
                         new ILaunchable[] {app}, false, false, "", true);
                     session = await _toolbarAuthenticationService.PerformAuthentication(splashScreenViewModel, authSettings);
@@ -153,9 +153,9 @@ namespace BrariVan.Toolbar.UI.Services
             var toolbarSettings = await _settingsProvider.GetSettingsAsync<ToolbarSettings>();
             switch (requiredAuthentication)
             {
-                case RequiredAuthentication.None:
+                case RequiredAuthentication.Any:
                     return settings.LastLoginType ?? toolbarSettings.LastLoginType;
-                case RequiredAuthentication.TwoFactor:
+                case RequiredAuthentication.TwoFA:
                     return settings.LastTwoFALoginType ?? toolbarSettings.LastTwoFALoginType;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(requiredAuthentication));
@@ -173,7 +173,7 @@ namespace BrariVan.Toolbar.UI.Services
             await _settingsProvider.UpdateSettings<SecondaryLoginSettings>(secondaryLoginSettings =>
             {
                 secondaryLoginSettings.LastLoginType = loginType;
-                if (_requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFactor, loginType))
+                if (_requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFA, loginType))
                 {
                     secondaryLoginSettings.LastTwoFALoginType = loginType;
                 }

@@ -46,7 +46,7 @@ namespace BrariVan.Toolbar.UI.Services
 			CancellationTokenSource operationCancellationTokenSource = new CancellationTokenSource();
 			CancellationTokenSource messageCancellationTokenSource = new CancellationTokenSource();
 
-			registerAsyncOperation(() => PerformPrepareToShutdown(messageCancellationTokenSource, operationCancellationTokenSource.Token, AppClosingReason.AppCloseButton));
+			registerAsyncOperation(() => PerformPrepareToShutdown(messageCancellationTokenSource, operationCancellationTokenSource.Token, AppClosingReason.ToolbarClosing));
 
 			TaskHelper.IgnoreAwait(
 				TaskHelper.IgnoreCancellation(
@@ -55,8 +55,8 @@ namespace BrariVan.Toolbar.UI.Services
 						{
 							await Task.Delay(TimeSpan.FromSeconds(1), messageCancellationTokenSource.Token);
 							var userMessageService = _userMessageServiceFactory();
-							var result = await userMessageService.Show(UserMessageType.ShutdownActionNotificationMessage, messageCancellationTokenSource.Token);
-							if (result == Foundation.UI.Dialogs.PopupResult.Cancel)
+							var result = await userMessageService.Show(UserMessageType.ShuttingDown, messageCancellationTokenSource.Token);
+							if (result == Foundation.UI.Dialogs.PopupResult.PrimaryButton)
 							{
 								operationCancellationTokenSource.Cancel();
 							}

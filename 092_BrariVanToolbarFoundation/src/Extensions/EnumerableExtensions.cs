@@ -8,6 +8,16 @@ namespace BrariVan.Toolbar.Foundation.Extensions
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// Pairs each item of the left side with the right item of the same key, or with default
+        /// when the right side has none; every left item appears, in order.
+        /// </summary>
+        public static IEnumerable<TResult> LeftJoin<TLeft, TRight, TKey, TResult>(this IEnumerable<TLeft> left, IEnumerable<TRight> right,
+            Func<TLeft, TKey> leftKeySelector, Func<TRight, TKey> rightKeySelector, Func<TLeft, TRight, TResult> resultSelector)
+        {
+            return left.GroupJoin(right, leftKeySelector, rightKeySelector, (l, matches) => resultSelector(l, matches.FirstOrDefault()));
+        }
+
+        /// <summary>
         /// Runs the action on each item, in order.
         /// </summary>
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)

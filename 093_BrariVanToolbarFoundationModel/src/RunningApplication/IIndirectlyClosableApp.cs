@@ -1,3 +1,5 @@
+using BrariVan.Toolbar.DataAccess.Analytic;
+
 namespace BrariVan.Toolbar.Foundation.Model.RunningApplication
 {
     /// <summary>
@@ -6,5 +8,9 @@ namespace BrariVan.Toolbar.Foundation.Model.RunningApplication
     /// </summary>
     public interface IIndirectlyClosableApp
     {
+        /// <summary>
+        /// Tells the app why it is about to close, so its closing is reported with that reason.
+        /// </summary>
+        void SetClosingReason(AppClosingReason closingReason);
     }
 }

@@ -119,14 +119,14 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
             {
                 Log.Warn("Exit code well known and handled as exit of Toolbar");
                 await _shutdownService.ShutdownWithConfirmationAsync(
-                    ShutdownReason.ExitedToolbarByPandoraExitCodeReason, ShutdownMethod.System);
+                    ShutdownReason.ShutdownByExitCodePandoraAsMainUiCrashed, ShutdownMethod.System);
                 return true;
             }
 
             if (componentCrashInfo.ExitCode == WellKnownPandoraExitCodes.RestartWithoutConfirmation)
             {
                 Log.Info("Exit code well known and handled as restart of Toolbar");
-                await _restartToolbarService.RestartAsync(ShutdownReason.RestartedToolbarDueToUpdateReason,
+                await _restartToolbarService.RestartAsync(ShutdownReason.RestartByExitCodePandoraAsMainUiCrashed,
                     useNewFolder, restartSettings?.TargetToolbarPackageVersion, ShutdownMethod.System);
                 return true;
             }
@@ -182,20 +182,20 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
                     if (!result.HasValue)
                         return;
 
-                    if (result == PandoraCrashDialogResult.RestartToolbar)
+                    if (result == PandoraCrashDialogResult.Restart)
                     {
                         Log.Info("User confirmed restart of Toolbar");
                         await _restartToolbarService.RestartAsync(
-                            ShutdownReason.RestartedToolbarDueToCrashReason,
+                            ShutdownReason.RestartUserChooseOnPandoraAsMainUiCrashed,
                             useNewFolder, restartSettings?.TargetToolbarPackageVersion, ShutdownMethod.System);
                     }
-                    else if (result == PandoraCrashDialogResult.ExitToolbar)
+                    else if (result == PandoraCrashDialogResult.Exit)
                     {
                         Log.Info("User declined restart of Toolbar");
                         await _shutdownService.ShutdownWithConfirmationAsync(
-                            ShutdownReason.ExitedToolbarWithPandoraReason, ShutdownMethod.System);
+                            ShutdownReason.ShutdownUserChooseOnPandoraAsMainUiCrashed, ShutdownMethod.System);
                     }
-                    else if (result == PandoraCrashDialogResult.SetToolbarAsPrimary)
+                    else if (result == PandoraCrashDialogResult.RestartWithFallBackUI)
                     {
                         Log.Info("User confirmed run fallback to Toolbar as main UI");
                         await fallbackMainUiStrategy();

@@ -1,5 +1,5 @@
 using System;
-using BrariVan.Toolbar.Foundation.Native;
+using GarlaTro.Magneto.UI.Magnetism;
 
 namespace BrariVan.Toolbar.UI.Framework.Popups
 {

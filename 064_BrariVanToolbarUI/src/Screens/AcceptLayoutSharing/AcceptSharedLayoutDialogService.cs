@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Common.Logging;
-using BrariVan.Magneto.Automation.Contracts.App.WorkspaceManager;
 using BrariVan.Magneto.Automation.Contracts.Interaction;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.LayoutSharing;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces;
@@ -19,7 +18,6 @@ using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.AcceptSharedLayout;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using BrariVan.Toolbar.UI.Screens.AcceptLayoutSharing;
-using BrariVan.Toolbar.UI.Screens.Workspaces.AppsToolbar;
 using GarlaTro.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 
@@ -103,7 +101,7 @@ namespace BrariVan.Toolbar.UI.Screens.AcceptLayoutSharing
                     _activeDialogViewModel = dialogViewModel;
                 }
 
-                await _dialogService.ShowDialog(dialogViewModel, startupLocation: System.Windows.WindowStartupLocation.CenterScreen);
+                await _dialogService.ShowDialog(dialogViewModel, windowStartupLocation: System.Windows.WindowStartupLocation.CenterScreen);
 
                 // The result is read before the active view model is cleared. After the clear,
                 // automation gets null from GetActiveDialog.
@@ -143,7 +141,7 @@ namespace BrariVan.Toolbar.UI.Screens.AcceptLayoutSharing
                 // carries the same opened or unloaded time.
                 var unixNow = DateTimeUnixTime.GetCurrentUnixTime();
                 _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutActionEvent.Create(
-                    dialogResult == AcceptSharedLayoutDialogAction.Accept ? LayoutAction.Accept : LayoutAction.AcceptAndOpen, LayoutActionSource.Menu, LayoutSelectionType.Add));
+                    dialogResult == AcceptSharedLayoutDialogAction.Accept ? LayoutAction.Accept : LayoutAction.AcceptAndOpen, LayoutActionSource.LayoutMenuItem, LayoutSelectionType.SavedLayout));
                 foreach (var win in windowsToAccept)
                 {
                     // This must run before MakeCopy so that both the running window and its saved
@@ -212,14 +210,14 @@ namespace BrariVan.Toolbar.UI.Screens.AcceptLayoutSharing
                     openWindowsRequest.RunningWindows = restoringWindows.Select(w => w.Dto).ToArray();
                 openWindowsRequest.SavedWindows = savedWindowsAccumulator.Select(w => w.Dto).ToArray();
                 await _workspaceManager.OpenWindows(openWindowsRequest,
-                        LaunchReferrer.AcceptingLayoutSharingSnapshot)
+                        LaunchReferrer.ShareLayout)
                     .ConfigureAwait(false);
             }
             catch (Exception e)
             {
                 Log.Error($"Error while accepting shared layout. SnapshotId: {layoutId}", e);
-                _autopushAnalyticServiceClient.EnqueueEventPublish(DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureFailureEvent.Create(DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureCategories.Workspace, "Accept", "SharedLayout", e.ToString()));
-                _userMessageService.ShowAndForget(UserMessageType.AcceptSharedLayout_UnableToOpenLayout);
+                _autopushAnalyticServiceClient.EnqueueEventPublish(DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureFailureEvent.Create(DataAccess.Analytic.Autopush.GenericFeatureEvents.FeatureCategories.LayoutManagement, "Accept", "SharedLayout", e.ToString()));
+                _userMessageService.ShowAndForget(UserMessageType.ErrorOnAcceptSharedLayout);
             }
         }
 

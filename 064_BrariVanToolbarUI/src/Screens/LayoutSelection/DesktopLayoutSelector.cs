@@ -41,7 +41,7 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
             // is shown and no analytics event is sent.
             if(!string.IsNullOrWhiteSpace(_commandLineArguments.LoadLayout))
             {
-                return new LayoutSelectionResult(Foundation.LayoutSelection.LoadLayout, _commandLineArguments.LoadLayout);
+                return new LayoutSelectionResult(Foundation.LayoutSelection.Saved, _commandLineArguments.LoadLayout);
             }
 
             // Both preset values are read before the null check, so the layout id is fetched even
@@ -55,9 +55,9 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
                 var selectedValue = layoutToLoad.Value;
                 // Only a preset choice is recorded here, tagged with the launch setting as its
                 // source; the command-line path records nothing.
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.SelectLayout,
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnToolbarStart,
                     selectedValue,
-                    SelectionSourceType.ApplicationLaunchSetting));
+                    SelectionSourceType.LayoutPreselectedForLaunch));
                 Log.Info($"ApplicationLaunchSettingProvider has preselected layout. Will load {selectedValue} without showing dialog");
                 // The preset id goes with the preset layout and may itself be null.
                 return new LayoutSelectionResult(selectedValue, desktopId);

@@ -17,9 +17,7 @@ using BrariVan.Toolbar.Foundation.UI.Common.Commands;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.Services.KeyboardService;
 using BrariVan.Toolbar.Model.LogViewer;
-using BrariVan.Toolbar.Model.Notifications;
 using BrariVan.Toolbar.Model.SessionExpiry;
-using BrariVan.Toolbar.Model.Settings;
 using BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps;
 using BrariVan.Toolbar.UI.Screens.MainWindow.HelpCentre;
 using BrariVan.Toolbar.UI.Screens.MainWindow.Layouts;
@@ -128,7 +126,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
             // Found by its display text, so renaming that cog menu item makes this command do
             // nothing rather than fail.
             var bringAllViewsToFrontCogMenuItem = CogMenuViewModel.CogMenuItems.FirstOrDefault(item => item.Text == "Bring all Views to Front");
-            bringAllViewsToFrontCogMenuItem?.Command.Command.Execute(ModifierKeys.None);
+            bringAllViewsToFrontCogMenuItem?.Command.Execute(ModifierKeys.None);
         }
 
         public IMyApps2ViewModel MyApps2 { get; }
@@ -273,7 +271,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
             {
                 // The returned task is not awaited, so Close returns before the confirmation is
                 // answered and any failure from it is not seen here.
-                _shutdownServiceFactory().ShutdownWithConfirmationAsync(UserSettings.ShutdownReason.AccessibilityPopup, ShutdownMethod.ForceShutdown);
+                _shutdownServiceFactory().ShutdownWithConfirmationAsync(Foundation.UserSettings.ShutdownReason.ShutdownFromToolbarMainWindowWithKeyModifiers, ShutdownMethod.ForceShutdown);
                 return;
             }
             // Matched exactly, so any other mix of keys, such as Ctrl+Shift+Alt, falls to the
@@ -283,13 +281,13 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
             switch (modifiers)
             {
                 case ModifierKeys.Control:
-                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(UserSettings.ShutdownReason.ToolbarExit, ShutdownMethod.RestartWithoutLayout);
+                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(Foundation.UserSettings.ShutdownReason.ShutdownFromToolbarMainWindowWithKeyModifiers, ShutdownMethod.RestartWithoutLayout);
                     break;
                 case ModifierKeys.Control | ModifierKeys.Shift:
-                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(UserSettings.ShutdownReason.ToolbarExit, ShutdownMethod.CleanRestart);
+                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(Foundation.UserSettings.ShutdownReason.ShutdownFromToolbarMainWindowWithKeyModifiers, ShutdownMethod.CleanRestart);
                     break;
                 case ModifierKeys.Control | ModifierKeys.Alt:
-                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(UserSettings.ShutdownReason.ToolbarExit, ShutdownMethod.ForceShutdown);
+                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(Foundation.UserSettings.ShutdownReason.ShutdownFromToolbarMainWindowWithKeyModifiers, ShutdownMethod.ForceShutdown);
                     break;
                 case ModifierKeys.Shift | ModifierKeys.Alt:
                     // Shift+Alt raises a log off through the debug service instead of shutting
@@ -298,7 +296,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
                     break;
                 default:
                     // Without a layout a plain close shuts down for good instead of restarting.
-                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(UserSettings.ShutdownReason.ToolbarExit, NoLayout ? ShutdownMethod.ForceShutdown : ShutdownMethod.Restart);
+                    _shutdownServiceFactory().ShutdownWithConfirmationAsync(Foundation.UserSettings.ShutdownReason.ShutdownFromToolbarMainWindowWithKeyModifiers, NoLayout ? ShutdownMethod.ForceShutdown : ShutdownMethod.Restart);
                     break;
             }
         }

@@ -117,7 +117,7 @@ namespace BrariVan.Toolbar.UI.Screens.SessionExpired
         {
             Action<LiteMessage> handler = (LiteMessage message) =>
             {
-                if (message.MessageType == LiteMessageType.RestartFromSessionForm)
+                if (message.MessageType == LiteMessageType.Restart)
                 {
                     // TrySetResult, because the same message may arrive more than once.
                     tcs.TrySetResult(true);

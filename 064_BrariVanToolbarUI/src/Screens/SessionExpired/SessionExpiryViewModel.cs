@@ -51,7 +51,7 @@ namespace BrariVan.Toolbar.UI.Screens.SessionExpired
 
         public override string Title => "Autobahn";
 
-        public override Theme Theme => Theme.None;
+        public override Theme Theme => Theme.Light;
 
         public override WindowButtons WindowButtons => WindowButtons.None;
 
@@ -152,12 +152,12 @@ namespace BrariVan.Toolbar.UI.Screens.SessionExpired
         {
             switch (state)
             {
-                case BackgroundReloginState.UserServiceRefreshed:
+                case BackgroundReloginState.Completed:
                     ShowReloginNotification = true;
                     break;
 
-                case BackgroundReloginState.UserServiceCancelled:
-                case BackgroundReloginState.UserServiceUnauthorized:
+                case BackgroundReloginState.Cancelled:
+                case BackgroundReloginState.Started:
                     ShowReloginNotification = false;
                     break;
 

@@ -157,7 +157,7 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 			var lastLoginType = await LoadLastAuthenticationType(requiredAuthentication);
 			var hasWebSsoLessApplicationsLastTime = await LoadHasWebSsoLessApplicationsLastTime();
 			var authSettings = new AuthSettings(
-				LoginScope.ToolBar,
+				LoginScope.MainLogin,
 				requiredAuthentication,
 				lastLoginName,
 				keepLastUser,
@@ -179,10 +179,10 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 			ISession session;
 			switch (await _identityProviderSelector.GetIdentityProvider())
 			{
-			case IdentityProviderType.Web:
+			case IdentityProviderType.WebSSO:
 				session = await PerformOldLogin(splashScreenWindowViewModel, authSettings, performanceMonitor);
 				break;
-			case IdentityProviderType.Api:
+			case IdentityProviderType.CIDP:
 				session = await PerformNewLogin(splashScreenWindowViewModel, authSettings);
 				break;
 			default:
@@ -193,17 +193,17 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 			// never receive an under-authenticated session.
 			if (!_requiredAuthenticationProvider.Matches(authSettings.RequiredAuthentication, session.LoginType))
 			{
-				throw new LoginException($"Required authentication type was '{authSettings.RequiredAuthentication}', but login was performed as '{session.LoginType}'", LoginErrorType.CannotAuthenticateAsScoreLess);
+				throw new LoginException($"Required authentication type was '{authSettings.RequiredAuthentication}', but login was performed as '{session.LoginType}'", LoginErrorType.IncorrectAuthenticationType);
 			}
 
 			if (authSettings.ComplementSaml)
 			{
-				session = await _samlComplementer.Complement(session);
+				session = await _samlComplementer.Complement(session, System.Threading.CancellationToken.None);
 			}
 
 			// Only toolbar-scoped logins change global state: cookies, the shared context, cached
 			// settings and the remembered user. Other scopes just get the session back.
-			if (authSettings.LoginScope == LoginScope.ToolBar)
+			if (authSettings.LoginScope == LoginScope.MainLogin)
 			{
 				if (session.SamlAssertion != null)
 				{
@@ -248,7 +248,7 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 				authenticationContext.CanChangeUsername = false;
 				authenticationContext.CanChangeLoginType = false;
 				authenticationContext.UseTransparentAuthentication = false;
-				authenticationContext.LoginType = LoginType.MSA;
+				authenticationContext.LoginType = LoginType.LinkedSecondaryLogin;
 			}
 
 			ISession session;
@@ -266,7 +266,7 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 
 			if (authSettings.UseSecondaryMsaLogin)
 			{
-				session = await _linkedAccountAuthenticator.Authenticate(authSettings.SecondaryMsaLoginId, session);
+				session = await _linkedAccountAuthenticator.Authenticate(authSettings.SecondaryMsaLoginId, session, System.Threading.CancellationToken.None);
 			}
 
 			return session;
@@ -277,7 +277,7 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 			ISession session;
 			using (var splashScreenWorkflow = splashScreenWindowViewModel.StartSplashScreenWorkflow())
 			{
-				var loginWorkflow = _loginWorkflowFactory.Create(splashScreenWorkflow, LoginMode.Toolbar, authSettings, performanceMonitor);
+				var loginWorkflow = _loginWorkflowFactory.Create(splashScreenWorkflow, LoginMode.Primary, authSettings, performanceMonitor);
 				session = await _authenticationService.Authenticate(loginWorkflow, authSettings);
 			}
 			// Sessions from the web route are always marked to be remembered, so their user and
@@ -341,15 +341,15 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 
 		private async Task PublishMisEvents(ISession session)
 		{
-			// A TA login type is reported to the public endpoint as a failed login with an unknown
+			// A local anonymous login is reported to the public endpoint as a failed login with an unknown
 			// reason; every other type is reported as a success.
-			if (session.LoginType == LoginType.TA)
+			if (session.LoginType == LoginType.LocalAnonymous)
 			{
-				await _misPublicServiceFactory().RegisterFailedLoginEvent(LoginType.TA, LoginResult.FailedByUnknownReason, session.UserLogin);
+				await _misPublicServiceFactory().RegisterFailedLoginEvent(LoginType.LocalAnonymous, LoginResult.AuthenticationFailure, session.UserLogin);
 			}
 			else
 			{
-				await _misServiceFactory().RegisterLoginEvent(session.LoginType, LoginResult.Succeeded, session.ConnectionType, session.IdentityProvider);
+				await _misServiceFactory().RegisterLoginEvent(session.LoginType, LoginResult.Success, session.ConnectionType, session.IdentityProvider);
 			}
 		}
 	}
@@ -416,11 +416,11 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
 		{
 			switch (reason)
 			{
-				case AuthenticationReason.TwoFA:
+				case AuthenticationReason.UpgradeAuthenticationLevel:
 					return GetTwoFAFooter(requiredAuthentication, apps);
-				case AuthenticationReason.Activation:
+				case AuthenticationReason.ActivateLockedApp:
 					return GetActivateFooter(requiredAuthentication, apps);
-				case AuthenticationReason.SwitchUserCredentials:
+				case AuthenticationReason.StartPseudoLockedApp:
 					return null;
 				default:
 					throw new ArgumentOutOfRangeException("reason", reason, null);

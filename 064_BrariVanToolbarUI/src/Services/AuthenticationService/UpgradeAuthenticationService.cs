@@ -74,9 +74,9 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
             // action has a window to bring forward.
             IUpgradeAuthenticationDialog dialog = ShowUpgradeAuthenticationDialog(cancellationToken, reason, apps);
             using (progressTracker.PauseForUserInput(
-                message: "Please login with your security device to continue",
-                showScreenCaption: "Show Login Form",
-                showScreen: dialog.BringToFrontAndCenterOnActiveScreen))
+                notificationText: "Please login with your security device to continue",
+                hintButtonText: "Show Login Form",
+                hintButtonAction: dialog.BringToFrontAndCenterOnActiveScreen))
             {
                 await dialog.Completion;
             }
@@ -99,14 +99,14 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
             Log.Info($"Update authentication to {reason} for apps: {string.Join(", ", apps.Select(x => $"{x}"))}");
             // Inactivity events are sent without awaiting them, so a slow or failing call to the
             // service never holds up the login.
-            if (reason == AuthenticationReason.StepUpAuthenticationForApps)
+            if (reason == AuthenticationReason.UpgradeAuthenticationLevel)
             {
                 IMISServiceClient misService = _misServiceFactory();
                 foreach (ILaunchable app in apps)
                 {
                     // ReSharper disable once AsyncConverter.AsyncWait
                     TaskHelper.IgnoreAwait(misService.RegisterInactivityEvent(app.Name,
-                        InactivityEventType.AdditionalAuthRequired));
+                        InactivityEventType.AppAskedForActivation));
                 }
             }
 
@@ -233,7 +233,7 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
                 new AppImageViewModel(appInfo.ImageData.GetBitmapImage() ?? new BitmapImage(),
                     new BitmapImage()), ProgressType.Authentication);
 
-            var viewModel = _progressViewModelFactory.Create(progressInfo, appInfo: appInfo);
+            var viewModel = _progressViewModelFactory.Create(progressInfo, Foundation.UI.Dialogs.SplashScreen.Login.LoginMode.Primary, appInfo);
             viewModel.ProgressMediator.Report(ProgressStatus.Authenticating);
             
             return viewModel;

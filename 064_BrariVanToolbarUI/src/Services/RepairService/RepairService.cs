@@ -11,6 +11,7 @@ using BrariVan.Toolbar.Foundation.UI.Services;
 using BrariVan.Toolbar.Foundation.UI.UserMessageService;
 using static BrariVan.Toolbar.Foundation.UI.UserMessageService.UserMessageType;
 using BrariVan.Toolbar.DataAccess.Analytic;
+using GenericFeatureEvents = BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
 
 namespace BrariVan.Toolbar.UI.Services.RepairService
 {
@@ -57,12 +58,12 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
                 var repairResult = RepairResult.TechnicalError;
 
                 popupResult = await _messageBoxService.Show(
-                    _userMessageService.GetMessage(DialogAppRepairProcessInfo, app.DisplayName),
+                    _userMessageService.GetMessage(RepairingApp, app.DisplayName),
                     async vm => repairResult = await this.RepairImpl(vm, app, closeAppBeforeRepair));
 
                 // Retries only when the app was running and the user picked the restart button;
                 // any other combination ends the loop.
-                if (repairResult == RepairResult.FailedAppIsRunning && popupResult == PopupResult.Restart)
+                if (repairResult == RepairResult.FailedAppIsRunning && popupResult == PopupResult.PrimaryButton)
                 {
                     Log.InfoFormat("User decided to force close the running app '{0}' and try repairing again", app.Name);
                     closeAppBeforeRepair = true;
@@ -106,10 +107,10 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
                 var repairResult = RepairResult.TechnicalError;
 
                 var popupResult = await _messageBoxService.Show(
-                    _userMessageService.GetMessage(DialogAppRemovalProcessInfo, app.DisplayName),
+                    _userMessageService.GetMessage(RemovingApp, app.DisplayName),
                     async vm => repairResult = await this.RemoveImpl(vm, app, appRemoveTask));
 
-                if (repairResult == RepairResult.FailedAppIsRunning && popupResult == PopupResult.Restart)
+                if (repairResult == RepairResult.FailedAppIsRunning && popupResult == PopupResult.PrimaryButton)
                 {
                     Log.InfoFormat("User decided to force close the running app '{0}' and try repairing again", app.Name);
                     closeAppBeforeRemove = true;
@@ -131,7 +132,7 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
         /// </summary>
         private async Task<RepairResult> RemoveImpl(IFeedbackViewModel viewModel, IToolbarApp app, Task externalRemoveTask)
         {
-            viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppRemovalProcessInfo));
+            viewModel.ApplyUserMessage(_userMessageService.GetMessage(RemovingApp));
 
             try
             {
@@ -139,30 +140,30 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
             }
             catch (AppIsRunningException)
             {
-                viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppCannotRemoveRunningApp, app.DisplayName));
+                viewModel.ApplyUserMessage(_userMessageService.GetMessage(RemoveAppIsRunning, app.DisplayName));
                 Log.WarnFormat("Cannot remove application {0} because it is running.", app);
                 return RepairResult.FailedAppIsRunning;
             }
             catch (Exception e)
             {
-                viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppCannotRemove, app.DisplayName));
+                viewModel.ApplyUserMessage(_userMessageService.GetMessage(ErrorOnRemoveApp, app.DisplayName));
                 Log.ErrorFormat("An error occurred while removing application {0}.", e, app);
                 // Only unexpected errors send a failure event; a running app counts as a
                 // user-resolvable case and is not reported.
-                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.General, "Remove", app.AppKey, e.ToString()));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.ApplicationManagement, "Remove", app.AppKey, e.ToString()));
                 return RepairResult.TechnicalError;
             }
 
             // On success the dialog closes by itself, unlike repair, which keeps a success message
             // on screen.
-            viewModel.Close();
+            viewModel.Close(true);
 
             return RepairResult.Success;
         }
 
         private async Task<RepairResult> RepairImpl(IFeedbackViewModel viewModel, IToolbarApp app, bool closeAppBeforeRepair)
         {
-            viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppRepairProcessInfo));
+            viewModel.ApplyUserMessage(_userMessageService.GetMessage(RepairingApp));
             Log.InfoFormat("User is repairing app {0}, forceKill={1}.", app.DisplayName, closeAppBeforeRepair);
 
             try
@@ -173,15 +174,15 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
             }
             catch (AppIsRunningException)
             {
-                viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppProcessInfoCannotRepairRunningApp, app.DisplayName));
+                viewModel.ApplyUserMessage(_userMessageService.GetMessage(RepairAppIsRunning, app.DisplayName));
                 Log.WarnFormat("Cannot repair application {0} because it is running.", app);
                 return RepairResult.FailedAppIsRunning;
             }
             catch (Exception e)
             {
-                viewModel.ApplyUserMessage(_userMessageService.GetMessage(DialogAppProcessInfoCannotRepair, app.DisplayName));
+                viewModel.ApplyUserMessage(_userMessageService.GetMessage(ErrorOnRepairApp, app.DisplayName));
                 Log.ErrorFormat("An error occurred while repairing application {0}.", e, app);
-                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.General, "Repair", app.AppKey, e.ToString()));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(GenericFeatureEvents.FeatureFailureEvent.Create(GenericFeatureEvents.FeatureCategories.ApplicationManagement, "Repair", app.AppKey, e.ToString()));
                 return RepairResult.TechnicalError;
             }
 
@@ -193,11 +194,11 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
                 // The dialog closes before launching so it is not left open over the relaunched
                 // app.
                 viewModel.Close(true);
-                await _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(LaunchReferrer.PostRepair, null, null, null, null, null, null, null, null, false, false, null, true, false, null, null, false, false, false, null, null, null, null));
+                await _launchService.LaunchAppWithErrorHandling(app, new LaunchParameters(LaunchReferrer.Repair, null, null, null, null, null, null, null, null, false, false, null, true, false, null, null, false, false, false, null, null, null, null));
             }
             else
             {
-                var appRepairedMessage = _userMessageService.GetMessage(DialogAppInfoAppRepairSuccessful, app.DisplayName);
+                var appRepairedMessage = _userMessageService.GetMessage(SuccessOnAppRepair, app.DisplayName);
                 viewModel.ApplyUserMessage(appRepairedMessage);
             }
 

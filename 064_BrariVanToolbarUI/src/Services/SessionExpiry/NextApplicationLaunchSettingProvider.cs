@@ -299,17 +299,17 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
         {
             switch (layoutChoice)
             {
-                case LayoutChoice.RememberedLayout:
-                    return LayoutSelection.RememberLayout;
-                case LayoutChoice.DontRememberAgain:
-                    return LayoutSelection.DontRememberLayout;
+                case LayoutChoice.Saved:
+                    return LayoutSelection.Saved;
+                case LayoutChoice.Recent:
+                    return LayoutSelection.Running;
                 default:
                     return null;
             }
         }
 
         /// <summary>
-        /// Null and unmapped values both read back as LayoutChoice.Nothing.
+        /// Null and unmapped values both read back as LayoutChoice.None.
         /// </summary>
         private static LayoutChoice ConvertToLayoutChoice(LayoutSelection? layoutSelectionResult)
         {
@@ -317,13 +317,13 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             {
                 switch (layoutSelectionResult.Value)
                 {
-                    case LayoutSelection.RememberLayout:
-                        return LayoutChoice.RememberedLayout;
-                    case LayoutSelection.DontRememberLayout:
-                        return LayoutChoice.DontRememberAgain;
+                    case LayoutSelection.Saved:
+                        return LayoutChoice.Saved;
+                    case LayoutSelection.Running:
+                        return LayoutChoice.Recent;
                 }
             }
-            return LayoutChoice.Nothing;
+            return LayoutChoice.None;
         }
 
         /// <summary>
@@ -352,17 +352,17 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
         {
             switch (dontAskChoice)
             {
-                case DontAskExitChoice.DontAskAfterSingleExit:
-                    return DontAskExitSelectionResult.DontAskAfterSingleExit;
-                case DontAskExitChoice.DontAskAfterAnyExit:
-                    return DontAskExitSelectionResult.DontAskAfterAnyExit;
+                case DontAskExitChoice.ExitWithoutSave:
+                    return DontAskExitSelectionResult.ExitWithoutSave;
+                case DontAskExitChoice.ExitWithSave:
+                    return DontAskExitSelectionResult.ExitWithSave;
                 default:
                     return null;
             }
         }
 
         /// <summary>
-        /// Null reads back as DontAskExitChoice.Nothing.
+        /// Null reads back as DontAskExitChoice.None.
         /// </summary>
         private static DontAskExitChoice ConvertToDontAskExitChoice(DontAskExitSelectionResult? dontAskSelectionResult)
         {
@@ -370,13 +370,13 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             {
                 switch (dontAskSelectionResult.Value)
                 {
-                    case DontAskExitSelectionResult.DontAskAfterSingleExit:
-                        return DontAskExitChoice.DontAskAfterSingleExit;
-                    case DontAskExitSelectionResult.DontAskAfterAnyExit:
-                        return DontAskExitChoice.DontAskAfterAnyExit;
+                    case DontAskExitSelectionResult.ExitWithoutSave:
+                        return DontAskExitChoice.ExitWithoutSave;
+                    case DontAskExitSelectionResult.ExitWithSave:
+                        return DontAskExitChoice.ExitWithSave;
                 }
             }
-            return DontAskExitChoice.Nothing;
+            return DontAskExitChoice.None;
         }
     }
 }

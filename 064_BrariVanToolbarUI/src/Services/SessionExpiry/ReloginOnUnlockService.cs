@@ -117,13 +117,13 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
 
             // A null session does not block relogin; only a session whose login type matches
             // two-factor does.
-            if (session != null && _requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFactorAuthentication, session.LoginType))
+            if (session != null && _requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFA, session.LoginType))
             {
                 Log.InfoFormat("Current authentication is 2FA ({0}). Skipping background re-authentication", session.LoginType); return;
             }
 
             Log.InfoFormat("Starting relogin background");
-            _sessionExpiryState.NotifyAboutBackgroundReloginStateChanged(BackgroundReloginState.Progress);
+            _sessionExpiryState.NotifyAboutBackgroundReloginStateChanged(BackgroundReloginState.Started);
             // When a SAML session already exists it is reused and Success is reported at once, but
             // transparent authentication still runs below.
             var authenticated = TryUseLocalSession();
@@ -149,11 +149,11 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
                 Log.Warn("Re-authenticated transparently in background failed", e);
             }
             // Failure is the default; it becomes Success only when a new session was obtained.
-            var relogState = BackgroundReloginState.Failute;
+            var relogState = BackgroundReloginState.Cancelled;
             if (newSession != null)
             {
                 _toolbarContextWriter.LoggedIn(newSession);
-                relogState = BackgroundReloginState.Success;
+                relogState = BackgroundReloginState.Completed;
             }
             // After a local SAML session has already reported Success, the outcome of the
             // transparent attempt is not reported again.
@@ -172,7 +172,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             if (_toolbarContext.AuthenticatedWithSaml)
             {
                 Log.Info("Authenticating using background session");
-                _sessionExpiryState.NotifyAboutBackgroundReloginStateChanged(BackgroundReloginState.Success);
+                _sessionExpiryState.NotifyAboutBackgroundReloginStateChanged(BackgroundReloginState.Completed);
                 _toolbarContextWriter.LoggedIn(_toolbarContext.Session);
                 return true;
             }

@@ -108,7 +108,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
 #pragma warning disable CS4014
             // App sync is not awaited, and missing apps are started; sync errors are only logged.
             TaskHelper.IgnoreAwait( _appsSyncServiceFactory()
-                 .SyncApps(startMissingApps: true),
+                 .SyncApps(force: true),
                  Log,
                  "Error on syncing apps after WebSSO restoration");
 #pragma warning restore CS4014   

@@ -181,10 +181,10 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
                         }
                     }
 
-                    if (dialogResult == SessionExpiryDialogResult.Close)
+                    if (dialogResult == SessionExpiryDialogResult.CloseToolbar)
                     {
                         Log.Debug("User chose to close Toolbar");
-                        await Shutdown(ShutdownReason.SessionExpiredClose);
+                        await Shutdown(ShutdownReason.ShutdownOnUserChooseCloseOnSessionExpiration);
                         return;
                     }
 
@@ -290,7 +290,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
                 
                 if (isRestartAllApplications)
                 {
-                    await Shutdown(ShutdownReason.ReloginCancelled);
+                    await Shutdown(ShutdownReason.ShutdownOnUserCanceledReloginOnSessionExpiration);
                 }
             }
         }
@@ -322,20 +322,20 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
                 {
                     Log.Error("An error occurred during relogin's authentication step", ex);
                     _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(
-                        FeatureCategories.Misc,
-                        featureName: nameof(Reauthenticate),
-                        pageName: "ExpiredSession",
-                        message: ex.ToString(),
-                        staffNumber: null,
-                        applicationId: null));
+                        FeatureCategories.Authentication,
+                        action: nameof(Reauthenticate),
+                        @object: "ExpiredSession",
+                        context: ex.ToString(),
+                        subject: null,
+                        refId: null));
                     showErrorMessage = true;
                 }
 
                 if (loginCanceled)
                 {
                     Log.Info("User clicked cancel on re-login screen, prompting user for toolbar shutdown...");
-                    var result = await _userMessageService.Show(UserMessageType.QuestionCloseToolbar);
-                    if (result == PopupResult.Yes)
+                    var result = await _userMessageService.Show(UserMessageType.ConfirmationOnCloseToolbarInsteadOfRelogin);
+                    if (result == PopupResult.PrimaryButton)
                     {
                         Log.Info("User confirmed he wants to close toolbar, calling shutdown procedure...");
                         return ReauthenticationResult.ShutdownRequested;
@@ -351,7 +351,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
 
                 if (showErrorMessage)
                 {
-                    await _userMessageService.Show(UserMessageType.AuthenticationError);
+                    await _userMessageService.Show(UserMessageType.ErrorOnRelogin);
                 }
             }
 
@@ -414,7 +414,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
                 catch (Exception ex)
                 {
                     Log.Warn("An error occurred during Transparent authentication...", ex);
-                    TaskHelper.IgnoreAwait(_misPublicServiceClient.RegisterFailedLoginEvent(LoginType.TransparentBackgroundReLogin, LoginResult.General, "unknown"));
+                    TaskHelper.IgnoreAwait(_misPublicServiceClient.RegisterFailedLoginEvent(LoginType.IntegratedWindowsAuthentication, LoginResult.AuthenticationFailure, "unknown"));
                 }
             }
         }
@@ -422,7 +422,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
         private async Task InvalidateSession()
         {
             Log.Debug("Invalidating session");
-            await _toolbarContextWriter.InvalidateSession(isCutOff: false);
+            await _toolbarContextWriter.InvalidateSession(cutoff: false);
             Log.Debug("Session invalidated");
         }
 

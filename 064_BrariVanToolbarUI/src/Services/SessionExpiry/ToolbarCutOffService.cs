@@ -132,7 +132,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
         private async Task InvalidateSession()
         {
             Log.Debug("Invalidating session");
-            await _toolbarContextWriter.InvalidateSession(isCutOff: true);
+            await _toolbarContextWriter.InvalidateSession(cutoff: true);
             Log.Debug("Session invalidated");
         }
 
@@ -142,12 +142,12 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             LayoutSelectionDialogResult result = await _layoutSelectionDialogFactory.ShowCutOffDialog();
 
             // just to be safe
-            result = result ?? new LayoutSelectionDialogResult(LayoutSelectionDialogAction.RestoreDefaultLayout);
+            result = result ?? new LayoutSelectionDialogResult(LayoutSelectionDialogAction.SelectSavedLayout);
 
             // Any non-cancel choice is saved as the layout for the next launch and causes a
             // restart. A null dialog result is treated as restoring the default layout, so it also
             // restarts. Only Cancel closes.
-            if (result.Action != LayoutSelectionDialogAction.Cancel)
+            if (result.Action != LayoutSelectionDialogAction.CloseWindow)
             {
                 await _applicationLaunchSettingProvider.PreselectLayoutForNextLaunch(result.Action.ToSelectionResult());
                 await _applicationLaunchSettingProvider.PreselectLayoutIdForNextLaunch(result.LayoutId);
@@ -163,12 +163,12 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             if (dialogResult == CutOffDialogResult.Close)
             {
                 Log.Debug("User chose to close Toolbar. Shutting down...");
-                await _shutdownService.ShutdownWithConfirmationAsync(ShutdownReason.CutOffClose, ShutdownMethod.Standard);
+                await _shutdownService.ShutdownWithConfirmationAsync(ShutdownReason.ShutdownUserChooseOnCutOff, ShutdownMethod.Standard);
             }
             else
             {
                 Log.Info("User chose to restart Toolbar. Restarting...");
-                await _restartToolbarService.RestartAsync(ShutdownReason.CutOffRestart, false, null, ShutdownMethod.Execute);
+                await _restartToolbarService.RestartAsync(ShutdownReason.RestartUserChooseOnCutOff, false, null, ShutdownMethod.Execute);
             }
         }
     }

@@ -62,12 +62,12 @@ namespace BrariVan.Toolbar.UI.Services.UriHandling
 				Log.ErrorFormat("Exception while handling uri '{0}'", ex, uriString);
 				_autopushAnalyticServiceClientFactory()
 					.EnqueueEventPublish(FeatureFailureEvent.Create(
-						FeatureCategories.DirectLink,
+						FeatureCategories.UriHandling,
 						"Execute",
 						"UriAction",
 						ex.ToString()));
 
-				_userMessageServiceFactory().ShowAndForget(UserMessageType.DirectLinkHandlingFailure, uriString);
+				_userMessageServiceFactory().ShowAndForget(UserMessageType.ErrorOnUriHandling, uriString);
 			}
 		}
 
@@ -126,9 +126,8 @@ namespace BrariVan.Toolbar.UI.Services.UriHandling
 			}
 
 			var parameter = new LaunchParameters(
-				launchReferrer: LaunchReferrer.Url,
-				subyakherPayload: appParams,
-				isAutomatedLaunch: true);
+				referrer: LaunchReferrer.UriHandler,
+				directLinkParameters: appParams);
 
 			await _launchServiceFactory().LaunchAppWithErrorHandling(appKey, parameter);
 		}

@@ -247,8 +247,8 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
             var favoriteApps = _appsCache.FavoriteApps
                 .Select(x => _appIconViewModelFactory.Create(x,
                     new AppIconContext(
-                        LaunchReferrer.FavoriteApps,
-                        FeatureCategories.FavoriteApps,
+                        LaunchReferrer.Favourites,
+                        FeatureCategories.FavoritesApps,
                         null)))
                 .ToArray();
 
@@ -300,13 +300,13 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
             // the same message as for a failed add.
             if (!_currentShortcutIndex.HasValue)
             {
-                await _userMessageServiceFactory().Show(UserMessageType.UnableAddFavorite);
+                await _userMessageServiceFactory().Show(UserMessageType.ErrorOnAddAppToFavorites);
                 return;
             }
 
             _autopushAnalyticServiceClient.EnqueueEventPublish(
                 FeatureUsageEvent.Create(
-                    FeatureCategories.FavoriteApps,
+                    FeatureCategories.FavoritesApps,
                     "Add to Shortcuts",
                     "Application",
                     item.AppKey
@@ -323,7 +323,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
             {
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureUsageEvent.Create(
-                        FeatureCategories.FavoriteApps,
+                        FeatureCategories.FavoritesApps,
                         "Drop to Shortcuts",
                         "Application",
                         appIcon!.App.AppKey
@@ -363,7 +363,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
                 Log.Error($"Exception while adding app to favorites from {source}.", ex);
                 _autopushAnalyticServiceClient.EnqueueEventPublish(
                     FeatureFailureEvent.Create(
-                        FeatureCategories.MyApps,
+                        FeatureCategories.Apps,
                         "Add",
                         appKey,
                         ex.ToString()));
@@ -372,7 +372,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
 
             if (failed)
             {
-                await _userMessageServiceFactory().Show(UserMessageType.UnableAddFavorite);
+                await _userMessageServiceFactory().Show(UserMessageType.ErrorOnAddAppToFavorites);
             }
 
             // Highlights are cleared whether the add worked or failed.

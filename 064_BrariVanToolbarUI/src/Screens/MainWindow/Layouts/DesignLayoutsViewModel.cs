@@ -6,7 +6,6 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.UI.Common;
 using BrariVan.Toolbar.Foundation.UI.Framework;
 using BrariVan.Toolbar.Foundation.UI.Services.Analytic;
-using BrariVan.Toolbar.Foundation.UI.Services.Analytic.Autopush;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using System;
 using System.Threading.Tasks;
@@ -65,12 +64,12 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
             /// Returns the action unchanged in behaviour: the event provider and analytic type are
             /// ignored, so no analytics are sent.
             /// </summary>
-            public Action WrapActionWithAnalyticReport(Action action, Func<IAutopushEventDto> eventProvider, AnalyticType analyticType = AnalyticType.ActionOnly)
+            public Action WrapActionWithAnalyticReport(Action action, Func<IAutopushEventDto> eventProvider, AnalyticType analyticType = AnalyticType.Private)
             {
                 return () => action();
             }
 
-            public Func<Task> WrapFuncWithAnalyticReport(Func<Task> action, Func<IAutopushEventDto> eventProvider, AnalyticType analyticType = AnalyticType.ActionOnly)
+            public Func<Task> WrapFuncWithAnalyticReport(Func<Task> action, Func<IAutopushEventDto> eventProvider, AnalyticType analyticType = AnalyticType.Private)
             {
                 return () => action();
             }

@@ -208,7 +208,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
         {
             return new DelegateCommand(
                 _actionWithAnalyticFactory.WrapActionWithAnalyticReport(
-                    action, () => FeatureUsageEvent.Create(FeatureCategories.Layout, analyticsActionName, "Layout", Id.ToString()), AnalyticType.Autopush));
+                    action, () => FeatureUsageEvent.Create(FeatureCategories.Layouts, analyticsActionName, "Layout", Id.ToString()), AnalyticType.Private));
         }
 
         public string ViewsCountTextRunning

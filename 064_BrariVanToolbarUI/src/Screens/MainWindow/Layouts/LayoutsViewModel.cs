@@ -49,8 +49,8 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
             Layouts = new SearchableCollection<ILayoutItemViewModel>(l => l.Title);
             UpdateNoSearchResultsFlag();
             CreateLayoutCommand = new DelegateCommand(actionWithAnalyticFactory.WrapActionWithAnalyticReport(() => _layoutActionsController.SwitchToNewLayout(),
-                () => FeatureUsageEvent.Create(FeatureCategories.Layout, featureActionName: "New",
-                    featureScreenName: "Layouts Panel"), AnalyticType.Autopush));
+                () => FeatureUsageEvent.Create(FeatureCategories.Layouts, action: "New",
+                    @object: "Layouts Panel"), AnalyticType.Private));
         }
 
         public bool IsShown
@@ -184,8 +184,8 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
         {
             if (!string.IsNullOrEmpty(_searchTerm))
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layout, 
-                    featureActionName: "Layout Found", featureScreenName: "Layouts Panel", contextInfo: _searchTerm));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layouts, 
+                    action: "Layout Found", @object: "Layouts Panel", context: _searchTerm));
             }
         }
 
@@ -197,15 +197,15 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
         {
             if (NoSearchResults)
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layout, 
-                    featureActionName: "Layout not Found", featureScreenName: "Layouts Panel", contextInfo: _searchTerm));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layouts, 
+                    action: "Layout not Found", @object: "Layouts Panel", context: _searchTerm));
             }
         }
 
         private void SendPanelOpeningAnalytics()
         {
-            _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layout,
-                featureActionName: "Open", featureScreenName: "Layouts Panel"));
+            _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.Layouts,
+                action: "Open", @object: "Layouts Panel"));
         }
 
         public void Dispose()

@@ -189,7 +189,7 @@ namespace BrariVan.Toolbar.UI.Migrations._2025._4._2
 
             // Both calls are needed: the first sets selection mode to the user's last used layout,
             // the second names the layout that mode should pick.
-            await _applicationLaunchSettingProvider.PreselectLayoutForNextLaunch(LayoutSelection.LastUsedLayoutFromUser);
+            await _applicationLaunchSettingProvider.PreselectLayoutForNextLaunch(LayoutSelection.Saved);
             await _applicationLaunchSettingProvider.PreselectLayoutIdForNextLaunch(abfx4Layout.Id.ToString());
         }
 
