@@ -91,9 +91,9 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
                 savedSuggestedLayout
                 ))
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Shown, LayoutSelectionType.NotShown,
-                    SelectionSourceType.Automatic));
-                return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.Continue);
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnToolbarStart, LayoutSelectionType.None,
+                    SelectionSourceType.EqualsLayouts));
+                return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.SelectRunningLayout);
             }
 
 
@@ -110,19 +110,19 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
 
             var result = await ShowDialog(restoreSessionViewModel);
 
-            // A cancelled dialog is recorded as an Open selection, not as a cancel, while other
+            // A closed dialog is recorded as a cancelled selection, while other
             // actions map through ToSelectionResult.
-            if (result.Action != LayoutSelectionDialogAction.Cancel)
+            if (result.Action != LayoutSelectionDialogAction.CloseWindow)
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Shown,
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnToolbarStart,
                     result.Action.ToSelectionResult(),
-                    SelectionSourceType.Toolbar));
+                    SelectionSourceType.DialogIsShown));
             }
             else
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Shown,
-                    LayoutSelectionType.Open,
-                    SelectionSourceType.Toolbar));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnToolbarStart,
+                    LayoutSelectionType.Cancelled,
+                    SelectionSourceType.DialogIsShown));
             }
 
             return result;
@@ -146,7 +146,7 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
                 savedSuggestedLayout
             ))
             {
-                return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.Continue);
+                return new LayoutSelectionDialogResult(LayoutSelectionDialogAction.SelectRunningLayout);
             }
 
             // A remembered choice skips the dialog and is only checked after the window
@@ -155,8 +155,8 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
             if (rememberedChoice != null)
             {
                 var rememberedAction = rememberedChoice.Value.ToSelectionResult();
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Expired, rememberedChoice.Value,
-                    SelectionSourceType.Remembered));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnCutOff, rememberedChoice.Value,
+                    SelectionSourceType.LayoutPreselectedForLaunch));
                 // The remembered path always returns the suggested layout id, whichever layout the
                 // choice was first made for.
                 return new LayoutSelectionDialogResult(rememberedAction, suggestedLayoutId.ToString());
@@ -175,7 +175,7 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
 
             var result = await ShowDialog(cutOffViewModel);
             
-            if (result.Action != LayoutSelectionDialogAction.Cancel)
+            if (result.Action != LayoutSelectionDialogAction.CloseWindow)
             {
                 var selectionResult = result.Action.ToSelectionResult();
                 // The highlighted layout is stored on every non-cancel choice, but the remembered
@@ -186,13 +186,13 @@ namespace BrariVan.Toolbar.UI.Screens.LayoutSelection
                     await _sessionExpirationSettingProvider.Value.SetRememberedLayoutChoice(selectionResult);
                 }
 
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Expired, selectionResult,
-                    SelectionSourceType.Toolbar));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnCutOff, selectionResult,
+                    SelectionSourceType.DialogIsShown));
             }
             else
             {
-                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.Expired, LayoutSelectionType.Open,
-                    SelectionSourceType.Toolbar));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutSelectionEvent.Create(LayoutSelectionEventType.OnCutOff, LayoutSelectionType.Cancelled,
+                    SelectionSourceType.DialogIsShown));
             }
             
             return result;
