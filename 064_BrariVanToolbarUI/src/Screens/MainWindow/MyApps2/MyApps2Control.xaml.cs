@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using BrariVan.Controls;
-using BrariVan.Toolbar.UI.Screens.MainWindow.MyApps2.AppInfoList;
 
 namespace BrariVan.Toolbar.UI.Screens.MainWindow.MyApps2
 {
