@@ -111,26 +111,26 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.WhatsNew
     {
       switch (channel)
       {
-          case WhatsNewChannelType.Stable:
+          case WhatsNewChannelType.Desktop:
           {
-            return WhatsNewChannel.Stable;
+            return WhatsNewChannel.Desktop;
           }
-          case WhatsNewChannelType.Beta:
+          case WhatsNewChannelType.Web:
           {
-            return WhatsNewChannel.Beta;
+            return WhatsNewChannel.Web;
           }
-          case WhatsNewChannelType.Dev:
+          case WhatsNewChannelType.MobileIphone:
           {
-            return WhatsNewChannel.Dev;
+            return WhatsNewChannel.MobileIphone;
           }
-          case WhatsNewChannelType.Test:
+          case WhatsNewChannelType.MobileAndroid:
           {
-            return WhatsNewChannel.Test;
+            return WhatsNewChannel.MobileAndroid;
           }
-        // Unknown channel values show as Stable rather than failing the conversion.
+        // Unknown channel values show as Desktop rather than failing the conversion.
         default:
         {
-          return WhatsNewChannel.Stable;
+          return WhatsNewChannel.Desktop;
         }
       }
     }

@@ -90,7 +90,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             catch (InsufficientPermissionsException e)
             {
                 Log.Warn("Failed to launch app '" + appKey + "' in area '" + areaId + "' cause of insufficient permission");
-                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.Workspace, "Show Placeholder", "Insufficient Permission", appKey));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.LayoutManagement, "Show Placeholder", "Insufficient Permission", appKey));
                 await _placeHolderService.ShowInsufficientPermissionScreen(UiKey.Create(areaId), appKey, launchParameters.NeedsActivation, new PlaceHolderContext(UiKey.Create(areaId), launchParameters.ProvidedInnerLayout));
 
                 return InAreaLaunchResult.FromException(e);
@@ -103,7 +103,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             catch (Exception e)
             {
                 Log.Error("Failed to launch app '" + appKey + "' in area '" + areaId + "'", e);
-                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.Workspace, "Show Placeholder", "Navigation Screen", appKey));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.LayoutManagement, "Show Placeholder", "Navigation Screen", appKey));
                 // showOnlyIfAreaPrepared keeps the navigation screen from being shown in an area
                 // that has not been prepared.
                 await ShowNavigationScreen(UiKey.Create(areaId), launchParameters.NeedsActivation, showOnlyIfAreaPrepared: true);
@@ -117,7 +117,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             if (runningApp != null && !string.Equals(runningApp.LaunchMessage.AppInstanceId, areaId, StringComparison.InvariantCulture))
             {
                 Log.Warn("Launch requested for single window app " + appKey + " in area " + areaId + " when this app is already running in another area");
-                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.Workspace, "Show Placeholder", "App Already Launched", appKey));
+                _autopushAnalyticServiceClient.EnqueueEventPublish(FeatureFailureEvent.Create(FeatureCategories.LayoutManagement, "Show Placeholder", "App Already Launched", appKey));
                 await _placeHolderService.ShowAppAlreadyLaunchedScreen(UiKey.Create(areaId), appKey, launchParameters.NeedsActivation, false);
             }
             return InAreaLaunchResult.FromApplication(runningApp);

@@ -231,7 +231,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 					}
 
 					await _appsMetadataRestorer.PrepareToRestoration(openSavedWindows);
-					return await _workspaceManager.Value.OpenWindows(request, LaunchReferrer.WorkspaceRestore);
+					return await _workspaceManager.Value.OpenWindows(request, LaunchReferrer.RevertLayout);
 				}
 				catch (Exception ex)
 				{
@@ -480,8 +480,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 					: $"Selected to load running layout."));
 
 				_autopushAnalyticServiceClient.EnqueueEventPublish(LayoutActionEvent.Create(
-					LayoutAction.LoadLayout,
-					LayoutActionSource.Startup,
+					LayoutAction.Restore,
+					LayoutActionSource.Launch,
 					EventsHelper.ConvertLayoutSelectionResultToType(loadingStatus.Selection)));
 
 				if (loadingStatus.Selection == LayoutSelection.Saved)
@@ -544,7 +544,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 			// The what's-new controller is started only on the running-windows path, after app
 			// metadata is prepared and before the windows open.
 			_whatsNewController.Init();
-			await _workspaceManager.Value.OpenWindows(request);
+			await _workspaceManager.Value.OpenWindows(request, LaunchReferrer.RestoreLayout);
 		}
 
 		private async Task<IEnumerable<WindowLayoutItem>> CollectLayout()

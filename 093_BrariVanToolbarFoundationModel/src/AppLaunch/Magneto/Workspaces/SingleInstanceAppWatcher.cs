@@ -110,8 +110,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 
         private void OnSingleInstanceAppClosed(AppClosedEventMessage message)
         {
-            // Closes reported as WMRemoteClosed are never relaunched.
-            if (message.AppClosingReason != AppClosingReason.WMRemoteClosed)
+            // Apps closed by the toolbar on exit are never relaunched.
+            if (message.AppClosingReason != AppClosingReason.ToolbarClosing)
             {
                 OnSingleInstanceAppClosed(message.LaunchMessage);
             }
@@ -149,8 +149,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
                     {
                         var result = await _inAreaAppLauncher.LaunchAppInArea(relaunchArea.Value,
                             appInstanceState.AppAreaDescriptor,
-                            launchReferrer:
-                            LaunchReferrer.PreviousAppInstanceExit);
+                            referrer:
+                            LaunchReferrer.SingleInstanceAppRelaunch,
+                            needsActivation: false);
                         if (result.Successfully)
                         {
                             _windowsLayoutController.PopulateAreaWithApp(relaunchArea.Value, launchMessage.AppKey);

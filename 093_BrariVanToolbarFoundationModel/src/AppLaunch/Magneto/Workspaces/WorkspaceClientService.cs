@@ -111,7 +111,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _autopushAnalyticServiceClient.EnqueueEventsPublish(windows.Select(window =>
                 MagnetoWindowActionEvent.Create(
                     window.WindowKey.ToString(),
-                    WindowActionType.ReadyArea,
+                    WindowActionType.Open,
                     window.ReadyAreasKeys.Length == 1 ? window.ReadyAreasKeys.First().ToString() : null)));
 
             // Scheduling keeps the correlation id of this call, so log lines from OnWindowsReady
@@ -133,7 +133,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info(message);
             _autopushAnalyticServiceClient.EnqueueEventPublish(MagnetoWindowActionEvent.Create(
                 openNewAreaResponse.WindowLayout.WindowId.ToString(),
-                WindowActionType.OpenTabExecuted,
+                WindowActionType.TabOpened,
                 openNewAreaResponse.AreaId.ToString()));
             // The area must be added to the window before OnNewTabPrepared runs, as both run in
             // order inside one pool task; swapping them would report a tab that the layout does
@@ -185,8 +185,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _autopushAnalyticServiceClient.EnqueueEventPublish(
                 LayoutActionEvent.Create(
                     LayoutAction.Open,
-                    LayoutActionSource.Ui,
-                    LayoutSelectionType.PreviousSavedLayout));
+                    LayoutActionSource.LayoutMenuItem,
+                    LayoutSelectionType.SavedLayout));
             // Running windows are deleted first and the saved layout is opened only after every
             // discard task ends; if a discard fails, OpenSavedDesktopLayout does not run.
             _ = TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
@@ -221,8 +221,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(LayoutSaved) + " command");
             _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutActionEvent.Create(
                 LayoutAction.Save,
-                LayoutActionSource.SaveDialog,
-                LayoutSelectionType.Latest));
+                LayoutActionSource.LayoutMenuItem,
+                LayoutSelectionType.RunningLayout));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
             {
                 // Ids are taken from the request before any update starts, so the saved layout
@@ -273,7 +273,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(WindowDiscarded) + " command");
             _autopushAnalyticServiceClient.EnqueueEventPublish(MagnetoWindowActionEvent.Create(
                 windowId.ToString(),
-                WindowActionType.DiscardExecuted));
+                WindowActionType.CloseAndDiscard));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
             {
                 await _windowsLayoutController.CloseAndDiscardWindow(windowId);
@@ -289,7 +289,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(WindowClosedAndSaved) + " command");
             _autopushAnalyticServiceClient.EnqueueEventPublish(MagnetoWindowActionEvent.Create(
                 updatedLayout.WindowDto.WindowId.ToString(),
-                WindowActionType.CloseExecuted));
+                WindowActionType.CloseAndSave));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
             {
                 await _windowsLayoutController.CloseAndSaveWindow(updatedLayout);
@@ -302,7 +302,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(WindowRemoved) + " command");
             _autopushAnalyticServiceClient.EnqueueEventPublish(MagnetoWindowActionEvent.Create(
                 windowId.ToString(),
-                WindowActionType.WindowClosedUsingTab));
+                WindowActionType.Delete));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
             {
                 await _windowsLayoutController.RemoveWindow(windowId);
@@ -322,7 +322,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _autopushAnalyticServiceClient.EnqueueEventsPublish(windowIds.Select(wid =>
                 MagnetoWindowActionEvent.Create(
                     wid.ToString(),
-                    WindowActionType.WindowsClosedUsingTab)));
+                    WindowActionType.BulkDelete)));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(async () =>
             {
                 await _windowsLayoutController.RemoveWindows(windowIds);
@@ -427,7 +427,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(TabClosed) + " command");
             _autopushAnalyticServiceClient.EnqueueEventPublish(MagnetoWindowActionEvent.Create(
                 windowId.ToString(),
-                WindowActionType.CloseTabExecutedDirectly,
+                WindowActionType.TabClosed,
                 tabId.ToString()));
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPool(() =>
             {
@@ -449,7 +449,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _autopushAnalyticServiceClient.EnqueueEventsPublish(movedTabIds.Select(key =>
                 MagnetoWindowActionEvent.Create(
                     targetWindowKey.ToString(),
-                    WindowActionType.DropTabInWindow,
+                    WindowActionType.DropIn,
                     key.ToString())));
             _dockingDispatcher.AddActionToQueue(
                 version,
@@ -468,7 +468,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _autopushAnalyticServiceClient.EnqueueEventsPublish(movedTabIds.Select(key =>
                 MagnetoWindowActionEvent.Create(
                     sourceWindowKey.ToString(),
-                    WindowActionType.DropTabFromWindow,
+                    WindowActionType.DropOut,
                     key.ToString())));
             _dockingDispatcher.AddActionToQueue(
                 version,
@@ -492,7 +492,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(RequestShutdown) + " command");
             TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPoolWithCorrelationID(() =>
             {
-                _shutdownService.ShutdownWithConfirmationAsync(ShutdownReason.ProcessStop, ShutdownMethod.MagnetoWs);
+                _shutdownService.ShutdownWithConfirmationAsync(ShutdownReason.ShutdownRequestedFromMagneto, ShutdownMethod.MagnetoWs);
             }), Log, $"Failed to shutdown toolbar on {nameof(RequestShutdown)}");
         }
 
@@ -516,7 +516,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             Log.Info("Received " + nameof(RequestSetForeground) + " command");
             if (WindowsAPI.GetForegroundWindow() != hwnd)
             {
-                WindowsAPI.SetForegroundWindow(hwnd);
+                Win32.WinApi.SetForegroundWindow(hwnd);
             }
         }
 
@@ -550,8 +550,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             // share failed and End throws.
             _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutActionEvent.Create(
                 LayoutAction.Share,
-                LayoutActionSource.Ui,
-                LayoutSelectionType.Default));
+                LayoutActionSource.LayoutMenuItem,
+                LayoutSelectionType.Unknown));
             return completedTask.EndAsyncResultTask<ShareLayoutResponse>("Error while sharing layout");
         }
 
@@ -659,20 +659,20 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
         {
             using var correlationIdContext = LogContextExtensions.CreateCorrelationIdContext($"{nameof(WorkspaceClientService)}.{nameof(SetRememberedLayoutChoice)}");
             Log.Info($"{nameof(SetRememberedLayoutChoice)}: new layout choice: {layoutChoice}");
-            // Any choice other than the three named ones is reported to analytics as Default, but
+            // Any choice other than the three named ones is reported to analytics as Unknown, but
             // the setting itself is saved as the client sent it.
             LayoutSelectionType layoutSelectionType = layoutChoice switch
             {
-                LayoutChoice.Running => LayoutSelectionType.Running,
-                LayoutChoice.Latest => LayoutSelectionType.Latest,
-                LayoutChoice.PreviousSaved => LayoutSelectionType.PreviousSavedLayout,
-                _ => LayoutSelectionType.Default
+                LayoutChoice.Saved => LayoutSelectionType.SavedLayout,
+                LayoutChoice.Recent => LayoutSelectionType.RunningLayout,
+                LayoutChoice.None => LayoutSelectionType.None,
+                _ => LayoutSelectionType.Unknown
             };
             // The analytics event is queued before the setting is written, so it is recorded even
             // if saving the setting throws.
             _autopushAnalyticServiceClient.EnqueueEventPublish(LayoutActionEvent.Create(
-                LayoutAction.Remember,
-                LayoutActionSource.Ui,
+                LayoutAction.SetDefault,
+                LayoutActionSource.LayoutMenuItem,
                 layoutSelectionType));
             _rememberedLayoutSettingProvider.SetLayoutChoice(layoutChoice);
         }

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using BrariVan.Shell.Contracts.Modularity;
+using BrariVan.Toolbar.Foundation.Workspaces;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutStream
 {
@@ -16,5 +19,15 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
         public UiKey AreaId { get; }
 
         public string AppKey { get; }
+
+        /// <summary>
+        /// One event per area of the closed window that had an app mapped, as RemoveTab fires for a single tab.
+        /// </summary>
+        public static IEnumerable<RunningTabClosedEvent> CreateEventsFromClosedWindow(IWindowLayoutItem closedWindow)
+        {
+            return closedWindow.AreaToAppKeyMapping
+                .Select(kvp => new RunningTabClosedEvent(UiKey.Create(kvp.Key), kvp.Value))
+                .ToArray();
+        }
     }
 }

@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
                 if (!_layouts.ContainsKey(currentLayoutId))
                 {
                     Log.Warn($"Unknown layout '{currentLayoutId}' set in CurrentLayout field");
-                    _layouts.Add(currentLayoutId, new LayoutDto(currentLayoutId, currentLayoutId.ToString(), windows: null, allWindowKeys: null));
+                    _layouts.Add(currentLayoutId, new LayoutDto(currentLayoutId, currentLayoutId.ToString(), windows: null, windowIds: null));
                 }
 
                 // IsCurrent is not set here, unlike SetCurrentLayout; the stream computes it from
@@ -150,7 +150,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
                 {
                     Log.Warn($"Trying to update not existing layout '{id}':'{name}'. Adding it instead.");
                     // Renaming an unknown id creates an empty layout under that name.
-                    _layouts.Add(id, new LayoutDto(id, name, windows: null, allWindowKeys: null));
+                    _layouts.Add(id, new LayoutDto(id, name, windows: null, windowIds: null));
                 }
             }
             

@@ -300,7 +300,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
 						layoutDto.Name,
 						layoutDto.OpenedOn,
 						layoutDto.UpdatedOn,
-						Workspaces = layoutDto.WindowKeys.Select(key => key.ToString())
+						WindowIds = layoutDto.WindowKeys.Select(key => key.ToString())
 					}
 				},
 				Windows = layoutDto.Windows.ToDictionary(window => window.WindowId, window => new { window.Saved, window.Running })
@@ -512,7 +512,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
 
 			var value = new
 			{
-				Workspaces = windowIds.Select(wid => wid.ToString()).ToArray(),
+				WindowIds = windowIds.Select(wid => wid.ToString()).ToArray(),
 				UpdatedOn = DateTime.UtcNow
 			};
 

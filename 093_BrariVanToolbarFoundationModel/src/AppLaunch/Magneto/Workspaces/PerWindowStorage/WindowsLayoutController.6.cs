@@ -160,7 +160,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             // Signals are raised outside the lock so subscribers cannot run while the access map
             // is held.
             _desktopLayoutChangedSignal.OnNext(Unit.Default);
-            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.Pinned));
+            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.AddedToFavorites));
 
             return pin;
         }
@@ -181,7 +181,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             }
 
             _desktopLayoutChangedSignal.OnNext(Unit.Default);
-            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.Unpinned));
+            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.RemovedFromFavorites));
         }
 
         public IDictionary<UiKey, PinnedDto> ChangeWindowPinnedOrder(UiKey windowId, int newPinnedIndex)

@@ -157,7 +157,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
         private void SendAppAnalytics(string appKey, string action)
         {
             var analyticEvent = FeatureUsageEvent.Create(
-                FeatureCategories.LaunchApps,
+                FeatureCategories.Apps,
                 action,
                 "Application",
                 appKey

@@ -265,7 +265,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             // Signals and the save run after the lock is released, so subscribers and repository
             // I/O never run while the window is locked.
             _desktopLayoutChangedSignal.OnNext(Unit.Default);
-            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.WindowChanged));
+            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowId.ToString(), WindowEventType.Saved));
 
             await _storableWindowRepository.Save(storableWindow);
         }
@@ -286,7 +286,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             var windowIds = updatedSaved
                 .Select(w => w.Saved.Dto.WindowId.ToString())
                 .ToArray();
-            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowIds, WindowEventType.WindowChanged));
+            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(windowIds, WindowEventType.Saved));
 
             await _storableWindowRepository.BulkSave(updatedSaved);
         }
@@ -307,7 +307,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             var _windowIds = updatedSaved
                 .Select(w => w.Saved.Dto.WindowId.ToString())
                 .ToArray();
-            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(_windowIds, WindowEventType.WindowChanged));
+            _windowEventFiredSignal.OnNext(new WindowEventStreamUnit(_windowIds, WindowEventType.Saved));
 
             await _storableWindowRepository.BulkSave(updatedSaved);
         }
