@@ -32,7 +32,8 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
 
         public IEnumerable<string> ValidateInternal(string key, string json)
         {
-            if (string.IsNullOrEmpty(json))
+            // A null value deletes what the key names, so it has nothing to check.
+            if (string.IsNullOrEmpty(json) || json == "null")
             {
                 return Enumerable.Empty<string>();
             }
@@ -134,7 +135,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
 
         private IEnumerable<string> ValidateLayout(string json)
         {
-            var s = JObject.Parse(json)["Windows"];
+            var s = string.IsNullOrEmpty(json) ? null : JObject.Parse(json)["Windows"];
             if (s == null)
             {
                 return Enumerable.Empty<string>();
@@ -147,7 +148,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
         {
             var errors = Enumerable.Empty<string>();
             var windows = JsonConvert.DeserializeObject<IDictionary<string, StorableWindow>>(json);
-            foreach (var window in windows)
+            foreach (var window in windows.Where(w => w.Value != null))
             {
                 var runningErrors = ValidateWindowLayoutItem(window.Value.Running, LayoutWindowType.Running);
                 var savedErrors = ValidateWindowLayoutItem(window.Value.Saved, LayoutWindowType.Saved);
