@@ -48,19 +48,20 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
-        public async Task A_saved_layout_keeps_its_name_and_window_list_and_a_deleted_one_is_gone()
+        public async Task A_new_layout_keeps_its_name_when_its_windows_are_saved_and_a_deleted_one_is_gone()
         {
             var layouts = await StartRepository();
-            var saved = await layouts.CreateLayout(UiKey.Create("L2"), "Trading");
-            await layouts.SaveLayout(new LayoutDto(
-                saved.Id, saved.Name, windowIds: new[] { UiKey.Create("w9") }));
+            await layouts.CreateLayout(UiKey.Create("L2"), "Trading");
+            await layouts.SetCurrentLayout(UiKey.Create("L2"));
+
+            await layouts.UpdateSavedLayout(new[] { UiKey.Create("w9") });
 
             var read = await layouts.LoadLayout(UiKey.Create("L2"));
             Assert.Equal("Trading", read.Name);
             Assert.Equal(new[] { UiKey.Create("w9") }, read.WindowKeys.ToArray());
 
             await layouts.DeleteLayout(UiKey.Create("L2"));
-            Assert.DoesNotContain(await layouts.LoadAllLayouts(), l => l.Id == UiKey.Create("L2"));
+            Assert.Equal(new[] { "Roaming" }, (await layouts.LoadAllLayouts()).Select(l => l.Id.ToString()).ToArray());
         }
 
         [Fact]

@@ -173,7 +173,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
                     }
 
                     var descriptor = _windowsLayoutController.GetWindowToRun(window.WindowKey)?.GetAreaDescriptor(areaId.ToString());
-                    var referrer = _areaReferrers.TryRemove(areaId, out var r) ? r : LaunchReferrer.RestoreLayout;
+                    var referrer = _areaReferrers.TryRemove(areaId, out var r) ? r : LaunchReferrer.ActivateSaved;
                     launches.Add(LaunchInArea(areaId, descriptor, referrer, needsActivation: false));
                 }
             }
