@@ -1,10 +1,8 @@
 // The toolbar Plexus client's service interfaces, which IToolbarClient (BrariVan.Toolbar.PlexusApi.cs),
 // ToolbarClient's binders and proxies and the service implementations in 093 name and no part declares;
 // written in the Plexus generated style, each one the per-method Impl or Proxy interfaces of its service
-// (the Impl ones as ToolbarClient's XxxServiceImpl<T> constraints list them). Services whose descriptor
-// and messages no part holds yet have no interface here (secondary login, web app authentication, UI
-// feedback, tagging, utilities, debugging, analytics, Citrix); a consumed one (Pandora, app
-// lifecycle/metadata, context linkage, app registration, alerts display, help) declares no method yet.
+// (the Impl ones as ToolbarClient's XxxServiceImpl<T> constraints list them, the Proxy ones as its
+// XxxServiceProxy classes call them).
 using Plexus.Interop;
 
 namespace Generated.BrariVan
@@ -80,27 +78,116 @@ namespace Generated.BrariVan
         {
         }
 
-        public interface IPandoraServiceProxy
+        public interface ISecondaryLoginServiceImpl :
+            SecondaryLoginService.IGetSecondaryLoginsImpl,
+            SecondaryLoginService.IEditSecondaryLoginImpl,
+            SecondaryLoginService.IDeleteSecondaryLoginImpl,
+            SecondaryLoginService.ILaunchAppAsImpl
         {
         }
 
-        public interface IAppLifecycleServiceProxy
+        public interface IWebAppAuthenticationServiceImpl :
+            WebAppAuthenticationService.IGetAuthenticatedUriImpl
         {
         }
 
-        public interface IAppMetadataServiceProxy
+        public interface IToolbarUIFeedbackServiceImpl :
+            ToolbarUIFeedbackService.ISendLogsImpl,
+            ToolbarUIFeedbackService.IOpenLogsFolderImpl,
+            ToolbarUIFeedbackService.IOpenContactInformationImpl,
+            ToolbarUIFeedbackService.IOpenSupportMaterialImpl,
+            ToolbarUIFeedbackService.IOpenSupportChatImpl,
+            ToolbarUIFeedbackService.IOpenConnectivitySettingsImpl,
+            ToolbarUIFeedbackService.IRestartToolbarImpl,
+            ToolbarUIFeedbackService.ISetAutoStartModeImpl,
+            ToolbarUIFeedbackService.IGetAutoStartModeImpl,
+            ToolbarUIFeedbackService.ITryOpenChangePasswordSiteImpl,
+            ToolbarUIFeedbackService.ITryOpenSetSecurityQuestionSiteImpl,
+            ToolbarUIFeedbackService.IShowMainWindowImpl,
+            ToolbarUIFeedbackService.IExitToolbarImpl,
+            ToolbarUIFeedbackService.ISendLogsWithoutUiImpl,
+            ToolbarUIFeedbackService.IToolbarRestartRequiredStreamImpl,
+            ToolbarUIFeedbackService.IToolbarShutdownStreamImpl,
+            ToolbarUIFeedbackService.IGetLastLoginInfoImpl,
+            ToolbarUIFeedbackService.IExpireSessionImpl,
+            ToolbarUIFeedbackService.IPerformSessionCutOffImpl,
+            ToolbarUIFeedbackService.IToolbarStateStreamImpl,
+            ToolbarUIFeedbackService.IAppLastLoginStreamImpl,
+            ToolbarUIFeedbackService.IBeginExitToolbarImpl,
+            ToolbarUIFeedbackService.IBeginRestartToolbarImpl,
+            ToolbarUIFeedbackService.IGetOperationsAvailabilityStatusImpl,
+            ToolbarUIFeedbackService.IShowToolbarRestartStateDialogImpl
         {
         }
 
-        public interface IContextLinkageServiceProxy
+        public interface IAppTaggingServiceImpl :
+            AppTaggingService.IGetAppTagsImpl,
+            AppTaggingService.IChangeAppTagImpl,
+            AppTaggingService.IGetCurrentAppTagsImpl,
+            AppTaggingService.IChangeCurrentAppTagImpl,
+            AppTaggingService.IGetAllAppsWithTagImpl,
+            AppTaggingService.IGetAllAppTagsImpl,
+            AppTaggingService.ITaggingEventStreamImpl
         {
         }
 
-        public interface IAppRegistrationServiceProxy
+        public interface IUtilitiesServiceImpl :
+            UtilitiesService.IMaskEmailImpl
         {
         }
 
-        public interface IAlertsDisplayServiceProxy
+        public interface IDebuggingServiceImpl :
+            DebuggingService.IGetTimeStreamImpl,
+            DebuggingService.IBreakConnectionImpl,
+            DebuggingService.ISyncAppsImpl
+        {
+        }
+
+        public interface IAnalyticServiceImpl :
+            AnalyticService.IReportCustomEventsImpl,
+            AnalyticService.IReportFeatureUsageEventImpl
+        {
+        }
+
+        public interface ICitrixServiceImpl :
+            CitrixService.IIsCitrixSessionImpl,
+            CitrixService.IIsConnectedImpl,
+            CitrixService.IIsConnectedStreamImpl
+        {
+        }
+
+        public interface IPandoraServiceProxy :
+            Pandora.PandoraService.IBringToFrontProxy
+        {
+        }
+
+        public interface IAppLifecycleServiceProxy :
+            Generated.Interop.AppLifecycleService.IGetLifecycleEventStreamProxy,
+            Generated.Interop.AppLifecycleService.IGetInvocationEventStreamProxy
+        {
+        }
+
+        public interface IAppMetadataServiceProxy :
+            Generated.Interop.AppMetadataService.IGetAppMetadataChangedEventStreamProxy,
+            Generated.Interop.AppMetadataService.IGetMetamodelChangedEventStreamProxy
+        {
+        }
+
+        public interface IContextLinkageServiceProxy :
+            Generated.Interop.ContextLinkageService.IAppJoinedContextStreamProxy,
+            Generated.Interop.ContextLinkageService.IRestoreContextsLinkageProxy
+        {
+        }
+
+        public interface IAppRegistrationServiceProxy :
+            Generated.Interop.AppRegistrationService.IRequestInstanceIdProxy,
+            Generated.Interop.AppRegistrationService.IRegisterInstanceIdProxy
+        {
+        }
+
+        public interface IAlertsDisplayServiceProxy :
+            Alerts.AlertsDisplayService.IGetUnreadAlertsCountStreamProxy,
+            Alerts.AlertsDisplayService.IShowAllAlertsProxy
         {
         }
 
@@ -108,7 +195,8 @@ namespace Generated.BrariVan
         {
         }
 
-        public interface IAutobahnHelpServiceProxy
+        public interface IAutobahnHelpServiceProxy :
+            Help.AutobahnHelpService.IOpenArticleProxy
         {
         }
     }

@@ -2,6 +2,7 @@
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Channels;
 using Plexus.Interop;
+using Method = Plexus.Interop.Method;
 using System.Threading.Tasks;
 
 namespace Generated.BrariVan

@@ -18,9 +18,9 @@ namespace Generated.BrariVan.Alerts {
     public static pb::MessageParser<ToastUpdate> Parser { get { return _parser; } }
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     public static pbr::MessageDescriptor Descriptor {
-      // The index is this message's position among the message types of the descriptor file, so
-      // reordering the messages in the schema changes it.
-      get { return global::Generated.BrariVan.Alerts.AlertsDisplayServiceReflection.Descriptor.MessageTypes[7]; }
+      // The index is this message's position among the message types of the descriptor file
+      // (AlertsDisplayServiceMessages.cs), so reordering the messages in the schema changes it.
+      get { return global::Generated.BrariVan.Alerts.AlertsDisplayServiceReflection.Descriptor.MessageTypes[3]; }
     }
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
