@@ -31,6 +31,7 @@ namespace BrariVan.Toolbar.DataAccess.Analytic
         JsApi,
         HelpCentre,
         Toolbar,
-        MagnetoRelatedApp
+        MagnetoRelatedApp,
+        SecondaryLogin
     }
 }

@@ -14,6 +14,8 @@ using BrariVan.Toolbar.Foundation.Extensions;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Plexus;
+using Generated.Interop;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {
@@ -53,7 +55,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 			// disposing _anchor stops the buffer and disposes the flush subject as well.
 			_anchor = new CompositeDisposable(
 				_methodCallFinishedEventAggregator
-					.BufferWithAutoFlush(Scheduler.Default, _flushMisSubject, flushPeriod: FlushBufferPeriod, maximumLength: FlashBufferThreshold,
+					.BufferWithAutoFlush(System.Reactive.Concurrency.Scheduler.Default, _flushMisSubject, flushPeriod: FlushBufferPeriod, maximumLength: FlashBufferThreshold,
 						flushActionOnForce: flashSource => Log.Debug($"Flush events forced by {flashSource}"))
 					.Subscribe(SendAggregatedEvent),
 				_flushMisSubject
@@ -97,17 +99,17 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 						evt.MethodId,
 						evt.SourceAppId,
 						MapTransportType(evt.SourceTransportType),
-						deviceName: null,
-						appKey: _interopAppInstancesRepository.GetAppKeyForPlexusInteropId(evt.SourceAppInstanceId, evt.SourceAppId),
+						sourceInstanceId: null,
+						sourceAppKey: _interopAppInstancesRepository.GetAppKeyForPlexusInteropId(evt.SourceAppInstanceId, evt.SourceAppId),
 						target: evt.TargetAppId,
-						targetTransport: MapTransportType(evt.TargetTransportType),
-						targetDeviceName: null,
+						targetTransportType: MapTransportType(evt.TargetTransportType),
+						targetInstanceId: null,
 						targetAppKey: _interopAppInstancesRepository.GetAppKeyForPlexusInteropId(evt.TargetAppInstanceId, evt.TargetAppId),
 						evt.ServiceId,
 						evt.ServiceAliasId,
 						!evt.Result.HasValue ? "Started" : evt.Result.ToString(), 
-						frequency: groupOfEvents.Count(),
-						durationMs: (int) Math.Round(averageMs))));
+						count: groupOfEvents.Count(),
+						averageDuration: (int) Math.Round(averageMs))));
 
 				// to be sure we always wait all previous tasks
 				lock (_lockObject)

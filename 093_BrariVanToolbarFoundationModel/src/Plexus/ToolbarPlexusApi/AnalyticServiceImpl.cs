@@ -49,7 +49,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
                 context: string.IsNullOrEmpty(request.Context) ? null : request.Context,
                 subject: string.IsNullOrEmpty(request.Subject) ? null : request.Subject,
                 refId: string.IsNullOrEmpty(request.RefId) ? null : request.RefId,
-                toolbarInstanceId: _interopAppInstancesRepository.GetAppKeyForPlexusInteropId(context.ConsumerApplicationInstanceId, context.ConsumerApplicationId)));
+                appKey: _interopAppInstancesRepository.GetAppKeyForPlexusInteropId(context.ConsumerApplicationInstanceId, context.ConsumerApplicationId)));
             return Task.FromResult(new Empty());
         }
     }

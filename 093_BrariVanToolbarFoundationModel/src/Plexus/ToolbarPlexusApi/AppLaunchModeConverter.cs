@@ -13,12 +13,12 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         {
             switch (requestAppLaunchMode)
             {
-                case AppLaunchMode.Internal:
-                    return ApplicationLaunchModeDto.Internal;
-                case AppLaunchMode.External:
-                    return ApplicationLaunchModeDto.External;
-                case AppLaunchMode.LockedExternal:
-                    return ApplicationLaunchModeDto.LockedExternal;
+                case AppLaunchMode.Default:
+                    return ApplicationLaunchModeDto.Default;
+                case AppLaunchMode.SingleInstance:
+                    return ApplicationLaunchModeDto.SingleInstance;
+                case AppLaunchMode.MultiInstance:
+                    return ApplicationLaunchModeDto.MultiInstance;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(requestAppLaunchMode), requestAppLaunchMode, null);
             }

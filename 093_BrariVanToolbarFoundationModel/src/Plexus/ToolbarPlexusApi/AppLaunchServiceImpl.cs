@@ -72,7 +72,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 					string.IsNullOrEmpty(request.AppLocationName) ? null : request.AppLocationName,
 					string.IsNullOrEmpty(request.AppParameters) ? null : request.AppParameters,
 					request.AppEnvironmentVariables,
-					uiKey: null,
+					areaId: null,
 					isTopmost: request.IsTopmost,
 					width: request.Width > 0 ? (int?)request.Width : null,
 					height: request.Height > 0 ? (int?)request.Height : null),

@@ -17,7 +17,6 @@ using Generated.BrariVan;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Channels;
 using Plexus.Interop;
-using Plexus.Interop.Transport;
 using CoreLoginModel = BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
@@ -208,7 +207,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
                             {
                                 // Dummy logins bypass the required-authentication filter and are
                                 // always streamed.
-                                if (session.LoginType == CoreLoginModel.LoginType.DummyLogin)
+                                if (session.LoginType == CoreLoginModel.LoginType.LocalAnonymous)
                                 {
                                     return true;
                                 }

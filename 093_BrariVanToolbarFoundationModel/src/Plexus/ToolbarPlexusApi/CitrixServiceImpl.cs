@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Reactive.Subjects;
 using BrariVan.Toolbar.Foundation.Citrix;
 using BrariVan.Toolbar.Foundation.ToolbarContext;

@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model.MyApps;

@@ -196,7 +196,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 					// An app with no bus instance id mapped gets UniqueId.Empty from
 					// GetInteropAppInstanceId; such apps are left out of list responses, though
 					// single-app responses still return them.
-					if (appTagsInfo.PlexusAppInstanceId.AsGuid() == UniqueId.Empty)
+					if (appTagsInfo.PlexusAppInstanceId.AsPlexusUniqueId() == UniqueId.Empty)
 					{
 						Log.Info("Skipping " + item2 + " (" + appKey + ") application in response of GetAllAppsWithTag because PlexusAppInstanceId is not initialized");
 						continue;
@@ -257,7 +257,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 			return request.AppIdentifierCase switch
 			{
 				AppInstanceIdentifier.AppIdentifierOneofCase.None => throw new Exception("App should be specified using plexus app instance id, toolbar app instance id or area id"),
-				AppInstanceIdentifier.AppIdentifierOneofCase.PlexusAppInstanceId => _appInstanceIdsMap.TryGetValue(request.PlexusAppInstanceId.AsGuid(), out var toolbarAppInstanceId2) ? toolbarAppInstanceId2.ToString() : throw new Exception($"No running application with {request.PlexusAppInstanceId.AsGuid()} plexus app instance id is found"),
+				AppInstanceIdentifier.AppIdentifierOneofCase.PlexusAppInstanceId => _appInstanceIdsMap.TryGetValue(request.PlexusAppInstanceId.AsPlexusUniqueId(), out var toolbarAppInstanceId2) ? toolbarAppInstanceId2.ToString() : throw new Exception($"No running application with {request.PlexusAppInstanceId.AsPlexusUniqueId()} plexus app instance id is found"),
 				AppInstanceIdentifier.AppIdentifierOneofCase.AreaId => request.AreaId.Value,
 				AppInstanceIdentifier.AppIdentifierOneofCase.ToolbarAppInstanceId => request.ToolbarAppInstanceId,
 				_ => throw new ArgumentOutOfRangeException("AppIdentifierCase"),

@@ -18,6 +18,7 @@ using static Generated.BrariVan.ToolbarClient;
 using Google.Protobuf.WellKnownTypes;
 using Plexus;
 using Plexus.Interop;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 {
@@ -165,7 +166,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             {
                 // With no name, the login is not tied to a saved item, so there is nothing to
                 // delete on failure.
-                return await secondaryLoginService.Login(app: app, loginItemName: null, deleteOnFailure: false, cancellationToken);
+                return await secondaryLoginService.Login(app: app, username: null, isLinked: false, cancellationToken);
             }
             if (!toolbarContext.AuthenticatedWithSaml)
             {
@@ -188,12 +189,12 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
                 return loginItem.Session;
             }
             // login with secondary login
-            return await secondaryLoginService.Login(app: app, loginItemName: loginItemName, deleteOnFailure: loginItem?.IsLinked == true, cancellationToken);
+            return await secondaryLoginService.Login(app: app, username: loginItemName, isLinked: loginItem?.IsLinked == true, cancellationToken);
         }
 
         /// <summary>
-        /// The app's required authentication is lowered to Normal only when the suppress-2FA flag
-        /// is on and the current session already meets SevereElevation. If the flag is not
+        /// The app's required authentication is lowered to Any only when the suppress-2FA flag
+        /// is on and the current session already meets TwoFA. If the flag is not
         /// initialised it counts as off.
         /// </summary>
         private RequiredAuthentication GetRequiredAuthentication(IToolbarApp app, IToolbarContext toolbarContext)
@@ -202,9 +203,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             bool skipTwoFaForElevatedLogin = _featureFlagManager.GetFlagValueIfInitializedOrDefault("toolbar.secondary.suppress.twofa", defaultValue: false);
             if (skipTwoFaForElevatedLogin
                 && toolbarContext.Session is not null
-                && _requiredAuthenticationProvider.Value.Matches(RequiredAuthentication.SevereElevation, toolbarContext.Session.LoginType))
+                && _requiredAuthenticationProvider.Value.Matches(RequiredAuthentication.TwoFA, toolbarContext.Session.LoginType))
             {
-                requiredAuth = RequiredAuthentication.Normal;
+                requiredAuth = RequiredAuthentication.Any;
             }
             return requiredAuth;
         }

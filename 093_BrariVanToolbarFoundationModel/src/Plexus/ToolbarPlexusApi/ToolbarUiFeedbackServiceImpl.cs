@@ -8,6 +8,7 @@ using Generated.BrariVan;
 using static Generated.BrariVan.ToolbarClient;
 using static Generated.BrariVan.ToolbarUIFeedbackService;
 using Google.Protobuf.WellKnownTypes;
+using Size = System.Drawing.Size;
 using Plexus.Interop;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi

@@ -58,7 +58,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
                 // With no session the provider is null, which compares unequal, so the request is
                 // handled as non-CIDP.
                 var identityProviderType = _toolbarContext.Session?.IdentityProvider;
-                isCidpApp = identityProviderType == IdentityProviderType.AccessManagement;
+                isCidpApp = identityProviderType == IdentityProviderType.CIDP;
             }
             else
             {
