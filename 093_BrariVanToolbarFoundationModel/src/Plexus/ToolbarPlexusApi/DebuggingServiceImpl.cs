@@ -74,7 +74,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         public async Task<Empty> SyncApps(SyncAppsRequest request, MethodCallContext context)
         {
             // Any mode other than refresh pushes local changes to the server.
-            if (request.SyncMode == SyncAppsMode.RefreshLocalAppsFromServer)
+            if (request.SyncMode == SyncAppsMode.SendLocalUpdatesAndGetAppsFromServer)
             {
                 await _appSyncService.Value.SyncApps(true);
             }
