@@ -23,8 +23,9 @@ using BrariVan.Synapse.Model.References;
 using Google.Protobuf;
 using Plexus.Channels;
 using Plexus.Interop;
-using Plexus.Interop.Protocol;
-using Plexus.Interop.Protocol.Errors;
+using UniqueId = Plexus.UniqueId;
+using ActionReference = BrariVan.Synapse.Client.ActionReference;
+using ApplicationInstanceReference = BrariVan.Synapse.Client.ApplicationInstanceReference;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
 

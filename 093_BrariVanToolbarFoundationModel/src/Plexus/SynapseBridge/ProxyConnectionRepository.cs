@@ -19,6 +19,7 @@ using Plexus.Interop.Metamodel;
 using BrariVan.Synapse;
 using BrariVan.Synapse.Client;
 using BrariVan.Synapse.Client.Protocol;
+using UniqueId = Plexus.UniqueId;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
 {
