@@ -4,11 +4,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using BrariVan.Tests.Foundation;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Toolbar.Foundation.Model.SecondaryLogins;
 using Generated.BrariVan;
 using global::Plexus.Interop;
@@ -151,6 +153,23 @@ namespace BrariVan.Tests.Plexus
             Assert.Equal("Login item name should be unique", self.Message);
             Assert.Equal("There is no login item with first name", deleteUnknown.Message);
             Assert.Equal(new[] { "renamed" }, cache.Items.Select(i => i.Name).ToArray());
+        }
+
+        [Fact]
+        public async Task ATagChangeNeedsAnOperationAndAnAppBeforeAnyTagIsTouched()
+        {
+            var tagging = new ToolbarUpdaterTests.Fake<IAppTaggingService>();
+            var service = new PlexusAppTaggingServiceImpl(tagging.Object, new ToolbarUpdaterTests.Fake<IAppInstanceIdsMap>().Object,
+                new ToolbarUpdaterTests.Fake<IAppStateRepository>().Object, new ToolbarUpdaterTests.Fake<IAppsCache>().Object);
+
+            var noOperation = await Assert.ThrowsAsync<Exception>(() => service.ChangeAppTag(new ChangeAppTagRequest { AppId = new AppInstanceIdentifier { ToolbarAppInstanceId = "area-1" }, Operation = new ChangeAppTagOperation() }, null));
+            var noApp = await Assert.ThrowsAsync<Exception>(() => service.ChangeAppTag(new ChangeAppTagRequest { AppId = new AppInstanceIdentifier(), Operation = new ChangeAppTagOperation { AddTag = new SingleTag { Tag = "red" } } }, null));
+            var noAppToRead = await Assert.ThrowsAsync<Exception>(() => service.GetAppTags(new AppInstanceIdentifier(), null));
+
+            Assert.Equal("Operation should be specified", noOperation.Message);
+            Assert.StartsWith("App should be specified", noApp.Message);
+            Assert.StartsWith("App should be specified", noAppToRead.Message);
+            Assert.Empty(tagging.Calls);
         }
     }
 }
