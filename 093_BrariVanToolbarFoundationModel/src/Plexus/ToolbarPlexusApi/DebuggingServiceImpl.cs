@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation.Model.MyApps;
@@ -72,7 +74,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         public async Task<Empty> SyncApps(SyncAppsRequest request, MethodCallContext context)
         {
             // Any mode other than refresh pushes local changes to the server.
-            if (request.SyncMode == SyncAppsMode.RefreshLocalAppsFromServer)
+            if (request.SyncMode == SyncAppsMode.SendLocalUpdatesAndGetAppsFromServer)
             {
                 await _appSyncService.Value.SyncApps(true);
             }
