@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Input;
+using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.UI.Common.Commands;
+using BrariVan.Toolbar.Foundation.UI.Services.PasswordServices;
+
+namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
+{
+    /// <summary>
+    /// Opens the change-password page through the password service.
+    /// </summary>
+    [ManualRegistration]
+    public class ChangePasswordCogMenuItemViewModel : BaseCogMenuItemViewModel, IChangePasswordCogMenuItemViewModel
+    {
+        private readonly AwaitableActionCommand<ModifierKeys> _command;
+
+        public ChangePasswordCogMenuItemViewModel(Lazy<IPasswordService> passwordService, IAutopushAnalyticServiceClient autopushAnalyticServiceClient)
+        {
+            _command = new AwaitableActionCommand<ModifierKeys>(keys =>
+            {
+                autopushAnalyticServiceClient.EnqueueEventPublish(FeatureUsageEvent.Create(FeatureCategories.CogMenu, CogMenuCategoryConstants.InvokeActionKey, CogMenuCategoryConstants.ChangePassword));
+                return passwordService.Value.TryOpenChangePasswordSite();
+            });
+
+            Text = CogMenuCategoryConstants.ChangePassword;
+        }
+
+        public override IAsyncCommand<ModifierKeys> Command => _command;
+    }
+}
