@@ -1,5 +1,9 @@
+using System;
+using BrariVan.Shell.Contracts;
+using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
+using GarlaTro.UI.Contracts.Constants;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 
 namespace GarlaTro.Magneto.UI.Windows
@@ -8,7 +12,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// One tab of a Magneto window: a view component held by a tab parent (the window or its tab
     /// control region).
     /// </summary>
-    internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart
+    internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart, ITitleComponentPart, IIconComponentPart, IMenuComponentController
     {
         IMagnetoTabParentComponent Container { get; }
 
@@ -18,5 +22,17 @@ namespace GarlaTro.Magneto.UI.Windows
         ComponentMetadata Metadata { get; }
 
         bool IsModal { get; }
+
+        WindowOwnerOption Owner { get; }
+
+        WindowPlacement? Placement { get; }
+
+        bool ShowInTaskbar { get; }
+
+        bool? ShowMaximized { get; }
+
+        event EventHandler ShowMaximizedChanged;
+
+        ViewStyle ViewStyle { get; }
     }
 }

@@ -1,12 +1,27 @@
 using System;
+using System.Windows;
+using GarlaTro.UI.Contracts.Modularity.ComponentParts;
+using GarlaTro.UI.Windows;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
     /// <summary>
     /// The window (in this process, or a remote one) that shows a Magneto window component.
     /// </summary>
-    internal interface IMagnetoWindow
+    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController
     {
         IntPtr Handle { get; }
+
+        string TitlePostfix { get; set; }
+
+        object HeaderContent { get; set; }
+
+        DataTemplate HeaderContentTemplate { get; set; }
+
+        bool ShowInTaskbar { get; set; }
+
+        bool IsRemoteClient { get; }
+
+        bool ShouldSkipSplashOnRestore { get; }
     }
 }

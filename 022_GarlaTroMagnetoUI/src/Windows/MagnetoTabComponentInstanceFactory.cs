@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using BrariVan.Common;
-using BrariVan.Scaffolding.Components;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Contracts.Modularity.Metadata;

@@ -7,7 +7,6 @@ using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity.Builders;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
-using BrariVan.Shell.Contracts.Modularity.Decisions;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Prerequisites;

@@ -21,9 +21,7 @@ using GarlaTro.UI.Modularity;
 using GarlaTro.UI.Utility;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.Contracts;
-using GarlaTro.UI.Contracts.Controls;
 using System.Diagnostics.CodeAnalysis;
-using GarlaTro.UI.Tracing;
 using GarlaTro.UI.Contracts.Modularity;
 
 namespace GarlaTro.Magneto.UI.Windows

@@ -8,7 +8,6 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Core.Modularity;
 using BrariVan.Shell.Core.Modularity.ComponentFactories;
 using BrariVan.Shell.Core.Modularity.Controllers;
-using GarlaTro.UI.Contracts.Properties;
 using GarlaTro.UI.Contracts.StateSerialization;
 using GarlaTro.UI.Modularity.ComponentFactories;
 using GarlaTro.UI.Modularity.ComponentParts;

@@ -5,15 +5,12 @@ using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Constants;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
-using GarlaTro.UI.Contracts.Modularity.Controllers.Factories;
 using GarlaTro.UI.Modularity.ComponentFactories;
 using GarlaTro.UI.Modularity.ComponentParts;
 using GarlaTro.UI.Modularity.Components;
-using GarlaTro.UI.Modularity.ComponentServices;
 using GarlaTro.UI.Modularity.ValidationRules;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
-using BrariVan.Shell.Contracts.Modularity.StateActionData;
 
 namespace GarlaTro.Magneto.UI.StatusBar.Models
 {

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using GarlaTro.UI.Contracts.Constants;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
-using GarlaTro.UI.Contracts.Modularity.Controllers.Factories;
 using GarlaTro.UI.Modularity.ComponentFactories;
 using GarlaTro.UI.Modularity.ComponentParts;
-using GarlaTro.UI.Modularity.ComponentServices;
 using GarlaTro.UI.Modularity.ValidationRules;
 using GarlaTro.Contracts.Builders;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
-using BrariVan.Shell.Contracts.Modularity.StateActionData;
 using System.Threading.Tasks;
 using BrariVan.Shell.Core.Modularity;
 

@@ -9,7 +9,6 @@ using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using System.Collections.Generic;
 using System.Linq;
 using BrariVan.Common.Extensions;
-using BrariVan.Common.LifeTimeManagement;
 
 namespace GarlaTro.Magneto.UI.Windows.TabContainer
 {

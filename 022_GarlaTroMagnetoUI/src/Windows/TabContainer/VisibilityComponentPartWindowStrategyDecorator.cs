@@ -2,11 +2,9 @@ using System;
 
 using BrariVan.Common;
 using BrariVan.Common.Threading;
-using BrariVan.Common.Wrappers;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Core.Modularity;
-using GarlaTro.Magneto.UI.Components;
 using GarlaTro.UI.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Modularity;

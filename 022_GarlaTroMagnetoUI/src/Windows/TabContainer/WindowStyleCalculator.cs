@@ -4,7 +4,6 @@ using System.Windows;
 
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Core.Modularity;
-using GarlaTro.Magneto.UI.Components;
 using GarlaTro.UI.Contracts.Application;
 using GarlaTro.UI.Windows;
 

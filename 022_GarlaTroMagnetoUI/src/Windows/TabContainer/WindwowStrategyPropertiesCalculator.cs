@@ -5,7 +5,6 @@ using BrariVan.Common.Extensions;
 using BrariVan.Common.Threading;
 using BrariVan.Shell.Contracts;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
-using GarlaTro.Magneto.UI.Components;
 using GarlaTro.UI.Contracts;
 using GarlaTro.UI.Contracts.Constants;
 using BrariVan.Shell.Contracts.Modularity;
