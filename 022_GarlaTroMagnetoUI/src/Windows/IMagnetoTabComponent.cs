@@ -4,7 +4,10 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
 using GarlaTro.UI.Contracts.Constants;
+using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
+using GarlaTro.UI.Modularity.ComponentParts;
+using BrariVan.Shell.Contracts.Modularity.Controllers;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -12,9 +15,11 @@ namespace GarlaTro.Magneto.UI.Windows
     /// One tab of a Magneto window: a view component held by a tab parent (the window or its tab
     /// control region).
     /// </summary>
-    internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart, ITitleComponentPart, IIconComponentPart, IMenuComponentController
+    internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart, ITitleComponentPart, IIconComponentPart, IMenuComponentController, IDestroyComponentPart,
+        ISelectionComponentPart, IContentComponentPart, IContentSerializerPart, IOriginalContentStatePart,
+        IObservablePermissionComponentPart, IPermissionComponentPart, IAvailabilityController, IStateOriginator<MagnetoWindowTabState>
     {
-        IMagnetoTabParentComponent Container { get; }
+        IMagnetoTabParentComponent Container { get; set; }
 
         /// <summary>
         /// Metadata the tab was created with.
@@ -22,6 +27,12 @@ namespace GarlaTro.Magneto.UI.Windows
         ComponentMetadata Metadata { get; }
 
         bool IsModal { get; }
+
+        object FaultedContent { get; set; }
+
+        IMagnetoWindowTabComponentView ComponentView { get; }
+
+        bool WasEverVisible { get; }
 
         WindowOwnerOption Owner { get; }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Windows;
 
@@ -8,7 +9,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// <summary>
     /// The window (in this process, or a remote one) that shows a Magneto window component.
     /// </summary>
-    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController
+    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController, IContentComponentPart
     {
         IntPtr Handle { get; }
 
@@ -23,5 +24,19 @@ namespace GarlaTro.Magneto.UI.Windows
         bool IsRemoteClient { get; }
 
         bool ShouldSkipSplashOnRestore { get; }
+
+        object AdornerContent { get; set; }
+
+        FlashingDescriptor FlashingDescriptor { get; set; }
+
+        bool IsAttached { get; }
+
+        event EventHandler Attached;
+
+        void SetContentSize(Size desiredSize, Size contentSize, Size footerSize);
+
+        UIElement GetHoveredNewTabButton();
+
+        UIElement GetNewTabButtonById(UiKey groupKey);
     }
 }

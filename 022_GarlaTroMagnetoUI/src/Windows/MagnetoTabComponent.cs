@@ -34,7 +34,7 @@ using GarlaTro.UI.Modularity.RegionAdapters;
 using GarlaTro.UI.Utility;
 using GarlaTro.UI.Windows;
 using GarlaTro.UI.WinAPI;
-using PropertyChangedEventArgs = BrariVan.Common.PropertyChangedEventArgs;
+using BrariVan.Toolbar.WebBrowsers.LightweightPopup.Helpers;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -680,7 +680,7 @@ namespace GarlaTro.Magneto.UI.Windows
                 // The subject replays the latest owning window to new subscribers.
                 // DistinctUntilChanged stops repeat notifications when a tab is attached to the
                 // same window again, and a null window maps to a null IWindow.
-                var observable = _owningWindowComponentObservable.DistinctUntilChanged().Select(c => c?.GetController<IWindow>());
+                var observable = _owningWindowComponentObservable.DistinctUntilChanged().Select(c => ((IControllerProvider)c)?.GetController<IWindow>());
                 controller = (TController) (object) observable;
                 return controller != null;
             }
@@ -1022,7 +1022,7 @@ namespace GarlaTro.Magneto.UI.Windows
                     return false;
                 }
                 var e = new CancelEventArgs();
-                this.RaiseEvent(Closing, e);
+                Closing?.Invoke(this, e);
                 return !e.Cancel;
             }
         }

@@ -20,6 +20,7 @@ using GarlaTro.UI.Modularity;
 using GarlaTro.UI.Modularity.ComponentFactories;
 using GarlaTro.UI.Modularity.RegionAdapters;
 using GarlaTro.UI.Modularity.ValidationRules;
+using BrariVan.Toolbar.WebBrowsers.LightweightPopup.Helpers;
 using Shell = BrariVan.Shell;
 
 namespace GarlaTro.Magneto.UI.Windows
@@ -204,12 +205,12 @@ namespace GarlaTro.Magneto.UI.Windows
             // available again, any faulted content is shown.
             var bindAvailabilityStep =
                 BindObservablePermissionComponentPartBuilder.CreateAndBindAvailability<IMagnetoTabComponent>(
-                        unavailable: component =>
+                        onFaulted: component =>
                         {
                             var requestedUiComponent = (IMagnetoTabComponent)component;
                             requestedUiComponent.ComponentView.AdornerContent = null;
                         },
-                        available: component =>
+                        onSucceeded: component =>
                         {
                             var requestedUiComponent = (IMagnetoTabComponent)component;
                             requestedUiComponent.ComponentView.AdornerContent = requestedUiComponent.FaultedContent;

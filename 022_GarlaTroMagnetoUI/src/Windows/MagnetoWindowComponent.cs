@@ -35,6 +35,7 @@ using GarlaTro.Magneto.UI.Flyout;
 using GarlaTro.Magneto.UI.Windows.TabContainer;
 using GarlaTro.Magneto.UI.Windows.TabContainer.RegionSubject;
 using GarlaTro.UI.Modularity.Controllers;
+using IAsyncDisposable = GarlaTro.Magneto.UI.Windows.TabContainer.IAsyncDisposable;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -702,7 +703,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public event EventHandler<CancelEventArgs>? BeforeClosing;
 
-        public override bool TryGetController<TController>(out TController? controller)
+        public override bool TryGetController<TController>(out TController? controller) where TController : class
 
         {
 

@@ -80,12 +80,12 @@ namespace GarlaTro.Magneto.UI.Windows
         }
 
         /// <summary>
-        /// Only views whose style is exactly ViewStyle.None qualify; a missing style does not.
+        /// Only views whose style is exactly ViewStyle.Default qualify; a missing style does not.
         /// </summary>
         private bool ContextViewApplicableForRemoteTabs(ViewMetadataReader contextViewDescriptor)
         {
             var viewStyle = contextViewDescriptor.Style;
-            return viewStyle != null && viewStyle == ViewStyle.None;
+            return viewStyle != null && viewStyle == ViewStyle.Default;
         }
     }
 }

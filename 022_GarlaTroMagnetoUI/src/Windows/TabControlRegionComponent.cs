@@ -428,7 +428,7 @@ namespace GarlaTro.Magneto.UI.Windows
         /// </summary>
         public bool IsRibbonWindowLoaded
         {
-            get { return _ribbonWindowStatusService.Status != RibbonWindowAvailabilityStatus.NotPresent; }
+            get { return _ribbonWindowStatusService.Status != RibbonWindowAvailabilityStatus.Unavailable; }
         }
 
         public IAddTabService AddTabService

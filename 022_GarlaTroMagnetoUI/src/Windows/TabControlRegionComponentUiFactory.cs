@@ -85,7 +85,7 @@ namespace GarlaTro.Magneto.UI.Windows
             return _tabRegionStateHandler.WriteAsync(new TabControlRegionComponentState())
                 .ContinueSynchronouslyWith(t =>
                                            {
-                                               ComponentState state = new ComponentState(t.Result);
+                                               ComponentState state = new ComponentState(t.Result, null);
                                                return state;
                                            }, _backgroundTaskScheduler);
         }
