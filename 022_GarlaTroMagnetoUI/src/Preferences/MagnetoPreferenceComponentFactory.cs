@@ -41,7 +41,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 
 		private readonly ComponentMetadata _commandRegionMetadata;
 		private readonly ThreadingTaskScheduler _backgrounTaskScheduler;
-		private ThreadingTask<UiKey> _commandRegionKeyTask;
+		private System.Threading.Tasks.Task<UiKey> _commandRegionKeyTask;
 
 		private readonly CompositeMetadataContext _viewApplicabilityContext = new RegionBuilder()
 			.ClearApplicabilityContexts()
@@ -60,7 +60,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 			_commandRegionPosition = (MetadataOrder)commandRegionPosition;
 		}
 
-		protected override ThreadingTask<IUiComponent> CreateComponentAsync(ComponentContext context)
+		protected override System.Threading.Tasks.Task<IUiComponent> CreateComponentAsync(ComponentContext context)
 		{
 			var viewPart = CreateViewPart(context);
 
@@ -128,7 +128,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 			return new ComponentMetadata(items, commandRegionKey, UiKey.Empty, UiKey.Empty, viewMetadata.Context);
 		}
 
-		private ThreadingTask<IMagnetoMenuCommandComponent> CreateCommandPartAsync(ComponentContext context, IUiFactory viewFactory)
+		private System.Threading.Tasks.Task<IMagnetoMenuCommandComponent> CreateCommandPartAsync(ComponentContext context, IUiFactory viewFactory)
 		{
 			var regionTask = GetCommandRegionKeyAsync(context);
 
@@ -143,7 +143,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 				.Unwrap(context.TaskFactory.Scheduler);
 		}
 
-		private ThreadingTask<IMagnetoMenuCommandComponent> CreateCommandPartAsync(ComponentContext context, UiKey commandRegionKey, IUiFactory viewFactory)
+		private System.Threading.Tasks.Task<IMagnetoMenuCommandComponent> CreateCommandPartAsync(ComponentContext context, UiKey commandRegionKey, IUiFactory viewFactory)
 		{
 			var commandMetadata = CreateCommandPartMetadata(context.Metadata, commandRegionKey, viewFactory);
 			var constructor = context.Constructor;
@@ -151,7 +151,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 			return constructor.CreateComponentAsync<IMagnetoMenuCommandComponent>(commandMetadata, (MetadataOrder)context.Position);
 		}
 
-		private ThreadingTask<UiKey> GetCommandRegionKeyAsync(ComponentContext context)
+		private System.Threading.Tasks.Task<UiKey> GetCommandRegionKeyAsync(ComponentContext context)
 		{
 			// Locks on the metadata set because it is a private object that is never reassigned.
 			// The check-then-create must be atomic so the command region is built only once and

@@ -359,7 +359,7 @@ namespace GarlaTro.Magneto.UI.Preferences
 
         private void ViewClosing(object sender, CancelEventArgs e)
         {
-            this.RaiseEvent(this.Closing, e);
+            this.Closing?.Invoke(this, e);
         }
 
         private void ViewClosed(object sender, EventArgs e)

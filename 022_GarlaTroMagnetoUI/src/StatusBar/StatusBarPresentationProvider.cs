@@ -8,6 +8,7 @@ using GarlaTro.Magneto.UI.StatusBar.ViewModels;
 using GarlaTro.Magneto.UI.StatusBar.Models;
 using GarlaTro.Magneto.UI.Windows;
 using GarlaTro.UI.Contracts;
+using Constants = GarlaTro.UI.Contracts.Constants;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Modularity.ComponentFactories;
 using GarlaTro.UI.Modularity.ViewParts;
@@ -147,7 +148,7 @@ namespace GarlaTro.Magneto.UI.StatusBar
             public StatusBarComponentPart(IStatusBarViewModel viewModel)
             {
                 _viewModel = viewModel;
-                _template = typeof(IStatusBarViewModel).GetDataTemplate();
+                _template = ComponentBuilderStepExtensions.GetDataTemplate(typeof(IStatusBarViewModel));
             }
 
             public object Content

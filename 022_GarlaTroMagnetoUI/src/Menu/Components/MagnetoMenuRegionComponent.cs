@@ -39,7 +39,7 @@ namespace GarlaTro.Magneto.UI.Menu.Components
 
 
         public MagnetoMenuRegionComponent(UiKey componentKey, UiKey regionKey) :
-            base(componentKey, regionKey)
+            base(componentKey, regionKey, null)
         {
             _titlePart = new TitleComponentPart();
             _items = new List<IMagnetoMenuItemComponent>();
@@ -319,8 +319,8 @@ namespace GarlaTro.Magneto.UI.Menu.Components
             {
                 new RegionValidationRule<IContainerComponentPart<IMagnetoMenuItemComponent>>(),
                 new OrValidationRule(
-                    new ControllerValidationRule<IRegionController>(validateIfAbsent: false),
-                    new ControllerValidationRule<IUiCommandController>(validateIfAbsent: false)),
+                    new ControllerValidationRule<IRegionController>(isRequiredControllerType: false),
+                    new ControllerValidationRule<IUiCommandController>(isRequiredControllerType: false)),
                 new MetadataValidationRule(
                     typeof(ChildrenMetadata),
                     typeof(ToolTipMetadata),
