@@ -1,5 +1,6 @@
 using System;
 using BrariVan.Shell.Core.Modularity;
+using GarlaTro.UI.Contracts.Modularity.Controllers.Menu;
 
 namespace GarlaTro.Magneto.UI.Menu.MenuViewPart
 {
@@ -34,5 +35,21 @@ namespace GarlaTro.Magneto.UI.Menu.MenuViewPart
         void Synchronized(Action<IMagnetoMenuModelChangeTracker> changeAction);
 
         T Synchronized<T>(Func<IMagnetoMenuModelChangeTracker, T> changeAction);
+    }
+
+    /// <summary>
+    /// Makes the menu element of each kind of menu view part, and new elements from descriptors.
+    /// </summary>
+    internal interface IMenuViewPartControllerFactory
+    {
+        IHaveChildrenMenuElement Build(IMagnetoComponentMenuInstanceContext componentMenuInstanceContext, IMenuViewPart element);
+
+        IMenuViewPartController Build(IMagnetoComponentMenuInstanceContext componentMenuInstanceContext, IMenuViewPart element, IMenuViewPartController parent);
+
+        MenuViewPartControllerElement<ISeparatorMenuElement> CreateSeparator(SeparatorMenuElementDescriptor child, IMagnetoComponentMenuInstanceContext componentMenuInstanceContext, IMenuViewPartController parent);
+
+        MenuViewPartControllerElement<ICommandMenuElement> CreateCommand(CommandMenuElementDescriptor child, IMagnetoComponentMenuInstanceContext componentMenuInstanceContext, IMenuViewPartController parent);
+
+        MenuViewPartControllerElement<ISubMenuElement> CreateSubMenu(SubMenuElementDescriptor child, IMagnetoComponentMenuInstanceContext componentMenuInstanceContext, IMenuViewPartController parent);
     }
 }

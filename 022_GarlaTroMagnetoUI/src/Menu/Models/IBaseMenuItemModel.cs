@@ -21,5 +21,9 @@ namespace GarlaTro.Magneto.UI.Menu.Models
         object Icon { get; }
 
         object ToolTip { get; }
+
+        IBaseMenuItemModel UpdateTitle(string title);
+
+        IBaseMenuItemModel UpdateIcon(object icon);
     }
 }
