@@ -4,6 +4,8 @@ using System.Linq;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Core.Modularity;
 using GarlaTro.Magneto.UI.Menu.MenuViewPart;
+using GarlaTro.Magneto.UI.Menu.Models;
+using GarlaTro.UI.Contracts.Modularity.Controllers.Menu;
 using GarlaTro.UI.Modularity.ViewParts;
 using Xunit;
 
@@ -69,6 +71,50 @@ namespace BrariVan.Tests.Magneto
             var replaced = root.ReplaceItem(b, Node("b2", 20));
             Assert.Equal(new[] { "a", "b2", "c" }, Keys(replaced));
             Assert.Throws<InvalidOperationException>(() => root.ReplaceItem(Node("b", 20), Node("b3", 20)));
+        }
+    
+        private sealed class RecordingMenu : IMagnetoComponentMenuInstanceContext, IMagnetoMenuModelChangeTracker
+        {
+            public readonly List<(IMenuViewPartController owner, IMenuViewPart previous, IMenuViewPart next)> Changes =
+                new List<(IMenuViewPartController, IMenuViewPart, IMenuViewPart)>();
+
+            public IUiComponent OwningComponent => null;
+
+            public void Synchronized(Action<IMagnetoMenuModelChangeTracker> changeAction) => changeAction(this);
+
+            public T Synchronized<T>(Func<IMagnetoMenuModelChangeTracker, T> changeAction) => changeAction(this);
+
+            public void Replace(IMenuViewPartController partOwner, IMenuViewPart previous, IMenuViewPart next)
+                => Changes.Add((partOwner, previous, next));
+        }
+
+        [Fact]
+        public void Elements_added_to_a_menu_by_code_join_its_tree_in_order_and_each_change_reaches_the_tracker()
+        {
+            var menu = new RecordingMenu();
+            var rootPart = new MenuViewPart(new SubMenuElementDescriptor { Key = UiKey.Create("root") }, null,
+                new SubMenuItemModel(new SubMenuElementDescriptor()), new IMenuViewPart[0]);
+            var root = new MenuViewPartControllerFactory().Build(menu, rootPart);
+
+            var save = root.Children.Insert(new CommandMenuElementDescriptor { Key = UiKey.Create("save"), Title = "Save", Order = 20 });
+            root.Children.Insert(new CommandMenuElementDescriptor { Key = UiKey.Create("open"), Title = "Open", Order = 10 });
+            var tools = root.Children.Insert(new SubMenuElementDescriptor { Key = UiKey.Create("tools"), Title = "Tools", Order = 30 });
+
+            Assert.Equal(new[] { "open", "save", "tools" }, root.Children.Select(c => c.Key.ToString()).ToArray());
+            Assert.Equal(3, menu.Changes.Count);
+            Assert.All(menu.Changes, c => Assert.Same(root, c.owner));
+            Assert.Same(rootPart, menu.Changes[0].previous);
+            Assert.Same(((IMenuViewPartController)root).Part, menu.Changes[2].next);
+            Assert.IsAssignableFrom<ISubMenuElement>(tools);
+
+            save.Title = "Save all";
+            Assert.Equal("Save all", save.Title);
+            Assert.Same(save, menu.Changes[3].owner);
+
+            Assert.True(root.Children.Remove(UiKey.Create("open")));
+            Assert.False(root.Children.Remove(UiKey.Create("open")));
+            Assert.Equal(new[] { "save", "tools" }, root.Children.Select(c => c.Key.ToString()).ToArray());
+            Assert.Equal(5, menu.Changes.Count);
         }
     }
 }
