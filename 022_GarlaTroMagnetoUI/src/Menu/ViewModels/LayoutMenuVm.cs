@@ -111,9 +111,9 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 		private static readonly Dictionary<LayoutChoice, string> LayoutChoiceMenuItemTitles =
 			new Dictionary<LayoutChoice, string>()
 			{
-				{ LayoutChoice.SavedState, "Saved Layout"},
-				{ LayoutChoice.RecentSession, "Recent Session"},
-				{ LayoutChoice.Prompt, "Ask me on every launch"}
+				{ LayoutChoice.Saved, "Saved Layout"},
+				{ LayoutChoice.Recent, "Recent Session"},
+				{ LayoutChoice.None, "Ask me on every launch"}
 			};
 
 		private readonly ILayoutService _layoutService;
@@ -709,7 +709,7 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 			descriptor.Command = command;
 			descriptor.Icon = image;
 			MagnetoMenuWindowViewModel viewModel = new MagnetoMenuWindowViewModel(itemKey, new CommandMenuItemModel(descriptor), _uiTaskFactory.Scheduler, null, toggleFavoriteAction,
-				windowEntry.AppInfo?.DisplayName, windowEntry.State == MagnetoWindowState.Loaded, windowEntry);
+				windowEntry.AppInfo?.DisplayName, windowEntry.State != MagnetoWindowState.Unloaded, windowEntry);
 			// Unloaded app windows show the grayscale icon, masked by the coloured icon's shape.
 			// The brush is frozen so it can be shared across threads.
 			if (windowEntry.State == MagnetoWindowState.Unloaded &&
@@ -742,9 +742,9 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 					}
 					return MultiappUnloaded;
 				default:
-					// Values outside the Loaded to Unloaded range throw, so adding a new window
+					// Values outside the Active to Unloaded range throw, so adding a new window
 					// state needs a case here.
-					if (state < MagnetoWindowState.Loaded || state > MagnetoWindowState.Unloaded)
+					if (state < MagnetoWindowState.Active || state > MagnetoWindowState.Unloaded)
 					{
 						throw new InvalidOperationException($"Unknown set state: {state}");
 					}
