@@ -9,28 +9,16 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Common.Logging;
-using BrariVan.Collections;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
-using BrariVan.Common.Extensions.ReactiveExtensions;
 using BrariVan.Shell.Contracts;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
-using BrariVan.Shell.Core.Modularity.Components;
 using BrariVan.Shell.Core.Modularity.Controllers;
-using BrariVan.Shell.Core.Modularity.Controllers.Badges;
-using BrariVan.Shell.Core.Modularity.Controllers.LoadingError;
-using BrariVan.Shell.Core.Modularity.ControllerWiring;
-using BrariVan.Shell.Core.Modularity.IntegrationState;
-using BrariVan.Shell.Core.Modularity.Layout;
-using BrariVan.Shell.Core.Modularity.Menu;
-using BrariVan.Shell.Core.Modularity.StateSerialization;
-using BrariVan.Shell.Core.Modularity.TabStatusColorAPI;
 using GarlaTro.UI.Contracts.Constants;
 using GarlaTro.UI.Contracts.Modularity;
-using GarlaTro.UI.Contracts.Modularity.Component;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
 using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
@@ -46,7 +34,7 @@ using GarlaTro.UI.Modularity.RegionAdapters;
 using GarlaTro.UI.Utility;
 using GarlaTro.UI.Windows;
 using GarlaTro.UI.WinAPI;
-using PropertyChangedEventArgs = BrariVan.Common.PropertyChangedEventArgs;
+using BrariVan.Toolbar.WebBrowsers.LightweightPopup.Helpers;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -692,7 +680,7 @@ namespace GarlaTro.Magneto.UI.Windows
                 // The subject replays the latest owning window to new subscribers.
                 // DistinctUntilChanged stops repeat notifications when a tab is attached to the
                 // same window again, and a null window maps to a null IWindow.
-                var observable = _owningWindowComponentObservable.DistinctUntilChanged().Select(c => c?.GetController<IWindow>());
+                var observable = _owningWindowComponentObservable.DistinctUntilChanged().Select(c => ((IControllerProvider)c)?.GetController<IWindow>());
                 controller = (TController) (object) observable;
                 return controller != null;
             }
@@ -1034,7 +1022,7 @@ namespace GarlaTro.Magneto.UI.Windows
                     return false;
                 }
                 var e = new CancelEventArgs();
-                this.RaiseEvent(Closing, e);
+                Closing?.Invoke(this, e);
                 return !e.Cancel;
             }
         }

@@ -12,7 +12,6 @@ using Common.Logging;
 using BrariVan.Common;
 using BrariVan.Common.Extensions;
 using BrariVan.Controls;
-using BrariVan.Controls.Extensions;
 using BrariVan.Shell.Contracts;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
@@ -26,7 +25,6 @@ using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers;
 using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
-using GarlaTro.UI.Contracts.Modularity.RuntimeData;
 using GarlaTro.UI.Contracts.StateSerialization;
 using GarlaTro.UI.Contracts.Windows;
 using GarlaTro.UI.Layout;
@@ -37,6 +35,7 @@ using GarlaTro.Magneto.UI.Flyout;
 using GarlaTro.Magneto.UI.Windows.TabContainer;
 using GarlaTro.Magneto.UI.Windows.TabContainer.RegionSubject;
 using GarlaTro.UI.Modularity.Controllers;
+using IAsyncDisposable = GarlaTro.Magneto.UI.Windows.TabContainer.IAsyncDisposable;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -704,7 +703,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public event EventHandler<CancelEventArgs>? BeforeClosing;
 
-        public override bool TryGetController<TController>(out TController? controller)
+        public override bool TryGetController<TController>(out TController? controller) where TController : class
 
         {
 
