@@ -334,7 +334,7 @@ namespace BrariVan.Toolbar.WebApps.UI
                 {
                     // The screenshot is taken before the view is swapped, at 0.2 scale, and is
                     // kept so OnSessionRestoring can show the same picture.
-                    _lastScreenshot = ScreenshotHelper.CaptureWindowScreenshot(_browserNativeWindow.Hwnd, 0.2d);
+                    _lastScreenshot = WebBrowsers.LightweightPopup.UI.ScreenshotHelper.CaptureWindowScreenshot(_browserNativeWindow.Hwnd, 0.2d);
                 }
             }
             catch (Exception e)
