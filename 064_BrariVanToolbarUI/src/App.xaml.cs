@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.UI
         /// <summary>
         /// Static so the static constructor can log before any instance exists.
         /// </summary>
-        private static readonly ILog Log = Common.Logging.LogManager.GetLogger<App>();
+        private static readonly ILog Log = global::Common.Logging.LogManager.GetLogger<App>();
         private static PerfMonitor _startupPerfMonitor;
 
         private readonly ICommandLineArguments _commandLineArguments;

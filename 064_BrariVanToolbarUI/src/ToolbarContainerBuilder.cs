@@ -26,7 +26,6 @@ using BrariVan.Toolbar.Model;
 using BrariVan.Toolbar.Synapse;
 using BrariVan.Toolbar.UI.Services.ToolbarMigrationService;
 using BrariVan.Toolbar.UI.Services.ToolbarStartupService;
-using BrariVan.Toolbar.UI.Services.ToolbarTrace;
 using BrariVan.Toolbar.WebApps;
 using BrariVan.Toolbar.WebApps.UI;
 

@@ -77,8 +77,8 @@ namespace BrariVan.Toolbar.UI.Services
         }
 
         /// <summary>
-        /// Excludes well-known keys, Chrome-app-hosted web apps, automation app types and desktop
-        /// services. Any launchable that cannot be cast to the expected interface is persisted.
+        /// Excludes well-known keys, web apps hosted in the desktop shell container, the self-launched
+        /// Online/Offline app types and desktop services. Any launchable that cannot be cast to the expected interface is persisted.
         /// </summary>
         private static bool ApplicationShouldBePersisted(IApplicationRunningState application)
         {
@@ -91,9 +91,9 @@ namespace BrariVan.Toolbar.UI.Services
             {
                 case AppType.Web:
                     var webApp = application.Launchable as IWebApp;
-                    return webApp == null || webApp.WebAppDetails.BrowserTechnology.Container != BrowserContainerType.ChromeApp;
-                case AppType.MyAppsAutomation:
-                case AppType.PampaAutomation:
+                    return webApp == null || webApp.WebAppDetails.BrowserTechnology.Container != BrowserContainerType.DesktopShell;
+                case AppType.Online:
+                case AppType.Offline:
                     return false;
                 default:
                     var toolbarApp = application.Launchable as IToolbarApp;

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.WebBrowsers.Contracts;
@@ -20,6 +21,19 @@ namespace BrariVan.Toolbar.Foundation.Instrumentation
         public async Task<RamWatchingSettings> ReadChromiumBasedAppsSetting()
         {
             return RamWatchingSettings.FromDto(await _settingsProvider.GetSettingsAsync<RamWatchingSettingsDto>());
+        }
+
+        /// <summary>
+        /// Other apps are watched by the same stored settings.
+        /// </summary>
+        public Task<RamWatchingSettings> ReadDefaultBasedAppsSetting()
+        {
+            return ReadChromiumBasedAppsSetting();
+        }
+
+        public RamWatchingSettings GetDefaultRamWatchingSettings()
+        {
+            return new RamWatchingSettings(TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(30), 30);
         }
     }
 }
