@@ -41,7 +41,8 @@ namespace BrariVan.Toolbar.Foundation.Instrumentation
             }
 
             var interval = SampleInterval(settings.LaunchGatheringPeriod);
-            _timer = new Timer(_ => Tick(), null, TimeSpan.Zero, interval);
+            _timer = new Timer(_ => Tick());
+            _timer.Change(TimeSpan.Zero, interval);
         }
 
         public void ReportClosed()
@@ -89,7 +90,7 @@ namespace BrariVan.Toolbar.Foundation.Instrumentation
                 var gathering = _launchReported || elapsed <= _settings.LaunchGatheringPeriod;
                 if (gathering && !TrySample())
                 {
-                    // The process is gone: its exit reports what was gathered.
+                    // The process is gone or can't be read: its exit reports what was gathered.
                     return;
                 }
 
@@ -136,12 +137,9 @@ namespace BrariVan.Toolbar.Foundation.Instrumentation
                     return true;
                 }
             }
-            catch (ArgumentException)
+            catch (Exception)
             {
-                return false;
-            }
-            catch (InvalidOperationException)
-            {
+                // Gone (ArgumentException, InvalidOperationException) or not ours to read (Win32Exception).
                 return false;
             }
         }
