@@ -24,6 +24,7 @@ namespace Plexus.Interop
         Task<TResponse> ResponseAsync { get; }
         Task<TResponse> AsTask();
         TaskAwaiter<TResponse> GetAwaiter();
+        ConfiguredTaskAwaitable<TResponse> ConfigureAwait(bool continueOnCapturedContext);
     }
 
     public interface IServerStreamingMethodCall<TResponse> : IMethodCall
@@ -59,6 +60,7 @@ namespace Plexus.Interop
         public Task CancelAsync() => Stop(_cancellation, Completion);
         public Task<TResponse> AsTask() => ResponseAsync;
         public TaskAwaiter<TResponse> GetAwaiter() => ResponseAsync.GetAwaiter();
+        public ConfiguredTaskAwaitable<TResponse> ConfigureAwait(bool continueOnCapturedContext) => ResponseAsync.ConfigureAwait(continueOnCapturedContext);
 
         /// <summary>Cancels and waits for the call to end, whatever way it ends.</summary>
         internal static async Task Stop(CancellationTokenSource cancellation, Task completion)

@@ -17,6 +17,7 @@ namespace BrariVan.Synapse
         private readonly IActionProxy<VoidMessage1, VoidMessage1> _proxyPrepareToShutdown1;
         private readonly IActionProxy<VoidMessage1, VoidMessage1> _proxyFlushEvents1;
         private readonly IStreamingActionProxy<VoidMessage1, ApplicationMapMessage1> _proxyGetApplicationMapStream1;
+        private readonly IStreamingActionProxy<VoidMessage1, EventMessage1> _proxyGetEventStream1;
 
 		public int InstanceId => _applicationInstanceReference.Instance;
 
@@ -29,6 +30,7 @@ namespace BrariVan.Synapse
             _proxyPrepareToShutdown1 = _synapseClient.CreateActionProxy<VoidMessage1, VoidMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Toolbar.PrepareToShutdown.1"));
             _proxyFlushEvents1 = _synapseClient.CreateActionProxy<VoidMessage1, VoidMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Toolbar.FlushEvents.1"));
             _proxyGetApplicationMapStream1 = _synapseClient.CreateStreamingActionProxy<VoidMessage1, ApplicationMapMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Synapse.GetApplicationMapStream.1"));
+            _proxyGetEventStream1 = _synapseClient.CreateStreamingActionProxy<VoidMessage1, EventMessage1>(_applicationInstanceReference, new ActionReference("BrariVan.Synapse.GetEventStream.1"));
         }
 
         public Task<VoidMessage1> HandleMultiMachineCall1(BlobMessage1 message)
@@ -109,6 +111,26 @@ namespace BrariVan.Synapse
         public Task<bool> CanInvokeGetApplicationMapStream1()
         {
             return _proxyGetApplicationMapStream1.CanInvoke();
+        }
+
+        public IObservable<EventMessage1> GetEventStream1()
+        {
+            return _proxyGetEventStream1.Invoke(VoidMessage1.Instance, TimeSpan.FromMilliseconds(120000));
+        }
+
+        public IObservable<EventMessage1> GetEventStream1(TimeSpan timeout)
+        {
+            return _proxyGetEventStream1.Invoke(VoidMessage1.Instance, timeout);
+        }
+
+        public IObservable<EventMessage1> GetEventStream1(System.Threading.CancellationToken cancellationToken)
+        {
+            return _proxyGetEventStream1.Invoke(VoidMessage1.Instance, cancellationToken);
+        }
+
+        public Task<bool> CanInvokeGetEventStream1()
+        {
+            return _proxyGetEventStream1.CanInvoke();
         }
 
     }

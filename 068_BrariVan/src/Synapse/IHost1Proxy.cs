@@ -29,6 +29,10 @@ namespace BrariVan.Synapse
         IObservable<ApplicationMapMessage1> GetApplicationMapStream1(TimeSpan timeout);
         IObservable<ApplicationMapMessage1> GetApplicationMapStream1(CancellationToken cancellationToken);
         Task<Boolean> CanInvokeGetApplicationMapStream1();
+        IObservable<EventMessage1> GetEventStream1();
+        IObservable<EventMessage1> GetEventStream1(TimeSpan timeout);
+        IObservable<EventMessage1> GetEventStream1(CancellationToken cancellationToken);
+        Task<Boolean> CanInvokeGetEventStream1();
     }
 }
 

@@ -26,6 +26,8 @@ using Plexus;
 using Plexus.Channels;
 using Plexus.Interop;
 using GarlaTro.Magneto.RemoteTabs.Contracts.FluentAPI;
+using UniqueId = Plexus.UniqueId;
+using LogManager = Common.Logging.LogManager;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {
@@ -165,7 +167,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 			var waitingForContextRestore = new TaskCompletionSource();
 			foreach (var restoringApplication in applicationList)
 			{
-				_restoringApplications[restoringApplication.AppInstanceId.AsPlexus()] = waitingForContextRestore.Task;
+				_restoringApplications[restoringApplication.AppInstanceId.AsPlexusUniqueId()] = waitingForContextRestore.Task;
 			}
 
 			try
@@ -210,7 +212,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 
 					foreach (var restoringApplication in applicationList)
 					{
-						var appInstanceIdAsPlexus = restoringApplication.AppInstanceId.AsPlexus();
+						var appInstanceIdAsPlexus = restoringApplication.AppInstanceId.AsPlexusUniqueId();
 
 						_appContexts[appInstanceIdAsPlexus] = ImmutableHashSet.CreateRange(
 							restoringApplication.Contexts.Select(
@@ -241,7 +243,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 				foreach (var restoringApplication in applicationList)
 				{
 					Task ouw;
-					_restoringApplications.TryRemove(restoringApplication.AppInstanceId.AsPlexus(), out ouw);
+					_restoringApplications.TryRemove(restoringApplication.AppInstanceId.AsPlexusUniqueId(), out ouw);
 				}
 			}
 		}
@@ -278,7 +280,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 		private string FormatRestoredContexts(RestoringAppInstance restoringApplication)
 		{
 			return $"{new string(' ', 4)}" +
-				$"AppInstanceId: {restoringApplication.AppInstanceId.AsPlexus()}; " +
+				$"AppInstanceId: {restoringApplication.AppInstanceId.AsPlexusUniqueId()}; " +
 				$"AppIds: {string.Join(",", restoringApplication.AppIds)}; " +
 				$"ContextIds: {string.Join(",", restoringApplication.Contexts.Select(x => x.Id))}";
 		}
@@ -292,8 +294,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 				_appContexts.TryRemove(appInstanceId, out ouw);
 
 				_appInstanceIdsMap.ClearAppInstanceBinding(
-					appDtoAreaId: areaDtoAreaId,
-					appInstanceId: appInstanceId);
+					areaDtoAreaId: areaDtoAreaId,
+					plexusAppInstanceId: appInstanceId);
 			}
 		}
 
@@ -408,7 +410,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 
 		private async Task HandleAppJoinedContextEvent(AppJoinedContextEvent appJoinedContextEvent)
 		{
-			var appInstanceId = appJoinedContextEvent.AppInstanceId.AsPlexus();
+			var appInstanceId = appJoinedContextEvent.AppInstanceId.AsPlexusUniqueId();
 			var joinedContext = appJoinedContextEvent.Context.AsDto();
 
 			// Storage sees every join, including those later skipped for area populating.

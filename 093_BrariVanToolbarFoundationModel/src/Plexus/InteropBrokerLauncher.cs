@@ -12,7 +12,7 @@ using Plexus;
 namespace BrariVan.Toolbar.Foundation.Model.Plexus {
     [ManualRegistration]
     internal sealed class InteropBrokerLauncher : IInteropBrokerLauncher {
-        static readonly ILog Log = Common.Logging.LogManager.GetLogger<InteropBrokerLauncher>();
+        static readonly ILog Log = global::Common.Logging.LogManager.GetLogger<InteropBrokerLauncher>();
 
         readonly IInteropConnectionSettingsInitializer _interopConnectionSettingsInitializer;
         readonly IPlexusBrokerLauncher _plexusBrokerLauncher;
@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus {
             _interopConnectionSettingsInitializer = interopConnectionSettingsInitializer;
             _plexusBrokerLauncher = plexusBrokerLauncher;
             _bridgeControllerFactory = bridgeControllerFactory;
-            // Registers Shutdown, so the broker process is closed with reason ToolbarExit when the
+            // Registers Shutdown, so the broker process is closed with reason ToolbarClosing when the
             // toolbar exits.
             toolbarContext.ToolbarShutdown += reg => reg(Shutdown);
         }
@@ -80,7 +80,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus {
                 await InitializeBridge().ConfigureAwait(false);
             } catch {
                 // The field is still null here if Launch itself threw.
-                _plexusBrokerProcess?.CloseApplication(AppClosingReason.Unknown);
+                _plexusBrokerProcess?.CloseApplication(AppClosingReason.No);
                 throw;
             }
         }
@@ -122,7 +122,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus {
         }
 
         Task Shutdown() {
-            _plexusBrokerProcess?.CloseApplication(AppClosingReason.ToolbarExit);
+            _plexusBrokerProcess?.CloseApplication(AppClosingReason.ToolbarClosing);
             return TaskHelper.CompletedTask;
         }
     }

@@ -66,7 +66,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
             var launchMessage = eventMessage.LaunchMessage;
 
             // There is no point to wait until MIS event is reported, therefore we doesnt await for this task to complete
-            RegisterAppLaunchTech(launchMessage, LaunchResult.Success, null);
+            RegisterAppLaunchTech(launchMessage, LaunchResult.Launched, null);
 
             // The technical event above is sent even when this flag is set; only the business
             // launch event is skipped.
@@ -79,15 +79,15 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
                 var steps = launchMessage.PerformanceMonitor.GetSteps();
 
                 var appLaunchEvent = new MISAppLaunchEvent(
-                    name: launchMessage.Name,
+                    appName: launchMessage.Name,
                     appKey: launchMessage.AppKey,
-                    locationName: launchMessage.LocationName,
-                    referer: launchMessage.Referer,
-                    refererAppKey: launchMessage.RefererAppKey,
-                    launchDuration: TimeSpan.FromMilliseconds(steps.Sum(s => s.NonUIDuration.TotalMilliseconds)),
-                    appDownloadDuration: GetReferencedDuration(steps, StepReference.AppDownload),
-                    getLocationInformationDuration: GetReferencedDuration(steps, StepReference.GetLocationInformation),
-                    originalLocationUrl: launchMessage.OriginalLocationUrl,
+                    appLocation: launchMessage.LocationName,
+                    referrer: launchMessage.Referer,
+                    referrerAppKey: launchMessage.RefererAppKey,
+                    startupDuration: TimeSpan.FromMilliseconds(steps.Sum(s => s.NonUIDuration.TotalMilliseconds)),
+                    updateDuration: GetReferencedDuration(steps, StepReference.AppDownload),
+                    termCheckDuration: GetReferencedDuration(steps, StepReference.GetUnacceptedTermsEnd),
+                    appLocationUrl: launchMessage.OriginalLocationUrl,
                     appInstanceId: launchMessage.AppInstanceId);
 
                 await _misServiceClient.RegisterAppLaunched(appLaunchEvent).ConfigureAwait(false);
@@ -123,7 +123,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
             var reason = launchFailedEventMessage.Exception.Message;
 
             // There is no point to wait until MIS event is reported, therefore we doesnt await for this task to complete
-            RegisterAppLaunchTech(launchMessage, LaunchResult.Failure, reason);
+            RegisterAppLaunchTech(launchMessage, LaunchResult.Failed, reason);
 
             if (launchMessage.SkipMisReporting)
                 return;
@@ -170,19 +170,19 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
 	            var steps = launchMessage.PerformanceMonitor.GetSteps();
 
 	            var techEvent = new MISAppLaunchTechEvent(
-		            name: launchMessage.Name,
+		            appName: launchMessage.Name,
 		            appKey: launchMessage.AppKey,
-		            locationName: launchMessage.LocationName,
+		            location: launchMessage.LocationName,
 		            locationUrl: launchMessage.OriginalLocationUrl,
-		            appLaunchedBy: ConvertType(launchMessage),
-		            referer: launchMessage.Referer,
-		            refererAppKey: launchMessage.RefererAppKey,
-		            launchResult: result,
+		            appType: ConvertType(launchMessage),
+		            referrer: launchMessage.Referer,
+		            referrerAppKey: launchMessage.RefererAppKey,
+		            result: result,
 		            reason: reason ?? string.Empty,
 		            visualContainer: GetVisualContainer(launchMessage),
 		            appInstanceId: launchMessage.AppInstanceId,
-		            appDownloadDuration: GetReferencedDuration(steps, StepReference.AppDownload),
-		            launchDuration: TimeSpan.FromMilliseconds(steps.Sum(s => s.NonUIDuration.TotalMilliseconds)));
+		            updateDuration: GetReferencedDuration(steps, StepReference.AppDownload),
+		            startupDuration: TimeSpan.FromMilliseconds(steps.Sum(s => s.NonUIDuration.TotalMilliseconds)));
 	            return _misServiceClient.RegisterAppLaunchTech(techEvent);
             }), Log, "Exception while registerring technical app launch MIS event for app {0} with result {1}",
                 launchMessage.Name, result);
@@ -206,9 +206,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
         private static VisualContainer GetVisualContainer(ILaunchMessage launchMessage)
         {
 			if (launchMessage is IDesktopShellAppLaunchMessage || launchMessage is IMagnetoAppLaunchMessage)
-				return VisualContainer.Control;
+				return VisualContainer.Magneto;
 
-			return VisualContainer.Toolbar;
+			return VisualContainer.Simple;
         }
 
         /// <summary>
@@ -219,22 +219,22 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents
         {
             switch (launchMessage.Launchable.Type)
             {
-                case AppType.URL:
-                    return AppLaunchType.URL;
-                case AppType.Local:
-                    return AppLaunchType.Local;
-                case AppType.ADK:
-                    return AppLaunchType.ADK;
-                case AppType.Shared:
-                    return AppLaunchType.Shared;
-                case AppType.Restricted:
-                    return AppLaunchType.Restricted;
-                case AppType.LocalDataAccess:
-                    return AppLaunchType.LocalDataAccess;
-                case AppType.Admin:
-                    return AppLaunchType.Admin;
-                case AppType.DocumentEngineWeb:
-                    return AppLaunchType.DE;
+                case AppType.Web:
+                    return AppLaunchType.Web;
+                case AppType.DotNet:
+                    return AppLaunchType.DotNet;
+                case AppType.Java:
+                    return AppLaunchType.Java;
+                case AppType.PackagedJava:
+                    return AppLaunchType.PackagedJava;
+                case AppType.Exe:
+                    return AppLaunchType.PreInstalled;
+                case AppType.DesktopShellBundle:
+                    return AppLaunchType.MagnetoBundle;
+                case AppType.DesktopShellEntryPoint:
+                    return AppLaunchType.MagnetoEntryPoint;
+                case AppType.Electron:
+                    return AppLaunchType.Electron;
                 default:
                     throw new ArgumentOutOfRangeException();
             }

@@ -26,6 +26,7 @@ using Plexus.Interop;
 using UniqueId = Plexus.UniqueId;
 using ActionReference = BrariVan.Synapse.Client.ActionReference;
 using ApplicationInstanceReference = BrariVan.Synapse.Client.ApplicationInstanceReference;
+using MessageReference = BrariVan.Synapse.Client.MessageReference;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
 
@@ -426,8 +427,8 @@ internal sealed class PlexusToSynapseProxy : IDisposable, IActionHost
             // An action is streaming only if at least one of its attributes is a
             // StreamingActionAttribute. Null or empty attributes give a unary action.
             var actionKind = action.Attributes == null || action.Attributes.All(x => !(x is StreamingActionAttribute))
-                ? ActionKind.Unary
-                : ActionKind.ServerStreaming;
+                ? ActionKind.Action
+                : ActionKind.Streaming;
 
             return new ActionMetadata(actionReference, inputMessageReference, outputMessageReference, actionKind);
         }

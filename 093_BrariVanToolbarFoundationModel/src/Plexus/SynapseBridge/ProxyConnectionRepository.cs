@@ -378,10 +378,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
                     connectionDescriptor));
             var featureFailureEvent =
                 FeatureFailureEvent.Create(
-                    FeatureCategories.ManagementInteractions,
+                    FeatureCategories.Plexus,
                     "Connect With Unknown AppInstanceId",
-                    eventDetail1: connectionDescriptor.AppId,
-                    eventDetail2: appKey);
+                    @object: connectionDescriptor.AppId,
+                    context: appKey);
             _analyticServiceClient.EnqueueEventPublish(featureFailureEvent);
         }
 

@@ -4,6 +4,7 @@ using BrariVan.Synapse.Client;
 using BrariVan.Synapse.Client.Protocol;
 using BrariVan.Synapse.Model;
 using BrariVan.Synapse.Model.References;
+using MessageReference = BrariVan.Synapse.Client.MessageReference;
 using Plexus;
 using Plexus.Channels;
 using Plexus.Interop;
@@ -206,9 +207,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
             var inputMessageReference = new MessageReference(actionMetadata.InputMessage.ToString());
             var outputMessageReference = new MessageReference(actionMetadata.OutputMessage.ToString());
 
-            // ActionKind.Default marks a single request and reply; the streaming path uses
+            // ActionKind.Action marks a single request and reply; the streaming path uses
             // ActionKind.Streaming.
-            var metadata = new RemoteActionMetadata(SynapseConnectionDescriptor.Reference, new ActionMetadata(actionReference, inputMessageReference, outputMessageReference, ActionKind.Default));
+            var metadata = new RemoteActionMetadata(SynapseConnectionDescriptor.Reference, new ActionMetadata(actionReference, inputMessageReference, outputMessageReference, ActionKind.Action));
 
             var plexusRequestBytes = _messageTranslator.TranslatePlexusToSynapse(providedMethod.Method.InputMessage.Id, request);
             var synapseResponseBytes = await proxy.Client.Invoke(metadata, plexusRequestBytes, context.CancellationToken).ConfigureAwait(false);

@@ -114,25 +114,16 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
 
             var parameters = new LaunchParameters(
                 referrer: referrer,
-                refererAppKey: request.ReferrerAppKey,
-                applicationLocation: request.ApplicationLocation,
-                workingDirectory: null,
-                args: request.ApplicationParameters,
-                mode: ConvertLaunchMode(request.Mode),
-                instanceId: newInstanceId,
-                requestActivationToken: null,
+                referrerAppKey: request.ReferrerAppKey,
+                locationName: request.ApplicationLocation,
+                workingDir: null,
+                directLinkParameters: request.ApplicationParameters,
+                launchMode: ConvertLaunchMode(request.Mode),
+                appInstanceId: newInstanceId,
                 environmentVariables: request.EnvironmentVariables,
-                useSync: false,
-                triggerInteropEvents: isInAreaRequest,
-                sourceSynapseInstanceId: null,
-                registerAsRunning: true,
-                silentMode: false,
-                progress: null,
-                maximizedOnWorkspace: null,
-                attachToVdOnLaunch: false,
-                reorderStackPositionToTop: false,
+                additionalLaunchProgress: null,
                 isTopmost: request.IsTopmost,
-                backwardsCompatibleAppKey: GetBackwardCompatibleAppKey(interopReferer, request.ReferrerAppKey),
+                backwardCompatibleReferrerAppKey: GetBackwardCompatibleAppKey(interopReferer, request.ReferrerAppKey),
                 width: request.Width,
                 height: request.Height);
 
@@ -179,7 +170,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
         /// </summary>
         private string GetBackwardCompatibleAppKey(InteropRequestSource interopReferer, string actuallAppKey)
         {
-            if (interopReferer == InteropRequestSource.PlexusInteropBroker)
+            if (interopReferer == InteropRequestSource.Plexus)
             {
                 return "PlexusBroker";
             }
@@ -191,18 +182,18 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
         {
             switch (interopReferer)
             {
-                case InteropRequestSource.Magneto:
-                case InteropRequestSource.PlexusInteropBroker:
-                    return LaunchReferrer.MagnetoInteropApi;
+                case InteropRequestSource.ToolbarPlexusApi:
+                case InteropRequestSource.Plexus:
+                    return LaunchReferrer.Plexus;
 
                 case InteropRequestSource.Synapse:
-                    return LaunchReferrer.InteropApi;
+                    return LaunchReferrer.Synapse;
             }
 
             // Unrecognised sources are logged and treated as plain interop launches instead of
             // failing.
             Log.Warn($"Unknown interop type {interopReferer}");
-            return LaunchReferrer.InteropApi;
+            return LaunchReferrer.Synapse;
         }
 
         /// <summary>
@@ -277,16 +268,16 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
 
         private static LaunchMode? ConvertLaunchMode(ApplicationLaunchModeDto requestMode)
         {
-            // Auto maps to null, which leaves the mode choice to the launcher. An undefined enum
+            // Default maps to null, which leaves the mode choice to the launcher. An undefined enum
             // value throws.
             switch (requestMode)
             {
-                case ApplicationLaunchModeDto.Auto:
+                case ApplicationLaunchModeDto.Default:
                     return null;
-                case ApplicationLaunchModeDto.Embedded:
-                    return LaunchMode.Embedded;
-                case ApplicationLaunchModeDto.Detached:
-                    return LaunchMode.Detached;
+                case ApplicationLaunchModeDto.SingleInstance:
+                    return LaunchMode.SingleInstance;
+                case ApplicationLaunchModeDto.MultiInstance:
+                    return LaunchMode.MultiInstance;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(requestMode), requestMode, null);
             }
