@@ -420,23 +420,7 @@ namespace Generated.BrariVan {
 
   #endregion
   #region Enums
-  /// <summary>
-  /// Represents application launch mode.
-  /// </summary>
-  public enum AppLaunchMode {
-    /// <summary>
-    /// Proto3 enums must start at zero. Default is what an unset mode reads as.
-    /// </summary>
-    [pbr::OriginalName("DEFAULT")] Default = 0,
-    /// <summary>
-    /// Single instance launch mode.
-    /// </summary>
-    [pbr::OriginalName("SINGLE_INSTANCE")] SingleInstance = 1,
-    /// <summary>
-    /// Multi instance launch mode.
-    /// </summary>
-    [pbr::OriginalName("MULTI_INSTANCE")] MultiInstance = 2,
-  }
+  // AppLaunchMode and WindowState: one copy builds, in 074's BrariVan.Toolbar.PlexusApi.cs (the same values).
 
   /// <summary>
   /// Represents a position where to launch another application.
@@ -451,17 +435,6 @@ namespace Generated.BrariVan {
     [pbr::OriginalName("BOTTOM")] Bottom = 3,
   }
 
-  /// <summary>
-  /// Represents application state when it is launched.
-  /// </summary>
-  public enum WindowState {
-    /// <summary>
-    /// Zero is the default, so a window state that is not sent reads as Normal.
-    /// </summary>
-    [pbr::OriginalName("Normal")] Normal = 0,
-    [pbr::OriginalName("Minimized")] Minimized = 1,
-    [pbr::OriginalName("Maximized")] Maximized = 2,
-  }
   #endregion
 
 }

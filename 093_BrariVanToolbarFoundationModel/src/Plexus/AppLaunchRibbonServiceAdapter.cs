@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Shell.Contracts.Modularity;
 using Generated.BrariVan;
-using Generated.BrariVan.AppLaunchRibbonService;
+using static Generated.BrariVan.AppLaunchRibbonService;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Interop;
 

@@ -1,3 +1,4 @@
+using Generated.BrariVan;
 using Plexus.Interop;
 using System;
 

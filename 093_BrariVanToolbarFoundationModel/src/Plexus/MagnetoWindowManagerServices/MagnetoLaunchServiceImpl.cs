@@ -10,8 +10,8 @@ using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
 using BrariVan.Toolbar.Synapse.Client;
 using BrariVan.Toolbar.Synapse.Client.Provide;
-using Generated.BrariVan.MagnetoLaunchService;
-using Generated.BrariVan.MagnetoWindowManagerClient;
+using static Generated.BrariVan.MagnetoLaunchService;
+using static Generated.BrariVan.MagnetoWindowManagerClient;
 using Plexus;
 using Plexus.Interop;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
@@ -149,7 +149,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices
             var request2 = new ApplicationLaunchRequestDto(request.AppKey, launchingInteropAppKey, Convert(request.AppLaunchMode),
                 string.IsNullOrEmpty(request.AppLocationName) ? null : request.AppLocationName,
                 string.IsNullOrEmpty(request.AppParameters) ? null : request.AppParameters, request.AppEnvironmentVariables,
-                areaIdOrNull: areaId);
+                areaId: areaId);
 
             var response = await _applicationServiceProviderFactory().LaunchApplication(request2, InteropRequestSource.Plexus).ConfigureAwait(false);
 
@@ -191,12 +191,12 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices
         {
             switch (requestAppLaunchMode)
             {
-                case AppLaunchMode.Multiton:
-                    return ApplicationLaunchModeDto.Multiton;
-                case AppLaunchMode.Singleton:
-                    return ApplicationLaunchModeDto.Singleton;
-                case AppLaunchMode.SingleAssemblyPerWorkspace:
-                    return ApplicationLaunchModeDto.SingleAssemblyPerWorkspace;
+                case AppLaunchMode.MultiInstance:
+                    return ApplicationLaunchModeDto.MultiInstance;
+                case AppLaunchMode.SingleInstance:
+                    return ApplicationLaunchModeDto.SingleInstance;
+                case AppLaunchMode.Default:
+                    return ApplicationLaunchModeDto.Default;
             }
             throw new ArgumentOutOfRangeException("requestAppLaunchMode", requestAppLaunchMode, null);
         }
@@ -213,10 +213,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices
                     return NewAreaTarget.Left;
                 case RelativeLaunchTarget.Right:
                     return NewAreaTarget.Right;
-                case RelativeLaunchTarget.Up:
-                    return NewAreaTarget.Up;
-                case RelativeLaunchTarget.Down:
-                    return NewAreaTarget.Down;
+                case RelativeLaunchTarget.Top:
+                    return NewAreaTarget.Top;
+                case RelativeLaunchTarget.Bottom:
+                    return NewAreaTarget.Bottom;
                 default:
                     throw new ArgumentException($"Unknown value of RelativeLaunchTarget: {requestTarget}", "requestTarget");
             }
