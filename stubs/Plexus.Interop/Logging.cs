@@ -22,6 +22,14 @@ namespace Plexus
         void Error(Exception exception, string format, params object[] args);
     }
 
+    // The library's logging calls in static form (global::Plexus.LoggerExtensions.Debug(Log, ...)), as 093's
+    // AppManagementServiceImpl makes them; they hand on to the logger.
+    public static class LoggerExtensions
+    {
+        public static void Debug(this ILogger logger, string message) => logger.Debug(message);
+        public static void Info(this ILogger logger, string message) => logger.Info(message);
+    }
+
     public interface ILoggerFactory
     {
         ILogger GetLogger(string name);

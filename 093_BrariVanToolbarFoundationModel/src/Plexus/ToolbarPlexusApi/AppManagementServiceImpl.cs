@@ -466,7 +466,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 
             switch (request.OperationCase)
             {
-                case SetFavoriteRequest.OperationOneofCase.RemoveFavorite:
+                case SetFavoriteRequest.OperationOneofCase.RemoveFromFavorite:
                     // A position of 0 means "not a favourite"; removing a non-favourite is a no-op
                     // and still returns the app.
                     int prevFavPosition = app.Position;
@@ -554,7 +554,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             {
                 return new TryRepairOrDeleteAppResponse
                 {
-                    Result = TryRepairOrDeleteAppResponse.Types.TryRepairOrDeleteAppResult.CancelledByUser
+                    Result = TryRepairOrDeleteAppResponse.Types.TryRepairOrDeleteAppResult.ApplicationIsRunning
                 };
             }
         }
@@ -614,7 +614,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             {
                 return new TryRepairOrDeleteAppResponse
                 {
-                    Result = TryRepairOrDeleteAppResponse.Types.TryRepairOrDeleteAppResult.CancelledByUser
+                    Result = TryRepairOrDeleteAppResponse.Types.TryRepairOrDeleteAppResult.ApplicationIsRunning
                 };
             }
         }
@@ -655,7 +655,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             var launcher = _integratedAppLauncher.Value;
 
             // The referrer marks this launch as coming from a protobuf request.
-            await launcher.LaunchAppInfo(LaunchReferrer.ProtobufMessage, app);
+            await launcher.LaunchAppInfo(LaunchReferrer.Plexus, app);
 
             return new Empty();
         }

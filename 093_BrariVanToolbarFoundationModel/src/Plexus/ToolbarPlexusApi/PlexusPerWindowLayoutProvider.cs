@@ -22,7 +22,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 		{
 			// No state filter, no window ids and full inner layout means nothing would change, so
 			// the whole stream is returned unfiltered and without DistinctUntilChanged.
-			if (request.WindowStateFilter == WindowStateType.Unknown && request.IncludeWindowsIdsFilter.Count == 0 && request.InnerLayoutRequestType == IncludeInnerLayoutType.All)
+			if (request.WindowStateFilter == WindowStateType.RunningAndSaved && request.IncludeWindowsIdsFilter.Count == 0 && request.InnerLayoutRequestType == IncludeInnerLayoutType.Content)
 			{
 				return _wholePerWindowLayoutProvider.Value.GetLayoutStream();
 			}
@@ -76,8 +76,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 		{
 			switch (stateFilter)
 			{
-			case WindowStateType.Running:
-				// For Running, Saved and Both the unused side is replaced by the empty info; a
+			case WindowStateType.OnlyRunning:
+				// For OnlyRunning, OnlySaved and RunningOrSaved the unused side is replaced by the empty info; a
 				// window with no info on the requested side is dropped.
 				if (window.Running.WindowCase == OptionalWindowInfo.WindowOneofCase.Info)
 				{
@@ -88,7 +88,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 					};
 				}
 				return null;
-			case WindowStateType.Saved:
+			case WindowStateType.OnlySaved:
 				if (window.Saved.WindowCase == OptionalWindowInfo.WindowOneofCase.Info)
 				{
 					return new StorableWindow
@@ -98,9 +98,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 					};
 				}
 				return null;
-			// Both means running if present, else saved; a window never comes back with both sides
+			// RunningOrSaved means running if present, else saved; a window never comes back with both sides
 			// filled.
-			case WindowStateType.Both:
+			case WindowStateType.RunningOrSaved:
 				if (window.Running.WindowCase == OptionalWindowInfo.WindowOneofCase.Info)
 				{
 					return new StorableWindow
@@ -118,8 +118,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 					};
 				}
 				return null;
-			// Unknown keeps both sides as they are, only trimming inner layout.
-			case WindowStateType.Unknown:
+			// RunningAndSaved keeps both sides as they are, only trimming inner layout.
+			case WindowStateType.RunningAndSaved:
 				return new StorableWindow
 				{
 					Saved = FilterInnerLayout(window.Saved, innerLayoutType),
@@ -132,7 +132,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 
 		private OptionalWindowInfo FilterInnerLayout(OptionalWindowInfo windowInfo, IncludeInnerLayoutType requestInnerLayoutRequestType)
 		{
-			if (requestInnerLayoutRequestType == IncludeInnerLayoutType.All || windowInfo.WindowCase == OptionalWindowInfo.WindowOneofCase.None)
+			if (requestInnerLayoutRequestType == IncludeInnerLayoutType.Content || windowInfo.WindowCase == OptionalWindowInfo.WindowOneofCase.None)
 			{
 				return windowInfo;
 			}
@@ -141,7 +141,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 			OptionalWindowInfo optionalWindowInfo = windowInfo.Clone();
 			foreach (Tab tab in GetTabs(optionalWindowInfo.Info.Area))
 			{
-				if (requestInnerLayoutRequestType == IncludeInnerLayoutType.Hashcode)
+				if (requestInnerLayoutRequestType == IncludeInnerLayoutType.HashCode)
 				{
 					if (tab.LayoutCase != Tab.LayoutOneofCase.Content || tab.Content == null)
 					{

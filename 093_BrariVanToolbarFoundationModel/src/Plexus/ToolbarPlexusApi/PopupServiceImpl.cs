@@ -52,7 +52,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 			Log.Debug($"{"OpenLink"} with url={request.Url}, {"width"}={width}, {"height"}={height}, {"title"}={title}");
 			// Goes through the ordered launch manager so popup launches are queued in order under
 			// the same app key rather than run at once.
-			await _orderedAppLaunchManager.LaunchApp("TBNG-WEB-POPUP", () => _launchService.LaunchApp("TBNG-WEB-POPUP", new LaunchParameters(LaunchReferrer.Popup, null, null, request.Url, null, null, null, null, null, false, false, null, unmanaged: true, false, null, null, isDynamic: false, ignoreExistingUrl: false, isNetVersion: false, null, width, height, title)));
+			await _orderedAppLaunchManager.LaunchApp("TBNG-WEB-POPUP", () => _launchService.LaunchApp("TBNG-WEB-POPUP", new LaunchParameters(LaunchReferrer.Popup, null, null, request.Url, null, null, null, null, null, false, false, null, true, false, null, null, false, false, false, null, width, height, title)));
 			return new Empty();
 		}
 	}

@@ -167,9 +167,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         {
             return windowType switch
             {
-                WindowStateType.AlwaysOpenInNewTab => WindowOpenType.AlwaysOpenNewTab,
-                WindowStateType.AttachOrOpenInNewTab => WindowOpenType.AttachOrOpenInNewTab,
-                WindowStateType.DetachedOrAttachOrOpenInNewTab => WindowOpenType.DetachedOrAttachOrOpenInNewTab,
+                WindowStateType.RunningAndSaved => WindowOpenType.RunningAndSaved,
+                WindowStateType.OnlyRunning => WindowOpenType.Running,
+                WindowStateType.OnlySaved => WindowOpenType.Saved,
                 _ => throw new ArgumentOutOfRangeException(nameof(windowType), windowType, null)
             };
         }
@@ -348,9 +348,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         {
             return workspaceStatus switch
             {
-                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.NotCreated => WorkspaceStatus.NotCreated,
-                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.NotOpenedButSaved => WorkspaceStatus.NotOpenedButSaved,
-                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.Opened => WorkspaceStatus.Opened,
+                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.NotFound => WorkspaceStatus.NotFound,
+                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.Running => WorkspaceStatus.IsRunning,
+                Applications.Contracts.AppLaunch.Magneto.Workspaces.WorkspaceStatus.Unloaded => WorkspaceStatus.Unloaded,
                 _ => throw new ArgumentOutOfRangeException(nameof(workspaceStatus), workspaceStatus, null),
             };
         }
@@ -401,11 +401,11 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
         {
             return eventType switch
             {
-                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Created => WindowEventType.Created,
+                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Saved => WindowEventType.Saved,
                 BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Closed => WindowEventType.Closed,
                 BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Opened => WindowEventType.Opened,
-                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Selected => WindowEventType.Selected,
-                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.Deleted => WindowEventType.Deleted,
+                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.AddedToFavorites => WindowEventType.AddedToFavorites,
+                BrariVan.Toolbar.Foundation.Workspaces.WindowEventType.RemovedFromFavorites => WindowEventType.RemovedFromFavorites,
                 _ => throw new ArgumentOutOfRangeException(nameof(eventType), eventType, null)
             };
         }
