@@ -5,9 +5,9 @@ using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
 using BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices;
-using Generated.BrariVan.ToolbarClient;
-using Generated.BrariVan.ToolbarLauncherClient;
-using Generated.BrariVan.MagnetoWindowManagerClient;
+using static Generated.BrariVan.ToolbarClient;
+using static Generated.BrariVan.ToolbarLauncherClient;
+using static Generated.BrariVan.MagnetoWindowManagerClient;
 using BrariVan.Toolbar.Plexus;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus

@@ -46,23 +46,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
                 .ToDictionary(entry => entry.Key, entry => entry.Value);
             environmentVariables.Add("PLEXUS_TRUSTED_LAUNCHER_ID", toolbarPlexusInstanceId.ToString());
 
+            // In 073's LaunchParameters: the toolbar starts the broker silently (no splash) and waits
+            // for its process only, not for a UI.
             var launchParameters = new LaunchParameters(
-                launchReferrer: LaunchReferrer.LiveTiles,
-                kerberosPreferences: null,
-                workspaceId: null,
-                workingDirectory: null,
-                uriActivationArgs: null,
-                launchMode: null,
-                command: null,
-                handlerArgs: null,
+                LaunchReferrer.Toolbar,
                 environmentVariables: environmentVariables,
-                preferSilentMode: true,
-                shutdownSubProcessOnExit: false,
-                execCommand: null,
-                createNoWindow: false,
-                waitForProcessStart: true,
-                progress: progress,
-                workingDirectoryAbsolute: _configProvider.BrokerWorkingDir);
+                skipWaitingForUI: true,
+                skipSplashScreen: true,
+                additionalLaunchProgress: progress,
+                workingDir: _configProvider.BrokerWorkingDir);
 
             // Launching waits for the process to start, so deleting the certificate afterwards
             // happens after the broker could have read it.
