@@ -3,12 +3,11 @@ using Generated.BrariVan;
 using Generated.BrariVan.Help;
 using Google.Protobuf.WellKnownTypes;
 using Plexus.Interop;
-using Plexus.Interop.Protocol.Invocation;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ClientRepository;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus {
     [ManualRegistration]
-    public class HelpServiceAdapter : BrariVan.Help.IHelpServiceAdapter {
+    public class HelpServiceAdapter : IHelpServiceAdapter {
         readonly IToolbarClientProvider _toolbarClientProvider;
 
         public HelpServiceAdapter(IToolbarClientProvider toolbarClientProvider) {
