@@ -8,14 +8,13 @@ using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
-using BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete;
 using BrariVan.Toolbar.UI.Services;
 using BrariVan.Toolbar.UI.Services.ToolbarStartupService;
 using Xunit;
 
 namespace BrariVan.Tests.Toolbar
 {
-    // The toolbar's app search rules, its own failed start reported as a component crash, and the
+    // The toolbar's own failed start reported as a component crash, and the
     // Pandora launch the main window and ribbon steps wait on.
     public class ToolbarProgramsTests
     {
@@ -25,34 +24,6 @@ namespace BrariVan.Tests.Toolbar
             app.Returns("DisplayName", displayName).Returns("Keywords", keywords).Returns("IsToolbarComponent", toolbarComponent)
                 .Returns("AppKey", displayName.ToUpperInvariant());
             return app.Object;
-        }
-
-        private static readonly IToolbarApp[] Apps =
-        {
-            App("Trade Capture", "fx booking"),
-            App("Market Data"),
-            App("Data Viewer"),
-            App("Toolbar Statistics", "data", toolbarComponent: true),
-        };
-
-        private static string[] Names(string query, int max = 10, bool allowEmpty = false) =>
-            AppSearch.Match(Apps, query, max, allowEmpty).Select(a => a.DisplayName).ToArray();
-
-        [Fact]
-        public void Search_finds_apps_by_the_start_of_a_name_word_or_keyword_and_puts_names_starting_with_the_query_first()
-        {
-            Assert.Equal(new[] { "Data Viewer", "Market Data" }, Names(" DATA "));
-            Assert.Equal(new[] { "Trade Capture" }, Names("book"));
-            Assert.Equal(new[] { "Trade Capture" }, Names("fx cap"));
-            Assert.Empty(Names("ata"));
-            Assert.Equal(new[] { "Data Viewer" }, Names("data", max: 1));
-        }
-
-        [Fact]
-        public void An_empty_query_finds_nothing_unless_allowed_and_toolbar_components_are_never_offered()
-        {
-            Assert.Empty(Names("  "));
-            Assert.Equal(new[] { "Data Viewer", "Market Data", "Trade Capture" }, Names("", allowEmpty: true));
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices
 
     using BrariVan.Synapse.Client;
 
-    using Generated.BrariVan.ToolbarLauncherClient;
+    using static Generated.BrariVan.ToolbarLauncherClient;
     using Generated.Interop;
 
     using Google.Protobuf.WellKnownTypes;
