@@ -21,7 +21,23 @@ namespace Plexus.Interop
 
         public ProvidedMethodReference ProvidedMethod { get; }
 
-        public MethodCallDescriptor CallDescriptor => new MethodCallDescriptor(ProvidedMethod);
+        public MethodCallDescriptor<TRequest, TResponse> CallDescriptor => new MethodCallDescriptor<TRequest, TResponse>(new MethodCallDescriptor(ProvidedMethod));
+
+        /// <summary>The connection of the providing application instance.</summary>
+        public UniqueId ProviderConnectionId => ProvidedMethod.ConnectionId ?? UniqueId.Empty;
+    }
+
+    /// <summary>A call descriptor that carries its request and response types, so a call infers them.</summary>
+    public sealed class MethodCallDescriptor<TRequest, TResponse>
+    {
+        internal MethodCallDescriptor(MethodCallDescriptor descriptor)
+        {
+            Descriptor = descriptor;
+        }
+
+        public MethodCallDescriptor Descriptor { get; }
+
+        public static implicit operator MethodCallDescriptor(MethodCallDescriptor<TRequest, TResponse> descriptor) => descriptor.Descriptor;
     }
 
     public static class DiscoveredMethodCallExtensions
@@ -29,6 +45,9 @@ namespace Plexus.Interop
         /// <summary>Calls the discovered provider itself.</summary>
         public static IUnaryMethodCall<TResponse> Call<TRequest, TResponse>(this IClientCallInvoker callInvoker, DiscoveredOnlineMethod<TRequest, TResponse> method, TRequest request)
             => callInvoker.CallUnary<TRequest, TResponse>(method.CallDescriptor, request);
+
+        public static IUnaryMethodCall<TResponse> CallUnary<TRequest, TResponse>(this IClientCallInvoker callInvoker, MethodCallDescriptor<TRequest, TResponse> descriptor, TRequest request)
+            => callInvoker.CallUnary<TRequest, TResponse>(descriptor.Descriptor, request);
     }
 
     public partial class ClientBase

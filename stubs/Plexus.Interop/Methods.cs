@@ -52,10 +52,28 @@ namespace Plexus.Interop
         public string ApplicationId { get; }
         public UniqueId? ConnectionId { get; }
 
+        /// <summary>The providing application's side of the method.</summary>
+        public ProvidedServiceReference ProvidedService => new ProvidedServiceReference(Method.ServiceId, ApplicationId);
+
+        public string Name => Method.MethodId;
+
         public static ProvidedMethodReference CreateWithConnectionId(string serviceId, string methodId, string applicationId, UniqueId connectionId)
             => new ProvidedMethodReference(MethodReference.Create(serviceId, methodId), applicationId, connectionId);
 
         public override string ToString() => $"{Method} of {ApplicationId} (ConnectionId: {ConnectionId})";
+    }
+
+    /// <summary>A service as one application provides it.</summary>
+    public sealed class ProvidedServiceReference
+    {
+        public ProvidedServiceReference(string serviceId, string applicationId)
+        {
+            ServiceId = serviceId;
+            ApplicationId = applicationId;
+        }
+
+        public string ServiceId { get; }
+        public string ApplicationId { get; }
     }
 
     public sealed class MethodCallDescriptor

@@ -22,4 +22,6 @@ internal interface IInteropAppLaunchedEventListener
     /// Carries the app key, the launch response and the interop call context.
     /// </summary>
     void FireEvent(string appKey, ApplicationLaunchResponseDto launchResponseDto, MethodCallContext methodCallContext);
+
+    void FireEvent(string appKey, global::Generated.Interop.UniqueId appInstanceId, global::Generated.Interop.AppLaunchReferrer appLaunchReferrer);
 }

@@ -9,6 +9,21 @@ using static Generated.BrariVan.ToolbarClient;
 using static Generated.BrariVan.ToolbarLauncherClient;
 using static Generated.BrariVan.MagnetoWindowManagerClient;
 using BrariVan.Toolbar.Plexus;
+// The generated clients' nested impl classes share these names; the registrations mean the toolbar's own.
+using AppLaunchServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.AppLaunchServiceImpl;
+using PreferenceServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.PreferenceServiceImpl;
+using AuthServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.AuthServiceImpl;
+using WorkspaceServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.WorkspaceServiceImpl;
+using PopupServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.PopupServiceImpl;
+using EntitlementServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.EntitlementServiceImpl;
+using AppManagementServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.AppManagementServiceImpl;
+using SecondaryLoginServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.SecondaryLoginServiceImpl;
+using WebAppAuthenticationServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.WebAppAuthenticationServiceImpl;
+using DebuggingServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.DebuggingServiceImpl;
+using UtilitiesServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.UtilitiesServiceImpl;
+using AnalyticServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.AnalyticServiceImpl;
+using CitrixServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi.CitrixServiceImpl;
+using MagnetoLaunchServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices.MagnetoLaunchServiceImpl;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {

@@ -11,6 +11,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices
     using BrariVan.Toolbar.Foundation.Model.Plexus.ClientRepository;
     using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge;
     using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml;
+    using BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata;
     using BrariVan.Toolbar.Foundation.Model.RunningApplication;
     using BrariVan.Toolbar.Synapse.Client;
     using BrariVan.Toolbar.Synapse.Client.Provide;
@@ -123,7 +124,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices
                 // Only TypeB Synapse apps reach Plexus through a proxy. For them the Plexus id
                 // comes from the proxy, not from the environment variables.
                 if (InteropConnection.ProxyConnectionRepository.ApplicationMap.TryMapByPlexusAppName(request.AppId, out var synapseApp)
-                    && synapseApp.ClientType == ClientType.TypeB)
+                    && synapseApp.ClientType == ApplicationClientType.Synapse)
                 {
                     var synapseAppName = synapseApp.SynapseName;
                     var synapseAppReference = new ApplicationReference(synapseAppName);
@@ -179,20 +180,20 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices
         }
 
         /// <summary>
-        /// Unknown or future modes fall back to Asynchronous, with a warning, rather than failing
+        /// Unknown or future modes fall back to Default, with a warning, rather than failing
         /// the request.
         /// </summary>
         private static ApplicationLaunchModeDto Convert(AppLaunchMode mode)
         {
             switch (mode)
             {
-                case AppLaunchMode.Detached:
-                    return ApplicationLaunchModeDto.Detached;
-                case AppLaunchMode.Attached:
-                    return ApplicationLaunchModeDto.Attached;
+                case AppLaunchMode.SingleInstance:
+                    return ApplicationLaunchModeDto.SingleInstance;
+                case AppLaunchMode.MultiInstance:
+                    return ApplicationLaunchModeDto.MultiInstance;
                 default:
                     Log.Warn("Unexpected launch mode received: {0}", mode);
-                    return ApplicationLaunchModeDto.Asynchronous;
+                    return ApplicationLaunchModeDto.Default;
             }
         }
 
