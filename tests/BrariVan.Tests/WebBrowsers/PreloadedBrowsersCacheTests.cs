@@ -23,6 +23,7 @@ namespace BrariVan.Tests.WebBrowsers
         private sealed class PreloadingHost : IWebBrowserHost
         {
             private int _failures;
+            public int Attempts;
             public readonly List<int> Preloaded = new List<int>();
 
             public PreloadingHost(int failures) { _failures = failures; }
@@ -31,6 +32,7 @@ namespace BrariVan.Tests.WebBrowsers
             {
                 lock (Preloaded)
                 {
+                    Attempts++;
                     if (_failures-- > 0)
                         return Task.FromException<int>(new InvalidOperationException("host refused"));
                     Preloaded.Add(browserId);
@@ -107,7 +109,8 @@ namespace BrariVan.Tests.WebBrowsers
             var cache = new PreloadedBrowsersCache(new IdGenerator(), host, "https://127.0.0.1/app", "app.key", 1);
 
             cache.TryGetBrowserId(out _);
-            await Task.Delay(TimeSpan.FromSeconds(5.5));
+            await WaitUntil(() => host.Attempts == 1);
+            await Task.Delay(500);
             Assert.True(cache.TryGetBrowserId(out var failed));
             await Assert.ThrowsAsync<InvalidOperationException>(() => failed);
 
