@@ -23,8 +23,8 @@ namespace BrariVan.Toolbar.Foundation.Native
         /// </summary>
         public WindowStyles Styles
         {
-            get { return (WindowStyles)(uint)WindowsAPI.GetWindowLong(Hwnd, GWL_STYLE); }
-            set { WindowsAPI.SetWindowLong(Hwnd, GWL_STYLE, (int)(uint)value); }
+            get { return (WindowStyles)(uint)GarlaTro.UI.Internal.NativeMethods.GetWindowLong32(Hwnd, GWL_STYLE); }
+            set { GarlaTro.UI.Internal.NativeMethods.SetWindowLong32(Hwnd, GWL_STYLE, (int)(uint)value); }
         }
 
         public void SetParent(IntPtr parentHwnd)
