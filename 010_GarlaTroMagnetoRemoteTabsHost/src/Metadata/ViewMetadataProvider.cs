@@ -9,6 +9,7 @@ using System.Diagnostics.CodeAnalysis;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Prerequisites;
+using GarlaTro.UI.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Host.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.View;
 using GarlaTro.Magneto.RemoteTabs.Host.ViewModel;
@@ -23,17 +24,17 @@ public class ViewMetadataProvider : BaseRegistrationMetadataProvider
         Register<RemoteView>();
         // The initializer merges theme-dependent dictionaries, so it waits for the theme
         // prerequisite; being a singleton, the dictionaries are merged only once.
-        RegisterSingleton( () => new ViewTemplateInitializer() ).Requires( WellKnownPrerequisites.Theme );
-        // Remote tabs open only on an explicit show request, start at a fixed 100 by 100 size, and
-        // persist their layout under the V1 state key through RemoteViewsSerializer, so changing
-        // the key orphans saved layouts.
+        RegisterSingleton( () => new ViewTemplateInitializer() ).Requires( WellKnownUiPrerequisites.Theme );
+        // Remote tabs open only on an explicit show request, start at a 100 by 100 size with Manual
+        // sizing (which keeps them dockable), and persist their layout under the V1 state key
+        // through RemoteViewsSerializer, so changing the key orphans saved layouts.
         RegisterBuilder( Builders.WithDesktop()
-                                 .AddView<IRemoteViewVm, IViewController, IPrerequisiteCallbackContext>( new ViewBuilder()
+                                 .AddView<IRemoteViewVm, IViewController, IPrerequisiteCallbackContext, ViewBuilder<IRemoteViewVm>>( new ViewBuilder()
                                                                                                                .WithContent<IRemoteViewModelPromise, IRemoteViewVm>( new Prerequisite<IFactory<IRemoteViewModelPromise, IRemoteViewVm>>() )
                                                                                                                .WithContentView<RemoteView>( new Prerequisite<RemoteView>() )
                                                                                                                .WithLayout<RemoteViewModelState, RemoteViewsSerializer>(WellKnowRemoteViewModelStateKeys.RemoteViewModelStateKeyV1,
                                                                                                                                                                         new Prerequisite<RemoteViewsSerializer>())
-                                                                                                               .WithSizeMode( SizingMode.Fixed )
+                                                                                                               .WithSizeMode( SizingMode.Manual )
                                                                                                                .WithSize( 100D, 100D )
                                                                                                                .WithExplicitShowRequest()
                                                                                                                .AsFactory( WellKnownUiKeys.RemoteViewHostFactoryKey ) ) );
@@ -47,13 +48,13 @@ public class ViewMetadataProvider : BaseRegistrationMetadataProvider
     {
         public ViewTemplateInitializer()
         {
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/FlyoutConfirmationsView.xaml" );
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/ShareLayoutView.xaml" );
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/WindowRenameView.xaml" );
-            RegisterResource("/GarlaTro.Magneto.RemoteTabs.Host;component/View/WindowSaveAsView.xaml");
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/CloseLayoutView.xaml" );
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/SwitchLayoutView.xaml" );
-            RegisterResource( "/GarlaTro.Magneto.RemoteTabs.Host;component/View/RenameLayoutView.xaml" );
+            RegisterResource( "/BrariVan;component/View/FlyoutConfirmationsView.xaml" );
+            RegisterResource( "/BrariVan;component/View/ShareLayoutView.xaml" );
+            RegisterResource( "/BrariVan;component/View/WindowRenameView.xaml" );
+            RegisterResource("/BrariVan;component/View/WindowSaveAsView.xaml");
+            RegisterResource( "/BrariVan;component/View/CloseLayoutView.xaml" );
+            RegisterResource( "/BrariVan;component/View/SwitchLayoutView.xaml" );
+            RegisterResource( "/BrariVan;component/View/RenameLayoutView.xaml" );
         }
 
         private void RegisterResource(string relativeResourceUrl)

@@ -35,7 +35,13 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
         public string LayoutName
         {
             get { return _layoutName; }
-            set { UpdateProperty(() => LayoutName, ref _layoutName, value); }
+            set
+            {
+                if (UpdateProperty(() => LayoutName, ref _layoutName, value))
+                {
+                    OnLayoutNameChanged();
+                }
+            }
         }
 
         public int MaxNameLength => 100;
@@ -61,6 +67,14 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
             {
                 Logger.Error("FormAction handler is not set in layout name flyout");
             }
+        }
+
+        /// <summary>
+        /// The name decides whether the validated action can run, so its command is told to ask again.
+        /// </summary>
+        protected virtual void OnLayoutNameChanged()
+        {
+            (ApplyCommand?.Command as DelegateCommand)?.RaiseCanExecuteChanged();
         }
 
         protected ValidationResult Validate()

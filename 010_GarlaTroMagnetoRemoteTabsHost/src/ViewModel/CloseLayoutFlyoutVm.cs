@@ -73,6 +73,14 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
 
         public IFlyoutContent AdditionalContent { get; }
 
+        /// <summary>
+        /// Here Save &amp; Exit is the action that needs a valid name.
+        /// </summary>
+        protected override void OnLayoutNameChanged()
+        {
+            (SaveAndExitCommand?.Command as DelegateCommand)?.RaiseCanExecuteChanged();
+        }
+
         private void Complete(FlyoutResult result, DontAskExitChoice choice)
         {
             _choice = choice;
