@@ -13,7 +13,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
     /// View model for the save-before-closing prompt; the caller learns the chosen answer only
     /// through FlyoutContentComplete.
     /// </summary>
-    internal class WindowSaveAsFlyoutVm : NotificationModel, IWindowSaveAsFlyoutVm
+    internal class WindowSaveAsFlyoutVm : NotificationModel, IWindowSaveAsFlyoutVm, System.ComponentModel.IDataErrorInfo
     {
         private readonly Func<string, bool> _validateNameFunc;
         /// <summary>
