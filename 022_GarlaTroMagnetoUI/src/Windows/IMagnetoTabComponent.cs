@@ -17,7 +17,8 @@ namespace GarlaTro.Magneto.UI.Windows
     /// </summary>
     internal interface IMagnetoTabComponent : IUiComponent, IActivationComponentPart, ITitleComponentPart, IIconComponentPart, IMenuComponentController, IDestroyComponentPart,
         ISelectionComponentPart, IContentComponentPart, IContentSerializerPart, IOriginalContentStatePart,
-        IObservablePermissionComponentPart, IPermissionComponentPart, IAvailabilityController, IStateOriginator<MagnetoWindowTabState>
+        IObservablePermissionComponentPart, IPermissionComponentPart, IAvailabilityController, IStateOriginator<MagnetoWindowTabState>,
+        ISizeComponentController, IViewButtonsComponentPart, IControlledSizeComponentController
     {
         IMagnetoTabParentComponent Container { get; set; }
 
@@ -27,6 +28,12 @@ namespace GarlaTro.Magneto.UI.Windows
         ComponentMetadata Metadata { get; }
 
         bool IsModal { get; }
+
+        bool IsGroupMovingEnabled { get; }
+
+        bool CanBeClosed { get; }
+
+        event EventHandler CanBeClosedChanged;
 
         object FaultedContent { get; set; }
 

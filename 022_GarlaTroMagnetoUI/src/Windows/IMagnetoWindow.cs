@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Input;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Windows;
@@ -9,7 +10,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// <summary>
     /// The window (in this process, or a remote one) that shows a Magneto window component.
     /// </summary>
-    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController, IContentComponentPart
+    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController, IContentComponentPart, IViewButtonsComponentPart
     {
         IntPtr Handle { get; }
 
@@ -22,6 +23,13 @@ namespace GarlaTro.Magneto.UI.Windows
         bool ShowInTaskbar { get; set; }
 
         bool IsRemoteClient { get; }
+
+        bool IsGroupMovingEnabled { get; set; }
+
+        /// <summary>
+        /// Command of the window's own new-tab button, shown while the window holds a single tab.
+        /// </summary>
+        ICommand AddTabCommand { get; set; }
 
         bool ShouldSkipSplashOnRestore { get; }
 

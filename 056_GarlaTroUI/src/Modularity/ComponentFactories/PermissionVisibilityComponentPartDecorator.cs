@@ -24,7 +24,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
             _state = new BooleanState();
             // The subscription lives until Dispose; the inner part's own events are not forwarded
             // directly.
-            _subscription = visibility.Combine(observablePermission).Subscribe(OnUpdate);
+            _subscription = ComponentPartsHelper.Combine(visibility, observablePermission).Subscribe(OnUpdate);
         }
 
         #region IVisibilityComponentPart Members
