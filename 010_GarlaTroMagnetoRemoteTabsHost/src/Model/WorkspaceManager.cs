@@ -831,7 +831,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
         private void OnLayoutDeleteRequested(RemoveLayoutArgs removeLayoutArgs)
         {
-            RequestLayoutDelete(removeLayoutArgs.LayoutId, removeLayoutArgs.LayoutId).ContinueWith(t => removeLayoutArgs.CompleteOperation()).LogAndIgnoreExceptions(Logger, "Exception on layout removing");
+            RequestLayoutDelete(removeLayoutArgs.LayoutId, removeLayoutArgs.ActiveWindowId).ContinueWith(t => removeLayoutArgs.CompleteOperation()).LogAndIgnoreExceptions(Logger, "Exception on layout removing");
         }
 
         private void RequestLayoutHistory(UiKey layoutId)

@@ -1,0 +1,198 @@
+// The workspace manager's commands (010) beside rename window (RenameWindowCommandTests).
+// Under Mono only part of them runs: the workspace context holds the saved windows (WindowDto,
+// with WPF's WindowState), the client service's WCF contract names WindowState, and the close
+// flyout's view model and the areas' close results carry WPF shapes and images, none of which
+// Mono can load. So the workspace manager can't be built here and the commands run from their
+// own classes, up to the first of those types: the guards that hold them while the workspace
+// unloads. The layout and window title rules the save, save-as, rename, remove and close paths
+// rest on run through the registries the host hands them (022's MagnetoUiMetadataProvider).
+using System;
+using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using BrariVan.Shell.Contracts.Modularity;
+using BrariVan.Shell.Core.Modularity;
+using GarlaTro.Contracts.Logging;
+using GarlaTro.Magneto.RemoteTabs.Contracts;
+using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
+using GarlaTro.Magneto.RemoteTabs.Host.Model;
+using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
+using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl;
+using GarlaTro.Magneto.UI.TitleRegistry;
+using GarlaTro.UI.Modularity;
+using Xunit;
+
+namespace BrariVan.Tests.Magneto
+{
+    public class WorkspaceCommandsTests
+    {
+        /// <summary>Records every call; the paths tested here make none.</summary>
+        private sealed class Untouched<T> : RealProxy where T : class
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public Untouched() : base(typeof(T)) { }
+
+            public T Instance => (T)GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                lock (Calls) Calls.Add(call.MethodName);
+                return new ReturnMessage(new InvalidOperationException("unexpected call " + call.MethodName), call);
+            }
+        }
+
+        /// <summary>
+        /// The workspace manager's state while a close of the whole workspace runs: the unloading
+        /// operation is registered, so a second registration gets it back (as WorkspaceManager does).
+        /// </summary>
+        private sealed class UnloadingWorkspace : IWorkspaceManagerState
+        {
+            public readonly UnloadingWorkspaceOperation Unloading = new UnloadingWorkspaceOperation();
+            public readonly List<string> Calls = new List<string>();
+
+            public Task GetWorkspaceUnloadingTask() => Unloading.Unloaded;
+            public Task TryRegisterUnloadingWorkspace(out bool operationCreated) { operationCreated = false; return Unloading.Unloaded; }
+            public object GetWorkspaceContextSyncRoot() => this;
+
+            private T Called<T>(string name) { Calls.Add(name); return default(T); }
+            public Task<WindowReadyDto[]> OpenWindowsInternal(OpenWindowsRequest request) => Called<Task<WindowReadyDto[]>>(nameof(OpenWindowsInternal));
+            public Task<WindowReadyDto> OpenNewWindow(WindowDto windowDto) => Called<Task<WindowReadyDto>>(nameof(OpenNewWindow));
+            public WorkspaceContext GetActiveWorkspaceContext() => Called<WorkspaceContext>(nameof(GetActiveWorkspaceContext));
+            public WorkspaceContext GetTabWorkspaceContext(UiKey tabId) => Called<WorkspaceContext>(nameof(GetTabWorkspaceContext));
+            public WorkspaceContext GetWindowWorkspace(UiKey windowId) => Called<WorkspaceContext>(nameof(GetWindowWorkspace));
+            public Task WrapInWorkspaceActionsAwareScope(Task task, string actionDescription) => Called<Task>(nameof(WrapInWorkspaceActionsAwareScope));
+            public void WatchWorkspaceWindow(IUiComponent windowComponent) => Calls.Add(nameof(WatchWorkspaceWindow));
+            public void WatchTabMovingBetweenWindows(UiKey tabAreaId) => Calls.Add(nameof(WatchTabMovingBetweenWindows));
+            public void ForceWindowClose(UiKey windowId) => Calls.Add(nameof(ForceWindowClose));
+            public void UnRegisterUnloadingWorkspace() => Calls.Add(nameof(UnRegisterUnloadingWorkspace));
+            public void RegisterWindowsToBeUnloaded(IEnumerable<UiKey> snapshot) => Calls.Add(nameof(RegisterWindowsToBeUnloaded));
+            public void UnregisterWindowsToBeUnloaded(IEnumerable<UiKey> snapshot) => Calls.Add(nameof(UnregisterWindowsToBeUnloaded));
+            public void StartListenTabTitleChangedEvent(IUiComponent tabComponent) => Calls.Add(nameof(StartListenTabTitleChangedEvent));
+            public void UnregisterWindowToBeUnloaded(UiKey windowId) => Calls.Add(nameof(UnregisterWindowToBeUnloaded));
+            public void RegisterWindowToBeUnloaded(UiKey windowId) => Calls.Add(nameof(RegisterWindowToBeUnloaded));
+            public void SetCurrentLayout(UiKey newId, string newLayoutName) => Calls.Add(nameof(SetCurrentLayout));
+            public void UpdateLayouts(IDictionary<UiKey, string> dictionary) => Calls.Add(nameof(UpdateLayouts));
+        }
+
+        private static WindowsTitleRegistry WindowTitles()
+        {
+            var registry = new WindowsTitleRegistry();
+            registry.EnableRegistry();
+            return registry;
+        }
+
+        [Fact]
+        public void WhileTheWorkspaceUnloadsSavingAndClosingWaitForItAndTouchNoWindow()
+        {
+            var state = new UnloadingWorkspace();
+            var repository = new Untouched<IUiRepository>();
+            var layouts = new Untouched<IWorkspaceLayoutProvider>();
+            var logging = new Untouched<ILogContextProvider>();
+            var ui = new TaskFactory(TaskScheduler.Default);
+            UiKey window = UiKey.Create(), other = UiKey.Create();
+            var titles = WindowTitles();
+            titles.CoerceAndSetRunning(window, "Trading");
+
+            // No client service or remote views controller: these paths reach neither.
+            var close = new CloseWorkspaceCommand(null, logging.Instance, TaskScheduler.Default, ui).Execute(state);
+            var save = new SaveCommand(layouts.Instance, null, TaskScheduler.Default, repository.Instance, titles).Execute(state);
+            var saveAndClose = new SaveAndCloseWindowCommand(null, layouts.Instance, TaskScheduler.Default, ui, repository.Instance, titles, logging.Instance).Execute(state, window);
+            var discard = new DiscardAndCloseWindowCommand(null, ui, TaskScheduler.Default, repository.Instance, titles, logging.Instance).Execute(state, window);
+
+            Assert.Same(state.Unloading.Unloaded, close);
+            Assert.Same(state.Unloading.Unloaded, save);
+            Assert.True(saveAndClose.IsCompleted && !saveAndClose.IsFaulted);
+            Assert.True(discard.IsCompleted && !discard.IsFaulted);
+            Assert.Empty(state.Calls);
+            Assert.Empty(repository.Calls);
+            Assert.Empty(layouts.Calls);
+            Assert.Empty(logging.Calls);
+            Assert.False(titles.IsValid(other, "Trading"));
+        }
+
+        [Fact]
+        public void SavingMovesAWindowsHeldTitleToItsRunningOne()
+        {
+            var titles = WindowTitles();
+            UiKey window = UiKey.Create(), other = UiKey.Create();
+            titles.CoerceAndSetRunning(window, "Trading");
+            titles.Save(window);
+
+            // Renamed after the save: the saved title stays the window's until the next save.
+            Assert.True(titles.TrySetRunning(window, "Desk"));
+            Assert.False(titles.IsValid(other, "Trading"));
+            Assert.True(titles.IsValid(window, "Trading"));
+
+            titles.Save(window);
+
+            Assert.True(titles.IsValid(other, "Trading"));
+            Assert.False(titles.IsValid(other, "desk"));
+        }
+
+        [Fact]
+        public void AWindowSavedAndClosedKeepsItsTitleForItsReopeningWhileADiscardedOneFreesIt()
+        {
+            var titles = WindowTitles();
+            UiKey saved = UiKey.Create(), discarded = UiKey.Create(), other = UiKey.Create();
+            titles.CoerceAndSetRunning(saved, "Trading");
+            titles.CoerceAndSetRunning(discarded, "News");
+
+            // SaveAndCloseWindowCommand saves the title, then drops the running one;
+            // DiscardAndCloseWindowCommand drops the running one only.
+            titles.Save(saved);
+            titles.DeleteRunning(saved);
+            titles.DeleteRunning(discarded);
+
+            Assert.False(titles.TrySetRunning(other, "trading"));
+            Assert.Equal("Trading (2)", titles.GetUniqueName(other, "Trading"));
+            Assert.True(titles.TrySetRunning(saved, "Trading"));
+            Assert.True(titles.TrySetRunning(other, "News"));
+        }
+
+        [Fact]
+        public void ARenamedLayoutKeepsItsOwnNameValidFreesTheOldOneAndARemovedLayoutFreesItsName()
+        {
+            var names = new LayoutsTitleRegistry();
+            UiKey trading = UiKey.Create(), desk = UiKey.Create(), other = UiKey.Create();
+            Assert.True(names.TrySetName(trading, "Trading"));
+            Assert.True(names.TrySetName(desk, "Desk"));
+            Assert.False(names.TrySetName(other, "desk "));
+
+            // RenameLayoutCommand validates the typed name with the layout's own id.
+            Assert.True(names.IsValid(trading, "TRADING"));
+            Assert.False(names.IsValid(trading, "desk"));
+            Assert.False(names.IsValid(trading, "  "));
+
+            Assert.Equal("Quotes", names.CoerceAndSetTitle(trading, "Quotes"));
+            Assert.True(names.IsValid(other, "Trading"));
+            Assert.Equal("quotes (2)", names.CoerceAndSetTitle(other, "quotes"));
+
+            // RemoveLayoutWithConfirmationCommand deletes the name on Delete.
+            names.Delete(desk);
+            Assert.True(names.TrySetName(other, "Desk"));
+        }
+
+        [Fact]
+        public void SaveAsAndANewLayoutAreOfferedNumberedNamesNoLayoutHolds()
+        {
+            var names = new LayoutsTitleRegistry();
+            UiKey trading = UiKey.Create(), copy = UiKey.Create();
+            names.TrySetName(trading, "Trading");
+
+            // SaveAsLayoutCommand validates and suggests with a fresh key, so the current name is taken.
+            UiKey fresh = UiKey.Create(Guid.NewGuid());
+            Assert.False(names.IsValid(fresh, "Trading"));
+            Assert.Equal("Trading (2)", names.GetUniqueName(fresh, "Trading"));
+            names.TrySetName(copy, "Trading (2)");
+            Assert.Equal("Trading (3)", names.GetUniqueName(UiKey.Create(Guid.NewGuid()), "Trading"));
+
+            // A switch to a new layout asks for a generated name.
+            Assert.Equal("New Layout", names.GenerateNewTitle());
+            names.TrySetName(UiKey.Create(), names.GenerateNewTitle());
+            Assert.Equal("New Layout (2)", names.GenerateNewTitle());
+        }
+    }
+}
