@@ -19,6 +19,7 @@ using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceContexts;
 using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl;
+using GarlaTro.Magneto.UI;
 using GarlaTro.Magneto.UI.TitleRegistry;
 using GarlaTro.UI.Modularity;
 using Xunit;
@@ -193,6 +194,36 @@ namespace BrariVan.Tests.Magneto
             Assert.Equal("New Layout", names.GenerateNewTitle());
             names.TrySetName(UiKey.Create(), names.GenerateNewTitle());
             Assert.Equal("New Layout (2)", names.GenerateNewTitle());
+        }
+
+        [Fact]
+        public void LayoutActionsAskedForWhileTheWorkspaceManagerHoldsThemAreRefusedAndARefusedRemovalCompletesAtOnce()
+        {
+            // The windows' menus reach the commands through this bridge; WorkspaceManager turns its
+            // actions off while a command runs (WrapInWorkspaceActionsAwareScope).
+            var bridge = new LayoutServiceBridge(new Untouched<IUiRepository>().Instance);
+            ILayoutService menu = bridge;
+            var requests = new List<string>();
+            bridge.SaveWorkspaceRequest += () => requests.Add("save");
+            bridge.SaveWindowRequest += id => requests.Add("save window");
+            bridge.RemoveWindowRequest += args => requests.Add("remove window");
+            bridge.RemoveLayoutRequest += args => { requests.Add("remove layout from " + args.ActiveWindowId); args.CompleteOperation(); };
+            UiKey window = UiKey.Create("window"), layout = UiKey.Create("layout");
+
+            var refused = menu.RemoveWindow(window);
+            menu.SaveWorkspace();
+            menu.SaveWindow(window);
+            Assert.True(refused.IsCompleted);
+            Assert.Empty(requests);
+
+            bridge.SetLayoutActionsEnabled(true);
+            menu.SaveWorkspace();
+            Assert.False(menu.RemoveWindow(window).IsCompleted);
+
+            // A layout removal asks the user first, so it is not held.
+            bridge.SetLayoutActionsEnabled(false);
+            Assert.True(menu.RemoveLayout(layout, window).IsCompleted);
+            Assert.Equal(new[] { "save", "remove window", "remove layout from " + window }, requests);
         }
     }
 }
