@@ -19,7 +19,8 @@ namespace GarlaTro.Magneto.New.Views
     /// <summary>
     /// Hosts the splash screen control. The window is AnimationSizeCoefficient times the content's
     /// size while the show animation shrinks the content from the window's size to its own; the
-    /// window's moves, state changes, mouse presses and close are published as window events.
+    /// window's own moves (not those it is told to make), state changes, mouse presses and close
+    /// are published as window events.
     /// </summary>
     internal partial class SplashHostWindow : ISplashWindow
     {
@@ -32,6 +33,8 @@ namespace GarlaTro.Magneto.New.Views
         private readonly TextBlock _applicationName = new TextBlock { FontSize = 16, Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
 
         private readonly TextBlock _applicationVersion = new TextBlock { Margin = new Thickness(4), VerticalAlignment = VerticalAlignment.Center };
+
+        private bool _settingWindowRect;
 
         public SplashHostWindow()
         {
@@ -58,10 +61,18 @@ namespace GarlaTro.Magneto.New.Views
 
         public void SetWindowRect(Rect rect)
         {
-            Left = rect.Left;
-            Top = rect.Top;
-            Width = rect.Width;
-            Height = rect.Height;
+            _settingWindowRect = true;
+            try
+            {
+                Left = rect.Left;
+                Top = rect.Top;
+                Width = rect.Width;
+                Height = rect.Height;
+            }
+            finally
+            {
+                _settingWindowRect = false;
+            }
         }
 
         public void SetSplashScreenContentSize(Size rect)
@@ -140,6 +151,11 @@ namespace GarlaTro.Magneto.New.Views
         protected override void OnLocationChanged(EventArgs e)
         {
             base.OnLocationChanged(e);
+            if (_settingWindowRect)
+            {
+                return;
+            }
+
             _events.OnNext(new PositionChangedSplashWindowEvent(new Point(Left, Top)));
         }
 
