@@ -27,7 +27,7 @@ namespace Xceed.Wpf.AvalonDock.Controls
         public DropTargetModel(IDropArea dropArea, int tabIndex, IOverlayWindowHostWindow host)
         {
             // Keeps -1 reserved for "append" by rejecting negative tab indexes here.
-            Guard.ArgumentSatisfies(tabIndex >= 0, nameof(tabIndex), null);
+            Guard.ArgumentSatisfies(tabIndex >= 0, nameof(tabIndex), (string)null);
 
             _dropArea = dropArea;
             _type = DropTargetType.AnchorablePaneDockInside;

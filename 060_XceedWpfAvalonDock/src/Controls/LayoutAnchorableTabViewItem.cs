@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Automation;
 using Xceed.Wpf.AvalonDock.Layout;
 using BrariVan.Controls.TabViewControl;
-using BrariVan.Controls.TabViewControl.Framework;
 using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
 using GarlaTro.UI.Contracts.Modularity.Controllers.TabStatusColor;
 using System.Windows.Data;

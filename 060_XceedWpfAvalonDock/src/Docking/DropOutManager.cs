@@ -155,7 +155,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
         {
             if (newWindowComponent != null)
             {
-                sourceWindow.OnWindowDropOut(newWindowComponent.ComponentKey, UiKey.Create(droppedOutTabId));
+                sourceWindow.OnWindowDropOut(newWindowComponent.ComponentKey, new[] { UiKey.Create(droppedOutTabId) });
             }
             else
             {
@@ -268,7 +268,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
             draggingWindow.Height = windowHeight;
             draggingWindow.ShowActivated = true;
             windowStrategyControllerPart.ShouldApplyPositionStrategy = false;
-            windowStrategyControllerPart.OwnerSpecification = WindowOwnerOption.MainShellWindow;
+            windowStrategyControllerPart.OwnerSpecification = WindowOwnerOption.Attached;
             _dockingManagerController.AttachDrag(draggingWindow.Handle);
             draggingWindowSchellUiComponent.Show();
             _dockingManagerController.CollectGarbage();

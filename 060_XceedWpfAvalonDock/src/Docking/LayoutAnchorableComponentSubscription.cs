@@ -369,7 +369,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
                                                        //Clear flashing stuff immediately
                                                        if (!_flashingDeterminator.NeedsAttention(_visualEffectsComponentController, _activationController))
                                                        {
-                                                           _visualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(GarlaTro.UI.WinAPI.FlashWindowOptions.None,
+                                                           _visualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(GarlaTro.UI.WinAPI.FlashWindowOptions.FlashStop,
                                                                                                                                          uint.MaxValue,
                                                                                                                                          0);
                                                        }

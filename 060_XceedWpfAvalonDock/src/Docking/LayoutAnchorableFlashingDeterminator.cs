@@ -24,7 +24,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
 				return false;
 			}
 
-			if (!flashingDescriptor.Options.HasFlag(FlashWindowOptions.FLASHW_CAPTION))
+			if (!flashingDescriptor.Options.HasFlag(FlashWindowOptions.FlashCaption))
 			{
 				return false;
 			}
@@ -41,7 +41,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
 				return true;
 			}
 
-			return !flashingDescriptor.Options.HasFlag(FlashWindowOptions.FLASHW_TIMERNOFG);
+			return !flashingDescriptor.Options.HasFlag(FlashWindowOptions.FlashTimerOrNoForefground);
 		}
 	}
 }

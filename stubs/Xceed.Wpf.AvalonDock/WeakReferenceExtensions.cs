@@ -1,0 +1,14 @@
+// Stand-in for the docking library's weak reference helper (written from its caller,
+// 060_XceedWpfAvalonDock's WeakDictionary): the target while it is alive, else the default.
+using System;
+
+namespace Xceed.Wpf.AvalonDock
+{
+    internal static class WeakReferenceExtensions
+    {
+        public static T GetValueOrDefault<T>(this WeakReference weakReference)
+        {
+            return weakReference?.Target is T target ? target : default(T);
+        }
+    }
+}
