@@ -61,16 +61,16 @@ namespace Xceed.Wpf.AvalonDock.Controls
                     }
                     break;
                 case DropTargetType.AnchorablePaneDockTop:
-                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Vertical, false);
+                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Vertical, insertBefore: true);
                     break;
                 case DropTargetType.AnchorablePaneDockBottom:
-                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Vertical, true);
+                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Vertical, insertBefore: false);
                     break;
                 case DropTargetType.AnchorablePaneDockLeft:
-                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Horizontal, false);
+                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Horizontal, insertBefore: true);
                     break;
                 case DropTargetType.AnchorablePaneDockRight:
-                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Horizontal, true);
+                    paneModel.InsertRelativeToPane(panesToDrop, System.Windows.Controls.Orientation.Horizontal, insertBefore: false);
                     break;
                 default:
                     throw new NotSupportedException();
