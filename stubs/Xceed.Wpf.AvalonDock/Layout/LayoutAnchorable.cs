@@ -199,6 +199,16 @@ namespace Xceed.Wpf.AvalonDock.Layout
         }
 
         /// <summary>
+        /// A tab that was made active before it joined a layout becomes that layout's active content.
+        /// </summary>
+        protected override void OnParentChanged()
+        {
+            var root = Root;
+            if (_isActive && root != null && root.ActiveContent != this)
+                root.ActiveContent = this;
+        }
+
+        /// <summary>
         /// A user's close goes to the component that listens for it (it decides); without one, or
         /// for any other source, the tab closes unless Closing is cancelled.
         /// </summary>

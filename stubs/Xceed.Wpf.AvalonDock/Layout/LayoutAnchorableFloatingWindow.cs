@@ -12,9 +12,14 @@ namespace Xceed.Wpf.AvalonDock.Layout
         private readonly IDockingManager _manager;
         private LayoutAnchorablePaneGroup _rootPanel;
 
+        /// <summary>
+        /// The window joins its manager's layout at once, so the controls built for it find the
+        /// manager through their root.
+        /// </summary>
         public LayoutAnchorableFloatingWindow(IDockingManager manager)
         {
             _manager = manager;
+            manager?.Layout?.DetachedWindows.Add(this);
         }
 
         public IDockingManager Manager => _manager;
