@@ -54,6 +54,7 @@ using GarlaTro.UI.WinAPI;
 using Xceed.Wpf.AvalonDock.Docking.Contracts;
 
 using ApplicationMenuRegionBuilder = BrariVan.Shell.Contracts.Modularity.Builders.ApplicationMenuRegionBuilder;
+using KeyboardService = BrariVan.Toolbar.Foundation.UI.Services.KeyboardService.KeyboardService;
 
 namespace GarlaTro.Magneto.UI
 {
@@ -116,10 +117,10 @@ namespace GarlaTro.Magneto.UI
 
             private ResourceDictionary GetThemeResourceDictionary(InstalledTheme installedTheme)
             {
-                // Only FluentLight maps to the light colors. Every other InstalledTheme value,
+                // Only Day maps to the light colors. Every other InstalledTheme value,
                 // including any added later, falls back to the dark colors.
                 var themeSource = "pack://application:,,,/BrariVan;component/FlatStyle/Theme/" +
-                                  (installedTheme == InstalledTheme.FluentLight
+                                  (installedTheme == InstalledTheme.Day
                                      ? "LightThemeColors.xaml"
                                      : "DarkThemeColors.xaml");
 
@@ -597,12 +598,12 @@ namespace GarlaTro.Magneto.UI
             RegisterSingleton(r =>
                               {
                                   // The launch layout choice is parsed without regard to case. A
-                                  // missing, empty or unknown value falls back to LastUsed and
+                                  // missing, empty or unknown value falls back to Recent and
                                   // does not throw.
                                   LayoutChoice initialLayoutChoice;
                                   if (!Enum.TryParse(r.Get<string>(WellKnownMagnetoPrerequisites.LayoutChoiceOnLaunch), true, out initialLayoutChoice))
                                   {
-                                      initialLayoutChoice = LayoutChoice.LastUsed;
+                                      initialLayoutChoice = LayoutChoice.Recent;
                                   }
 
                                   return new

@@ -1,4 +1,6 @@
 using System;
+using System.Threading.Tasks;
+using BrariVan.Common;
 using BrariVan.Shell.Contracts;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
@@ -8,6 +10,7 @@ using GarlaTro.UI.Contracts.Layout;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Modularity.ComponentParts;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
+using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
@@ -45,5 +48,21 @@ namespace GarlaTro.Magneto.UI.Windows
         event EventHandler ShowMaximizedChanged;
 
         ViewStyle ViewStyle { get; }
+
+        bool IsSingleComponent { get; set; }
+
+        ITabBadge Badge { get; }
+
+        event EventHandler<PropertyChangedEventArgs<ITabBadge>> BadgeChanged;
+
+        bool Close();
+
+        bool OnClosing();
+
+        Task<bool> SetCanBeClosedAsync(bool value);
+
+        void SetTitleOverride(string title);
+
+        void OnAttachToWindowComponent(IMagnetoWindowComponent magnetoWindowComponent);
     }
 }

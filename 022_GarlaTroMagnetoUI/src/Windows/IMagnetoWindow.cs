@@ -1,15 +1,21 @@
 using System;
 using System.Windows;
+using System.Windows.Input;
+using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Windows;
+using GarlaTro.Magneto.RemoteTabs.Contracts;
+using GarlaTro.Magneto.UI.WhatsNew;
+using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
 
 namespace GarlaTro.Magneto.UI.Windows
 {
     /// <summary>
     /// The window (in this process, or a remote one) that shows a Magneto window component.
     /// </summary>
-    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController, IContentComponentPart
+    internal interface IMagnetoWindow : IWindow, IIconComponentPart, IControlledSizeComponentController, IContentComponentPart,
+        IInputComponentPart, IEnableComponentPart
     {
         IntPtr Handle { get; }
 
@@ -38,5 +44,75 @@ namespace GarlaTro.Magneto.UI.Windows
         UIElement GetHoveredNewTabButton();
 
         UIElement GetNewTabButtonById(UiKey groupKey);
+
+        /// <summary>
+        /// Whether the window strategy's activation part applies to this window.
+        /// </summary>
+        bool ShouldApplyActivationStrategy { get; }
+
+        /// <summary>
+        /// The title, readable from any thread.
+        /// </summary>
+        string TitleSafe { get; }
+
+        /// <summary>
+        /// Raised when IsTopmost changes.
+        /// </summary>
+        event EventHandler<PropertyChangedEventArgs<bool>> IsTopmostSafeChanged;
+
+        /// <summary>
+        /// True once a close was forced past the tabs' own closing checks.
+        /// </summary>
+        bool CloseForced { get; }
+
+        bool IsGroupMovingEnabled { get; }
+
+        bool IsGrouped { get; set; }
+
+        bool IsGroupMoving { get; }
+
+        ResizeMode ResizeMode { get; set; }
+
+        bool AreGesturesEnabled { get; set; }
+
+        ITabBadge Badge { get; set; }
+
+        bool IsEditingTitle { get; set; }
+
+        ICommand EditTitleCommand { get; set; }
+
+        ICommand TitleEditConfirmedCommand { get; set; }
+
+        ICommand TitleEditCanceledCommand { get; set; }
+
+        ICommand ShareLayoutCommand { get; set; }
+
+        SecondaryLoginStatusDto SecondaryLoginStatus { get; set; }
+
+        bool IsNavigationEnabled { get; set; }
+
+        bool IsAppLaunchEnabled { get; set; }
+
+        bool IsRibbonWindowLoaded { get; set; }
+
+        string NewApplicationsButtonTooltip { get; set; }
+
+        UIElement NewApplicationsButton { get; }
+
+        UIElement WhatsNew { get; }
+
+        ICommand OpenWhatsNewCommand { get; }
+
+        void SetNewApplicationsCommand(ICommand command);
+
+        void SetWhatsNewCommand(ICommand command);
+
+        void BindWhatsNewVm(WhatsNewViewModel whatsNewViewModel);
+
+        void SetLayoutSize(Size size);
+
+        void OnTabAdded(IMagnetoTabComponent tab);
+
+        void OnTabRemoved(IMagnetoTabComponent tab);
     }
 }

@@ -17,6 +17,7 @@ using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
 using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
+using GarlaTro.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.UI.WhatsNew;
 using GarlaTro.UI.Contracts.Application;
@@ -262,7 +263,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
             _openRibbonWindowCommand = new DelegateCommand(OpenRibbonWindow,
 
-                () => _ribbonWindowStatusService.Status == RibbonWindowAvailabilityStatus.Ready);
+                () => _ribbonWindowStatusService.Status == RibbonWindowAvailabilityStatus.Available);
 
             _ribbonWindowStatusService.StatusChanged += RibbonWindowStatusChanged;
 
@@ -1065,7 +1066,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
             _window.NewApplicationsButtonTooltip = GetOpenRibbonWindowTooltipForStatus(ribbonWindowAvailabilityStatus);
 
-            _window.IsRibbonWindowLoaded = ribbonWindowAvailabilityStatus != RibbonWindowAvailabilityStatus.Loading;
+            _window.IsRibbonWindowLoaded = ribbonWindowAvailabilityStatus != RibbonWindowAvailabilityStatus.StillLoading;
 
             // The application picker button is wired only when workspaces are on, the account is
             // not secondary, and the picker is not unavailable. It can still be disabled until the
@@ -1122,7 +1123,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
             {
 
-                case RibbonWindowAvailabilityStatus.Loading:
+                case RibbonWindowAvailabilityStatus.StillLoading:
 
                     return "Ribbon Window Is Loading";
 
@@ -1134,11 +1135,11 @@ namespace GarlaTro.Magneto.UI.Windows
 
                 }
 
-                case RibbonWindowAvailabilityStatus.Failed:
+                case RibbonWindowAvailabilityStatus.FailedToLoad:
 
                     return "Ribbon Window Failed To Load. Please Try To Restart LanriTia.";
 
-                case RibbonWindowAvailabilityStatus.Ready:
+                case RibbonWindowAvailabilityStatus.Available:
 
                     return "Open New Application View";
 
@@ -1656,7 +1657,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
                 var flyoutViewModel = new FlyoutViewModel(_whatsNewVm.FlyoutTitle,
 
-                    (Shape)Application.Current.Resources["ContextHelpIcon"], _whatsNewVm, null, false);
+                    (Shape)System.Windows.Application.Current.Resources["ContextHelpIcon"], _whatsNewVm, null, false);
 
                 // _flyoutFactory is not null-checked in the constructor, so automation mode relies
                 // on one being supplied.

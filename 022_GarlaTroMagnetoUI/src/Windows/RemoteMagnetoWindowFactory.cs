@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 using BrariVan.Common;
 using BrariVan.Controls;
-using BrariVan.Scaffolding.Contracts;
+using BrariVan.Scaffolding;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.MetadataReaders;
 

@@ -2,7 +2,7 @@ using System.Windows.Input;
 
 namespace BrariVan.Toolbar.Foundation.UI.Services.KeyboardService
 {
-    internal class KeyboardService : IKeyboardService
+    internal class KeyboardService : IKeyboardService, GarlaTro.UI.Utility.IKeyboardService
     {
         /// <summary>
         /// Read live from WPF on every access, so the value reflects the modifiers at the time of
