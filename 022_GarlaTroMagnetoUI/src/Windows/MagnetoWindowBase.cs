@@ -54,9 +54,9 @@ namespace GarlaTro.Magneto.UI.Windows
             Guard.ArgumentIsNotNull(windowsApi, nameof(windowsApi));
             WindowsApi = windowsApi;
             ContentHost.PreviewKeyDown += (s, e) => KeyPressed?.Invoke(this, new KeyPressedEventArgs(e.Key, Keyboard.Modifiers));
-            Loaded += (s, e) => LoadedPart?.Invoke(this, EventArgs.Empty);
+            Loaded += (s, e) => RaiseLoaded();
             SizeChanged += (s, e) => SizePartChanged?.Invoke(this, new PropertyChangedEventArgs<Size>(e.PreviousSize, e.NewSize));
-            IsVisibleChanged += (s, e) => IsVisiblePartChanged?.Invoke(this, new PropertyChangedEventArgs<bool>((bool)e.OldValue, (bool)e.NewValue));
+            IsVisibleChanged += (s, e) => RaiseIsVisibleChanged((bool)e.NewValue);
         }
 
         #region IWindow
@@ -191,6 +191,10 @@ namespace GarlaTro.Magneto.UI.Windows
         }
 
         bool IActivationComponentPart.IsActive => _isActiveSafe;
+
+        bool ILoadComponentPart.IsLoaded => IsContentLoaded;
+
+        bool IVisibilityComponentPart.IsVisible => IsShown;
 
         bool ICloseComponentPart.Close() => CloseWindow();
 
@@ -371,6 +375,18 @@ namespace GarlaTro.Magneto.UI.Windows
         #endregion IMagnetoWindow
 
         #region Overridables
+
+        /// <summary>
+        /// Whether the window's content is loaded and shown; the window's own state here.
+        /// </summary>
+        protected virtual bool IsContentLoaded => IsLoaded;
+
+        protected virtual bool IsShown => IsVisible;
+
+        protected void RaiseLoaded() => LoadedPart?.Invoke(this, EventArgs.Empty);
+
+        protected void RaiseIsVisibleChanged(bool isVisible) =>
+            IsVisiblePartChanged?.Invoke(this, new PropertyChangedEventArgs<bool>(!isVisible, isVisible));
 
         protected virtual bool CloseWindow()
         {

@@ -59,6 +59,7 @@ namespace GarlaTro.Magneto.UI.Windows
         private bool _isSelected;
         private bool _closeRequestedByHost;
         private bool _applyingHostState;
+        private bool _isShown;
 
         public RemoteMagnetoWindow(IChannelOperationProvider<IRemoteViewsHostService> host,
                                    IRemoteViewNotificationService remoteViewNotificationService,
@@ -99,6 +100,7 @@ namespace GarlaTro.Magneto.UI.Windows
                 Target = _contractHandle,
                 Timestamp = e.Timestamp
             });
+            _placeholder.Loaded += (s, e) => RaiseLoaded();
             ShowInTaskbar = false;
         }
 
@@ -107,6 +109,10 @@ namespace GarlaTro.Magneto.UI.Windows
         public override bool ShouldApplyActivationStrategy => false;
 
         private bool IsRegistered => _hostDescriptor != null;
+
+        protected override bool IsContentLoaded => _placeholder.IsLoaded;
+
+        protected override bool IsShown => _isShown;
 
         #region IRemoteMagnetoWindow
 
@@ -198,11 +204,20 @@ namespace GarlaTro.Magneto.UI.Windows
         protected override bool ShowWindow()
         {
             EnsureRegistered();
-            var windowRect = new Rect(Left, Top, Width, Height);
-            return _host.Get(s => s.Show(_remoteViewId, windowRect), _logContextProvider);
+            var windowRect = new Rect(OrZero(Left), OrZero(Top), OrZero(Width), OrZero(Height));
+            SetIsShown(_host.Get(s => s.Show(_remoteViewId, windowRect), _logContextProvider));
+            return _isShown;
         }
 
-        protected override bool HideWindow() => IsRegistered && _host.Get(s => s.Hide(_remoteViewId), _logContextProvider);
+        protected override bool HideWindow()
+        {
+            var hidden = IsRegistered && _host.Get(s => s.Hide(_remoteViewId), _logContextProvider);
+            if (hidden)
+            {
+                SetIsShown(false);
+            }
+            return hidden;
+        }
 
         protected override bool ActivateWindow() => IsRegistered && _host.Get(s => s.Activate(_remoteViewId), _logContextProvider);
 
@@ -310,6 +325,17 @@ namespace GarlaTro.Magneto.UI.Windows
                 OnCanBeClosedChanged(false);
             }
         }
+
+        private void SetIsShown(bool isShown)
+        {
+            if (_isShown != isShown)
+            {
+                _isShown = isShown;
+                RaiseIsVisibleChanged(isShown);
+            }
+        }
+
+        private static double OrZero(double value) => double.IsNaN(value) ? 0 : value;
 
         private void CallHost(Action<IRemoteViewsHostService> call)
         {
