@@ -53,6 +53,7 @@ namespace GarlaTro.Magneto.UI.Windows
         {
             Guard.ArgumentIsNotNull(windowsApi, nameof(windowsApi));
             WindowsApi = windowsApi;
+            _titleSafe = Title;
             ContentHost.PreviewKeyDown += (s, e) => KeyPressed?.Invoke(this, new KeyPressedEventArgs(e.Key, Keyboard.Modifiers));
             Loaded += (s, e) => RaiseLoaded();
             SizeChanged += (s, e) => SizePartChanged?.Invoke(this, new PropertyChangedEventArgs<Size>(e.PreviousSize, e.NewSize));
@@ -96,7 +97,7 @@ namespace GarlaTro.Magneto.UI.Windows
             remove => IsVisiblePartChanged -= value;
         }
 
-        public IntPtr Handle => _handle != IntPtr.Zero ? _handle : (_handle = new WindowInteropHelper(this).EnsureHandle());
+        public virtual IntPtr Handle => _handle != IntPtr.Zero ? _handle : (_handle = new WindowInteropHelper(this).EnsureHandle());
 
         public IntPtr OwnerHandle
         {

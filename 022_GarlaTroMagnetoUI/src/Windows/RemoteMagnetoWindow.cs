@@ -52,6 +52,7 @@ namespace GarlaTro.Magneto.UI.Windows
         private readonly Border _placeholder;
         private NativeHandleHostDescriptor _hostDescriptor;
         private IntPtr _contractHandle;
+        private IntPtr _hostWindowHandle;
         private UiKey _hostAreaId;
         private UiKey _tabKey = UiKey.Empty;
         private bool _isSingleComponent;
@@ -110,6 +111,22 @@ namespace GarlaTro.Magneto.UI.Windows
 
         private bool IsRegistered => _hostDescriptor != null;
 
+        /// <summary>
+        /// Once registered, the handle of the host's window that shows the view (asked until the
+        /// host has one); before, the local window's.
+        /// </summary>
+        public override IntPtr Handle
+        {
+            get
+            {
+                if (IsRegistered && _hostWindowHandle == IntPtr.Zero)
+                {
+                    _hostWindowHandle = _host.Get(s => s.GetHwnd(_remoteViewId), _logContextProvider);
+                }
+                return _hostWindowHandle != IntPtr.Zero ? _hostWindowHandle : base.Handle;
+            }
+        }
+
         protected override bool IsContentLoaded => _placeholder.IsLoaded;
 
         protected override bool IsShown => _isShown;
@@ -147,7 +164,15 @@ namespace GarlaTro.Magneto.UI.Windows
             });
         }
 
-        public void Shutdown() => CloseRequest();
+        /// <summary>
+        /// The host shuts down: the window closes whatever its closability, telling the host as a
+        /// close of its own does.
+        /// </summary>
+        public void Shutdown() => _uiTaskFactory.StartNew(() =>
+        {
+            CanBeClosed = true;
+            CloseWindow();
+        });
 
         public void SetLocation(Point location) => _uiTaskFactory.StartNew(() => ApplyHostState(() =>
         {
