@@ -65,7 +65,7 @@ namespace GarlaTro.Magneto.UI.Windows
         /// </summary>
         bool CloseForced { get; }
 
-        bool IsGroupMovingEnabled { get; }
+        bool IsGroupMovingEnabled { get; set; }
 
         bool IsGrouped { get; set; }
 

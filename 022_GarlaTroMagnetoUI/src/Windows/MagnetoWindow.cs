@@ -101,8 +101,6 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public override bool ShouldApplyActivationStrategy => true;
 
-        public override bool IsGroupMovingEnabled => true;
-
         public override string TitlePostfix
         {
             get => _titlePostfix;
@@ -280,7 +278,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
         private void MoveWindow(bool moveGroup)
         {
-            IsGroupMoving = moveGroup && IsGrouped;
+            IsGroupMoving = moveGroup && IsGrouped && IsGroupMovingEnabled;
             try
             {
                 DragMove();

@@ -252,7 +252,10 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public bool IsGroupMoving { get; protected set; }
 
-        public virtual bool IsGroupMovingEnabled => false;
+        /// <summary>
+        /// Whether the window may move its group; set from its tabs.
+        /// </summary>
+        public bool IsGroupMovingEnabled { get; set; }
 
         public virtual string TitlePostfix { get; set; }
 
