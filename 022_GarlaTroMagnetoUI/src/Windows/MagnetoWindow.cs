@@ -64,7 +64,7 @@ namespace GarlaTro.Magneto.UI.Windows
             var layoutMenu = new System.Windows.Controls.Menu { Visibility = layoutMenuVm.Visible ? Visibility.Visible : Visibility.Collapsed, VerticalAlignment = VerticalAlignment.Center };
             layoutMenu.Items.Add(new MenuItem { Header = "Layouts", ItemsSource = layoutMenuVm.Menu, ItemContainerStyle = CreateMenuItemStyle() });
 
-            var header = new DockPanel { LastChildFill = true };
+            var header = new DockPanel { LastChildFill = true, Background = System.Windows.Media.Brushes.Transparent };
             header.MouseLeftButtonDown += (s, e) => { if (e.OriginalSource == header) MoveWindow(UseTitleBarForGroupMoving); };
             foreach (var right in new UIElement[] { _newApplicationsButton, _whatsNewButton, _shareLayoutButton, layoutMenu, _secondaryLogin, _badge })
             {
