@@ -18,10 +18,10 @@ namespace GarlaTro.Application.Contracts
         public static readonly Prerequisite<Uri> ApplicationIconUri = new KeyedPrerequisite<ApplicationPrerequisites, Uri>(ApplicationPrerequisites.ApplicationIcon);
         public static readonly Prerequisite<string> DefaultTheme = new KeyedPrerequisite<ApplicationPrerequisites, string>(ApplicationPrerequisites.DefaultTheme);
         /// <summary>
-        /// Allows restricted access, unlike the application initialization summary prerequisite
-        /// below.
+        /// One per component (read gathered, with ToMultipleByOr); allows restricted access, unlike
+        /// the application initialization summary prerequisite below.
         /// </summary>
-        public static readonly Prerequisite<ComponentInitializationSummary> ApplicationComponentInitialization = new Prerequisite<ComponentInitializationSummary>(PrerequisiteOptions.AllowRestrictedAccess);
+        public static readonly Prerequisite<ComponentInitializationSummary> ApplicationComponentInitialization = new Prerequisite<ComponentInitializationSummary>(PrerequisiteOptions.Multiple | PrerequisiteOptions.AllowRestrictedAccess);
         public static readonly Prerequisite<ApplicationInitializationSummary> ApplicationInitializationSummary = new Prerequisite<ApplicationInitializationSummary>();
         /// <summary>
         /// A boolean permission keyed by the enum rather than a keyed string value.

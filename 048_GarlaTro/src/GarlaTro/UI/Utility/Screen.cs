@@ -1,5 +1,5 @@
 // GarlaTro.UI.Utility.Screen: one display as the GarlaTro UI code reads it, declared in no version
-// of the code; written from its callers (the splash controller states). The monitor comes from
+// of the code; written from its callers (the splash controller states, 056's ScreenSettings). The monitor comes from
 // System.Windows.Forms.Screen, the DPI from the desktop device context.
 using System;
 using System.Drawing;
@@ -18,6 +18,8 @@ namespace GarlaTro.UI.Utility
         private Screen(System.Windows.Forms.Screen screen)
         {
             Bounds = screen.Bounds;
+            WorkingArea = screen.WorkingArea;
+            IsPrimary = screen.Primary;
             IntPtr dc = NativeMethods.GetDC(IntPtr.Zero);
             if (dc != IntPtr.Zero)
             {
@@ -36,6 +38,26 @@ namespace GarlaTro.UI.Utility
         }
 
         public Rectangle Bounds { get; }
+
+        public Rectangle WorkingArea { get; }
+
+        public bool IsPrimary { get; }
+
+        /// <summary>
+        /// Every display of the system.
+        /// </summary>
+        public static Screen[] GetScreens()
+        {
+            return Array.ConvertAll(System.Windows.Forms.Screen.AllScreens, screen => new Screen(screen));
+        }
+
+        /// <summary>
+        /// The display that holds the largest part of the window, or the nearest one.
+        /// </summary>
+        public static Screen FromWindow(IntPtr windowHandle)
+        {
+            return new Screen(System.Windows.Forms.Screen.FromHandle(windowHandle));
+        }
 
         /// <summary>
         /// The display that holds the point (device pixels), or the nearest one.

@@ -9,7 +9,7 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
     /// <summary>
     /// Centers the window within the working area of the screen under the mouse cursor
     /// </summary>
-    internal sealed class CenterPrimaryScreenWindowPositionStrategy : IWindowStrategy
+    internal sealed class CenterPrimaryScreenWindowPositionStrategy : IWindowPositionStrategy
     {
         private readonly IScreenService _screenService;
 

@@ -9,7 +9,7 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
     /// Places the window at the top right of the work area of the screen under the mouse pointer,
     /// not the screen the window is on.
     /// </summary>
-    internal sealed class TopRightPrimaryScreenWindowPositionStrategy : IWindowStrategy
+    internal sealed class TopRightPrimaryScreenWindowPositionStrategy : IWindowPositionStrategy
     {
         private readonly IScreenService _screenService;
 

@@ -11,7 +11,7 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
     /// Moves the window's restored (normal) rectangle back inside the virtual screen when either
     /// corner of it is off every screen, keeping its size.
     /// </summary>
-    internal sealed class VisibleScreenWindowPositionStrategy : IWindowStrategy
+    internal sealed class VisibleScreenWindowPositionStrategy : IWindowPositionStrategy
     {
         private readonly IScreenService _screenService;
 
