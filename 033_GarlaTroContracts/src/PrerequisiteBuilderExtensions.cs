@@ -41,10 +41,11 @@ namespace GarlaTro.Contracts
 
         /// <summary>
         /// Unlike Handles, this overload says the provider hands out the instance of T itself
-        /// rather than an IProvider of T.
+        /// rather than an IProvider of T, under a prerequisite of T or of a type T implements.
         /// </summary>
-        public static TBuilder HandlesInstance<TBuilder, T>(this IPrerequisiteProviderBuilder<TBuilder, T> builder, Prerequisite<T> prerequisite )
+        public static TBuilder HandlesInstance<TBuilder, T, TInstance>(this IPrerequisiteProviderBuilder<TBuilder, T> builder, Prerequisite<TInstance> prerequisite )
             where TBuilder : IPrerequisiteProviderBuilder<TBuilder, T>
+            where T : TInstance
         {
             Guard.ArgumentIsNotNull(builder, nameof(builder));
             Guard.ArgumentIsNotNull(prerequisite, nameof(prerequisite));

@@ -22,7 +22,7 @@ namespace GarlaTro.UI.Modularity.ViewParts
             // Both providers share a global root scope; the view provider adds a
             // required-applicability context, so the two produce different keys for the same
             // metadata.
-            var rootContext = new ScopeApplicabilityContext(ApplicabilityLevel.Global, true);
+            var rootContext = new ScopeApplicabilityContext(ApplicabilityLevel.Application, true);
             _viewPartApplicabilityProvider =
                 new ApplicabilityDescriptorProviderDecorator(applicabilityProvider,
                                                              new CompositeMetadataContext(rootContext));
