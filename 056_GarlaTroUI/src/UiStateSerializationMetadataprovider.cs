@@ -2,6 +2,7 @@ namespace GarlaTro.UI
 {
     using System;
     using System.Reactive.Disposables;
+    using System.Reactive.Linq;
     using System.Threading.Tasks;
 
     using GarlaTro.Contracts;
@@ -20,7 +21,8 @@ namespace GarlaTro.UI
         protected override void Initialize()
         {
             // Converter repository uses the suppressed exception strategy, so a failing converter
-            // does not propagate out of it.
+            // does not propagate out of it. It handles converter metadata only, so it is handed
+            // those out of the whole metadata stream.
             this.RegisterSingleton(
                 repository => new
                 {
@@ -28,7 +30,7 @@ namespace GarlaTro.UI
                     TaskFactory = repository.Get<TaskFactory>(WellKnownCorePrerequisites.TaskFactory),
                     Metadata = repository.Get<IObservable<BaseMetadata>>(WellKnownCorePrerequisites.Metadata)
                 },
-                c => (IStateConverterRepository)new StateConverterRepository(c.Metadata, c.ExceptionStrategy, c.TaskFactory));
+                c => (IStateConverterRepository)new StateConverterRepository(c.Metadata.OfType<BaseStateDataConverterMetadata>(), c.ExceptionStrategy, c.TaskFactory));
 
             // Depends on the converter repository registered above, so this registration must
             // follow it.

@@ -38,10 +38,52 @@ namespace BrariVan.Tests.Magneto
             public string GetStdInInput() => string.Empty;
         }
 
+        // The host lists every provider that builds, for Windows. These need WPF at run time, which
+        // Mono lacks, so the tests leave them out of the configuration they read:
+        private static readonly Dictionary<string, string> NeedWpf = new Dictionary<string, string>
+        {
+            { "GarlaTro.UI.UiCoreMetadataProvider", "its registrations use PresentationCore and PresentationFramework types" },
+            { "GarlaTro.UI.OverrideDefaultControlStylesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
+            { "GarlaTro.Preferences.Storages.PreferencesStoragesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
+            { "GarlaTro.Magneto.Ambassador.MetadataProviders.AmbassadorMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
+            { "GarlaTro.Magneto.Ambassador.MetadataProviders.AmbassadorRelatedApplicationsMetadataProvider", "its menu builders keep an icon prerequisite of a PresentationCore type" },
+        };
+
+        private sealed class ConfigurationWithoutWpf : IApplicationConfiguration
+        {
+            public ConfigurationWithoutWpf(IApplicationConfiguration configuration)
+            {
+                Source = configuration.Source;
+                Modules = configuration.Modules.Select(m => (IModuleConfiguration)new ModuleWithoutWpf(m)).ToList();
+            }
+
+            public string Source { get; }
+
+            public IList<IModuleConfiguration> Modules { get; }
+        }
+
+        private sealed class ModuleWithoutWpf : IModuleConfiguration
+        {
+            private readonly IModuleConfiguration _module;
+
+            public ModuleWithoutWpf(IModuleConfiguration module)
+            {
+                _module = module;
+            }
+
+            public string Source => _module.Source;
+
+            public IEnumerable<IProviderConfiguration> Metadata => _module.Metadata.Where(p => !NeedWpf.ContainsKey(p.TypeName.Split(',')[0].Trim()));
+
+            public IEnumerable<IContextConfiguration> Contexts => _module.Contexts;
+
+            public IEnumerable<IInterceptorConfiguration> Interceptors => _module.Interceptors;
+        }
+
         private static IApplicationConfiguration HostConfiguration()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            return new ApplicationConfigurationFactory().Create(Path.Combine(dir, "BrariVan.Magneto.MultiProcessHost.exe.config"));
+            return new ConfigurationWithoutWpf(new ApplicationConfigurationFactory().Create(Path.Combine(dir, "BrariVan.Magneto.MultiProcessHost.exe.config")));
         }
 
         [Fact]
