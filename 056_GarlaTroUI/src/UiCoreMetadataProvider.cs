@@ -702,7 +702,7 @@ public sealed class UiCoreMetadataProvider : BaseRegistrationMetadataProvider
                         new ViewPartRepositoryFactory(context.ApplicabilityProvider, context.FactoriesCompletedTaskProvider, context.TaskFactory),
                         context.WellKnownRootKeys)).
             Handles<IViewPartRepository>(ViewPartRepositoryPrerequisite.ProviderKey).
-            HandlesInstance(new Prerequisite<IUiComponentHandler>(PrerequisiteOptions.OptionalConnection));
+            HandlesInstance(WellKnownUiPrerequisites.UiComponentHandler);
     }
 
     private void RegisterLayoutServices()

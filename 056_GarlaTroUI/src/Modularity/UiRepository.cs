@@ -89,7 +89,8 @@ namespace GarlaTro.UI.Modularity
             foreach (IUiComponent component in components)
             {
                 var metadata = new ComponentMetadata(Enumerable.Empty<BaseComponentItemMetadata>(), component.RegionKey, component.ComponentKey, UiKey.Empty);
-                AddComponent(new UiComponentItem(component, UiKey.Empty, WellKnownFactory, metadata, this, Disposable.Empty, _taskFactory.Scheduler, false));
+                // A later registration under the same key wins, so a shell root replaces the empty one.
+                _components[component.ComponentKey] = new UiComponentItem(component, UiKey.Empty, WellKnownFactory, metadata, this, Disposable.Empty, _taskFactory.Scheduler, false);
                 _initialized[component.ComponentKey] = 0;
             }
         }
