@@ -1,5 +1,6 @@
 // The UI core's repository (056 UiRepository, registered by UiCoreMetadataProvider): the UI builder
-// and the UI factories create every component through it. The components here are plain
+// and the UI factories create every component through it; and its build registry, which tells when
+// a root region (a window's menu, its status bar) is built. The components here are plain
 // controllers, so no WPF is needed.
 using System;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ using BrariVan.Shell.Core.Modularity;
 using GarlaTro.Core;
 using GarlaTro.Core.InstanceContexts;
 using GarlaTro.Core.Metadata;
+using GarlaTro.UI.Contracts.Prerequisites;
 using GarlaTro.UI.Contracts.StateSerialization;
 using GarlaTro.UI.Modularity;
 using GarlaTro.UI.Modularity.ComponentFactories;
@@ -125,6 +127,31 @@ namespace BrariVan.Tests.GarlaTro
             Assert.False(repository.IsComponentInitialized(window));
             Assert.True(repository.IsComponentRegistered(tab.ComponentKey));
             Assert.Empty(strategy.Errors);
+        }
+
+        [Fact]
+        public void Root_building_completes_when_the_components_under_that_root_are_built_even_if_one_failed()
+        {
+            UiKey menu = UiKey.Create("menu"), statusBar = UiKey.Create("status bar");
+            var menuItem = new TaskCompletionSource<UiKey>();
+            var failingMenuItem = new TaskCompletionSource<UiKey>();
+            var statusItem = new TaskCompletionSource<UiKey>();
+            var registry = new UiBuildComponentRegistry(new TaskFactory(TaskScheduler.Default));
+            registry.RegisterBuildingComponents(new[]
+            {
+                new BuildingComponentDescriptor(Task.FromResult(menu), menuItem.Task),
+                new BuildingComponentDescriptor(Task.FromResult(menu), failingMenuItem.Task),
+                new BuildingComponentDescriptor(Task.FromResult(statusBar), statusItem.Task),
+            });
+
+            var menuBuilt = registry.GetValueAsync(new UiComponentRootBuildingCompletionPrerequisite(menu));
+            Assert.True(registry.GetValueAsync(new UiComponentRootBuildingCompletionPrerequisite(UiKey.Create("no components"))).Wait(TimeSpan.FromSeconds(5)));
+            menuItem.SetResult(UiKey.Create());
+            Assert.False(menuBuilt.Wait(TimeSpan.FromMilliseconds(200)));
+
+            failingMenuItem.SetException(new InvalidOperationException("not built"));
+            Assert.True(menuBuilt.Wait(TimeSpan.FromSeconds(5)));
+            Assert.False(statusItem.Task.IsCompleted);
         }
     }
 }
