@@ -46,6 +46,7 @@ namespace BrariVan.Tests.Magneto
             { "GarlaTro.UI.OverrideDefaultControlStylesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
             { "GarlaTro.Preferences.Storages.PreferencesStoragesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
             { "GarlaTro.Magneto.UI.MagnetoUiMetadataProvider", "its region builders keep icon prerequisites of a PresentationCore type" },
+            { "GarlaTro.Magneto.UI.MagnetoUiServicesMetadataProvider", "its message box builder keeps a callback of a PresentationFramework type" },
             { "GarlaTro.Magneto.Ambassador.MetadataProviders.AmbassadorMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
             { "GarlaTro.Magneto.Ambassador.MetadataProviders.AmbassadorRelatedApplicationsMetadataProvider", "its menu builders keep an icon prerequisite of a PresentationCore type" },
         };
