@@ -56,7 +56,7 @@ namespace GarlaTro.Infrastructure.MetadataProviders
         {
             // The preview view shows the DocumentViewer passed in as its parameter, as a main
             // view, under PrintPreviewKey.
-            var builder = new ViewBuilder().WithContent<DocumentViewer, DocumentViewer>((context, controller, param) => param).WithStyle(ViewStyle.MainView).AsFactory(PrintPreviewKey);
+            var builder = new ViewBuilder().WithContent<DocumentViewer, DocumentViewer>((context, controller, param) => param).WithStyle(ViewStyle.Primary).AsFactory(PrintPreviewKey);
             RegisterBuilder(Builders.WithDesktop().AddView<DocumentViewer, IViewController, IPrerequisiteCallbackContext, ViewBuilder<DocumentViewer>>(builder));
 
             RegisterSingleton<IClipboardHtmlSerializer, ClipboardHtmlSerializer>();
@@ -66,16 +66,16 @@ namespace GarlaTro.Infrastructure.MetadataProviders
             // The viewer factory gets the UI scheduler because DocumentViewer is a WPF control;
             // its errors are suppressed instead of shown.
             RegisterSingleton<IDocumentViewerFactory, DocumentViewerFactory>()
-                .WithDependencyOverride<IDocumentViewerFactory, TaskScheduler>(WellKnownUiPrerequisites.UiScheduler)
-                .WithDependencyOverride<IDocumentViewerFactory, IExceptionHandlingStrategy>(WellKnownExceptionStrategies.Suppressed);
+                .WithDependencyOverride(WellKnownUiPrerequisites.UiScheduler)
+                .WithDependencyOverride(WellKnownExceptionStrategies.Suppressed);
 
             // Report publishing runs on the UI task factory and reports failures through the
             // printing strategy, which informs the user.
-            RegisterSingleton<IReportService, ReportPublisherService>().WithDependencyOverride<IReportService, TaskFactory>(WellKnownUiPrerequisites.UiTaskFactory)
-                .WithDependencyOverride<IReportService, IExceptionHandlingStrategy>(_printingExceptionStrategyPrerequisite);
+            RegisterSingleton<IReportService, ReportPublisherService>().WithDependencyOverride(WellKnownUiPrerequisites.UiTaskFactory)
+                .WithDependencyOverride(_printingExceptionStrategyPrerequisite);
 
             RegisterFactory<PrinterSettings, IPrinterService, PrinterService>();
-            RegisterSingleton<IPrintingSystem, PrintingSystem>().WithDependencyOverride<IPrintingSystem, IExceptionHandlingStrategy>(_printingExceptionStrategyPrerequisite);
+            RegisterSingleton<IPrintingSystem, PrintingSystem>().WithDependencyOverride(_printingExceptionStrategyPrerequisite);
             RegisterSingleton(CreatePrinterFactory);
             // The printing strategy combines the suppressed strategy with a message box, so
             // printing errors reach the user as a message.

@@ -13,5 +13,13 @@ namespace GarlaTro.Infrastructure.Properties
         {
             get { return "Could not browse the url {0}."; }
         }
+
+        /// <summary>
+        /// Title of the message box that tells the user printing failed.
+        /// </summary>
+        internal static string PrintingErrorTitle
+        {
+            get { return "Printing failed"; }
+        }
     }
 }

@@ -42,6 +42,7 @@ namespace BrariVan.Tests.Magneto
         // Mono lacks, so the tests leave them out of the configuration they read:
         private static readonly Dictionary<string, string> NeedWpf = new Dictionary<string, string>
         {
+            { "GarlaTro.Infrastructure.MetadataProviders.InfrastructureUiMetadataProvider", "its print preview view is built over DocumentViewer, a PresentationFramework type" },
             { "GarlaTro.UI.UiCoreMetadataProvider", "its registrations use PresentationCore and PresentationFramework types" },
             { "GarlaTro.UI.OverrideDefaultControlStylesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
             { "GarlaTro.Preferences.Storages.PreferencesStoragesMetadataProvider", "its metadata names the UI prerequisites, whose static fields hold PresentationCore types" },
