@@ -1,4 +1,6 @@
 using BrariVan.Toolbar.Foundation.UI.Windows;
+using BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps;
+using BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete;
 
 namespace BrariVan.Toolbar.UI.Screens.MainWindow
 {
@@ -10,6 +12,17 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
         public MainWindow()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A double-clicked hit of the favourites' app search becomes the favourite of the slot that opened the search.
+        /// </summary>
+        private async void FavoriteSearchResults_OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (FavoriteSearchResults.SelectedItem is SearchBoxResultViewModel result && FavoriteSearchResults.DataContext is FavoriteAppsViewModel favoriteApps)
+            {
+                await favoriteApps.ProcessSearchResult(result);
+            }
         }
     }
 }

@@ -27,6 +27,12 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
+            // The sign-in page runs in this view's browser host: the view model's browser area drives it.
+            if (dependencyPropertyChangedEventArgs.NewValue is IWebLoginViewModel { BrowserContent: { } browserContent })
+            {
+                browserContent.Browser = BrowserHost.BrowserInstance;
+            }
+
             var oldContext = dependencyPropertyChangedEventArgs.OldValue as IFlashWindowSender;
             var newContext = dependencyPropertyChangedEventArgs.NewValue as IFlashWindowSender;
 

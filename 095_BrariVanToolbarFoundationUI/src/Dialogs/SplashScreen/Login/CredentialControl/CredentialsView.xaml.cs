@@ -12,6 +12,39 @@ public partial class CredentialsView
     {
         InitializeComponent();
         Loaded += OnLoaded;
+        DataContextChanged += OnDataContextChanged;
+    }
+
+    /// <summary>
+    /// A PasswordBox's password can't be bound: each change goes to the view model, and the box is
+    /// emptied when the view model clears its password (ClearPassword sets it to null).
+    /// </summary>
+    private void PasswordTextBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+    {
+        if (DataContext is ICredentialControlViewModel viewModel)
+        {
+            viewModel.Password = PasswordTextBox.SecurePassword;
+        }
+    }
+
+    private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+        if (e.OldValue is ICredentialControlViewModel oldViewModel)
+        {
+            oldViewModel.PropertyChanged -= OnViewModelPropertyChanged;
+        }
+        if (e.NewValue is ICredentialControlViewModel newViewModel)
+        {
+            newViewModel.PropertyChanged += OnViewModelPropertyChanged;
+        }
+    }
+
+    private void OnViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(ICredentialControlViewModel.Password) && ((ICredentialControlViewModel)sender).Password == null)
+        {
+            Dispatcher.Invoke(() => PasswordTextBox.Clear());
+        }
     }
 
     /// <summary>
