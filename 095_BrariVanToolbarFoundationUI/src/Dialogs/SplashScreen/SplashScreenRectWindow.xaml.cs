@@ -21,7 +21,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen
             var contentControl = (ContentControl)sender;
 
             // unbinds current content making the ContentControl available for garbage collection
-            var clearContentControl = new ContentControl() { Focusable = false, IsTabStop = false };
+            // It shows the content through the view its type is given, as the window's content control would.
+            var clearContentControl = new ContentControl() { Focusable = false, IsTabStop = false, ContentTemplateSelector = contentControl.ContentTemplateSelector };
             // A Binding with no path binds Content to the placeholder's DataContext.
             clearContentControl.SetBinding(ContentProperty, new Binding());
             contentControl.Content = clearContentControl;
