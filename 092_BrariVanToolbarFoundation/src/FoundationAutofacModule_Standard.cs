@@ -103,6 +103,14 @@ namespace BrariVan.Toolbar.Foundation
                 .RegisterType<ProxyConfigurator>()
                 .As<IProxyConfigurator>();
 
+            // One instance holds the session's settings: the configurator writes them, the
+            // providers' readers see them.
+            builder
+                .RegisterType<ProxySettingsProvider>()
+                .As<IProxySettingsProvider>()
+                .As<IProxySettingsCache>()
+                .SingleInstance();
+
             builder
                 .RegisterType<WebProxyFactory>()
                 .As<IWebProxyFactory>();
@@ -156,6 +164,11 @@ namespace BrariVan.Toolbar.Foundation
             builder
                 .RegisterType<ToolbarScheduler>()
                 .As<IToolbarScheduler>();
+
+            builder
+                .RegisterType<SchedulerProvider>()
+                .As<ISchedulerProvider>()
+                .SingleInstance();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure
     /// Validates server certificates against system stores first, then against ExtraTrustStore. The
     /// first accepted certificate is remembered.
     /// </summary>
-    internal sealed class ServerCertificateValidator : IServerCertificateValidator
+    internal sealed class ServerCertificateValidator : IServerCertificateValidator, ICertificateValidatorExceptions, IConnectedCertificateProvider
     {
         /// <summary>
         /// Marker headers set on a request steer the callback below. Their values are ignored.

@@ -36,20 +36,24 @@ namespace BrariVan.Toolbar.Foundation.Proxy
     }
 
     /// <summary>
-    /// Makes the settings the process-wide default proxy of System.Net.
+    /// Makes the settings the process-wide default proxy of System.Net and the session's cached
+    /// settings that IProxySettingsProvider gives.
     /// </summary>
-    public class ProxyConfigurator : IProxyConfigurator
+    internal class ProxyConfigurator : IProxyConfigurator
     {
         private readonly IWebProxyFactory _webProxyFactory;
+        private readonly IProxySettingsCache _proxySettingsCache;
 
-        public ProxyConfigurator(IWebProxyFactory webProxyFactory)
+        public ProxyConfigurator(IWebProxyFactory webProxyFactory, IProxySettingsCache proxySettingsCache)
         {
             _webProxyFactory = webProxyFactory;
+            _proxySettingsCache = proxySettingsCache;
         }
 
         public void Configure(ProxySettings proxySettings)
         {
             WebRequest.DefaultWebProxy = _webProxyFactory.Create(proxySettings);
+            _proxySettingsCache.SetProxySettings(proxySettings);
         }
     }
 }
