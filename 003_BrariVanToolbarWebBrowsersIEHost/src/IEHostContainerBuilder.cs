@@ -20,6 +20,9 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
             var builder = new ContainerBuilder();
             builder.RegisterModule(new FoundationAutofacModule_Standard(Assembly.GetAssembly(typeof(IEHostContainerBuilder)), null));
             builder.RegisterModule(new FoundationAutofacModule_Framework());
+            // The foundation module's location and app-user-model-id providers read the command line:
+            // the host's own, as the Toolbar and Lite register theirs.
+            builder.RegisterInstance(new BrariVan.Toolbar.Foundation.Configuration.CommandLineArguments()).As<BrariVan.Toolbar.Foundation.Configuration.ICommandLineArguments>();
             builder.RegisterModule<OutProcServicesAutofacModule>();
             builder.RegisterModule(new WebBrowserCommonAutofacModule(serviceHostConfig.CallbackAddress));
             builder.RegisterModule<IEHostAutofacModule>();

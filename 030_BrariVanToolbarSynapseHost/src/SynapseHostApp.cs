@@ -79,6 +79,9 @@ namespace BrariVan.Toolbar.Synapse.Host
 				.RegisterModule(new BrariVan.Toolbar.Foundation.FoundationAutofacModule_Standard(System.Reflection.Assembly.GetAssembly(typeof(SynapseHostApp))));
 			containerBuilder
 				.RegisterModule(new BrariVan.Toolbar.Foundation.FoundationAutofacModule_Framework());
+			// The foundation module's location and app-user-model-id providers read the command line:
+			// the host's own, as the Toolbar and Lite register theirs.
+			containerBuilder.RegisterInstance(new BrariVan.Toolbar.Foundation.Configuration.CommandLineArguments()).As<BrariVan.Toolbar.Foundation.Configuration.ICommandLineArguments>();
 
 			containerBuilder
 				.RegisterModule<SynapseHostRegistration>();

@@ -74,6 +74,9 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
 			// Scans this host assembly in addition to the foundation registrations.
 			containerBuilder.RegisterModule(new FoundationAutofacModule_Standard(System.Reflection.Assembly.GetAssembly(typeof(WebView2HostContainerBuilder))));
 			containerBuilder.RegisterModule(new FoundationAutofacModule_Framework());
+			// The foundation module's location and app-user-model-id providers read the command line:
+			// the host's own, as the Toolbar and Lite register theirs.
+			containerBuilder.RegisterInstance(new BrariVan.Toolbar.Foundation.Configuration.CommandLineArguments()).As<BrariVan.Toolbar.Foundation.Configuration.ICommandLineArguments>();
 			containerBuilder.RegisterModule<OutProcServicesAutofacModule>();
 
 			// The callback address comes from the command line config.

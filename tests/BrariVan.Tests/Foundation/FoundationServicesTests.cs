@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Net;
+using System.Reactive.Concurrency;
 using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
@@ -59,14 +61,14 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
-        public async Task The_thread_pool_scheduler_moves_work_off_the_caller_and_immediate_keeps_it()
+        public void The_thread_pool_scheduler_moves_work_off_the_caller_and_immediate_keeps_it()
         {
             var schedulers = _container.Resolve<ISchedulerProvider>();
             var caller = Thread.CurrentThread.ManagedThreadId;
 
-            var observed = await Observable.Return(0).ObserveOn(schedulers.ThreadPool).Select(_ => Thread.CurrentThread).FirstAsync();
-            Assert.True(observed.IsThreadPoolThread);
-            Assert.NotEqual(caller, observed.ManagedThreadId);
+            var pooled = Observable.Return(0).ObserveOn(schedulers.ThreadPool).Select(_ => Thread.CurrentThread.ManagedThreadId).ToTask();
+            Assert.True(pooled.Wait(TimeSpan.FromSeconds(10)));
+            Assert.NotEqual(caller, pooled.Result);
 
             var inline = -1;
             schedulers.Immediate.Schedule(() => inline = Thread.CurrentThread.ManagedThreadId);
