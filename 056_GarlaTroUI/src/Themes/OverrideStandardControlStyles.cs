@@ -33,7 +33,7 @@ namespace GarlaTro.UI.Themes
 			// does not change the result.
 			return _taskFactory.StartNew(() =>
 				{
-					_resourcesHolder.AddResource(new Uri("BrariVan.Controls;component/Themes/StandardControlStyleOverrides.xaml", UriKind.Relative));
+					_resourcesHolder.AddResource(new Uri("BrariVan;component/Themes/StandardControlStyleOverrides.xaml", UriKind.Relative));
 				});
 		}
 	}

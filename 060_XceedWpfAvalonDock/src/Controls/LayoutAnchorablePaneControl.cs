@@ -36,6 +36,7 @@ public class LayoutAnchorablePaneControl : TabViewControl, ILayoutControl
     private static readonly string IsNavigationEnabledPropertyName;
     private static readonly string IsAppLaunchEnabledPropertyName;
     private static readonly string SelectedTabStatusColorPropertyName;
+    private static readonly string SelectedContentIndexPropertyName;
     private readonly LayoutAnchorablePane _model;
     private Panel? _tabHeaderPanel;
 
@@ -58,6 +59,7 @@ public class LayoutAnchorablePaneControl : TabViewControl, ILayoutControl
         IsNavigationEnabledPropertyName = ExpressionExtensions.GetParameterName<LayoutAnchorablePane, bool>(p => p.IsNavigationEnabled);
         IsAppLaunchEnabledPropertyName = ExpressionExtensions.GetParameterName<LayoutAnchorablePane, bool>(p => p.IsAppLaunchEnabled);
         SelectedTabStatusColorPropertyName = ExpressionExtensions.GetParameterName<LayoutAnchorablePane, TabStatusColor>(p => p.SelectedTabStatusColor);
+        SelectedContentIndexPropertyName = ExpressionExtensions.GetParameterName<LayoutAnchorablePane, int>(p => p.SelectedContentIndex);
         DefaultStyleKeyProperty.OverrideMetadata(typeof(LayoutAnchorablePaneControl), new FrameworkPropertyMetadata(typeof(LayoutAnchorablePaneControl)));
         // The pane itself does not take keyboard focus. OnGotKeyboardFocus fires when focus
         // reaches it through a child, since that event bubbles.
@@ -170,6 +172,13 @@ public class LayoutAnchorablePaneControl : TabViewControl, ILayoutControl
         });
         SetBinding(SelectedTabStatusColorProperty, new Binding(SelectedTabStatusColorPropertyName)
         {
+            Source = model
+        });
+        // The tab strip shows the pane's selected tab, and a tab picked in the strip becomes the
+        // pane's selection. Bound after ItemsSource, so the index refers to the pane's children.
+        SetBinding(global::System.Windows.Controls.Primitives.Selector.SelectedIndexProperty, new Binding(SelectedContentIndexPropertyName)
+        {
+            Mode = BindingMode.TwoWay,
             Source = model
         });
         // Global shortcuts bound to the pane's commands: Ctrl+Tab and Ctrl+Shift+Tab switch to the
