@@ -58,9 +58,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 			progressTracker.Report(ProgressStatus.CheckingAppAuthentication);
 
 			var appRequired2FA = launchMessage.Launchable.RequiredAuthentication;
-			// Only a Winauth app that can run without web SSO may start with no toolbar session;
-			// every other path below needs a non-null session.
-			var couldBeLaunchedWithoutToolbarSession = launchMessage.CanRunWithoutWebSso && appRequired2FA == RequiredAuthentication.Winauth;
+			// Only an app that any (Windows) authentication satisfies and that can run without web
+			// SSO may start with no toolbar session; every other path below needs a non-null session.
+			var couldBeLaunchedWithoutToolbarSession = launchMessage.CanRunWithoutWebSso && appRequired2FA == RequiredAuthentication.Any;
 
 			ISession session = _toolbarContext.Session;
 			if (session == null && !couldBeLaunchedWithoutToolbarSession)
@@ -68,21 +68,19 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 				throw new InvalidOperationException("Toolbar has no active authentication session, cannot start " + launchMessage.Title);
 			}
 
-			// In an NgLite instance the parent's login type counts: if it would satisfy Twoauth,
-			// the app's requirement is treated as met whatever it is.
+			// In an NgLite instance the parent's login type counts: if it would satisfy TwoFA,
+			// the app's requirement is treated as met whatever it is. (This version's LoginType has
+			// no trusted-location member, so no session type of its own passes an NgLite instance.)
 			bool matchRuntimes2faWhenNgLite = _toolbarContext.IsNgLiteInstance &&
-											 _requiredAuthenticationProvider.Matches(RequiredAuthentication.Twoauth,
+											 _requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFA,
 											  _toolbarContext.ParentLoginType.GetValueOrDefault());
-
-			bool isTrustedLocation = _toolbarContext.IsNgLiteInstance && session?.LoginType == BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models.LoginType.TrustedLocation;
 
 			// Evaluation order matters: session.LoginType is only reached when the first two terms
 			// are false, which the null-session check above guarantees can only happen with a
 			// session present.
 			bool matchesAuthentication = couldBeLaunchedWithoutToolbarSession || 
 				matchRuntimes2faWhenNgLite || 
-				_requiredAuthenticationProvider.Matches(appRequired2FA, session.LoginType) || 
-				isTrustedLocation;
+				_requiredAuthenticationProvider.Matches(appRequired2FA, session.LoginType);
 
 			bool appPseudoLocked = _appInactivityService.IsPseudoLocked(launchMessage.Launchable);
 
@@ -118,11 +116,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 
 		private async Task UpgradeAuthentication(ILaunchMessage launchMessage, IAppLaunchingState appLaunchingState, ISplashScreenProgressTracker progressTracker, CancellationToken cancellationToken, bool matchesAuthentication)
 		{
-			// matchesAuthentication true here means only the pseudo-lock triggered the upgrade,
-			// which is reported as AppRequires2fa.
+			// matchesAuthentication true here means only the pseudo-lock triggered the upgrade.
 			var reason = matchesAuthentication
-				? AuthenticationReason.AppRequires2fa
-				: AuthenticationReason.NotAllowedByLoginType;
+				? AuthenticationReason.StartPseudoLockedApp
+				: AuthenticationReason.UpgradeAuthenticationLevel;
 
 			// Time spent waiting for the user is taken out of the launch performance measurement.
 			using (launchMessage.PerformanceMonitor.ExtractWaiting())
@@ -163,7 +160,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 				: _toolbarContext.Session?.SamlAssertion;
 
 			string samlSourceLabel = launchMessage.Launchable.CidpSupported ? "CIDP" : "WebSSO";
-			string requiredFaLabel = launchMessage.Launchable.RequiredAuthentication == RequiredAuthentication.Twoauth ? "2FA" : "1FA";
+			string requiredFaLabel = launchMessage.Launchable.RequiredAuthentication == RequiredAuthentication.TwoFA ? "2FA" : "1FA";
 
 			bool suppressFaneesCheck = false;
 			// The flag only lowers the 2FA strength check on NgLite instances; login id must still
@@ -183,7 +180,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 				// but only error messages and jump to conclusions, as usual
 				var message = $"{errorMessagePrefix}, but the SAML is currently unavailable.";
 
-				throw new AppLaunchFailWithRecommendationException(message, message);
+				throw new AppLaunchFailWithRecommendationException(message, message, null);
 			}
 
 			var jwt = _samlAssertionParser.Parse(SecureStringHelper.ToPlainString(samlAssertion));
@@ -192,18 +189,18 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 			// and thrown above.
 			bool loginIdMatches = string.Equals(jwt.LoginId, _toolbarContext.Session.UserLogin, StringComparison.InvariantCultureIgnoreCase);
 
-			// Apps needing 1FA accept any authentication type; only Twoauth apps demand
-			// Authstrong2fa.
+			// Apps needing 1FA accept any authentication type; only TwoFA apps demand a two-factor
+			// SAML authentication type.
 			bool faMatches = suppressFaneesCheck ||
-			                 launchMessage.Launchable.RequiredAuthentication != RequiredAuthentication.Twoauth ||
-			                 jwt.AuthenticationType == SamlAuthenticationType.Authstrong2fa;
+			                 launchMessage.Launchable.RequiredAuthentication != RequiredAuthentication.TwoFA ||
+			                 jwt.AuthenticationType.IsTwoFa();
 
 			if (!loginIdMatches || !faMatches)
 			{
 				var message = errorMessagePrefix +
 							  $", but SAML issued by {samlSourceLabel} was {SamlAuthenticationTypeHelpers.Factors(jwt.AuthenticationType)}FA " +
 							  $"({jwt.AuthenticationType}) for '{jwt.LoginId}'.";
-				throw new AppLaunchFailWithRecommendationException(message, message);
+				throw new AppLaunchFailWithRecommendationException(message, message, null);
 			}
 		}
 	}

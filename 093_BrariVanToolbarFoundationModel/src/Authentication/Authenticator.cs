@@ -20,7 +20,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
 
         private readonly IToolbarContext _toolbarContext;
         private readonly ILoginWorkflow _loginWorkflow;
-        private readonly IRequiredAuthenticationProvider _requiredAuthenticationProvider;
+        private readonly DataAccess.AuthenticationService.IRequiredAuthenticationProvider _requiredAuthenticationProvider;
         private readonly ILinkedAccountAuthenticator _linkedAccountAuthenticator;
         private readonly AuthSettings _authSettings;
 
@@ -28,7 +28,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
             IToolbarContext toolbarContext,
             ILoginWorkflow loginWorkflow,
             AuthSettings authSettings,
-            IRequiredAuthenticationProvider requiredAuthenticationProvider,
+            DataAccess.AuthenticationService.IRequiredAuthenticationProvider requiredAuthenticationProvider,
             ILinkedAccountAuthenticator linkedAccountAuthenticator)
         {
             _toolbarContext = toolbarContext;
@@ -50,10 +50,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 _authSettings.LastLoginType, _authSettings.RequiredAuthentication,
                 _authSettings.UseSecondaryMsaLogin);
 
-            // Integrated login that the user did not start and that has no linked account skips
-            // the previous exception and passes a null login type, so the workflow picks the type
-            // itself.
-            if (initialLoginType == LoginType.Integrated && _authSettings.InitiatedByUser == false && _authSettings.UseSecondaryMsaLogin == false)
+            // Integrated (Windows) login that the user did not start and that has no linked
+            // account skips the previous exception and passes a null login type, so the workflow
+            // picks the type itself.
+            if (initialLoginType == LoginType.IntegratedWindowsAuthentication && _authSettings.InitiatedByUser == false && _authSettings.UseSecondaryMsaLogin == false)
             {
                 // No need to ask to the user for his identity since was detected and not prompt is requested by the authentication provider
                 return await LoginByType(lastUser, null);
@@ -83,7 +83,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
 
             var loginType = initialLoginType ?? await _loginWorkflow.SelectLoginType(_authSettings.RequiredAuthentication);
             // The configuration can force the web form even for a native login type.
-            var useWebForm = loginType.IsWebLogin() || _toolbarContext.Configuration.UseWebLoginPage;
+            var useWebForm = IsWebLogin(loginType) || _toolbarContext.Configuration.UseWebLoginPage;
             try
             {
                 ISession loginSession;
@@ -102,7 +102,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 // that session as its input.
                 if (_authSettings.UseSecondaryMsaLogin)
                 {
-                    loginSession = await _linkedAccountAuthenticator.Authenticate(_authSettings.SecondaryMsaLoginId, loginSession);
+                    loginSession = await _linkedAccountAuthenticator.Authenticate(_authSettings.SecondaryMsaLoginId, loginSession, System.Threading.CancellationToken.None, _authSettings.LoginScope);
                 }
 
                 return loginSession;
@@ -149,38 +149,48 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
 
             switch (reason)
             {
-                case ChangeLoginTypeReason.Native:
-                case ChangeLoginTypeReason.WebRequired:
+                case ChangeLoginTypeReason.WebLoginRequest:
                     {
                         // The exception message is passed on so the next form can show why the
                         // login type changed.
                         return await LoginByType(initialUsername, loginType, null, changeLoginTypeException.Message);
                     }
-                case ChangeLoginTypeReason.UnableToAuthenticateViaWeb:
+                case ChangeLoginTypeReason.MasAuthenticationRequired:
+                case ChangeLoginTypeReason.MasBotCredentialsNotAllowed:
                     {
                         //By forcing a failed native login here we display the error message
-                        //related to Windows being unable to authenticate the user via Web.
+                        //related to the credentials not being enough for the user (MAS).
                         var exception = new LoginException(
                             "MAS authentication required",
                             LoginErrorType.MasAuthenticationRequired);
-                        // The type is fixed to native NT whatever the exception asked for, and the
-                        // synthetic exception reaches the native form as its previous error.
-                        return await LoginByType(initialUsername, LoginType.NativeNt, exception);
+                        // The type is fixed to the native password form whatever the exception
+                        // asked for, and the synthetic exception reaches the native form as its
+                        // previous error.
+                        return await LoginByType(initialUsername, LoginType.Password, exception);
                     }
-                case ChangeLoginTypeReason.NativeRequired:
-                    return await LoginByType(initialUsername, LoginType.Integrated);
-                case ChangeLoginTypeReason.UserRequested:
+                case ChangeLoginTypeReason.UserChoice:
+                case ChangeLoginTypeReason.SecureIdDecomission:
+                case ChangeLoginTypeReason.MsaUnavailable:
+                case ChangeLoginTypeReason.DdsaUnavailable:
                     {
-                        // User requested change login type manually (from PBTK)
+                        // User requested change login type manually (from PBTK), or the type
+                        // tried is no longer available: the user picks another.
                         var newLoginType = await _loginWorkflow.SelectLoginType(_authSettings.RequiredAuthentication);
                         return await LoginByType(initialUsername, newLoginType);
                     }
-                case ChangeLoginTypeReason.BasicRequired:
-                    return await LoginByType(initialUsername, LoginType.Basic);
                 default:
                     // Also hit by any reason added to the enum but not handled above.
                     throw new ArgumentOutOfRangeException();
             }
+        }
+
+        /// <summary>
+        /// The login types signed in through a web page (the Microsoft and OpenID Connect
+        /// providers); every other type has its native form.
+        /// </summary>
+        private static bool IsWebLogin(LoginType loginType)
+        {
+            return loginType == LoginType.AzureMFA || loginType == LoginType.OIDC;
         }
 
     }

@@ -10,10 +10,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
     internal class AuthenticatorFactory : IAuthenticatorFactory
     {
         private readonly IToolbarContext _toolbarContext;
-        private readonly IRequiredAuthenticationProvider _requiredAuthenticationProvider;
+        private readonly DataAccess.AuthenticationService.IRequiredAuthenticationProvider _requiredAuthenticationProvider;
         private readonly ILinkedAccountAuthenticator _linkedAccountAuthenticator;
 
-        public AuthenticatorFactory(IToolbarContext toolbarContext, IRequiredAuthenticationProvider requiredAuthenticationProvider, ILinkedAccountAuthenticator linkedAccountAuthenticator)
+        public AuthenticatorFactory(IToolbarContext toolbarContext, DataAccess.AuthenticationService.IRequiredAuthenticationProvider requiredAuthenticationProvider, ILinkedAccountAuthenticator linkedAccountAuthenticator)
         {
             _toolbarContext = toolbarContext;
             _requiredAuthenticationProvider = requiredAuthenticationProvider;
