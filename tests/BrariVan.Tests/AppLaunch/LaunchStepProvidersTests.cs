@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Autofac;
+using BrariVan.Toolbar.Applications.Contracts;
+using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
+using BrariVan.Toolbar.Applications.Contracts.MyApps;
+using BrariVan.Toolbar.DataAccess.Analytic;
+using BrariVan.Toolbar.DataAccess.AuthenticationService;
+using BrariVan.Toolbar.DataAccess.FeatureFlags;
+using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
+using BrariVan.Toolbar.Foundation.IO;
+using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.DotNet;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Java;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrategy;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedApp;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedJava;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.LaunchSteps;
+using BrariVan.Toolbar.Foundation.Model.Authentication;
+using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.IRequiredAuthenticationProvider;
+using RequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.RequiredAuthenticationProvider;
+using BrariVan.Toolbar.Foundation.Model.MyApps;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication;
+using BrariVan.Toolbar.Foundation.Model.UserInactivity;
+using BrariVan.Toolbar.Foundation.ToolbarContext;
+using BrariVan.Toolbar.Foundation.UI.Dialogs;
+using BrariVan.Toolbar.Foundation.UI.LaunchService;
+using BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress;
+using BrariVan.Tests.Foundation;
+using Xunit;
+
+namespace BrariVan.Tests.AppLaunch
+{
+    // One launch of each kind through the instance launcher as the program joins it: the step
+    // provider factory and the step providers registered as the Toolbar's name-suffix scan
+    // registers them (by their interfaces, each step made through its Func), the splash tracker
+    // factory, and the real authentication requirement step. The other steps, the runner and the
+    // events are the test's; apps skip the splash screen, whose window needs WPF.
+    public class LaunchStepProvidersTests
+    {
+        private static readonly LoginType UserLoginType = LoginType.Password;
+        private readonly List<string> _log = new List<string>();
+        private readonly ToolbarUpdaterTests.Fake<IApplicationRunner> _runner = new ToolbarUpdaterTests.Fake<IApplicationRunner>();
+        private readonly ToolbarUpdaterTests.Fake<IUpgradeAuthenticationService> _upgrade = new ToolbarUpdaterTests.Fake<IUpgradeAuthenticationService>();
+
+        public static IEnumerable<object[]> Launches()
+        {
+            var checks = new[] { "system requirements", "web sso-less mode", "authentication", "terms" };
+            var process = new[] { "launch parameters", "environment", "startup token" };
+            yield return new object[] { "web", Join(checks, "active location", "app market query", "direct link", "environment", "exclusive launch", "adk wrapper", "saml cookie") };
+            yield return new object[] { "exe", Join(checks, process) };
+            yield return new object[] { "java", Join(checks, process) };
+            yield return new object[] { "desktop shell", Join(checks, "bundle") };
+            yield return new object[] { "magneto", checks };
+        }
+
+        [Theory]
+        [MemberData(nameof(Launches))]
+        public async Task An_app_launch_runs_its_kind_of_steps_in_order_then_its_runner(string kind, string[] steps)
+        {
+            var message = CreateMessage(kind);
+            var running = new ToolbarUpdaterTests.Fake<IRunningApplication>().Object;
+            _runner.On("Run", args => { _log.Add("run " + ((ILaunchMessage)args[0]).AppKey); return Task.FromResult(running); });
+
+            using (var container = CreateContainer(new ToolbarContext()))
+            {
+                var result = await container.Resolve<IAppInstanceLauncher>().LaunchAsync(message, new ToolbarUpdaterTests.Fake<IAppLaunchingState>().Object, CancellationToken.None);
+
+                Assert.Same(running, result);
+            }
+
+            Assert.Equal(Join(steps, "run Notes"), _log.ToArray());
+            Assert.Empty(_upgrade.Calls);
+        }
+
+        [Fact]
+        public async Task A_launch_with_no_session_fails_at_the_authentication_step_before_the_runner()
+        {
+            using (var container = CreateContainer(new ToolbarContext(), signedIn: false))
+            {
+                var error = await Assert.ThrowsAsync<InvalidOperationException>(() =>
+                    container.Resolve<IAppInstanceLauncher>().LaunchAsync(CreateMessage("exe"), new ToolbarUpdaterTests.Fake<IAppLaunchingState>().Object, CancellationToken.None));
+
+                Assert.Contains("no active authentication session", error.Message);
+            }
+
+            Assert.Equal(new[] { "system requirements", "web sso-less mode", "authentication" }, _log);
+        }
+
+        private IContainer CreateContainer(ToolbarContext context, bool signedIn = true)
+        {
+            if (signedIn)
+            {
+                context.LoggedIn(new ToolbarUpdaterTests.Fake<ISession>().Returns("LoginType", UserLoginType).Object);
+            }
+
+            var builder = new ContainerBuilder();
+            // As ToolbarAutofacModule's scan registers *Provider, *Step and *Factory types.
+            builder.RegisterTypes(typeof(LaunchStepProviderFactory), typeof(WebAppLaunchStepProvider), typeof(DotNetLaunchStepProvider),
+                    typeof(ExeAppLaunchStepProvider), typeof(JavaAppLaunchStepProvider), typeof(DesktopShellAppLaunchStepProvider),
+                    typeof(MagnetoWebAppLaunchStepProvider), typeof(MagnetoAppLaunchStepProvider), typeof(MagnetoBundleAppLaunchStepProvider),
+                    typeof(PackagedJavaAppLaunchStepProvider), typeof(ElectronLaunchStepProvider), typeof(PackagedAppLaunchStepProvider),
+                    typeof(MeetAuthenticationRequirementsStep), typeof(SplashScreenProgressTrackerFactory))
+                .AsImplementedInterfaces();
+            // As FoundationModelAutofacModule and DataAccessAutofacModule register them.
+            builder.RegisterType<AppInstanceLauncher>().As<IAppInstanceLauncher>();
+            builder.RegisterType<RequiredAuthenticationProvider>().As<IRequiredAuthenticationProvider>().SingleInstance();
+
+            builder.RegisterInstance(context).As<IToolbarContext>();
+            builder.RegisterInstance(_upgrade.Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IAppInactivityService>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<ISamlAssertionParser>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IPersonalFeatureFlagManager>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IApplicationRunnerFactory>().Returns("Create", _runner.Object).Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IAppLaunchEventListener>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IOrderedAppLaunchManager>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IProcessRamWatcher>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<ISplashScreenProgressViewModelFactory>().Object);
+            builder.RegisterInstance(new ToolbarUpdaterTests.Fake<ISplashScreenService>().Object);
+            Step<ICheckSystemRequirementsLaunchStep>(builder, "system requirements");
+            Step<ICheckWebSsoLessModeStep>(builder, "web sso-less mode");
+            Step<ICheckTermsLaunchStep>(builder, "terms");
+            Step<ICreateLaunchParametersLaunchStep>(builder, "launch parameters");
+            Step<IPopulateEnvironmentVariablesLaunchStep>(builder, "environment");
+            Step<ICreateStartupTokenLaunchStep>(builder, "startup token");
+            Step<IDesktopShellLaunchBundleStep>(builder, "bundle");
+            Step<ICheckActiveLocationLaunchStep>(builder, "active location");
+            Step<IAppMarketQueryStringParametersLaunchStep>(builder, "app market query");
+            Step<IApplyDirectLinkWebAppParamsStep>(builder, "direct link");
+            Step<IExclusiveLaunchWrapperLaunchStep>(builder, "exclusive launch");
+            Step<IAddAdkWrapperLaunchStep>(builder, "adk wrapper");
+            Step<IInitializeSamlCookieLaunchStep>(builder, "saml cookie");
+            return builder.Build();
+        }
+
+        private void Step<T>(ContainerBuilder builder, string name) where T : class
+        {
+            builder.Register(_ => new ToolbarUpdaterTests.Fake<T>()
+                    .On("Perform", args => { _log.Add(name); return Task.FromResult(StepResult.Successful()); }).Object)
+                .As<T>();
+        }
+
+        // The authentication step reports its check to the splash tracker, which passes it on to
+        // the launch's additional progress when the app skips the splash screen.
+        private ILaunchMessage CreateMessage(string kind)
+        {
+            var message = CreateMessage(kind, new LaunchParameters(LaunchReferrer.MyApps, skipSplashScreen: true));
+            message.AdditionalLaunchProgress = new Recorder(_log);
+            return message;
+        }
+
+        private static ILaunchMessage CreateMessage(string kind, LaunchParameters parameters)
+        {
+            var details = CreateDetails(kind == "desktop shell" ? AppType.DesktopShellEntryPoint : AppType.Exe);
+            var directories = Directories();
+            switch (kind)
+            {
+                case "web":
+                    var engine = new BrowserEngineDescriptor(BrowserEngineType.WebView2, "webview2", "default", false, true);
+                    details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default);
+                    return new WebAppLaunchMessageFactory(new MagnetoWebAppLaunchMessageFactory()).Create(new WebApp(details, directories, details.BrowserTechnology, null), parameters);
+                case "exe":
+                    return new ExeAppLaunchMessageFactory().Create(new ExeApp(details, directories), parameters);
+                case "java":
+                    details.RuntimeVersion = "1.8";
+                    return new JavaAppLaunchMessageFactory().Create(new JavaApp(details, directories), parameters);
+                case "desktop shell":
+                    details.DesktopShellBundleAppKey = "Desk";
+                    details.DesktopShellEntryPointKey = "Notes";
+                    return new DesktopShellAppLaunchMessage(new DesktopShellApp(details, directories), "1.0.0", parameters);
+                default:
+                    details.DesktopShellBundleAppKey = "Desk";
+                    return new MagnetoAppLaunchMessageFactory().Create(new MagnetoApp(details, directories), parameters);
+            }
+        }
+
+        private static AppDetails CreateDetails(AppType type)
+        {
+            return new AppDetails
+            {
+                AppId = 7,
+                AppType = type,
+                AppKey = "Notes",
+                Name = "Notes",
+                DisplayName = "Notes",
+                AllowLaunch = true,
+                DefaultLocationName = "Default",
+                Locations = new[] { new AppLocation("Default", "https://notes.test/", 0) },
+                PackageLocations = new PackageLocation[0],
+                Attributes = new List<AppAttribute>(),
+            };
+        }
+
+        private static ToolbarDirectoriesProvider Directories()
+        {
+            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
+            return new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly);
+        }
+
+        private static string[] Join(IEnumerable<string> first, params string[] rest)
+        {
+            var all = new List<string>(first);
+            all.AddRange(rest);
+            return all.ToArray();
+        }
+
+        private sealed class Recorder : IProgress<IProgressStatus>
+        {
+            private readonly List<string> _log;
+
+            public Recorder(List<string> log)
+            {
+                _log = log;
+            }
+
+            public void Report(IProgressStatus value)
+            {
+                if (value == ProgressStatus.CheckingAppAuthentication)
+                {
+                    _log.Add("authentication");
+                }
+            }
+        }
+    }
+}
