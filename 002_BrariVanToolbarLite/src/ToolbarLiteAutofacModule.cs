@@ -117,6 +117,8 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterType<LiteUpgradeAuthenticationService>().As<IUpgradeAuthenticationService>();
             containerBuilder.RegisterType<LiteSecondaryLoginService>().As<ISecondaryLoginService>();
             containerBuilder.RegisterType<LiteRepairService>().As<IRepairService>();
+            containerBuilder.RegisterType<LiteFeedbackViewLinkFactory>().As<IFeedbackViewLinkFactory>().SingleInstance();
+            containerBuilder.RegisterType<LiteConfirmationOnToolbarShutdownDialogFactory>().As<IConfirmationOnToolbarShutdownDialogFactory>().SingleInstance();
             
         }
 

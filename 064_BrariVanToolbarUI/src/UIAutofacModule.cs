@@ -110,6 +110,7 @@ namespace BrariVan.Toolbar.UI
 			builder.RegisterType<BringWindowsToFrontCogMenuItemViewModel>().As<IBringWindowsToFrontCogMenuItemViewModel>().SingleInstance();
 			builder.RegisterType<HelpCentreViewModel>().As<IHelpCentreViewModel>().SingleInstance();
 			builder.RegisterType<MainWindowViewModel>().As<IMainWindowViewModel>().SingleInstance();
+			builder.RegisterType<AlertsIndicatorViewModel>().As<IAlertsIndicatorViewModel>().SingleInstance();
 			builder.RegisterType<MyApps2ViewModel>().As<IMyApps2ViewModel>().SingleInstance();
 			builder.RegisterType<LayoutsViewModel>().As<ILayoutsViewModel>().SingleInstance();
 			builder.RegisterType<LayoutsViewStreamProvider>().As<ILayoutsViewStreamProvider>().SingleInstance();
