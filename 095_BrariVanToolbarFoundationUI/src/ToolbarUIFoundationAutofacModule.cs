@@ -21,6 +21,7 @@ using BrariVan.Toolbar.Foundation.UI.Services.BrowserService;
 using BrariVan.Toolbar.Foundation.UI.Services.Chat;
 using BrariVan.Toolbar.Foundation.UI.Services.Proxy;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.Proxy;
+using BrariVan.Toolbar.Foundation.UI.Dialogs.ClientDiagnostics;
 using BrariVan.Toolbar.Foundation.UI.Services.SystemInformation;
 using BrariVan.Toolbar.Foundation.UI.Services.Synapse;
 using BrariVan.Toolbar.Foundation.UI.Services.TermConfirmation;
@@ -69,6 +70,7 @@ namespace BrariVan.Toolbar.Foundation.UI
             builder.RegisterType<MainThreadScheduler>().As<IMainThreadScheduler>().SingleInstance();
             builder.RegisterType<ProxySettingsService>().As<IProxySettingsService>().SingleInstance();
             builder.RegisterType<ProxySettingsDialogViewModel>().As<IProxySettingsDialogViewModel>().ExternallyOwned();
+            builder.RegisterType<ClientDiagnosticsDialogViewModel>().As<IClientDiagnosticsDialogViewModel>().ExternallyOwned();
             builder.RegisterType<WebLoginBrowserController>().As<IWebLoginBrowserController>();
             builder.RegisterType<TermConfirmationService>().As<ITermConfirmationService>().SingleInstance();
             builder.RegisterType<SystemRequirementsNotificationService>().As<ISystemRequirementsNotificationService>();
