@@ -64,6 +64,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
         private readonly IWorkspaceManager _workspaceManager;
         private readonly bool _helpCenterEnabled;
         private IToolbarApp _app;
+        private readonly AwaitableActionCommand _launchCommand;
         private IPresentableAppImageViewModel _icon;
         private ImageSource _screenshot;
         private bool _screenshotRequested;
@@ -120,8 +121,9 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
             _helpCenterEnabled = helpCenterEnabled;
             Category = category;
 
-            LaunchCommand = new AwaitableActionCommand(
+            _launchCommand = new AwaitableActionCommand(
                 _actionWithAnalyticFactory.WrapFuncWithAnalyticReport(Launch, () => Event("Launch App")), () => CanLaunch);
+            LaunchCommand = _launchCommand;
             LaunchAsCommand = new AwaitableActionCommand<ILoginItemViewModel>(LaunchAs);
             NewLoginCommand = new AwaitableActionCommand(NewLogin);
             ShowMoreInfoCommand = new AwaitableActionCommand(ShowMoreInfo);
@@ -282,8 +284,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
                 return;
 
             _appIconContext.BeforeLaunchActionHandler?.Invoke();
-            IsLaunching = true;
-            OnPropertyChanged(nameof(CanLaunch));
+            SetLaunching(true);
             try
             {
                 var parameters = new LaunchParameters(Referrer);
@@ -299,9 +300,15 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
             }
             finally
             {
-                IsLaunching = false;
-                OnPropertyChanged(nameof(CanLaunch));
+                SetLaunching(false);
             }
+        }
+
+        private void SetLaunching(bool launching)
+        {
+            IsLaunching = launching;
+            OnPropertyChanged(nameof(CanLaunch));
+            _launchCommand.RaiseCanExecuteChanged();
         }
 
         private Task LaunchAs(ILoginItemViewModel login)
