@@ -78,9 +78,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
         /// </summary>
         private static IEnumerable<WindowLayoutItem> SavedWindows(LayoutDto layout)
         {
-            return (layout.Windows ?? new StorableWindow[0])
+            return layout.Windows
                 .Where(w => w?.Saved?.Dto?.WindowId != null)
-                .Where(w => layout.WindowKeys == null || layout.WindowKeys.Contains(w.Saved.Dto.WindowId))
+                .Where(w => layout.WindowKeys.Contains(w.Saved.Dto.WindowId))
                 .Select(w => w.Saved);
         }
 
