@@ -9,8 +9,8 @@ using BrariVan.Toolbar.Foundation.Scheduler;
 namespace BrariVan.Toolbar.Foundation
 {
     /// <summary>
-    /// Base module that scans the subclass's own assembly and registers types by name suffix,
-    /// skipping any type marked for manual registration.
+    /// Base module that scans the types of the subclass's own part and registers them by name
+    /// suffix, skipping any type marked for manual registration.
     /// </summary>
     public abstract class ToolbarAutofacModule : Autofac.Module
     {
@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation
 
         protected override void Load(ContainerBuilder builder)
         {
-            var types = GetLoadableTypes(GetType().Assembly);
+            var types = GetOwnTypes(builder);
 
             // These types are externally owned, so the container never disposes them; every
             // activated instance is reported to the object registry under "Services".
@@ -62,6 +62,38 @@ namespace BrariVan.Toolbar.Foundation
                 .Where(t => !IsManuallyRegistered(t))
                 .As<IJob>()
                 .InstancePerLifetimeScope();
+        }
+
+        /// <summary>
+        /// The types of this module's part. A module alone in its assembly (a program's) takes the
+        /// whole assembly. In the library, where the parts are built into one assembly, a type is
+        /// this module's when this module's namespace is the longest of the assembly's module
+        /// namespaces that holds the type's namespace; of modules sharing a namespace (092's and
+        /// 031's foundation modules) the first loaded into the container takes the types, and a
+        /// module marked for manual registration (one that never calls this Load) takes none.
+        /// </summary>
+        protected Type[] GetOwnTypes(ContainerBuilder builder)
+        {
+            var types = GetLoadableTypes(GetType().Assembly);
+            var namespaces = types
+                .Where(t => !t.IsAbstract && typeof(ToolbarAutofacModule).IsAssignableFrom(t) && !t.IsDefined(ManualRegistrationType, false))
+                .Select(t => t.Namespace)
+                .Distinct()
+                .ToArray();
+            if (namespaces.Length == 1)
+            {
+                return types;
+            }
+
+            var key = typeof(ToolbarAutofacModule).FullName + " scan of " + GetType().Namespace;
+            if (!builder.Properties.TryGetValue(key, out var first))
+            {
+                builder.Properties[key] = first = GetType();
+            }
+
+            return !Equals(first, GetType())
+                ? new Type[0]
+                : types.Where(t => namespaces.Where(n => t.Namespace == n || t.Namespace?.StartsWith(n + ".") == true).OrderByDescending(n => n.Length).FirstOrDefault() == GetType().Namespace).ToArray();
         }
 
         /// <summary>

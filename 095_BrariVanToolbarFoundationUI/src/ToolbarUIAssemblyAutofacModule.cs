@@ -7,7 +7,7 @@ using BrariVan.Toolbar.Foundation.UI.Workspaces;
 namespace BrariVan.Toolbar.Foundation.UI
 {
     /// <seealso cref="Autofac.Module" />
-    /// Every <see cref="ViewModelBase" /> type in the assembly of a derived module that is not
+    /// Every <see cref="ViewModelBase" /> type of a derived module's part that is not
     /// registered manually is registered by its implemented interfaces, and each activated
     /// instance is recorded in the object registrations.
     public abstract class ToolbarUIAssemblyAutofacModule : ToolbarAutofacModule
@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.UI
             base.Load(builder);
             // Activation hooks run for every view model resolved from this assembly, recording
             // each instance under "View Models".
-            builder.RegisterAssemblyTypes(GetType().Assembly)
+            builder.RegisterTypes(GetOwnTypes(builder))
                    .OnActivated(a => a.Context.Resolve<IObjectRegistrations>().Register(a.Instance, "View Models"))
                    .Where(t => IsManuallyRegistered(t) == false)
                    .AssignableTo<ViewModelBase>()

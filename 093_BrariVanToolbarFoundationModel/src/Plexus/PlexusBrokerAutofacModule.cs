@@ -27,6 +27,8 @@ using MagnetoLaunchServiceImpl = BrariVan.Toolbar.Foundation.Model.Plexus.Magnet
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {
+    // Registers by hand and scans nothing, so 093's model module's scan keeps this namespace.
+    [ManualRegistration]
     public class PlexusBrokerAutofacModule : ToolbarAutofacModule
     {
         protected override void Load(ContainerBuilder builder)
