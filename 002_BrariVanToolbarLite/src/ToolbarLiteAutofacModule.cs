@@ -117,6 +117,8 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterType<LiteUpgradeAuthenticationService>().As<IUpgradeAuthenticationService>();
             containerBuilder.RegisterType<LiteSecondaryLoginService>().As<ISecondaryLoginService>();
             containerBuilder.RegisterType<LiteRepairService>().As<IRepairService>();
+            // The Toolbar gets it from 037's module, which Lite doesn't load; the Plexus app management service needs it.
+            containerBuilder.RegisterType<BrariVan.Toolbar.Model.AppRepair.AppRepairService>().As<BrariVan.Toolbar.Foundation.Model.AppRepair.IAppRepairService>();
             
         }
 

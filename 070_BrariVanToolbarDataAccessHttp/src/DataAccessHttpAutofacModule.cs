@@ -98,7 +98,7 @@ namespace BrariVan.Toolbar.DataAccess.Http
             // registered unless IsManuallyRegistered excludes it. Each activated instance is also
             // recorded under "Service Clients" in IObjectRegistrations, so resolving one needs
             // IObjectRegistrations registered.
-            builder.RegisterTypes(GetOwnTypes(builder))
+            builder.RegisterTypes(OwnTypes(typeof(DataAccessHttpAutofacModule).Assembly, builder))
                 .Where(t => t.Name.EndsWith("ServiceClient"))
                 .Where(t => !IsManuallyRegistered(t))
                 .AsImplementedInterfaces()

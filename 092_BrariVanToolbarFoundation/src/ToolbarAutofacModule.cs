@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation
 
         protected override void Load(ContainerBuilder builder)
         {
-            var types = GetOwnTypes(builder);
+            var types = OwnTypes(GetType().Assembly, builder);
 
             // These types are externally owned, so the container never disposes them; every
             // activated instance is reported to the object registry under "Services".
@@ -65,16 +65,16 @@ namespace BrariVan.Toolbar.Foundation
         }
 
         /// <summary>
-        /// The types of this module's part. A module alone in its assembly (a program's) takes the
-        /// whole assembly. In the library, where the parts are built into one assembly, a type is
-        /// this module's when this module's namespace is the longest of the assembly's module
-        /// namespaces that holds the type's namespace; of modules sharing a namespace (092's and
-        /// 031's foundation modules) the first loaded into the container takes the types, and a
-        /// module marked for manual registration (one that never calls this Load) takes none.
+        /// The types of the assembly that belong to this module's part. A module alone in its
+        /// assembly (a program's) takes all of them. The library builds many parts into one
+        /// assembly: there a type belongs to the module whose namespace is the longest one holding
+        /// the type's namespace. Of modules sharing a namespace (092's and 031's foundation
+        /// modules), the first loaded into the container takes the types; a module marked for
+        /// manual registration registers by hand and leaves its namespace to the module around it.
         /// </summary>
-        protected Type[] GetOwnTypes(ContainerBuilder builder)
+        protected Type[] OwnTypes(Assembly assembly, ContainerBuilder builder)
         {
-            var types = GetLoadableTypes(GetType().Assembly);
+            var types = GetLoadableTypes(assembly);
             var namespaces = types
                 .Where(t => !t.IsAbstract && typeof(ToolbarAutofacModule).IsAssignableFrom(t) && !t.IsDefined(ManualRegistrationType, false))
                 .Select(t => t.Namespace)

@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.UI
             base.Load(builder);
             // Activation hooks run for every view model resolved from this assembly, recording
             // each instance under "View Models".
-            builder.RegisterTypes(GetOwnTypes(builder))
+            builder.RegisterTypes(OwnTypes(GetType().Assembly, builder))
                    .OnActivated(a => a.Context.Resolve<IObjectRegistrations>().Register(a.Instance, "View Models"))
                    .Where(t => IsManuallyRegistered(t) == false)
                    .AssignableTo<ViewModelBase>()

@@ -25,7 +25,7 @@ using BrariVan.Toolbar.Foundation.Threading;
 
 namespace BrariVan.Toolbar.Model.AppRepair
 {
-    internal sealed class AppRepairService : IAppRepairService
+    public sealed class AppRepairService : IAppRepairService
     {
         private static readonly ILog Log = LogManager.GetLogger<AppRepairService>();
 

@@ -13,7 +13,7 @@ namespace BrariVan.Toolbar.DataAccess.Wcf
             builder.RegisterType<WebSsoSamlService>().As<Http.WebSSOService.IWebSsoSamlService>();
 
             // Register all service client interfaces
-            builder.RegisterTypes(GetOwnTypes(builder))
+            builder.RegisterTypes(OwnTypes(GetType().Assembly, builder))
                 .Where(t => t.Name.EndsWith("ServiceClient"))
                 .Where(t => !IsManuallyRegistered(t))
                 .AsImplementedInterfaces()

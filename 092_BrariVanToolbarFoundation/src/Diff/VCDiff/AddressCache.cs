@@ -5,8 +5,9 @@ namespace BrariVan.Toolbar.Foundation.Diff.VCDiff
 {
     /// <summary>
     /// The near and same caches that decode COPY addresses (RFC 3284, section 5.3). Both start
-    /// empty at every window.
+    /// empty at every window. The decoder makes its own; the container's scan skips it.
     /// </summary>
+    [ManualRegistration]
     internal sealed class AddressCache
     {
         private const int SelfMode = 0;

@@ -1,0 +1,87 @@
+using System.Linq;
+using Autofac;
+using Autofac.Core;
+using BrariVan.Toolbar.DataAccess;
+using BrariVan.Toolbar.DataAccess.Http;
+using BrariVan.Toolbar.DataAccess.Wcf;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Compression;
+using BrariVan.Toolbar.Foundation.InternetExplorer;
+using BrariVan.Toolbar.Foundation.Model;
+using BrariVan.Toolbar.Foundation.Model.Plexus;
+using BrariVan.Toolbar.Foundation.OutProc;
+using BrariVan.Toolbar.Foundation.Proxy;
+using BrariVan.Toolbar.Foundation.Scheduler;
+using BrariVan.Toolbar.Login.Core;
+using BrariVan.Toolbar.Login.UI;
+using BrariVan.Toolbar.Model;
+using BrariVan.Toolbar.Synapse;
+using BrariVan.Toolbar.WebApps;
+using BrariVan.Toolbar.WebApps.UI;
+using Xunit;
+
+namespace BrariVan.Tests.Foundation
+{
+    /// <summary>
+    /// The library's modules, in the order the Toolbar's container builder registers them (less
+    /// the UI foundation and UI modules, which need WPF): each module's scans take its own part's
+    /// types, though all parts build into one assembly.
+    /// </summary>
+    public class ToolbarModuleScanTests
+    {
+        private static IContainer BuildToolbarLibraryContainer()
+        {
+            var builder = new ContainerBuilder();
+            builder.RegisterModule(new ModelAutofacModule());
+            builder.RegisterModule(new FoundationAutofacModule_Standard(typeof(ToolbarModuleScanTests).Assembly));
+            builder.RegisterModule(new FoundationAutofacModule_Framework());
+            builder.RegisterModule<SynapseAutofacModule>();
+            builder.RegisterModule<DataAccessAutofacModule>();
+            builder.RegisterModule<DataAccessHttpAutofacModule>();
+            builder.RegisterModule<DataAccessWcfAutofacModule>();
+            builder.RegisterModule<DataAccessServiceBoundariesAutofacModule>();
+            builder.RegisterModule(new OutProcServicesAutofacModule());
+            builder.RegisterModule(new FoundationModelAutofacModule());
+            builder.RegisterModule(new FoundationInternetExplorerAutofacModule());
+            builder.RegisterModule(new WebAppsAutofacModule());
+            builder.RegisterModule(new WebAppsUIAutofacModule());
+            builder.RegisterModule(new PlexusBrokerAutofacModule());
+            builder.RegisterModule<LoginCoreAutofacModule>();
+            builder.RegisterModule<LoginUiAutofacModule>();
+            return builder.Build();
+        }
+
+        [Fact]
+        public void Each_job_is_registered_once_so_mission_control_runs_it_once()
+        {
+            using (var container = BuildToolbarLibraryContainer())
+            {
+                var jobs = container.ComponentRegistry.Registrations
+                    .Where(r => r.Services.Contains(new TypedService(typeof(IJob))))
+                    .GroupBy(r => r.Activator.LimitType)
+                    .ToList();
+
+                Assert.NotEmpty(jobs);
+                Assert.All(jobs, job => Assert.True(job.Count() == 1, job.Key + " is registered " + job.Count() + " times"));
+            }
+        }
+
+        [Fact]
+        public void A_later_module_of_another_part_does_not_override_an_explicit_registration_with_a_scanned_class()
+        {
+            // The Windows module registers its classes over the ones the foundation's scan took;
+            // the model, data access and web app modules loaded after it scan only their own parts.
+            using (var container = BuildToolbarLibraryContainer())
+            {
+                Assert.Equal(typeof(WebProxyFactory_Win), Implementation<IWebProxyFactory>(container));
+                Assert.Equal(typeof(CompressionService_Win), Implementation<ICompressionService>(container));
+            }
+        }
+
+        private static System.Type Implementation<TService>(IContainer container)
+        {
+            Assert.True(container.ComponentRegistry.TryGetRegistration(new TypedService(typeof(TService)), out var registration));
+            return registration.Activator.LimitType;
+        }
+    }
+}
