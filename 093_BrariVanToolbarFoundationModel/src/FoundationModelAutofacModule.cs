@@ -190,11 +190,11 @@ namespace BrariVan.Toolbar.Foundation.Model
             builder.RegisterType<AppLaunch.Exe.ExeApplicationRunner>().As<AppLaunch.Exe.IExeApplicationRunner>();
             builder.RegisterType<AppLaunch.Exe.ExeAppInstalledChecker>().As<AppLaunch.Exe.IExeAppInstalledChecker>();
 
-            // Scans the whole assembly that defines the generic deserializer interface. Every
-            // concrete type assignable to the non-generic IXmlDeserializer is registered under all
-            // the interfaces it implements. A new deserializer class in that assembly is picked up
-            // without a change here. Each one has the default per-dependency lifetime.
-            builder.RegisterAssemblyTypes(typeof(AppLaunch.Java.Jnlp.Serialization.IXmlDeserializer<>).Assembly)
+            // Scans this part's types. Every concrete type assignable to the non-generic
+            // IXmlDeserializer is registered under all the interfaces it implements. A new
+            // deserializer class in the part is picked up without a change here. Each one has the
+            // default per-dependency lifetime.
+            builder.RegisterTypes(OwnTypes(typeof(AppLaunch.Java.Jnlp.Serialization.IXmlDeserializer<>).Assembly, builder))
                 .AssignableTo<AppLaunch.Java.Jnlp.Serialization.IXmlDeserializer>()
                 .AsImplementedInterfaces();
 

@@ -24,7 +24,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 	using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents.EventMessages;
 	using BrariVan.Toolbar.Foundation.Model.LogShipping;
 
-	internal class ProcessCrashWatcher : IInternalComponentCrashReporter
+	internal class ProcessCrashWatcher : IInternalComponentCrashReporter, IToolbarApplicationService
 	{
 		/// <summary>
 		/// Helper and host components listed here are never reported as crashed.

@@ -112,7 +112,7 @@ namespace BrariVan.Tests.Foundation
 
             Assert.Equal(Target, File.ReadAllText(Path.Combine(outputDir, "app.bin")));
             Assert.Equal(readme, File.ReadAllBytes(Path.Combine(outputDir, "readme.txt")));
-            Assert.Equal(new[] { "app.bin", "readme.txt" }, Array.ConvertAll(Directory.GetFiles(outputDir), Path.GetFileName));
+            Assert.Equal(new[] { "app.bin", "readme.txt" }, Directory.GetFiles(outputDir).Select(Path.GetFileName).OrderBy(name => name));
         }
 
         [Fact]

@@ -13,7 +13,6 @@ using BrariVan.Toolbar.Foundation.OutProc;
 using BrariVan.Toolbar.Foundation.Proxy;
 using BrariVan.Toolbar.Foundation.Scheduler;
 using BrariVan.Toolbar.Login.Core;
-using BrariVan.Toolbar.Login.UI;
 using BrariVan.Toolbar.Model;
 using BrariVan.Toolbar.Synapse;
 using BrariVan.Toolbar.WebApps;
@@ -24,8 +23,8 @@ namespace BrariVan.Tests.Foundation
 {
     /// <summary>
     /// The library's modules, in the order the Toolbar's container builder registers them (less
-    /// the UI foundation and UI modules, which need WPF): each module's scans take its own part's
-    /// types, though all parts build into one assembly.
+    /// the foundation UI, login UI and toolbar UI modules, whose registrations need WPF): each
+    /// module's scans take its own part's types, though all parts build into one assembly.
     /// </summary>
     public class ToolbarModuleScanTests
     {
@@ -47,7 +46,6 @@ namespace BrariVan.Tests.Foundation
             builder.RegisterModule(new WebAppsUIAutofacModule());
             builder.RegisterModule(new PlexusBrokerAutofacModule());
             builder.RegisterModule<LoginCoreAutofacModule>();
-            builder.RegisterModule<LoginUiAutofacModule>();
             return builder.Build();
         }
 
