@@ -94,10 +94,10 @@ namespace BrariVan.Toolbar.DataAccess.Http
             builder.RegisterType<UserActionsXmlDeserializer>()
                 .As<IUserActionsXmlDeserializer>();
 
-            // Convention scan over this part's types. Every type whose name ends in "ServiceClient" is
-            // registered unless IsManuallyRegistered excludes it. Each activated instance is also
-            // recorded under "Service Clients" in IObjectRegistrations, so resolving one needs
-            // IObjectRegistrations registered.
+            // Convention scan over this part's types. Every type whose name ends in
+            // "ServiceClient" is registered unless IsManuallyRegistered excludes it. Each activated
+            // instance is also recorded under "Service Clients" in IObjectRegistrations, so
+            // resolving one needs IObjectRegistrations registered.
             builder.RegisterTypes(OwnTypes(typeof(DataAccessHttpAutofacModule).Assembly, builder))
                 .Where(t => t.Name.EndsWith("ServiceClient"))
                 .Where(t => !IsManuallyRegistered(t))

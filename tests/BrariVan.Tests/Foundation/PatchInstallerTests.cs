@@ -150,7 +150,8 @@ namespace BrariVan.Tests.Foundation
         [MemberData(nameof(FaultyDeltas))]
         public void Refuses_a_faulty_delta(string fault, byte[] delta)
         {
-            Assert.Throws<VcdiffFormatException>(() => Decode(delta));
+            var error = Record.Exception(() => Decode(delta));
+            Assert.True(error is VcdiffFormatException, fault + ": " + error);
         }
 
         private byte[] Decode(byte[] delta)
