@@ -21,6 +21,7 @@ namespace BrariVan.Toolbar.Foundation
         /// </summary>
         private static IObjectRegistrations _objectRegistrations;
         private static readonly Type ManualRegistrationType = typeof(ManualRegistrationAttribute);
+        private static readonly Dictionary<Assembly, Type[]> LoadableTypes = new Dictionary<Assembly, Type[]>();
         /// <summary>
         /// Per-module cache so each type is checked by reflection only once across the three scans
         /// below.
@@ -98,17 +99,28 @@ namespace BrariVan.Toolbar.Foundation
 
         /// <summary>
         /// The types of the assembly that load; where the platform lacks an assembly that some
-        /// types build on (WPF under Mono), those types are left out of the scan.
+        /// types build on (WPF under Mono), those types are left out of the scan. Each assembly is
+        /// read once, by one thread at a time: every module of the library scans the same one.
         /// </summary>
         private static Type[] GetLoadableTypes(Assembly assembly)
         {
-            try
+            lock (LoadableTypes)
             {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null && Loads(t)).ToArray();
+                if (!LoadableTypes.TryGetValue(assembly, out var types))
+                {
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException ex)
+                    {
+                        types = ex.Types.Where(t => t != null && Loads(t)).ToArray();
+                    }
+
+                    LoadableTypes.Add(assembly, types);
+                }
+
+                return types;
             }
         }
 
