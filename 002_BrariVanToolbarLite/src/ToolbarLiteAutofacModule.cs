@@ -119,6 +119,8 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterType<LiteRepairService>().As<IRepairService>();
             containerBuilder.RegisterType<LiteFeedbackViewLinkFactory>().As<IFeedbackViewLinkFactory>().SingleInstance();
             containerBuilder.RegisterType<LiteConfirmationOnToolbarShutdownDialogFactory>().As<IConfirmationOnToolbarShutdownDialogFactory>().SingleInstance();
+            // The Toolbar gets it from 037's module, which Lite doesn't load; the Plexus app management service needs it.
+            containerBuilder.RegisterType<BrariVan.Toolbar.Model.AppRepair.AppRepairService>().As<BrariVan.Toolbar.Foundation.Model.AppRepair.IAppRepairService>();
             
         }
 

@@ -9,8 +9,8 @@ using BrariVan.Toolbar.Foundation.Scheduler;
 namespace BrariVan.Toolbar.Foundation
 {
     /// <summary>
-    /// Base module that scans the subclass's own assembly and registers types by name suffix,
-    /// skipping any type marked for manual registration.
+    /// Base module that scans the types of the subclass's own part and registers them by name
+    /// suffix, skipping any type marked for manual registration.
     /// </summary>
     public abstract class ToolbarAutofacModule : Autofac.Module
     {
@@ -21,6 +21,7 @@ namespace BrariVan.Toolbar.Foundation
         /// </summary>
         private static IObjectRegistrations _objectRegistrations;
         private static readonly Type ManualRegistrationType = typeof(ManualRegistrationAttribute);
+        private static readonly Dictionary<Assembly, Type[]> LoadableTypes = new Dictionary<Assembly, Type[]>();
         /// <summary>
         /// Per-module cache so each type is checked by reflection only once across the three scans
         /// below.
@@ -29,7 +30,7 @@ namespace BrariVan.Toolbar.Foundation
 
         protected override void Load(ContainerBuilder builder)
         {
-            var types = GetLoadableTypes(GetType().Assembly);
+            var types = OwnTypes(GetType().Assembly, builder);
 
             // These types are externally owned, so the container never disposes them; every
             // activated instance is reported to the object registry under "Services".
@@ -65,18 +66,61 @@ namespace BrariVan.Toolbar.Foundation
         }
 
         /// <summary>
+        /// The types of the assembly that belong to this module's part. A module alone in its
+        /// assembly (a program's) takes all of them. The library builds many parts into one
+        /// assembly: there a type belongs to the module whose namespace is the longest one holding
+        /// the type's namespace. Of modules sharing a namespace (092's and 031's foundation
+        /// modules), the first loaded into the container takes the types; a module marked for
+        /// manual registration registers by hand and leaves its namespace to the module around it.
+        /// </summary>
+        protected Type[] OwnTypes(Assembly assembly, ContainerBuilder builder)
+        {
+            var types = GetLoadableTypes(assembly);
+            var namespaces = types
+                .Where(t => !t.IsAbstract && typeof(ToolbarAutofacModule).IsAssignableFrom(t) && !t.IsDefined(ManualRegistrationType, false))
+                .Select(t => t.Namespace)
+                .Distinct()
+                .ToArray();
+            if (namespaces.Length == 1)
+            {
+                return types;
+            }
+
+            var key = typeof(ToolbarAutofacModule).FullName + " scan of " + GetType().Namespace;
+            if (!builder.Properties.TryGetValue(key, out var first))
+            {
+                builder.Properties[key] = first = GetType();
+            }
+
+            return !Equals(first, GetType())
+                ? new Type[0]
+                : types.Where(t => namespaces.Where(n => t.Namespace == n || t.Namespace?.StartsWith(n + ".") == true).OrderByDescending(n => n.Length).FirstOrDefault() == GetType().Namespace).ToArray();
+        }
+
+        /// <summary>
         /// The types of the assembly that load; where the platform lacks an assembly that some
-        /// types build on (WPF under Mono), those types are left out of the scan.
+        /// types build on (WPF under Mono), those types are left out of the scan. Each assembly is
+        /// read once, by one thread at a time: every module of the library scans the same one.
         /// </summary>
         private static Type[] GetLoadableTypes(Assembly assembly)
         {
-            try
+            lock (LoadableTypes)
             {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null && Loads(t)).ToArray();
+                if (!LoadableTypes.TryGetValue(assembly, out var types))
+                {
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException ex)
+                    {
+                        types = ex.Types.Where(t => t != null && Loads(t)).ToArray();
+                    }
+
+                    LoadableTypes.Add(assembly, types);
+                }
+
+                return types;
             }
         }
 
