@@ -8,9 +8,7 @@ using Xunit;
 namespace BrariVan.Tests.DataAccess
 {
     // 078's data access module, as the Toolbar and Toolbar Lite container builders register it,
-    // builds a container under Mono. The 070 and 080 modules scan the library with Autofac's
-    // RegisterAssemblyTypes, which reads every type of the assembly and so fails under Mono on the
-    // library's WPF types (ReflectionTypeLoadException); they are built and followed through the code.
+    // builds a container under Mono.
     public class DataAccessModulesTests
     {
         [Fact]
