@@ -1,51 +1,26 @@
-using System;
 using System.Collections.Generic;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe;
 
 namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedApp
 {
     /// <summary>
     /// The launch steps of the packaged apps (.NET, Electron, Magneto bundle and packaged Java),
     /// which start their package's process as an exe app does: the same checks, then the
-    /// parameters, environment and startup token that the package runners hand to the process. A
-    /// new step instance is made on each enumeration.
+    /// parameters, environment and startup token that the package runners hand to the process, so
+    /// they take the exe app launch steps.
     /// </summary>
     internal sealed class PackagedAppLaunchStepProvider : IPackagedAppLaunchStepProvider
     {
-        private readonly Func<ICheckSystemRequirementsLaunchStep> _checkSystemRequirementsFactory;
-        private readonly Func<ICheckWebSsoLessModeStep> _checkWebSsoLessModeStepFactory;
-        private readonly Func<IMeetAuthenticationRequirementsStep> _meetAuthenticationRequirementsStepFactory;
-        private readonly Func<ICheckTermsLaunchStep> _checkTermsStepFactory;
-        private readonly Func<ICreateLaunchParametersLaunchStep> _createLaunchParametersStepFactory;
-        private readonly Func<IPopulateEnvironmentVariablesLaunchStep> _populateEnvironmentVariablesLaunchStepFactory;
-        private readonly Func<ICreateStartupTokenLaunchStep> _createStartupTokenLaunchStepFactory;
+        private readonly IExeAppLaunchStepProvider _exeAppLaunchStepProvider;
 
-        public PackagedAppLaunchStepProvider(
-            Func<ICheckSystemRequirementsLaunchStep> checkSystemRequirementsFactory,
-            Func<ICheckWebSsoLessModeStep> checkWebSsoLessModeStepFactory,
-            Func<IMeetAuthenticationRequirementsStep> meetAuthenticationRequirementsStepFactory,
-            Func<ICheckTermsLaunchStep> checkTermsStepFactory,
-            Func<ICreateLaunchParametersLaunchStep> createLaunchParametersStepFactory,
-            Func<IPopulateEnvironmentVariablesLaunchStep> populateEnvironmentVariablesLaunchStepFactory,
-            Func<ICreateStartupTokenLaunchStep> createStartupTokenLaunchStepFactory)
+        public PackagedAppLaunchStepProvider(IExeAppLaunchStepProvider exeAppLaunchStepProvider)
         {
-            _checkSystemRequirementsFactory = checkSystemRequirementsFactory;
-            _checkWebSsoLessModeStepFactory = checkWebSsoLessModeStepFactory;
-            _meetAuthenticationRequirementsStepFactory = meetAuthenticationRequirementsStepFactory;
-            _checkTermsStepFactory = checkTermsStepFactory;
-            _createLaunchParametersStepFactory = createLaunchParametersStepFactory;
-            _populateEnvironmentVariablesLaunchStepFactory = populateEnvironmentVariablesLaunchStepFactory;
-            _createStartupTokenLaunchStepFactory = createStartupTokenLaunchStepFactory;
+            _exeAppLaunchStepProvider = exeAppLaunchStepProvider;
         }
 
         public IEnumerable<ILaunchStep> LaunchSteps()
         {
-            yield return _checkSystemRequirementsFactory();
-            yield return _checkWebSsoLessModeStepFactory();
-            yield return _meetAuthenticationRequirementsStepFactory();
-            yield return _checkTermsStepFactory();
-            yield return _createLaunchParametersStepFactory();
-            yield return _populateEnvironmentVariablesLaunchStepFactory();
-            yield return _createStartupTokenLaunchStepFactory();
+            return _exeAppLaunchStepProvider.LaunchSteps();
         }
     }
 }
