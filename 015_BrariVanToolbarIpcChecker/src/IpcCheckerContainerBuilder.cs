@@ -21,6 +21,9 @@ namespace BrariVan.Toolbar.IpcChecker
             builder.RegisterModule(new FoundationAutofacModule_Standard(Assembly.GetAssembly(typeof(IpcCheckerContainerBuilder))));
             builder.RegisterModule(new FoundationAutofacModule_Framework());
             builder.RegisterModule<IpcCheckersAutofacModule>();
+            // The foundation module's location and app-user-model-id providers read the command line:
+            // the checker's own, as the hosts register theirs.
+            builder.RegisterInstance(new Foundation.Configuration.CommandLineArguments()).As<Foundation.Configuration.ICommandLineArguments>();
 
             var container = builder.Build();
             Log.TraceFormat("Done building container");
