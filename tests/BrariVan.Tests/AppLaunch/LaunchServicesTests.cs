@@ -169,7 +169,8 @@ namespace BrariVan.Tests.AppLaunch
             Assert.Equal("terms not accepted", error.Message);
             Assert.Null(_webRunner.Launched);
             Assert.Equal(new[] { "launching Portal", "cancelled Portal terms not accepted" }, _events.Log);
-            Assert.False(_repository.TryGetApplicationRunningState("Portal", out _));
+            // The state leaves the repository in the launch task's continuation, which may run after the await.
+            await Eventually(() => !_repository.TryGetApplicationRunningState("Portal", out _));
         }
 
         private AppLauncher CreateLauncher(IWebApplicationRunner webRunner = null)
