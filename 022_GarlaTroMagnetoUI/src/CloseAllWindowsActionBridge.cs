@@ -15,7 +15,7 @@ namespace GarlaTro.Magneto.UI
     /// registered windows asked to close in one burst (the taskbar's "close all windows"), raise
     /// <see cref="CloseAll"/> once and the close messages are swallowed. Windows the intercepting
     /// side excludes close as usual, and nothing is intercepted before it starts intercepting.
-    /// Written from MagnetoUiMetadataProvider's registration and the two interfaces it serves.
+    /// MagnetoUiMetadataProvider registers it as both interfaces.
     /// </summary>
     internal sealed class CloseAllWindowsActionBridge : ICloseAllWindowsConsumer, ICloseAllWindowsActionDetector, IDisposable
     {

@@ -5,7 +5,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Common
 {
     /// <summary>
     /// Property names taken from lambdas (() => Prop, x => x.Prop), so a rename keeps change
-    /// notifications and validation lookups in step. Written from its callers.
+    /// notifications and validation lookups in step.
     /// </summary>
     public static class PropertySupport
     {

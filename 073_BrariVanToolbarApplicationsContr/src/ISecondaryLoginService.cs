@@ -7,7 +7,7 @@ namespace BrariVan.Toolbar.Applications.Contracts
 {
     /// <summary>
     /// Extra login for an app that needs another account or a stronger login than the primary
-    /// session; written from its callers (064 SecondaryLoginService, 095 login items).
+    /// session (implemented by 064's SecondaryLoginService, used by 095's login items).
     /// </summary>
     public interface ISecondaryLoginService
     {

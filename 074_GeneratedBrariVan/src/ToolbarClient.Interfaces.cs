@@ -1,6 +1,6 @@
 // The toolbar Plexus client's service interfaces, which IToolbarClient (BrariVan.Toolbar.PlexusApi.cs),
-// ToolbarClient's binders and proxies and the service implementations in 093 name and no part declares;
-// written in the Plexus generated style, each one the per-method Impl or Proxy interfaces of its service
+// ToolbarClient's binders and proxies and the service implementations in 093 name; in the Plexus
+// generated style, each one the per-method Impl or Proxy interfaces of its service
 // (the Impl ones as ToolbarClient's XxxServiceImpl<T> constraints list them, the Proxy ones as its
 // XxxServiceProxy classes call them).
 using Plexus.Interop;

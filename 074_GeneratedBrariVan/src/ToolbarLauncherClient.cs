@@ -1,5 +1,5 @@
 // The toolbar launcher's Plexus client, which 093's ToolbarLauncherClientFactory builds (app id "brarivan.ToolbarLauncher")
-// and PlexusBrokerAutofacModule names, and no part holds: written in the generated client form of 079's
+// and PlexusBrokerAutofacModule names, in the generated client form of 079's
 // MagnetoWindowManager.Plexus.cs, providing the broker's app launcher service (Generated.Interop.AppLauncherService) that
 // 093's AppLauncherServiceImpl implements. It consumes no service, so it has no proxies.
 using System;

@@ -1,5 +1,5 @@
 // The Plexus service descriptors of the toolbar services that ToolbarClient binds and 093's ToolbarPlexusApi implements
-// and no part holds (secondary login, web app authentication, utilities, debugging, analytics, Citrix): id, methods and
+// (secondary login, web app authentication, utilities, debugging, analytics, Citrix): id, methods and
 // per-method Impl/Proxy interfaces in the form of 079's AppLaunchService.cs, each method as ToolbarClient's binder binds it.
 // Their messages are in ToolbarServicesMessages.cs.
 using System.Threading.Tasks;

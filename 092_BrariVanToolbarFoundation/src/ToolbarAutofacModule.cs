@@ -99,7 +99,7 @@ namespace BrariVan.Toolbar.Foundation
 
         /// <summary>
         /// The types of the assembly that load; where the platform lacks an assembly that some
-        /// types build on (WPF under Mono), those types are left out of the scan. Each assembly is
+        /// types build on, those types are left out of the scan. Each assembly is
         /// read once, by one thread at a time: every module of the library scans the same one.
         /// </summary>
         private static Type[] GetLoadableTypes(Assembly assembly)

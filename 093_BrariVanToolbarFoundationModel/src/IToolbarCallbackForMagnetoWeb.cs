@@ -5,8 +5,8 @@ namespace BrariVan.Toolbar.Foundation.Model
 {
     /// <summary>
     /// What the Magneto Web host calls back on the toolbar, over the callback address the toolbar
-    /// hands it at launch (/ServiceHost.CallbackAddress). Written from the toolbar's
-    /// implementation, ToolbarCallbackForMagnetoWeb.
+    /// hands it at launch (/ServiceHost.CallbackAddress). The toolbar's implementation is
+    /// ToolbarCallbackForMagnetoWeb.
     /// </summary>
     [ServiceContract]
     public interface IToolbarCallbackForMagnetoWeb

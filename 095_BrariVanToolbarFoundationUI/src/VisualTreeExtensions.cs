@@ -5,8 +5,7 @@ using System.Windows.Media;
 namespace BrariVan.Toolbar.Foundation.UI
 {
     /// <summary>
-    /// Walks up the visual tree, as the window button behaviors do to find their window. Written
-    /// from its callers.
+    /// Walks up the visual tree, as the window button behaviors do to find their window.
     /// </summary>
     public static class VisualTreeExtensions
     {

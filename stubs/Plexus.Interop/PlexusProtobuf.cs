@@ -1,6 +1,6 @@
 // Stand-in for the Plexus library: Plexus.Interop.Protobuf, the protobuf form of plexus.proto
-// (package "plexus"): the UniqueId message { fixed64 lo = 1; fixed64 hi = 2; }, written in the
-// shape protoc gives generated messages.
+// (package "plexus"): the UniqueId message { fixed64 lo = 1; fixed64 hi = 2; }, in the shape
+// of protoc's generated messages.
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
 

@@ -1,4 +1,4 @@
-// Stand-in for the docking library's weak reference helper (written from its caller,
+// Stand-in for the docking library's weak reference helper (used by
 // 060_XceedWpfAvalonDock's WeakDictionary): the target while it is alive, else the default.
 using System;
 

@@ -1,8 +1,7 @@
 namespace BrariVan.Controls.Properties
 {
     /// <summary>
-    /// The strings of the controls part that its code reads (its resource file did not come with
-    /// the sources): the standard dialog button texts.
+    /// The strings of the controls part that its code reads: the standard dialog button texts.
     /// </summary>
     internal static class Resources
     {

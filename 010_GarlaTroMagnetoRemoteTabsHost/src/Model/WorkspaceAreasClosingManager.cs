@@ -11,7 +11,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 {
     /// <summary>
     /// Asks the remote areas before a close whether they need the user's confirmation, and runs their
-    /// closing actions. Written from the close commands that call it: a result comes back only for an
+    /// closing actions for the close commands: a result comes back only for an
     /// area that returned a warning, and WaitForExitActions ends when every area has reported
     /// ClosingActionPerformed. An area with a closing action under way is closing already.
     /// </summary>

@@ -9,8 +9,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Threading
 {
     /// <summary>
     /// Keeps each running operation under its id with its cancellation source, until its result is
-    /// fetched. Written from ICancellableOperationsPool and WorkspaceService, which hands the ids to
-    /// the toolbar and reads the results back when OperationFinished has been sent.
+    /// fetched. WorkspaceService hands the ids to the toolbar and reads the results back when
+    /// OperationFinished has been sent.
     /// </summary>
     internal sealed class CancellableOperationsPool : ICancellableOperationsPool
     {

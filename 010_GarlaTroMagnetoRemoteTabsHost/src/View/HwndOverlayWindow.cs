@@ -12,7 +12,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.View
     /// The Windows Forms overlay a remote view's process parents its window to. It is owned by the
     /// Magneto window (the container) that shows the tab, follows that window's rectangle through the
     /// behaviour strategy and tells the remote view controller where the container moved, how it was
-    /// sized and its window state. Written from RemoteViewController and IHwndOverlayWindow.
+    /// sized and its window state.
     /// </summary>
     internal sealed class HwndOverlayWindow : Form, IHwndOverlayWindow
     {

@@ -15,8 +15,7 @@ namespace GarlaTro.Magneto.UI.WhatsNew
     /// The what's new items of one Magneto window: loads the window's list from the provider (again
     /// whenever items are marked read anywhere, or tabs move in or out), counts the unread ones for
     /// the window's button and pages through them in the what's new window or flyout. Closing marks
-    /// the items shown unread as read and reports what was read. Written from MagnetoWindowComponent,
-    /// IWhatsNewFlyoutVm and the what's new classes beside it.
+    /// the items shown unread as read and reports what was read.
     /// </summary>
     internal sealed class WhatsNewViewModel : NotificationModel, IWhatsNewFlyoutVm, IFlyoutContentWithActions, IDisposable
     {

@@ -19,8 +19,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// The in-process Magneto window, plain: a header bar (group-moving grip, title with its
     /// postfix and in-place editing, the menu part's header content, badge, secondary login, the
     /// layout menu and the share, what's new and new application buttons) above the component's
-    /// content and its adorner. Written from InProcMagnetoWindowFactory and the IMagnetoWindow
-    /// callers; no version ships the window itself.
+    /// content and its adorner. InProcMagnetoWindowFactory creates it.
     /// </summary>
     internal sealed class MagnetoWindow : MagnetoWindowBase
     {

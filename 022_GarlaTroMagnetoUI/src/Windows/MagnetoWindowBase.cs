@@ -23,8 +23,8 @@ namespace GarlaTro.Magneto.UI.Windows
     /// <summary>
     /// What the in-process <see cref="MagnetoWindow"/> and the <see cref="RemoteMagnetoWindow"/> share:
     /// the WPF window behind the window parts (handed on as 056's WindowAdapter does), the title bar
-    /// state the window component sets, and the closing protocol. Written from the callers of
-    /// IMagnetoWindow and the controllers MagnetoWindowComponent hands out as the window.
+    /// state the window component sets, and the closing protocol, with the controllers
+    /// MagnetoWindowComponent hands out as the window.
     /// </summary>
     internal abstract class MagnetoWindowBase : Window, IMagnetoWindow, ISafeWindowController, IRibbonController,
         IForceCloseController, IClosingProtocolController, IVisualEffectsComponentController

@@ -28,8 +28,7 @@ namespace GarlaTro.Magneto.UI.Windows
     /// a view on), to the remote views host, which shows it in one of its windows; what the
     /// component asks of the window (show, hide, activate, title, size, badge, flashing) is sent to
     /// that host, and what the host's window does comes back through
-    /// <see cref="INativeHandleContractOwner"/>. Written from RemoteMagnetoWindowFactory,
-    /// IRemoteMagnetoWindow and NativeHandleContractService; no version ships the window itself.
+    /// <see cref="INativeHandleContractOwner"/>. RemoteMagnetoWindowFactory creates it.
     /// </summary>
     internal sealed class RemoteMagnetoWindow : MagnetoWindowBase, IRemoteMagnetoWindow
     {

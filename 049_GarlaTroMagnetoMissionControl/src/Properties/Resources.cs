@@ -3,9 +3,8 @@ using System.IO;
 namespace GarlaTro.Magneto.MissionControl.Properties
 {
     /// <summary>
-    /// The resources of mission control that its code reads (its resource file did not come with
-    /// the sources): the Synapse metadata and service maps of the Ambassador and Toolbar
-    /// applications, the default brand icon and the splash text.
+    /// The resources of mission control that its code reads: the Synapse metadata and service
+    /// maps of the Ambassador and Toolbar applications, the default brand icon and the splash text.
     /// </summary>
     internal static class Resources
     {

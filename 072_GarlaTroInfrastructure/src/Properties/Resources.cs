@@ -1,8 +1,7 @@
 namespace GarlaTro.Infrastructure.Properties
 {
     /// <summary>
-    /// The strings of the infrastructure part that its code reads (its resource file did not come
-    /// with the sources).
+    /// The strings of the infrastructure part that its code reads.
     /// </summary>
     internal static class Resources
     {

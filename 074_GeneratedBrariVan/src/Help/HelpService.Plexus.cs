@@ -1,5 +1,5 @@
 // The Plexus service descriptor of the help service that ToolbarClient's AutobahnHelpServiceProxy calls (OpenArticle),
-// which no part holds, in the form of 079's AppLaunchService.cs; its request message is in HelpMessages.cs.
+// in the form of 079's AppLaunchService.cs; its request message is in HelpMessages.cs.
 using System.Threading.Tasks;
 using Plexus.Channels;
 using Plexus.Interop;

@@ -1,5 +1,5 @@
 // The Plexus service descriptor of the broker's app launcher service that the ToolbarLauncherClient provides and 093's
-// AppLauncherServiceImpl implements (Launch, AppLaunchedEventStream), which no part holds: id, methods and per-method
+// AppLauncherServiceImpl implements (Launch, AppLaunchedEventStream): id, methods and per-method
 // Impl/Proxy interfaces in the form of InteropServices.Plexus.cs. Its messages are in AppLauncherServiceMessages.cs.
 using System.Threading.Tasks;
 using Plexus.Channels;

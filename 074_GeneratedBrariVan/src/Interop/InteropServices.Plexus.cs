@@ -1,5 +1,5 @@
 // The Plexus service descriptors of the broker's own interop services that ToolbarClient's proxies call (app lifecycle,
-// app metadata, context linkage, app registration), which no part holds: id, methods and per-method Impl/Proxy
+// app metadata, context linkage, app registration): id, methods and per-method Impl/Proxy
 // interfaces in the form of 079's AppLaunchService.cs, each method as ToolbarClient's proxy calls it. Their messages are
 // in InteropServicesMessages.cs.
 using System.Threading.Tasks;

@@ -6,8 +6,8 @@ namespace Generated.Interop {
 
   /// <summary>
   /// Holder for reflection information of interop/options.proto, which every generated service file
-  /// imports for its message and service id options. The generated original is not in the project;
-  /// this holder carries the file's name and package only, which is what the importing descriptors
+  /// imports for its message and service id options. This holder carries the file's name and
+  /// package only, which is what the importing descriptors
   /// resolve against (the id options stay as unknown option fields in their descriptors).
   /// </summary>
   public static partial class OptionsReflection {

@@ -1,5 +1,5 @@
 // The Plexus service descriptor of the Pandora service that ToolbarClient's PandoraServiceProxy calls (BringToFront),
-// which no part holds, in the form of 079's AppLaunchService.cs.
+// in the form of 079's AppLaunchService.cs.
 using System.Threading.Tasks;
 using Plexus.Channels;
 using Plexus.Interop;

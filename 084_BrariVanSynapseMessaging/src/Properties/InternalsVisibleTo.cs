@@ -1,4 +1,3 @@
 using System.Runtime.CompilerServices;
 
-// The protocol messages and serializers are internal; the library's tests reach them directly.
 [assembly: InternalsVisibleTo("BrariVan.Tests")]

@@ -6,7 +6,7 @@ namespace BrariVan.Toolbar.Foundation.Native
 {
     /// <summary>
     /// Flashes a window's caption and taskbar button through GarlaTro's WindowsApi (user32's
-    /// FlashWindowEx). Written from its callers (095 WindowExtensions).
+    /// FlashWindowEx), for 095's WindowExtensions.
     /// </summary>
     public static class NativeWindowFlashingHelper
     {

@@ -69,7 +69,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
 			}
 
 			// In an NgLite instance the parent's login type counts: if it would satisfy TwoFA,
-			// the app's requirement is treated as met whatever it is. (This version's LoginType has
+			// the app's requirement is treated as met whatever it is. (LoginType has
 			// no trusted-location member, so no session type of its own passes an NgLite instance.)
 			bool matchRuntimes2faWhenNgLite = _toolbarContext.IsNgLiteInstance &&
 											 _requiredAuthenticationProvider.Matches(RequiredAuthentication.TwoFA,

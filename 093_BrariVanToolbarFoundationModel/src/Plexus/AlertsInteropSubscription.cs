@@ -10,7 +10,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus;
 
 /// <summary>
 /// IAlertsInteropSubscription over the toolbar Plexus client's alerts display service, which PlexusBrokerAutofacModule
-/// registers and no part declares: each subscription streams the unread alerts count until it is disposed.
+/// registers: each subscription streams the unread alerts count until it is disposed.
 /// </summary>
 internal sealed class AlertsInteropSubscription : IAlertsInteropSubscription
 {

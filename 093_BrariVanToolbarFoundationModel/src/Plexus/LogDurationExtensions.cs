@@ -6,7 +6,7 @@ using Common.Logging;
 namespace BrariVan.Toolbar.Foundation.Model.Plexus
 {
     /// <summary>
-    /// MeasureDurationOfMethodCall, which AppLaunchRibbonServiceAdapter calls and no part declares: logs the call with
+    /// MeasureDurationOfMethodCall, which AppLaunchRibbonServiceAdapter calls: logs the call with
     /// its arguments, and its duration when the returned scope is disposed.
     /// </summary>
     internal static class LogDurationExtensions

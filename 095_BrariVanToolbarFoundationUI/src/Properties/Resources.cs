@@ -1,8 +1,8 @@
 namespace BrariVan.Toolbar.Foundation.UI.Properties
 {
     /// <summary>
-    /// The strings of the foundation UI part that its code reads (its resource file did not come
-    /// with the sources): dialog titles; {0} is the application name.
+    /// The strings of the foundation UI part that its code reads: dialog titles; {0} is the
+    /// application name.
     /// </summary>
     internal static class Resources
     {

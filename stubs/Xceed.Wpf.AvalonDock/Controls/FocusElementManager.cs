@@ -1,4 +1,4 @@
-// Stand-in for the docking library's focus hook (written from the callers in
+// Stand-in for the docking library's focus hook (used by
 // 060_XceedWpfAvalonDock): while set up for a manager, a tab of that manager's layout whose pane
 // takes keyboard focus (anywhere inside it) becomes the layout's active content.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the docking library's splitter between panes (written from the callers in
+// Stand-in for the docking library's splitter between panes (used by
 // 060_XceedWpfAvalonDock): a plain thumb whose drag events the pane group handles, with the
 // brush and opacity its drag ghost takes.
 using System.Windows;

@@ -1,4 +1,4 @@
-// Stand-in for the docking library's drop overlay (written from the callers in
+// Stand-in for the docking library's drop overlay (used by
 // 060_XceedWpfAvalonDock). The real one is a styled window; this plain one is a transparent,
 // borderless window laid over the host window. For each pane the drag enters it builds the
 // pane's drop targets (four side squares and a centre square, one target on each tab header and

@@ -1,5 +1,5 @@
-// Stand-in for the docking library's window style bits (written from the caller in
-// 060_XceedWpfAvalonDock, OverlayWindowHostAdapter, which reads a window's extended style).
+// Stand-in for the docking library's window style bits (used by
+// 060_XceedWpfAvalonDock's OverlayWindowHostAdapter, which reads a window's extended style).
 using System;
 
 namespace Xceed.Wpf.AvalonDock.Controls

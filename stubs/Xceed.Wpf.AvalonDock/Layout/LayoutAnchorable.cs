@@ -1,4 +1,4 @@
-// Stand-in for the docking library's tab model (written from the callers in
+// Stand-in for the docking library's tab model (used by
 // 060_XceedWpfAvalonDock): content, id, title, selection and activation within its pane and
 // root, the tab's badge, colour and attention state, and closing (a user's close request goes to
 // whoever listens for it; a close can be vetoed through Closing, and removes the tab from its pane).

@@ -1,4 +1,4 @@
-// Stand-in for the docking library's docking beside a pane (written from the callers in
+// Stand-in for the docking library's docking beside a pane (used by
 // 060_XceedWpfAvalonDock): puts a pane group before or after a pane, in the pane's own group when
 // that group already runs the wanted way, else in a new group of that orientation that takes the
 // pane's place. A floating window's root group stays with its window: its panes move instead.

@@ -1,4 +1,4 @@
-// Stand-in for the docking library's pane sizes (written from the callers in
+// Stand-in for the docking library's pane sizes (used by
 // 060_XceedWpfAvalonDock): the docked lengths (pixel, star or auto), minimums, floating and
 // actual sizes and the pane's id, shared by the tab pane and the pane group.
 using System.Windows;

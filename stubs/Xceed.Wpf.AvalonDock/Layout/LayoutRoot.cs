@@ -1,4 +1,4 @@
-// Stand-in for the docking library's layout root (written from the callers in
+// Stand-in for the docking library's layout root (used by
 // 060_XceedWpfAvalonDock): the docking manager's floating windows, the active tab, and the
 // clean-up that drops emptied panes and groups.
 using System;

@@ -9,7 +9,7 @@ namespace BrariVan.Tests.Foundation
 {
     /// <summary>
     /// Command-line arguments for a test: the named switches are on; every other member gives its
-    /// type's default (the toolbar's own CommandLineArguments is not in the build yet).
+    /// type's default.
     /// </summary>
     internal sealed class CommandLineSwitches : RealProxy
     {

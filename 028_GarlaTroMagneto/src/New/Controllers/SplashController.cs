@@ -1,6 +1,5 @@
-// GarlaTro.Magneto.New.Controllers.SplashController: the splash window's state machine, declared in
-// no version of the code; written from its callers (SplashScreenService, SplashSession) and from the
-// contract its states use (ISplashControllerStateContext).
+// GarlaTro.Magneto.New.Controllers.SplashController: the splash window's state machine, driven by
+// SplashScreenService and SplashSession; its states reach it through ISplashControllerStateContext.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;

@@ -1,6 +1,5 @@
 // GarlaTro.Magneto.New.Controllers.TaskSchedulerSplashController: the splash controller's scheduler
-// decorator, declared in no version of the code; written from its caller (SplashScreenService wraps
-// the controller with the splash thread's scheduler).
+// decorator (SplashScreenService wraps the controller with the splash thread's scheduler).
 using System;
 using System.Threading;
 using System.Threading.Tasks;

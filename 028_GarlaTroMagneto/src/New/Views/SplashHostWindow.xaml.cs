@@ -1,6 +1,5 @@
-// GarlaTro.Magneto.New.Views.SplashHostWindow: the splash controller's WPF window, declared in no
-// version of the code; written from ISplashWindow and its caller (SplashScreenService creates one per
-// splash session on the session's own thread).
+// GarlaTro.Magneto.New.Views.SplashHostWindow: the splash controller's WPF window, an ISplashWindow
+// (SplashScreenService creates one per splash session on the session's own thread).
 using System;
 using System.ComponentModel;
 using System.Reactive.Subjects;

@@ -10,7 +10,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
 {
     /// <summary>
     /// One layout in a selection list (base of the layout history rows): its name and id, its
-    /// application groups, and the select and expand commands. Written from its callers.
+    /// application groups, and the select and expand commands.
     /// </summary>
     internal class LayoutItemViewModel : ViewModelBase, ILayoutItemViewModel
     {

@@ -1,8 +1,8 @@
 namespace GarlaTro.Magneto.New.Controllers.States
 {
 	// GarlaTro.Magneto.New.Controllers.States.ClosedSplashControllerState: the controller's last
-	// state, declared in no version of the code; written from the states that change to it (they
-	// close the window after the change, the init state closes a window never shown).
+	// state. The states that change to it close the window after the change; the init state closes
+	// a window never shown.
 
 	using BrariVan.Common;
 

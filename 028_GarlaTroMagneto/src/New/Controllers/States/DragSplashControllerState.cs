@@ -1,8 +1,8 @@
 namespace GarlaTro.Magneto.New.Controllers.States
 {
 	// GarlaTro.Magneto.New.Controllers.States.DragSplashControllerState: the state while the user
-	// drags the window, declared in no version of the code; written from the normal state, which
-	// makes it current for the length of Window.DragMove and then restores itself.
+	// drags the window. The normal state makes it current for the length of Window.DragMove and
+	// then restores itself.
 
 	using System.Windows;
 

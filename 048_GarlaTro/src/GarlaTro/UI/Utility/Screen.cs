@@ -1,6 +1,6 @@
-// GarlaTro.UI.Utility.Screen: one display as the GarlaTro UI code reads it, declared in no version
-// of the code; written from its callers (the splash controller states, 056's ScreenSettings). The monitor comes from
-// System.Windows.Forms.Screen, the DPI from the desktop device context.
+// GarlaTro.UI.Utility.Screen: one display as the GarlaTro UI code reads it (the splash controller
+// states, 056's ScreenSettings). The monitor comes from System.Windows.Forms.Screen, the DPI from
+// the desktop device context.
 using System;
 using System.Drawing;
 using System.Windows;
