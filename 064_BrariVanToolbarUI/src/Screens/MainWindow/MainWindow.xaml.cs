@@ -15,6 +15,15 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow
         }
 
         /// <summary>
+        /// Each state change goes to the view model's WindowStateCommand with this window, whose window-state stream
+        /// reports it.
+        /// </summary>
+        private void MainWindow_OnStateChanged(object sender, System.EventArgs e)
+        {
+            ((IMainWindowViewModel)DataContext).WindowStateCommand.Execute(this);
+        }
+
+        /// <summary>
         /// A double-clicked hit of the favourites' app search becomes the favourite of the slot that opened the search.
         /// </summary>
         private async void FavoriteSearchResults_OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
