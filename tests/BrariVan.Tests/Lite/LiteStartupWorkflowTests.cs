@@ -139,7 +139,7 @@ namespace BrariVan.Tests.Lite
             }
         }
 
-        private sealed class SplashService : ISplashScreenService
+        internal sealed class SplashService : ISplashScreenService
         {
             private readonly Splash _splash;
 
@@ -152,7 +152,7 @@ namespace BrariVan.Tests.Lite
             }
         }
 
-        private sealed class ProgressFactory : ISplashScreenProgressViewModelFactory
+        internal sealed class ProgressFactory : ISplashScreenProgressViewModelFactory
         {
             private readonly Progress _progress;
 
@@ -160,12 +160,12 @@ namespace BrariVan.Tests.Lite
 
             public ISplashScreenProgressViewModel Create(ProgressInfo progressInfo, LoginMode loginMode, ILaunchable app) => throw new NotSupportedException();
 
-            public ISplashScreenProgressViewModel CreateToolbarStartupProgress() => throw new NotSupportedException();
+            public ISplashScreenProgressViewModel CreateToolbarStartupProgress() => _progress;
 
             public ISplashScreenProgressViewModel CreateLiteStartupProgress() => _progress;
         }
 
-        private sealed class Progress : ISplashScreenProgressViewModel, ILaunchProgress
+        internal sealed class Progress : ISplashScreenProgressViewModel, ILaunchProgress
         {
             public List<IProgressStatus> Reported { get; } = new List<IProgressStatus>();
 
@@ -198,7 +198,7 @@ namespace BrariVan.Tests.Lite
             }
         }
 
-        private sealed class Splash : ISplashScreenWindowViewModel
+        internal sealed class Splash : ISplashScreenWindowViewModel
         {
             private Action _closePopup;
 

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Autofac.Features.Metadata;
+using BrariVan.Tests.Lite;
 using BrariVan.Toolbar.DataAccess.AutoUpdateService;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.AutoUpdateService;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.Instrumentation;
+using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Startup;
@@ -32,6 +34,7 @@ namespace BrariVan.Tests.Toolbar
             var startup = new ApplicationStartup(
                 new[] { Step("auth", 110), Step("hook", 10), Step("main ui", 210), Step("location", 50) },
                 new[] { PostStep("ipc", 30), PostStep("show", 0), PostStep("launch", 5) },
+                null,
                 null);
 
             await startup.StartAsync(new ToolbarContext(), new PerfMonitor());
@@ -45,6 +48,7 @@ namespace BrariVan.Tests.Toolbar
             var failingStart = new ApplicationStartup(
                 new[] { Step("hook", 10), Step("auth", 110, fail: true), Step("main ui", 210) },
                 new[] { PostStep("show", 0) },
+                null,
                 null);
             await Assert.ThrowsAsync<InvalidOperationException>(() => failingStart.StartAsync(new ToolbarContext(), new PerfMonitor()));
             Assert.Equal(new[] { "hook", "auth" }, _performed);
@@ -53,24 +57,45 @@ namespace BrariVan.Tests.Toolbar
             var failingPost = new ApplicationStartup(
                 new[] { Step("hook", 10) },
                 new[] { PostStep("show", 0), PostStep("launch", 5, fail: true), PostStep("ipc", 30) },
+                null,
                 null);
             await failingPost.StartAsync(new ToolbarContext(), new PerfMonitor());
             Assert.Equal(new[] { "hook", "show", "launch", "ipc" }, _performed);
         }
 
         [Fact]
-        public async Task Steps_get_the_toolbar_settings_the_last_session_left()
+        public async Task Steps_get_the_toolbar_settings_and_the_login_name_the_last_session_left()
         {
             var seen = new List<string>();
             var startup = new ApplicationStartup(
                 new[] { new Meta<Lazy<IStartupStep>, StartupStepMetaData>(new Lazy<IStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 60 }) },
                 new[] { new Meta<Lazy<IPostStartupStep>, StartupStepMetaData>(new Lazy<IPostStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 5 }) },
                 null,
+                null,
                 new SavedSettings(new ToolbarSettings { LastUserName = "jdoe", ApplicationsToRestore = new[] { "MAIL" } }));
 
             await startup.StartAsync(new ToolbarContext(), new PerfMonitor());
 
             Assert.Equal(new[] { "jdoe:MAIL", "jdoe:MAIL" }, seen);
+        }
+
+        [Fact]
+        public async Task The_splash_shows_the_startup_progress_the_steps_report_and_closes_before_the_post_startup_steps()
+        {
+            var splash = new LiteStartupWorkflowTests.Splash();
+            var progress = new LiteStartupWorkflowTests.Progress();
+            var splashClosedForPostStep = false;
+            var startup = new ApplicationStartup(
+                new[] { new Meta<Lazy<IStartupStep>, StartupStepMetaData>(new Lazy<IStartupStep>(() => new Act(c => c.ReportProgress(ProgressStatus.LoadingConfiguration))), new StartupStepMetaData { ExecutionOrder = 40 }) },
+                new[] { new Meta<Lazy<IPostStartupStep>, StartupStepMetaData>(new Lazy<IPostStartupStep>(() => new Act(c => splashClosedForPostStep = splash.Disposed)), new StartupStepMetaData { ExecutionOrder = 0 }) },
+                new LiteStartupWorkflowTests.SplashService(splash),
+                new LiteStartupWorkflowTests.ProgressFactory(progress));
+
+            await startup.StartAsync(new ToolbarContext(), new PerfMonitor());
+
+            Assert.Same(progress, splash.CurrentContent);
+            Assert.Equal(new[] { ProgressStatus.LoadingConfiguration }, progress.Reported);
+            Assert.True(splashClosedForPostStep);
         }
 
         [Fact]
@@ -188,7 +213,25 @@ namespace BrariVan.Tests.Toolbar
 
             public Task Perform(StartupContext startupContext)
             {
-                _seen.Add(startupContext.LastToolbarSettings.LastUserName + ":" + string.Join(",", startupContext.LastToolbarSettings.ApplicationsToRestore));
+                _seen.Add(startupContext.LastLoginName + ":" + string.Join(",", startupContext.LastToolbarSettings.ApplicationsToRestore));
+                return Task.CompletedTask;
+            }
+        }
+
+        private sealed class Act : IStartupStep, IPostStartupStep
+        {
+            private readonly Action<StartupContext> _act;
+
+            public Act(Action<StartupContext> act)
+            {
+                _act = act;
+            }
+
+            public string Description => "act";
+
+            public Task Perform(StartupContext startupContext)
+            {
+                _act(startupContext);
                 return Task.CompletedTask;
             }
         }

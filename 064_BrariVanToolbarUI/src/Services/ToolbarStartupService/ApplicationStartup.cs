@@ -8,6 +8,7 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.Settings;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
+using BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress;
 using BrariVan.Toolbar.Foundation.UI.Startup;
 using BrariVan.Toolbar.Foundation.UserSettings;
 using ToolbarContextClass = BrariVan.Toolbar.Foundation.ToolbarContext.ToolbarContext;
@@ -15,9 +16,10 @@ using ToolbarContextClass = BrariVan.Toolbar.Foundation.ToolbarContext.ToolbarCo
 namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
 {
     /// <summary>
-    /// Runs the startup steps in ExecutionOrder behind the splash screen, then the post-startup
-    /// steps in theirs. A failing startup step ends the start (the bootstrapper reports it); a
-    /// failing post-startup step is logged and the others still run, as the toolbar is up by then.
+    /// Runs the startup steps in ExecutionOrder behind the splash screen, which shows their progress
+    /// and closes when they end, then the post-startup steps in theirs. A failing startup step ends
+    /// the start (the bootstrapper reports it); a failing post-startup step is logged and the others
+    /// still run, as the toolbar is up by then.
     /// </summary>
     public class ApplicationStartup : IApplicationStartup
     {
@@ -26,36 +28,49 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
         private readonly IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> _startupSteps;
         private readonly IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> _postStartupSteps;
         private readonly ISplashScreenService _splashScreenService;
+        private readonly ISplashScreenProgressViewModelFactory _progressViewModelFactory;
         private readonly ISettingsProvider _settingsProvider;
 
         public ApplicationStartup(
             IEnumerable<Meta<Lazy<IStartupStep>, StartupStepMetaData>> startupSteps,
             IEnumerable<Meta<Lazy<IPostStartupStep>, StartupStepMetaData>> postStartupSteps,
             ISplashScreenService splashScreenService,
+            ISplashScreenProgressViewModelFactory progressViewModelFactory,
             ISettingsProvider settingsProvider = null)
         {
             _startupSteps = startupSteps;
             _postStartupSteps = postStartupSteps;
             _splashScreenService = splashScreenService;
+            _progressViewModelFactory = progressViewModelFactory;
             _settingsProvider = settingsProvider;
         }
 
         public async Task StartAsync(ToolbarContextClass toolbarContext, PerfMonitor startupPerfMonitor)
         {
-            var splashScreen = _splashScreenService?.ShowSplashScreen();
+            var progress = _progressViewModelFactory?.CreateToolbarStartupProgress();
+            var splashScreen = _splashScreenService?.ShowSplashScreen(progress);
             startupPerfMonitor.RecordStep("Show splash screen");
-            var startupContext = new StartupContext(toolbarContext, startupPerfMonitor, splashScreen, new Progress<IProgressStatus>(status => Log.Debug($"Startup progress: {status}")));
+            var startupContext = new StartupContext(toolbarContext, startupPerfMonitor, splashScreen, progress);
             if (_settingsProvider != null)
             {
                 startupContext.LastToolbarSettings = _settingsProvider.GetSettings<ToolbarSettings>();
+                // ToolbarAuthenticationService saves the login here once a session is established.
+                startupContext.LastLoginName = startupContext.LastToolbarSettings.LastUserName;
             }
 
-            foreach (var step in _startupSteps.OrderBy(s => s.Metadata.ExecutionOrder))
+            try
             {
-                var startupStep = step.Value.Value;
-                Log.InfoFormat("Performing startup step: {0}.", startupStep.GetType().Name);
-                await startupStep.Perform(startupContext);
-                startupPerfMonitor.RecordStep(startupStep.Description ?? startupStep.GetType().Name);
+                foreach (var step in _startupSteps.OrderBy(s => s.Metadata.ExecutionOrder))
+                {
+                    var startupStep = step.Value.Value;
+                    Log.InfoFormat("Performing startup step: {0}.", startupStep.GetType().Name);
+                    await startupStep.Perform(startupContext);
+                    startupPerfMonitor.RecordStep(startupStep.Description ?? startupStep.GetType().Name);
+                }
+            }
+            finally
+            {
+                splashScreen?.Dispose();
             }
 
             startupPerfMonitor.LogStartupInstrumentationReport("Toolbar");
