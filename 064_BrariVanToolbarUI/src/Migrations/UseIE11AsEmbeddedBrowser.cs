@@ -47,11 +47,11 @@ namespace BrariVan.Toolbar.UI.Migrations
                 .CreateSubKey("FEATURE_BROWSER_EMULATION");
 
             //Values
-            featureControlKey.SetValue("LanriTia.exe", 11000);
+            featureControlKey.SetValue("BrariVan.Toolbar.exe", 11000);
             // Each executable that hosts the browser gets its own entry. 11000 is the
             // FEATURE_BROWSER_EMULATION value for IE11 mode.
             featureControlKey.SetValue("BrariVan.Toolbar.Lite.exe", 11000);
-            featureControlKey.SetValue("AutobahnIEHost.exe", 11000);
+            featureControlKey.SetValue("BrariVan.Toolbar.WebBrowsers.IEHost.exe", 11000);
         }
     }
 }

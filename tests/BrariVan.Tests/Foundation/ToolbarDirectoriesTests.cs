@@ -28,7 +28,7 @@ namespace BrariVan.Tests.Foundation
             Assert.Equal(Path.Combine(_installationDirectory, "UserSettings"), _directories.UserSettingsDirectory);
             Assert.Equal(Path.Combine(_installationDirectory, "Logs", "Toolbar"), _directories.ToolbarLogDirectory);
             Assert.Equal(Path.GetFullPath(_installationDirectory), _directories.InstallationDirectory);
-            Assert.Equal(Path.Combine(_executionDirectory, "AutobahnSynapseHost.exe"), _directories.SynapseHostFilePath);
+            Assert.Equal(Path.Combine(_executionDirectory, "BrariVan.Toolbar.Synapse.Host.exe"), _directories.SynapseHostFilePath);
             Assert.Equal(Path.Combine(_installationDirectory, "UserSettings", "SynapseMetadata"), _directories.SynapseMetadataDirectory);
         }
 

@@ -278,11 +278,11 @@ namespace BrariVan.Toolbar.Lite.Services.ToolbarDirectoriesProvider
 
         public string SynapseMetadataDirectory => Path.Combine(UserSettingsDirectory, "SynapseMetadata");
 
-        public string SynapseHostFilePath => Path.Combine(ExecutionDirectory, "AutobahnSynapseHost.exe");
+        public string SynapseHostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.Synapse.Host.exe");
 
-        public string IEHostFilePath => Path.Combine(ExecutionDirectory, "AutobahnIEHost.exe");
+        public string IEHostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.IEHost.exe");
 
-        public string WebView2HostFilePath => Path.Combine(ExecutionDirectory, "AutobahnWebView2Host.exe");
+        public string WebView2HostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.WebView2Host.exe");
 
         public string IECompatibleHostFilePath => Path.Combine(ExecutionDirectory, "AutobahnIECompatibleHost.exe");
 
