@@ -11,7 +11,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
             function sendNSCommand(commandName, width, height)
             {
                 if(commandName !== 'resizeTo') return;
-                window.external.callResizeTo(width, height);
+                window.external.resizeTo(width, height);
             }
         ";
 

@@ -1237,7 +1237,7 @@ internal sealed class WebView2Browser : IDisposable
             function sendNSCommand(commandName, width, height)
             {
                 if(commandName !== 'resizeTo') return;
-                window.external.callResizeTo(width, height);
+                window.external.resizeTo(width, height);
             }
         ");
             ExecuteJavaScript("ExecuteTbPostponedCommands", @"
