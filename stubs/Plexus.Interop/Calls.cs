@@ -92,27 +92,26 @@ namespace Plexus.Interop
         public Task CancelAsync() => UnaryMethodCall<TResponse>.Stop(_cancellation, Completion);
     }
 
-    /// <summary>Client and duplex streaming calls: no provider in this process can offer such
-    /// methods, so the call ends with the broker's answer (its fault) on both streams.</summary>
+    /// <summary>Client and duplex streaming calls: requests written to the request stream reach the
+    /// provider; its responses come on the response stream (duplex) or as the one response (client
+    /// streaming), which also ends the call.</summary>
     internal sealed class StreamingMethodCall<TRequest, TResponse> : IClientStreamingMethodCall<TRequest, TResponse>, IDuplexStreamingMethodCall<TRequest, TResponse>
     {
-        private readonly BufferedChannel<TRequest> _requests = new BufferedChannel<TRequest>();
-        private readonly BufferedChannel<TResponse> _responses = new BufferedChannel<TResponse>();
+        private readonly CancellationTokenSource _cancellation;
 
-        public StreamingMethodCall(Exception error)
+        public StreamingMethodCall(BufferedChannel<TRequest> requestStream, BufferedChannel<TResponse> responseStream, Task<TResponse> response, CancellationTokenSource cancellation)
         {
-            _requests.TryTerminate(error);
-            _responses.TryTerminate(error);
-            var response = new TaskCompletionSource<TResponse>();
-            response.SetException(error);
-            ResponseAsync = response.Task;
+            RequestStream = requestStream;
+            ResponseStream = responseStream;
+            ResponseAsync = response;
+            _cancellation = cancellation;
         }
 
-        public IWritableChannel<TRequest> RequestStream => _requests;
-        public IReadableChannel<TResponse> ResponseStream => _responses;
+        public IWritableChannel<TRequest> RequestStream { get; }
+        public IReadableChannel<TResponse> ResponseStream { get; }
         public Task<TResponse> ResponseAsync { get; }
         public Task Completion => ResponseAsync;
-        public void Cancel() { }
-        public Task CancelAsync() => UnaryMethodCall<TResponse>.Stop(null, Completion);
+        public void Cancel() => _cancellation.Cancel();
+        public Task CancelAsync() => UnaryMethodCall<TResponse>.Stop(_cancellation, Completion);
     }
 }

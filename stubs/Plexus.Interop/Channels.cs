@@ -200,6 +200,20 @@ namespace Plexus.Channels
             }
         }
 
+        /// <summary>Writes each item, converted, to another channel, and ends that channel as this one ends.</summary>
+        internal static async void Forward<TIn, TOut>(this IReadableChannel<TIn> channel, IWritableChannel<TOut> target, Func<TIn, TOut> convert, CancellationToken cancellationToken)
+        {
+            try
+            {
+                await channel.ConsumeAsync(item => target.WriteAsync(convert(item), cancellationToken), cancellationToken).ConfigureAwait(false);
+                target.TryComplete();
+            }
+            catch (Exception e)
+            {
+                target.TryTerminate(e);
+            }
+        }
+
         /// <summary>Handles every item until the channel completes; ends with the channel's fault.</summary>
         public static async Task ConsumeAsync<T>(this IReadableChannel<T> channel, Func<T, Task> handle, CancellationToken cancellationToken = default)
         {

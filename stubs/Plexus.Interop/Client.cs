@@ -137,14 +137,37 @@ namespace Plexus.Interop
 
             private StreamingMethodCall<TRequest, TResponse> StartStreaming<TRequest, TResponse>(MethodCallDescriptor descriptor, MethodType type)
             {
+                var cancellation = CancellationTokenSource.CreateLinkedTokenSource(_client.DisconnectedToken);
+                var requests = new BufferedChannel<TRequest>();
+                var responses = new BufferedChannel<TResponse>();
+                var response = CallStreamingAsync(descriptor, type, requests, responses, cancellation.Token);
+                return new StreamingMethodCall<TRequest, TResponse>(requests, responses, response, cancellation);
+            }
+
+            private async Task<TResponse> CallStreamingAsync<TRequest, TResponse>(MethodCallDescriptor reference, MethodType type,
+                BufferedChannel<TRequest> requests, BufferedChannel<TResponse> responses, CancellationToken cancellationToken)
+            {
                 try
                 {
-                    _client.RequireConnection().Resolve(descriptor, type, _client.DisconnectedToken);
-                    return new StreamingMethodCall<TRequest, TResponse>(new NotSupportedException($"{descriptor.MethodReference} is a {type} method"));
+                    await Task.Yield();
+                    var marshallers = _client.Options.Marshaller;
+                    var responseMarshaller = marshallers.GetMarshaller<TResponse>();
+                    var (method, context) = _client.RequireConnection().Resolve(reference, type, cancellationToken);
+                    var encoded = new BufferedChannel<byte[]>();
+                    requests.Forward(encoded, marshallers.GetMarshaller<TRequest>().EncodeToBytes, cancellationToken);
+                    var response = await method.InvokeStreaming(
+                        encoded,
+                        bytes => responses.Out.WriteAsync(responseMarshaller.DecodeFromBytes(bytes), cancellationToken),
+                        context).ConfigureAwait(false);
+                    cancellationToken.ThrowIfCancellationRequested();
+                    responses.TryComplete();
+                    return type == MethodType.ClientStreaming ? responseMarshaller.DecodeFromBytes(response) : default(TResponse);
                 }
                 catch (Exception e)
                 {
-                    return new StreamingMethodCall<TRequest, TResponse>(e);
+                    requests.TryTerminate(e);
+                    responses.TryTerminate(e);
+                    throw;
                 }
             }
 

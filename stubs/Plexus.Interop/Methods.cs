@@ -146,4 +146,8 @@ namespace Plexus.Interop
     public delegate Task<TResponse> UnaryMethodHandler<TRequest, TResponse>(TRequest request, MethodCallContext context);
 
     public delegate Task ServerStreamingMethodHandler<TRequest, TResponse>(TRequest request, IWritableChannel<TResponse> responseStream, MethodCallContext context);
+
+    public delegate Task<TResponse> ClientStreamingMethodHandler<TRequest, TResponse>(IReadableChannel<TRequest> requestStream, MethodCallContext context);
+
+    public delegate Task DuplexStreamingMethodHandler<TRequest, TResponse>(IReadableChannel<TRequest> requestStream, IWritableChannel<TResponse> responseStream, MethodCallContext context);
 }

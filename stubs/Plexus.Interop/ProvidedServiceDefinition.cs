@@ -45,6 +45,18 @@ namespace Plexus.Interop
                 return this;
             }
 
+            public Builder WithClientStreamingMethod<TRequest, TResponse>(string methodId, ClientStreamingMethodHandler<TRequest, TResponse> handler)
+            {
+                _methods[methodId] = marshallers => ProvidedMethod.ClientStreaming(handler, marshallers);
+                return this;
+            }
+
+            public Builder WithDuplexStreamingMethod<TRequest, TResponse>(string methodId, DuplexStreamingMethodHandler<TRequest, TResponse> handler)
+            {
+                _methods[methodId] = marshallers => ProvidedMethod.DuplexStreaming(handler, marshallers);
+                return this;
+            }
+
             internal ProvidedServiceDefinition Build() => new ProvidedServiceDefinition(_id, _alias, new Dictionary<string, Func<IMarshallerProvider, ProvidedMethod>>(_methods));
         }
     }
@@ -55,6 +67,10 @@ namespace Plexus.Interop
         public MethodType Type { get; private set; }
         public Func<byte[], MethodCallContext, Task<byte[]>> InvokeUnary { get; private set; }
         public Func<byte[], Func<byte[], Task>, MethodCallContext, Task> InvokeServerStreaming { get; private set; }
+
+        /// <summary>Client and duplex streaming: takes the consumer's request stream, sends each
+        /// response (duplex) and ends with the one response (client streaming) or null.</summary>
+        public Func<IReadableChannel<byte[]>, Func<byte[], Task>, MethodCallContext, Task<byte[]>> InvokeStreaming { get; private set; }
 
         public static ProvidedMethod Unary<TRequest, TResponse>(UnaryMethodHandler<TRequest, TResponse> handler, IMarshallerProvider marshallers)
         {
@@ -84,6 +100,43 @@ namespace Plexus.Interop
                     var handling = RunHandler(handler, requestMarshaller.DecodeFromBytes(request), responses, context);
                     await responses.In.ConsumeAsync(response => send(responseMarshaller.EncodeToBytes(response)), context.CancellationToken).ConfigureAwait(false);
                     await handling.ConfigureAwait(false);
+                },
+            };
+        }
+
+        public static ProvidedMethod ClientStreaming<TRequest, TResponse>(ClientStreamingMethodHandler<TRequest, TResponse> handler, IMarshallerProvider marshallers)
+        {
+            var requestMarshaller = marshallers.GetMarshaller<TRequest>();
+            var responseMarshaller = marshallers.GetMarshaller<TResponse>();
+            return new ProvidedMethod
+            {
+                Type = MethodType.ClientStreaming,
+                InvokeStreaming = async (requests, send, context) =>
+                {
+                    var decoded = new BufferedChannel<TRequest>();
+                    requests.Forward(decoded, requestMarshaller.DecodeFromBytes, context.CancellationToken);
+                    var response = await handler(decoded, context).ConfigureAwait(false);
+                    return responseMarshaller.EncodeToBytes(response);
+                },
+            };
+        }
+
+        public static ProvidedMethod DuplexStreaming<TRequest, TResponse>(DuplexStreamingMethodHandler<TRequest, TResponse> handler, IMarshallerProvider marshallers)
+        {
+            var requestMarshaller = marshallers.GetMarshaller<TRequest>();
+            var responseMarshaller = marshallers.GetMarshaller<TResponse>();
+            return new ProvidedMethod
+            {
+                Type = MethodType.DuplexStreaming,
+                InvokeStreaming = async (requests, send, context) =>
+                {
+                    var decoded = new BufferedChannel<TRequest>();
+                    requests.Forward(decoded, requestMarshaller.DecodeFromBytes, context.CancellationToken);
+                    var responses = new BufferedChannel<TResponse>();
+                    var handling = RunHandler<IReadableChannel<TRequest>, TResponse>(handler.Invoke, decoded, responses, context);
+                    await responses.In.ConsumeAsync(response => send(responseMarshaller.EncodeToBytes(response)), context.CancellationToken).ConfigureAwait(false);
+                    await handling.ConfigureAwait(false);
+                    return null;
                 },
             };
         }

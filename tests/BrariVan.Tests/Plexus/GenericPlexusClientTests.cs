@@ -6,6 +6,7 @@ using BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient;
 using BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient.Exceptions;
 using Google.Protobuf;
 using Plexus;
+using Plexus.Channels;
 using Plexus.Interop;
 using Xunit;
 
@@ -24,23 +25,41 @@ namespace BrariVan.Tests.Plexus
   } } } },
   ""services"": [ { ""id"": ""demo.QuoteService"", ""methods"": [
     { ""name"": ""GetQuote"", ""request"": ""demo.QuoteRequest"", ""response"": ""demo.Quote"", ""type"": ""Unary"" },
-    { ""name"": ""QuoteStream"", ""request"": ""demo.QuoteRequest"", ""response"": ""demo.Quote"", ""type"": ""ServerStreaming"" } ] } ],
+    { ""name"": ""QuoteStream"", ""request"": ""demo.QuoteRequest"", ""response"": ""demo.Quote"", ""type"": ""ServerStreaming"" },
+    { ""name"": ""QuoteFeed"", ""request"": ""demo.QuoteRequest"", ""response"": ""demo.Quote"", ""type"": ""DuplexStreaming"" } ] } ],
   ""applications"": [
     { ""id"": ""demo.Quotes"", ""provides"": [ { ""service"": ""demo.QuoteService"" } ] },
-    { ""id"": ""demo.Screen"", ""consumes"": [ { ""service"": ""demo.QuoteService"", ""methods"": [ { ""name"": ""GetQuote"" }, { ""name"": ""QuoteStream"" } ] } ] }
+    { ""id"": ""demo.Screen"", ""consumes"": [ { ""service"": ""demo.QuoteService"", ""methods"": [ { ""name"": ""GetQuote"" }, { ""name"": ""QuoteStream"" }, { ""name"": ""QuoteFeed"" } ] } ] }
   ]
 }";
 
         private readonly Directories _directories = new Directories();
+        private readonly PlexusRegistry _registry;
+        private readonly SubscriptionStreamFactory _subscriptions = new SubscriptionStreamFactory();
         private readonly GenericPlexusClientFactory _factory;
 
         public GenericPlexusClientTests()
         {
             File.WriteAllText(Path.Combine(_directories.MetadataDir, "interop.json"), InteropJson);
-            _factory = new GenericPlexusClientFactory(new PlexusRegistry(_directories), null, _directories, new SubscriptionStreamFactory());
+            _registry = new PlexusRegistry(_directories);
+            _factory = new GenericPlexusClientFactory(_registry, null, _directories, _subscriptions);
         }
 
         public void Dispose() => Directory.Delete(_directories.WorkingDir, true);
+
+        private static byte[] Quote(string symbol)
+        {
+            using (var stream = new MemoryStream())
+            {
+                var output = new CodedOutputStream(stream);
+                output.WriteTag(1, WireFormat.WireType.LengthDelimited);
+                output.WriteString(symbol);
+                output.WriteTag(2, WireFormat.WireType.Fixed64);
+                output.WriteDouble(101.5);
+                output.Flush();
+                return stream.ToArray();
+            }
+        }
 
         private async Task<IClient> ConnectQuoteProvider()
         {
@@ -55,17 +74,10 @@ namespace BrariVan.Tests.Plexus
                     {
                         if (tag == 10) symbol = input.ReadString(); else input.SkipLastField();
                     }
-                    using (var stream = new MemoryStream())
-                    {
-                        var output = new CodedOutputStream(stream);
-                        output.WriteTag(1, WireFormat.WireType.LengthDelimited);
-                        output.WriteString(symbol + "@" + context.ConsumerApplicationId);
-                        output.WriteTag(2, WireFormat.WireType.Fixed64);
-                        output.WriteDouble(101.5);
-                        output.Flush();
-                        return Task.FromResult(stream.ToArray());
-                    }
-                }))
+                    return Task.FromResult(Quote(symbol + "@" + context.ConsumerApplicationId));
+                })
+                .WithDuplexStreamingMethod<byte[], byte[]>("QuoteFeed", (requests, responses, context) =>
+                    responses.WriteAsync(Quote("XYZ@" + context.ConsumerApplicationId))))
                 .Build();
             var provider = new ClientBase(options);
             await provider.ConnectAsync();
@@ -83,6 +95,23 @@ namespace BrariVan.Tests.Plexus
                 var quote = await ((IGenericPlexusClient)screen).CallUnary("demo.QuoteService", "GetQuote", @"{ ""symbol"": ""ABC"" }", false);
 
                 Assert.Equal("ABC@demo.Screen", (string)quote["symbol"]);
+                Assert.Equal(101.5, (double)quote["price"]);
+            }
+        }
+
+        [Fact]
+        public async Task DuplexSubscriptionReachesTheProviderAndReadsItsMessagesInJson()
+        {
+            using (await ConnectQuoteProvider())
+            using (var screen = (IClient)await _factory.CreateClient("demo.Screen", UniqueId.Generate()))
+            {
+                await screen.ConnectAsync();
+                var method = _registry.GetConsumedMethod("demo.Screen", "demo.QuoteService", "QuoteFeed");
+
+                var subscription = _subscriptions.Create(method, MethodReference.Create("demo.QuoteService", "QuoteFeed"), (IGenericPlexusClient)screen, null, _registry.Encoder);
+                var quote = await subscription.PullData(false, true, false);
+
+                Assert.Equal("XYZ@demo.Screen", (string)quote["symbol"]);
                 Assert.Equal(101.5, (double)quote["price"]);
             }
         }
