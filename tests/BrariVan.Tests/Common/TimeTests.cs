@@ -12,7 +12,7 @@ namespace BrariVan.Tests.Common
         private static readonly DateTime Sample = new DateTime(2021, 3, 5, 14, 30, 0, DateTimeKind.Utc);
 
         [Fact]
-        public void Autobahn_formatter_writes_each_date_shape_in_english_with_a_gmt_suffix()
+        public void Date_formatter_writes_each_date_shape_in_english_with_a_gmt_suffix()
         {
             Assert.Equal("05-Mar-2021", Sample.Format(DateFormatting.Date));
             Assert.Equal("14:30:00 GMT", Sample.Format(DateFormatting.Time));
@@ -22,7 +22,7 @@ namespace BrariVan.Tests.Common
         }
 
         [Fact]
-        public void Autobahn_culture_prints_and_reads_its_short_date_pattern()
+        public void Formatter_culture_prints_and_reads_its_short_date_pattern()
         {
             Assert.Equal("05-Mar-2021", Sample.ToString("d", AutobahnFormatter.Culture));
             Assert.Equal(Sample.Date, DateTime.Parse("05-Mar-2021", AutobahnFormatter.Culture));

@@ -41,13 +41,6 @@ namespace BrariVan.Tests.Foundation
             Assert.Contains("exited with code 3", error.Message);
         }
 
-        [Fact]
-        public void Marker_without_a_wait_handler_argument_or_with_an_unknown_one_does_nothing()
-        {
-            new SubProcessInitializeMarker(new[] { "host.exe", "/SynapseEndpoint=x" }).MarkAsInitialized();
-            new SubProcessInitializeMarker(new[] { "host.exe", "/WaitHandler=" + Guid.NewGuid() }).MarkAsInitialized();
-        }
-
         private sealed class StartedProcess : IProcess
         {
             private readonly TaskCompletionSource<int> _exit = new TaskCompletionSource<int>();

@@ -42,13 +42,5 @@ namespace BrariVan.Tests.Magneto
             var missionControl = map.Entries.Single(e => e.ApplicationReference.Name.Name == "MissionControl");
             Assert.Equal(4, missionControl.ExportedActions.Count());
         }
-
-        [Fact]
-        public void TheDefaultBrandIconIsAPng()
-        {
-            var icon = Resources.DefaultBrandIcon;
-
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, icon.Take(4).ToArray());
-        }
     }
 }

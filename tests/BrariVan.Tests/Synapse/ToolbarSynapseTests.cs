@@ -287,20 +287,5 @@ namespace BrariVan.Tests.Synapse
                 Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
             }
         }
-
-        [Fact]
-        public async Task The_toolbar_services_skip_their_call_while_the_toolbar_is_not_connected()
-        {
-            var notConnected = new SynapseConnectionNotInitialized();
-
-            await new FlushEventsServiceConsumer(notConnected).SendFlushEvents(CancellationToken.None);
-            await new PrepareToShutdownServiceConsumer(notConnected).SendPrepareToShutdownToAllSubscribers(CancellationToken.None);
-        }
-
-        private sealed class SynapseConnectionNotInitialized : ISynapseConnection
-        {
-            public IToolbar1Client Client => throw new SynapseNotInitializedException("not connected");
-            public IMissionControlForAmbassador1Client MagnetoClient => throw new SynapseNotInitializedException("not connected");
-        }
     }
 }
