@@ -15,7 +15,7 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
             try
             {
                 using (var iconStream = EmbeddedResourceHelper.GetFileStream(typeof (IEIconProvider).Namespace
-                                                                             + ".Autobahn.ico"))
+                                                                             + ".LanriTia.ico"))
                 {
                     BitmapFrame bitmapImage = BitmapFrame.Create(iconStream,
                                                                    BitmapCreateOptions.None,

@@ -773,7 +773,7 @@ internal sealed class WebView2Browser : IDisposable
     {
         try
         {
-            var fileName = typeof(IWebView2Host).Namespace + ".Autobahn.ico";
+            var fileName = typeof(IWebView2Host).Namespace + ".LanriTia.ico";
             using (var stream = EmbeddedResourceHelper.GetFileStream(fileName))
             {
                 var icon = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);

@@ -43,7 +43,7 @@ internal class ToolbarTrayIconFactory : IToolbarTrayIconFactory
             var contextMenu = new ContextMenu();
             var icon = new TaskbarIcon
             {
-                IconSource = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Resources/Autobahn.ico")),
+                IconSource = new BitmapImage(new Uri("pack://application:,,,/BrariVan;component/Themes/LanriTia.ico")),
                 ContextMenu = contextMenu,
             };
             var trayIconController = _trayIconViewModelFactory.Create(new ToolbarTrayIcon(icon, _mainThreadScheduler));
