@@ -1,68 +1,17 @@
-// Stand-in for the Hardcodet.Wpf.TaskbarNotification library: a plain tray icon that shows nothing
-// in the Windows notification area. It keeps the icon, tool tip and context menu it is given,
-// raises its tray events through RaiseEvent like the library, and is disposed once.
-using System;
-using System.Windows;
-using System.Windows.Media;
-
+// Stand-in for the Hardcodet.Wpf.TaskbarNotification library: its TaskbarIcon, in the namespace the code
+// uses, is H.NotifyIcon.Wpf's tray icon, which shows the icon, tool tip and context menu in the Windows
+// notification area and raises the tray's double-click and balloon events (IconSource, ToolTipText,
+// ContextMenu, TrayMouseDoubleClick, TrayBalloonTipClicked, TrayBalloonTipClosed and Dispose are its own).
 namespace Hardcodet.Wpf.TaskbarNotification
 {
-    public class TaskbarIcon : FrameworkElement, IDisposable
+    public class TaskbarIcon : H.NotifyIcon.TaskbarIcon
     {
-        public static readonly RoutedEvent TrayBalloonTipClosedEvent = EventManager.RegisterRoutedEvent(
-            "TrayBalloonTipClosed", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
-
-        public static readonly RoutedEvent TrayBalloonTipClickedEvent = EventManager.RegisterRoutedEvent(
-            "TrayBalloonTipClicked", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
-
-        public static readonly RoutedEvent TrayMouseDoubleClickEvent = EventManager.RegisterRoutedEvent(
-            "TrayMouseDoubleClick", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
-
-        public static readonly DependencyProperty IconSourceProperty = DependencyProperty.Register(
-            "IconSource", typeof(ImageSource), typeof(TaskbarIcon));
-
-        public static readonly DependencyProperty ToolTipTextProperty = DependencyProperty.Register(
-            "ToolTipText", typeof(string), typeof(TaskbarIcon));
-
-        public event RoutedEventHandler TrayBalloonTipClosed
+        public TaskbarIcon()
         {
-            add => AddHandler(TrayBalloonTipClosedEvent, value);
-            remove => RemoveHandler(TrayBalloonTipClosedEvent, value);
-        }
-
-        public event RoutedEventHandler TrayBalloonTipClicked
-        {
-            add => AddHandler(TrayBalloonTipClickedEvent, value);
-            remove => RemoveHandler(TrayBalloonTipClickedEvent, value);
-        }
-
-        public event RoutedEventHandler TrayMouseDoubleClick
-        {
-            add => AddHandler(TrayMouseDoubleClickEvent, value);
-            remove => RemoveHandler(TrayMouseDoubleClickEvent, value);
-        }
-
-        public ImageSource IconSource
-        {
-            get => (ImageSource)GetValue(IconSourceProperty);
-            set => SetValue(IconSourceProperty, value);
-        }
-
-        public string ToolTipText
-        {
-            get => (string)GetValue(ToolTipTextProperty);
-            set => SetValue(ToolTipTextProperty, value);
-        }
-
-        private bool disposed;
-
-        public void Dispose()
-        {
-            if (disposed)
-                return;
-            disposed = true;
-            ContextMenu = null;
-            IconSource = null;
+            // The icon is shown once it is made, as the library does: H.NotifyIcon creates it on Loaded,
+            // which an icon made in code and kept out of the visual tree never gets. The efficiency mode
+            // that ForceCreate turns on for the whole process by default stays off.
+            ForceCreate(enablesEfficiencyMode: false);
         }
     }
 }
