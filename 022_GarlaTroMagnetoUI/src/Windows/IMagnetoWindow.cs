@@ -34,7 +34,7 @@ namespace GarlaTro.Magneto.UI.Windows
         /// </summary>
         ICommand AddTabCommand { get; set; }
 
-        bool ShouldSkipSplashOnRestore { get; }
+        bool ShouldSkipSplashOnRestore { get; set; }
 
         object AdornerContent { get; set; }
 

@@ -233,7 +233,7 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public abstract bool ShouldApplyActivationStrategy { get; }
 
-        public bool ShouldSkipSplashOnRestore => false;
+        public bool ShouldSkipSplashOnRestore { get; set; }
 
         public bool IsAttached { get; private set; }
 

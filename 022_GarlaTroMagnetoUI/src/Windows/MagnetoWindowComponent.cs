@@ -1592,6 +1592,8 @@ namespace GarlaTro.Magneto.UI.Windows
 
             _window.WindowState = state.WindowState;
 
+            _window.ShouldSkipSplashOnRestore = state.ShouldSkipSplashOnRestore;
+
             GroupId = state.Group;
 
         }
