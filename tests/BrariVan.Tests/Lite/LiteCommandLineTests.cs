@@ -1,6 +1,8 @@
 using System;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Authentication;
+using BrariVan.Toolbar.Foundation.Model.Lite;
+using BrariVan.Toolbar.Foundation.Security;
 using BrariVan.Toolbar.Lite.Model.Configuration;
 using BrariVan.Toolbar.Lite.Services.StartupParametersProvider;
 using Xunit;
@@ -58,6 +60,17 @@ namespace BrariVan.Tests.Lite
             Assert.Equal("jdoe", args.UserCredentials.UserName);
             Assert.Equal(new[] { "a", "b" }, args.AppKeys);
             Assert.Equal("a", args.AppName);
+        }
+
+        [Fact]
+        public void The_saml_handed_on_by_a_second_instance_is_read_whole()
+        {
+            var saml = ToolbarLiteHelper.EncodeSamls("websso".ToSecureString(), "cidp".ToSecureString());
+
+            var args = Parse("ngl.saml=" + saml);
+
+            Assert.Equal("websso", args.SamlCollection.WebSsoSaml.ToPlainString());
+            Assert.Equal("cidp", args.SamlCollection.CidpSaml.ToPlainString());
         }
 
         [Fact]

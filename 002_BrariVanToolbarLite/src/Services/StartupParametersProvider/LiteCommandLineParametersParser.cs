@@ -153,10 +153,11 @@ namespace BrariVan.Toolbar.Lite.Services.StartupParametersProvider
         private static IList<string> ExtractKeyValuesFromCommandLineArgs(IEnumerable<string> commandLineArgs, string keyName, string nullIdentifier = null)
         {
             // The value after "key=" has quotes trimmed, is split on commas with empty pieces
-            // dropped, trimmed, and then de-duplicated; so "ngl.appKey=a, b,a" gives ["a","b"].
+            // dropped (the SAML, whose JSON holds commas, is read whole), trimmed, and then
+            // de-duplicated; so "ngl.appKey=a, b,a" gives ["a","b"].
             var results = commandLineArgs.Where(arg => arg.ToLower().StartsWith((keyName.ToLower() + "=")))
                                             .Select(arg => new { Arg = arg, Value = arg.Substring(keyName.Length + 1).Trim('"') })
-                                            .SelectMany(e => e.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), (e, parameterValue) => new { e.Arg, ParameterValue = parameterValue })
+                                            .SelectMany(e => keyName == SamlKey ? new[] { e.Value } : e.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), (e, parameterValue) => new { e.Arg, ParameterValue = parameterValue })
                                             .Where(e => nullIdentifier == null || e.ParameterValue.ToLower() != nullIdentifier.ToLower())
                                             .Select(e => e.ParameterValue.Trim())
                                             .Distinct();
