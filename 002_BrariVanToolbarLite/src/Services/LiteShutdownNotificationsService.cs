@@ -13,6 +13,7 @@ namespace BrariVan.Toolbar.Lite.Services
     /// When Lite shuts down, tells the Synapse subscribers to prepare for it and shuts mission
     /// control down. Lite ends on its own (no app left, parent gone), so no notice is shown.
     /// </summary>
+    [ManualRegistration]
     internal sealed class LiteShutdownNotificationsService : IToolbarApplicationService
     {
         private static readonly ILog Log = LogManager.GetLogger<LiteShutdownNotificationsService>();

@@ -65,6 +65,21 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
+        public void Each_application_service_is_registered_once_so_the_startup_initialises_it_once()
+        {
+            using (var container = BuildToolbarLibraryContainer())
+            {
+                var services = container.ComponentRegistry.Registrations
+                    .Where(r => r.Services.Contains(new TypedService(typeof(IToolbarApplicationService))))
+                    .GroupBy(r => r.Activator.LimitType)
+                    .ToList();
+
+                Assert.NotEmpty(services);
+                Assert.All(services, service => Assert.True(service.Count() == 1, service.Key + " is registered " + service.Count() + " times"));
+            }
+        }
+
+        [Fact]
         public void A_later_module_of_another_part_does_not_override_an_explicit_registration_with_a_scanned_class()
         {
             // The Windows module registers its classes over the ones the foundation's scan took;

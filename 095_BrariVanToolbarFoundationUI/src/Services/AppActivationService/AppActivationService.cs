@@ -12,6 +12,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.AppActivationService
     /// An app locked by inactivity asks for authentication before it is activated (a sign-in
     /// activates the matching apps); an app that could not be locked is restarted.
     /// </summary>
+    [ManualRegistration]
     internal sealed class AppActivationService : IAppActivationService, IToolbarApplicationService
     {
         private static readonly ILog Log = LogManager.GetLogger<AppActivationService>();
