@@ -77,6 +77,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService
             RegisterPostStartupStep<CaptureSystemSpecIntoMisStep>(builder, 10);
             RegisterPostStartupStep<PrefetchWebSSOCookiesStep>(builder, 10);
             RegisterPostStartupStep<StartChatStep>(builder, 10);
+            RegisterPostStartupStep<DisplayToolbarUpdateNotificationStep>(builder, 10);
             RegisterPostStartupStep<LaunchAlertsNotifierStep>(builder, 20);
             RegisterPostStartupStep<BackgroundElectronCacheUpdateStep>(builder, 25);
             RegisterPostStartupStep<CheckIpcStep>(builder, 30);
