@@ -126,6 +126,39 @@ namespace BrariVan.Tests.Login
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run);
         }
 
+        [Fact]
+        public async Task An_expired_password_keeps_the_prompt_and_asks_for_a_reset()
+        {
+            var step = await PromptRejectedWith(LoginErrorType.PasswordExpired);
+
+            Assert.Equal("Your password has expired. Please reset your password.", step.ErrorText);
+        }
+
+        [Fact]
+        public async Task An_unreadable_server_response_keeps_the_prompt_with_a_general_error()
+        {
+            var step = await PromptRejectedWith(LoginErrorType.InvalidServerResponse);
+
+            Assert.Equal("General error.", step.ErrorText);
+        }
+
+        [Fact]
+        public async Task A_rejected_pin_keeps_the_prompt_without_a_message()
+        {
+            var step = await PromptRejectedWith(LoginErrorType.NewPinRejected);
+
+            Assert.False(step.IsError);
+            Assert.False(step.NextStep(CancellationToken.None).IsCompleted);
+        }
+
+        private static async Task<PasswordPromptStep> PromptRejectedWith(LoginErrorType error)
+        {
+            var backend = new PasswordBackend((u, p) => new LoginAttemptResult { ErrorType = error });
+            var step = new PasswordPromptStep(new StepFactory(backend, null, null, null), PasswordContext("ann"), backend);
+            await step.SetPasswordAndAuthenticate("x");
+            return step;
+        }
+
         private class FailingChangePasswordFactory : IStepFactory
         {
             private readonly StepFactory _inner;

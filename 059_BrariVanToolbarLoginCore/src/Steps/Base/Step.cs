@@ -170,6 +170,22 @@ namespace BrariVan.Toolbar.Login.Core.Steps.Base
                         return;
 
                     case LoginErrorType.PasswordExpired:
+                        ShowError("Your password has expired. Please reset your password.");
+                        return;
+
+                    case LoginErrorType.Unknown:
+                    case LoginErrorType.Other:
+                    case LoginErrorType.InvalidServerResponse:
+                        ShowError("General error.");
+                        return;
+
+                    case LoginErrorType.TooLongPasscode:
+                    case LoginErrorType.NewPinRejected:
+                    case LoginErrorType.NonNortenoUser:
+                    case LoginErrorType.InactiveNortenoLicense:
+                    case LoginErrorType.RetiredNortenoLicense:
+                    case LoginErrorType.NotAuthenticatedUser:
+                    case LoginErrorType.IncorrectAuthenticationType:
                         return;
 
                     // Any error type not listed here throws, so adding a new enum value requires a
