@@ -32,8 +32,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
 
         public IEnumerable<string> ValidateInternal(string key, string json)
         {
-            // A null value deletes what the key names, so it has nothing to check.
-            if (string.IsNullOrEmpty(json) || json == "null")
+            if (string.IsNullOrEmpty(json))
             {
                 return Enumerable.Empty<string>();
             }
@@ -135,7 +134,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
 
         private IEnumerable<string> ValidateLayout(string json)
         {
-            var s = string.IsNullOrEmpty(json) ? null : JObject.Parse(json)["Windows"];
+            var s = JObject.Parse(json)["Windows"];
             if (s == null)
             {
                 return Enumerable.Empty<string>();
@@ -148,7 +147,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
         {
             var errors = Enumerable.Empty<string>();
             var windows = JsonConvert.DeserializeObject<IDictionary<string, StorableWindow>>(json);
-            foreach (var window in windows.Where(w => w.Value != null))
+            foreach (var window in windows)
             {
                 var runningErrors = ValidateWindowLayoutItem(window.Value.Running, LayoutWindowType.Running);
                 var savedErrors = ValidateWindowLayoutItem(window.Value.Saved, LayoutWindowType.Saved);

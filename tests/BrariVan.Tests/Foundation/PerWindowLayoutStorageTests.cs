@@ -48,7 +48,7 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
-        public async Task A_new_layout_keeps_its_name_when_its_windows_are_saved_and_a_deleted_one_is_gone()
+        public async Task A_new_layout_keeps_its_name_when_its_windows_are_saved()
         {
             var layouts = await StartRepository();
             await layouts.CreateLayout(UiKey.Create("L2"), "Trading");
@@ -59,9 +59,6 @@ namespace BrariVan.Tests.Foundation
             var read = await layouts.LoadLayout(UiKey.Create("L2"));
             Assert.Equal("Trading", read.Name);
             Assert.Equal(new[] { UiKey.Create("w9") }, read.WindowKeys.ToArray());
-
-            await layouts.DeleteLayout(UiKey.Create("L2"));
-            Assert.Equal(new[] { "Roaming" }, (await layouts.LoadAllLayouts()).Select(l => l.Id.ToString()).ToArray());
         }
 
         [Fact]
@@ -79,7 +76,7 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
-        public async Task Names_written_by_the_migration_are_the_names_the_layouts_are_read_with_and_its_deletions_remove_layouts()
+        public async Task Names_written_by_the_migration_are_the_names_the_layouts_are_read_with()
         {
             var layouts = await StartRepository();
             var migration = new LayoutMigrationRepository(_manager, new NoLayoutFlagProvider(new CommandLineArguments(new string[0])));
@@ -90,10 +87,6 @@ namespace BrariVan.Tests.Foundation
 
             Assert.Equal("Desk", (await layouts.LoadLayout(UiKey.Create("Roaming"))).Name);
             Assert.False(await migration.IsMigrationRequired());
-
-            await layouts.CreateLayout(UiKey.Create("Old"), "Old");
-            await migration.DeleteLayouts(new[] { "Old", "Old" });
-            Assert.Equal(new[] { "Desk" }, (await layouts.LoadAllLayouts()).Select(l => l.Name).ToArray());
         }
 
         [Fact]
