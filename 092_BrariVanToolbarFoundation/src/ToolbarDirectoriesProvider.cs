@@ -269,7 +269,7 @@ namespace BrariVan.Toolbar.Foundation
 
         public string WebView2HostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.WebView2Host.exe");
 
-        public string IECompatibleHostFilePath => Path.Combine(ExecutionDirectory, "AutobahnIECompatibleHost.exe");
+        public string IECompatibleHostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.IECompatibleHost.exe");
 
         public string LiteFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.Lite.exe");
 

@@ -6,6 +6,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Windows;
 using Common.Logging;
+using BrariVan.Toolbar.Foundation.OutProc;
 
 namespace BrariVan.Toolbar.Foundation.UI.Framework
 {
@@ -94,7 +95,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
 
         /// <summary>
         /// Lets go of the single-instance mutex and the listening host before a new instance is
-        /// started; a failure is logged and the caller goes on.
+        /// started; a failure is logged and the caller goes on. The mutex is closed, not released:
+        /// this may run on a thread that doesn't own it, and its name goes with its last handle.
         /// </summary>
         public void TryDisposeSynchronizationObjects()
         {
@@ -104,7 +106,6 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
                 _priorInstanceHost = null;
                 if (_instanceMutex != null)
                 {
-                    _instanceMutex.ReleaseMutex();
                     _instanceMutex.Dispose();
                     _instanceMutex = null;
                 }
@@ -143,7 +144,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
         /// </summary>
         protected virtual void SignalStartupNextInstance(Uri uri, string[] args, bool bringToFront)
         {
-            var factory = new ChannelFactory<IPriorApplicationInstance>(new NetNamedPipeBinding(), new EndpointAddress(uri));
+            var factory = new ChannelFactory<IPriorApplicationInstance>(OutProcServiceHostFactory.CreateBinding(), new EndpointAddress(uri));
             try
             {
                 var priorInstance = factory.CreateChannel();
@@ -199,7 +200,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
             try
             {
                 var host = new ServiceHost(typeof(PriorApplicationInstance));
-                host.AddServiceEndpoint(typeof(IPriorApplicationInstance), new NetNamedPipeBinding(), address);
+                host.AddServiceEndpoint(typeof(IPriorApplicationInstance), OutProcServiceHostFactory.CreateBinding(), address);
                 host.Open();
                 _priorInstanceHost = host;
             }

@@ -284,7 +284,7 @@ namespace BrariVan.Toolbar.Lite.Services.ToolbarDirectoriesProvider
 
         public string WebView2HostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.WebView2Host.exe");
 
-        public string IECompatibleHostFilePath => Path.Combine(ExecutionDirectory, "AutobahnIECompatibleHost.exe");
+        public string IECompatibleHostFilePath => Path.Combine(ExecutionDirectory, "BrariVan.Toolbar.WebBrowsers.IECompatibleHost.exe");
 
         public string MissionControlFilePath => Path.Combine(ExecutionDirectory, "GarlaTro.Magneto.MissionControl.Integration.exe");
 
