@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,7 +8,11 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.UI.Menu.ViewModels;
+using GarlaTro.Magneto.UI.Menu.Views;
 using GarlaTro.Magneto.UI.WhatsNew;
+using GarlaTro.UI.Contracts.Layout;
+using GarlaTro.UI.Contracts.Menuitem;
+using GarlaTro.UI.Contracts.Modularity.ComponentParts;
 using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
 using GarlaTro.UI.Contracts.Windows;
 using GarlaTro.UI.Utility;
@@ -19,10 +24,12 @@ namespace GarlaTro.Magneto.UI.Windows
     /// The in-process Magneto window, plain: a header bar (group-moving grip, title with its
     /// postfix and in-place editing, the menu part's header content, badge, secondary login, the
     /// layout menu and the share, what's new and new application buttons) above the component's
-    /// content and its adorner. InProcMagnetoWindowFactory creates it.
+    /// content and its adorner. InProcMagnetoWindowFactory creates it. The workspace menu it
+    /// accepts is built into its layout menu on the window's dispatcher.
     /// </summary>
-    internal sealed class MagnetoWindow : MagnetoWindowBase
+    internal sealed class MagnetoWindow : MagnetoWindowBase, IWorkspaceMenuAcceptor, ILayoutMenuItemsController
     {
+        private readonly ILayoutMenuVm _layoutMenuVm;
         private readonly ICloseAllWindowsActionDetector _closeAllWindowsActionDetector;
         private readonly IShowWindowContentWhileDraggingStrategy _showWindowContentStrategy;
         private readonly IKeyboardService _keyboardService;
@@ -48,6 +55,7 @@ namespace GarlaTro.Magneto.UI.Windows
                              IKeyboardService keyboardService)
             : base(windowsApi)
         {
+            _layoutMenuVm = layoutMenuVm;
             _closeAllWindowsActionDetector = closeAllWindowsActionDetector;
             _showWindowContentStrategy = showWindowContentStrategy;
             _keyboardService = keyboardService;
@@ -60,8 +68,11 @@ namespace GarlaTro.Magneto.UI.Windows
             _shareLayoutButton.Click += (s, e) => Execute(ShareLayoutCommand, null);
             _whatsNewButton.Click += (s, e) => Execute(OpenWhatsNewCommand, null);
 
-            var layoutMenu = new System.Windows.Controls.Menu { Visibility = layoutMenuVm.Visible ? Visibility.Visible : Visibility.Collapsed, VerticalAlignment = VerticalAlignment.Center };
-            layoutMenu.Items.Add(new MenuItem { Header = "Layouts", ItemsSource = layoutMenuVm.Menu, ItemContainerStyle = CreateMenuItemStyle() });
+            var layoutMenu = new System.Windows.Controls.Menu { DataContext = layoutMenuVm, VerticalAlignment = VerticalAlignment.Center };
+            layoutMenu.SetBinding(VisibilityProperty, new Binding(nameof(ILayoutMenuVm.Visible)) { Converter = new BooleanToVisibilityConverter() });
+            var layoutMenuItem = new MenuItem { Header = "Layouts", ItemContainerStyleSelector = new MagnetoMenuItemStyleSelector() };
+            layoutMenuItem.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(ILayoutMenuVm.Menu)));
+            layoutMenu.Items.Add(layoutMenuItem);
 
             var header = new DockPanel { LastChildFill = true, Background = System.Windows.Media.Brushes.Transparent };
             header.MouseLeftButtonDown += (s, e) => { if (e.OriginalSource == header) MoveWindow(UseTitleBarForGroupMoving); };
@@ -97,6 +108,17 @@ namespace GarlaTro.Magneto.UI.Windows
         public bool UseTitleBarForGroupMoving { get; set; }
 
         public override bool IsRemoteClient => false;
+
+        public IEnumerable<IMagnetoMenuItemViewModel> LayoutMenuItems => _layoutMenuVm.Menu;
+
+        public bool LayoutMenuVisible => _layoutMenuVm.Visible;
+
+        public ILayoutMenuDto WorkspaceMenuState => _layoutMenuVm.WorkspaceMenuState;
+
+        public void AcceptWorkspaceMenu(LayoutMenuDto layoutMenuDto)
+        {
+            Dispatcher.BeginInvoke(new Action(() => _layoutMenuVm.ProcessWorkspaceMenu(layoutMenuDto)));
+        }
 
         public override bool ShouldApplyActivationStrategy => true;
 
@@ -245,6 +267,7 @@ namespace GarlaTro.Magneto.UI.Windows
             base.OnSourceInitialized(e);
             _closeAllWindowsActionDetector.Register(this);
             HwndSource.FromHwnd(Handle)?.AddHook(WndProc);
+            RaiseAttached();
         }
 
         protected override void OnClosing(CancelEventArgs e)
@@ -330,18 +353,6 @@ namespace GarlaTro.Magneto.UI.Windows
             {
                 command.Execute(parameter);
             }
-        }
-
-        private static Style CreateMenuItemStyle()
-        {
-            var style = new Style(typeof(MenuItem));
-            style.Setters.Add(new Setter(HeaderedItemsControl.HeaderProperty, new Binding("Title")));
-            style.Setters.Add(new Setter(MenuItem.CommandProperty, new Binding("Command")));
-            style.Setters.Add(new Setter(MenuItem.CommandParameterProperty, new Binding("CommandParameter")));
-            style.Setters.Add(new Setter(ItemsControl.ItemsSourceProperty, new Binding("Items")));
-            style.Setters.Add(new Setter(ToolTipProperty, new Binding("ToolTip")));
-            style.Setters.Add(new Setter(VisibilityProperty, new Binding("IsVisible") { Converter = new BooleanToVisibilityConverter() }));
-            return style;
         }
     }
 }
