@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using BrariVan.Toolbar.Applications.Contracts;
+using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.Analytic;
@@ -25,6 +26,7 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchEvents;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Bundle;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchStrategy;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedApp;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.PackagedJava;
@@ -56,6 +58,7 @@ namespace BrariVan.Tests.AppLaunch
         private readonly List<string> _log = new List<string>();
         private readonly ToolbarUpdaterTests.Fake<IApplicationRunner> _runner = new ToolbarUpdaterTests.Fake<IApplicationRunner>();
         private readonly ToolbarUpdaterTests.Fake<IUpgradeAuthenticationService> _upgrade = new ToolbarUpdaterTests.Fake<IUpgradeAuthenticationService>();
+        private readonly ToolbarUpdaterTests.Fake<IWorkspaceSplashScreenService> _workspaceSplash = new ToolbarUpdaterTests.Fake<IWorkspaceSplashScreenService>();
 
         public static IEnumerable<object[]> Launches()
         {
@@ -85,6 +88,27 @@ namespace BrariVan.Tests.AppLaunch
 
             Assert.Equal(Join(steps, "run Notes"), _log.ToArray());
             Assert.Empty(_upgrade.Calls);
+        }
+
+        // A Magneto app's splash screen goes to the workspace splash screen service, which opens the
+        // app's window and shows the splash in it (WPF: the service is the test's), before the steps.
+        [Fact]
+        public async Task A_magneto_launch_gets_its_splash_screen_from_the_workspace_splash_screen_service()
+        {
+            var message = CreateMessage("magneto", new LaunchParameters(LaunchReferrer.MyApps));
+            _workspaceSplash.On("ShowSplashScreen", args =>
+            {
+                _log.Add("workspace splash " + ((IMagnetoAppLaunchMessage)args[0]).AppKey);
+                return Task.FromResult<ISplashScreenProgressTracker>(SplashScreenProgressTracker.NoOp(new Recorder(_log)));
+            });
+            _runner.On("Run", args => Task.FromResult(new ToolbarUpdaterTests.Fake<IRunningApplication>().Object));
+
+            using (var container = CreateContainer(new ToolbarContext()))
+            {
+                await container.Resolve<IAppInstanceLauncher>().LaunchAsync(message, new ToolbarUpdaterTests.Fake<IAppLaunchingState>().Object, CancellationToken.None);
+            }
+
+            Assert.Equal(new[] { "workspace splash Notes", "system requirements", "web sso-less mode", "authentication", "terms" }, _log);
         }
 
         [Fact]
@@ -131,6 +155,7 @@ namespace BrariVan.Tests.AppLaunch
             builder.RegisterInstance(new ToolbarUpdaterTests.Fake<IProcessRamWatcher>().Object);
             builder.RegisterInstance(new ToolbarUpdaterTests.Fake<ISplashScreenProgressViewModelFactory>().Object);
             builder.RegisterInstance(new ToolbarUpdaterTests.Fake<ISplashScreenService>().Object);
+            builder.RegisterInstance(_workspaceSplash.Object);
             Step<ICheckSystemRequirementsLaunchStep>(builder, "system requirements");
             Step<ICheckWebSsoLessModeStep>(builder, "web sso-less mode");
             Step<ICheckTermsLaunchStep>(builder, "terms");

@@ -37,9 +37,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 
         // Areas the host is asked to open, with the referrer their app is launched with.
         private readonly ConcurrentDictionary<UiKey, LaunchReferrer> _areaReferrers = new ConcurrentDictionary<UiKey, LaunchReferrer>();
-        // New tabs and areas whose app is launched once the host reports the tab prepared.
-        private readonly ConcurrentDictionary<UiKey, string> _newAreaApps = new ConcurrentDictionary<UiKey, string>();
-        private readonly ConcurrentDictionary<UiKey, TaskCompletionSource<WindowReadyDto>> _areasAwaited = new ConcurrentDictionary<UiKey, TaskCompletionSource<WindowReadyDto>>();
+        // Areas whose window is opened for a launch already under way, which puts its app in them.
+        private readonly ConcurrentDictionary<UiKey, string> _preparedAreas = new ConcurrentDictionary<UiKey, string>();
 
         public WorkspaceManager(
             IServiceChannelOperationProviderFactory channelOperationProviderFactory,
@@ -89,14 +88,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
 
         public async Task<WindowReadyDto> OpenNewTab(TabDto tab, UiKey nextTo, string appKey)
         {
-            var ready = AwaitArea(tab.AreaId, appKey);
-            await CallAsync((s, callback) => s.BeginOpenNewTabAsync(tab, nextTo, new AppInfo { AppType = appKey }, callback, null), (s, result) => s.EndOpenNewTabAsync(result));
-            return await ready;
+            return AreaOpened(await CallAsync((s, callback) => s.BeginOpenNewTabAsync(tab, nextTo, new AppInfo { AppType = appKey }, callback, null), (s, result) => s.EndOpenNewTabAsync(result)), appKey);
         }
 
         public async Task<WindowReadyDto> OpenNewArea(TabDto area, UiKey relativeTo, bool keepHostSize, int relativePercentage, NewAreaTarget target, string appKey)
         {
-            var ready = AwaitArea(area.AreaId, appKey);
             var request = new OpenNewAreaRequest
             {
                 Area = area,
@@ -106,8 +102,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
                 Target = target,
                 AppInfo = new AppInfo { AppType = appKey }
             };
-            await CallAsync((s, callback) => s.BeginOpenNewAreaAsync(request, callback, null), (s, result) => s.EndOpenNewAreaAsync(result));
-            return await ready;
+            return AreaOpened(await CallAsync((s, callback) => s.BeginOpenNewAreaAsync(request, callback, null), (s, result) => s.EndOpenNewAreaAsync(result)), appKey);
         }
 
         public async Task OpenNewWindow(UiKey newTabAreaId, System.Windows.Size size, string title, LaunchReferrer myApps, string appKey, bool maximized = false, bool isTopmost = false)
@@ -124,6 +119,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             var running = new WindowLayoutItem { Dto = window };
             running.AreaToAppKeyMapping[newTabAreaId.ToString()] = appKey;
             _windowsLayoutController.RegisterWindow(running, null);
+            _preparedAreas[newTabAreaId] = appKey;
 
             await Open(new OpenWindowsRequest { RunningWindows = new[] { window }, StealFocus = true }, myApps).Requested;
         }
@@ -161,19 +157,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             {
                 foreach (var areaId in window.ReadyAreasKeys)
                 {
-                    if (_areasAwaited.TryRemove(areaId, out var awaited))
-                    {
-                        awaited.TrySetResult(window);
-                    }
-
-                    // New tabs get their app once the host reports them prepared.
-                    if (_newAreaApps.ContainsKey(areaId))
+                    var referrer = _areaReferrers.TryRemove(areaId, out var r) ? r : LaunchReferrer.ActivateSaved;
+                    if (_preparedAreas.TryRemove(areaId, out _))
                     {
                         continue;
                     }
 
                     var descriptor = _windowsLayoutController.GetWindowToRun(window.WindowKey)?.GetAreaDescriptor(areaId.ToString());
-                    var referrer = _areaReferrers.TryRemove(areaId, out var r) ? r : LaunchReferrer.ActivateSaved;
                     launches.Add(LaunchInArea(areaId, descriptor, referrer, needsActivation: false));
                 }
             }
@@ -181,20 +171,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             await Task.WhenAll(launches);
         }
 
-        public async Task OnNewTabPrepared(UiKey newTabAreaId, bool activate)
-        {
-            if (!_newAreaApps.TryRemove(newTabAreaId, out var appKey))
-            {
-                Log.Warn($"No app was asked for the new tab {newTabAreaId}");
-                return;
-            }
-
-            var referrer = _areaReferrers.TryRemove(newTabAreaId, out var r) ? r : LaunchReferrer.MyApps;
-            if (await LaunchInArea(newTabAreaId, new AppAreaDescriptor(appKey, null), referrer, activate))
-            {
-                _windowsLayoutController.PopulateAreaWithApp(newTabAreaId, appKey);
-            }
-        }
+        /// <summary>
+        /// The host prepares an empty tab when the user adds one; it shows the apps to choose from.
+        /// </summary>
+        public Task OnNewTabPrepared(UiKey newTabAreaId, bool activate) => _inAreaAppLauncher.Value.ShowNavigationScreen(newTabAreaId, activate);
 
         public Task<IOpeningWindowsState> OpenWindows(OpenWindowsRequest request, LaunchReferrer referrer) => Task.FromResult(Open(request, referrer));
 
@@ -382,10 +362,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             return Open(request, referrer);
         }
 
-        private Task<WindowReadyDto> AwaitArea(UiKey areaId, string appKey)
+        /// <summary>
+        /// The host answers a new tab or area with the area and its window's layout: the window
+        /// keeps the area, whose app the caller launches into it.
+        /// </summary>
+        private WindowReadyDto AreaOpened(OpenNewAreaResponse response, string appKey)
         {
-            _newAreaApps[areaId] = appKey;
-            return _areasAwaited.GetOrAdd(areaId, _ => new TaskCompletionSource<WindowReadyDto>()).Task;
+            _windowsLayoutController.AddAreaToWindow(response.WindowLayout.WindowId, response.WindowLayout, response.AreaId, appKey);
+            return new WindowReadyDto { WindowKey = response.WindowLayout.WindowId, ReadyAreasKeys = new[] { response.AreaId } };
         }
 
         private async Task<bool> LaunchInArea(UiKey areaId, AppAreaDescriptor descriptor, LaunchReferrer referrer, bool needsActivation)
