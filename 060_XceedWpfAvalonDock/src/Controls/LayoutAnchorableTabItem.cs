@@ -3,13 +3,16 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BrariVan.Controls.TabViewControl;
 using Xceed.Wpf.AvalonDock.Layout;
 
 namespace Xceed.Wpf.AvalonDock.Controls
 {
     /// <summary>
     /// Tab header for one anchorable. Dragging it over a sibling tab in the same pane reorders the
-    /// tabs.
+    /// tabs. A double-click starts editing its title, which the template's PART_TitleEditor shows
+    /// while the pane's TabEditor is this tab: Enter stores the text as the title override, Escape
+    /// drops it.
     /// </summary>
     internal sealed class LayoutAnchorableTabItem : Control
     {
@@ -30,6 +33,16 @@ namespace Xceed.Wpf.AvalonDock.Controls
         public static readonly DependencyProperty ModelProperty =
             DependencyProperty.Register(nameof(Model), typeof(LayoutAnchorable), typeof(LayoutAnchorableTabItem),
                 new FrameworkPropertyMetadata());
+
+        public static readonly DependencyProperty TabEditorProperty =
+            TabViewControl.TabEditorProperty.AddOwner(typeof(LayoutAnchorableTabItem),
+                new PropertyMetadata(null, OnTabEditorChanged));
+
+        public static readonly DependencyProperty IsTitleEditorOpenProperty =
+            DependencyProperty.Register(nameof(IsTitleEditorOpen), typeof(bool), typeof(LayoutAnchorableTabItem),
+                new PropertyMetadata(false));
+
+        private TextBox _titleEditor;
 
         static LayoutAnchorableTabItem()
         {
@@ -61,6 +74,18 @@ namespace Xceed.Wpf.AvalonDock.Controls
             set { SetValue(DragElementEventSourceProperty, value); }
         }
 
+        public ITabEditorViewModel TabEditor
+        {
+            get { return (ITabEditorViewModel)GetValue(TabEditorProperty); }
+            set { SetValue(TabEditorProperty, value); }
+        }
+
+        public bool IsTitleEditorOpen
+        {
+            get { return (bool)GetValue(IsTitleEditorOpenProperty); }
+            set { SetValue(IsTitleEditorOpenProperty, value); }
+        }
+
         #endregion Properties
 
         #region Methods
@@ -78,6 +103,55 @@ namespace Xceed.Wpf.AvalonDock.Controls
         internal static void ResetDraggingItem()
         {
             _draggingItem = null;
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _titleEditor = (TextBox)GetTemplateChild("PART_TitleEditor");
+            _titleEditor.IsVisibleChanged += OnTitleEditorIsVisibleChanged;
+        }
+
+        protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (Model.IsEditAllowed)
+                Model.IsEditingTitle = true;
+        }
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!IsTitleEditorOpen || (e.Key != Key.Enter && e.Key != Key.Escape))
+                return;
+            if (e.Key == Key.Enter)
+            {
+                // The edited text becomes the tab's title first, so setting the override flag
+                // stores that text as the override.
+                _titleEditor.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+                Model.IsTitleOverriden = true;
+            }
+            Model.IsEditingTitle = false;
+            e.Handled = true;
+        }
+
+        private static void OnTabEditorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var tabItem = (LayoutAnchorableTabItem)d;
+            tabItem.IsTitleEditorOpen = e.NewValue == tabItem.Model;
+        }
+
+        /// <summary>
+        /// An opened editor starts from the tab's current title, selected and focused.
+        /// </summary>
+        private static void OnTitleEditorIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var titleEditor = (TextBox)sender;
+            if (!titleEditor.IsVisible)
+                return;
+            titleEditor.GetBindingExpression(TextBox.TextProperty).UpdateTarget();
+            titleEditor.SelectAll();
+            titleEditor.Focus();
         }
 
         private static void OnEventSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

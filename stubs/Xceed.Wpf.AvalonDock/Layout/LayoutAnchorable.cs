@@ -1,7 +1,8 @@
 // Stand-in for the docking library's tab model (used by
 // 060_XceedWpfAvalonDock): content, id, title, selection and activation within its pane and
 // root, the tab's badge, colour and attention state, and closing (a user's close request goes to
-// whoever listens for it; a close can be vetoed through Closing, and removes the tab from its pane).
+// whoever listens for it; a close can be vetoed through Closing, and removes the tab from its pane),
+// and the user's request to close the pane's other tabs.
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -27,6 +28,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         private readonly bool _enableGestures;
         private readonly ICommand _closeTabCommand;
+        private readonly ICommand _closeAllOtherTabsCommand;
         private object _content;
         private string _contentId;
         private bool _isActive;
@@ -49,7 +51,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public LayoutAnchorable(bool enableGestures)
         {
             _enableGestures = enableGestures;
-            _closeTabCommand = new CloseCommand(this);
+            _closeTabCommand = new CloseCommand(() => Close(CloseActionSource.User));
+            _closeAllOtherTabsCommand = new CloseCommand(() => CloseAllOtherTabsRequestedByUser?.Invoke());
         }
 
         public event EventHandler Closed;
@@ -156,6 +159,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         public ICommand CloseTabCommand => _closeTabCommand;
 
+        public ICommand CloseAllOtherTabsCommand => _closeAllOtherTabsCommand;
+
         /// <summary>
         /// Selecting a tab unselects its siblings in the pane.
         /// </summary>
@@ -242,11 +247,11 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         private sealed class CloseCommand : ICommand
         {
-            private readonly LayoutAnchorable _owner;
+            private readonly Action _execute;
 
-            public CloseCommand(LayoutAnchorable owner)
+            public CloseCommand(Action execute)
             {
-                _owner = owner;
+                _execute = execute;
             }
 
             public event EventHandler CanExecuteChanged
@@ -257,7 +262,7 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
             public bool CanExecute(object parameter) => true;
 
-            public void Execute(object parameter) => _owner.Close(CloseActionSource.User);
+            public void Execute(object parameter) => _execute();
         }
     }
 }
