@@ -7,8 +7,8 @@ using BrariVan.Toolbar.Foundation.Settings;
 namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
 {
     /// <summary>
-    /// Keeps the user's "toolbar always on top" choice in the per-user settings. A feature flag can
-    /// force the toolbar on top whatever the user chose.
+    /// Keeps the user's "toolbar always on top" choice in the shared settings, which are read before
+    /// sign-in. A feature flag can force the toolbar on top whatever the user chose.
     /// </summary>
     [ManualRegistration]
     internal class TopmostToolbarService : ITopmostToolbarService, IToolbarApplicationService
@@ -33,7 +33,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
 
         public async Task Initialize()
         {
-            var settings = await _settingsProvider.GetUserAccountSettingsAsync<TopmostToolbarSettings>();
+            var settings = await _settingsProvider.GetSettingsAsync<TopmostToolbarSettings>();
             _userTopmost = settings.IsTopmost;
             ForceAlwaysOnTop = await _featureFlagManager.GetFlagValueAsync(ForceAlwaysOnTopFlag, false);
             TopMostChanged();
@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Settings
             }
 
             _userTopmost = topmost;
-            await _settingsProvider.UpdateUserAccountSettings<TopmostToolbarSettings>(settings => settings.IsTopmost = topmost);
+            await _settingsProvider.UpdateSettings<TopmostToolbarSettings>(settings => settings.IsTopmost = topmost);
             TopMostChanged();
         }
     }
