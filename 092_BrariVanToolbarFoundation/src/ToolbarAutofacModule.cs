@@ -22,6 +22,7 @@ namespace BrariVan.Toolbar.Foundation
         private static IObjectRegistrations _objectRegistrations;
         private static readonly Type ManualRegistrationType = typeof(ManualRegistrationAttribute);
         private static readonly Dictionary<Assembly, Type[]> LoadableTypes = new Dictionary<Assembly, Type[]>();
+        private static readonly Dictionary<Assembly, ILookup<string, Type>> TypesByModuleNamespace = new Dictionary<Assembly, ILookup<string, Type>>();
         /// <summary>
         /// Per-module cache so each type is checked by reflection only once across the three scans
         /// below.
@@ -76,12 +77,8 @@ namespace BrariVan.Toolbar.Foundation
         protected Type[] OwnTypes(Assembly assembly, ContainerBuilder builder)
         {
             var types = GetLoadableTypes(assembly);
-            var namespaces = types
-                .Where(t => !t.IsAbstract && typeof(ToolbarAutofacModule).IsAssignableFrom(t) && !t.IsDefined(ManualRegistrationType, false))
-                .Select(t => t.Namespace)
-                .Distinct()
-                .ToArray();
-            if (namespaces.Length == 1)
+            var typesByModuleNamespace = GetTypesByModuleNamespace(assembly, types);
+            if (typesByModuleNamespace == null)
             {
                 return types;
             }
@@ -92,9 +89,33 @@ namespace BrariVan.Toolbar.Foundation
                 builder.Properties[key] = first = GetType();
             }
 
-            return !Equals(first, GetType())
-                ? new Type[0]
-                : types.Where(t => namespaces.Where(n => t.Namespace == n || t.Namespace?.StartsWith(n + ".") == true).OrderByDescending(n => n.Length).FirstOrDefault() == GetType().Namespace).ToArray();
+            return !Equals(first, GetType()) ? new Type[0] : typesByModuleNamespace[GetType().Namespace].ToArray();
+        }
+
+        /// <summary>
+        /// The assembly's types by the module namespace they belong to, the longest one holding
+        /// the type's namespace, worked out once per assembly; null where one module namespace
+        /// takes them all.
+        /// </summary>
+        private static ILookup<string, Type> GetTypesByModuleNamespace(Assembly assembly, Type[] types)
+        {
+            lock (TypesByModuleNamespace)
+            {
+                if (!TypesByModuleNamespace.TryGetValue(assembly, out var typesByModuleNamespace))
+                {
+                    var namespaces = types
+                        .Where(t => !t.IsAbstract && typeof(ToolbarAutofacModule).IsAssignableFrom(t) && !t.IsDefined(ManualRegistrationType, false))
+                        .Select(t => t.Namespace)
+                        .Distinct()
+                        .ToArray();
+                    typesByModuleNamespace = namespaces.Length == 1
+                        ? null
+                        : types.ToLookup(t => namespaces.Where(n => t.Namespace == n || t.Namespace?.StartsWith(n + ".") == true).OrderByDescending(n => n.Length).FirstOrDefault());
+                    TypesByModuleNamespace.Add(assembly, typesByModuleNamespace);
+                }
+
+                return typesByModuleNamespace;
+            }
         }
 
         /// <summary>

@@ -38,15 +38,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
 
         public IApplicationGroupItemViewModel[] CreateListOfAppGroups(IEnumerable<WindowLayoutItem> windows)
         {
-            var apps = (_appsCache.AllApps ?? new IToolbarApp[0])
-                .GroupBy(app => app.AppKey)
-                .ToDictionary(g => g.Key, g => g.First());
-
-            return windows
-                .Where(window => window != null)
-                .Select(window => CreateGroup(window, apps))
-                .Where(group => group.Applications.Any())
-                .ToArray<IApplicationGroupItemViewModel>();
+            return CreateListOfAppGroups(windows, AppsByKey());
         }
 
         public ILayoutItemViewModel[] CreateListOfLayouts(LayoutDto[] savedLayouts)
@@ -56,8 +48,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
 
         public ILayoutItemViewModel[] CreateListOfLayouts(LayoutDto[] savedLayouts, UiKey suggestedLayoutId)
         {
+            var apps = AppsByKey();
             var items = (savedLayouts ?? new LayoutDto[0])
-                .Select(layout => new LayoutItemViewModel(layout.Name, layout.Id, CreateListOfAppGroups(SavedWindows(layout)), false))
+                .Select(layout => new LayoutItemViewModel(layout.Name, layout.Id, CreateListOfAppGroups(SavedWindows(layout), apps), false))
                 .ToArray();
 
             foreach (var item in items)
@@ -71,6 +64,22 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
             }
 
             return items.ToArray<ILayoutItemViewModel>();
+        }
+
+        private Dictionary<string, IToolbarApp> AppsByKey()
+        {
+            return (_appsCache.AllApps ?? new IToolbarApp[0])
+                .GroupBy(app => app.AppKey)
+                .ToDictionary(g => g.Key, g => g.First());
+        }
+
+        private IApplicationGroupItemViewModel[] CreateListOfAppGroups(IEnumerable<WindowLayoutItem> windows, Dictionary<string, IToolbarApp> apps)
+        {
+            return windows
+                .Where(window => window != null)
+                .Select(window => CreateGroup(window, apps))
+                .Where(group => group.Applications.Any())
+                .ToArray<IApplicationGroupItemViewModel>();
         }
 
         /// <summary>
