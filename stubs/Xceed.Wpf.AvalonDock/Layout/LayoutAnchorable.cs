@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using BrariVan.Common;
 using BrariVan.Controls.TabViewControl;
 using GarlaTro.UI.Contracts.Modularity.Controllers.Badges;
 using GarlaTro.UI.Contracts.Modularity.Controllers.TabStatusColor;
@@ -51,8 +52,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
         public LayoutAnchorable(bool enableGestures)
         {
             _enableGestures = enableGestures;
-            _closeTabCommand = new CloseCommand(() => Close(CloseActionSource.User));
-            _closeAllOtherTabsCommand = new CloseCommand(() => CloseAllOtherTabsRequestedByUser?.Invoke());
+            _closeTabCommand = new DelegateCommand(() => Close(CloseActionSource.User));
+            _closeAllOtherTabsCommand = new DelegateCommand(() => CloseAllOtherTabsRequestedByUser?.Invoke());
         }
 
         public event EventHandler Closed;
@@ -243,26 +244,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
                 IsActive = false;
             Parent?.RemoveChild(this);
             Closed?.Invoke(this, EventArgs.Empty);
-        }
-
-        private sealed class CloseCommand : ICommand
-        {
-            private readonly Action _execute;
-
-            public CloseCommand(Action execute)
-            {
-                _execute = execute;
-            }
-
-            public event EventHandler CanExecuteChanged
-            {
-                add { }
-                remove { }
-            }
-
-            public bool CanExecute(object parameter) => true;
-
-            public void Execute(object parameter) => _execute();
         }
     }
 }

@@ -7,6 +7,7 @@ using Common.Logging;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.DataAccess.Analytic;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
+using BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch.ProcessLauncher;
 using BrariVan.Toolbar.Foundation.Model.Lite;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
@@ -80,8 +81,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.LaunchAs
                 [LiteCmdLineParams.PipeOutHandle] = pipeOutHandle,
                 [LiteCmdLineParams.IsWebSsoAvailable] = session.SamlAssertion != null ? "true" : "false",
                 [LiteCmdLineParams.IsCidpAvailable] = session.CidpSamlAssertion != null ? "true" : "false",
-                ["abprof.username"] = session.UserLogin,
-                ["toolbar.identityProvider"] = session.IdentityProvider,
+                [CommandLineParameters.Login] = session.UserLogin,
+                [CommandLineParameters.IdentityProvider] = session.IdentityProvider,
             };
             // An argument without a value is left out, so the helper's parser takes its default.
             return arguments.Where(a => a.Value != null).Select(a => a.Key + "=" + a.Value);

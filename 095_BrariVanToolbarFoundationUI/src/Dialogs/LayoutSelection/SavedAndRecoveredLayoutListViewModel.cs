@@ -30,6 +30,6 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutSelection
 
         public bool ShowEmptyLeftLayoutLabel => LeftColumnAppsGroup.Length == 0;
 
-        private static string CountText(int count, string noun) => $"{count} {noun}{(count == 1 ? "" : "s")}";
+        private static string CountText(int count, string noun) => $"{count} {StringHelper.Pluralize(count, noun, noun + "s")}";
     }
 }

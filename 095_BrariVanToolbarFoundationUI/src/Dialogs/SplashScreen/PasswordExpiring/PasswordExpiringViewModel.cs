@@ -46,7 +46,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.PasswordExpiring
 
         public string Message => PasswordRemainingDays <= 0
             ? "Your password expires today."
-            : $"Your password expires in {PasswordRemainingDays} day{(PasswordRemainingDays == 1 ? "" : "s")}.";
+            : $"Your password expires in {PasswordRemainingDays} {StringHelper.Pluralize(PasswordRemainingDays, "day", "days")}.";
 
         public Task ValidationTask => _validation.Task;
 
