@@ -117,8 +117,6 @@ namespace BrariVan.Toolbar.Lite
             containerBuilder.RegisterType<LiteUpgradeAuthenticationService>().As<IUpgradeAuthenticationService>();
             containerBuilder.RegisterType<LiteSecondaryLoginService>().As<ISecondaryLoginService>();
             containerBuilder.RegisterType<LiteRepairService>().As<IRepairService>();
-            containerBuilder.RegisterType<LiteFeedbackViewLinkFactory>().As<IFeedbackViewLinkFactory>().SingleInstance();
-            containerBuilder.RegisterType<LiteConfirmationOnToolbarShutdownDialogFactory>().As<IConfirmationOnToolbarShutdownDialogFactory>().SingleInstance();
             // The Toolbar gets it from 037's module, which Lite doesn't load; the Plexus app management service needs it.
             containerBuilder.RegisterType<BrariVan.Toolbar.Model.AppRepair.AppRepairService>().As<BrariVan.Toolbar.Foundation.Model.AppRepair.IAppRepairService>();
             

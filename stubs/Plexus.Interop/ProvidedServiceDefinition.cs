@@ -94,13 +94,7 @@ namespace Plexus.Interop
             return new ProvidedMethod
             {
                 Type = MethodType.ServerStreaming,
-                InvokeServerStreaming = async (request, send, context) =>
-                {
-                    var responses = new BufferedChannel<TResponse>();
-                    var handling = RunHandler(handler, requestMarshaller.DecodeFromBytes(request), responses, context);
-                    await responses.In.ConsumeAsync(response => send(responseMarshaller.EncodeToBytes(response)), context.CancellationToken).ConfigureAwait(false);
-                    await handling.ConfigureAwait(false);
-                },
+                InvokeServerStreaming = async (request, send, context) => await SendResponses(handler, requestMarshaller.DecodeFromBytes(request), send, responseMarshaller, context).ConfigureAwait(false),
             };
         }
 
@@ -132,13 +126,21 @@ namespace Plexus.Interop
                 {
                     var decoded = new BufferedChannel<TRequest>();
                     requests.Forward(decoded, requestMarshaller.DecodeFromBytes, context.CancellationToken);
-                    var responses = new BufferedChannel<TResponse>();
-                    var handling = RunHandler<IReadableChannel<TRequest>, TResponse>(handler.Invoke, decoded, responses, context);
-                    await responses.In.ConsumeAsync(response => send(responseMarshaller.EncodeToBytes(response)), context.CancellationToken).ConfigureAwait(false);
-                    await handling.ConfigureAwait(false);
+                    await SendResponses<IReadableChannel<TRequest>, TResponse>(handler.Invoke, decoded, send, responseMarshaller, context).ConfigureAwait(false);
                     return null;
                 },
             };
+        }
+
+        /// <summary>
+        /// Runs a streaming handler and sends each response it writes, encoded, until it completes.
+        /// </summary>
+        private static async Task SendResponses<TRequest, TResponse>(ServerStreamingMethodHandler<TRequest, TResponse> handler, TRequest request, Func<byte[], Task> send, IMarshaller<TResponse> responseMarshaller, MethodCallContext context)
+        {
+            var responses = new BufferedChannel<TResponse>();
+            var handling = RunHandler(handler, request, responses, context);
+            await responses.In.ConsumeAsync(response => send(responseMarshaller.EncodeToBytes(response)), context.CancellationToken).ConfigureAwait(false);
+            await handling.ConfigureAwait(false);
         }
 
         private static async Task RunHandler<TRequest, TResponse>(ServerStreamingMethodHandler<TRequest, TResponse> handler, TRequest request, BufferedChannel<TResponse> responses, MethodCallContext context)

@@ -11,7 +11,9 @@ namespace BrariVan.Toolbar.Foundation.Diff.VCDiff
         /// The default code table of RFC 3284, section 5.6, made for near and same caches of 4
         /// and 3 (copy modes 0 to 8).
         /// </summary>
-        internal static readonly CodeTable Default = new CodeTable(BuildDefault());
+        internal static readonly byte[] DefaultBytes = BuildDefault();
+
+        internal static readonly CodeTable Default = new CodeTable(DefaultBytes);
 
         private readonly Instruction[,] _entries = new Instruction[Entries, 2];
 
@@ -42,20 +44,6 @@ namespace BrariVan.Toolbar.Foundation.Diff.VCDiff
         }
 
         internal Instruction this[int index, int half] => _entries[index, half];
-
-        internal byte[] GetBytes()
-        {
-            var bytes = new byte[Entries * 6];
-            for (var index = 0; index < Entries; index++)
-            {
-                for (var half = 0; half < 2; half++)
-                {
-                    Set(bytes, index, half, _entries[index, half].Type, _entries[index, half].Size, _entries[index, half].Mode);
-                }
-            }
-
-            return bytes;
-        }
 
         private static byte[] BuildDefault()
         {

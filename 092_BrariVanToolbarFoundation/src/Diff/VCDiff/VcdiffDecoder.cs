@@ -102,7 +102,7 @@ namespace BrariVan.Toolbar.Foundation.Diff.VCDiff
 
             using (var table = new MemoryStream())
             {
-                Decode(new MemoryStream(CodeTable.Default.GetBytes()), new MemoryStream(tableDelta), table);
+                Decode(new MemoryStream(CodeTable.DefaultBytes, false), new MemoryStream(tableDelta), table);
                 _codeTable = new CodeTable(table.ToArray());
             }
 

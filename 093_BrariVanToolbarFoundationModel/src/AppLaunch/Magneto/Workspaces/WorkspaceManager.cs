@@ -372,7 +372,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             return new WindowReadyDto { WindowKey = response.WindowLayout.WindowId, ReadyAreasKeys = new[] { response.AreaId } };
         }
 
-        private async Task<bool> LaunchInArea(UiKey areaId, AppAreaDescriptor descriptor, LaunchReferrer referrer, bool needsActivation)
+        private async Task LaunchInArea(UiKey areaId, AppAreaDescriptor descriptor, LaunchReferrer referrer, bool needsActivation)
         {
             var loaded = false;
             try
@@ -385,7 +385,6 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             }
 
             AreaLoaded?.Invoke(areaId, loaded);
-            return loaded;
         }
 
         private static WindowLayoutData ToLayoutData(WindowLayoutItem window) =>
