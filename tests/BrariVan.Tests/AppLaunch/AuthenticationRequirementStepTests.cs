@@ -141,24 +141,12 @@ namespace BrariVan.Tests.AppLaunch
 
         private static ILaunchMessage CreateMessage(RequiredAuthentication requiredAuthentication, bool canRunWithoutWebSso = false, bool needsSaml = false)
         {
-            var details = new AppDetails
+            var app = LaunchServicesTests.CreateApp<ExeApp>(AppType.Exe, "Notes", "/opt/notes/notes.exe", details =>
             {
-                AppId = 7,
-                AppType = AppType.Exe,
-                AppKey = "Notes",
-                Name = "Notes",
-                DisplayName = "Notes",
-                AllowLaunch = true,
-                DefaultLocationName = "Default",
-                Locations = new[] { new AppLocation("Default", "/opt/notes/notes.exe", 0) },
-                PackageLocations = new PackageLocation[0],
-                Attributes = new List<AppAttribute>(),
-                RequiredAuthentication = requiredAuthentication,
-                CanRunWithoutWebSso = canRunWithoutWebSso,
-                StartupTokenDetails = new StartupTokenDetails(needsSaml ? StartupTokenKind.SamlAssertion : StartupTokenKind.None),
-            };
-            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            var app = new ExeApp(details, new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly));
+                details.RequiredAuthentication = requiredAuthentication;
+                details.CanRunWithoutWebSso = canRunWithoutWebSso;
+                details.StartupTokenDetails = new StartupTokenDetails(needsSaml ? StartupTokenKind.SamlAssertion : StartupTokenKind.None);
+            });
             return new ExeAppLaunchMessageFactory().Create(app, new LaunchParameters(LaunchReferrer.MyApps));
         }
     }

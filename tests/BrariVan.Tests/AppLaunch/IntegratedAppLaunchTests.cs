@@ -77,23 +77,11 @@ namespace BrariVan.Tests.AppLaunch
         private static WebApp CreateWebApp(string key, string url)
         {
             var engine = new BrowserEngineDescriptor(BrowserEngineType.WebView2, "webview2", "default", false, true);
-            var details = new AppDetails
+            return LaunchServicesTests.CreateApp<WebApp>(AppType.Web, key, url, details =>
             {
-                AppId = 7,
-                AppType = AppType.Web,
-                AppKey = key,
-                Name = key,
-                DisplayName = key,
-                AllowLaunch = true,
-                DefaultLocationName = "Default",
-                Locations = new[] { new AppLocation("Default", url, 0) },
-                PackageLocations = new PackageLocation[0],
-                Attributes = new List<AppAttribute>(),
-                MoreInfoUrl = "https://market.test/apps/" + key,
-                BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default),
-            };
-            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            return new WebApp(details, new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly), details.BrowserTechnology, null);
+                details.MoreInfoUrl = "https://market.test/apps/" + key;
+                details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default);
+            });
         }
     }
 }

@@ -199,7 +199,7 @@ namespace BrariVan.Tests.AppLaunch
             return new DesktopShellAppLaunchMessage(app, "1.0.0", new LaunchParameters(LaunchReferrer.RestoreLayout));
         }
 
-        private static T CreateApp<T>(AppType type, string key, string location, Action<AppDetails> more = null)
+        internal static T CreateApp<T>(AppType type, string key, string location, Action<AppDetails> more = null)
         {
             var details = new AppDetails
             {
@@ -216,7 +216,10 @@ namespace BrariVan.Tests.AppLaunch
             };
             more?.Invoke(details);
             var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            return (T)Activator.CreateInstance(typeof(T), details, new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly));
+            var directories = new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly);
+            return typeof(T) == typeof(WebApp)
+                ? (T)(object)new WebApp(details, directories, details.BrowserTechnology, null)
+                : (T)Activator.CreateInstance(typeof(T), details, directories);
         }
 
         // The running state raises its changes on its own queue, so the repository hears of a close

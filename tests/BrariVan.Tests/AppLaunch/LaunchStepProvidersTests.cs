@@ -190,50 +190,26 @@ namespace BrariVan.Tests.AppLaunch
 
         private static ILaunchMessage CreateMessage(string kind, LaunchParameters parameters)
         {
-            var details = CreateDetails(kind == "desktop shell" ? AppType.DesktopShellEntryPoint : AppType.Exe);
-            var directories = Directories();
+            var type = kind == "desktop shell" ? AppType.DesktopShellEntryPoint : AppType.Exe;
+            T App<T>(Action<AppDetails> more = null) => LaunchServicesTests.CreateApp<T>(type, "Notes", "https://notes.test/", more);
             switch (kind)
             {
                 case "web":
                     var engine = new BrowserEngineDescriptor(BrowserEngineType.WebView2, "webview2", "default", false, true);
-                    details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default);
-                    return new WebAppLaunchMessageFactory(new MagnetoWebAppLaunchMessageFactory()).Create(new WebApp(details, directories, details.BrowserTechnology, null), parameters);
+                    return new WebAppLaunchMessageFactory(new MagnetoWebAppLaunchMessageFactory()).Create(App<WebApp>(details => details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default)), parameters);
                 case "exe":
-                    return new ExeAppLaunchMessageFactory().Create(new ExeApp(details, directories), parameters);
+                    return new ExeAppLaunchMessageFactory().Create(App<ExeApp>(), parameters);
                 case "java":
-                    details.RuntimeVersion = "1.8";
-                    return new JavaAppLaunchMessageFactory().Create(new JavaApp(details, directories), parameters);
+                    return new JavaAppLaunchMessageFactory().Create(App<JavaApp>(details => details.RuntimeVersion = "1.8"), parameters);
                 case "desktop shell":
-                    details.DesktopShellBundleAppKey = "Desk";
-                    details.DesktopShellEntryPointKey = "Notes";
-                    return new DesktopShellAppLaunchMessage(new DesktopShellApp(details, directories), "1.0.0", parameters);
+                    return new DesktopShellAppLaunchMessage(App<DesktopShellApp>(details =>
+                    {
+                        details.DesktopShellBundleAppKey = "Desk";
+                        details.DesktopShellEntryPointKey = "Notes";
+                    }), "1.0.0", parameters);
                 default:
-                    details.DesktopShellBundleAppKey = "Desk";
-                    return new MagnetoAppLaunchMessageFactory().Create(new MagnetoApp(details, directories), parameters);
+                    return new MagnetoAppLaunchMessageFactory().Create(App<MagnetoApp>(details => details.DesktopShellBundleAppKey = "Desk"), parameters);
             }
-        }
-
-        private static AppDetails CreateDetails(AppType type)
-        {
-            return new AppDetails
-            {
-                AppId = 7,
-                AppType = type,
-                AppKey = "Notes",
-                Name = "Notes",
-                DisplayName = "Notes",
-                AllowLaunch = true,
-                DefaultLocationName = "Default",
-                Locations = new[] { new AppLocation("Default", "https://notes.test/", 0) },
-                PackageLocations = new PackageLocation[0],
-                Attributes = new List<AppAttribute>(),
-            };
-        }
-
-        private static ToolbarDirectoriesProvider Directories()
-        {
-            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            return new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly);
         }
 
         private static string[] Join(IEnumerable<string> first, params string[] rest)

@@ -19,6 +19,7 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.MISService;
+using BrariVan.Toolbar.Foundation.Security;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -31,7 +32,6 @@ namespace BrariVan.Tests.DataAccess
     // certificate validator, against a listener on 127.0.0.1.
     public class SharedPreferencesAndCertificateTests : IDisposable
     {
-        private const string CertificateDer = "MIICDDCCAXWgAwIBAgIUAjqYesolZNIi5TYuVOynF07km7UwDQYJKoZIhvcNAQELBQAwFzEVMBMGA1UEAwwMdG9vbGJhci50ZXN0MCAXDTI2MTIxNDA1NDkwNloYDzIxMjYxMTIwMDU0OTA2WjAXMRUwEwYDVQQDDAx0b29sYmFyLnRlc3QwgZ8wDQYJKoZIhvcNAQEBBQADgY0AMIGJAoGBALQzM7hC6g9dE1xSD3fKAjsWmH3ymY4SJsOBac+UrGcgVjZXgsGUVJogQ++Lg3Vikmtj/gX3CyCHnV3i/7N+3FPOjMOSNsmKA6OQX+jH/rzsk24t/8dxkoZNOtvujAZO+XuipzXsAxAIAQACaPkpqJMPjhZcYOMaN9rT7y539gbjAgMBAAGjUzBRMB0GA1UdDgQWBBSH5bHo3yTrqdWNSTHSML1cxOT4sjAfBgNVHSMEGDAWgBSH5bHo3yTrqdWNSTHSML1cxOT4sjAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA4GBACiWEV5YvffEWoLsvZ/0XC9BrqRILol2Rf8cjMkC/JpP2JkLn36mnPcv/J3/ehLR1C92xPEIR/at3PYjiVI80btpIRG/st+I5Fg6j/pzoZ7Y3Cfb2WzPd6Adw6hZpb//XhzzLB/aJ6wMtOn0Nvu4cKLzz732Qnq6L7Km4OWNJXym";
         private readonly HttpListener _server;
         private readonly ToolbarContext _toolbarContext = new ToolbarContext();
         private readonly SharedUserPreferencesServiceClient _client;
@@ -48,9 +48,7 @@ namespace BrariVan.Tests.DataAccess
             _server.Start();
 
             _toolbarContext.UpdateLocation(new LocationDetails("TEST", default(LocationTier), baseUri.ToString(), baseUri.ToString(), null, null));
-            var saml = new System.Security.SecureString();
-            foreach (var c in "<saml/>") saml.AppendChar(c);
-            _toolbarContext.LoggedIn(Session.CreateNew(IdentityProviderType.WebSSO, saml, "ann", LoginType.Password,
+            _toolbarContext.LoggedIn(Session.CreateNew(IdentityProviderType.WebSSO, "<saml/>".ToSecureString(), "ann", LoginType.Password,
                 false, false, false, WebSsoConnectionType.WebSSO, DateTimeOffset.UtcNow.AddHours(1), null));
 
             var cookieCache = new CookieCache();
@@ -136,6 +134,12 @@ namespace BrariVan.Tests.DataAccess
             Assert.Equal("/Apps/Grid", all[1].Path);
             Assert.True(all[1].Shared);
         }
+    }
+
+    // The server certificate validator as the container gives it under its interfaces.
+    public class ServerCertificateValidatorTests
+    {
+        private const string CertificateDer = "MIICDDCCAXWgAwIBAgIUAjqYesolZNIi5TYuVOynF07km7UwDQYJKoZIhvcNAQELBQAwFzEVMBMGA1UEAwwMdG9vbGJhci50ZXN0MCAXDTI2MTIxNDA1NDkwNloYDzIxMjYxMTIwMDU0OTA2WjAXMRUwEwYDVQQDDAx0b29sYmFyLnRlc3QwgZ8wDQYJKoZIhvcNAQEBBQADgY0AMIGJAoGBALQzM7hC6g9dE1xSD3fKAjsWmH3ymY4SJsOBac+UrGcgVjZXgsGUVJogQ++Lg3Vikmtj/gX3CyCHnV3i/7N+3FPOjMOSNsmKA6OQX+jH/rzsk24t/8dxkoZNOtvujAZO+XuipzXsAxAIAQACaPkpqJMPjhZcYOMaN9rT7y539gbjAgMBAAGjUzBRMB0GA1UdDgQWBBSH5bHo3yTrqdWNSTHSML1cxOT4sjAfBgNVHSMEGDAWgBSH5bHo3yTrqdWNSTHSML1cxOT4sjAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA4GBACiWEV5YvffEWoLsvZ/0XC9BrqRILol2Rf8cjMkC/JpP2JkLn36mnPcv/J3/ehLR1C92xPEIR/at3PYjiVI80btpIRG/st+I5Fg6j/pzoZ7Y3Cfb2WzPd6Adw6hZpb//XhzzLB/aJ6wMtOn0Nvu4cKLzz732Qnq6L7Km4OWNJXym";
 
         [Fact]
         public void The_validator_registered_under_its_interfaces_reports_the_first_certificate_it_accepted()

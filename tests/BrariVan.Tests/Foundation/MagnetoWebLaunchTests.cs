@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using BrariVan.Tests.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Web;
@@ -68,7 +69,7 @@ namespace BrariVan.Tests.Foundation
         [Fact]
         public async Task A_workspace_entry_point_opens_in_its_magneto_bundle_and_closes_with_it()
         {
-            var app = CreateApp<MagnetoApp>(AppType.DesktopShellEntryPoint, "Blotter", details =>
+            var app = LaunchServicesTests.CreateApp<MagnetoApp>(AppType.DesktopShellEntryPoint, "Blotter", "https://portal.test/", details =>
             {
                 details.SupportsWorkspaces = true;
                 details.DesktopShellBundleAppKey = "Desk";
@@ -153,7 +154,7 @@ namespace BrariVan.Tests.Foundation
         private static WebApp CreateWebApp(string bundleAppKey)
         {
             var engine = new BrowserEngineDescriptor(BrowserEngineType.WebView2, "webview2", "default", false, true);
-            var app = CreateApp<WebApp>(AppType.Web, "Portal", details =>
+            var app = LaunchServicesTests.CreateApp<WebApp>(AppType.Web, "Portal", "https://portal.test/", details =>
             {
                 details.DesktopShellBundleAppKey = bundleAppKey;
                 details.WindowWidth = 800;
@@ -162,29 +163,6 @@ namespace BrariVan.Tests.Foundation
                 details.BrowserTechnology = new BrowserTechnology(engine, BrowserContainerType.Default);
             });
             return app;
-        }
-
-        private static T CreateApp<T>(AppType type, string key, Action<AppDetails> more)
-        {
-            var details = new AppDetails
-            {
-                AppId = 7,
-                AppType = type,
-                AppKey = key,
-                Name = key,
-                DisplayName = key,
-                AllowLaunch = true,
-                DefaultLocationName = "Default",
-                Locations = new[] { new AppLocation("Default", "https://portal.test/", 0) },
-                PackageLocations = new PackageLocation[0],
-                Attributes = new List<AppAttribute>(),
-            };
-            more(details);
-            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
-            var directories = new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly);
-            return typeof(T) == typeof(WebApp)
-                ? (T)(object)new WebApp(details, directories, details.BrowserTechnology, null)
-                : (T)Activator.CreateInstance(typeof(T), details, directories);
         }
 
         // The bundle process and the host's side of each entry point launched in it.

@@ -49,33 +49,21 @@ namespace BrariVan.Tests.Foundation
             return builder.Build();
         }
 
-        [Fact]
-        public void Each_job_is_registered_once_so_mission_control_runs_it_once()
+        // Mission control runs each job once; the startup initialises each application service once.
+        [Theory]
+        [InlineData(typeof(IJob))]
+        [InlineData(typeof(IToolbarApplicationService))]
+        public void Each_job_and_application_service_is_registered_once(System.Type serviceType)
         {
             using (var container = BuildToolbarLibraryContainer())
             {
-                var jobs = container.ComponentRegistry.Registrations
-                    .Where(r => r.Services.Contains(new TypedService(typeof(IJob))))
+                var components = container.ComponentRegistry.Registrations
+                    .Where(r => r.Services.Contains(new TypedService(serviceType)))
                     .GroupBy(r => r.Activator.LimitType)
                     .ToList();
 
-                Assert.NotEmpty(jobs);
-                Assert.All(jobs, job => Assert.True(job.Count() == 1, job.Key + " is registered " + job.Count() + " times"));
-            }
-        }
-
-        [Fact]
-        public void Each_application_service_is_registered_once_so_the_startup_initialises_it_once()
-        {
-            using (var container = BuildToolbarLibraryContainer())
-            {
-                var services = container.ComponentRegistry.Registrations
-                    .Where(r => r.Services.Contains(new TypedService(typeof(IToolbarApplicationService))))
-                    .GroupBy(r => r.Activator.LimitType)
-                    .ToList();
-
-                Assert.NotEmpty(services);
-                Assert.All(services, service => Assert.True(service.Count() == 1, service.Key + " is registered " + service.Count() + " times"));
+                Assert.NotEmpty(components);
+                Assert.All(components, component => Assert.True(component.Count() == 1, component.Key + " is registered " + component.Count() + " times"));
             }
         }
 

@@ -126,20 +126,14 @@ namespace BrariVan.Tests.Login
             await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run);
         }
 
-        [Fact]
-        public async Task An_expired_password_keeps_the_prompt_and_asks_for_a_reset()
+        [Theory]
+        [InlineData(LoginErrorType.PasswordExpired, "Your password has expired. Please reset your password.")]
+        [InlineData(LoginErrorType.InvalidServerResponse, "General error.")]
+        public async Task A_rejected_login_keeps_the_prompt_with_the_error_text_of_its_kind(LoginErrorType error, string text)
         {
-            var step = await PromptRejectedWith(LoginErrorType.PasswordExpired);
+            var step = await PromptRejectedWith(error);
 
-            Assert.Equal("Your password has expired. Please reset your password.", step.ErrorText);
-        }
-
-        [Fact]
-        public async Task An_unreadable_server_response_keeps_the_prompt_with_a_general_error()
-        {
-            var step = await PromptRejectedWith(LoginErrorType.InvalidServerResponse);
-
-            Assert.Equal("General error.", step.ErrorText);
+            Assert.Equal(text, step.ErrorText);
         }
 
         [Fact]

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Reactive.Subjects;
-using System.Security;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
@@ -12,6 +10,7 @@ using BrariVan.Toolbar.Foundation.Instrumentation;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
 using BrariVan.Toolbar.Foundation.Model.ContactSupport;
 using BrariVan.Toolbar.Foundation.Model.DefaultBrowser;
+using BrariVan.Toolbar.Foundation.Security;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen;
 using BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.LimitedLogin;
@@ -73,16 +72,6 @@ namespace BrariVan.Tests.Login
             return factory.Create(_splash, new ToolbarUpdaterTests.Fake<ILimitedLoginWorkflow>().Object, new PerfMonitor(), Auth, Settings);
         }
 
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (var c in text)
-                secure.AppendChar(c);
-            return secure;
-        }
-
-        private static string Plain(SecureString secure) => new NetworkCredential(string.Empty, secure).Password;
-
         [Fact]
         public async Task The_next_token_step_hands_over_the_entered_token_and_cancel_goes_back()
         {
@@ -91,9 +80,9 @@ namespace BrariVan.Tests.Login
             var token = controller.GetNextTokenFromUser();
             var screen = Assert.IsAssignableFrom<INextTokenViewModel>(_splash.Shown);
             Assert.False(screen.ContinueCommand.CanExecute(null));
-            screen.NextToken = Secure("123456");
+            screen.NextToken = "123456".ToSecureString();
             screen.ContinueCommand.Execute(null);
-            Assert.Equal("123456", Plain(await token));
+            Assert.Equal("123456", (await token).ToPlainString());
 
             var second = controller.GetNextTokenFromUser();
             Assert.NotSame(screen, _splash.Shown);
@@ -110,16 +99,16 @@ namespace BrariVan.Tests.Login
             var screen = Assert.IsAssignableFrom<INewPinViewModel>(_splash.Shown);
             screen.ContinueCommand.Execute(null);
             Assert.NotNull(screen.NewPinError);
-            screen.NewPin = Secure("1234");
-            screen.NewPinConfirmation = Secure("1235");
+            screen.NewPin = "1234".ToSecureString();
+            screen.NewPinConfirmation = "1235".ToSecureString();
             screen.ContinueCommand.Execute(null);
             Assert.Null(screen.NewPinError);
             Assert.NotNull(screen.NewPinConfirmationError);
             Assert.False(pin.IsCompleted);
 
-            screen.NewPinConfirmation = Secure("1234");
+            screen.NewPinConfirmation = "1234".ToSecureString();
             screen.ContinueCommand.Execute(null);
-            Assert.Equal("1234", Plain(await pin));
+            Assert.Equal("1234", (await pin).ToPlainString());
 
             controller.GetNewPinAttemptHandled();
             var next = controller.GetNewPinFromUser();

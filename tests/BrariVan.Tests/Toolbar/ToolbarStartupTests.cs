@@ -68,8 +68,8 @@ namespace BrariVan.Tests.Toolbar
         {
             var seen = new List<string>();
             var startup = new ApplicationStartup(
-                new[] { new Meta<Lazy<IStartupStep>, StartupStepMetaData>(new Lazy<IStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 60 }) },
-                new[] { new Meta<Lazy<IPostStartupStep>, StartupStepMetaData>(new Lazy<IPostStartupStep>(() => new SettingsReader(seen)), new StartupStepMetaData { ExecutionOrder = 5 }) },
+                new[] { new Meta<Lazy<IStartupStep>, StartupStepMetaData>(new Lazy<IStartupStep>(() => new Act(c => seen.Add(c.LastLoginName + ":" + string.Join(",", c.LastToolbarSettings.ApplicationsToRestore)))), new StartupStepMetaData { ExecutionOrder = 60 }) },
+                new[] { new Meta<Lazy<IPostStartupStep>, StartupStepMetaData>(new Lazy<IPostStartupStep>(() => new Act(c => seen.Add(c.LastLoginName + ":" + string.Join(",", c.LastToolbarSettings.ApplicationsToRestore)))), new StartupStepMetaData { ExecutionOrder = 5 }) },
                 null,
                 null,
                 new SavedSettings(new ToolbarSettings { LastUserName = "jdoe", ApplicationsToRestore = new[] { "MAIL" } }));
@@ -198,24 +198,6 @@ namespace BrariVan.Tests.Toolbar
         private static Func<Task<IAutoUpdateResult>> Failed(AutoUpdateResultType resultType)
         {
             return () => Task.FromResult<IAutoUpdateResult>(new Result(null, resultType));
-        }
-
-        private sealed class SettingsReader : IStartupStep, IPostStartupStep
-        {
-            private readonly List<string> _seen;
-
-            public SettingsReader(List<string> seen)
-            {
-                _seen = seen;
-            }
-
-            public string Description => "settings";
-
-            public Task Perform(StartupContext startupContext)
-            {
-                _seen.Add(startupContext.LastLoginName + ":" + string.Join(",", startupContext.LastToolbarSettings.ApplicationsToRestore));
-                return Task.CompletedTask;
-            }
         }
 
         private sealed class Act : IStartupStep, IPostStartupStep
