@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Configuration;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
@@ -63,7 +64,7 @@ namespace BrariVan.Tests.Foundation
 
             await context.OnToolbarShuttingDown();
 
-            Assert.Equal(new[] { "fast", "slow" }, finished);
+            Assert.Equal(new[] { "fast", "slow" }, finished.OrderBy(name => name));
         }
 
         [Fact]

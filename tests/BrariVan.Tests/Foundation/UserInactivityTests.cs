@@ -70,6 +70,7 @@ namespace BrariVan.Tests.Foundation
             Assert.Same(instance, await activationRequired.Task);
 
             service.Activate(RequiredAuthentication.TwoFA);
+            await Eventually(() => Snapshot(actions).Contains(InactivityAction1.Unlock));
 
             Assert.Equal(new[] { InactivityAction1.Lock, InactivityAction1.Unlock }, Snapshot(actions));
             Assert.False(service.IsPseudoLocked(app));

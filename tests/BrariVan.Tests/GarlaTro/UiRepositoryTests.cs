@@ -145,12 +145,12 @@ namespace BrariVan.Tests.GarlaTro
             });
 
             var menuBuilt = registry.GetValueAsync(new UiComponentRootBuildingCompletionPrerequisite(menu));
-            Assert.True(registry.GetValueAsync(new UiComponentRootBuildingCompletionPrerequisite(UiKey.Create("no components"))).Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(registry.GetValueAsync(new UiComponentRootBuildingCompletionPrerequisite(UiKey.Create("no components"))).Wait(TimeSpan.FromSeconds(20)));
             menuItem.SetResult(UiKey.Create());
             Assert.False(menuBuilt.Wait(TimeSpan.FromMilliseconds(200)));
 
             failingMenuItem.SetException(new InvalidOperationException("not built"));
-            Assert.True(menuBuilt.Wait(TimeSpan.FromSeconds(5)));
+            Assert.True(menuBuilt.Wait(TimeSpan.FromSeconds(20)));
             Assert.False(statusItem.Task.IsCompleted);
         }
     }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
@@ -71,8 +73,13 @@ namespace BrariVan.Tests.Host
             // transport (its named-pipe transport needs message mode and PipeSecurity).
             var host = new ClientTestServerHost();
             var environment = _container.Resolve<Func<IEnvironment>>()();
-            var events = _container.Resolve<ISynapseEvents>().GetEventStream()
+            var listener = _container.Resolve<ISynapseEvents>();
+            var events = listener.GetEventStream()
                 .FirstAsync(e => e.Type == EventType1.AppConnected).Timeout(Wait).ToTask();
+
+            // The stream subscribes on the thread pool; the client connects once that subscription stands.
+            var stream = (Subject<EventMessage1>)typeof(SynapseEventListener).GetField("_eventStream", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(listener);
+            Assert.True(SpinWait.SpinUntil(() => stream.HasObservers, Wait));
 
             using (var server = new MessagingServer(host, new MessagingServerSettings(30000, 30000, 120000, 1000), environment, TaskScheduler.Default))
             {

@@ -98,7 +98,9 @@ namespace BrariVan.Tests.WebBrowsers
             Assert.False(cache.TryGetBrowserId(out _));
             await WaitUntil(() => host.Preloaded.Count == 1);
 
-            Assert.True(cache.TryGetBrowserId(out var browserId));
+            // The preload is queued just after the host has made it.
+            Task<int> browserId = null;
+            await WaitUntil(() => cache.TryGetBrowserId(out browserId));
             Assert.Equal(host.Preloaded[0], await browserId);
         }
 
@@ -110,21 +112,23 @@ namespace BrariVan.Tests.WebBrowsers
 
             cache.TryGetBrowserId(out _);
             await WaitUntil(() => host.Attempts == 1);
-            await Task.Delay(500);
-            Assert.True(cache.TryGetBrowserId(out var failed));
+            Task<int> failed = null;
+            await WaitUntil(() => cache.TryGetBrowserId(out failed));
             await Assert.ThrowsAsync<InvalidOperationException>(() => failed);
 
             await WaitUntil(() => host.Preloaded.Count == 1);
-            Assert.True(cache.TryGetBrowserId(out var browserId));
+            Task<int> browserId = null;
+            await WaitUntil(() => cache.TryGetBrowserId(out browserId));
             Assert.Equal(host.Preloaded[0], await browserId);
         }
 
         private static async Task WaitUntil(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow + TimeSpan.FromSeconds(15);
-            while (!condition() && DateTime.UtcNow < deadline)
+            bool met;
+            while (!(met = condition()) && DateTime.UtcNow < deadline)
                 await Task.Delay(100);
-            Assert.True(condition());
+            Assert.True(met);
         }
     }
 }
