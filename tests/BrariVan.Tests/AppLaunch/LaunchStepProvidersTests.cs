@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
+using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.Analytic;
+using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
@@ -37,11 +39,13 @@ using IRequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.Authenticati
 using RequiredAuthenticationProvider = BrariVan.Toolbar.DataAccess.AuthenticationService.RequiredAuthenticationProvider;
 using BrariVan.Toolbar.Foundation.Model.MyApps;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication;
+using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Toolbar.Foundation.Model.UserInactivity;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.Foundation.UI.Dialogs;
 using BrariVan.Toolbar.Foundation.UI.LaunchService;
 using BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress;
+using BrariVan.Toolbar.Foundation.Workspaces;
 using BrariVan.Tests.Foundation;
 using Xunit;
 
@@ -109,6 +113,35 @@ namespace BrariVan.Tests.AppLaunch
             }
 
             Assert.Equal(new[] { "workspace splash Notes", "system requirements", "web sso-less mode", "authentication", "terms" }, _log);
+        }
+
+        // A saved window's area restored at start launches its app in place: the splash goes to
+        // that area, whose window is already open, so the area is not prepared (no window opened).
+        [Fact]
+        public async Task A_restored_area_launches_its_app_into_its_own_window_without_opening_another()
+        {
+            var area = UiKey.Create();
+            _workspaceSplash.On("ShowSplashScreen", args =>
+            {
+                var message = (IMagnetoAppLaunchMessage)args[0];
+                _log.Add($"workspace splash in {new MagnetoAppLaunchMessageToAreaIdConverter().Convert(message)} skips preparation {message.SkipAreaPreparation()}");
+                return Task.FromResult<ISplashScreenProgressTracker>(SplashScreenProgressTracker.NoOp(new Recorder(_log)));
+            });
+            _runner.On("Run", args => Task.FromResult(new ToolbarUpdaterTests.Fake<IRunningApplication>().Returns("LaunchMessage", args[0]).Object));
+
+            using (var container = CreateContainer(new ToolbarContext()))
+            {
+                var launchService = new ToolbarUpdaterTests.Fake<ILaunchService>().On("LaunchApp", args => container.Resolve<IAppInstanceLauncher>()
+                    .LaunchAsync(CreateMessage("magneto", (LaunchParameters)args[1]), new ToolbarUpdaterTests.Fake<IAppLaunchingState>().Object, CancellationToken.None));
+                var launcher = new InAreaAppLauncher(launchService.Object, new ToolbarUpdaterTests.Fake<IPlaceHolderService>().Object,
+                    new AppInstanceIdsMap(new ToolbarUpdaterTests.Fake<IAppLaunchEventProvider>().Object), new ToolbarUpdaterTests.Fake<IAutopushAnalyticServiceClient>().Object);
+
+                var result = await launcher.LaunchAppInArea(area, new AppAreaDescriptor("Notes", "inner layout"), LaunchReferrer.RestoreLayout, needsActivation: false);
+
+                Assert.Equal(area.ToString(), result.RunningApplication.LaunchMessage.AppInstanceId);
+            }
+
+            Assert.Equal(new[] { $"workspace splash in {area} skips preparation True", "system requirements", "web sso-less mode", "authentication", "terms" }, _log);
         }
 
         [Fact]

@@ -125,7 +125,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse.ServiceProviders
                 isTopmost: request.IsTopmost,
                 backwardCompatibleReferrerAppKey: GetBackwardCompatibleAppKey(interopReferer, request.ReferrerAppKey),
                 width: request.Width,
-                height: request.Height);
+                height: request.Height,
+                launchInPreparedArea: isInAreaRequest);
 
             IRunningApplication runningApp;
             if (isInAreaRequest)

@@ -45,7 +45,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             {
                 // The area key doubles as the app instance id, which is what the already-launched
                 // check below compares against.
-                var launchParameters = new LaunchParameters(referrer, appInstanceId: areaKey.ToString(), providedInnerLayout: appAreaDescriptor.InnerLayout, interopAppInstanceId: _appInstanceIdsMap.GetOrCreateInteropAppInstanceId(areaKey).ToString(), needsActivation: needsActivation);
+                var launchParameters = new LaunchParameters(referrer, appInstanceId: areaKey.ToString(), providedInnerLayout: appAreaDescriptor.InnerLayout, interopAppInstanceId: _appInstanceIdsMap.GetOrCreateInteropAppInstanceId(areaKey).ToString(), needsActivation: needsActivation, launchInPreparedArea: true);
                 return await LaunchAppOrApplyPlaceHolder(appAreaDescriptor.AppKey, launchParameters);
             }
             Log.Info($"AppKey not found for area: [AreaKey: {areaKey}]. Loading in-app navigation");
