@@ -291,7 +291,7 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
                 if (_appIconContext.AreaId is UiKey areaId)
                 {
                     _layoutController.PopulateAreaWithApp(areaId, App.AppKey);
-                    parameters = new LaunchParameters(Referrer, launchInPreparedArea: true);
+                    parameters = new LaunchParameters(Referrer, appInstanceId: areaId.ToString(), launchInPreparedArea: true);
                 }
 
                 var error = await _launchServiceFactory().LaunchAppWithErrorHandling(App, parameters);
