@@ -10,9 +10,9 @@ namespace Xceed.Wpf.AvalonDock.Controls
 {
     /// <summary>
     /// Tab header for one anchorable. Dragging it over a sibling tab in the same pane reorders the
-    /// tabs. A double-click starts editing its title, which the template's PART_TitleEditor shows
-    /// while the pane's TabEditor is this tab: Enter stores the text as the title override, Escape
-    /// drops it.
+    /// tabs. A double-click ends the pane's other tabs' title edits and starts editing its own
+    /// title, which the template's PART_TitleEditor shows while the pane's TabEditor is this tab:
+    /// Enter stores the text as the title override, Escape drops it.
     /// </summary>
     internal sealed class LayoutAnchorableTabItem : Control
     {
@@ -115,8 +115,11 @@ namespace Xceed.Wpf.AvalonDock.Controls
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            if (Model.IsEditAllowed)
-                Model.IsEditingTitle = true;
+            if (!Model.IsEditAllowed)
+                return;
+            foreach (var other in Model.Parent.Children.OfType<LayoutAnchorable>().Where(c => c != Model))
+                other.IsEditingTitle = false;
+            Model.IsEditingTitle = true;
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
