@@ -52,6 +52,8 @@ namespace BrariVan.Tests.Foundation
         {
             var layouts = await StartRepository();
             await layouts.CreateLayout(UiKey.Create("L2"), "Trading");
+            // Roaming was made current at start, maybe within the same clock tick: date its use back so L2 is the latest.
+            await _manager.WriteValueAsync($"LayoutHistoryPerMachine/{Environment.MachineName}/Roaming", DateTime.UtcNow.AddMinutes(-1));
             await layouts.SetCurrentLayout(UiKey.Create("L2"));
 
             await layouts.UpdateSavedLayout(new[] { UiKey.Create("w9") });
