@@ -80,12 +80,13 @@ namespace BrariVan.Tests.Synapse
             _environment.Dispose();
         }
 
-        /// <summary>Configures the page's context as the application; gives the services sent for its proxies.</summary>
+        /// <summary>Configures the page's context as the application, up to that request's completion; gives the services sent for its proxies.</summary>
         private JArray Configure(string application)
         {
             _context.Configure(@"{ requestId: 'configure', contextId: 'page', application: { name: '" + application + "', version: 1 } }");
             var services = (JArray)_outbox.NextJson<GenerateProxiesMessage>();
             Assert.Equal("configure", (string)_outbox.NextJson<OnNextNotificationMessage>()["guid"]);
+            Assert.Equal("configure", (string)_outbox.NextJson<OnCompleteNotificationMessage>()["guid"]);
             return services;
         }
 
