@@ -41,8 +41,8 @@ namespace BrariVan.Toolbar.Lite.Services.StartupParametersProvider
             // Without an explicit app name, the first app key is used, or null if no keys were
             // passed.
             result.AppName = ResolveSingleValue(inputParams, "ngl.appName") ?? result.AppKeys.FirstOrDefault();
-            result.PackageArguments = ResolveSingleValue(inputParams, "ngl.appPackageArguments");
-            // A bare "ngl.appPackageArguments=" yields no values, so ResolveSingleValue gives
+            result.PackageArguments = ResolveUnsplitSingleValue(inputParams, "ngl.appPackageArguments");
+            // A bare "ngl.appPackageArguments=" yields no values, so ResolveUnsplitSingleValue gives
             // null; this check turns that case into an empty string to tell it apart from an
             // absent key.
             if (result.PackageArguments == null)
@@ -134,6 +134,19 @@ namespace BrariVan.Toolbar.Lite.Services.StartupParametersProvider
             return (values != null && values.Count == 1)
                 ? values[0]
                 : null;
+        }
+
+        private static string ResolveUnsplitSingleValue(IEnumerable<string> commandLineArgs, string keyName)
+        {
+            // Same as ResolveSingleValue, but the value is kept whole rather than split on commas.
+            var values = commandLineArgs.Where(arg => arg.ToLower().StartsWith((keyName.ToLower() + "=")))
+                                        .Select(arg => arg.Substring(keyName.Length + 1).Trim('"'))
+                                        .Where(value => value.Length > 0)
+                                        .Select(x => x.Trim())
+                                        .Distinct()
+                                        .ToList();
+
+            return values.Count == 1 ? values[0] : null;
         }
 
         private static int? ResolveInt32(IEnumerable<string> commandLineArgs, string keyName, int? defaultValue = null, string nullIdentifier = null)
