@@ -71,7 +71,7 @@ namespace GarlaTro.Core.InstanceContexts
 
             // The returned disposable is the new combined scope, not this one, so it is the
             // combination that must be disposed.
-            return new CombineInstanceContextScope(parent, this).BeginScope();
+            return new CombineInstanceContextScope(this, parent).BeginScope();
         }
 
         public void Dispose()
