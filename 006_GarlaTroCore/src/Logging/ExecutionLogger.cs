@@ -242,6 +242,13 @@ namespace GarlaTro.Core.Logging
         private Batch StartNewBatch()
         {
             var existingBatch = _batch;
+
+            // A null batch means Dispose has run, so no new batch is started.
+            if (existingBatch == null)
+            {
+                return null;
+            }
+
             var batch = new Batch(_batchSize);
 
             var actualBatch = Interlocked.CompareExchange(ref _batch, batch, existingBatch);
@@ -249,6 +256,12 @@ namespace GarlaTro.Core.Logging
             while (existingBatch != actualBatch)
             {
                 existingBatch = actualBatch;
+
+                if (existingBatch == null)
+                {
+                    return null;
+                }
+
                 actualBatch = Interlocked.CompareExchange(ref _batch, batch, existingBatch);
             }
 
