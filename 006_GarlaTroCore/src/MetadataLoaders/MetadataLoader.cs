@@ -67,8 +67,8 @@ namespace GarlaTro.Core.MetadataLoaders
 		{
 			MetadataLoaderContext context = new MetadataLoaderContext(this);
 			// Set by the first descriptor, so the first round keeps waiting instead of completing
-			// at once while descriptors are still being enumerated. It is never set when there are
-			// no descriptors, but the enumeration task still finishes.
+			// at once while descriptors are still being enumerated. When there are no descriptors
+			// it is set once the enumeration ends.
 			TaskCompletionSource<int> firstComponentCompletion = new TaskCompletionSource<int>();
 
 			Task applicationLoaderComponentProcessingTask = _taskFactory.StartNew(
@@ -80,6 +80,8 @@ namespace GarlaTro.Core.MetadataLoaders
 							context.PushComponent(applicationLoaderComponent);
 							firstComponentCompletion.TrySetResult(0);
 						}
+
+						firstComponentCompletion.TrySetResult(0);
 					});	
 
 			context.PushTask(applicationLoaderComponentProcessingTask);
