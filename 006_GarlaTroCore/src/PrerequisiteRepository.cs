@@ -108,7 +108,7 @@ namespace GarlaTro.Core
          Guard.ArgumentIsNotNull(prerequisite, "prerequisite");
          ThrowIfDisposed();
 
-         return _providers.ContainsKey(prerequisite);
+         return _providers.ContainsKey(prerequisite.ToProviderKey());
       }
 
       public Task<bool> GetIsFaultedAsync(BasePrerequisiteExpression expression)
