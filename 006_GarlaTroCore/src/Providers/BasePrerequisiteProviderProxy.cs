@@ -132,11 +132,14 @@ namespace GarlaTro.Core.Providers
             // this registration is still pending.
             Interlocked.Increment(ref _registeringProviders);
 
-            // If providerTask faults, task.Result throws here, the counter is never decremented,
-            // and Completed never runs.
+            // If providerTask faults or is cancelled, no provider is registered, but the counter
+            // is still decremented so Completed can run.
             providerTask.ContinueWith(task =>
             {
-                RegisterProvider(task.Result);
+                if (task.Status == TaskStatus.RanToCompletion)
+                {
+                    RegisterProvider(task.Result);
+                }
 
                 // Only the registration that brings the count to zero calls Completed, and only
                 // after Complete has closed the latch.
