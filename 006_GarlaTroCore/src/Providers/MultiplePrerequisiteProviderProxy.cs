@@ -103,6 +103,11 @@ namespace GarlaTro.Core.Providers
         /// </summary>
         protected override IObservable<bool> GetObservableIsPermittedImpl(BasePrerequisite prerequisite)
         {
+            if (_prerequisiteProviders.Count == 0)
+            {
+                return Observable.Return(true);
+            }
+
             return _prerequisiteProviders
                 .Select(provider => provider.ObservePermission(prerequisite))
                 .CombineLatest(permissions => CombineResult(permissions, permission => permission, prerequisite));
