@@ -283,7 +283,14 @@ namespace GarlaTro.Core.Providers
                 {
                     // The scope covers only the start of the provider call. Its completion is
                     // copied back through a continuation on the same factory.
-                    baseAsyncInvocation.ExecuteAsync(baseAsyncInvocation._provider, (BasePrerequisite)baseAsyncInvocation.Task.AsyncState).ContinueWith(baseAsyncInvocation.OnValueCompleted, baseAsyncInvocation._taskFactory);
+                    try
+                    {
+                        baseAsyncInvocation.ExecuteAsync(baseAsyncInvocation._provider, (BasePrerequisite)baseAsyncInvocation.Task.AsyncState).ContinueWith(baseAsyncInvocation.OnValueCompleted, baseAsyncInvocation._taskFactory);
+                    }
+                    catch (Exception ex)
+                    {
+                        baseAsyncInvocation._taskSource.TrySetException(ex);
+                    }
                 }
             }
 
