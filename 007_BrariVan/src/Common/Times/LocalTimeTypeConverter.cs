@@ -3,9 +3,9 @@ using System;
 namespace BrariVan.Common.Times {
     class LocalTimeTypeConverter : BaseTimeTypeConverter<LocalTime> {
         protected override DateTime MakeDateTime(LocalTime value) {
-            // Converts to UTC first, so the DateTime result is the UTC instant and not the local
-            // wall clock.
-            return value.ToUtc().ToDateTime();
+            // Converts to UTC first, then back to the local wall clock, so the DateTime result
+            // matches how FromDateTime reads it.
+            return value.ToUtc().ToDateTime().ToLocalTime();
         }
 
         protected override string MakeString(LocalTime value) {
