@@ -37,19 +37,20 @@ namespace BrariVan.Common {
         /// raised.
         /// </summary>
         protected void RaiseEvent(Action<THandler> handlerCall) {
-            _handlerList.RemoveAll(
-                reference => {
-                    var handler = reference.GetEventHandlerInstance();
+            var dead = new List<EventHandlerInfo>();
+            foreach (var reference in _handlerList.ToArray()) {
+                var handler = reference.GetEventHandlerInstance();
 
-                    if (handler != null) {
-                        // If a handler throws, the exception leaves RemoveAll part-way through,
-                        // and the rest of the handlers are not called for this event.
-                        handlerCall(handler);
-                        return false;
-                    }
+                if (handler != null) {
+                    // If a handler throws, the exception leaves the loop part-way through,
+                    // and the rest of the handlers are not called for this event.
+                    handlerCall(handler);
+                    continue;
+                }
 
-                    return true;
-                });
+                dead.Add(reference);
+            }
+            _handlerList.RemoveAll(reference => dead.Contains(reference));
         }
 
         /// <summary>
