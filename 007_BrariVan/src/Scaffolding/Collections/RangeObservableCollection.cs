@@ -71,13 +71,14 @@ namespace BrariVan.Scaffolding.Collections
 
             var endIndex = startIndex + count - 1;
 
-            // Remove events run from the highest index down, before the items leave the list.
+            // Remove events run from the highest index down, each after its item leaves the list.
             for (int i = endIndex; i >= startIndex; i--)
             {
-                var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, _list[i], i);
+                var item = _list[i];
+                _list.RemoveRange(i, 1);
+                var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, i);
                 OnCollectionChanged(args);
             }
-            _list.RemoveRange(startIndex, count);
             RaiseCollectionChanged();
         }
 
