@@ -30,7 +30,7 @@ namespace BrariVan.Scaffolding
                     // Entries without a string key are skipped.
                     if (entry.Key is string)
                     {
-                        formatter.AdditionalInfo.Add(entry.Key as string, entry.Value.ToString());
+                        formatter.AdditionalInfo.Add(entry.Key as string, entry.Value?.ToString());
                     }
                 }
 
