@@ -31,7 +31,7 @@ namespace System
         static UtcTime()
         {
             DateTime defalt = DateTime.MinValue;
-            Undefined = new UtcTime(defalt.AddMilliseconds(1));
+            Undefined = new UtcTime(new DateTime(defalt.AddMilliseconds(1).Ticks, DateTimeKind.Utc));
 
             defalt = DateTime.MaxValue;
             // The Kind is set to Utc so the normalizing constructor keeps the ticks unchanged.
