@@ -91,14 +91,14 @@ namespace BrariVan.Controls
         }
 
         /// <summary>
-        /// Both steps run: the view-model command, then the same routed command re-raised on
-        /// BubbledCommandTarget.
+        /// One step runs, in the same order as CanExecute: the view-model command when it can
+        /// execute, otherwise the same routed command re-raised on BubbledCommandTarget.
         /// </summary>
         private void Execute(object sender, ExecutedRoutedEventArgs e)
         {
-            if (AdaptedCommand != null)
+            if (AdaptedCommand != null && AdaptedCommand.CanExecute(e.Parameter))
                 AdaptedCommand.Execute(e.Parameter);
-            if (BubbledCommandTarget != null)
+            else if (BubbledCommandTarget != null)
                 if (e.Command is RoutedCommand routedCommand)
                     routedCommand.Execute(e.Parameter, BubbledCommandTarget);
         }
