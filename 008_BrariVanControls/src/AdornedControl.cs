@@ -192,13 +192,14 @@ namespace BrariVan.Controls
         }
 
         /// <summary>
-        /// After hiding, the nearest descendants that request visibility are shown. Deeper ones
-        /// under them stay hidden.
+        /// After hiding, unless a visible ancestor blocks them, the nearest descendants that request
+        /// visibility are shown. Deeper ones under them stay hidden.
         /// </summary>
         private void RequestHide()
         {
             HideAdornerInternal();
-            ShowFirstLevelChildren();
+            if (!IsParentAdornerVisible())
+                ShowFirstLevelChildren();
         }
 
         private void HideChildrenAdorners()
