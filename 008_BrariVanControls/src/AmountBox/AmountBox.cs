@@ -223,7 +223,15 @@ namespace BrariVan.Controls.AmountBox
             DependencyProperty.Register(
                 "InvalidStateHolder", 
                 typeof(bool), 
-                typeof(AmountBox));
+                typeof(AmountBox),
+                new PropertyMetadata(
+                    false,
+                    (d, e) =>
+                    {
+                        AmountBox box;
+                        if (TryGetInstance(d, out box) && !box._updatingExternalState)
+                            box.CoerceValue(IsInvalidStateProperty);
+                    }));
         private static readonly DependencyProperty InvalidExternalStateHolderProperty =
             DependencyProperty.Register(
                 "InvalidExternalStateHolder", 
@@ -524,7 +532,11 @@ namespace BrariVan.Controls.AmountBox
             if (!TryGetInstance(d, out box))
                 return;
 
-            box.OnValueChanged();
+            var normalizedValue = box.NormalizeValue(box.Value);
+            if (normalizedValue != box.Value)
+                box.Value = normalizedValue;
+            else
+                box.OnValueChanged();
         }
 
         private static void MaximumValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -533,7 +545,11 @@ namespace BrariVan.Controls.AmountBox
             if (!TryGetInstance(d, out box))
                 return;
 
-            box.OnValueChanged();
+            var normalizedValue = box.NormalizeValue(box.Value);
+            if (normalizedValue != box.Value)
+                box.Value = normalizedValue;
+            else
+                box.OnValueChanged();
         }
 
         private static void TextInternalChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
