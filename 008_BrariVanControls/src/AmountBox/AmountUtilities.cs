@@ -226,7 +226,7 @@ namespace BrariVan.Controls.AmountBox
 			// 1.239 with 2 decimals becomes 1.234 and then 1.23. The offset is computed in double,
 			// so it is not exact.
 			var _5 = 5*Math.Pow(0.1, decimals + 1);
-			var _5dec = new decimal(value > decimal.Zero ? -_5 : _5);
+			var _5dec = value == decimal.Zero ? decimal.Zero : new decimal(value > decimal.Zero ? -_5 : _5);
 			return decimal.Round(value + _5dec, decimals, MidpointRounding.AwayFromZero);
 		}
 
