@@ -78,7 +78,7 @@ public class AutobahnButton
     /// the visual tree.
     /// </summary>
     public static Style GetInnerShadowStyle(DependencyObject obj) { return (Style)obj.GetValue(InnerShadowStyleProperty); }
-    public static void SetInnerShadowStyle(System.Windows.Controls.Primitives.ButtonBase obj, Style value) { obj.SetValue(InnerShadowStyleProperty, value); }
+    public static void SetInnerShadowStyle(DependencyObject obj, Style value) { obj.SetValue(InnerShadowStyleProperty, value); }
 
     /// <summary>
     /// The hover, checked, pressed and focused inner shadows are independent of InnerShadowStyle. A
