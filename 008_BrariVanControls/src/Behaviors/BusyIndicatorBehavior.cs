@@ -270,12 +270,12 @@ namespace BrariVan.Controls.Behaviors
 				: base(context) {}
 
 			/// <summary>
-			/// A type change re-resolves the adorned element; this runs even if the new lookup
-			/// returns null, which the constructor of the next state dereferences.
+			/// A type change re-resolves the adorned element by returning to Loaded, which stays
+			/// there if the new lookup returns null.
 			/// </summary>
 			public override void OnAdornedElementTypeChanged()
 			{
-				Context.SetAdornedElementState();
+				Context.SetLoadedState();
 			}
 		}
 
