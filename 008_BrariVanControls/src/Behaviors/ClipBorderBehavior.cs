@@ -71,7 +71,7 @@ namespace BrariVan.Controls.Behaviors
 			// Two overlapping rectangles, each rounded by one side's radius. Example: width 100,
 			// TopLeft 4, TopRight 8 gives two 95-wide rectangles, at x 0 and x 5, whose union
 			// covers 0 to 100.
-			var mySize = new Size {Height = objectSize.Height, Width = objectSize.Width - radius.TopLeft - 1};
+			var mySize = new Size {Height = objectSize.Height, Width = Math.Max(0, objectSize.Width - radius.TopLeft - 1)};
 			combinedGeometryGroup.Children.Add(new RectangleGeometry(new Rect(mySize)) { RadiusX = radius.TopLeft, RadiusY = radius.TopLeft });
 			combinedGeometryGroup.Children.Add(new RectangleGeometry(new Rect(new Point(radius.TopLeft + 1, 0), mySize)) { RadiusX = radius.TopRight, RadiusY = radius.TopRight });
 			associatedObject.Clip = combinedGeometryGroup;
