@@ -22,6 +22,8 @@ namespace BrariVan.Controls.Behaviors
 
         private Keys? _modifiers;
 
+        private bool _hooked;
+
         public ICommand Command
         {
             get { return (ICommand) GetValue(CommandProperty); }
@@ -43,11 +45,13 @@ namespace BrariVan.Controls.Behaviors
         protected override void OnAttached()
         {
             base.OnAttached();
-            // Each attached instance adds the global hook once and removes it once on clean-up,
+            // Each add of the global hook is matched by exactly one remove, on unload or clean-up,
             // keeping adds and removes paired.
             GlobalHook.AddGlobalHook();
             GlobalHook.KeyDown += OnKeyDown;
+            _hooked = true;
             AssociatedObject.Unloaded += OnUnloaded;
+            AssociatedObject.Loaded += OnLoaded;
         }
 
         protected override void OnDetaching()
@@ -59,8 +63,26 @@ namespace BrariVan.Controls.Behaviors
         private void CleanUpBehavior()
         {
             AssociatedObject.Unloaded -= OnUnloaded;
+            AssociatedObject.Loaded -= OnLoaded;
+            ReleaseHook();
+        }
+
+        private void ReleaseHook()
+        {
+            if (!_hooked)
+                return;
+            _hooked = false;
             GlobalHook.KeyDown -= OnKeyDown;
             GlobalHook.RemoveGlobalHook();
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (_hooked)
+                return;
+            GlobalHook.AddGlobalHook();
+            GlobalHook.KeyDown += OnKeyDown;
+            _hooked = true;
         }
 
         private void OnKeyDown(global::System.Windows.Forms.KeyEventArgs args)
@@ -105,11 +127,11 @@ namespace BrariVan.Controls.Behaviors
         }
 
         /// <summary>
-        /// Clean-up also runs on Unloaded, so OnDetaching after an unload runs it a second time.
+        /// The global hook is released on Unloaded and taken again on Loaded.
         /// </summary>
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            CleanUpBehavior();
+            ReleaseHook();
         }
     }
 }
