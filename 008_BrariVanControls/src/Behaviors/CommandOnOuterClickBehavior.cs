@@ -137,7 +137,7 @@ namespace BrariVan.Controls.Behaviors
         private void OnMouseDown(MouseEventExtArgs e)
         {
             // Only a completed left click counts, and only while Visibility is Visible.
-            if (AssociatedObject.Visibility == Visibility.Visible &&
+            if (Enabled && AssociatedObject.Visibility == Visibility.Visible &&
                 e.Button == Forms.MouseButtons.Left &&
                 e.Clicked)
             {
