@@ -83,12 +83,12 @@ namespace BrariVan.Controls.Behaviors
                 // With content scrolling the offset counts items, so the cast gives a row index:
                 // offset 3.0 means row 3 is at the top.
                 var firstVisibleRowIndex = (int) _scrollInfo.VerticalOffset;
-                // A selected row scrolled above the viewport clears its glow and ends the pass for
-                // the remaining rows.
+                // A selected row scrolled above the viewport clears its glow and is skipped; the
+                // pass goes on with the remaining rows.
                 if (rowIndex < firstVisibleRowIndex)
                 {
                     chrome.OuterGlowThickness = default(Thickness);
-                    return;
+                    continue;
                 }
                 var outerGlowThickness = new Thickness(2.0);
                 DataGridRow previousRow = index > 0 ? selectedOrderedRows[index - 1] : null;
