@@ -36,7 +36,7 @@ namespace BrariVan.Controls.Behaviors
 				let row = loadingRow.EventArgs.Row
 				where row != null
 				from rowInitialized in Observable.FromEventPattern<RoutedEventHandler, RoutedEventArgs>(i => row.Loaded += i,
-																										i => row.Loaded -= i)
+																										i => row.Loaded -= i).TakeUntil(RowUnloading(row))
 				select row;
 			// Cells are searched only once the row is loaded, when its visual tree exists.
 			var cellObservable =
@@ -47,15 +47,15 @@ namespace BrariVan.Controls.Behaviors
 			var mouseDownCellObservable =
 				from item in cellObservable
 				from itemEvent in Observable.FromEventPattern<System.Windows.Input.MouseButtonEventHandler, System.Windows.Input.MouseEventArgs>(
-					i => item._Cell.PreviewMouseLeftButtonDown += i, i => item._Cell.PreviewMouseLeftButtonDown -= i)
+					i => item._Cell.PreviewMouseLeftButtonDown += i, i => item._Cell.PreviewMouseLeftButtonDown -= i).TakeUntil(RowUnloaded(item._Row))
 				select item;
 			var mouseUpCellObservable =
 				from item in cellObservable
 				from itemEvent in Observable.FromEventPattern<System.Windows.Input.MouseButtonEventHandler, System.Windows.Input.MouseEventArgs>(
-					i => item._Cell.PreviewMouseLeftButtonUp += i, i => item._Cell.PreviewMouseLeftButtonUp -= i)
+					i => item._Cell.PreviewMouseLeftButtonUp += i, i => item._Cell.PreviewMouseLeftButtonUp -= i).TakeUntil(RowUnloaded(item._Row))
 				select item;
-			// Each subscription holds handlers on every cell it has seen; disposing it removes
-			// them all.
+			// Each subscription holds handlers on the cells of rows that are still loaded; disposing
+			// it removes them all.
 			_subscriptions.Add(mouseDownCellObservable.Subscribe(OnStartEditing));
 			_subscriptions.Add(mouseUpCellObservable.Subscribe(OnFinishEditing));
 		}
@@ -79,6 +79,18 @@ namespace BrariVan.Controls.Behaviors
 		#endregion
 
 		#region Methods
+
+		private IObservable<EventPattern<DataGridRowEventArgs>> RowUnloading(DataGridRow row)
+		{
+			return Observable.FromEventPattern<DataGridRowEventArgs>(i => AssociatedObject.UnloadingRow += i,
+																	 i => AssociatedObject.UnloadingRow -= i)
+							 .Where(e => e.EventArgs.Row == row);
+		}
+
+		private static IObservable<EventPattern<RoutedEventArgs>> RowUnloaded(DataGridRow row)
+		{
+			return Observable.FromEventPattern<RoutedEventHandler, RoutedEventArgs>(i => row.Unloaded += i, i => row.Unloaded -= i);
+		}
 
 		private void OnStartEditing(EditingItem item)
 		{
