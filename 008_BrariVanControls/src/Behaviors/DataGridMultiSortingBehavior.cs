@@ -215,11 +215,13 @@ namespace BrariVan.Controls.Behaviors
                     var initialSortDirection = GetLastSortDirection(e.Column);
                     e.Column.SortDirection = initialSortDirection;
 
-                    // The default entry is dropped so the new key precedes it, then re-added last.
+                    // The trailing default entry, unless Ctrl-added, is dropped so the new key
+                    // precedes it, then re-added last.
                     // For example, [B desc, Default desc] plus A with last direction Descending
                     // gives [B desc, A desc, Default desc].
                     foreach (var item in AssociatedObject.Items.SortDescriptions
-                        .Where(x => x.PropertyName == DefaultSortColumnPropertyName).ToArray())
+                        .Where(x => !_isDefaultSortColumnIsMemberOfMultiSelect &&
+                                    x.PropertyName == DefaultSortColumnPropertyName).ToArray())
                     {
                         AssociatedObject.Items.SortDescriptions.Remove(item);
                     }
@@ -231,7 +233,7 @@ namespace BrariVan.Controls.Behaviors
                     {
                         _isDefaultSortColumnIsMemberOfMultiSelect = true;
                     }
-                    else
+                    else if (!_isDefaultSortColumnIsMemberOfMultiSelect)
                     {
                         AssociatedObject.Items.SortDescriptions.Add(new SortDescription(DefaultSortColumnPropertyName,
                             ListSortDirection.Descending));
@@ -269,6 +271,11 @@ namespace BrariVan.Controls.Behaviors
             // direction. The sort becomes this column plus the default column descending.
             if (!string.IsNullOrEmpty(sortPropertyName))
             {
+                foreach (var column in AssociatedObject.Columns.Where(x => x != e.Column))
+                {
+                    column.SortDirection = null;
+                }
+
                 if (e.Column.SortDirection == ListSortDirection.Descending)
                 {
                     e.Column.SortDirection = ListSortDirection.Ascending;
@@ -308,11 +315,12 @@ namespace BrariVan.Controls.Behaviors
 
         /// <summary>
         /// Replaces the whole sort with two keys: the clicked column, then the default column as
-        /// tie-breaker.
+        /// tie-breaker, which is then no longer a Ctrl-added key.
         /// </summary>
         private void UpdateSort(string sortPropertyName, ListSortDirection sortDirection,
             ListSortDirection defaultColumnsort)
         {
+            _isDefaultSortColumnIsMemberOfMultiSelect = false;
             AssociatedObject.Items.SortDescriptions.Clear();
             AssociatedObject.Items.SortDescriptions.Add(new SortDescription(sortPropertyName, sortDirection));
             AssociatedObject.Items.SortDescriptions.Add(new SortDescription(DefaultSortColumnPropertyName,
