@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -25,8 +26,14 @@ namespace BrariVan.Controls.Behaviors
         /// Keyed by each list's ItemContainerGenerator, because ItemsChanged reports the generator
         /// as sender and this maps it back to its ItemsControl.
         /// </summary>
-        private static readonly Dictionary<object, ItemsControl> ItemsControls =
-            new Dictionary<object, ItemsControl>();
+        private static readonly ConditionalWeakTable<object, ItemsControl> ItemsControls =
+            new ConditionalWeakTable<object, ItemsControl>();
+
+        /// <summary>
+        /// Controls that already have their LayoutUpdated handler attached.
+        /// </summary>
+        private static readonly ConditionalWeakTable<Control, object> LayoutHooked =
+            new ConditionalWeakTable<Control, object>();
 
         /// <summary>
         ///   Gets the watermark.
@@ -155,6 +162,7 @@ namespace BrariVan.Controls.Behaviors
             {
                 var itemscontrol = (ItemsControl)dependencyObject;
                 itemscontrol.ItemContainerGenerator.ItemsChanged += ItemsChanged;
+                ItemsControls.Remove(itemscontrol.ItemContainerGenerator);
                 ItemsControls.Add(itemscontrol.ItemContainerGenerator, itemscontrol);
                 var notifier = new DependencyPropertyChangeNotifier(control, ItemsControl.ItemsSourceProperty, false);
                 notifier.ValueChanged += ItemsSourceChanged;
@@ -202,7 +210,12 @@ namespace BrariVan.Controls.Behaviors
             {
                 ShowWatermark(control);
                 // Keeps the adorner aligned with the control as its size or position changes.
-                control.LayoutUpdated += (sender1, args) => UpdateWatermarkLayout(control);
+                object hooked;
+                if (!LayoutHooked.TryGetValue(control, out hooked))
+                {
+                    LayoutHooked.Add(control, control);
+                    control.LayoutUpdated += (sender1, args) => UpdateWatermarkLayout(control);
+                }
             }
         }
 
