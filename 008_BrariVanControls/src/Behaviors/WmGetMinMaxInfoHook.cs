@@ -128,9 +128,9 @@ namespace BrariVan.Controls.Behaviors
 
                 SizingPositioningFlags flags = SizingPositioningFlags.NoChangeZOrder | SizingPositioningFlags.NoCopyBits | SizingPositioningFlags.NoSendChanging | SizingPositioningFlags.NoActivate;
 
-                // Sets size to the work area at position 0,0. NoSendChanging suppresses
+                // Sets size and position to the work area. NoSendChanging suppresses
                 // WM_WINDOWPOSCHANGING, and NoActivate leaves activation as it is.
-                WinApi.SetWindowPos(hwnd, IntPtr.Zero, 0, 0, cx, cy, flags);
+                WinApi.SetWindowPos(hwnd, IntPtr.Zero, monitorInfo.WorkRect.Left, monitorInfo.WorkRect.Top, cx, cy, flags);
             }
         }
     }
