@@ -107,6 +107,21 @@ namespace BrariVan.Controls.Decorators
                                 typeof(double), typeof(BaseShadowChrome),
                                 new FrameworkPropertyMetadata(1d, FrameworkPropertyMetadataOptions.AffectsRender));
 
+                private bool _collapsedWithoutChild;
+
+                /// <summary>
+                /// Shows the decorator again once a child is set after it collapsed for lack of one.
+                /// </summary>
+                protected override void OnVisualChildrenChanged(DependencyObject visualAdded,
+                        DependencyObject visualRemoved)
+                {
+                        base.OnVisualChildrenChanged(visualAdded, visualRemoved);
+
+                        if (Child == null || !_collapsedWithoutChild) return;
+                        _collapsedWithoutChild = false;
+                        Visibility = Visibility.Visible;
+                }
+
 
                 /// <summary>
                 /// With no child the decorator collapses itself and takes no size. Otherwise it
@@ -120,6 +135,7 @@ namespace BrariVan.Controls.Decorators
 
                         if (Child == null)
                         {
+                                _collapsedWithoutChild = true;
                                 Visibility = Visibility.Collapsed;
                                 return new Size();
                         }
