@@ -305,8 +305,8 @@ namespace BrariVan.Controls.Decorators
                 color.A = (byte)(0.96336 * actualShadowColor.A);
                 stops.Add(new GradientStop(color, 0.9));
 
-                // The last stop is set to alpha 1 out of 255, not the scaled shadow alpha.
-                color.A = 1;
+                // The last stop uses the full shadow alpha, so the outer edge is the darkest.
+                color.A = actualShadowColor.A;
                 stops.Add(new GradientStop(color, 1));
 
                 stops.Freeze();
