@@ -11,7 +11,7 @@ namespace BrariVan.Controls.Decorators
     {
         protected override Size MeasureOverride(Size constraint)
         {
-            this.Child?.Measure(new Size(0, 0));
+            this.Child?.Measure(constraint);
             return new Size(0, 0);
         }
 
