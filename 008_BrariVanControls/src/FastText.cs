@@ -201,7 +201,7 @@ namespace BrariVan.Controls
 		{
 			base.OnPropertyChanged(e);
 			// A change rebuilds the cached text only if its property is in InvalidatingProperties
-			// or has a callback that calls Invalidate. The font properties are in neither.
+			// or has a callback that calls Invalidate. The font properties are in InvalidatingProperties.
 			if (InvalidatingProperties.Contains(e.Property))
 			{
 				// The flag is set during the property change itself, before the deferred measure
@@ -210,7 +210,8 @@ namespace BrariVan.Controls
 			}
 		}
 
-		private static readonly DependencyProperty[] InvalidatingProperties = { TextProperty, ForegroundProperty };
+		private static readonly DependencyProperty[] InvalidatingProperties = { TextProperty, ForegroundProperty,
+			FontSizeProperty, FontFamilyProperty, FontStyleProperty, FontWeightProperty, FontStretchProperty };
 
 		private static void InvalidateText(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
