@@ -53,8 +53,9 @@ namespace BrariVan.Controls.GridBox.Evaluators
                 // type gets its own cached getter; these steps never carry a converter.
                 if (!_evaluatorDictionary.TryGetEvaluator(target.GetType(), pathItem, factory, out var evaluator))
                 {
-                    // A step that cannot be read ends the walk, and the last object reached, not
-                    // null, goes to the converter.
+                    // A step that cannot be read ends the walk, and null then goes to the
+                    // converter.
+                    target = null;
                     break;
                 }
 
