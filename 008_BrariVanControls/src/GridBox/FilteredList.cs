@@ -383,16 +383,12 @@ namespace BrariVan.Controls.GridBox
                 }
             }
 
-            // Covers a view insert when destinationIndex equals the source count: the loop reads
-            // no entries, so the last entry decides whether the target is one past the last
-            // visible index.
-            if (destinationIndex > 0 && destinationIndex == _filteredItems.Count)
+            // Covers a view insert past the last visible entry: the loop may read no entries, or
+            // only hidden ones, so the last visible entry in the list decides whether the target
+            // is one past the last visible index.
+            if (sourceIndex < 0)
             {
-                FilteredItem lastItem = _filteredItems[_filteredItems.Count - 1];
-                if (lastItem.DestinationIndex >= 0)
-                {
-                    lastNotLessDestinationIndex = lastItem.DestinationIndex;
-                }
+                lastNotLessDestinationIndex = GetNextFilterIndex(_filteredItems.Count) - 1;
             }
 
             if (sourceIndex < 0)
