@@ -559,10 +559,11 @@ namespace BrariVan.Controls.GridBox
             }
 
             var selector = d as MultiSelector;
+            var items = grid.SelectedItems.Cast<object>().ToList();
 
             selector.SelectedItems.Clear();
 
-            foreach (var item in grid.SelectedItems)
+            foreach (var item in items)
             {
                 selector.SelectedItems.Add(item);
             }
@@ -606,7 +607,7 @@ namespace BrariVan.Controls.GridBox
 
         static private bool CheckIsVisualChild(DependencyObject child, GridBox parent)
         {
-            for (var obj = child; obj != null; obj = VisualTreeHelper.GetParent(obj))
+            for (var obj = child; obj != null; obj = obj is Visual || obj is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(obj) : LogicalTreeHelper.GetParent(obj))
             {
                 if (Equals(obj, parent))
                 {
