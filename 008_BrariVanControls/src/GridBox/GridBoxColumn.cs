@@ -387,7 +387,7 @@ namespace BrariVan.Controls.GridBox
             var col = d as DataGridCell;
             // A cell can have a null Column before it is attached to a grid, and SetIsMouseOver
             // would then fail on a null element.
-            if (col != null)
+            if (col != null && col.Column != null)
             {
                 SetIsMouseOver(col.Column, (bool)e.NewValue);
             }
