@@ -13,8 +13,8 @@ namespace BrariVan.Controls.GridBox
 		private readonly Dictionary<IColumn, SortDescription> _defaultSortDescriptions = new Dictionary<IColumn, SortDescription>();
 		private readonly Dictionary<IColumn, SortDescription> _sortDescriptions = new Dictionary<IColumn, SortDescription>();
 		/// <summary>
-		/// Columns whose user sort was last set to a direction. Once SetSortDirection is called
-		/// with null, the column falls back to its default again.
+		/// Columns whose user sort was explicitly set, either to a direction or to none. Such a
+		/// column no longer falls back to its default until Reset is called.
 		/// </summary>
 		private readonly HashSet<IColumn> _overridedDefaultSortDescriptions = new HashSet<IColumn>();
 		/// <summary>
@@ -34,14 +34,7 @@ namespace BrariVan.Controls.GridBox
 		{
 			SetDirection(_sortDescriptions, column, direction);
 
-			if (direction.HasValue)
-			{
-				_overridedDefaultSortDescriptions.Add(column);
-			}
-			else
-			{
-				_overridedDefaultSortDescriptions.Remove(column);
-			}
+			_overridedDefaultSortDescriptions.Add(column);
 
 			// The order counter advances even when the sort is cleared, so clearing also counts as
 			// the latest change for that column.
@@ -153,8 +146,7 @@ namespace BrariVan.Controls.GridBox
 				return true;
 			}
 
-			// Never true after the first check fails, since overridden columns always have an
-			// entry in _sortDescriptions.
+			// True when the user explicitly cleared the sort, which shadows the default.
 			if (_overridedDefaultSortDescriptions.Contains(column))
 			{
 				direction = default(ListSortDirection);
