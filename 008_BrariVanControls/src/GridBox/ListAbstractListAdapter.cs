@@ -106,6 +106,8 @@ namespace BrariVan.Controls.GridBox
 
 		public virtual void Dispose()
 		{
+			ReleaseSubscriptions();
+			_events.Dispose();
 		}
 
 		/// <summary>
