@@ -155,10 +155,13 @@ namespace BrariVan.Controls.GridBox
         public IEnumerable<int> GetPositions(T value) => _positions.Where(item => Equals(item.Value, value)).Select(item => item.Position);
 
         /// <summary>
-        /// Does not refresh SortedPosition, so GetIndex and RemoveAtPosition use stale indices
-        /// until the next update.
+        /// Re-sorts the tree and refreshes SortedPosition of every item.
         /// </summary>
-        public void Rebuild() => _tree.Sort(_comparer);
+        public void Rebuild()
+        {
+            _tree.Sort(_comparer);
+            UpdateSortedPositions(0);
+        }
 
         internal IEnumerable<MapItemInfo> GetItems() => _tree.Select(i => new MapItemInfo(i.Value, i.Position));
 
