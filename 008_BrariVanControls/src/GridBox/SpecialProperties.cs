@@ -34,7 +34,9 @@ namespace BrariVan.Controls.GridBox
 
         private static void OnImmutableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // This property must be set once and never changed; any change throws.
+            // This property must be set once and never changed; any change after that throws.
+            if (!(bool) e.OldValue)
+                return;
             throw new InvalidOperationException("ImmutableProperty is a hack. It is not supposed to change.");
         }
     }
