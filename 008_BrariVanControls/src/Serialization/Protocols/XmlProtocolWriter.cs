@@ -22,7 +22,7 @@ namespace BrariVan.Controls.Serialization.Protocols
 			Guard.ArgumentIsNotNull(textWriter, nameof(textWriter));
 
 			// Without the declaration the output can be nested as a string inside another layout.
-			var settings = new XmlWriterSettings {OmitXmlDeclaration = true};
+			var settings = new XmlWriterSettings {OmitXmlDeclaration = true, ConformanceLevel = ConformanceLevel.Fragment};
 			_writer = XmlWriter.Create(textWriter, settings);
 		}
 
