@@ -28,10 +28,10 @@ namespace BrariVan.Controls.SpeechBubble
         public static readonly DependencyProperty SkipPositionsProperty = DependencyProperty.Register(nameof(SkipPositions), typeof(SpeechBubblePlacement[]), typeof(SpeechBubble), new PropertyMetadata(SkipPositionsChanged));
 
         /// <summary>
-        /// This is registered under the name "ActualPosition", while the wrapper is
+        /// This is registered under the same name as its wrapper,
         /// ActualPlacement. Only this key can set it, and the placement callback is what sets it.
         /// </summary>
-        public static readonly DependencyPropertyKey ActualPlacementPropertyKey = DependencyProperty.RegisterReadOnly("ActualPosition", typeof(SpeechBubblePlacement), typeof(SpeechBubble), new PropertyMetadata());
+        public static readonly DependencyPropertyKey ActualPlacementPropertyKey = DependencyProperty.RegisterReadOnly(nameof(ActualPlacement), typeof(SpeechBubblePlacement), typeof(SpeechBubble), new PropertyMetadata());
 
         public static readonly DependencyProperty ArrowOffsetNearTheCornerProperty = DependencyProperty.Register(nameof(ArrowOffsetNearTheCorner), typeof(double), typeof(SpeechBubble), new PropertyMetadata());
 
