@@ -71,7 +71,7 @@ namespace BrariVan.Controls.SpeechBubble
                 .Where(a => screenRect.Contains(new Rect(a.onScreen.Coordinate, scaledContentSize)))
                 .Select(a => a.location);
 
-            return SelectLocation(allLocations, locationsFittingScreen);
+            return SelectLocation(Placements.SelectMany(placement => allLocations.Where(location => location.Placement == placement)), locationsFittingScreen.Where(location => Placements.Contains(location.Placement)));
         }
 
         static Screen GetLocationScreen(Rect rectangle)
