@@ -71,8 +71,9 @@ namespace BrariVan.Controls.TabViewControl
 				elementConstraintSize.Width = availableSize.Width / children.Length;
 				desiredSize = this.MeasureChildren(children, elementConstraintSize);
 			}
-			// Reports no more than the available width and always the full available height.
-			return new Size(Math.Min(desiredSize.Width, availableSize.Width), availableSize.Height);
+			// Reports no more than the available width and the full available height when it is finite.
+			return new Size(Math.Min(desiredSize.Width, availableSize.Width),
+				double.IsInfinity(availableSize.Height) ? desiredSize.Height : availableSize.Height);
 		}
 
 		protected override Size ArrangeOverride(Size finalSize)
@@ -127,17 +128,16 @@ namespace BrariVan.Controls.TabViewControl
 		}
 
 		/// <summary>
-		/// Returns ChildWidth when it is set, otherwise the measured width plus left and right
-		/// margin.
+		/// Returns ChildWidth when it is set, otherwise the measured width, which already includes
+		/// the left and right margin.
 		/// </summary>
 		private double GetRequiredWidth(UIElement element)
 		{
-			var margin = (element is FrameworkElement frameworkElement ? frameworkElement.Margin.Left + frameworkElement.Margin.Right : 0);
 			if (!double.IsNaN(this.ChildWidth))
 			{
 				return this.ChildWidth;
 			}
-			return element.DesiredSize.Width + margin;
+			return element.DesiredSize.Width;
 		}
 	}
 }
