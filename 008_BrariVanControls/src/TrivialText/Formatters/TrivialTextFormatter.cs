@@ -44,10 +44,10 @@ namespace BrariVan.Controls.TrivialText.Formatters
                 advance += width;
             }
 
-            // Height is the baseline scaled by font size, so the run's origin sits on the baseline
-            // and the glyphs are drawn fully below the top.
-            desiredSize = new Size(advance, typeface.Baseline * context.FontSize);
-            glyphRun = new GlyphRun(typeface, 0, false, context.FontSize, cmaps, new Point(0, desiredSize.Height), widths, null, null, null, null, null, null);
+            // Height is the line height scaled by font size, and the run's origin sits on the
+            // baseline, so the glyphs, descenders included, are drawn fully within the size.
+            desiredSize = new Size(advance, typeface.Height * context.FontSize);
+            glyphRun = new GlyphRun(typeface, 0, false, context.FontSize, cmaps, new Point(0, typeface.Baseline * context.FontSize), widths, null, null, null, null, null, null);
         }
 
         public TrivialTextFormatterContext Context
