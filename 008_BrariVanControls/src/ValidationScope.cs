@@ -75,12 +75,14 @@ namespace BrariVan.Controls
 		/// </summary>
 		public ValidationResult Validate(ScopedValidationRule scopedValidationRule, params BindingExpression[] bindingExpressions)
 		{
-			// Expressions accumulate across calls, so every binding ever validated through this
-			// scope is rechecked; duplicates are ignored.
+			// Expressions accumulate across calls, so every binding validated through this
+			// scope that is still attached is rechecked; duplicates are ignored.
 			foreach (var bindingExpr in bindingExpressions)
 			{
 				this._expressions.Add(bindingExpr);
 			}
+
+			this._expressions.RemoveWhere(e => e.Status == BindingStatus.Detached);
 
 			// Errors are read before the sources update below. Items implementing neither
 			// IDataErrorInfo nor IFactory of it are skipped, as are bindings without a path. Error
