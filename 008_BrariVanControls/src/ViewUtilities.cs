@@ -175,7 +175,7 @@ namespace BrariVan.Controls
             // a Canvas an explicit Width or Height wins, and elsewhere the render size is used.
             if (element is Image || element is MediaElement)
             {
-                if (element.Parent.GetType() == typeof(Canvas))
+                if (element.Parent?.GetType() == typeof(Canvas))
                 {
                     actualWidth = double.IsNaN(element.Width) ? actualWidth : element.Width;
                     actualHeight = double.IsNaN(element.Height) ? actualHeight : element.Height;
