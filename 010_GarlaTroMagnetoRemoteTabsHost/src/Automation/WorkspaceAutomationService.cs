@@ -516,8 +516,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation
 
             Guard.IsTrue(this._uiRepository.TryResolveController(windowId, out layoutMenuItemsController), "Cannot find ILayoutMenuItemsController");
 
-            // This continuation is given no scheduler, so it runs on TaskScheduler.Current and not
-            // on the UI task factory.
+            // This continuation runs on the UI scheduler because it reads the menu view models.
             return this.TryPropagateMenu(windowId, layoutMenuItemsController)
                 .ContinueWith(
                 task =>
@@ -537,7 +536,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation
                                 .Where(item => item != null)
                                 .ToArray()
                         };
-                    })
+                    },
+                    this._uiTaskFactory.Scheduler)
                     .ToApm(callback, asyncState, this._backgroundTaskScheduler);
         }
 
