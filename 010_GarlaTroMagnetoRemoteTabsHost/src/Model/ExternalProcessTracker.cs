@@ -26,7 +26,17 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             // existing list.
             if (AddProcessToMaps(processId, remoteViewId))
             {
-                var process = Process.GetProcessById(processId);
+                Process process;
+                try
+                {
+                    process = Process.GetProcessById(processId);
+                }
+                catch (ArgumentException)
+                {
+                    // The process is already gone, so its views are reported as exited at once.
+                    ProcessExited(RemoveProcessFromMaps(processId).ToArray());
+                    return;
+                }
                 process.EnableRaisingEvents = true;
                 process.Exited += RemoteProcessOnExited;
                 // The process may have ended before the handler was attached, so the exit is
