@@ -168,6 +168,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         public void SetController(IRemoteViewController controller)
         {
             Guard.ArgumentIsNotNull(controller, nameof(controller)); ;
+            TaskCompletionSource<IRemoteViewController> source;
             lock (_stateAccess)
             {
                 // The state object decides the next state. The component key is taken from the
@@ -182,11 +183,12 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                     //Task completion source has already been used, restore it
                     _remoteViewControllerSource = new TaskCompletionSource<IRemoteViewController>();
                 }
+                source = _remoteViewControllerSource;
             }
 
             // This runs outside the lock, so continuations of the warm-up task are not run while
             // the lock is held. TrySetResult does nothing if the source was completed meanwhile.
-            _remoteViewControllerSource.TrySetResult(controller);
+            source.TrySetResult(controller);
 
         }
 
