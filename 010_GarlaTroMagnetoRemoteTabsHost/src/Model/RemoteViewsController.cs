@@ -228,14 +228,14 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                             request.RemoteViewAreaId,
                             request.RemoteViewId);
                         // For a brand-new area, an existing area whose content container is the
-                        // requested initial region supplies the region key used as the restore
-                        // hint. Areas with an empty container key are skipped, so an empty region
-                        // key never matches.
+                        // requested initial region, and whose controller is already warmed up,
+                        // supplies the region key used as the restore hint. Areas with an empty
+                        // container key are skipped, so an empty region key never matches.
                         var containerArea = _remoteAreaIdToAreaMap.Values
                             .Where(existingArea => !existingArea.RemoteContentContainerKey.IsEmpty)
                             .FirstOrDefault(
                                 existingArea => existingArea.RemoteContentContainerKey == request.InitialRegionKey);
-                        var restoreHintKey = containerArea != null
+                        var restoreHintKey = containerArea is { RemoteViewControllerWarmUpTask: { IsCompleted: true, IsFaulted: false, IsCanceled: false } }
                             ? containerArea.RemoteViewControllerWarmUpTask.Result.RegionKey
                             : UiKey.Empty;
                         area = RemoteArea.Build(
