@@ -104,8 +104,10 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                     {
                         // Result rethrows if the layout lookup faulted, and that fault is passed
                         // on to the returned task. A null layout for a window that is not open
-                        // goes on into BuildWindowDto unchanged.
+                        // gives a null result.
                         UiComponentLayout savedWindow = layoutTask.Result;
+                        if (savedWindow == null)
+                            return ThreadingExtensions.FromValue<WindowLayoutData>(null);
                         return BuildWindowDto(savedWindow, collectInnerLayout);
 
                     }).Unwrap(_backgroundTaskFactory.Scheduler);
