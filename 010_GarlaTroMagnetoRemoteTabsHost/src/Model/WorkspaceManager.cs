@@ -1888,6 +1888,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 {
                     WorkspaceManager.Logger.WarnFormat("Window Rename request for non existing window {0} received", windowId);
                     callback(null);
+                    return;
                 }
 
                 _windowRenameRequestHandler(window, windowId, title, callback);
