@@ -94,6 +94,8 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 {
                   // Wait rethrows a close failure, so TabClosed is reported only after the tab
                   // actually closed.
+                  if (tabClosedTask.IsCanceled)
+                    return;
                   tabClosedTask.Wait();
                   _workspaceClientService.TabClosed(magnetoWindowComponentController.ComponentKey, tab);
                 }),
@@ -124,7 +126,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             return flyoutResultTask.ContinueWith(confirmationResultTask => 
               { 
                 // Only SaveAndExit closes the tab, after its exit actions finish; any other answer
-                // leaves the tab open yet still completes normally, so TabClosed is reported.
+                // leaves the tab open and cancels the chain, so TabClosed is not reported.
                 if (confirmationResultTask.Result.Equals(WorkspaceFlyoutResult.SaveAndExit))
                 {
                   return _workspaceAreasClosingManager.WaitForExitActions(new[] { confirmation.AreaId })
@@ -135,9 +137,11 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                     },
                       _scheduler);
                 }
-                return ThreadingExtensions.TrueTask;
+                var keptOpen = new TaskCompletionSource<bool>();
+                keptOpen.SetCanceled();
+                return keptOpen.Task;
               },
-              _scheduler);
+              _scheduler).Unwrap();
           },
           _taskFactory
         ).Unwrap(_scheduler);
