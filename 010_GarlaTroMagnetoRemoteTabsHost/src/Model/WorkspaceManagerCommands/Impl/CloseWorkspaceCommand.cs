@@ -76,7 +76,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                     state.ForceWindowClose(windowKey);
                 }
             }, _uiTaskFactory.Scheduler)
-            .ContinueWith(_ =>
+            .ContinueWith(closeTask =>
             {
                 lock (state.GetWorkspaceContextSyncRoot())
                 {
@@ -84,7 +84,12 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 }
                 
                 Logger.Info("Workspace closed");
-            }).ContinueWith(_ => loggingScope.Dispose());
+                closeTask.GetAwaiter().GetResult();
+            }).ContinueWith(t =>
+            {
+                loggingScope.Dispose();
+                t.GetAwaiter().GetResult();
+            });
         }
 
         private static readonly ILog Logger = LogManager.GetLogger<CloseWorkspaceCommand>();
