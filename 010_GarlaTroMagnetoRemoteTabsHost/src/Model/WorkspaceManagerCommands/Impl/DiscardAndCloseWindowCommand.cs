@@ -75,7 +75,11 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 {
                     state.GetActiveWorkspaceContext().MarkSavedWindowAsUnloaded(windowId);
                 }
-            }, _backgroundTaskScheduler).ContinueWith(_ => loggingScope.Dispose());
+            }, _backgroundTaskScheduler).ContinueWith(t =>
+            {
+                loggingScope.Dispose();
+                return t;
+            }).Unwrap();
         }
 
         private static readonly ILog Logger = LogManager.GetLogger<DiscardAndCloseWindowCommand>();
