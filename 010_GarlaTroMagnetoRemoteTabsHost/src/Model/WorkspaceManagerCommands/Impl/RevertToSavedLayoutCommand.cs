@@ -96,7 +96,12 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                     },
                     _backgroundTaskScheduler)
                 .Unwrap(_backgroundTaskScheduler)
-                .ContinueWith(_ => loggingScope.Dispose());
+                .ContinueWith(
+                    t =>
+                    {
+                        loggingScope.Dispose();
+                        t.Wait();
+                    });
         }
 
         /// <summary>
