@@ -110,6 +110,13 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                             state.OpenWindowsInternal(openWindowRequest).ContinueWith(
                                 openUnloadedWindowTask =>
                                 {
+                                    if (openUnloadedWindowTask.Status != TaskStatus.RanToCompletion)
+                                    {
+                                        Logger.Error("Opening unloaded window", openUnloadedWindowTask.Exception);
+                                        _windowsTitleRegistry.DeleteRunning(unloadedWindow.WindowId);
+                                        return;
+                                    }
+
                                     var windowReadyDto = openUnloadedWindowTask.Result;
 
                                     _workspaceClientService.WindowsReady(windowReadyDto);
