@@ -120,7 +120,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                         _workspaceClientService.WindowClosedAndSaved(closedWindow);
                     },
                     _backgroundTaskScheduler)
-                .ContinueWith(_ => loggingScope.Dispose());
+                .ContinueWith(finalTask => { loggingScope.Dispose(); finalTask.GetAwaiter().GetResult(); });
         }
 
     }
