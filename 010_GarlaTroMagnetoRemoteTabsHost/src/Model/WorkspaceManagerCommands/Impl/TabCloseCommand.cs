@@ -88,6 +88,10 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             // successful close and errors reach the logging wrapper.
             Task closingTask = mainTask.ContinueWith(tabClosedTask =>
             {
+                if (tabClosedTask.IsCanceled)
+                {
+                    return;
+                }
                 tabClosedTask.Wait();
                 _workspaceClientService.TabClosed(magnetoWindowComponent.ComponentKey, areaId);
             });
@@ -143,16 +147,22 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                                                                                                                  areaClosingController.Close();
                                                                                                              }, _backgroundTaskScheduler);
                                                                              }
-                                                                             // When the tab stays open this task still completes
-                                                                             // normally, so TabClosed is sent even though nothing
-                                                                             // was closed.
-                                                                             return ThreadingExtensions.TrueTask;
-                                                                         }, _backgroundTaskScheduler);
+                                                                             // When the tab stays open this task ends cancelled,
+                                                                             // so TabClosed is not sent.
+                                                                             return CanceledTask();
+                                                                         }, _backgroundTaskScheduler).Unwrap();
                                   },
                                       _uiTaskFactory);
             // Unwrap turns the nested task into one that ends when the inner close or prompt chain
             // ends, not when the outer continuation returns.
             return mainTask.Unwrap(_backgroundTaskScheduler);
+        }
+
+        private static Task CanceledTask()
+        {
+            var source = new TaskCompletionSource<bool>();
+            source.SetCanceled();
+            return source.Task;
         }
 
         private Task<T> RunOnThread<T>(Func<T> provider)
