@@ -48,7 +48,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.ViewModel
             SaveCommand = new FlyoutGenericContentAction(WorkspaceFlyoutResult.SaveAndExit.Key, "Save", new DelegateCommand(() =>
             {
                 OnContentCompletion(WorkspaceFlyoutResult.SaveAndExit);
-            }, () => validateNameFunc(_windowTitle)), false);
+            }, () => !string.IsNullOrWhiteSpace(_windowTitle) && validateNameFunc(_windowTitle)), false);
         }
 
         public string WindowTitle
