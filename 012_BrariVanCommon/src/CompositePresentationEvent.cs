@@ -109,8 +109,12 @@ namespace BrariVan.Common
             lock (SubscriptionsLock)
             {
                 // Keyed by the delegate, so subscribing the same delegate again overwrites the
-                // entry and it points at the newest subscription.
-                _subscriptionsDictionary[subscription.Action] = subscription;
+                // entry and it points at the newest subscription. The key holds the delegate
+                // strongly, so only kept-alive subscriptions are mapped.
+                if (keepSubscriberReferenceAlive)
+                {
+                    _subscriptionsDictionary[subscription.Action] = subscription;
+                }
                 return (InternalSubscribe(subscription));
             }
         }
@@ -163,8 +167,13 @@ namespace BrariVan.Common
                 }
 
                 // The map entry is dropped as well, so a later Unsubscribe(Action) cannot find a
-                // subscription that is already gone.
-                _subscriptionsDictionary.Remove(((EventSubscription<TPayload>)subscription).Action);
+                // subscription that is already gone. A weakly held action whose target was
+                // collected is null and was never mapped.
+                var action = ((EventSubscription<TPayload>)subscription).Action;
+                if (action != null)
+                {
+                    _subscriptionsDictionary.Remove(action);
+                }
                 Subscriptions.Remove(subscription);
             }
         }
