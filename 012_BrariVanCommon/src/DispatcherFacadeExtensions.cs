@@ -55,13 +55,18 @@ namespace BrariVan.Common
                                 are.Set();
                             }
 
-                            action();
-
-                            // For a run on another thread, the signal is set only after the
-                            // action, so the caller stays blocked until the action has finished.
-                            if (Thread.CurrentThread.ManagedThreadId != callingthreadId)
+                            try
                             {
-                                are.Set();
+                                action();
+                            }
+                            finally
+                            {
+                                // For a run on another thread, the signal is set only after the
+                                // action, so the caller stays blocked until the action has finished.
+                                if (Thread.CurrentThread.ManagedThreadId != callingthreadId)
+                                {
+                                    are.Set();
+                                }
                             }
                         },
                     description);
