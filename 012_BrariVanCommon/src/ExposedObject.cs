@@ -196,7 +196,7 @@ namespace BrariVan.Common
                 return true;
             }
 
-            if (_membersInfo.Methods.ContainsKey(binder.Name) && _membersInfo.Methods[binder.Name].ContainsKey(args.Length))
+            if (_membersInfo.GenMethods.ContainsKey(binder.Name) && _membersInfo.GenMethods[binder.Name].ContainsKey(args.Length))
             {
                 var instantiatedMethodsToCall = new System.Collections.Generic.List<MethodInfo>();
                 foreach (MethodInfo mi in _membersInfo.GenMethods[binder.Name][args.Length])
