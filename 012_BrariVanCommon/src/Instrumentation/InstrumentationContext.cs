@@ -245,7 +245,13 @@ namespace BrariVan.Common.Instrumentation
         {
             stopped = true;
 
-            UniqueSteps.Keys.Foreach(StopStep);
+            foreach (var steps in UniqueSteps.Values)
+            {
+                foreach (var step in steps)
+                {
+                    step.Stop();
+                }
+            }
         }
 
         static long actionCounter;
