@@ -55,7 +55,7 @@ namespace BrariVan.Common.Instrumentation
                         }
                         else
                         {
-                            action(this, state);
+                            subscription.Disposable = action(this, state);
                             disposable = System.Reactive.Disposables.Disposable.Empty;
                         }
                     }
