@@ -91,7 +91,10 @@ namespace BrariVan.Common.Instrumentation
 
         public void Dispose()
         {
-            _stopwatch.Stop();
+            if (_stopwatch != null)
+            {
+                _stopwatch.Stop();
+            }
         }
 
         readonly Stopwatch _stopwatch;
