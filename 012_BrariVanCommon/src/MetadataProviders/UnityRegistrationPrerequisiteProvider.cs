@@ -183,13 +183,13 @@ namespace BrariVan.Common.MetadataProviders
 
             private void AddRegistration<T>(Prerequisite<T> prerequisite, string name)
             {
-                // A Multiple prerequisite is registered twice from one value: as T under None and
-                // as T[] under Multiple, both read from the same converted prerequisite.
+                // A Multiple prerequisite is registered twice: as T under None, read from the
+                // prerequisite itself, and as T[] under Multiple, read from the converted prerequisite.
                 if ((prerequisite.Options & PrerequisiteOptions.Multiple) == PrerequisiteOptions.Multiple)
                 {
                     var multiplePrerequisite = prerequisite.ToMultiple();
 
-                    _registrations.Add(() => _container.RegisterType<T>(name, PrerequisiteOptions.None.ToString(), new InjectionFactory(c => _repository.GetValue(multiplePrerequisite))));
+                    _registrations.Add(() => _container.RegisterType<T>(name, PrerequisiteOptions.None.ToString(), new InjectionFactory(c => _repository.GetValue(prerequisite))));
                     _registrations.Add(() => _container.RegisterType<T[]>(name, PrerequisiteOptions.Multiple.ToString(), new InjectionFactory(c => _repository.GetValue(multiplePrerequisite))));
 
                     return;
