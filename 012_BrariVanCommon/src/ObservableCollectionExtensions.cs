@@ -136,16 +136,17 @@ namespace BrariVan.Common
             ConcurrentDictionary<TSource, TTarget> selectorMap,
             Action<TSource, TTarget> remover)
         {
-            // Remove and Replace drop the cached entry for ItemSource, and the remover is called
-            // only if an entry was actually found.
+            // Remove drops the cached entry for ItemSource, Replace the one for the replaced
+            // source item, and the remover is called only if an entry was actually found.
             if (i.Action == NotifyCollectionChangedAction.Remove || i.Action == NotifyCollectionChangedAction.Replace)
             {
+                var keyToRemove = i.Action == NotifyCollectionChangedAction.Replace ? i.ReplacedItemSource : i.ItemSource;
                 TTarget itemToRemove;
-                if (selectorMap.TryRemove(i.ItemSource, out itemToRemove))
+                if (selectorMap.TryRemove(keyToRemove, out itemToRemove))
                 {
                     if (remover != null)
                     {
-                        remover(i.ItemSource, itemToRemove);
+                        remover(keyToRemove, itemToRemove);
                     }
                 }
 
@@ -249,7 +250,10 @@ namespace BrariVan.Common
                                 newItemTarget,
                                 e.OldStartingIndex,
                                 e.NewStartingIndex,
-                                itemOld);
+                                itemOld)
+                            {
+                                ReplacedItemSource = (TSource)e.OldItems[i]
+                            };
                     }
 
                     break;
@@ -337,6 +341,12 @@ namespace BrariVan.Common
             {
                 get;
                 private set;
+            }
+
+            internal TSource ReplacedItemSource
+            {
+                get;
+                set;
             }
         }
 
