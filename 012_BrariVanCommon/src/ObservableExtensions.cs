@@ -91,13 +91,14 @@ namespace BrariVan.Common {
         /// Emits lists of items gathered during timeSpan after the first item of each batch.
         /// Example: with a 100 ms span, items at 0, 30 and 90 ms are published together at about
         /// 100 ms, and an item at 150 ms starts a new batch. Error and completion are delayed by
-        /// timeSpan, so they normally arrive after the pending batch. The buffer and lock are
-        /// shared by all subscribers of the returned observable.
+        /// timeSpan, so they normally arrive after the pending batch. Each subscriber of the
+        /// returned observable gets its own buffer and lock.
         /// </summary>
         public static IObservable<IList<TSource>> ChunkByTime<TSource>(this IObservable<TSource> source, TimeSpan timeSpan, IScheduler scheduler) {
             source.ArgumentIsNotNull("source");
             scheduler.ArgumentIsNotNull("scheduler");
 
+            return Observable.Defer(() => {
             var currentCollection = new List<TSource>[1];
             var collectionSyncRoot = new object();
             Action<Exception, IObserver<IList<TSource>>, bool[]> onError = (error, observer, disposed) => {
@@ -157,6 +158,7 @@ namespace BrariVan.Common {
                     disp.Dispose();
                 });
             });
+            });
         }
 
         public static IObservable<IList<TSource>> ChunkByTimeOrCondition<TSource>(this IObservable<TSource> source, TimeSpan timeSpan, Func<TSource, bool> condition, IScheduler scheduler) {
@@ -192,9 +194,8 @@ namespace BrariVan.Common {
         }
         /// <summary>
         /// Every notification is marshalled synchronously onto the scheduler, so the source's
-        /// thread waits until the downstream observer has handled it. The subject keeps only the
-        /// latest observer: a second Subscribe redirects all earlier source subscriptions to the
-        /// new observer.
+        /// thread waits until the downstream observer has handled it. Each Subscribe makes its own
+        /// source subscription, which forwards only to the observer passed to that Subscribe.
         /// </summary>
         public static IObservable<TSource> SyncObserveOn<TSource>(this IObservable<TSource> source, IScheduler scheduler) {
             source.ArgumentIsNotNull("source");
@@ -202,9 +203,9 @@ namespace BrariVan.Common {
             var subject = new ManagedSubject<TSource>();
             subject.Subscribing += src => {
                 return source.Subscribe(
-                    i => SyncDispatch(scheduler, () => subject.OnNext(i)),
-                    j => SyncDispatch(scheduler, () => subject.OnError(j)),
-                    () => SyncDispatch(scheduler, () => subject.OnCompleted()));
+                    i => SyncDispatch(scheduler, () => src.OnNext(i)),
+                    j => SyncDispatch(scheduler, () => src.OnError(j)),
+                    () => SyncDispatch(scheduler, () => src.OnCompleted()));
             };
             return subject;
         }
@@ -253,9 +254,9 @@ namespace BrariVan.Common {
                 return;
             if (!idle.WaitOne(0))
                 return;
-            // The drain loop sets idle again after each dequeue, so producers arriving during Run
-            // can schedule another loop. The loop then tries to re-take idle for up to 1 ms and
-            // continues only if it succeeds, which keeps at most one loop active most of the time.
+            // The drain loop sets idle again only when it finds the queue empty, under the same
+            // lock as the enqueue, so a producer arriving later schedules the next loop and at
+            // most one loop is active.
             scheduler.Schedule(new Action(() => {
                 IRunnable r = null;
                 do {
@@ -264,6 +265,8 @@ namespace BrariVan.Common {
                             LinkedListNode<IRunnable> lastCommand = commands.Last;
                             if (lastCommand == null) {
                                 r = null;
+                                if (!disposed[0])
+                                    idle.Set();
                                 break;
                             }
                             r = lastCommand.Value;
@@ -274,12 +277,10 @@ namespace BrariVan.Common {
                         // The command runs in the finally block, so it still runs when taking it
                         // from the queue throws. Idle is not signalled after disposal, so no new
                         // drain loop starts.
-                        if (!disposed[0])
-                            idle.Set();
                         if (r != null)
                             r.Run();
                     }
-                } while (!disposed[0] && idle.WaitOne(1));
+                } while (!disposed[0]);
             }));
         }
         /// <summary>
@@ -514,7 +515,7 @@ namespace BrariVan.Common {
         /// Reports Add for each item present at subscribe time or added later, Replace whenever
         /// that item's own observable emits, and Remove when it leaves the collection or the
         /// collection is Reset. Items are keyed by equality in a dictionary, so duplicates share
-        /// one entry: the later subscription overwrites the earlier one without disposing it.
+        /// one entry: the later subscription replaces the earlier one, which is disposed.
         /// </summary>
         class CollectionChangesSubscription<T, TType, TCollection> : IDisposable where TCollection : INotifyCollectionChanged, IEnumerable<T> {
             private readonly IObserver<ObservableCollectionExtensions.ChangeEventArgs<TType, TType>> _observer;
@@ -578,6 +579,9 @@ namespace BrariVan.Common {
             }
 
             private void OnSubscribe(TType item, IDisposable subscription) {
+                IDisposable previous;
+                if (_subscriptions.TryGetValue(item, out previous))
+                    previous.Dispose();
                 _subscriptions[item] = subscription;
                 _observer.OnNext(CreateChangedItem(item, NotifyCollectionChangedAction.Add));
             }
