@@ -150,6 +150,8 @@ namespace BrariVan.Common.Observers
                             _observers.Value.Clear();
                         }
                     }
+
+                    Parent?._children.Remove(this);
                 }
             }
             finally
