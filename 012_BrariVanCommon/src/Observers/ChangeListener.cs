@@ -40,7 +40,7 @@ namespace BrariVan.Common.Observers
         public IPropertyObservable<TProperty> OnValueChange<TProperty>(Expression<Func<T, TProperty>> propertySelector, Func<T, TProperty, TProperty> callbackResultSelector)
         {
             var accessor = GetAccessor(propertySelector);
-            return new ChangeValueListener<T, INotifyPropertyChanged, TProperty>(this, (INotifyPropertyChanged)Getter(Target), o => ((Func<T, TProperty>)accessor.Getter).Invoke((T)o), (obj, value) => callbackResultSelector(obj, value), accessor.Name);
+            return new ChangeValueListener<T, INotifyPropertyChanged, TProperty>(this, (INotifyPropertyChanged)Getter(Target), o => o != null ? ((Func<T, TProperty>)accessor.Getter).Invoke((T)o) : default(TProperty), (obj, value) => callbackResultSelector(obj, value), accessor.Name);
         }
 
         public IPropertyObservable OnObservableChange<TElement>(Expression<Func<T, IObservable<TElement>>> propertySelector)
