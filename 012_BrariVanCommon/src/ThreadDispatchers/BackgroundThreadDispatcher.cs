@@ -156,8 +156,8 @@ namespace BrariVan.Common.ThreadDispatchers
                         // = 15 s.
                         waitComplete = taskToWaitFor.Wait(TimeSpan.FromSeconds(3));
                     }
-                    catch (TaskCanceledException)
-                    { }
+                    catch (AggregateException)
+                    { waitComplete = true; }
                     finally
                     {
                         if (waitComplete) {
