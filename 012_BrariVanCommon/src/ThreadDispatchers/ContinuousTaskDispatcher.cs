@@ -99,6 +99,10 @@ namespace BrariVan.Common.ThreadDispatchers
             }
             catch (TaskCanceledException)
             { }
+            catch (AggregateException ex)
+            {
+                ex.Handle(e => e is OperationCanceledException);
+            }
             finally
             {
                 lastTask.Dispose();
