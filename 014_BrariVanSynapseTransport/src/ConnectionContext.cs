@@ -123,6 +123,7 @@ namespace BrariVan.Synapse.Transport
 				if (observer != null)
 				{
 					observer.OnError(exception);
+					return;
 				}
 				else
 				{
