@@ -132,6 +132,7 @@ namespace BrariVan.Synapse.Transport
 				if (observer != null)
 				{
 					observer.OnError(exception);
+					return;
 				}
 				else
 				{
@@ -268,6 +269,7 @@ namespace BrariVan.Synapse.Transport
 				_messageData.Position = 0;
 				_messageData.SetLength(0);
 				_messageData.Write(remainingBytes, 0, remainingCount);
+				_messageData.Position = 0;
 				Log.TraceFormat("Cleanup has been completed");
 			}
 		}
