@@ -43,8 +43,8 @@ namespace BrariVan.Synapse.Client.Internal
             }
             else
             {
-                // ToDictionary throws if two methods share one action name. A method found both on
-                // an interface and on the class itself shows up twice.
+                // ToDictionary throws if two methods share one action name. A class method that
+                // implements a marked interface method is taken from the interface only.
                 _hostedActions = GetActionMethods(actionHostObj.GetType())
                     .Where(x => IsActionImplementation(x.Item1))
                     .Select(x => CreateHostedAction(new ActionReference(x.Item2.Name), actionHostObj, x.Item1))
@@ -86,6 +86,12 @@ namespace BrariVan.Synapse.Client.Internal
         /// </summary>
         private static IEnumerable<Tuple<MethodInfo, ActionAttribute>> GetActionMethods(Type type)
         {
+            var interfaceActionTargets = new HashSet<RuntimeMethodHandle>(type.GetInterfaces()
+                .Select(type.GetInterfaceMap)
+                .SelectMany(map => map.InterfaceMethods
+                    .Select((m, i) => new {m, target = map.TargetMethods[i]}))
+                .Where(x => x.m.IsDefined(typeof (ActionAttribute), true))
+                .Select(x => x.target.MethodHandle));
             return type
                 .GetInterfaces()
                 .Concat(new[] {type})
@@ -98,6 +104,8 @@ namespace BrariVan.Synapse.Client.Internal
                         .FirstOrDefault()
                 })
                 .Where(a => a.attribute != null)
+                .Where(a => a.method.DeclaringType.IsInterface ||
+                            !interfaceActionTargets.Contains(a.method.MethodHandle))
                 .Where(a => IsActionImplementation(a.method) || IsStreamingActionImplementation(a.method))
                 .Select(a => new Tuple<MethodInfo, ActionAttribute>(a.method, a.attribute));
         }
