@@ -375,12 +375,14 @@ namespace BrariVan.Synapse.Client
 				throw new ArgumentOutOfRangeException("dueTime", "The timeout must be non-negative or -1, and it must be less than or equal to Int32.MaxValue.");
 			}
 
-			// An already-cancelled token returns the completed FalseTask straight away, not a
-			// cancelled task, so callers see success rather than cancellation.
+			// An already-cancelled token returns a cancelled task straight away, so callers see
+			// cancellation rather than success.
 			if (cancellationToken.IsCancellationRequested)
 			{
 				// task is already cancelled, so no reason to wait
-				return FalseTask ?? throw new System.InvalidOperationException("[NullGuard] Return value of method 'System.Threading.Tasks.Task BrariVan.Synapse.Client.ThreadingExtensions::Delay(System.Int32,System.Threading.CancellationToken)' is null.");
+				TaskCompletionSource<bool> cancelledSource = new TaskCompletionSource<bool>();
+				cancelledSource.SetCanceled();
+				return cancelledSource.Task ?? throw new System.InvalidOperationException("[NullGuard] Return value of method 'System.Threading.Tasks.Task BrariVan.Synapse.Client.ThreadingExtensions::Delay(System.Int32,System.Threading.CancellationToken)' is null.");
 			}
 
 			// A zero delay returns the completed TrueTask without creating a timer.
