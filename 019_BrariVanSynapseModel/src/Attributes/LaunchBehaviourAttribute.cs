@@ -24,7 +24,7 @@ namespace BrariVan.Synapse.Model.Attributes {
         }
 
         protected override bool EqualsTo(IAttribute other) {
-            return other is ILaunchBehaviourAttribute;
+            return other is LaunchBehaviourAttribute attribute && Equals(attribute.LaunchBehaviour, LaunchBehaviour);
         }
     }
 }
