@@ -52,7 +52,7 @@ namespace BrariVan.Synapse.Model.Fields
                 return false;
             }
 
-            // Attributes take no part in equality, although they feed the hash.
+            // Attributes take no part in equality, nor in the hash.
             return Name == other.Name &&
                    Description == other.Description &&
                    EqualsTo(other);
@@ -60,11 +60,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         public override int GetHashCode()
         {
-            // Name, Description and Attributes must all be non-null here; the attribute hash
-            // ignores order.
-            return HashCodeHelper.Combine(
-                    HashCodeHelper.Combine(Name.GetHashCode(), Description.GetHashCode()),
-                    Attributes.GetHashCodeRegardlessOrder());
+            // Name and Description must both be non-null here; Attributes are left out to
+            // match Equals.
+            return HashCodeHelper.Combine(Name.GetHashCode(), Description.GetHashCode());
         }
 
         public override string ToString()
