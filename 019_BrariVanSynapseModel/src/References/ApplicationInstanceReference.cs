@@ -57,9 +57,8 @@ namespace BrariVan.Synapse.Model.References
 
         public override int GetHashCode()
         {
-            // The broker is part of the hash even though Equals ignores a null broker, so two
-            // equal references can still hash differently.
-            return HashCodeHelper.Combine(HashCodeHelper.Combine(Application.GetHashCode(), Instance), Broker);
+            // The broker is left out of the hash because Equals ignores a null broker.
+            return HashCodeHelper.Combine(Application.GetHashCode(), Instance);
         }
     }
 }
