@@ -24,9 +24,9 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Internal {
 			Name = name;
 
 			var methodInfoList = _boundObject.GetType().GetMethods();
-			// ToDictionary throws on duplicate names, so a type with overloaded public methods
-			// cannot be bound.
-			_methodInfoMap = methodInfoList.ToDictionary(x => x.Name, x => new JsBoundMethod(_boundObject, x));
+			// Overloaded public methods share one name, so only the first overload of each name
+			// is bound.
+			_methodInfoMap = methodInfoList.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => new JsBoundMethod(_boundObject, g.First()));
 		}
 
 		public string Name { get; private set; }
