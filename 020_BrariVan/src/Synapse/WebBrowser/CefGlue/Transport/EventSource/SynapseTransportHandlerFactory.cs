@@ -337,13 +337,13 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             /// <summary>
             /// Drops expired items under every outer key, then creates a value only when keyOne has
             /// no entry at all. If keyOne is present for any inner key, including keyTwo, it
-            /// returns null. Inner maps emptied by expiry stay behind and still count as present.
+            /// returns null. Inner maps emptied by expiry are removed and no longer count as present.
             /// </summary>
             public T Create(TLevelOneKey keyOne, TLevelTwoKey keyTwo, Func<T, bool> expiryCheck, Func<T> factory)
             {
                 lock (_map)
                 {
-                    foreach (var key in _map.Keys)
+                    foreach (var key in _map.Keys.ToList())
                     {
                         var expiredItems = new List<TLevelTwoKey>();
 
@@ -359,6 +359,11 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
                             Log.DebugFormat("Removing expired item for Id: {0}, context Id: {1}", key, id);
                             builders.Remove(id);
                         });
+
+                        if (builders.Count == 0)
+                        {
+                            _map.Remove(key);
+                        }
                     }
 
                     if (!_map.TryGetValue(keyOne, out var value))
