@@ -26,6 +26,9 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
         private readonly List<Tuple<IResponseMessage, TaskCompletionSource<object>>> _messages;
         private readonly Action                                                      _connectionClose;
         private          CefCallback                                                _callback;
+        private          byte[]                                                     _pending;
+        private          int                                                        _pendingOffset;
+        private          TaskCompletionSource<object>                               _pendingTcs;
 
         public SynapseOutHandler(Action connectionClose)
         {
@@ -45,9 +48,9 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
             lock (_messages)
             {
                 _messages.Add(item);
-                // _callback is first set in ReadResponse; until then it is null, so SendAsync must
-                // not be called before the stream's first read.
-                _callback.Continue();
+                // _callback is first set in ReadResponse; until then it is null and the message
+                // waits in the queue for the stream's first read.
+                _callback?.Continue();
             }
 
             return tcs.Task;
@@ -116,11 +119,12 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
                 // after the queue has been emptied.
                 _callback = callback;
 
-                // An empty queue returns false here with zero bytes read.
-                if (_messages.Count == 0)
+                // With nothing queued or left over, this returns true with zero bytes read, and the
+                // read is asked for again when SendAsync calls Continue.
+                if (_messages.Count == 0 && _pending == null)
                 {
                     bytesRead = 0;
-                    return false;
+                    return true;
                 }
 
                 // The queue is copied and cleared under the lock, and the writing happens outside
@@ -130,19 +134,47 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
             }
 
             bytesRead = 0;
+            int next = 0;
 
-            foreach (var message in messages)
+            while (bytesRead < bytesToRead)
             {
-                string data   = GetNamedEventBytes(message.Item1);
-                byte[] bytes  = Encoding.UTF8.GetBytes(data);
+                if (_pending == null)
+                {
+                    if (next == messages.Length)
+                        break;
 
-                bytesRead += bytes.Length;
+                    string data    = GetNamedEventBytes(messages[next].Item1);
+                    _pending       = Encoding.UTF8.GetBytes(data);
+                    _pendingOffset = 0;
+                    _pendingTcs    = messages[next].Item2;
+                    next++;
+                }
 
-                response.Write(bytes, 0, bytes.Length);
+                int count = Math.Min(_pending.Length - _pendingOffset, bytesToRead - bytesRead);
+
+                response.Write(_pending, _pendingOffset, count);
                 response.Flush();
 
-                // Each task finishes only after its bytes are written and flushed.
-                message.Item2.SetResult(null);
+                bytesRead      += count;
+                _pendingOffset += count;
+
+                if (_pendingOffset == _pending.Length)
+                {
+                    _pending = null;
+
+                    // Each task finishes only after its bytes are written and flushed.
+                    _pendingTcs.SetResult(null);
+                }
+            }
+
+            // Messages that did not fit go back to the front of the queue for the next read.
+            if (next < messages.Length)
+            {
+                lock (_messages)
+                {
+                    for (int i = messages.Length - 1; i >= next; i--)
+                        _messages.Insert(0, messages[i]);
+                }
             }
 
             return true;
