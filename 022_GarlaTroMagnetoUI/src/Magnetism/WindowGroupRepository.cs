@@ -64,9 +64,9 @@ namespace GarlaTro.Magneto.UI.Magnetism
                         {
                             group = this._factory.Create(groupId, windowHandle);
                         }
-
-                        this.AddGroup(group);
                     }
+
+                    this.AddGroup(group);
                 });
         }
 
@@ -360,12 +360,9 @@ namespace GarlaTro.Magneto.UI.Magnetism
 
         private void AddGroups(IEnumerable<IWindowGroup> groups)
         {
-            lock (this._handles)
+            foreach (var group in groups)
             {
-                foreach (var group in groups)
-                {
-                    this.AddGroup(group);
-                }
+                this.AddGroup(group);
             }
         }
 
