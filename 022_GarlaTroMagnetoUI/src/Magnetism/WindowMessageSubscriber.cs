@@ -107,7 +107,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
 
             private void OnActivate(IntPtr wparam)
             {
-                if (wparam == IntPtr.Zero)
+                if ((wparam.ToInt64() & 0xFFFF) == 0)
                 {
                     _controller.OnDeactivate();
                 }
