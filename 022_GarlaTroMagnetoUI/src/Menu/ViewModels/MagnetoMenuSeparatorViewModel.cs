@@ -24,10 +24,10 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 
         public bool IsHeader { get { return _isHeader; } }
         /// <summary>
-        /// The lock covers only the read of the reference, so callers enumerate the live list
+        /// A copy is taken under the lock, so callers enumerate a snapshot of the list
         /// without it.
         /// </summary>
-        public IEnumerable<IMagnetoMenuItemViewModel> Items { get { lock (_items) { return _items; } } }
+        public IEnumerable<IMagnetoMenuItemViewModel> Items { get { lock (_items) { return _items.ToList(); } } }
 
         #region Overrides of BaseMagnetoMenuItemViewModel<ISeparatorMenuItemModel>
 
