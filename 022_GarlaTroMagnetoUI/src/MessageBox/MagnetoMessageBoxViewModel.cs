@@ -74,13 +74,13 @@ namespace GarlaTro.Magneto.UI.MessageBox
                 .WithShowValue(MessageBoxButton.YesNo)
                 .Build();
 
-            // No is marked cancel as well, so Escape maps to No when there is no Cancel button.
+            // No is marked cancel only when there is no Cancel button, so Escape then maps to No.
             this._buttonNo = GetButtonBuilder(MessageBoxResult.No)
                 .WithText(this._parameters.ButtonNoText)
                 .WithText(ControlsResources.Dialog_No)
                 .WithShowValue(MessageBoxButton.YesNoCancel)
                 .WithShowValue(MessageBoxButton.YesNo)
-                .WithIsCancel(true)
+                .WithIsCancel(this._parameters.Buttons == MessageBoxButton.YesNo)
                 .Build();
 
             this._copyCommand = new DelegateCommand(Copy);
