@@ -228,8 +228,9 @@ namespace GarlaTro.Magneto.UI.Preferences
             {
                 // Bind is chained onto creation, so every caller of the shared task receives a
                 // view whose events are already forwarded.
-                _viewControllerTask = _viewControllerTask ??
-                                        _viewFactory.CreateAsync(context).ContinueWith(task => Bind(task.Result), _taskFactory.Scheduler);
+                _viewControllerTask = _viewControllerTask != null && !_viewControllerTask.IsFaulted && !_viewControllerTask.IsCanceled
+                                        ? _viewControllerTask
+                                        : _viewFactory.CreateAsync(context).ContinueWith(task => Bind(task.Result), _taskFactory.Scheduler);
                 // Each request, including repeats on an existing view, activates the view and
                 // brings it to front.
                 return _viewControllerTask.ContinueSynchronouslyWith<IViewController, IController>(
@@ -251,8 +252,9 @@ namespace GarlaTro.Magneto.UI.Preferences
             // because the continuations that finish creation may need the lock.
             lock (_sync)
             {
-                viewControllerTask = _viewControllerTask ??
-                                        this.CreateAsync().ContinueWith(task => (IViewController)task.Result, _taskFactory.Scheduler);
+                viewControllerTask = _viewControllerTask != null && !_viewControllerTask.IsFaulted && !_viewControllerTask.IsCanceled
+                                        ? _viewControllerTask
+                                        : this.CreateAsync().ContinueWith(task => (IViewController)task.Result, _taskFactory.Scheduler);
             }
 
             // A nested dispatcher frame keeps the UI thread pumping while it waits, since creation
@@ -275,7 +277,7 @@ namespace GarlaTro.Magneto.UI.Preferences
             lock (_sync)
             {
                 // Only a completed task is used, so Execute never blocks on creation.
-                viewController = _viewControllerTask != null && _viewControllerTask.IsCompleted
+                viewController = _viewControllerTask != null && _viewControllerTask.Status == TaskStatus.RanToCompletion
                                     ? _viewControllerTask.Result : null;
             }
 
