@@ -55,7 +55,8 @@ namespace GarlaTro.Magneto.UI.StatusBar
                 if (viewPart.Component.ComponentKey == StatusBarRegionBuilder.Key)
                 {
                     var item = CreateNodeViewModel(viewPart, context);
-                    list.Add(item);
+                    if (item != null)
+                        list.Add(item);
                 }
                 else
                 {
