@@ -20,8 +20,14 @@ namespace GarlaTro.Magneto.UI.TitleRegistry
 			TitlePart = match.Groups["Title"].Value;
 			if (match.Groups["Index"] != null && match.Groups["Index"].Success)
 			{
-				// A digit run too long for int makes Parse throw.
-				int index = int.Parse(match.Groups["Index"].Value);
+				// A digit run too long for int is kept as part of the title.
+				int index;
+				if (!int.TryParse(match.Groups["Index"].Value, out index))
+				{
+					TitlePart = match.Value;
+					IndexPart = 1;
+					return;
+				}
 				// A missing index, or "(0)", counts as 1, so "Rates" and "Rates (1)" rank the
 				// same.
 				IndexPart = Math.Max(1, index);
