@@ -1306,26 +1306,24 @@ namespace GarlaTro.Magneto.UI.Windows
                         e = null;
                         return;
                     }
+                    // The outgoing args carry the combined suspended value before and after the change.
+                    e = new PropertyChangedEventArgs<bool>(!_aggregatedSuspended, _aggregatedSuspended);
                 }
-                // The outgoing args are built from the window's new value only: old is that value
-                // and new is its negation. For example, a window going to suspended (true)
-                // produces args (true, false). Listeners should read the adapter's IsSuspended
-                // rather than rely on these values.
-                e = new PropertyChangedEventArgs<bool>(e.NewValue, !e.NewValue);
             }
 
             private void OwnerIsSelectedChanged(Object sender, PropertyChangedEventArgs<Boolean> e)
             {
+                PropertyChangedEventArgs<Boolean> args;
                 lock (_sync)
                 {
                     if (!UpdateAggregatedValue(e.NewValue, _containerIsSuspended))
                     {
                         return;
                     }
+                    args = new PropertyChangedEventArgs<Boolean>(!_aggregatedSuspended, _aggregatedSuspended);
                 }
-                // The selection change args are forwarded as they are, so they carry the selection
-                // values, not the suspended values.
-                this.RaiseEvent(IsSuspendedChanged, e);
+                // The raised args carry the combined suspended values, not the selection values.
+                this.RaiseEvent(IsSuspendedChanged, args);
             }
 
             /// <summary>
