@@ -16,11 +16,11 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
     internal class SizePropertiesCalculator : IComponentCountObserver
     {
         /// <summary>
-        /// Allows OnSingleComponent to apply its sizing only once per calculator; after the first
-        /// successful TryEnter every later single-component call returns a completed task without
-        /// touching the window.
+        /// Allows OnSingleComponent to apply its sizing only once per single-tab period; after the
+        /// first successful TryEnter later single-component calls return a completed task without
+        /// touching the window until OnMultipleComponents replaces the latch.
         /// </summary>
-        private readonly Latch _disableLatch = new Latch();
+        private Latch _disableLatch = new Latch();
         /// <summary>
         /// Holds the handlers attached to the current single tab; null when there is no single tab
         /// or after disposal, so it must be checked before use.
@@ -38,8 +38,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
         {
             if (!this._disableLatch.TryEnter())
             {
-                // A later transition back to one tab therefore keeps whatever limits the
-                // multiple-tab branch last set.
+                // Sizing has already been applied for the current single tab.
                 return ThreadingExtensions.TrueTask;
             }
 
@@ -122,6 +121,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             // Done before scheduling, off the UI thread, so a size event from the former single
             // tab cannot land after the combined limits are set.
             this.DisposeSingleComponentSubscription();
+            this._disableLatch = new Latch();
 
             return containerComponentContext.ExecuteOnUiIfNotStaleAsync(
                 c =>
