@@ -292,9 +292,11 @@ namespace GarlaTro.Magneto.UI.Windows
 
         public Task Initialize(IMagnetoTabComponent component)
         {
-            // Subscribes again on every initialized child, so one group can hold several handlers
-            // for the same service event until DestroySelf removes one of them.
+            // Removes any earlier handler before subscribing, so one group holds a single handler
+            // per service event however many children are initialized; DestroySelf removes it.
+            _ribbonWindowStatusService.StatusChanged -= OnRibbonWindowStatusChanged;
             _ribbonWindowStatusService.StatusChanged += OnRibbonWindowStatusChanged;
+            _windowNavigationStatusService.StatusChanged -= OnWindowNavigationStatusChanged;
             _windowNavigationStatusService.StatusChanged += OnWindowNavigationStatusChanged;
             return _parentRegion.Initialize(component);
         }
