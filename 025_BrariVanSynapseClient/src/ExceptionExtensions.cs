@@ -64,12 +64,13 @@ namespace BrariVan.Synapse.Client
                 stringWriter = new StringWriter(CultureInfo.InvariantCulture);
                 var formatter = new TextExceptionFormatter(stringWriter, exception, indentCount);
 
-                // Only entries with string keys are added; a null value would throw on ToString.
+                // Only entries with string keys are added; a null value is recorded as an empty string.
                 foreach (DictionaryEntry dataEntry in exception.Data)
                 {
                     if (dataEntry.Key is string)
                     {
-                        formatter.AdditionalInfo.Add(dataEntry.Key as string, dataEntry.Value.ToString());
+                        formatter.AdditionalInfo.Add(dataEntry.Key as string,
+                                                     dataEntry.Value != null ? dataEntry.Value.ToString() : string.Empty);
                     }
                 }
 
