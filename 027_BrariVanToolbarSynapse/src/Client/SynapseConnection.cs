@@ -42,6 +42,7 @@ namespace BrariVan.Toolbar.Synapse.Client
             if (_instance != null)
             {
                 tasks.Add(_instance.DisposeAsync());
+                _instance = null;
             }
 
             if (_userInactivityService1Client != null)
@@ -52,6 +53,7 @@ namespace BrariVan.Toolbar.Synapse.Client
             if (_magnetoControlForAmbassador1Client != null)
             {
                 tasks.Add(_magnetoControlForAmbassador1Client.DisposeAsync());
+                _magnetoControlForAmbassador1Client = null;
             }
 
             // Waits for every old client to finish disposing before the new ones are created on
