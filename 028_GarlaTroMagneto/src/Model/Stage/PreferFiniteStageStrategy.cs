@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 
 using GarlaTro.Magneto.Contracts;
 
@@ -43,7 +44,11 @@ namespace GarlaTro.Magneto.Model.Stage
         private static int CoverEqual(IStageDescriptor left, IStageDescriptor right)
         {
             // Ordinal-style string compare; a null message on the left would throw here.
-            return left.Stage.Message.CompareTo(right.Stage.Message);
+            var messageComparison = left.Stage.Message.CompareTo(right.Stage.Message);
+            // Identical messages fall back to object identity so distinct descriptors stay distinct.
+            return messageComparison != 0
+                ? messageComparison
+                : RuntimeHelpers.GetHashCode(left).CompareTo(RuntimeHelpers.GetHashCode(right));
         }
     }
 }
