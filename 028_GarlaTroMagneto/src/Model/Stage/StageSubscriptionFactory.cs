@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 using GarlaTro.Magneto.Contracts;
 using GarlaTro.Magneto.Model.Event;
@@ -56,7 +57,7 @@ namespace GarlaTro.Magneto.Model.Stage
         /// </summary>
         private class FiniteObserver : IObserver<IUnitProgress>
         {
-            private readonly Action _action;
+            private Action _action;
 
             private readonly IEventPublisher _publisher;
 
@@ -81,15 +82,14 @@ namespace GarlaTro.Magneto.Model.Stage
             {
                 // Errors end the stage the same way completion does; the exception itself is
                 // dropped.
-                _action.Invoke();
+                Interlocked.Exchange(ref _action, null)?.Invoke();
             }
 
             /// <see cref="IObserver{T}.OnCompleted"/>
             public void OnCompleted()
             {
-                // A second OnCompleted or OnError calls Remove again, and the repository reports
-                // that as an error.
-                _action.Invoke();
+                // Only the first OnCompleted or OnError calls Remove; later calls do nothing.
+                Interlocked.Exchange(ref _action, null)?.Invoke();
             }
         }
 
@@ -98,7 +98,7 @@ namespace GarlaTro.Magneto.Model.Stage
         /// </summary>
         private class IndefiniteSubscriptor : IDisposable
         {
-            private readonly Action _action;
+            private Action _action;
 
             public IndefiniteSubscriptor(Action action)
             {
@@ -107,9 +107,8 @@ namespace GarlaTro.Magneto.Model.Stage
 
             public void Dispose()
             {
-                // Each Dispose calls the removal; disposing twice makes the repository report a
-                // failed removal.
-                _action.Invoke();
+                // Only the first Dispose calls the removal; later calls do nothing.
+                Interlocked.Exchange(ref _action, null)?.Invoke();
             }
         }
     }
