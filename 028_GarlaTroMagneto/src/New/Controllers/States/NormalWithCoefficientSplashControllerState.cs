@@ -117,9 +117,10 @@ namespace GarlaTro.Magneto.New.Controllers.States
 		{
 			Guard.ArgumentIsNotNull( windowEvent, "windowEvent" );
 			// Stores the visible area at the centred offset from the reported window position,
-			// using the stored size for both rectangles, and reports that position to listeners.
+			// using the stored size for the visible area and the enlarged size for the window, and
+			// reports that position to listeners.
 			Size visibleAreaSize = Context.OriginalWindowRect.Size;
-			Rect windowRect = new Rect( windowEvent.Position, Context.OriginalWindowRect.Size );
+			Rect windowRect = new Rect( windowEvent.Position, GetWindowRect( Context.OriginalWindowRect, Context.Window.AnimationSizeCoefficient ).Size );
 			var visibleAreaPosition = new Point( windowEvent.Position.X + (windowRect.Width - visibleAreaSize.Width) / 2, windowEvent.Position.Y + (windowRect.Height - visibleAreaSize.Height) / 2 );
 
 			Context.OriginalWindowRect = new Rect( visibleAreaPosition, visibleAreaSize );
