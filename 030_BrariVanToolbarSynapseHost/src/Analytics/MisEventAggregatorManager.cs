@@ -63,6 +63,7 @@ namespace BrariVan.Toolbar.Synapse.Host.Analytics
 
         public Task Flush()
         {
+            _initTask.Wait();
             return Task.WhenAll(_internalAggregator.Flush(), _externalAggregator.Flush());
         }
 
