@@ -54,9 +54,9 @@ namespace BrariVan.Synapse.WebBrowser.Internal.JsonSerialization
 			}
 			set
 			{
-				// Stores the raw tick count whatever the Kind, while the getter reads ticks back
+				// Stores local dates as UTC ticks, since the getter reads ticks back
 				// as UTC.
-				Ticks = value.Ticks;
+				Ticks = value.Kind == DateTimeKind.Local ? value.ToUniversalTime().Ticks : value.Ticks;
 				Date = value;
 			}
 		}
