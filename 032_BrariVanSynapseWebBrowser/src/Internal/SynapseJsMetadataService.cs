@@ -250,8 +250,8 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 				// The application and intents maps are optional and fall back to empty roots; the
 				// service map and repository must exist.
 				var applicationMapXml = ReadAllXmlOrDefault(_applicationMapPath, EmptyApplicationMapXml);
-				var serviceMapXml = File.ReadAllText(_serviceMapPath);
-				var metadataXml = File.ReadAllText(_metadataRepositoryPath);
+				var serviceMapXml = ReadAllXmlOrDefault(_serviceMapPath, File.ReadAllText(_serviceMapPath));
+				var metadataXml = ReadAllXmlOrDefault(_metadataRepositoryPath, File.ReadAllText(_metadataRepositoryPath));
 				var intentsMapXml = ReadAllXmlOrDefault(_intentsMapPath, EmptyIntentsMapXml);
 
 				// On any read failure the previous combined XML is kept and only the error is
