@@ -37,14 +37,14 @@ namespace BrariVan.Synapse.WebBrowser.Transport.EventSource
 
         public void Dispose()
         {
-            // Before an init request arrives, Dispose does nothing, and that includes leaving the
-            // inbox subscription in place.
+            // The inbox subscription is always released. Before an init request arrives, nothing
+            // else is done.
+            _inboxSubscription.Dispose();
             if (!_synapseInitialized)
             {
                 return;
             }
 
-            _inboxSubscription.Dispose();
             foreach (var jsContext in _createdContexts.Values)
             {
                 jsContext.Dispose();
@@ -143,12 +143,13 @@ namespace BrariVan.Synapse.WebBrowser.Transport.EventSource
 
         public void Visit(DisposeRequestMessage message)
         {
-            // The context itself is disposed, and its payload is ignored. The entry stays in the
-            // dictionary, so later messages with this id reach a disposed context.
+            // The context itself is disposed, and its payload is ignored. The entry is removed from
+            // the dictionary, so later messages with this id are logged and dropped.
             HandleMessage(
                           message,
                           context => _ =>
                                      {
+                                         _createdContexts.TryRemove(message.Id, out var removedContext);
                                          context.Dispose();
                                      });
         }
