@@ -217,8 +217,8 @@ namespace GarlaTro.Contracts.Builders
             if (_contexts != null)
             {
                 // Building a Stack from an enumerable pushes items in enumeration order (top
-                // first), so the clone's stack order is not guaranteed to match the original's.
-                clone._contexts = new Stack<BaseMetadataContext>(_contexts);
+                // first), so the items are reversed first to keep the original's stack order.
+                clone._contexts = new Stack<BaseMetadataContext>(_contexts.Reverse());
             }
 
             return clone;
