@@ -68,7 +68,7 @@ namespace GarlaTro.Contracts.Builders.RegistrationInstanceBuilders
                 generator.Emit(OpCodes.Ldc_I4, i);
                 generator.Emit(OpCodes.Ldelem_Ref);
                 generator.Emit(OpCodes.Ldarg_1);
-                generator.EmitCall(OpCodes.Call, getValue, null);
+                generator.EmitCall(OpCodes.Callvirt, getValue, null);
             }
 
             generator.Emit(OpCodes.Newobj, constructor);
