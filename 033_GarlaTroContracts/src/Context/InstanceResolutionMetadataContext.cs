@@ -72,10 +72,10 @@ namespace GarlaTro.Contracts.Context
         {
             var context = (InstanceResolutionMetadataContext)other;
 
-            // Equality and the hash use only the options and not the context key, so two instances
-            // that differ only by key compare equal.
+            // Equality uses both the options and the context key; the hash uses only the options.
             return
-                 context._options                == this._options;
+                 context._options                == this._options &&
+                 Equals(context._contextKey, this._contextKey);
         }
 
         protected override int GetHashCodeCore()
