@@ -29,8 +29,8 @@ namespace GarlaTro.Contracts.Exceptions
         private const string ProviderKey = "Provider";
 
         /// <summary>
-        /// Only the deserializing constructor assigns this field, so an instance built by any
-        /// public constructor reports a null ProviderName.
+        /// Assigned by the constructors that take a provider name and by the deserializing
+        /// constructor; an instance built from a provider type reports a null ProviderName.
         /// </summary>
         private readonly string _providerName;
 
@@ -59,6 +59,7 @@ namespace GarlaTro.Contracts.Exceptions
         public PrerequisiteProviderException(string providerName, string message)
             : base(FormatMessage(providerName, message))
         {
+            _providerName = providerName;
         }
 
         /// <summary>
@@ -70,6 +71,7 @@ namespace GarlaTro.Contracts.Exceptions
         {
             Guard.ArgumentIsNotNull(providerName, "providerName");
             Guard.ArgumentIsNotNull(message, "message");
+            _providerName = providerName;
         }
 
         /// <summary>
