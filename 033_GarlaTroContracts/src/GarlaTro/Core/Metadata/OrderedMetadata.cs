@@ -107,8 +107,8 @@ namespace GarlaTro.Core.Metadata
         public Boolean Equals(OrderedMetadata<TMetadata> other)
         {
             // Equality needs both the same order and equal metadata; default(OrderedMetadata) has
-            // null metadata and throws here when it is the other argument.
-            return other.Order.Equals(_order) && other.Metadata.Equals(_metadata);
+            // null metadata, which equals only other null metadata.
+            return other.Order.Equals(_order) && Object.Equals(other.Metadata, _metadata);
         }
 
         /// <summary>Compares this instance to a specified <see cref="T:GarlaTro.Core.Metadata.OrderedMetadata`1" /> by order and returns an indication of their relative values.</summary>
