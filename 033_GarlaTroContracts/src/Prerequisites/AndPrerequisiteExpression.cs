@@ -132,12 +132,11 @@ namespace GarlaTro.Contracts.Prerequisites
         /// <param name="other">The prerequisite expression to compare.</param>
         public bool Equals(AndPrerequisiteExpression other)
         {
-            // Equality is by reference of the operands, not by their own Equals. Two AND nodes
-            // built from equal but distinct operands are therefore not equal, even though
-            // GetHashCode may match.
+            // Equality is by the operands' own Equals. Two AND nodes built from equal but
+            // distinct operands are therefore equal, consistent with GetHashCode.
             return (other != null) &&
-                   (ReferenceEquals(other._left, this._left)) &&
-                   (ReferenceEquals(other._right, this._right));
+                   (object.Equals(other._left, this._left)) &&
+                   (object.Equals(other._right, this._right));
         }
 
         /// <summary>
