@@ -68,9 +68,9 @@ namespace GarlaTro.Contracts.Prerequisites
         /// <param name="prerequisite2">The second prerequisite expression.</param>
         public static BasePrerequisiteExpression operator |(BasePrerequisiteExpression prerequisite1, BasePrerequisiteExpression prerequisite2)
         {
-            // For OR, only the left side treats True as neutral. A True on the right still builds
-            // an OR node, and only a null right side is dropped.
-            if (IsEmpty(prerequisite1))
+            // For OR, True is not neutral on either side. A True on either side still builds
+            // an OR node, and only a null side is dropped.
+            if (prerequisite1 == null)
             {
                 return prerequisite2;
             }
