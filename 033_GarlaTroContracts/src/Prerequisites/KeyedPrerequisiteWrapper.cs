@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using GarlaTro.Contracts.Metadata;
 
 namespace GarlaTro.Contracts.Prerequisites
 {
     /// <summary>
-    /// The new key is what the base stores and hashes, while equality, provider key and visiting
-    /// all go through the wrapped prerequisite.
+    /// The new key is what the base stores and hashes, and equality also compares it; provider key and visiting
+    /// go through the wrapped prerequisite.
     /// </summary>
     public sealed class KeyedPrerequisiteWrapper<TKey, TPrerequisite> : KeyedPrerequisite<TKey, TPrerequisite>
     {
@@ -20,8 +21,8 @@ namespace GarlaTro.Contracts.Prerequisites
         protected override bool EqualsCore(BasePrerequisite other)
         {
             var m = other as KeyedPrerequisiteWrapper<TKey, TPrerequisite>;
-            // Wrappers with different keys but the same wrapped prerequisite compare equal.
-            return m != null && _prerequisite.Equals(m._prerequisite);
+            // Wrappers compare equal only when both their keys and their wrapped prerequisites are equal.
+            return m != null && EqualityComparer<TKey>.Default.Equals(Key, m.Key) && _prerequisite.Equals(m._prerequisite);
         }
 
         protected override BasePrerequisite ConvertToProviderKey()
