@@ -190,6 +190,10 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
                     return;
                 }
             }
+            finally
+            {
+                producedItems.CompleteAdding();
+            }
 
             // Sequence terminated successfully
             Log.InfoFormat("Request {0}: streaming sequence completed. Sending completed message.", channelId);
