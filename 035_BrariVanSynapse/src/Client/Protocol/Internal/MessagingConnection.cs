@@ -88,9 +88,9 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
             CancellationToken cancellationToken
         )
         {
-            // Unlike Invoke, this takes the lock synchronously, so the calling thread can block
-            // until the lock is granted.
-            using (_disposer.AccureDisposableLock(cancellationToken))
+            // Like Invoke, this takes the lock asynchronously, so the calling thread is not
+            // blocked until the lock is granted.
+            using (await _disposer.AccureDisposableLockAsync(cancellationToken))
             using (var combinedCancellation = cancellationToken.Combine(_disposer.CancellationToken))
             {
                 var handlerMetadata = _messagingHandlerFactory.CreateRemoteStreamingInvocationHandler(
