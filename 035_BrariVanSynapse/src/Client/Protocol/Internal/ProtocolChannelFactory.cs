@@ -38,10 +38,18 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
 
             // Authentication uses ReadMessage and WriteMessage, so it cannot start until
             // Initialize has created the transport and finished the handshake.
-            await protocolChannel.Initialize(_transportChannelFactory, _handshakeHandler, cancellationToken).ConfigureAwait(false);
-            // If either step throws, the partly built channel is not disposed here, and its
-            // transport stays held until the channel is disposed.
-            await _authenticationHandler.PerformAuthentication(clientIdentity, protocolChannel, cancellationToken).ConfigureAwait(false);
+            try
+            {
+                await protocolChannel.Initialize(_transportChannelFactory, _handshakeHandler, cancellationToken).ConfigureAwait(false);
+                // If either step throws, the partly built channel is disposed here, which
+                // releases its transport.
+                await _authenticationHandler.PerformAuthentication(clientIdentity, protocolChannel, cancellationToken).ConfigureAwait(false);
+            }
+            catch
+            {
+                protocolChannel.Dispose();
+                throw;
+            }
             
             Log.DebugFormat("Created protocol channel");
 
