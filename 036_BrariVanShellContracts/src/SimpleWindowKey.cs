@@ -60,7 +60,7 @@ namespace BrariVan.Shell.Contracts
         public override int GetHashCode()
         {
             // Consistent with Equals because both delegate to the wrapped value.
-            return _key.GetHashCode();
+            return _key == null ? 0 : _key.GetHashCode();
         }
     }
 }
