@@ -112,8 +112,12 @@ namespace BrariVan.Toolbar.Model.Proxy
                 Type = proxySettings.Type
             };
 
-            // Details is read without a null check, so every ProxySettings saved here needs
-            // Details set, even for non-custom types.
+            // Settings without details, such as non-custom types, store only the type.
+            if (proxySettings.Details == null)
+            {
+                return serializableProxySettings;
+            }
+
             Uri address = proxySettings.Details.Address;
             if (address != null)
             {
