@@ -347,7 +347,18 @@ namespace BrariVan.Toolbar.Model.UserActions
                     List<LogRequest> logRequests; 
                     if (logRequestOverride.ContainsKey(userAction.Id))
                     {
-                        logRequests = (await logRequestOverride[userAction.Id]).ToList();
+                        try
+                        {
+                            logRequests = (await logRequestOverride[userAction.Id]).ToList();
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error($"Failed to handle custom send-logs request for log request id {userAction.Id}", ex);
+                            var failed = new TaskCompletionSource<GatherAppsLogsResponseBase>();
+                            failed.SetException(ex);
+                            taskPerRequest[UserActionTypeParametersEqualityComparer.Instance.GetHashCode(userAction)] = failed.Task;
+                            continue;
+                        }
                     }
                     else
                     {
