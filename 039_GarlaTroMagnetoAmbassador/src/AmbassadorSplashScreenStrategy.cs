@@ -185,7 +185,7 @@ namespace GarlaTro.Magneto.Ambassador
                     {
                         // Only a successful true result keeps the window where it is. A fault, a
                         // cancellation or false all restore the position.
-                        if (task.Exception == null && task.Result)
+                        if (task.Status == TaskStatus.RanToCompletion && task.Result)
                         {
                             // TrySetResult tolerates a second completion attempt instead of
                             // throwing.
