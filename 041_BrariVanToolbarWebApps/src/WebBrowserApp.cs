@@ -361,7 +361,7 @@ namespace BrariVan.Toolbar.WebApps
             }
         }
 
-        public string BrowserHostAddress => _webBrowser.HostAddress;
+        public string BrowserHostAddress => WebBrowser?.HostAddress;
 
         public async Task ForceClose()
         {
