@@ -246,10 +246,15 @@ namespace BrariVan.Toolbar.WebApps
 
             lock (_stateLock)
             {
-                // This can overwrite a NotAuthenticated state set by a session reset that happened
-                // while this task was finishing.
-                _state = authenticated ? State.Authenticated : State.NotAuthenticated;
-                _authenticationCancellation = null;
+                // Only the current prefetch may update the state; an older one finishing after a
+                // session reset leaves the state and the newer cancellation source untouched.
+                if (_state == State.Authenticating &&
+                    _authenticationCancellation != null &&
+                    _authenticationCancellation.Token == cancellationToken)
+                {
+                    _state = authenticated ? State.Authenticated : State.NotAuthenticated;
+                    _authenticationCancellation = null;
+                }
             }
 
             return authenticated;
