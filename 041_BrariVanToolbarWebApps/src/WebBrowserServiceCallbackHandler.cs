@@ -493,7 +493,9 @@ namespace BrariVan.Toolbar.WebApps
                 {
                     // The cache lookup and the add to the postponed list share one lock with
                     // OnBrowserAdded, so an action cannot slip between its check and the drain.
-                    if (!_webBrowserCache.TryGetValue(browserId, out addedWebBrowser))
+                    if (!_webBrowserCache.TryGetValue(browserId, out addedWebBrowser)
+                        || !addedWebBrowser.Embedded.IsCompleted
+                        || _browserIdToPostponedActionsMap.ContainsKey(browserId))
                     {
                         Log.InfoFormat("Postpone applying action {0} for browserId={1}", actionName, browserId);
 
@@ -615,6 +617,10 @@ namespace BrariVan.Toolbar.WebApps
                         catch (InvalidOperationException)
                         {
                         }
+                        catch (Exception ex)
+                        {
+                            Log.Error($"Failed to apply serialized action for browserId={id}", ex);
+                        }
                     }
                 });
 
@@ -641,7 +647,7 @@ namespace BrariVan.Toolbar.WebApps
             lock (_webBrowserCache)
             {
                 // Postponed actions for a removed browser are dropped without running; its
-                // serialized queue stays in the map.
+                // serialized queue is removed and completed below.
                 _browserIdToPostponedActionsMap.Remove(id);
 
                 _browserIdToPostponedFunctionsMap.TryGetValue(id, out postponedFunctions);
@@ -651,6 +657,18 @@ namespace BrariVan.Toolbar.WebApps
             // Waiting callers are canceled outside the lock so their continuations cannot run
             // while it is held.
             postponedFunctions?.ForEach(source => source.TrySetCanceled());
+
+            BlockingCollection<Action<IWebBrowserEventsConsumer>> serializedActionQueue = null;
+            lock (_browserIdToSerializedActionsMapAccess)
+            {
+                if (_browserIdToSerializedActionsMap != null &&
+                    _browserIdToSerializedActionsMap.TryGetValue(id, out serializedActionQueue))
+                {
+                    _browserIdToSerializedActionsMap.Remove(id);
+                }
+            }
+            serializedActionQueue?.CompleteAdding();
+            _serializedActionsConsumers.TryRemove(id, out _);
         }
 
         #region Download API
