@@ -20,6 +20,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Contracts.Automation.Flyout
     {
     }
 
+    [DataContract]
     public class LayoutRenameContentDto : GenericFlyoutContent
     {
         [DataMember]
