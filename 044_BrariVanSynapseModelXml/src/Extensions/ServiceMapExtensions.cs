@@ -113,17 +113,34 @@ namespace BrariVan.Synapse.Model.Xml.Extensions
         }
 
         /// <summary>
-        /// Writing never sets ApplicationType. A read-back entry therefore defaults to SmartClient,
-        /// and Gateway or Backend are not preserved.
+        /// Writes the application type so that DesktopApp, DesktopService and BackendService are preserved on read-back.
         /// </summary>
         private static ServiceMapEntriesServiceMapEntry ConvertEntry(IServiceMapEntry entry)
         {
+            var appType = ConvertApplicationType(entry.ApplicationType);
             return new ServiceMapEntriesServiceMapEntry
                        {
                            ApplicationReference = ServiceMapNameHelper.Convert(entry.ApplicationReference),
+                           ApplicationType = appType.GetValueOrDefault(),
+                           ApplicationTypeSpecified = appType.HasValue,
                            ExportedActions = entry.ExportedActions.Select(ServiceMapNameHelper.Convert).ToArray(),
                            ImportedActions = entry.ImportedActions.Select(ConvertActionEntry).ToArray()
                        };
+        }
+
+        private static ServiceMapEntriesServiceMapEntryApplicationType? ConvertApplicationType(ApplicationType appType)
+        {
+            switch (appType)
+            {
+                case ApplicationType.DesktopApp:
+                    return ServiceMapEntriesServiceMapEntryApplicationType.DesktopApp;
+                case ApplicationType.DesktopService:
+                    return ServiceMapEntriesServiceMapEntryApplicationType.DesktopService;
+                case ApplicationType.BackendService:
+                    return ServiceMapEntriesServiceMapEntryApplicationType.BackendService;
+                default:
+                    return null;
+            }
         }
 
         private static ServiceMap.ServiceActionEntry ConvertActionEntry(IServiceActionEntry entry)
