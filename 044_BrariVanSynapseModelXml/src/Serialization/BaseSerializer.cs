@@ -24,20 +24,10 @@ namespace BrariVan.Synapse.Model.Xml.Serialization
 		protected BaseSerializer(string xsd)
 		{
 			var schemaSet = new XmlSchemaSet();
-			using ( var schemaStream = new MemoryStream() )
-			{
-				// The writer is not disposed, since that would close the stream before the schema
-				// is read.
-				var writer = new StreamWriter( schemaStream );
-				writer.Write( xsd );
-				writer.Flush();
-
-				// Rewinds so the schema is read from the start of what was just written.
-				schemaStream.Position = 0;
-
-				schemaSet.Add(
-					XmlSchema.Read( schemaStream, ValidationEventHandler ) );
-			}
+			// Read from the string itself, so the encoding named in the schema's declaration
+			// plays no part.
+			schemaSet.Add(
+				XmlSchema.Read( new StringReader( xsd ), ValidationEventHandler ) );
 
 			// Warnings and identity constraints (keys and references) are checked during reading
 			// too.
