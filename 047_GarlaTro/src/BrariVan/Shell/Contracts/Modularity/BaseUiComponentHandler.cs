@@ -22,9 +22,8 @@ namespace BrariVan.Shell.Contracts.Modularity
                 // Restored components go to the restore hook; fresh ones go to HandleAsync.
                 if (context.IsRestoredFromLayout)
                 {
-                    // This task is not returned, so the caller receives TrueTask without waiting
-                    // for the restore work.
-                    HandleIsRestoredAsync(context, controller);
+                    // This task is returned, so the caller waits for the restore work.
+                    return HandleIsRestoredAsync(context, controller);
                 } else {
                 
                     return HandleAsync(context, controller);
