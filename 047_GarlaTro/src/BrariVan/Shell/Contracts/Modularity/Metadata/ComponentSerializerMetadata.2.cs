@@ -20,10 +20,12 @@ namespace BrariVan.Shell.Contracts.Modularity.Metadata {
         where TSerialzier: IComponentStateSerializer<TContent, TState>
     {
         /// <summary>
-        /// The key and the prerequisite carry no DataMember attribute, so a data contract round
-        /// trip leaves both null.
+        /// The key and the prerequisite are data members, so a data contract round
+        /// trip keeps both.
         /// </summary>
+        [DataMember]
         private readonly StateKey<TState> _stateKey;
+        [DataMember]
         private readonly Prerequisite<TSerialzier> _prerequisite;
 
         /// <summary>
