@@ -12,6 +12,7 @@ namespace GarlaTro.UI.Contracts.Modularity.Metadata
     [DataContract(Name = "viewRegionFactory", Namespace = "autobahn")]
     public class ViewRegionFactoryKeyMetadata : BaseLeafMetadata
     {
+        [DataMember]
         private readonly UiKey _viewRegionFactoryKey;
 
         public ViewRegionFactoryKeyMetadata(UiKey viewRegionFactoryKey)
