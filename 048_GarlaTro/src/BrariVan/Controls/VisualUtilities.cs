@@ -329,8 +329,8 @@ namespace BrariVan.Controls
             }
 
             // Just scaling here will also cause blurring, so draw this visual with DPI related size values.
-            var renderTargetBitmap = new RenderTargetBitmap((int)size.Width,
-                                                            (int)size.Height, dpiX, dpiY, PixelFormats.Pbgra32);
+            var renderTargetBitmap = new RenderTargetBitmap((int)Math.Ceiling(size.Width * dpiX / 96.0),
+                                                            (int)Math.Ceiling(size.Height * dpiY / 96.0), dpiX, dpiY, PixelFormats.Pbgra32);
 
             renderTargetBitmap.Render(drawingVisual);
             return renderTargetBitmap;
