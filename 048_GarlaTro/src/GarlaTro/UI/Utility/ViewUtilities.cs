@@ -92,6 +92,11 @@ namespace GarlaTro.UI.Utility
                 visualParent = VisualTreeHelper.GetParent(visualParent);
             }
 
+            if (rect.IsEmpty)
+            {
+                return Rect.Empty;
+            }
+
             // PointToScreen converts root coordinates to screen pixels and applies the DPI scaling
             // of the source.
             return new Rect(
