@@ -60,6 +60,7 @@ namespace GarlaTro.Magneto.MissionControl.Layout
             Guard.ArgumentIsNotNull(applicationInstanceId, nameof(applicationInstanceId));
 
             ApplicationInstanceCheckpointStorage storage;
+            string checkPointId;
             lock (_storages)
             {
                 // The first check point of an application instance creates its storage; later ones
@@ -69,11 +70,11 @@ namespace GarlaTro.Magneto.MissionControl.Layout
                     storage = new ApplicationInstanceCheckpointStorage(applicationInstanceId);
                     _storages.Add(applicationInstanceId, storage);
                 }
-            }
 
-            // Runs outside the outer lock; the storage locks its own map, so the outer lock is
-            // never held while taking the inner one here.
-            var checkPointId = storage.CreateCheckPoint(components);
+                // Runs under the outer lock, so a storage cannot be dropped as empty while it is
+                // receiving a check point; the outer lock is always taken before the inner one.
+                checkPointId = storage.CreateCheckPoint(components);
+            }
 
             lock (_storages)
             {
