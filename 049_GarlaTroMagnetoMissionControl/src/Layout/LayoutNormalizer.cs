@@ -386,7 +386,7 @@ namespace GarlaTro.Magneto.MissionControl.Layout
                 // Only windows of this process go into the forest as host windows. Windows of
                 // other processes are also kept in the forest and are later checked against host
                 // tabs as remote windows.
-                return rootNode.Layout.ApplicationInstanceId == _inProcApplicationInstanceId;
+                return true;
             }
         }
 
