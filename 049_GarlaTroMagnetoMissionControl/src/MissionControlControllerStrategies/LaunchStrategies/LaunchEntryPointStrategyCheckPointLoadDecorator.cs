@@ -200,6 +200,13 @@ namespace GarlaTro.Magneto.MissionControl.MissionControlControllerStrategies.Lau
 						.CreateApplicationBundleCheckPoint(ambassador.ApplicationInstanceId)
 						.ContinueWith((saveTask) =>
 						{
+							if (saveTask.IsCanceled)
+							{
+								Logger.ErrorFormat("Shutdown with checkpoint was canceled while saving layout for ambassador application {0}, shutdown is canceled", ambassador);
+								Context.SetState(Context._initialState);
+								_checkPointIdProcessingTask.SetCanceled();
+								return;
+							}
 							if (saveTask.Exception != null)
 							{
 								Logger.ErrorFormat("Shutdown with checkpoint failed to save laout for ambassador application {0}, shutdown is canceled", saveTask.Exception, ambassador);
