@@ -342,9 +342,19 @@ namespace GarlaTro.Magneto.MissionControl.MissionControlControllerStrategies.Lau
 
                 // The wrapped strategy's outcome, whether result, fault or cancellation, is passed
                 // on to the completion source on the background scheduler.
-                _context
-                    .Implementation
-                    .ExecuteAsync(launchRequest)
+                Task<DesktopShellApplicationEntryPointInstanceDto> implementationTask;
+                try
+                {
+                    implementationTask = _context.Implementation.ExecuteAsync(launchRequest);
+                }
+                catch (Exception ex)
+                {
+                    executionTaskSource.TrySetException(ex);
+                    _context.ChangeState(new DefaultSingletonExecutionState(_context));
+                    throw;
+                }
+
+                implementationTask
                     .ContinueSynchronouslyWith(
                         t => t.CopyToTaskCompletionSource(executionTaskSource),
                         _context.BackgroundTaskScheduler);
