@@ -408,7 +408,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
 
                 // The first report for a message starts a finite stage out of 100 percent. Later
                 // reports with the same message only update it.
-                var total = new UnitProgress(100, 100, "%");
+                var total = new UnitProgress(100, 1f, "%");
                 var stage = new FiniteStage(report.Message, progress);
                 var observer = _session.StartFiniteStage(stage, total);
                 _percentageReports.TryAdd(report.Message, observer);
