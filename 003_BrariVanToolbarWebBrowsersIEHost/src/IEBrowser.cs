@@ -779,14 +779,14 @@ namespace BrariVan.Toolbar.WebBrowsers.IE.Host
                 }
                 if (realAttachEvent) {
                     window.attachEvent = function (evt, fun) {
-                        if (evt == 'beforeunload') {
+                        if (evt == 'onbeforeunload') {
                             onListenerAdded(fun);
                         } else {
                             realAttachEvent(evt, fun);
                         }
                     }
                     window.detachEvent = function (evt, fun) {
-                        if (evt == 'beforeunload') {
+                        if (evt == 'onbeforeunload') {
                             onListenerRemoved(fun);
                         } else {
                             realDetachEvent(evt, fun);
