@@ -6,9 +6,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Descriptors;
+using GarlaTro.Contracts.InstanceContexts;
 using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core;
+using GarlaTro.Core.InstanceContexts;
 using Xunit;
 
 namespace BrariVan.Tests.GarlaTro
@@ -164,6 +166,21 @@ namespace BrariVan.Tests.GarlaTro
         private static int Count(List<IEnumerable<BaseMetadata>> batches)
         {
             lock (batches) return batches.Count;
+        }
+
+        [Fact]
+        public void A_default_scope_begun_inside_another_scope_is_searched_first()
+        {
+            var outer = new ResolutionContextScope();
+            var inner = new ResolutionContextScope();
+            inner.TryGetContext(InstanceContextKey.Empty, out IResolutionContext own);
+
+            using (outer.BeginScope())
+            using (inner.BeginDefaultScope())
+            {
+                Assert.True(InstanceContextFactory.Default.CaptureScope().TryGetContext(InstanceContextKey.Empty, out IResolutionContext found));
+                Assert.Same(own, found);
+            }
         }
 
         [Fact]
