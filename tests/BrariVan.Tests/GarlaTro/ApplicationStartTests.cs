@@ -11,6 +11,8 @@ using GarlaTro.Contracts.Metadata;
 using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core;
 using GarlaTro.Core.InstanceContexts;
+using GarlaTro.Core.MetadataExtractors;
+using GarlaTro.Core.MetadataLoaders;
 using Xunit;
 
 namespace BrariVan.Tests.GarlaTro
@@ -166,6 +168,14 @@ namespace BrariVan.Tests.GarlaTro
         private static int Count(List<IEnumerable<BaseMetadata>> batches)
         {
             lock (batches) return batches.Count;
+        }
+
+        [Fact]
+        public void Loading_metadata_for_no_applications_finishes()
+        {
+            var loader = new MetadataLoader(NullPrerequisiteRepository.Default, new ExtractorMetadataReader(TaskScheduler.Default), TaskScheduler.Default);
+
+            Assert.True(loader.LoadMetadataAsync(new IApplicationDescriptor[0]).Wait(TimeSpan.FromSeconds(20)), "the load did not finish");
         }
 
         [Fact]
