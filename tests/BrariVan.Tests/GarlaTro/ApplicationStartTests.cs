@@ -13,6 +13,8 @@ using GarlaTro.Core;
 using GarlaTro.Core.InstanceContexts;
 using GarlaTro.Core.MetadataExtractors;
 using GarlaTro.Core.MetadataLoaders;
+using GarlaTro.Core.Providers;
+using GarlaTro.Core.Providers.PrerequisiteProviderFactories;
 using Xunit;
 
 namespace BrariVan.Tests.GarlaTro
@@ -191,6 +193,35 @@ namespace BrariVan.Tests.GarlaTro
                 Assert.True(InstanceContextFactory.Default.CaptureScope().TryGetContext(InstanceContextKey.Empty, out IResolutionContext found));
                 Assert.Same(own, found);
             }
+        }
+
+        // A provider that throws at once instead of returning a faulted task.
+        private sealed class ThrowingProvider : IPrerequisiteProviderDecorator
+        {
+            public bool GetIsFaulted(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public Task<bool> GetIsFaultedAsync(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public Task<bool> GetIsPermittedAsync(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public bool GetIsPermitted(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public IObservable<bool> ObservePermission(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public Task<T> GetValueAsync<T>(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public T GetValue<T>(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+            public IObservable<T> ObserveValue<T>(BasePrerequisite prerequisite) => throw new InvalidOperationException("provider broke");
+        }
+
+        [Fact]
+        public void A_value_asked_for_before_its_provider_arrives_fails_when_the_provider_task_or_the_provider_fails()
+        {
+            var proxy = new PrerequisiteProviderDecoratorFactory(TaskScheduler.Default, CancellationToken.None).CreateProxy(GreetingModule.Greeting);
+            var missing = proxy.GetValueAsync<string>(GreetingModule.Greeting);
+            proxy.RegisterProviderTask(Task.FromException<IPrerequisiteProviderDecorator>(new InvalidOperationException("cannot build")));
+            proxy.Complete();
+
+            var aggregator = new PrerequisiteProviderAggregator(InstanceContextFactory.Default, new TaskFactory());
+            var broken = aggregator.GetValueAsync<string>(GreetingModule.Greeting);
+            aggregator.Apply(new ThrowingProvider());
+
+            Assert.Throws<AggregateException>(() => missing.Wait(TimeSpan.FromSeconds(20)));
+            Assert.Throws<AggregateException>(() => broken.Wait(TimeSpan.FromSeconds(20)));
         }
 
         [Fact]
