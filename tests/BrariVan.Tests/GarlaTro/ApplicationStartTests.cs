@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -222,6 +224,17 @@ namespace BrariVan.Tests.GarlaTro
 
             Assert.Throws<AggregateException>(() => missing.Wait(TimeSpan.FromSeconds(20)));
             Assert.Throws<AggregateException>(() => broken.Wait(TimeSpan.FromSeconds(20)));
+        }
+
+        [Fact]
+        public void Observing_a_permission_that_no_provider_supplies_gives_a_value()
+        {
+            var repository = Start(new RecordingStrategy(), null, new GreetingModule());
+
+            var first = repository.ObservePermission(new MultiplePrerequisite<Uri>()).FirstAsync().ToTask();
+
+            Assert.True(first.Wait(TimeSpan.FromSeconds(20)), "no value was observed");
+            Assert.True(first.Result);
         }
 
         [Fact]
