@@ -74,6 +74,14 @@ namespace BrariVan.Tests.Lite
         }
 
         [Fact]
+        public void Package_arguments_holding_a_comma_are_read_whole()
+        {
+            var args = Parse("ngl.appPackageArguments=ids=1,2 mode=fast");
+
+            Assert.Equal("ids=1,2 mode=fast", args.PackageArguments);
+        }
+
+        [Fact]
         public void Defaults_apply_to_missing_app_and_login_arguments()
         {
             var args = Parse("ngl.appPackageArguments=", "ngl.parentLoginType=nonsense", "ngl.useTransparentAuthentication=TRUE");
