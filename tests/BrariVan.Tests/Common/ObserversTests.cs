@@ -64,6 +64,25 @@ namespace BrariVan.Tests.Common
         }
 
         [Fact]
+        public void Weak_handler_list_still_calls_the_next_handler_when_one_removes_itself_while_raised()
+        {
+            var calls = new List<string>();
+            var list = new WeakHandlerList();
+            var later = new Subscriber(calls);
+            EventHandler once = null;
+            once = (sender, e) => { calls.Add("once"); list.RemoveHandler(once); };
+            list.AddHandler(once);
+            list.AddHandler(later.OnChanged);
+
+            list.RaiseEvent("cmd", EventArgs.Empty);
+            list.RaiseEvent("cmd", EventArgs.Empty);
+
+            Assert.Equal(new[] { "once", "changed:cmd", "changed:cmd" }, calls);
+            GC.KeepAlive(once);
+            GC.KeepAlive(later);
+        }
+
+        [Fact]
         public void Weak_handler_list_refuses_null_handlers()
         {
             var list = new WeakHandlerList<EventArgs>();
