@@ -43,6 +43,19 @@ namespace BrariVan.Tests.Common
         }
 
         [Fact]
+        public void Range_observable_collection_has_taken_out_each_item_when_its_remove_event_is_raised()
+        {
+            var list = new RangeObservableCollection<string>();
+            list.AddRange(new[] { "a", "b", "c", "d" });
+            var seen = new List<string>();
+            list.CollectionChanged += (s, e) => seen.Add(e.OldItems[0] + ":" + string.Concat(list));
+
+            list.RemoveRange(1, 2);
+
+            Assert.Equal(new[] { "c:abd", "b:ad" }, seen);
+        }
+
+        [Fact]
         public void Range_observable_collection_rejects_ranges_outside_the_list_and_raises_nothing_for_zero_count()
         {
             var list = new RangeObservableCollection<int>();
