@@ -119,6 +119,15 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new[] { "second", "first" }, calls);
         }
 
+        [Fact]
+        public void CreateLogMessage_WritesADataEntryWhoseValueIsNull()
+        {
+            var error = new InvalidOperationException("x");
+            error.Data["reason"] = null;
+
+            Assert.Contains("reason", BrariVan.Scaffolding.ExceptionExtensions.CreateLogMessage(error));
+        }
+
         private ExceptionPolicyImpl Policy(string name, PostHandlingAction action)
         {
             return new ExceptionPolicyImpl(name, new[] { new ExceptionPolicyEntry(typeof(Exception), action, new IExceptionHandler[] { new Recorder(_handled) }) });
