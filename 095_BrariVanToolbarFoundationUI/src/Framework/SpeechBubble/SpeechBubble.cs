@@ -140,9 +140,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble
 		{
 			UsePositionsProperty = DependencyProperty.Register("UsePositions", typeof(SpeechBubblePlacement[]), typeof(SpeechBubble), new PropertyMetadata(UsePositionsChanged));
 			SkipPositionsProperty = DependencyProperty.Register("SkipPositions", typeof(SpeechBubblePlacement[]), typeof(SpeechBubble), new PropertyMetadata(SkipPositionsChanged));
-			// The registered name differs from the property name, so bindings must use
-			// "ActualPosition".
-			ActualPlacementPropertyKey = DependencyProperty.RegisterReadOnly("ActualPosition", typeof(SpeechBubblePlacement), typeof(SpeechBubble), new PropertyMetadata());
+			ActualPlacementPropertyKey = DependencyProperty.RegisterReadOnly("ActualPlacement", typeof(SpeechBubblePlacement), typeof(SpeechBubble), new PropertyMetadata());
 			ArrowOffsetNearTheCornerProperty = DependencyProperty.Register("ArrowOffsetNearTheCorner", typeof(double), typeof(SpeechBubble), new PropertyMetadata());
 			ArrowOffsetToPopupCenterProperty = DependencyProperty.Register("ArrowOffsetToPopupCenter", typeof(double), typeof(SpeechBubble), new PropertyMetadata());
 			DiagonalArrowOffsetToPopupCenterProperty = DependencyProperty.Register("DiagonalArrowOffsetToPopupCenter", typeof(double), typeof(SpeechBubble), new PropertyMetadata());
