@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using BrariVan.Controls.GridBox;
+using BrariVan.Controls.Serialization;
+using BrariVan.Controls.Serialization.Protocols;
+using Xunit;
+
+namespace BrariVan.Tests.Controls
+{
+    /// <summary>
+    /// The grid box's lists behind the view: filtering, sorting and the layout writer.
+    /// </summary>
+    public class GridBoxTests
+    {
+        private static object Create(string name, Type item, params object[] args)
+        {
+            var type = typeof(IFilterMatcher<>).Assembly.GetType(name, true);
+            return Activator.CreateInstance(item == null ? type : type.MakeGenericType(item),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+        }
+
+        private static object Call(object target, string method, params object[] args)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        private sealed class Hides : IFilterMatcher<int>
+        {
+            public bool Match(int data) => data != 3;
+        }
+
+        [Fact]
+        public void InsertInTheViewAfterItsLastItemAppendsPastTrailingHiddenItems()
+        {
+            var list = Create("BrariVan.Controls.GridBox.FilteredList`1", typeof(int));
+            Call(list, "SetFilter", new Hides());
+            Call(list, "ResetSource", new[] { 1, 2, 3 });
+
+            var args = new object[] { 2, 4, null };
+            Assert.Equal(3, Call(list, "InsertDestination", args));
+            Assert.Equal(false, args[2]);
+            Assert.Equal(new[] { 1, 2, 4 }, ((IEnumerable<int>)list).ToArray());
+        }
+    }
+}
