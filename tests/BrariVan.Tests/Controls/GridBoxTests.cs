@@ -51,5 +51,23 @@ namespace BrariVan.Tests.Controls
             Assert.Equal(false, args[2]);
             Assert.Equal(new[] { 1, 2, 4 }, ((IEnumerable<int>)list).ToArray());
         }
+
+        private sealed class Flippable : IComparer<int>
+        {
+            public int Sign = 1;
+            public int Compare(int x, int y) => Sign * x.CompareTo(y);
+        }
+
+        [Fact]
+        public void SortedMapRemovesTheItemAtAPositionAfterARebuild()
+        {
+            var comparer = new Flippable();
+            var map = Create("BrariVan.Controls.GridBox.SortedMap`1", typeof(int), new[] { 1, 2, 3 }, comparer);
+            comparer.Sign = -1;
+            Call(map, "Rebuild");
+
+            Assert.Equal(0, Call(map, "RemoveAtPosition", 2));
+            Assert.Equal(new[] { 2, 1 }, ((IEnumerable<int>)map).ToArray());
+        }
     }
 }
