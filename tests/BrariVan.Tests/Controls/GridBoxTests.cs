@@ -69,5 +69,23 @@ namespace BrariVan.Tests.Controls
             Assert.Equal(0, Call(map, "RemoveAtPosition", 2));
             Assert.Equal(new[] { 2, 1 }, ((IEnumerable<int>)map).ToArray());
         }
+
+        public class Item : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+            public bool IsObserved => PropertyChanged != null;
+        }
+
+        [Fact]
+        public void ListAdapterStopsObservingItsItemsWhenDisposed()
+        {
+            var item = new Item();
+            var adapter = (IDisposable)Create("BrariVan.Controls.GridBox.ListAbstractListAdapter`1", typeof(Item), new List<Item> { item }, null);
+            Assert.True(item.IsObserved);
+
+            adapter.Dispose();
+
+            Assert.False(item.IsObserved);
+        }
     }
 }
