@@ -87,5 +87,31 @@ namespace BrariVan.Tests.Controls
 
             Assert.False(item.IsObserved);
         }
+
+        private sealed class TwoStructs : ISerializableLayout
+        {
+            public void Write(IProtocolWriter writer)
+            {
+                using (writer.WriteBeginStruct("a"))
+                {
+                    writer.WriteStringField("x", "1");
+                }
+                using (writer.WriteBeginStruct("b"))
+                {
+                }
+            }
+
+            public void Read(IProtocolReader reader)
+            {
+            }
+        }
+
+        [Fact]
+        public void LayoutWriterWritesSeveralTopLevelStructs()
+        {
+            var method = typeof(IProtocolWriter).Assembly.GetType("BrariVan.Controls.Serialization.Protocols.XmlProtocolWriter", true).GetMethod("WriteToString");
+
+            Assert.Equal("<a x=\"1\" /><b />", method.Invoke(null, new object[] { new TwoStructs() }));
+        }
     }
 }
