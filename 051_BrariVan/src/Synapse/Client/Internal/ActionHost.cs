@@ -40,7 +40,7 @@ namespace BrariVan.Synapse.Client.Internal
 		    }
 
 			// ToDictionary throws on duplicate action names, e.g. the same name declared on two
-			// interfaces or on an interface and the class.
+			// interfaces or on an interface and another method of the class.
 			_hostedActions = GetActionMethods(actionHostObj.GetType())
 				.Where(x => IsActionImplementation(x.Item1))
 				.Select(x => CreateHostedAction(new ActionReference(x.Item2.Name), actionHostObj, x.Item1))
@@ -74,8 +74,13 @@ namespace BrariVan.Synapse.Client.Internal
 
 		private static IEnumerable<Tuple<MethodInfo, ActionAttribute>> GetActionMethods(Type type)
 		{
-			// Interfaces come first, and the class itself is included, so a method declared on an
-			// interface and on the class can appear twice.
+			// Interfaces come first, and the class itself is included; a class method that
+			// implements a marked interface method is taken from the interface only.
+			var interfaceActionTargets = new HashSet<RuntimeMethodHandle>(type.GetInterfaces()
+				.Select(type.GetInterfaceMap)
+				.SelectMany(map => map.InterfaceMethods.Select((m, i) => new {m, target = map.TargetMethods[i]}))
+				.Where(x => x.m.IsDefined(typeof (ActionAttribute), true))
+				.Select(x => x.target.MethodHandle));
 			return type.GetInterfaces()
 				.Concat(new[] {type})
 				.SelectMany(x => x.GetMethods())
@@ -85,6 +90,7 @@ namespace BrariVan.Synapse.Client.Internal
 									  attribute = method.GetCustomAttributes(typeof (ActionAttribute), true).OfType<ActionAttribute>().FirstOrDefault()
 								  })
 				.Where(a => a.attribute != null && (IsActionImplementation(a.method) || IsStreamingActionImplementation(a.method)))
+				.Where(a => a.method.DeclaringType.IsInterface || !interfaceActionTargets.Contains(a.method.MethodHandle))
 				.Select(a => new Tuple<MethodInfo, ActionAttribute>(a.method, a.attribute));
 		}
 
