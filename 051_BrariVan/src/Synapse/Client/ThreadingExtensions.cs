@@ -302,8 +302,8 @@ namespace BrariVan.Synapse.Client
 		}
 
 		/// <summary>
-		/// A token that is already cancelled returns the completed FalseTask rather than a
-		/// cancelled task. A delay of zero returns TrueTask at once.
+		/// A token that is already cancelled returns a cancelled task. A delay of zero returns
+		/// TrueTask at once.
 		/// </summary>
 		public static Task Delay(int milliseconds, CancellationToken cancellationToken)
 		{
@@ -312,7 +312,12 @@ namespace BrariVan.Synapse.Client
 					"dueTime",
 					"The timeout must be non-negative or -1, and it must be less than or equal to Int32.MaxValue.");
 
-			if (cancellationToken.IsCancellationRequested) return FalseTask;
+			if (cancellationToken.IsCancellationRequested)
+			{
+				var cancelledSource = new TaskCompletionSource<bool>();
+				cancelledSource.SetCanceled();
+				return cancelledSource.Task;
+			}
 			if (milliseconds == 0) return TrueTask;
 
 			var tcs = new TaskCompletionSource<bool>();
