@@ -20,8 +20,7 @@ namespace BrariVan.Common.Extensions
         public static readonly Task<bool> TrueTask;
 
         /// <summary>
-        /// Already completed with false; Delay hands this back when the token is already cancelled,
-        /// so it completes rather than cancels.
+        /// Already completed with false.
         /// </summary>
         public static readonly Task<bool> FalseTask;
 
@@ -253,10 +252,14 @@ namespace BrariVan.Common.Extensions
             if (milliseconds < 0 || milliseconds > int.MaxValue)
                 throw new ArgumentOutOfRangeException("dueTime", "The timeout must be non-negative or -1, and it must be less than or equal to Int32.MaxValue.");
 
-            // An already cancelled token yields a completed FalseTask, not a cancelled task,
-            // unlike cancellation that arrives later.
+            // An already cancelled token yields a cancelled task, as cancellation that arrives
+            // later does.
             if (cancellationToken.IsCancellationRequested)
-                return FalseTask;
+            {
+                var cancelledSource = new TaskCompletionSource<bool>();
+                cancelledSource.SetCanceled();
+                return cancelledSource.Task;
+            }
 
             if (milliseconds == 0)
                 return TrueTask;
@@ -284,8 +287,7 @@ namespace BrariVan.Common.Extensions
                     () =>
                     {
                         timer.Dispose();
-                        // Cancellation after the start ends the task cancelled, while cancellation
-                        // before the start returns FalseTask.
+                        // Cancellation after the start ends the task cancelled.
                         source.TrySetCanceled();
                     });
             }
