@@ -63,8 +63,8 @@ namespace BrariVan.Synapse.Messaging.ProtocolV1
 				    DB.ProtoBuf.Common.HashCodeHelper.GetHashCode<int>(_ApplicationInstance)),
 				    DB.ProtoBuf.Common.HashCodeHelper.GetHashCode<BrokerReference>(_Broker));
 		}
-		private ProtoBuf.IExtension extensionObject;
-		ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
-        { return ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+		private global::DB.ProtoBuf.IExtension extensionObject;
+		global::DB.ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return global::DB.ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 }
