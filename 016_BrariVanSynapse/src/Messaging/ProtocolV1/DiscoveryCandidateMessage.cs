@@ -131,8 +131,8 @@ namespace BrariVan.Synapse.Messaging.ProtocolV1
 				        DB.ProtoBuf.Common.HashCodeHelper.GetHashCode<BrokerReference>(_Broker)),
 				    DB.ProtoBuf.Common.HashCodeHelper.GetHashCode<string>(_MachineName));
 		}
-		private ProtoBuf.IExtension extensionObject;
-		ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
-        { return ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+		private global::DB.ProtoBuf.IExtension extensionObject;
+		global::DB.ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return global::DB.ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 }
