@@ -45,8 +45,8 @@ namespace BrariVan.Synapse.Messaging.ProtocolV1
 		{
 			return DB.ProtoBuf.Common.HashCodeHelper.GetCollectionHashCode(_Candidates);
 		}
-		private ProtoBuf.IExtension extensionObject;
-		ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
-        { return ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+		private global::DB.ProtoBuf.IExtension extensionObject;
+		global::DB.ProtoBuf.IExtension global::DB.ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
+        { return global::DB.ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
 	}
 }
