@@ -81,5 +81,44 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new[] { "a" }, second);
             Assert.False(evt.Contains(token));
         }
+
+        [Fact]
+        public void Subscribe_WithoutKeepAlive_LetsTheSubscriberBeCollected_AndItsTokenStillUnsubscribes()
+        {
+            var evt = CreateAggregator().GetEvent<CompositePresentationEvent<string>>();
+            var tokens = new List<SubscriptionToken>();
+            var subscribers = new List<WeakReference>();
+            // Subscribes on a thread that then ends, so no stack keeps the subscribers alive. Mono
+            // scans stacks conservatively and may still keep one, so several subscribe and at least
+            // one must be collected.
+            var thread = new Thread(() =>
+            {
+                for (var i = 0; i < 10; i++)
+                {
+                    var receiver = new Receiver();
+                    tokens.Add(evt.Subscribe(receiver.Receive));
+                    subscribers.Add(new WeakReference(receiver));
+                }
+            });
+            thread.Start();
+            thread.Join();
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            Assert.Contains(subscribers, subscriber => !subscriber.IsAlive);
+            foreach (var token in tokens)
+            {
+                evt.Unsubscribe(token);
+                Assert.False(evt.Contains(token));
+            }
+        }
+
+        private sealed class Receiver
+        {
+            public void Receive(string payload)
+            {
+            }
+        }
     }
 }
