@@ -54,6 +54,22 @@ namespace BrariVan.Tests.Synapse
         public void EndEvents() => _subscriber.OnCompleted();
     }
 
+    public interface IClientTestEcho
+    {
+        [Action("Demo.Apps.Echo.1")]
+        Task<ClientTextMessage> Echo(ClientTextMessage message, IInvocationContext context);
+    }
+
+    /// <summary>An action host that marks its action on the interface and on the implementing method.</summary>
+    public sealed class ClientTestEchoMarkedTwice : IClientTestEcho
+    {
+        [Action("Demo.Apps.Echo.1")]
+        public Task<ClientTextMessage> Echo(ClientTextMessage message, IInvocationContext context)
+        {
+            return Task.FromResult(new ClientTextMessage { Value = message.Value + " once" });
+        }
+    }
+
     public class ClientTests : IDisposable
     {
         private static readonly ApplicationReference HostApp = new ApplicationReference("Demo.Apps.Host.1");
@@ -118,6 +134,20 @@ namespace BrariVan.Tests.Synapse
                 var response = await proxy.Invoke(new ClientTextMessage { Value = "ping" });
 
                 Assert.Equal("ping from " + new ApplicationReference("Demo.Apps.Caller.1"), response.Value);
+            }
+        }
+
+        [Fact]
+        public async Task An_action_marked_on_its_interface_and_on_its_implementation_is_hosted_once()
+        {
+            using (await Connect("Demo.Apps.Host.1", new ClientTestEchoMarkedTwice()))
+            using (var caller = await Connect("Demo.Apps.Caller.1", null))
+            {
+                var proxy = caller.CreateActionProxy<ClientTextMessage, ClientTextMessage>(new ApplicationInstanceReference(HostApp), Echo, Wait);
+
+                var response = await proxy.Invoke(new ClientTextMessage { Value = "ping" });
+
+                Assert.Equal("ping once", response.Value);
             }
         }
 
