@@ -83,6 +83,21 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new[] { "b" }, values);
         }
 
+        [Fact]
+        public void OnValueChange_WithAConverter_GivesTheDefaultWhenTheParentValueBecomesNull()
+        {
+            var root = new Model { Child = new Model { Name = "a" } };
+            var values = new List<string>();
+
+            using (var listener = root.OnChange(m => m.Child).OnValueChange(c => c.Name, (c, name) => name))
+            using (listener.Subscribe(new ValueObserver<string>(v => values.Add(v.Value))))
+            {
+                root.Child = null;
+            }
+
+            Assert.Equal(new string[] { null }, values);
+        }
+
         private sealed class Model : INotifyPropertyChanged
         {
             private string _name;
