@@ -98,6 +98,21 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new string[] { null }, values);
         }
 
+        [Fact]
+        public void Dispose_OfAParentAfterItsChild_CompletesTheParentsObservers()
+        {
+            var root = new Model { Child = new Model() };
+            var completed = false;
+            var parent = root.OnChange(m => m.Child);
+            var child = parent.OnValueChange(c => c.Name);
+            parent.Subscribe(System.Reactive.Observer.Create<PropertyChange>(_ => { }, () => completed = true));
+
+            child.Dispose();
+            parent.Dispose();
+
+            Assert.True(completed);
+        }
+
         private sealed class Model : INotifyPropertyChanged
         {
             private string _name;
