@@ -44,5 +44,45 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new[] { 1, 2 }, second);
         }
 
+        [Fact]
+        public void ThrottledObserveOn_CallsTheObserverOneItemAtATime()
+        {
+            var source = new Subject<int>();
+            var received = new List<int>();
+            var active = 0;
+            var overlapped = false;
+            var firstStarted = new ManualResetEventSlim();
+            var secondStarted = new ManualResetEventSlim();
+
+            using (source.ThrottledObserveOn(TaskPoolScheduler.Default).Subscribe(i =>
+            {
+                overlapped |= Interlocked.Increment(ref active) > 1;
+                if (i == 1)
+                {
+                    firstStarted.Set();
+                    // Gives a second drain loop the time to start the next item meanwhile.
+                    secondStarted.Wait(TimeSpan.FromMilliseconds(500));
+                }
+                else
+                {
+                    secondStarted.Set();
+                }
+                lock (received)
+                {
+                    received.Add(i);
+                }
+                Interlocked.Decrement(ref active);
+            }))
+            {
+                source.OnNext(1);
+                Assert.True(firstStarted.Wait(TimeSpan.FromSeconds(10)));
+                source.OnNext(2);
+                Assert.True(SpinWait.SpinUntil(() => { lock (received) { return received.Count == 2; } }, TimeSpan.FromSeconds(10)));
+            }
+
+            Assert.False(overlapped);
+            Assert.Equal(new[] { 1, 2 }, received);
+        }
+
     }
 }
