@@ -84,5 +84,29 @@ namespace BrariVan.Tests.Common
             Assert.Equal(new[] { 1, 2 }, received);
         }
 
+        [Fact]
+        public void ObserveElements_StopsWatchingAnItemAddedTwice_OnceItIsRemoved()
+        {
+            var element = new Element();
+            var collection = new ObservableCollection<Element>();
+            var changes = new List<NotifyCollectionChangedAction>();
+
+            using (collection.ObserveElements(e => e.Changes).Subscribe(c => changes.Add(c.Action)))
+            {
+                collection.Add(element);
+                collection.Add(element);
+                collection.Remove(element);
+                collection.Remove(element);
+                changes.Clear();
+                element.Changes.OnNext(element);
+            }
+
+            Assert.Empty(changes);
+        }
+
+        private sealed class Element
+        {
+            public Subject<Element> Changes { get; } = new Subject<Element>();
+        }
     }
 }
