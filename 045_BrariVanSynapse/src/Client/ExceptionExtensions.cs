@@ -116,9 +116,8 @@ namespace BrariVan.Synapse.Client
                     // other key types are skipped.
                     if (entry.Key is string)
                     {
-                        // A null value in Data makes ToString throw here, and the whole message
-                        // creation fails.
-                        formatter.AdditionalInfo.Add(entry.Key as string, entry.Value.ToString());
+                        // A null value in Data is recorded as an empty string.
+                        formatter.AdditionalInfo.Add(entry.Key as string, entry.Value != null ? entry.Value.ToString() : string.Empty);
                     }
                 }
 
