@@ -66,7 +66,7 @@ namespace BrariVan.Synapse.Client {
                 // are left out.
                 foreach (System.Collections.DictionaryEntry item in exception.Data) {
                     if (item.Key is string) {
-                        formatter.AdditionalInfo.Add(item.Key as string, item.Value.ToString());
+                        formatter.AdditionalInfo.Add(item.Key as string, item.Value != null ? item.Value.ToString() : string.Empty);
                     }
                 }
 
