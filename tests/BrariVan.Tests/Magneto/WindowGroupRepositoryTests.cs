@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using GarlaTro.Magneto.UI.Magnetism;
 using Xunit;
@@ -14,7 +15,8 @@ namespace BrariVan.Tests.Magneto
     {
         private sealed class Group : IWindowGroup
         {
-            public Group(Guid id, IEnumerable<IntPtr> handles) { Id = id; Handles = handles.ToArray(); }
+            private readonly Action _notified;
+            public Group(Guid id, IEnumerable<IntPtr> handles, Action notified) { Id = id; Handles = handles.ToArray(); _notified = notified; }
             public Guid Id { get; }
             public IEnumerable<IntPtr> Handles { get; }
             public IEnumerable<Rect> GetRectangles() => Enumerable.Empty<Rect>();
@@ -24,19 +26,21 @@ namespace BrariVan.Tests.Magneto
             public void Restore() { }
             public void Minimize() { }
             public Point GetPosition() => new Point();
-            public void NotifyIsGroupedChanged() { }
+            public void NotifyIsGroupedChanged() => _notified?.Invoke();
             public void BringToFront() { }
             public void Commit() { }
             public void Move(Vector vector) { }
             public IWindowGroup GetActivePosition(IntPtr windowHandle) => this;
         }
 
+        /// <summary>Notified stands for the window messages a group's notification sends.</summary>
         private sealed class Factory : IWindowGroupFactory
         {
-            public IWindowGroup Create(IntPtr windowHandle) => new Group(Guid.NewGuid(), new[] { windowHandle });
-            public IWindowGroup Create(Guid groupId, IntPtr windowHandle) => new Group(groupId, new[] { windowHandle });
-            public IWindowGroup Create(IEnumerable<IntPtr> handles) => new Group(Guid.NewGuid(), handles);
-            public IWindowGroup Create(Guid groupId, IEnumerable<IntPtr> handles) => new Group(groupId, handles);
+            public Action Notified;
+            public IWindowGroup Create(IntPtr windowHandle) => new Group(Guid.NewGuid(), new[] { windowHandle }, Notified);
+            public IWindowGroup Create(Guid groupId, IntPtr windowHandle) => new Group(groupId, new[] { windowHandle }, Notified);
+            public IWindowGroup Create(IEnumerable<IntPtr> handles) => new Group(Guid.NewGuid(), handles, Notified);
+            public IWindowGroup Create(Guid groupId, IEnumerable<IntPtr> handles) => new Group(groupId, handles, Notified);
         }
 
         /// <summary>
@@ -75,11 +79,12 @@ namespace BrariVan.Tests.Magneto
 
         private static readonly Guid GroupId = Guid.NewGuid();
         private readonly Storage _storage = new Storage();
+        private readonly Factory _factory = new Factory();
         private readonly WindowGroupRepository _repository;
 
         public WindowGroupRepositoryTests()
         {
-            _repository = new WindowGroupRepository(new WindowPositionCalculator(10), new Factory(), _storage);
+            _repository = new WindowGroupRepository(new WindowPositionCalculator(10), _factory, _storage);
         }
 
         [Fact]
@@ -108,6 +113,19 @@ namespace BrariVan.Tests.Magneto
             Assert.Equal(2, _storage.Saved.Count);
             Assert.Contains(_storage.Saved, g => g.Id == elsewhere.Id && g.Handles.Count() == 2);
             Assert.Equal(new[] { new IntPtr(1), new IntPtr(2) }, _storage.Saved.Single(g => g.Id == GroupId).Handles.ToArray());
+        }
+
+        [Fact]
+        public void AWindowJoiningAGroupIsAnnouncedWhileAnotherThreadCanStillReachTheRepository()
+        {
+            _repository.Register(new IntPtr(1), GroupId);
+            // The window's thread handles the announcement and asks the repository in turn.
+            var reached = new List<bool>();
+            _factory.Notified = () => reached.Add(Task.Run(() => _repository.EnableResize(new IntPtr(1))).Wait(TimeSpan.FromSeconds(5)));
+
+            _repository.Register(new IntPtr(2), GroupId);
+
+            Assert.Equal(new[] { true }, reached);
         }
 
         [Fact]
