@@ -46,6 +46,16 @@ namespace BrariVan.Tests.Magneto
         }
 
         [Fact]
+        public void ATitleEndingInANumberTooLongForAnIndexIsKeptWholeAndNumberedAfterIt()
+        {
+            var registry = EnabledRegistry();
+            UiKey first = UiKey.Create(), second = UiKey.Create();
+
+            Assert.Equal("Rates (99999999999)", registry.CoerceAndSetRunning(first, "Rates (99999999999)"));
+            Assert.Equal("Rates (99999999999) (2)", registry.CoerceAndSetRunning(second, "Rates (99999999999)"));
+        }
+
+        [Fact]
         public void ARegistryNotYetEnabledLeavesEveryTitleAsGiven()
         {
             var registry = new WindowsTitleRegistry();
