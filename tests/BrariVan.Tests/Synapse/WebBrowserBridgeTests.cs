@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Client.Protocol;
 using BrariVan.Synapse.Messaging.Server;
@@ -10,7 +13,9 @@ using BrariVan.Synapse.WebBrowser.Internal;
 using BrariVan.Synapse.WebBrowser.Internal.JsonSerialization;
 using BrariVan.Synapse.WebBrowser.Transport;
 using BrariVan.Synapse.WebBrowser.Transport.Message;
+using BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler;
 using Newtonsoft.Json.Linq;
+using Xilium.CefGlue;
 using Xunit;
 
 namespace BrariVan.Tests.Synapse
@@ -137,6 +142,31 @@ namespace BrariVan.Tests.Synapse
                 Assert.StartsWith("Failed to convert message 'Demo.Apps.Text", (string)error["message"]);
                 Assert.Contains("Field was not provided", (string)error["stack"]);
             }
+        }
+
+        [Fact]
+        public void The_page_event_stream_stays_open_and_carries_a_message_larger_than_one_read_whole()
+        {
+            var stream = new SynapseOutHandler(() => { });
+            // The bridge may send before the browser's first read of the stream.
+            var sent = stream.SendAsync(new OnNextNotificationMessage("page", new string('x', 100)));
+
+            // The browser reads through a buffer of the size it offers, as often as data comes.
+            var readResponse = typeof(SynapseOutHandler).GetMethod("ReadResponse", BindingFlags.Instance | BindingFlags.NonPublic);
+            var received = new MemoryStream();
+            object[] args;
+            do
+            {
+                var buffer = new byte[32];
+                args = new object[] { new MemoryStream(buffer), buffer.Length, 0, new CefCallback() };
+                Assert.True((bool)readResponse.Invoke(stream, args));
+                received.Write(buffer, 0, (int)args[2]);
+            }
+            while ((int)args[2] > 0);
+
+            Assert.True(sent.IsCompleted);
+            Assert.Equal("event: onNext\ndata: {\"ContextId\":\"page\",\"Payload\":\"" + new string('x', 100) + "\"}\n\n",
+                         Encoding.UTF8.GetString(received.ToArray()));
         }
 
         [Fact]
