@@ -112,10 +112,10 @@ namespace GarlaTro.Contracts.Prerequisites
         /// <returns> True if other object equals current object; otherwise, false. </returns>
         public bool Equals(OrPrerequisiteExpression other)
         {
-            // The operator == compares operand references, and the order matters: (a | b) is not
+            // Operands are compared by their own Equals, and the order matters: (a | b) is not
             // equal to (b | a).
             return other != null
-                && other._left == _left && other._right == _right;
+                && object.Equals(other._left, _left) && object.Equals(other._right, _right);
         }
 
         /// <summary> Gets the hash code value. </summary>
