@@ -86,9 +86,9 @@ namespace GarlaTro.Contracts.Prerequisites
         /// <returns> True if other object equals current object; otherwise, false. </returns>
         public bool Equals(NotPrerequisiteExpression other)
         {
-            // The operator == compares references here, so two negations of separately built but
-            // equal operands are unequal.
-            return other != null && _expression == other._expression;
+            // The operand is compared by its own Equals, so two negations of separately built but
+            // equal operands are equal.
+            return other != null && object.Equals(_expression, other._expression);
         }
 
         #endregion
