@@ -230,6 +230,10 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
                     return;
                 }
             }
+            finally
+            {
+                producedItems.CompleteAdding();
+            }
 
             Log.InfoFormat("Request {0}: streaming sequence completed. Sending completed message.", channelId);
             var streamingCompleteMessage = new StreamingCompleteMessage();
