@@ -65,9 +65,9 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
 
 		public async Task<IObservable<byte[]>> InvokeStreaming(RemoteActionMetadata remoteAction, byte[] inputMessage, CancellationToken cancellationToken)
 		{
-			// This takes the lock synchronously, unlike Invoke, so the calling thread may block
-			// here until the lock is acquired.
-			using (_disposer.AccureDisposableLock(cancellationToken))
+			// Like Invoke, this takes the lock asynchronously, so the calling thread is not
+			// blocked until the lock is acquired.
+			using (await _disposer.AccureDisposableLockAsync(cancellationToken).ConfigureAwait(false))
 			using (var localCancellationTokenSource = cancellationToken.Combine(_disposer.CancellationToken))
 			{
 				var messagingHandler = _messagingHandlerFactory.CreateRemoteStreamingInvocationHandler(remoteAction, inputMessage);
