@@ -33,15 +33,23 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
 
       var protocolChannel = new ProtocolChannel(_protocolSerializer);
 
-      // If initialization or authentication throws, the channel is not returned and is not
-      // disposed here.
-      await protocolChannel.Initialize(_transportChannelFactory, _handshakeHandler, cancellationToken)
-        .ConfigureAwait(false);
+      // If initialization or authentication throws, the channel is not returned and is
+      // disposed here, which releases its transport.
+      try
+      {
+        await protocolChannel.Initialize(_transportChannelFactory, _handshakeHandler, cancellationToken)
+          .ConfigureAwait(false);
 
-      // Authentication uses the caller's token only; the channel's own disposal token does not
-      // apply here beyond each read and write.
-      await _authenticationHandler.PerformAuthentication(clientIdentity, protocolChannel, cancellationToken)
-        .ConfigureAwait(false);
+        // Authentication uses the caller's token only; the channel's own disposal token does not
+        // apply here beyond each read and write.
+        await _authenticationHandler.PerformAuthentication(clientIdentity, protocolChannel, cancellationToken)
+          .ConfigureAwait(false);
+      }
+      catch
+      {
+        protocolChannel.Dispose();
+        throw;
+      }
 
       Log.DebugFormat("Created protocol channel");
 
