@@ -178,6 +178,39 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task A_publisher_held_back_by_a_subscriber_that_goes_away_is_not_blocked_for_good()
+        {
+            using (await Connect("Demo.Apps.Host.1", _actions))
+            {
+                var received = new BlockingCollection<string>();
+                var leave = new ManualResetEventSlim();
+                Task publishing;
+
+                using (var caller = await Connect("Demo.Apps.Caller.1", null))
+                {
+                    var proxy = caller.CreateStreamingActionProxy<ClientTextMessage, ClientTextMessage>(new ApplicationInstanceReference(HostApp), Ticks);
+                    proxy.Invoke(new ClientTextMessage { Value = "subscribe" }).Subscribe(x =>
+                    {
+                        received.Add(x.Value);
+                        leave.Wait();
+                    });
+                    Assert.True(_actions.Subscribed.Wait(Wait));
+
+                    publishing = Task.Run(() =>
+                    {
+                        _actions.Publish("first");
+                        _actions.Publish("second");
+                        _actions.Publish("third");
+                    });
+                    Assert.True(received.TryTake(out _, Wait));
+                }
+
+                leave.Set();
+                Assert.True(publishing.Wait(Wait), "the publisher is blocked");
+            }
+        }
+
+        [Fact]
         public async Task Discovery_gives_the_service_as_instance_zero_and_each_running_instance_by_its_number()
         {
             using (await Connect("Demo.Apps.Host.1", _actions))
