@@ -156,6 +156,21 @@ namespace BrariVan.Tests.Host
             }
         }
 
+        [Fact]
+        public async Task A_flush_while_the_preferences_are_still_loading_waits_for_them()
+        {
+            var loading = new TaskCompletionSource<string>();
+            _client.PreferencesLoading = loading.Task;
+            using (var manager = new MisEventAggregatorManager(_client, new MapProvider()))
+            {
+                var flushing = Task.Run(() => manager.Flush());
+                await Task.Delay(300);
+                loading.SetResult("{}");
+
+                await flushing;
+            }
+        }
+
         private sealed class BookingClient : IHostSynapseClient
         {
             public BlockingCollection<Tuple<string, IDictionary<string, string>>> Booked { get; } = new BlockingCollection<Tuple<string, IDictionary<string, string>>>();
@@ -172,8 +187,9 @@ namespace BrariVan.Tests.Host
             public Task<ApplicationLaunchResponseMessage2> StartPlexusApplication(ApplicationLaunchRequestMessage2 message) => throw new NotSupportedException();
             public Task<bool> TrySendMultiMachineMessage(string currentBrokerId, string remoteBrokerId, byte[] data) => throw new NotSupportedException();
             public string Preferences { get; set; }
+            public Task<string> PreferencesLoading { get; set; }
 
-            public Task<string> LoadFromPreferences(string key) => Task.FromResult(Preferences);
+            public Task<string> LoadFromPreferences(string key) => PreferencesLoading ?? Task.FromResult(Preferences);
             public Task SaveToPreferences(string key, string value) => throw new NotSupportedException();
         }
 
