@@ -6,6 +6,7 @@ using System.Reactive.Threading.Tasks;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using BrariVan.Common;
 using GarlaTro.Contracts;
 using GarlaTro.Contracts.Descriptors;
 using GarlaTro.Contracts.InstanceContexts;
@@ -21,6 +22,17 @@ using Xunit;
 
 namespace BrariVan.Tests.GarlaTro
 {
+    /// <summary>A type that a module registers for its factory to build.</summary>
+    public sealed class RepositoryClient
+    {
+        public RepositoryClient(IPrerequisiteRepository repository)
+        {
+            Repository = repository;
+        }
+
+        public IPrerequisiteRepository Repository { get; }
+    }
+
     public class ApplicationStartTests
     {
         internal sealed class RecordingStrategy : IExceptionHandlingStrategy
@@ -58,6 +70,16 @@ namespace BrariVan.Tests.GarlaTro
                 RegisterSingleton(() => "secret").Handles(Secret).Requires(Refused);
                 RegisterSingleton<string>(() => throw new InvalidOperationException("cannot build")).Handles(Broken);
                 RegisterSingleton(() => new List<string>()).Handles(Shared);
+            }
+        }
+
+        private sealed class ClientModule : BaseRegistrationMetadataProvider
+        {
+            public static readonly KeyedPrerequisite<string, IFactory<RepositoryClient>> Clients = new KeyedPrerequisite<string, IFactory<RepositoryClient>>("clients");
+
+            protected override void Initialize()
+            {
+                Register<RepositoryClient>().Handles(Clients);
             }
         }
 
@@ -118,6 +140,18 @@ namespace BrariVan.Tests.GarlaTro
             }
 
             Assert.True(HasError(strategy, "cannot build"));
+        }
+
+        [Fact]
+        public void A_registered_type_is_built_by_its_factory_each_time_it_is_asked_for()
+        {
+            var repository = Start(new RecordingStrategy(), null, new ClientModule());
+            var factory = repository.GetValue(ClientModule.Clients);
+
+            for (var i = 0; i < 3; i++)
+            {
+                Assert.Same(repository, factory.Create().Repository);
+            }
         }
 
         private static bool HasError(RecordingStrategy strategy, string message)
