@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using BrariVan.Synapse.Client.Protocol;
 using BrariVan.Synapse.Messaging.Server;
 using BrariVan.Synapse.Messaging.Server.Settings;
@@ -176,6 +177,20 @@ namespace BrariVan.Tests.Synapse
 
             Assert.Equal(new[] { "Demo.Apps.Echo:False", "Demo.Apps.Ticks:True" },
                          services.Select(x => (string)x["action"]["name"] + ":" + (bool)x["stream"]).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void The_metadata_for_the_page_is_well_formed_when_the_files_start_with_an_XML_declaration()
+        {
+            const string declaration = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
+            using (var environment = new ServerTestEnvironment(declaration + ServerHandshakeTests.Repository, declaration + ServerHandshakeTests.ServiceMap))
+            using (var metadata = new SynapseJsMetadataService(environment.MetadataDirectory, TimeSpan.FromSeconds(10)))
+            {
+                var root = XDocument.Parse(metadata.CurrentMetadataXml).Root;
+
+                Assert.Equal(new[] { "ApplicationMap", "ServiceMap", "MetadataRepository", "IntentsMap" },
+                             root.Elements().Select(x => x.Name.LocalName));
+            }
         }
     }
 }
