@@ -13,6 +13,7 @@ using BrariVan.Synapse.WebBrowser;
 using BrariVan.Synapse.WebBrowser.Internal;
 using BrariVan.Synapse.WebBrowser.Internal.JsonSerialization;
 using BrariVan.Synapse.WebBrowser.Transport;
+using BrariVan.Synapse.WebBrowser.Transport.EventSource;
 using BrariVan.Synapse.WebBrowser.Transport.Message;
 using BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler;
 using Newtonsoft.Json.Linq;
@@ -190,6 +191,38 @@ namespace BrariVan.Tests.Synapse
 
                 Assert.Equal(new[] { "ApplicationMap", "ServiceMap", "MetadataRepository", "IntentsMap" },
                              root.Elements().Select(x => x.Name.LocalName));
+            }
+        }
+
+        [Fact]
+        public void A_message_processor_disposed_before_the_page_initialized_handles_no_later_message()
+        {
+            var inbox = new InboxTransport();
+            var factory = new CountingContextFactory(_context);
+            new MessageProcessor(inbox, _outbox, factory).Dispose();
+
+            inbox.Post(new InitialiseRequestMessage());
+            inbox.Post(new ConfigureRequestMessage("page", @"{ requestId: 'configure', contextId: 'page', application: { name: 'Demo.Apps.Caller', version: 1 } }"));
+
+            Assert.Equal(0, factory.Created);
+        }
+
+        /// <summary>Gives the test's context for each page context and counts them.</summary>
+        private sealed class CountingContextFactory : ISynapseJsContextFactory
+        {
+            private readonly ISynapseJsContext _context;
+
+            public CountingContextFactory(ISynapseJsContext context)
+            {
+                _context = context;
+            }
+
+            public int Created { get; private set; }
+
+            public ISynapseJsContext Create(IOutboxTransport outbox)
+            {
+                Created++;
+                return _context;
             }
         }
     }
