@@ -2,10 +2,12 @@ namespace GarlaTro.UI.Contracts.StateSerialization
 {
     using System;
     using System.ComponentModel;
+    using System.Runtime.Serialization;
 
     /// <summary>
     /// A typed wrapper; equality and hashing come from the raw key.
     /// </summary>
+    [DataContract]
     [ImmutableObject(true)]
     public struct StateKey<TData> : IEquatable<StateKey<TData>>
     {
@@ -24,6 +26,7 @@ namespace GarlaTro.UI.Contracts.StateSerialization
 
         #region Fields
 
+        [DataMember]
         private readonly StateKey _rawKey;
 
         #endregion
