@@ -93,6 +93,20 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public void Service_map_written_and_read_back_keeps_its_application_types()
+        {
+            var serializer = new ServiceMapSerializer();
+            var map = serializer.Deserialize(Stream(ServiceMap)).ConvertToModel();
+
+            var written = new MemoryStream();
+            serializer.Serialize(map.ConvertToDto(), written);
+            written.Position = 0;
+            var read = serializer.Deserialize(written).ConvertToModel();
+
+            Assert.Equal(new[] { ApplicationType.BackendService, ApplicationType.DesktopApp }, read.Entries.Select(e => e.ApplicationType).ToArray());
+        }
+
+        [Fact]
         public void A_file_that_breaks_the_schema_is_rejected()
         {
             var broken = Repository.Replace("<Action Name='Ping' Version='1'>", "<Action Name='Ping'>");
