@@ -3,14 +3,18 @@ using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using BrariVan.Shell.Contracts.Modularity;
 using GarlaTro.Infrastructure.Contracts;
 using GarlaTro.Magneto;
 using GarlaTro.Magneto.Ambassador;
 using GarlaTro.Magneto.Ambassador.Contracts;
 using GarlaTro.Magneto.MissionControl.AmbassadorIntegration;
 using GarlaTro.Magneto.MissionControl.Contracts;
+using GarlaTro.Magneto.MissionControl.MissionControlControllerStrategies.LaunchStrategies;
 using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration;
 using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1;
+using GarlaTro.Magneto.MissionControl.UI;
+using GarlaTro.Magneto.MissionControl.UI.Components;
 using Xunit;
 
 namespace BrariVan.Tests.Magneto
@@ -35,6 +39,31 @@ namespace BrariVan.Tests.Magneto
         {
             public UnusedClient() : base(typeof(IMissionControlForAmbassador1Client)) { }
             public override IMessage Invoke(IMessage msg) => throw new InvalidOperationException("unexpected call");
+        }
+
+        /// <summary>Answers every call with what the given function returns for the member's name.</summary>
+        private sealed class Stub<T> : RealProxy
+        {
+            private readonly Func<string, object> _answer;
+
+            private Stub(Func<string, object> answer) : base(typeof(T)) { _answer = answer; }
+
+            public static T Of(Func<string, object> answer) => (T)new Stub<T>(answer).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(_answer(call.MethodName), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>The launch below the singleton check: the first request fails before it returns a task.</summary>
+        private sealed class FailingOnceLaunch : ILaunchEntryPointStrategy
+        {
+            private int _calls;
+
+            public Task<DesktopShellApplicationEntryPointInstanceDto> ExecuteAsync(DesktopShellEntryPointLaunchRequestDto launchRequest) =>
+                _calls++ == 0 ? throw new InvalidOperationException("unknown application") : Task.FromResult(EntryPoint);
         }
 
         private static readonly DesktopShellApplicationEntryPointInstanceDto EntryPoint =
@@ -99,6 +128,24 @@ namespace BrariVan.Tests.Magneto
             Assert.False(factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.Layout), out var progress));
             Assert.Null(progress);
             Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void ASingletonLaunchThatFailsAtOnceDoesNotHoldBackTheNextOne()
+        {
+            var ambassador = Stub<IAmbassadorControllerProxy>.Of(name => "Charts-1");
+            var launches = new LaunchEntryPointStrategySingletonDecorator(
+                new FailingOnceLaunch(),
+                Stub<IAmbassadorRepository>.Of(name => ambassador),
+                Stub<IMetadataRepository>.Of(name => name == nameof(IMetadataRepository.IsSingletonEntryPointView) ? (object)true : UiKey.Create("chart-view")),
+                Stub<IUiComponentRepository>.Of(name => new IComponent[0]),
+                Stub<ISplashScreenController>.Of(name => null),
+                TaskScheduler.Default);
+            var request = new DesktopShellEntryPointLaunchRequestDto(EntryPoint.ApplicationEntryPoint, "launch-1", false);
+
+            Assert.IsType<InvalidOperationException>(Record.Exception(() => { launches.ExecuteAsync(request); }));
+
+            Assert.True(launches.ExecuteAsync(request).Wait(TimeSpan.FromSeconds(5)), "the second launch waits for the failed one");
         }
     }
 }
