@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Applications.Contracts.AppLaunch.Web;
@@ -9,6 +11,7 @@ using BrariVan.Toolbar.Foundation.Configuration.AppLaunch.Web;
 using BrariVan.Toolbar.Foundation.Processes;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using BrariVan.Toolbar.WebApps;
+using BrariVan.Toolbar.WebBrowsers.Contracts;
 using Xunit;
 
 namespace BrariVan.Tests.WebBrowsers
@@ -71,6 +74,46 @@ namespace BrariVan.Tests.WebBrowsers
             await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => factory.Start(Engine((BrowserEngineType)42), null, CancellationToken.None));
             Assert.Empty(local.Started);
             Assert.Empty(package.Started);
+        }
+
+        // An embedded browser in the host that records the menu items it creates and fails on one titled "broken".
+        private sealed class MenuBrowser : RealProxy
+        {
+            public readonly List<string> Created = new List<string>();
+
+            public MenuBrowser() : base(typeof(IWebBrowserEventsConsumer)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = null;
+                if (call.MethodName == "get_Embedded")
+                    result = Task.CompletedTask;
+                else if (call.MethodName == nameof(IWebBrowserEventsConsumer.TryCreateMenuItem))
+                {
+                    var title = ((WebBrowserMenuItemCreateMessageDto)call.Args[0]).Title;
+                    if (title == "broken")
+                        return new ReturnMessage(new ArgumentException("bad icon"), call);
+                    lock (Created) Created.Add(title);
+                    result = true;
+                }
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void A_menu_item_the_browser_fails_to_create_does_not_stop_the_later_ones()
+        {
+            var cache = new WebBrowserCache();
+            var callbacks = new WebBrowserServiceCallbackHandler(null, cache, null, null, null, null, null, null);
+            var browser = new MenuBrowser();
+            cache.AddBrowser(1, (IWebBrowserEventsConsumer)browser.GetTransparentProxy(), null);
+
+            callbacks.TryCreateMenuItem(1, new WebBrowserMenuItemCreateMessageDto { Title = "broken" });
+            callbacks.TryCreateMenuItem(1, new WebBrowserMenuItemCreateMessageDto { Title = "Print" });
+
+            Assert.True(SpinWait.SpinUntil(() => { lock (browser.Created) return browser.Created.Contains("Print"); }, TimeSpan.FromSeconds(5)));
+            callbacks.Dispose();
         }
     }
 }
