@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
+using System.Reactive;
+using System.Text;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Messaging.Server;
 using BrariVan.Synapse.Messaging.Server.Settings;
@@ -9,6 +13,7 @@ using BrariVan.Synapse.Model.Fields;
 using BrariVan.Synapse.Model.References;
 using BrariVan.Synapse.Serialization;
 using BrariVan.Synapse.Serialization.Container;
+using BrariVan.Synapse.Transport;
 using Xunit;
 using V1 = BrariVan.Synapse.Messaging.ProtocolV1;
 
@@ -156,6 +161,32 @@ namespace BrariVan.Tests.Synapse
             Assert.Equal(V1.PayloadMessageType.FaultMessageType, reply.PayloadType);
             Assert.Equal(requestId, Converter(reply));
             Assert.Contains("is not used by", reply.DeserializePayload<V1.FaultMessage>().Reason);
+        }
+
+        [Fact]
+        public void A_message_split_across_two_reads_of_a_byte_mode_connection_arrives_whole()
+        {
+            // The server's connection for a byte-mode client: each message is its length, then its bytes.
+            byte[] Frame(string text) => BitConverter.GetBytes(text.Length).Concat(Encoding.ASCII.GetBytes(text)).ToArray();
+            using (var serverIn = new AnonymousPipeServerStream(PipeDirection.In))
+            using (var serverOut = new AnonymousPipeServerStream(PipeDirection.Out))
+            using (var connection = new ConnectionContextForByteMode(serverIn, serverOut))
+            using (var clientOut = new AnonymousPipeClientStream(PipeDirection.Out, serverIn.ClientSafePipeHandle))
+            {
+                var received = new BlockingCollection<string>();
+                connection.Start(Observer.Create<byte[]>(bytes => received.Add(Encoding.ASCII.GetString(bytes))));
+
+                // The client's "Synapse" greeting, a whole message and the start of the next in one read.
+                var second = Frame("second");
+                var first = Frame("Synapse").Concat(Frame("first")).Concat(second.Take(3)).ToArray();
+                clientOut.Write(first, 0, first.Length);
+                Assert.True(received.TryTake(out var text, TimeSpan.FromSeconds(10)));
+                Assert.Equal("first", text);
+
+                clientOut.Write(second, 3, second.Length - 3);
+                Assert.True(received.TryTake(out text, TimeSpan.FromSeconds(5)));
+                Assert.Equal("second", text);
+            }
         }
 
         private static Guid Converter(V1.EnvelopeMessage envelope) => BrariVan.Synapse.Messaging.Server.Protocol.V1.Converter.Convert(envelope.RequestId);
