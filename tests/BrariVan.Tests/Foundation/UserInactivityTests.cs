@@ -63,7 +63,9 @@ namespace BrariVan.Tests.Foundation
 
             host.GetInactivityStreaming1(pid, null).Subscribe(x => { lock (actions) actions.Add(x.Action); });
             service.UpdateInactivityTracking(app);
-            await Eventually(() => Snapshot(actions).Contains(InactivityAction1.Lock));
+            // The lock reaches the stream before the service records it, so both are awaited.
+            await Eventually(() => Snapshot(actions).Contains(InactivityAction1.Lock) &&
+                                   mis.Events.Contains(InactivityEventType.LockApp));
 
             Assert.True(service.IsPseudoLocked(app));
             await host.ActivateLockedApp1(pid, null);
