@@ -380,9 +380,7 @@ namespace BrariVan.Synapse.Client
 			if (cancellationToken.IsCancellationRequested)
 			{
 				// task is already cancelled, so no reason to wait
-				TaskCompletionSource<bool> cancelledSource = new TaskCompletionSource<bool>();
-				cancelledSource.SetCanceled();
-				return cancelledSource.Task ?? throw new System.InvalidOperationException("[NullGuard] Return value of method 'System.Threading.Tasks.Task BrariVan.Synapse.Client.ThreadingExtensions::Delay(System.Int32,System.Threading.CancellationToken)' is null.");
+				return Task.FromCanceled<bool>(cancellationToken) ?? throw new System.InvalidOperationException("[NullGuard] Return value of method 'System.Threading.Tasks.Task BrariVan.Synapse.Client.ThreadingExtensions::Delay(System.Int32,System.Threading.CancellationToken)' is null.");
 			}
 
 			// A zero delay returns the completed TrueTask without creating a timer.

@@ -354,9 +354,7 @@ namespace BrariVan.Toolbar.Model.UserActions
                         catch (Exception ex)
                         {
                             Log.Error($"Failed to handle custom send-logs request for log request id {userAction.Id}", ex);
-                            var failed = new TaskCompletionSource<GatherAppsLogsResponseBase>();
-                            failed.SetException(ex);
-                            taskPerRequest[UserActionTypeParametersEqualityComparer.Instance.GetHashCode(userAction)] = failed.Task;
+                            taskPerRequest[UserActionTypeParametersEqualityComparer.Instance.GetHashCode(userAction)] = Task.FromException<GatherAppsLogsResponseBase>(ex);
                             continue;
                         }
                     }

@@ -255,11 +255,7 @@ namespace BrariVan.Common.Extensions
             // An already cancelled token yields a cancelled task, as cancellation that arrives
             // later does.
             if (cancellationToken.IsCancellationRequested)
-            {
-                var cancelledSource = new TaskCompletionSource<bool>();
-                cancelledSource.SetCanceled();
-                return cancelledSource.Task;
-            }
+                return Task.FromCanceled<bool>(cancellationToken);
 
             if (milliseconds == 0)
                 return TrueTask;

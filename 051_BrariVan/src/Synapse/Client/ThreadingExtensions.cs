@@ -312,12 +312,7 @@ namespace BrariVan.Synapse.Client
 					"dueTime",
 					"The timeout must be non-negative or -1, and it must be less than or equal to Int32.MaxValue.");
 
-			if (cancellationToken.IsCancellationRequested)
-			{
-				var cancelledSource = new TaskCompletionSource<bool>();
-				cancelledSource.SetCanceled();
-				return cancelledSource.Task;
-			}
+			if (cancellationToken.IsCancellationRequested) return Task.FromCanceled<bool>(cancellationToken);
 			if (milliseconds == 0) return TrueTask;
 
 			var tcs = new TaskCompletionSource<bool>();

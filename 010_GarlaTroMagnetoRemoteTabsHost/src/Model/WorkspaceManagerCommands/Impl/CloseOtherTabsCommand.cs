@@ -137,9 +137,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                     },
                       _scheduler);
                 }
-                var keptOpen = new TaskCompletionSource<bool>();
-                keptOpen.SetCanceled();
-                return keptOpen.Task;
+                return Task.FromCanceled<bool>(new CancellationToken(true));
               },
               _scheduler).Unwrap();
           },

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Common.Logging;
 using BrariVan.Toolbar.Foundation;
@@ -149,20 +150,13 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                                                                              }
                                                                              // When the tab stays open this task ends cancelled,
                                                                              // so TabClosed is not sent.
-                                                                             return CanceledTask();
+                                                                             return Task.FromCanceled(new CancellationToken(true));
                                                                          }, _backgroundTaskScheduler).Unwrap();
                                   },
                                       _uiTaskFactory);
             // Unwrap turns the nested task into one that ends when the inner close or prompt chain
             // ends, not when the outer continuation returns.
             return mainTask.Unwrap(_backgroundTaskScheduler);
-        }
-
-        private static Task CanceledTask()
-        {
-            var source = new TaskCompletionSource<bool>();
-            source.SetCanceled();
-            return source.Task;
         }
 
         private Task<T> RunOnThread<T>(Func<T> provider)
