@@ -365,7 +365,6 @@ namespace BrariVan.Controls.GridBox
         {
             int sourceIndex = -1;
 
-            int lastNotLessDestinationIndex = -1;
             for (int i = destinationIndex; i < _filteredItems.Count; i++)
             {
                 FilteredItem item = _filteredItems[i];
@@ -376,26 +375,15 @@ namespace BrariVan.Controls.GridBox
                     sourceIndex = i;
                     break;
                 }
-
-                if (item.DestinationIndex >= 0)
-                {
-                    lastNotLessDestinationIndex = item.DestinationIndex;
-                }
-            }
-
-            // Covers a view insert past the last visible entry: the loop may read no entries, or
-            // only hidden ones, so the last visible entry in the list decides whether the target
-            // is one past the last visible index.
-            if (sourceIndex < 0)
-            {
-                lastNotLessDestinationIndex = GetNextFilterIndex(_filteredItems.Count) - 1;
             }
 
             if (sourceIndex < 0)
             {
                 // Appending is allowed only when the target is one past the last visible index.
                 // Example: visible indexes 0..4, so only a destinationIndex of 5 may be appended.
-                if (lastNotLessDestinationIndex == destinationIndex - 1)
+                // The loop may read no entries, or only hidden ones, so the last visible entry in
+                // the whole list decides.
+                if (GetNextFilterIndex(_filteredItems.Count) == destinationIndex)
                 {
                     sourceIndex = _filteredItems.Count;
                 }
