@@ -47,9 +47,7 @@ namespace BrariVan.Controls.Behaviors
             base.OnAttached();
             // Each add of the global hook is matched by exactly one remove, on unload or clean-up,
             // keeping adds and removes paired.
-            GlobalHook.AddGlobalHook();
-            GlobalHook.KeyDown += OnKeyDown;
-            _hooked = true;
+            TakeHook();
             AssociatedObject.Unloaded += OnUnloaded;
             AssociatedObject.Loaded += OnLoaded;
         }
@@ -77,6 +75,11 @@ namespace BrariVan.Controls.Behaviors
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            TakeHook();
+        }
+
+        private void TakeHook()
         {
             if (_hooked)
                 return;
