@@ -37,7 +37,6 @@ namespace BrariVan.Common {
         /// raised.
         /// </summary>
         protected void RaiseEvent(Action<THandler> handlerCall) {
-            var dead = new List<EventHandlerInfo>();
             foreach (var reference in _handlerList.ToArray()) {
                 var handler = reference.GetEventHandlerInstance();
 
@@ -45,12 +44,9 @@ namespace BrariVan.Common {
                     // If a handler throws, the exception leaves the loop part-way through,
                     // and the rest of the handlers are not called for this event.
                     handlerCall(handler);
-                    continue;
                 }
-
-                dead.Add(reference);
             }
-            _handlerList.RemoveAll(reference => dead.Contains(reference));
+            _handlerList.RemoveAll(reference => reference.GetEventHandlerInstance() == null);
         }
 
         /// <summary>
