@@ -235,7 +235,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                             .Where(existingArea => !existingArea.RemoteContentContainerKey.IsEmpty)
                             .FirstOrDefault(
                                 existingArea => existingArea.RemoteContentContainerKey == request.InitialRegionKey);
-                        var restoreHintKey = containerArea is { RemoteViewControllerWarmUpTask: { IsCompleted: true, IsFaulted: false, IsCanceled: false } }
+                        var restoreHintKey = containerArea?.RemoteViewControllerWarmUpTask.Status == TaskStatus.RanToCompletion
                             ? containerArea.RemoteViewControllerWarmUpTask.Result.RegionKey
                             : UiKey.Empty;
                         area = RemoteArea.Build(
