@@ -250,8 +250,8 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 				// The application and intents maps are optional and fall back to empty roots; the
 				// service map and repository must exist.
 				var applicationMapXml = ReadAllXmlOrDefault(_applicationMapPath, EmptyApplicationMapXml);
-				var serviceMapXml = ReadAllXmlOrDefault(_serviceMapPath, File.ReadAllText(_serviceMapPath));
-				var metadataXml = ReadAllXmlOrDefault(_metadataRepositoryPath, File.ReadAllText(_metadataRepositoryPath));
+				var serviceMapXml = ReadAllXml(_serviceMapPath);
+				var metadataXml = ReadAllXml(_metadataRepositoryPath);
 				var intentsMapXml = ReadAllXmlOrDefault(_intentsMapPath, EmptyIntentsMapXml);
 
 				// On any read failure the previous combined XML is kept and only the error is
@@ -265,15 +265,17 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 			}
 		}
 
-		/// <summary>
-		/// Reloading through XmlDocument drops the file's XML declaration so the content can be
-		/// nested inside the combined root.
-		/// </summary>
 		private static string ReadAllXmlOrDefault(string path, string defaultValue)
 		{
-			if (!File.Exists(path))
-				return defaultValue;
+			return File.Exists(path) ? ReadAllXml(path) : defaultValue;
+		}
 
+		/// <summary>
+		/// Reloading through XmlDocument drops the file's XML declaration so the content can be
+		/// nested inside the combined root. A missing file throws.
+		/// </summary>
+		private static string ReadAllXml(string path)
+		{
 			var xml = new XmlDocument();
 			xml.Load(path);
 
