@@ -383,9 +383,8 @@ namespace GarlaTro.Magneto.MissionControl.Layout
                     return false;
                 }
 
-                // Only windows of this process go into the forest as host windows. Windows of
-                // other processes are also kept in the forest and are later checked against host
-                // tabs as remote windows.
+                // Windows of this process and of other processes all go into the forest; those of
+                // other processes are later checked against host tabs as remote windows.
                 return true;
             }
         }
