@@ -4,6 +4,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using BrariVan.Shell.Contracts.Modularity;
+using BrariVan.Tests.Foundation;
 using GarlaTro.Infrastructure.Contracts;
 using GarlaTro.Magneto;
 using GarlaTro.Magneto.Ambassador;
@@ -39,22 +40,6 @@ namespace BrariVan.Tests.Magneto
         {
             public UnusedClient() : base(typeof(IMissionControlForAmbassador1Client)) { }
             public override IMessage Invoke(IMessage msg) => throw new InvalidOperationException("unexpected call");
-        }
-
-        /// <summary>Answers every call with what the given function returns for the member's name.</summary>
-        private sealed class Stub<T> : RealProxy
-        {
-            private readonly Func<string, object> _answer;
-
-            private Stub(Func<string, object> answer) : base(typeof(T)) { _answer = answer; }
-
-            public static T Of(Func<string, object> answer) => (T)new Stub<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(_answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
         }
 
         /// <summary>The launch below the singleton check: the first request fails before it returns a task.</summary>
@@ -133,13 +118,15 @@ namespace BrariVan.Tests.Magneto
         [Fact]
         public void ASingletonLaunchThatFailsAtOnceDoesNotHoldBackTheNextOne()
         {
-            var ambassador = Stub<IAmbassadorControllerProxy>.Of(name => "Charts-1");
+            var ambassador = new ToolbarUpdaterTests.Fake<IAmbassadorControllerProxy>().Returns("ApplicationInstanceId", "Charts-1").Object;
             var launches = new LaunchEntryPointStrategySingletonDecorator(
                 new FailingOnceLaunch(),
-                Stub<IAmbassadorRepository>.Of(name => ambassador),
-                Stub<IMetadataRepository>.Of(name => name == nameof(IMetadataRepository.IsSingletonEntryPointView) ? (object)true : UiKey.Create("chart-view")),
-                Stub<IUiComponentRepository>.Of(name => new IComponent[0]),
-                Stub<ISplashScreenController>.Of(name => null),
+                new ToolbarUpdaterTests.Fake<IAmbassadorRepository>().Returns("GetOrCreateAmbassador", ambassador).Object,
+                new ToolbarUpdaterTests.Fake<IMetadataRepository>()
+                    .Returns("IsSingletonEntryPointView", true)
+                    .Returns("GetEntryPointViewFactoryKey", UiKey.Create("chart-view")).Object,
+                new ToolbarUpdaterTests.Fake<IUiComponentRepository>().Returns("GetComponentsByFactoryKey", new IComponent[0]).Object,
+                new ToolbarUpdaterTests.Fake<ISplashScreenController>().Object,
                 TaskScheduler.Default);
             var request = new DesktopShellEntryPointLaunchRequestDto(EntryPoint.ApplicationEntryPoint, "launch-1", false);
 
