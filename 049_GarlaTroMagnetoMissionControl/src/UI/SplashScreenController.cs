@@ -254,13 +254,15 @@ namespace GarlaTro.Magneto.MissionControl.UI
             }
 
             // A restored splash is also present in the entry-point list, so it is removed there as
-            // well to keep the timeout and fault paths from raising its error state later.
+            // well to keep the timeout and fault paths from raising its error state later. It is
+            // removed from the host-keyed list too, so no later window takes it.
             var key = CreateEntryPointKey( container.EntryPointInstance );
             var entryPointContainers = _entryPointsToSplashes.GetOrAdd( key, _ => new List<SplashScreenContainer>() );
             lock (entryPointContainers)
             {
                 entryPointContainers.Remove( container );
             }
+            RemoveFromEntryPointList( container.InProcEntryPointKey, container );
             return true;
         }
 
@@ -278,13 +280,21 @@ namespace GarlaTro.Magneto.MissionControl.UI
             }
             if (container != null)
             {
-                // Besides the list it came from, this also takes the oldest entry from the
-                // host-keyed list and from the entry-point-keyed list. The recursion stops because
-                // each call only removes from lists.
-                TryRemoveFromEntryPoints( container.InProcEntryPointKey, out _ );
-                TryRemoveFromEntryPoints( CreateEntryPointKey(container.EntryPointInstance), out _ );
+                // Besides the list it came from, the matched container is also removed from the
+                // host-keyed list and from the entry-point-keyed list.
+                RemoveFromEntryPointList( container.InProcEntryPointKey, container );
+                RemoveFromEntryPointList( CreateEntryPointKey(container.EntryPointInstance), container );
             }
             return container != null;
+        }
+
+        private void RemoveFromEntryPointList(ComponentKey entryPointKey, SplashScreenContainer container)
+        {
+            var entryPointContainers = _entryPointsToSplashes.GetOrAdd( entryPointKey, _ => new List<SplashScreenContainer>() );
+            lock (entryPointContainers)
+            {
+                entryPointContainers.Remove( container );
+            }
         }
 
         private List<SplashScreenContainer> RemoveAllFromEntryPoints(DesktopShellApplicationEntryPointInstanceDto descriptor)
@@ -336,7 +346,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
             /// latest report right away.
             /// </summary>
             private readonly ReplaySubject<DesktopShellProgressDto> _subject = new ReplaySubject<DesktopShellProgressDto>(1);
-            private readonly ConcurrentDictionary<DesktopShellApplicationEntryPointInstanceDto, IDisposable> _subscriptions = new ConcurrentDictionary<DesktopShellApplicationEntryPointInstanceDto, IDisposable>();
+            private readonly ConcurrentDictionary<SplashScreenContainer, IDisposable> _subscriptions = new ConcurrentDictionary<SplashScreenContainer, IDisposable>();
 
             public ProgressReportObserver(Action complete)
             {
@@ -350,15 +360,22 @@ namespace GarlaTro.Magneto.MissionControl.UI
 
             public void Register(SplashScreenContainer container)
             {
+                if (_subscriptions.ContainsKey( container ))
+                {
+                    return;
+                }
                 var task = _subject.Subscribe( container.SplashScreen.Report );
-                // Subscriptions are keyed by entry point instance. TryAdd keeps the first
-                // subscription stored for a key.
-                _subscriptions.TryAdd( container.EntryPointInstance, task );
+                // Subscriptions are keyed by splash container. A container is subscribed at most
+                // once.
+                if (!_subscriptions.TryAdd( container, task ))
+                {
+                    task.Dispose();
+                }
             }
 
             public void Unregister(SplashScreenContainer container)
             {
-                if (_subscriptions.TryRemove( container.EntryPointInstance, out var task ))
+                if (_subscriptions.TryRemove( container, out var task ))
                 {
                     // Disposing stops further progress reports reaching that splash. The subject
                     // itself stays alive.
