@@ -71,9 +71,11 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 					discoveryTimeoutCancellation.CancelAfter(_discoveryTimeout);
 					try
 					{
-						// The token is not passed to DiscoveryByAction, so the discovery timeout
-						// can only turn a cancellation raised elsewhere into TimeoutException.
-						return await connection.DiscoveryByAction(actionReference.ToClientModel(), DiscoveryLocation.Global);
+						// DiscoveryByAction takes no token, so it races a delay on the timeout
+						// token; a discovery that never completes ends in a TimeoutException.
+						var discovery = connection.DiscoveryByAction(actionReference.ToClientModel(), DiscoveryLocation.Global);
+						await await Task.WhenAny(discovery, Task.Delay(Timeout.Infinite, discoveryTimeoutCancellation.Token));
+						return await discovery;
 					}
 					catch (OperationCanceledException)
 					{
