@@ -266,8 +266,8 @@ namespace BrariVan.Toolbar.Opus.Service.Core
     {
       if (context.Originator == null || context.Originator.Application == null)
       {
-        Log.Debug("Requesting application is unknown, so using SuperUser");
-        return _metadataService.CurrentMetadataDictionary.SuperUser;
+        Log.Debug("Requesting application is unknown, so the request is rejected");
+        throw new OpusException("Requesting application is unknown");
       }
 
       return MetadataModelMapper.ToMetadataModel(context.Originator.Application);
