@@ -54,6 +54,11 @@ namespace BrariVan.FX.UserPreferences.LayoutManagement
             Double width = (Double)context.Serializer.DeserializeField(context, typeof(Double), section, "width");
             Double height = (Double)context.Serializer.DeserializeField(context, typeof(Double), section, "height");
 
+            if(Double.IsNegativeInfinity(width) || Double.IsNegativeInfinity(height))
+            {
+                return Rect.Empty;
+            }
+
             return new Rect(left, top, width, height);
         }
 
