@@ -135,14 +135,16 @@ namespace BrariVan.Scaffolding
 
         private void TimerTick(object state)
         {
-            // Only the disposed check is locked. The handler runs outside the lock, so a slow
-            // subscriber cannot block Start, Stop or Dispose.
+            // Only the disposed check and the running flag are locked. The handler runs outside
+            // the lock, so a slow subscriber cannot block Start, Stop or Dispose.
             lock (_timer)
             {
                 if (_disposed)
                 {
                     return;
                 }
+
+                _running = false;
             }
 
             // Copying the delegate first keeps a concurrent unsubscribe from nulling it between
