@@ -264,6 +264,9 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
                 return ThreadingExtensions.TrueTask;
             }
 
+            IInstanceContextScope scope = context.PrerequisiteRepository.GetValue(
+                        new ContextPrerequisite<IInstanceContextScope>());
+
             return contentFactoryTask.ContinueWith(task =>
             {
                 SetPermission(context, component, true);
@@ -276,9 +279,13 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
                     factoryTask => factoryTask.Result.Create(parameter), context.UiTaskFactory);
 
                 IFactory<IController, object, object> contentFactory = task.Result;
-                // Unlike the other overload, the content here is created outside the default
+                // As in the other overload, the content here is created inside the default
                 // instance context scope.
-                object content = contentFactory.Create(component, parameter);
+                object content;
+                using (scope.BeginDefaultScope())
+                {
+                    content = contentFactory.Create(component, parameter);
+                }
 
                 // UI elements creation should be executed on UI thread.
                 return contentViewTask.ContinueWith(viewTask =>
