@@ -97,7 +97,17 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
                         _stateHandlerPartFactory(component).StateHandler = task.Result;
                     },
                     methodScheduler).ContinueWith(
-                        _ => ProcessAsync(context, component, reader),
+                        handlerTask =>
+                        {
+                            if (handlerTask.IsFaulted)
+                            {
+                                context.ExceptionStrategy.HandleOrRethrow(handlerTask.Exception);
+
+                                return FaultedStepTask;
+                            }
+
+                            return ProcessAsync(context, component, reader);
+                        },
                         methodScheduler).Unwrap(context.TaskFactory.Scheduler);
             }
 
