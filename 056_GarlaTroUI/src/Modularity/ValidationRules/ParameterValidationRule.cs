@@ -62,10 +62,10 @@ namespace GarlaTro.UI.Modularity.ValidationRules
             }
 
             // A null value is allowed only for reference or nullable types; Nullable<T> still
-            // reports IsValueType, so a null value is rejected for it too.
+            // reports IsValueType, so it is checked for separately.
             if (metadataReader.ParameterValue == null)
             {
-                if (metadataReader.ParameterType.IsValueType)
+                if (metadataReader.ParameterType.IsValueType && Nullable.GetUnderlyingType(metadataReader.ParameterType) == null)
                 {
                     throw new MetadataValidationException("Parameter value cannot be null because ParameterType is ValueType.");
                 }
