@@ -36,7 +36,7 @@ namespace GarlaTro.UI.Windows
                 // An existing file means the lock is already held and false is returned.
                 if (!File.Exists(fileName))
                 {
-                    if (!Directory.Exists(_rootFolder))
+                    if (!string.IsNullOrEmpty(_rootFolder) && !Directory.Exists(_rootFolder))
                     {
                         Directory.CreateDirectory(_rootFolder);
                     }
