@@ -96,10 +96,17 @@ namespace Xceed.Wpf.AvalonDock.Docking.Controls
         private void OnModelChanged(IDockingAreaRoot model)
         {
             // Changes before initialization are ignored here, since OnInitialized builds from the
-            // model present then; a null model after initialization still reaches CreateContent.
+            // model present then; a null model after initialization clears the content.
             if (IsInitialized)
             {
-                CreateContent(model);
+                if (model != null)
+                {
+                    CreateContent(model);
+                }
+                else
+                {
+                    Content = null;
+                }
             }
         }
 
