@@ -234,6 +234,9 @@ namespace Xceed.Wpf.AvalonDock.Docking
                                 Action onActivateNextTabRequested =
                                     () =>
                                     {
+                                        if (!_tabControlToRegion.ContainsKey(containingPane))
+                                            return;
+
                                         // Wraps around: from the last tab it goes back to index 0.
                                         if (containingPane.SelectedContentIndex != containingPane.ChildrenCount - 1)
                                             ++containingPane.SelectedContentIndex;
@@ -246,6 +249,9 @@ namespace Xceed.Wpf.AvalonDock.Docking
                                 Action onActivatePreviousTabRequested =
                                     () =>
                                     {
+                                        if (!_tabControlToRegion.ContainsKey(containingPane))
+                                            return;
+
                                         // Wraps around: from index 0 it goes to the last tab.
                                         if (containingPane.SelectedContentIndex != 0)
                                             --containingPane.SelectedContentIndex;
@@ -292,6 +298,9 @@ namespace Xceed.Wpf.AvalonDock.Docking
                                 Action onCloseTabRequested =
                                     () =>
                                     {
+                                        if (!_tabControlToRegion.ContainsKey(containingPane))
+                                            return;
+
                                         // Closes only when the selected tab is active, so the
                                         // shortcut acts on the focused pane only and not on every
                                         // pane in the region.
