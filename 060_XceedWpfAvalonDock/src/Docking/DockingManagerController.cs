@@ -23,6 +23,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
         private readonly TaskScheduler _uiTaskScheduler;
         private readonly bool _enableAvalonDockHook;
         private readonly IDockingManager _dockingManager;
+        private IDisposable _focusManagement;
 
         /// <summary>
         /// Keyed by window handle. Registering the same handle twice throws from Dictionary.Add.
@@ -51,9 +52,9 @@ namespace Xceed.Wpf.AvalonDock.Docking
             {
                 if (_enableAvalonDockHook)
                 {
-                    // Registered with the first window's anchor, so the focus management is
-                    // disposed when that window unregisters, even while other windows remain.
-                    dockingManagerAnchor.Add(FocusElementManager.SetupFocusManagement(_dockingManager));
+                    // Held by the controller, so the focus management is disposed only when the
+                    // last window unregisters.
+                    _focusManagement = FocusElementManager.SetupFocusManagement(_dockingManager);
                 }
 
                 _dockingManager.Layout.PropertyChanged += OnLayoutRootPropertyChanged;
@@ -72,6 +73,8 @@ namespace Xceed.Wpf.AvalonDock.Docking
                 if (_windowToWindowAreaManger.Count == 0)
                 {
                     _dockingManager.Layout.PropertyChanged -= OnLayoutRootPropertyChanged;
+                    _focusManagement?.Dispose();
+                    _focusManagement = null;
                 }
             });
 
