@@ -3,6 +3,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Runtime.ExceptionServices;
     using System.Runtime.Serialization;
     using System.Text;
     using System.Threading;
@@ -231,23 +232,33 @@ namespace Xceed.Wpf.AvalonDock.Docking
 
             /// <summary>
             /// On a thread that is not STA, the call blocks until a new STA thread has run the
-            /// extractor. An exception thrown there is not passed back to the caller.
+            /// extractor. An exception thrown there is rethrown to the caller.
             /// </summary>
             private static T CallInSTAThread<T>(Func<T> extractor)
             {
                 if (Thread.CurrentThread.GetApartmentState() != ApartmentState.STA)
                 {
                     var result = default(T);
+                    ExceptionDispatchInfo error = null;
 
                     var t = new Thread(
                         () =>
                             {
-                                result = extractor.Invoke();
+                                try
+                                {
+                                    result = extractor.Invoke();
+                                }
+                                catch (Exception ex)
+                                {
+                                    error = ExceptionDispatchInfo.Capture(ex);
+                                }
                             });
 
                     t.SetApartmentState(ApartmentState.STA);
                     t.Start();
                     t.Join();
+
+                    error?.Throw();
 
                     return result;
                 }
