@@ -90,15 +90,15 @@ namespace Xceed.Wpf.AvalonDock.Docking
                         c.DisableDocking.Any() && c.DisableDocking.All(x => x)))
                     .AsFactory());
 
-            // The drop-target builder disables docking when every supplied flag is true; with no
-            // flags All is true, so an empty array disables docking here, unlike the overlay
+            // The drop-target builder disables docking when at least one flag is supplied and
+            // every supplied flag is true; an empty array keeps docking on, as for the overlay
             // window above.
             RegisterSingleton(c =>
                     new
                     {
                         DisableDocking = c.Get<bool[]>(WellKnownDockingPrerequisites.TabbingEnabledDockingDisabled.ToMultiple())
                     },
-                c => (IDropTargetModelBuilder)new DropTargetModelBuilder(c.DisableDocking.All(x => x)));
+                c => (IDropTargetModelBuilder)new DropTargetModelBuilder(c.DisableDocking.Any() && c.DisableDocking.All(x => x)));
 
             // Each host adapter shares the singleton rect calculator and overlay window factory,
             // so all overlays follow the same docking setting.
