@@ -48,7 +48,7 @@ namespace Xceed.Wpf.AvalonDock.Docking
         public void OnExitSizeMove(Point screenPositionInLogicalUnits, Rect windowRectInLogicalUnits)
         {
             // Disposing the current value ends degradation; the value stays set, and disposing it
-            // again later must be harmless. An aborted size-move does not reach this line.
+            // again later must be harmless. An aborted size-move ends it in OnAbortSizeMove.
             _disposable.Disposable.Dispose();
 
             _messageObserver.OnExitSizeMove(screenPositionInLogicalUnits, windowRectInLogicalUnits);
@@ -66,6 +66,8 @@ namespace Xceed.Wpf.AvalonDock.Docking
 
         public void OnAbortSizeMove()
         {
+            _disposable.Disposable.Dispose();
+
             _messageObserver.OnAbortSizeMove();
         }
     }
