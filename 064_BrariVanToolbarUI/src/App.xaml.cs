@@ -156,7 +156,7 @@ namespace BrariVan.Toolbar.UI
         private void Shutdown(int exitCode = 0)
         {
             log4net.LogManager.Shutdown();
-            _plexusLogging.Dispose();
+            _plexusLogging?.Dispose();
             base.Shutdown(exitCode);
         }
 
@@ -170,9 +170,9 @@ namespace BrariVan.Toolbar.UI
             Log.InfoFormat("OnExit: isFirstInstance={0}", isFirstInstance);
             base.OnExit(e, isFirstInstance);
 
-            _toolbarBootstrapper.Dispose();
+            _toolbarBootstrapper?.Dispose();
             log4net.LogManager.Shutdown();
-            _plexusLogging.Dispose();
+            _plexusLogging?.Dispose();
         }
 
         private static void ShowFailureMessage(UserMessageType type)
