@@ -46,7 +46,12 @@ namespace BrariVan.Toolbar.UI.Migrations._2021._6._0
                 foreach (var runtime in runtimes)
                 {
                     // Each runtime moves into a GLOBAL subfolder of its own parent folder. An
-                    // existing GLOBAL folder is also listed here and would be moved into itself.
+                    // existing GLOBAL folder is also listed here and is skipped.
+                    if (string.Equals(Path.GetFileName(runtime), "GLOBAL", System.StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
+
                     _fileSystem.MoveDirectory(runtime, Path.Combine(dir, "GLOBAL", Path.GetFileName(runtime)));
                 }
             }
