@@ -146,6 +146,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
             {
                 System.Threading.CancellationTokenSource cutoffHappenedCancellationTokenSource = null;
                 Func<Task> fallbackMainUiStrategy = null;
+                var isMainWindowDisabled = false;
 
                 try
                 {
@@ -166,6 +167,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
                     else
                     {
                         _mainWindowService.IsMainWindowEnabled = false;
+                        isMainWindowDisabled = true;
                         fallbackMainUiStrategy = () =>
                         {
                             _mainWindowService.IsMainWindowEnabled = true;
@@ -177,10 +179,14 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
                         cutoffHappenedCancellationTokenSource.Token);
 
                     // A null result means the dialog was cancelled, either by a cutoff or by a
-                    // non-OK close, and nothing else happens. The context is still unlocked when
-                    // the using block is disposed.
+                    // non-OK close. Unless a cutoff happened, a main window disabled above is
+                    // enabled again. The context is still unlocked when the using block ends.
                     if (!result.HasValue)
+                    {
+                        if (isMainWindowDisabled && !cutoffHappenedCancellationTokenSource.IsCancellationRequested)
+                            await fallbackMainUiStrategy();
                         return;
+                    }
 
                     if (result == PandoraCrashDialogResult.Restart)
                     {
