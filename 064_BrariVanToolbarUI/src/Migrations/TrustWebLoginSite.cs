@@ -43,10 +43,10 @@ namespace BrariVan.Toolbar.UI.Migrations
             var root = host.Substring(secondLastIndexOfDot + 1);
             var subDomain = host.Substring(0, secondLastIndexOfDot);
 
-            // Sets the zone for https on that host. Per the table above, 2 is the Internet zone.
+            // Sets the zone for https on that host. Per the table above, 1 is the Trusted sites zone.
             rootKey.CreateSubKey(root)
                 .CreateSubKey(subDomain)
-                .SetValue("https", 2);
+                .SetValue("https", 1);
         }
     }
 }
