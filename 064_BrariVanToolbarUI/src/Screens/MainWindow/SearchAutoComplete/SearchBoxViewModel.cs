@@ -64,6 +64,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete
 
             ErrorMessage = null;
             SearchResult.Clear();
+            SelectedBoxResult = null;
 	        AutoCompletePopupOpen = false;
 
             // Old results and errors are cleared before the empty-text check, so clearing the box
@@ -152,7 +153,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.SearchAutoComplete
 
             var tempResult = SelectedBoxResult;
             // The selection is copied first because clearing the text runs a new autocomplete
-            // pass, which empties SearchResult and leaves SelectedBoxResult untouched.
+            // pass, which empties SearchResult and clears SelectedBoxResult.
             SearchText = string.Empty;
             await ProcessSearchResult(tempResult);
         }
