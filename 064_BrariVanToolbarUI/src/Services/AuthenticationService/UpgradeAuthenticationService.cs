@@ -87,9 +87,9 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
         {
             cancellationToken.ThrowIfCancellationRequested();
 
-            // The dialog asks for the highest level any of the apps needs. Max throws on an empty
-            // array, so at least one app is required here.
-            RequiredAuthentication newAuthLevel = apps.Max(x => x.RequiredAuthentication);
+            // The dialog asks for the highest level any of the apps needs. With no apps, the
+            // default level is used.
+            RequiredAuthentication newAuthLevel = apps.Select(x => x.RequiredAuthentication).DefaultIfEmpty().Max();
             Log.InfoFormat("Update authentication to {0}", newAuthLevel);
             if (_toolbarContext.Session == null)
             {
