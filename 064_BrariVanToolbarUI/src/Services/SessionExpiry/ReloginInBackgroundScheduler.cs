@@ -57,12 +57,13 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             // schedule can go on to re-authenticate.
             CancelScheduledRelogin();
 
-            _loginCancellationToken = new CancellationTokenSource();
+            var cancellationTokenSource = new CancellationTokenSource();
+            _loginCancellationToken = cancellationTokenSource;
             // The token is checked after the delay as well as passed in, so a cancel that arrives
             // during the wait stops the re-login even if the delay returns normally.
-            await _delayHelper.Delay(remainingTime, _loginCancellationToken.Token);
+            await _delayHelper.Delay(remainingTime, cancellationTokenSource.Token);
 
-            if (_loginCancellationToken.Token.IsCancellationRequested)
+            if (cancellationTokenSource.Token.IsCancellationRequested)
             {
                 Log.InfoFormat("Scheduled background re-login cancelled");
                 return;
