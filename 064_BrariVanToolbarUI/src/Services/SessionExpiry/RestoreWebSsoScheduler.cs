@@ -62,6 +62,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             CancelScheduledWebSsoRestoration();
 
             _cancellationToken = new CancellationTokenSource();
+            var cancellationToken = _cancellationToken.Token;
 
             var retryCount = 0;
             ISession newSession = null;
@@ -74,9 +75,9 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
 
                 // The first attempt happens only after the first interval (1 minute), never
                 // immediately.
-                await _timedTaskFactory.Delay(nextRetryInterval, _cancellationToken.Token);
+                await _timedTaskFactory.Delay(nextRetryInterval, cancellationToken);
 
-                if (_cancellationToken.Token.IsCancellationRequested)
+                if (cancellationToken.IsCancellationRequested)
                 {
                     Log.InfoFormat("Scheduled WebSSO restoration cancelled");
                     return;
@@ -101,7 +102,7 @@ namespace BrariVan.Toolbar.UI.Services.SessionExpiry
             if (newSession == null) return;
             // A cancellation that arrives during the last authentication call still discards its
             // session.
-            if (_cancellationToken.Token.IsCancellationRequested) return;
+            if (cancellationToken.IsCancellationRequested) return;
             _toolbarContextWriter.LoggedIn(newSession);
             // Safe mode is turned off only after the new session is written to the context.
             _toolbarContextWriter.NotifyToolbarSafeModeOff();
