@@ -65,7 +65,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService
             }
 
             //  Once Per User
-            var currentUserName = _toolbarContext.Session != null ? _toolbarContext.Session.UserLogin : null;
+            var currentUserName = (_toolbarContext.Session != null ? _toolbarContext.Session.UserLogin : null) ?? string.Empty;
             if (migrationMeta.Occurrence == MigrationOccurrence.OncePerUser && 
                 _migrationLog.MigrationsRun.Any(m => m.Id == migrationMeta.Id && m.UserName == currentUserName) == false)
             {
