@@ -154,9 +154,12 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.StartupSteps
                 // If toolbar fails to fetch the hosts, then it should fall back
                 // to using the location configuration.
                 _webSsoHostUri = GetBaseUri(_webSsoUri);
-                _cidpHostUri = GetBaseUri(_cidpUri);
+                _cidpHostUri = _cidpUri == null ? null : GetBaseUri(_cidpUri);
                 urisToCheck.Add(_webSsoHostUri);
-                urisToCheck.Add(_cidpHostUri);
+                if (_cidpHostUri != null)
+                {
+                    urisToCheck.Add(_cidpHostUri);
+                }
                 return urisToCheck;
             }
         }
