@@ -48,9 +48,9 @@ internal class ToolbarTrayIcon : IToolbarTrayIcon
     {
         Task<ToastResult>? completionTask = null;
 
-        // The toast task is only assigned inside this callback, so the result is non-null only if
-        // the scheduler runs the callback before InvokeAsync returns.
-        _mainThreadScheduler.InvokeAsync(
+        // The toast task is only assigned inside this callback, so it is read once the scheduled
+        // callback has completed.
+        Task invokeTask = _mainThreadScheduler.InvokeAsync(
             () =>
             {
                 _icon.VerifyAccess();
@@ -72,7 +72,13 @@ internal class ToolbarTrayIcon : IToolbarTrayIcon
                 toastNotificationWindow.Show();
             });
 
-        return completionTask!;
+        return invokeTask.ContinueWith(
+            t =>
+            {
+                t.GetAwaiter().GetResult();
+                return completionTask!;
+            },
+            TaskScheduler.Default).Unwrap();
     }
 
     public Task SetToolTip(string toolTip)
