@@ -110,12 +110,17 @@ public class ToolbarTrayIconService : IToolbarTrayIconService, IDisposable
             return;
         }
 
+        // TrayIcon is only set after the main window is initialized; nothing is shown before that.
+        var trayIcon = TrayIcon;
+        if (trayIcon == null)
+        {
+            return;
+        }
+
         _shownInThisSession = true;
 
-        // TrayIcon is only set after the main window is initialized; the handler assumes that has
-        // already happened.
-        await TrayIcon!.Toast("LanriTia is still running",
-                              $"Double click the tray icon to open the LanriTia");
+        await trayIcon.Toast("LanriTia is still running",
+                             $"Double click the tray icon to open the LanriTia");
     }
 
     private async void UpdateTrayIcon(ISession? session, bool showToast)
