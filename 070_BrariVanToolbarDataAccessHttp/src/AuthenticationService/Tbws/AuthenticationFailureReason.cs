@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using System.Runtime.Serialization;
 
 namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
 {
@@ -9,23 +10,23 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
     /// </summary>
     internal enum AuthenticationFailureReason
     {
-        [JsonProperty("INVALID_CREDENTIALS")]
+        [EnumMember(Value = "INVALID_CREDENTIALS")]
         InvalidCredentials,
-        [JsonProperty("MUST_CHANGE_PASSWORD")]
+        [EnumMember(Value = "MUST_CHANGE_PASSWORD")]
         MustChangePassword,
-        [JsonProperty("ACCOUNT_DISABLED")]
+        [EnumMember(Value = "ACCOUNT_DISABLED")]
         AccountDisabled,
-        [JsonProperty("PASSWORD_EXPIRED")]
+        [EnumMember(Value = "PASSWORD_EXPIRED")]
         PasswordExpired,
-        [JsonProperty("INVALID_SAML"), JsonConverter(typeof(StringEnumConverter))]
+        [EnumMember(Value = "INVALID_SAML"), JsonConverter(typeof(StringEnumConverter))]
         InvalidSaml,
-        [JsonProperty("INVALID_PASSWORD_CHARS")]
+        [EnumMember(Value = "INVALID_PASSWORD_CHARS")]
         InvalidPasswordChars,
-        [JsonProperty("TINS_NOT_FOUND")]
+        [EnumMember(Value = "TINS_NOT_FOUND")]
         TINSNotFound,
-        [JsonProperty("SSO_DISABLED")]
+        [EnumMember(Value = "SSO_DISABLED")]
         SsoDisabled,
-        [JsonProperty("UNKNOWN_USER")]
+        [EnumMember(Value = "UNKNOWN_USER")]
         UnknownUser
     }
 }
