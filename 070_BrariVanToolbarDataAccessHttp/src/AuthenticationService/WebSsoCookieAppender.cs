@@ -87,6 +87,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService
             
             ResetCookie(cookies, WebSsoSessionCookieName);
             ResetCookie(cookies, "CTSESSION");
+
+            var autopushAnalyticBaseUri = _toolbarContext.Location.AutopushAnalyticServerUri;
+            ResetCookie(_cookieCache.GetCookies(autopushAnalyticBaseUri), WebSsoSessionCookieName);
         }
 
         #region Implementation
