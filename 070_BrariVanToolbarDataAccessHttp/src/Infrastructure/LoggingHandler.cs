@@ -255,8 +255,8 @@ namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure
         }
 
         /// <summary>
-        /// Writes every value of every header as "Name: value, "; null groups, such as missing
-        /// content headers, are skipped.
+        /// Writes every value of every header as "Name: value, ", with cookie header values written
+        /// as "&lt;hidden&gt;"; null groups, such as missing content headers, are skipped.
         /// </summary>
         private static string FormatHeader(params HttpHeaders[] headerGroups)
         {
@@ -274,7 +274,10 @@ namespace BrariVan.Toolbar.DataAccess.Http.Infrastructure
                     {
                         headerText.Append(headerName);
                         headerText.Append(": ");
-                        headerText.Append(value);
+                        headerText.Append(headerName.Equals("Set-Cookie", StringComparison.OrdinalIgnoreCase)
+                            || headerName.Equals("Cookie", StringComparison.OrdinalIgnoreCase)
+                            ? HiddenContent
+                            : value);
                         headerText.Append(", ");
                     }
                 }
