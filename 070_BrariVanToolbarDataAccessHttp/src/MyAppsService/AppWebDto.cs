@@ -77,7 +77,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
         [JsonProperty(PropertyName = "applyDefaultSizeOnLaunch")]
         public bool ApplyDefaultSize { get; set; }
 
-        [JsonProperty(PropertyName = "closeConfirmationStatus")]
+        [JsonProperty(PropertyName = "closeConfirmationStatus", NullValueHandling = NullValueHandling.Ignore)]
         [JsonConverter(typeof(StringEnumConverter))]
         public CloseConfirmationStatus CloseConfirmationStatus { get; set; }
 
