@@ -25,6 +25,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.MyAppsService
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
             JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return new ISystemRequirementPrerequisiteDto[0];
+            }
+
             // JArray.Load needs an array token, so a non-array "prerequisites" value throws here.
             var arr = JArray.Load(reader);
 
