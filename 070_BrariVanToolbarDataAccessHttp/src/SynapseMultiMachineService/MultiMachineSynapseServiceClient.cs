@@ -60,13 +60,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.SynapseMultiMachineService
 
         /// <summary>
         /// Returns false only on 409, when no one is listening. Re-authentication repeats the post
-        /// without counting as an attempt, so repeated successful re-authentication keeps the loop
-        /// going.
+        /// once without counting as an attempt; a further rejection after it throws.
         /// </summary>
         public async Task<bool> TrySendMessage(string currentBrokerId, string remoteBrokerId, byte[] data)
         {
             Log.TraceFormat("Sending multi-machine interop message");
             var attempt = 0;
+            var reauthenticated = false;
             while (true)
             {
                 try
@@ -93,8 +93,9 @@ namespace BrariVan.Toolbar.DataAccess.Http.SynapseMultiMachineService
                         // redirect is taken as a sign-in challenge.
                         case HttpStatusCode.Found:
                             Log.DebugFormat("Unauthorized. Trying to re-authenticate");
-                            if (_multiMachineSynapseServiceContext.TryReauthenticate())
+                            if (!reauthenticated && _multiMachineSynapseServiceContext.TryReauthenticate())
                             {
+                                reauthenticated = true;
                                 Log.DebugFormat("Repeat after re-authentication");
                                 continue;
                             }
