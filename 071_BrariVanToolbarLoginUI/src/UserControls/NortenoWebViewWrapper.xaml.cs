@@ -52,9 +52,9 @@ namespace BrariVan.Toolbar.Login.UI.UserControls
             // Clears the previous attempt's page, image and stored payload before starting again.
             AbortCrontoWorkflow();
             _usernameStageTcs = new TaskCompletionSource();
-            // ContinueWith without options runs whenever the task finishes, including when it is
+            // The continuation runs only when the task completes normally, not when it is
             // cancelled.
-            _usernameStageTcs.Task.ContinueWith(NortenoUsernameStageLoaded);
+            _usernameStageTcs.Task.ContinueWith(NortenoUsernameStageLoaded, TaskContinuationOptions.OnlyOnRanToCompletion);
 
             // Deleting cookies forces a fresh sign-in instead of reusing an earlier session. The
             // null-conditionals skip this while the core is not yet initialised.
