@@ -35,11 +35,10 @@ namespace BrariVan.Toolbar.Login.UI.ViewModels
     public class StepViewModelFactory : IStepViewModelFactory
     {
         /// <summary>
-        /// The map is static but is refilled by every constructor, so each lambda captures the
-        /// dependencies of the most recently built factory. Any instance's Get therefore uses the
-        /// last instance's services.
+        /// The map is filled per instance by the constructor, so each lambda captures the
+        /// dependencies of the factory that owns it.
         /// </summary>
-        private static readonly Dictionary<Type, Func<IStep, IStepViewModel>> _map = new Dictionary<Type, Func<IStep, IStepViewModel>>();
+        private readonly Dictionary<Type, Func<IStep, IStepViewModel>> _map = new Dictionary<Type, Func<IStep, IStepViewModel>>();
 
         private readonly IAutomationCredentialsProvider _automationCredentialsProvider;
         private readonly IToolbarContext _toolbarContext;
