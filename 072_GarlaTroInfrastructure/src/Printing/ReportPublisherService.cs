@@ -78,10 +78,15 @@ namespace GarlaTro.Infrastructure.Printing
 			this.PublishReportAsync(reportTitle, report, publisherType)
 			    .ContinueWith(t =>
 				    {
-					    // The callback is never invoked; only a fault is acted on.
+					    // The callback is told whether publishing completed successfully.
+					    bool succeeded = t.Status == TaskStatus.RanToCompletion;
 					    if (t.Exception != null)
 					    {
 							this._exceptionHandlingStrategy.HandleOrRethrow(t.Exception);
+					    }
+					    if (callback != null)
+					    {
+						    callback(succeeded);
 					    }
 				    },
 				    _uiTaskFactory.Scheduler);
