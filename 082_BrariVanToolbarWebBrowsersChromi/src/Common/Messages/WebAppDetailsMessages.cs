@@ -19,7 +19,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common.Messages
         /// Message provider. <see cref="GetWebAppDetailsResponse"/> messages.
         /// </summary>
         public static readonly GenericMessageProvider<GetWebAppDetailsResponse> GetWebAppDetailsResponse
-            = new GenericMessageProvider<GetWebAppDetailsResponse>("GetWebAppDetailsRequest");
+            = new GenericMessageProvider<GetWebAppDetailsResponse>("GetWebAppDetailsResponse");
     }
 
     /// <summary>
@@ -40,9 +40,8 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common.Messages
     }
 
     /// <summary>
-    /// Shares the message name "GetWebAppDetailsRequest" with the request provider, so each
-    /// provider's TryParseMessage accepts the other's messages, and a request parsed as a response,
-    /// or the reverse, is matched only by name.
+    /// Uses the message name "GetWebAppDetailsResponse", distinct from the request provider's name,
+    /// so each provider's TryParseMessage accepts only its own messages.
     /// </summary>
     public class GetWebAppDetailsResponse
     {
