@@ -21,8 +21,19 @@ namespace Xilium.CefGlue
         public CefListValue Arguments { get; }
     }
 
+    public enum CefValueType
+    {
+        Invalid,
+        Null,
+        Bool,
+        Int,
+        String,
+    }
+
     public sealed class CefListValue
     {
+        private static readonly object Null = new object();
+
         private readonly List<object> _values = new List<object>();
 
         public bool SetString(int index, string value) { return Set(index, value); }
@@ -30,6 +41,18 @@ namespace Xilium.CefGlue
         public bool SetInt(int index, int value) { return Set(index, value); }
 
         public bool SetBool(int index, bool value) { return Set(index, value); }
+
+        public bool SetNull(int index) { return Set(index, Null); }
+
+        public CefValueType GetValueType(int index)
+        {
+            var value = Get(index);
+            return value == Null ? CefValueType.Null
+                : value is string ? CefValueType.String
+                : value is int ? CefValueType.Int
+                : value is bool ? CefValueType.Bool
+                : CefValueType.Invalid;
+        }
 
         // As in CEF, a slot that is missing or holds another type reads as the type's empty value.
         public string GetString(int index) { return Get(index) as string; }

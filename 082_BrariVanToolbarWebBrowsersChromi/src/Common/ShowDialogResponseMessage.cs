@@ -70,8 +70,14 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common
             }
 
             string messageId = message.Arguments.GetString(0);
+            if (message.Arguments.GetValueType(1) == CefValueType.Null)
+            {
+                value = CreateFailed(messageId);
+                return true;
+            }
+
             // The int is cast directly, so a number outside the defined DialogResult values still
-            // produces a value rather than an error, and parsing never yields a failed response.
+            // produces a value rather than an error; only a null argument yields a failed response.
             DialogResult dialogResult = (DialogResult)message.Arguments.GetInt(1);
 
             value = Create(messageId, dialogResult);
@@ -90,9 +96,15 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common
         {
             var result = CefProcessMessage.Create(Name);
             result.Arguments.SetString(0, this.MessageId);
-            // .Value throws InvalidOperationException when DialogResult is null, so a message
-            // built with CreateFailed cannot be converted to a CefProcessMessage here.
-            result.Arguments.SetInt(1, (int)this.DialogResult.Value);
+            // A message built with CreateFailed carries a null argument in place of the DialogResult.
+            if (this.DialogResult == null)
+            {
+                result.Arguments.SetNull(1);
+            }
+            else
+            {
+                result.Arguments.SetInt(1, (int)this.DialogResult.Value);
+            }
 
             return result;
         }

@@ -60,12 +60,14 @@ namespace BrariVan.Tests.WebBrowsers
         }
 
         [Fact]
-        public void A_failed_dialog_answer_cannot_be_sent()
+        public void A_failed_dialog_answer_travels_back_as_failed()
         {
             var failed = ShowDialogResponseMessage.CreateFailed("dialog-4");
 
-            Assert.True(failed.Failed);
-            Assert.Throws<InvalidOperationException>(() => failed.ToMessage());
+            Assert.True(ShowDialogResponseMessage.TryParseMessage(failed.ToMessage(), out var received));
+
+            Assert.Equal("dialog-4", received.MessageId);
+            Assert.True(received.Failed);
         }
 
         [Fact]
