@@ -144,9 +144,8 @@ namespace BrariVan.Synapse.Messaging.Server.Model
                     return applicationConnectionObservable;
                 }
 
-                // The replay enumerates the live LinkedList when it is subscribed, outside the
-                // lock.
-                return applicationConnections.ToObservable().Concat(applicationConnectionObservable);
+                // The replay uses a snapshot of the LinkedList taken under the lock.
+                return applicationConnections.ToArray().ToObservable().Concat(applicationConnectionObservable);
             }
         }
 
@@ -319,7 +318,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model
 
         /// <summary>
         /// Yields the connections whose application no longer has a service in the given metadata.
-        /// The query is lazy, so it runs when enumerated, after the lock has been released.
+        /// The query is evaluated under the lock and the result is a snapshot.
         /// </summary>
         public IEnumerable<IApplicationConnection> Invalidate(IMetadataDictionary dictionary)
         {
@@ -332,12 +331,13 @@ namespace BrariVan.Synapse.Messaging.Server.Model
                     .Select(applicationConnection => new {applicationConnection, connection = applicationConnection.Item1})
                     .Select(e => new {e, service = dictionary.GetService(e.connection.ApplicationInstance.Application)})
                     .Where(e => e.service == null)
-                    .Select(e => e.e.connection);
+                    .Select(e => e.e.connection)
+                    .ToList();
             }
         }
 
         /// <summary>
-        /// The result is lazy over the live list and is not evaluated under the lock. It is empty
+        /// The result is a snapshot of the list taken under the lock. It is empty
         /// for an unknown application.
         /// </summary>
         public IEnumerable<IApplicationInstanceReference> GetInstances(IApplicationReference reference)
@@ -349,7 +349,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model
                 LinkedList<IApplicationConnection> applicationConnections;
                 if (_instances.TryGetValue(reference, out applicationConnections))
                 {
-                    return applicationConnections.Select(connection => connection.ApplicationInstance);
+                    return applicationConnections.Select(connection => connection.ApplicationInstance).ToList();
                 }
 
                 return Enumerable.Empty<IApplicationInstanceReference>();
