@@ -235,10 +235,9 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Discovery
                 instances = instances.Concat(remoteInstances).Distinct().ToArray();
             }
 
-            // Action metadata is looked up with the caller's application rather than the target
-            // application. Timeout, streaming flag and message types all come from this lookup, so
-            // a null result throws and ends in the InternalError fault.
-            var actionMetadata = _metadataModel.Metadata.GetAction(action, userInstance.Application);
+            // Action metadata is looked up with the target application that exports the action.
+            // Timeout, streaming flag and message types all come from this lookup.
+            var actionMetadata = _metadataModel.Metadata.GetAction(action, application);
             int actionTimeout = _settings.GetActionTimeoutMs(actionMetadata);
 
             bool isStream = AttributeHelper.ReadActionAttribute<IStreamingActionAttribute>(actionMetadata) != null;
