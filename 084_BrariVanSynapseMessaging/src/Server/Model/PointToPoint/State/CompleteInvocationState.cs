@@ -68,8 +68,10 @@ namespace BrariVan.Synapse.Messaging.Server.Model.PointToPoint.State
                     Logger.WarnFormat(
                         "Action host disconnected while sending request {0}. Trying to restart it and send message again...",
                         context.Id);
-                    // Restores the original request saved by InvocationRequestState and clears the
-                    // stale response before the application start is repeated.
+                    // Stops the first timeout watch, restores the original request saved by
+                    // InvocationRequestState and clears the stale response before the application
+                    // start is repeated.
+                    context.TimeoutSubscription?.Dispose();
                     context.Request = context.InitialRequest;
                     context.Response = null;
                     return _retryApplicationStart;
