@@ -112,10 +112,12 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming
 
       SetTransition(readyState, startError, faultState);
       SetTransition(readyState, streamingReady, dataState);
+      SetTransition(readyState, sendTargetFault, sendFaultTargetState);
 
       SetTransition(dataState, startError, faultState);
       SetTransition(dataState, dataReceived, dataProcessedState);
       SetTransition(dataState, completed, stateMachineState);
+      SetTransition(dataState, sendTargetFault, sendFaultTargetState);
 
       SetTransition(dataProcessedState, startError, faultState);
       SetTransition(dataProcessedState, dataProcessed, dataState);
