@@ -82,6 +82,11 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
             }
             if (response.Success)
             {
+                Context context;
+                if (_contexts.TryGetValue(connection.Id, out context))
+                {
+                    context.Authenticated = true;
+                }
                 AuthenticationSuccess(connection, requestId);
             }
             else
@@ -334,6 +339,10 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
             try
             {
                 Context context;
+                if (_contexts.TryGetValue(connection.Id, out context) && !context.Authenticated)
+                {
+                    throw new MessagingServerException($"Failed to handle ready event for messaging connection {connection} as it is not authenticated");
+                }
                 // Removing the context here stops the timeout and ends the handshake, so a second
                 // ready message faults.
                 if (_contexts.TryRemove(connection.Id, out context))
@@ -372,6 +381,7 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
             public IDisposable TimeoutSubscription { get; }
             public IApplicationReference ApplicationReference { get; set; }
             public string ApplicationInstanceId { get; set; }
+            public bool Authenticated { get; set; }
         }
     }
 }
