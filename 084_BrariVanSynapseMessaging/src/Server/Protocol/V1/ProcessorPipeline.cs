@@ -74,9 +74,9 @@ namespace BrariVan.Synapse.Messaging.Server.Protocol.V1
         {
             using(AccureDisposableLock())
             {
-                // Drop goes to whichever processor owns the connection now, authentication or
-                // main; an unknown connection throws.
-                if(_context.TryGetValue(connection, out var processor))
+                // The connection is removed and its drop goes to whichever processor owned it,
+                // authentication or main; an unknown connection throws.
+                if(_context.TryRemove(connection, out var processor))
                 {
                     processor.Drop(connection);
                     return;
