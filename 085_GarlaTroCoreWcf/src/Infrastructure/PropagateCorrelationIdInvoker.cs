@@ -84,7 +84,7 @@ namespace GarlaTro.Core.Wcf.Infrastructure
             var tcs = new TaskCompletionSource<object>();
             // An infinite timeout means the callback fires only when the handle is signalled;
             // executeOnlyOnce avoids a second SetResult.
-            ThreadPool.RegisterWaitForSingleObject(waitHandle, (o, timeout) => tcs.SetResult(null), null, TimeSpan.MaxValue, true);
+            ThreadPool.RegisterWaitForSingleObject(waitHandle, (o, timeout) => tcs.SetResult(null), null, Timeout.Infinite, true);
             return tcs.Task;
         }
     }
