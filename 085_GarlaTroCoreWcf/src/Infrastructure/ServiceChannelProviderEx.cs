@@ -202,7 +202,15 @@ namespace GarlaTro.Core.Wcf.Infrastructure
                 }
                 catch (Exception)
                 {
-                    // ignore errors
+                    // A failed Close still aborts the channel; errors are ignored.
+                    try
+                    {
+                        communicationObject.Abort();
+                    }
+                    catch (Exception)
+                    {
+                        // ignore errors
+                    }
                 }
         }
     }
