@@ -229,6 +229,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
                     _loadStatusUpdated.Reset();
                     _popupBrowser.Close();                    
                     ViewController.Closed -= CloseFromViewRequired;
+                    _viewClosed.TryFire();
                 }
             }
             catch (InvalidOperationException)
@@ -249,6 +250,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
                 UnsubscribeBrowser();
                 _loadStatusUpdated.Reset();
                 ViewController.Close();
+                _viewClosed.TryFire();
             }
         }
 
