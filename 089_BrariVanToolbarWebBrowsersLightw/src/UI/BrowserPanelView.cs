@@ -159,7 +159,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI
         {
             // Reads Child off the dispatcher; a cover still queued by an earlier failure is not
             // yet Child, so two covers can be queued back to back.
-            if (IsCovered && Child is LoadFailureView)
+            if (IsCovered && Child is LoadFailureView && _loadFailureViewModel != null)
             {
                 Log.DebugFormat("Receive repeated load fail update error placeholder");
 
@@ -244,6 +244,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI
             else
             {
                 DisposeBrowserPanel(_originalBrowserPanel);
+                _originalBrowserPanel = null;
             }
         }
 
@@ -399,9 +400,9 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI
         {
             try
             {
-                // When IsCovered is false and the handle task has not completed, Result blocks
-                // until it does; any failure yields null, so the view shows no snapshot.
-                if (IsCovered == false || CheckBrowserInitialized)
+                // Result is read only when no cover is shown and the handle task has completed;
+                // any failure yields null, so the view shows no snapshot.
+                if (IsCovered == false && CheckBrowserInitialized)
                 {
                     // The 0.2 factor is passed through unchanged to the screenshot helper.
                     var result = ScreenshotHelper.CaptureWindowScreenshot(_viewModel.BrowserHandle.Result, 0.2);
