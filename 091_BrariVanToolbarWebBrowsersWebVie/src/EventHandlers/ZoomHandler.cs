@@ -103,6 +103,10 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.EventHandlers
             {
                 return;
             }
+            if (webView2Control == null)
+            {
+                return;
+            }
             Log.Info("Resetting zoom to 100%");
             SetZoom(webView2Control, ZoomScale[_baseZoomIdx]);
             _zoomIdx = _baseZoomIdx;
