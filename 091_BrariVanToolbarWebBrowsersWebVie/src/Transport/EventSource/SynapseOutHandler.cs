@@ -135,6 +135,12 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Transport.EventSource
                 _currentCompletionSource = null;
             }
 
+            Tuple<byte[], TaskCompletionSource<object>> pending;
+            while (_messages.TryTake(out pending))
+            {
+                pending.Item2.TrySetCanceled();
+            }
+
             // This callback removes the session that owns this stream. It runs only once, because
             // of the disposed guard.
             _connectionClose();
