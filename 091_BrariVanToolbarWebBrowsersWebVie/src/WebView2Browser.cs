@@ -2725,13 +2725,13 @@ internal sealed class WebView2Browser : IDisposable
         try
         {
             Uri? uri;
-            if (!Uri.TryCreate(_navigatingUrl, UriKind.Absolute, out uri))
+            if (!Uri.TryCreate(e.Uri, UriKind.Absolute, out uri))
             {
-                Log.DebugFormat("Browser {0} OnAuthenticate: cannot parse uri '{1}'. Using null instead", Id, _navigatingUrl);
+                Log.DebugFormat("Browser {0} OnAuthenticate: cannot parse uri '{1}'. Using null instead", Id, e.Uri);
                 uri = null;
             }
 
-            Log.DebugFormat("Browser {0} OnAuthenticate: looking for network credential for uri '{1}'", Id, _navigatingUrl);
+            Log.DebugFormat("Browser {0} OnAuthenticate: looking for network credential for uri '{1}'", Id, e.Uri);
             NetworkCredential nc = null;
             if (WebRequest.DefaultWebProxy != null && WebRequest.DefaultWebProxy.Credentials != null)
             {
@@ -2756,7 +2756,7 @@ internal sealed class WebView2Browser : IDisposable
             }
             else
             {
-                Log.WarnFormat("Browser {0} OnAuthenticate: unable to find network credential for url '{1}'", Id, _navigatingUrl);
+                Log.WarnFormat("Browser {0} OnAuthenticate: unable to find network credential for url '{1}'", Id, e.Uri);
             }
         }
         catch (Exception ex)
@@ -2929,6 +2929,7 @@ internal sealed class WebView2Browser : IDisposable
                         break;
 
                     case CoreWebView2ScriptDialogKind.Confirm:
+                    case CoreWebView2ScriptDialogKind.Beforeunload:
                         var result = await _webView2DialogService.ShowDialog(Id, new WebView2DialogDescriptor
                         {
                             Title = "Confirm",
