@@ -13,7 +13,8 @@ namespace BrariVan.Toolbar.Foundation.Configuration
             for (int i = 0; i < arguments.Count; i++)
             {
                 var argument = arguments[i];
-                if (argument.StartsWith(toolbarArgument))
+                if (string.Equals(argument, toolbarArgument, StringComparison.OrdinalIgnoreCase) ||
+                    argument.StartsWith(toolbarArgument + "=", StringComparison.OrdinalIgnoreCase))
                 {
                     arguments[i] = toolbarArgumentWithValue;
                     return arguments;
