@@ -13,16 +13,31 @@ namespace BrariVan.Toolbar.Foundation.Extensions
 
             for (var i = 0; i < count; i++)
             {
-                source.Read(buff, 0, bufferSize);
-                target.Write(buff, 0, bufferSize);
+                var read = ReadFully(source, buff, bufferSize);
+                target.Write(buff, 0, read);
             }
 
             var countRest = (int)(bytesToCopy % bufferSize);
             if (countRest > 0)
             {
-                source.Read(buff, 0, countRest);
-                target.Write(buff, 0, countRest);
+                var readRest = ReadFully(source, buff, countRest);
+                target.Write(buff, 0, readRest);
             }
+        }
+
+        private static int ReadFully(Stream source, byte[] buffer, int count)
+        {
+            var total = 0;
+            while (total < count)
+            {
+                var read = source.Read(buffer, total, count - total);
+                if (read == 0)
+                {
+                    break;
+                }
+                total += read;
+            }
+            return total;
         }
     }
 }
