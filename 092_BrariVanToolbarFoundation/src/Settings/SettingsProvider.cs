@@ -110,8 +110,8 @@ namespace BrariVan.Toolbar.Foundation.Settings
                     }
                 }
 
-                // Deserialization can yield null, which is replaced with a fresh default object
-                // that is not cached.
+                // A null result from deserialization counts as a failed load, so a cached default
+                // object is used instead.
                 return settings == null ? new T() : settings;
             }
             catch (Exception)
@@ -212,6 +212,12 @@ namespace BrariVan.Toolbar.Foundation.Settings
             catch (Exception ex)
             {
                 Log.Error("Failed to deserialize settings for '" + type.Name + "'", ex);
+                return false;
+            }
+
+            if (settings == null)
+            {
+                Log.ErrorFormat("Deserialized settings for '{0}' were empty", type.Name);
                 return false;
             }
 
