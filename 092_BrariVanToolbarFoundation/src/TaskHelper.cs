@@ -142,11 +142,14 @@ public static class TaskHelper
 
         public static void DelayRunOnThreadPool(this Action action, TimeSpan delay, CancellationToken cancellationToken = default(CancellationToken))
         {
-            // The action is skipped only in the sense that it runs even if the delay was
-            // cancelled. The continuation ignores the delay's state, so a cancelled token runs the
-            // action early.
+            // The action is skipped if the delay was cancelled.
             Task.Delay(delay, cancellationToken).ContinueWithOnThreadPool(task =>
             {
+                if (task.IsCanceled)
+                {
+                    return;
+                }
+
                 action();
             });
         }
@@ -806,7 +809,7 @@ public static class TaskHelper
 
             // The registration is released after the result is set, so the handle wait does not
             // keep running.
-            tcs.Task.ContinueWith(_ => threadPoolRegistration.Unregister(handle), TaskScheduler.Default);
+            tcs.Task.ContinueWith(_ => threadPoolRegistration.Unregister(null), TaskScheduler.Default);
 
             return tcs.Task;
         }
