@@ -43,12 +43,15 @@ namespace BrariVan.Toolbar.Foundation.Threading
                 Log.Warn("Current thread already has name, cannot rename it to '"+MainThreadName+"'.");
             }
 
-            // If no synchronization context is installed this stays null, and IsMain then also
-            // matches thread-pool code.
+            // If no synchronization context is installed yet, a default one is installed so that
+            // IsMain does not also match thread-pool code.
+            if (SynchronizationContext.Current == null)
+            {
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            }
             _mainSyncContext = SynchronizationContext.Current;
 
-            // Throws InvalidOperationException when the current thread has no synchronization
-            // context.
+            // The current thread always has a synchronization context at this point.
             _mainTaskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
             
             Log.InfoFormat("Main synchronization context is captured. Main synchronization context: {0}, task scheduler: {1}.", 
