@@ -162,9 +162,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
                         .ConfigureAwait(false);
                 }
 
-                // This removes by key, so if GetOrCreateLayoutLaunchState has already put a new
-                // state under the same key, that newer state is removed.
-                _states.TryRemove(ToEntryPointKey(instance), out _);
+                // Only this state is removed; if GetOrCreateLayoutLaunchState has already put a new
+                // state under the same key, that newer state is kept.
+                var key = ToEntryPointKey(instance);
+                if (_states.TryGetValue(key, out var current) && ReferenceEquals(current.Value, launchState))
+                {
+                    ((ICollection<KeyValuePair<EntryPointKey, Lazy<IDesktopShellAppLaunchState>>>)_states)
+                        .Remove(new KeyValuePair<EntryPointKey, Lazy<IDesktopShellAppLaunchState>>(key, current));
+                }
                 Log.DebugFormat("Removed launch state {0}", launchStateId);
 
             });
