@@ -149,7 +149,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             // layout may be null. Length is then logged as 0, and null is passed on to preferences
             // unchanged.
             var length = layout?.Length ?? 0;
-            Log.DebugFormat($"Saving to user preferences by key {MissionControlLayoutPath} data ({length} characters):\n{layout.TruncateLongString(50)}");
+            Log.Debug($"Saving to user preferences by key {MissionControlLayoutPath} data ({length} characters):\n{layout.TruncateLongString(50)}");
             await _preferencesManagerFactory().WriteValueAsync(MissionControlLayoutPath, layout);
             Log.DebugFormat($"Saved to user preferences {length} characters by key {MissionControlLayoutPath}");
         }
@@ -159,7 +159,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             Log.DebugFormat("Loading from user preferences by key {0}", MissionControlLayoutPath);
             // A missing preference is returned as an empty string, so callers never receive null.
             var layout = await _preferencesManagerFactory().GetValueAsync<string>(MissionControlLayoutPath) ?? string.Empty;
-            Log.DebugFormat($"Loaded from user preferences by key {MissionControlLayoutPath} data ({layout.Length} characters):\n{layout.TruncateLongString(50)}");
+            Log.Debug($"Loaded from user preferences by key {MissionControlLayoutPath} data ({layout.Length} characters):\n{layout.TruncateLongString(50)}");
             return layout;
         }
 
@@ -184,9 +184,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DesktopShell
             var magnetoApp = app as IMagnetoRunningApplication;
             if (magnetoApp == null)
             {
-                // app may be null here, which would make GetType throw. A launched app that is not
-                // a Magneto app gives null and no layout setter.
-                Log.Warn($"Unexpected type of launched app {app.GetType().Name}");
+                // app may be null here. A launched app that is not a Magneto app gives null and
+                // no layout setter.
+                Log.Warn($"Unexpected type of launched app {app?.GetType().Name}");
                 return null;
             }
             return magnetoApp.Bundle;
