@@ -40,9 +40,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
 
                 // On reaching the end, wraps back to the start once and takes a fresh busy-port
                 // snapshot; a second pass that finds nothing returns null.
-                if (next == RemoteDebugRangeEndPort && !retried)
+                if (next >= RemoteDebugRangeEndPort)
                 {
                     Interlocked.CompareExchange(ref nextAvailablePort, RemoteDebugRangeStartPort - 1, next);
+                    if (retried)
+                    {
+                        break;
+                    }
+
                     retried = true;
                     busyPorts = GetBusyPorts();
                 }
