@@ -55,6 +55,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
             // requirement before anything is started.
             Argument.Require(magnetoWebAppLaunchMessage != null, "launchMessage", "launchMessage must be of type IMagnetoWebAppLaunchMessage");
             IWebBrowserApp webBrowserApp = null;
+            Task<IWebBrowserApp> launchWebBrowserAppTask = null;
             try
             {
                 progress.Report(ProgressStatus.Initializing);
@@ -71,7 +72,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
                         progress.Report(value);
                     }
                 });
-                var launchWebBrowserAppTask = TaskHelper.SuppressNonAwaitedExceptions(TaskHelper.RunOnThreadPool(() => LaunchWebBrowserApp(magnetoWebAppLaunchMessage, notClashingProgress, cancellationToken), cancellationToken));
+                launchWebBrowserAppTask = TaskHelper.SuppressNonAwaitedExceptions(TaskHelper.RunOnThreadPool(() => LaunchWebBrowserApp(magnetoWebAppLaunchMessage, notClashingProgress, cancellationToken), cancellationToken));
                 // Only the bundle wait observes cancellation directly. The browser task is awaited
                 // below without a wait cancellation.
                 var runningWebBundle = await TaskHelper.WithWaitCancellation(launchBundleTask, cancellationToken).ConfigureAwait(false);
@@ -96,13 +97,21 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Web
             {
                 Log.InfoFormat("{0}: Launch failed: {1}", magnetoWebAppLaunchMessage.AppKey, ex.Message);
                 // The browser reference is assigned only after its task completes. If the bundle
-                // fails first, this check is false and the browser is not force-closed from here.
+                // fails first, the browser is force-closed once its still-running task completes.
                 if (webBrowserApp != null)
                 {
                     Log.InfoFormat("{0}: Force close web browser app", magnetoWebAppLaunchMessage.AppKey);
                     // The close runs in the background with its errors logged, so a close failure
                     // cannot hide the original exception rethrown below.
                     TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPool(() => webBrowserApp.ForceClose(), CancellationToken.None), Log, "Exception while force-closing web browser after exception on web app launch");
+                }
+                else if (launchWebBrowserAppTask != null)
+                {
+                    launchWebBrowserAppTask.ContinueWith(
+                        t => TaskHelper.IgnoreAwait(TaskHelper.ScheduleOnThreadPool(() => t.Result.ForceClose(), CancellationToken.None), Log, "Exception while force-closing web browser after exception on web app launch"),
+                        CancellationToken.None,
+                        TaskContinuationOptions.OnlyOnRanToCompletion,
+                        TaskScheduler.Default);
                 }
                 
                 throw;
