@@ -19,7 +19,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.WhatsNew
     private const string PlatformKey = "TBNG";
 
     /// <summary>
-    /// Read ids are fetched once, lazily, and shared by every load until ResetCache drops them.
+    /// Read ids are fetched lazily and shared by every load until ResetCache drops them; a failed fetch is retried.
     /// </summary>
     private Task<Guid[]> ReadStatusCache
     {
@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.WhatsNew
       {
         lock (_cacheLock)
         {
-          if (_readStatusCache == null)
+          if (_readStatusCache == null || _readStatusCache.IsFaulted || _readStatusCache.IsCanceled)
           {
             _readStatusCache = _whatsNewServiceClient.GetReadEntries(_cancellationTokenSource.Token);
           }
