@@ -59,7 +59,7 @@ internal class AreaPriorityByVisibilityStrategy : IAreaPriorityStrategy
         // Prioritization of opened and visible tabs:
         var visibleWindowVisibleTab = tabVisibililityStatus
             .Where(t => t.TabVisibility != null &&
-                        t.TabVisibility.WindowState == VisibilityState.Visible &&
+                        t.TabVisibility.WindowState == VisibilityState.Active &&
                         t.TabVisibility.TabState != VisibilityState.Invisible)
             .OrderBy(t => t.TabVisibility.TabState);
 
