@@ -31,13 +31,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
             /// </summary>
             public bool CompareExchangeIsProcessingStarted()
             {
-                int oldValue = System.Threading.Interlocked.CompareExchange(ref _requestCount, 1, 0);
-                if (oldValue != 0)
-                {
-                    System.Threading.Interlocked.Increment(ref _requestCount);
-                }
-
-                return oldValue != 0;
+                return System.Threading.Interlocked.Increment(ref _requestCount) != 1;
             }
 
             /// <summary>
