@@ -126,12 +126,21 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
                     return current;
                 });
 
-                // Unlike the app-key merge, a duplicate area key here makes Add throw, which falls
-                // to the catch below and replaces the whole unit with the empty layout.
+                // As in the app-key merge, a duplicate area key is logged and skipped, so the first
+                // window in storage order keeps the area's tags.
                 var areaToTagsMapping = layoutItemsFromStorage.Aggregate(new Dictionary<string, IImmutableSet<string>>(), (current, next) =>
                 {
                     foreach (var kvp in next.AreaToTagsMapping)
                     {
+                        if (current.ContainsKey(kvp.Key))
+                        {
+                            Log.Warn("AreaToTags mapping already contains tags " +
+                                     $"for area: {kvp.Key}, skipping duplicated mapping from " +
+                                     $"[id: {next.Dto?.WindowId}, title: {next.Dto?.Title}] " +
+                                     $"window");
+                            continue;
+                        }
+
                         current.Add(kvp.Key, kvp.Value);
                     }
 
