@@ -55,8 +55,8 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             var saved = savedParse.Value;
             var running = runningParse.Value;
 
-            // Recovery happens only when exactly one side fails. If both fail, neither branch
-            // below runs, and the window is dropped by the both-null check only when both values
+            // Recovery happens only when exactly one side fails. If both fail, the window is
+            // marked unrecoverable, and it is dropped by the both-null check only when both values
             // are null.
             if (!runningParse.IsSuccessful || !savedParse.IsSuccessful)
             {
@@ -91,6 +91,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
                         Log.Warn($"Saved instance of view {viewId} is corrupted ({savedParse.Error}), and Running is null.");
                         result.Recovery = StorableWindowsRecoveryStatus.Unrecoverable;
                     }
+                }
+
+                if (!savedParse.IsSuccessful && !runningParse.IsSuccessful)
+                {
+                    Log.Warn($"Both instances of view {viewId} are corrupted (Saved: {savedParse.Error}, Running: {runningParse.Error}).");
+                    result.Problem = savedParse.Error ?? runningParse.Error ?? LayoutProblem.Unknown;
+                    result.Recovery = StorableWindowsRecoveryStatus.Unrecoverable;
                 }
 
                 // This check also covers a successful but empty parse, for example when one side
