@@ -30,7 +30,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
             // An entry with neither a running nor a saved window counts as removed, whatever its
             // recovery status.
             RemovedWindowEntries = Entries.Values
-                .Where(e => e.Window.Running == null && e.Window.Saved == null)
+                .Where(e => e.Window?.Running == null && e.Window?.Saved == null)
                 .ToImmutableDictionary(e => e.WindowId);
             // Windows holds every entry except the removed ones, so restored windows are still
             // included.
