@@ -130,9 +130,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
         {
             lock (_layoutsCollectionAccess)
             {
-                // Replacing the current layout's id leaves _currentLayout pointing at the old
-                // object.
+                // Replacing the current layout's id also moves _currentLayout to the new object.
                 _layouts[dto.Id] = dto;
+
+                if (_currentLayout != null && _currentLayout.Id == dto.Id)
+                {
+                    _currentLayout = dto;
+                    _currentLayout.IsCurrent = true;
+                }
             }
             
             _layoutsSignal.OnNext(default);
