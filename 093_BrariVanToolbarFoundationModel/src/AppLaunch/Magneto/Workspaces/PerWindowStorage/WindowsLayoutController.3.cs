@@ -84,7 +84,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
 
         public WindowLayoutItem RunWindow(UiKey windowId)
         {
-            lock (GetWindowAccess(windowId))
+            lock (_windowAccessMapSync)
             {
                 var windowToRun = RunWindowNoLock(windowId);
                 if (windowToRun is not null)
