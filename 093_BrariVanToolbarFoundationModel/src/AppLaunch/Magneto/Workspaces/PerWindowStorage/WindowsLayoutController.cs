@@ -459,14 +459,11 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
                 }
 
                 Log.Info($"Discarding window that has saved counter part, updating saved state to unloaded, id: {windowId}");
-                // The stored running state is always deleted. The saved state is rewritten only
-                // when its mappings were updated above.
+                // The stored running state is always deleted. The saved state is always rewritten,
+                // so the unloaded flag and any updated mappings are persisted.
                 await _storableWindowRepository.DeleteRunning(windowId);
 
-                if (savedLayoutUpdated)
-                {
-                    await _storableWindowRepository.UpdateSaved(windowToDiscard.Saved);
-                }
+                await _storableWindowRepository.UpdateSaved(windowToDiscard.Saved);
 
                 Log.Info($"Discarded window that has saved counter part: [id: {windowToDiscard.Saved.Dto.WindowId}; title: {windowToDiscard.Saved.Dto.Title}] updated");
             }
