@@ -122,9 +122,16 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
                 }
                 else
                 {
-                    // Exceptions thrown by the action itself end this continuation without
-                    // resetting _actionProcessing.
-                    t.Result();
+                    // Exceptions thrown by the action itself are logged so the queue keeps
+                    // running later actions.
+                    try
+                    {
+                        t.Result();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Warn($"Layout action failed", ex);
+                    }
                 }
 
                 _actionProcessing = false;
