@@ -35,13 +35,13 @@ internal class ApplyDirectLinkWebAppParamsStep : IApplyDirectLinkWebAppParamsSte
 
     /// <summary>
     /// Parameters go before any fragment, e.g. "a?x=1#f" plus "y=2" gives "a?x=1&amp;y=2#f". A '?'
-    /// found only inside the fragment still selects "&amp;", and the first '#' decides where they
+    /// found only inside the fragment is ignored and "?" is used, and the first '#' decides where they
     /// go.
     /// </summary>
     private string AppendQueryString(string originalUrl, string queryParams)
     {
         var indexOfStartingPoint = originalUrl.Contains("#") ? originalUrl.IndexOf("#") : originalUrl.Length;
-        var separator = originalUrl.Contains("?") ? "&" : "?";
+        var separator = originalUrl.Substring(0, indexOfStartingPoint).Contains("?") ? "&" : "?";
         var paramsPlaceholder = separator + queryParams;
         return originalUrl.Insert(indexOfStartingPoint, paramsPlaceholder);
     }
