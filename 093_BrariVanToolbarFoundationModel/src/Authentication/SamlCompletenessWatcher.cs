@@ -20,7 +20,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
         private readonly IToolbarContext _toolbarContext;
         private readonly IToolbarContextWriter _toolbarContextWriter;
         private readonly ISamlComplementer _samlComplementer;
-        private readonly TimeoutPolicy _timeoutPolicy;
+        private readonly AsyncTimeoutPolicy _timeoutPolicy;
 
         /// <summary>
         /// Only one complementation may run at a time; later triggers wait here and then see the
@@ -35,7 +35,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
             _toolbarContextWriter = toolbarContextWriter;
             _samlComplementer = samlComplementer;
             // A single attempt may take up to ten minutes before the policy gives up.
-            _timeoutPolicy = Policy.Timeout(TimeSpan.FromMinutes(10));
+            _timeoutPolicy = Policy.TimeoutAsync(TimeSpan.FromMinutes(10), TimeoutStrategy.Pessimistic);
         }
 
         public Task Initialize()
@@ -92,12 +92,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
                 // A fresh source per attempt, created inside the semaphore, so shutdown cancels
                 // only the attempt now running.
                 _cancellation = new CancellationTokenSource();
-                // Policy.Timeout defaults to optimistic mode and the delegate receives no token
-                // from the policy, so the returned task is not cut short by this timeout.
-                await _timeoutPolicy.Execute(() =>
-                {
-                    return AddMissingSamlAndUpdateContext(session, _cancellation.Token);
-                });
+                // At the limit the policy stops waiting for the attempt and cancels the token it
+                // passes to it, which also follows the shutdown token.
+                await _timeoutPolicy.ExecuteAsync(ct => AddMissingSamlAndUpdateContext(session, ct), _cancellation.Token);
             }
             catch (Exception ex)
             {
