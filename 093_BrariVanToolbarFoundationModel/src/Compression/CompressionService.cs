@@ -250,8 +250,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Compression
 
         private static void CompressFallback(string directoryPath, string archiveFilePath)
         {
-            // OpenWrite does not truncate, so an existing longer file could keep trailing bytes.
-            using (var stream = File.OpenWrite(archiveFilePath))
+            // Create truncates, so an existing longer file cannot keep trailing bytes.
+            using (var stream = File.Create(archiveFilePath))
             using (var writer = WriterFactory.Open(stream, ArchiveType.Zip, new WriterOptions(CompressionType.Deflate)))
             {
                 writer.WriteAll(directoryPath, "*", SearchOption.AllDirectories);
