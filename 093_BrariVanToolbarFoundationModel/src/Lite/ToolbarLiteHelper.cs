@@ -54,10 +54,25 @@ namespace BrariVan.Toolbar.Foundation.Model.Lite
         /// </summary>
         public static async Task<LiteMessage> ReadMessage(Stream stream)
         {
-            using (var reader = new StreamReader(stream, MessageEncoding, false, MessageBufferSize, true))
+            var message = await ReadLineAsync(stream);
+            return message == null ? null : JsonConvert.DeserializeObject<LiteMessage>(message);
+        }
+
+        private static async Task<string> ReadLineAsync(Stream stream)
+        {
+            using (var bytes = new MemoryStream())
             {
-                var message = await reader.ReadLineAsync();
-                return message == null ? null : JsonConvert.DeserializeObject<LiteMessage>(message);
+                var buffer = new byte[1];
+                while (await stream.ReadAsync(buffer, 0, 1) == 1)
+                {
+                    if (buffer[0] == (byte)'\n')
+                    {
+                        var line = MessageEncoding.GetString(bytes.ToArray());
+                        return line.EndsWith("\r") ? line.Substring(0, line.Length - 1) : line;
+                    }
+                    bytes.WriteByte(buffer[0]);
+                }
+                return bytes.Length == 0 ? null : MessageEncoding.GetString(bytes.ToArray());
             }
         }
 
