@@ -89,7 +89,14 @@ namespace BrariVan.Toolbar.Foundation.Model.Lite
             var instances = _instances.ToArray().Select(x => x.Value);
             foreach (var instance in instances)
             {
-                instance.SendMessage(new LiteMessage { MessageType = LiteMessageType.ExpireSession });
+                try
+                {
+                    instance.SendMessage(new LiteMessage { MessageType = LiteMessageType.ExpireSession });
+                }
+                catch (Exception e)
+                {
+                    Log.Error("Exception when sending expire session to tblite " + instance.Id, e);
+                }
             }
         }
 
@@ -124,7 +131,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Lite
                 // App keys are merged across that account's helpers and deduplicated, so two
                 // helpers both reporting the same key yield one app.
                 var allAppKeys = linkedLoginInstances[userLogin].SelectMany(x => x.AppKeys).Distinct();
-                var apps = allAppKeys.Select(appKey => _appByAppKey.TryGetValue(appKey, out var app) ? app : null).ToArray();
+                var apps = allAppKeys.Select(appKey => _appByAppKey.TryGetValue(appKey, out var app) ? app : null).Where(app => app != null).ToArray();
                 Log.Debug($"Tblite for user {userLogin} have apps with keys {string.Join(", ", apps.Select(x => x.AppKey))}");
 
                 // If any app needs a stronger sign-in than the current login type, authentication
