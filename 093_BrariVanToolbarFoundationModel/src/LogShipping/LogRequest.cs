@@ -205,7 +205,10 @@ namespace BrariVan.Toolbar.Foundation.Model.LogShipping
 	    	{
 	    		if (parentFilter != null)
 	    		{
-	    			if (query.Path.StartsWith(parentFilter.Path))
+	    			if (query.Path == parentFilter.Path
+	    				|| parentFilter.Path == string.Empty
+	    				|| query.Path.StartsWith(parentFilter.Path + Path.DirectorySeparatorChar)
+	    				|| query.Path.StartsWith(parentFilter.Path + Path.AltDirectorySeparatorChar))
 	    			{
 	    				crushedRequests.Remove(query);
 	    			}
