@@ -432,7 +432,7 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                     // case, is treated as a Java multi-config app. Only the first package location
                     // is inspected.
                     if (appDetailsDto.PackageLocations.Length > 0
-                        && appDetailsDto.PackageLocations[0].ExecutableName != null
+                        && appDetailsDto.PackageLocations[0]?.ExecutableName != null
                         && appDetailsDto.PackageLocations[0].ExecutableName.ToLower().EndsWith(".jnlp"))
                     {
                         return AppType.MultiConfigJava;
