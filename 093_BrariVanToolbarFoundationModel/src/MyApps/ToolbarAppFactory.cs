@@ -62,9 +62,9 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
                     app = new DotNetApp(appDetails, _toolbarDirectoriesProvider);
                     break;
                 case AppType.Electron:
-                    // Returns directly, so Electron apps skip the AllowLaunch and ExtAppsOnly
-                    // checks below.
-                    return new ElectronApp(appDetails, _toolbarDirectoriesProvider);
+                    // Electron apps go through the AllowLaunch and ExtAppsOnly checks below.
+                    app = new ElectronApp(appDetails, _toolbarDirectoriesProvider);
+                    break;
                 case AppType.PackagedJava:
                     app = new PackagedJavaApp(appDetails, _toolbarDirectoriesProvider);
                     break;
