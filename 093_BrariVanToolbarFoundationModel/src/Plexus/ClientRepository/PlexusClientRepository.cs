@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
+using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.ClientRepository
@@ -90,6 +91,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ClientRepository
             catch (Exception e)
             {
                 Log.Error(e, "Error occured during plexus clients launch");
+                _clientConnections.OnCompleted();
                 throw;
             }
         }
@@ -211,7 +213,14 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ClientRepository
                 return (T)client;
             }
 
-            var clientConnection = await _clientConnections.OfType<T>().FirstOrDefaultAsync();
+            // Subscribes before looking again, so a client published in between is not missed.
+            var nextConnection = _clientConnections.OfType<T>().FirstOrDefaultAsync().ToTask();
+            if (_runningClients.TryGetValue(typeof(T), out client))
+            {
+                return (T)client;
+            }
+
+            var clientConnection = await nextConnection;
             return clientConnection;
         }
         
