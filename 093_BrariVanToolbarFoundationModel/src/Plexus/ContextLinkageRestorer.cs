@@ -206,6 +206,11 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 					// new ids; this happens before the gate is completed in finally.
 					foreach (var windowLayoutItem in windowLayoutItems)
 					{
+						if (windowLayoutItem?.AreaToContextsMapping == null)
+						{
+							continue;
+						}
+
 						windowLayoutItem.AreaToContextsMapping = RemapAreaToContextIdsMapping(
 							windowLayoutItem.AreaToContextsMapping, newContextIdsMap);
 					}
@@ -216,12 +221,12 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 
 						_appContexts[appInstanceIdAsPlexus] = ImmutableHashSet.CreateRange(
 							restoringApplication.Contexts.Select(
-								oldContext => new PlexusContextDto(newContextIdsMap[oldContext.Id], oldContext.Own, oldContext.Kind)));
+								oldContext => new PlexusContextDto(GetNewContextIdOrOld(newContextIdsMap, oldContext.Id), oldContext.Own, oldContext.Kind)));
 
 						foreach (var oldContext in restoringApplication.Contexts)
 						{
 							_restoredContexts.Add(
-								Tuple.Create(appInstanceIdAsPlexus, newContextIdsMap[oldContext.Id]));
+								Tuple.Create(appInstanceIdAsPlexus, GetNewContextIdOrOld(newContextIdsMap, oldContext.Id)));
 						}
 					}
 				}
@@ -275,6 +280,14 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 					// list the same length as before.
 					return oldContext;
 				}).ToArray();
+		}
+
+		private static string GetNewContextIdOrOld(
+			IDictionary<string, string> newContextIdsMap,
+			string oldContextId)
+		{
+			string newContextId;
+			return newContextIdsMap.TryGetValue(oldContextId, out newContextId) ? newContextId : oldContextId;
 		}
 
 		private string FormatRestoredContexts(RestoringAppInstance restoringApplication)
@@ -444,15 +457,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 			{
 				Log.Info($"Application {appInstanceId} joined context {joinedContext}");
 
-				ImmutableHashSet<PlexusContextDto> contexts;
-				// Updates only an app that already has a set here, i.e. one seeded by a restore;
-				// when the update does not happen the area is left unpopulated.
-				if (_appContexts.TryUpdateImmutableSet(appInstanceId, @set => @set.Add(joinedContext), out contexts))
-				{
-					// The whole updated set is passed, so the area receives every context the app
-					// has joined so far, not just the new one.
-					_windowsLayoutController.Value.PopulateAreaWithContexts(areaDtoAreaId, contexts);
-				}
+				// Updates the app's set, creating it for an app that has none yet, e.g. one
+				// launched outside a restore.
+				var contexts = _appContexts.AddOrUpdate(
+					appInstanceId,
+					ImmutableHashSet.Create<PlexusContextDto>(joinedContext),
+					(key, @set) => @set.Add(joinedContext));
+				// The whole updated set is passed, so the area receives every context the app
+				// has joined so far, not just the new one.
+				_windowsLayoutController.Value.PopulateAreaWithContexts(areaDtoAreaId, contexts);
 			}
 			else
 			{
