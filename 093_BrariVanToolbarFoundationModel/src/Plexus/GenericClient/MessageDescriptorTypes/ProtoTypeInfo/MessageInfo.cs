@@ -77,7 +77,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient.MessageDescript
 
         /// <summary>
         /// Reads fields until the current limit or a zero tag; unknown field numbers are skipped
-        /// without reading their payload.
+        /// together with their payload.
         /// </summary>
         public JToken Decode(IDecodeContext reader)
         {
@@ -94,6 +94,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient.MessageDescript
                 if (_fieldsNumDict.TryGetValue(tagFieldNumber, out var field))
                 {
                     field.Decode(reader, WireFormat.GetTagWireType(tag), resultMessage);
+                }
+                else
+                {
+                    reader.Stream.SkipLastField();
                 }
             }
 
