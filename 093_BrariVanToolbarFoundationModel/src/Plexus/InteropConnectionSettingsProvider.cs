@@ -143,7 +143,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
                 _fileSystem.DeleteFileSafe(_dirProvider.WebSocketSecureServerAddressFile);
                 // Polling for the secure address starts only after BrokerLaunched, so the 20
                 // second timeout counts from launch rather than from initialization.
-                await _brokerLaunchCompletion.Task;
+                await Task.WhenAny(_brokerLaunchCompletion.Task, Task.Delay(Timeout.Infinite, cancellationToken)).ConfigureAwait(false);
+                cancellationToken.ThrowIfCancellationRequested();
                 // The secure endpoint is optional. Reads are bounded by
                 // WebSocketSecureServerInitializationTimeout, failure is logged as a warning and
                 // reported to analytics, and other addresses are unaffected.
