@@ -13,14 +13,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 	internal static class ObservableExtensions
 	{
 		/// <summary>
-		/// Each item is written as its own task via SelectMany, so writes may overlap and finish
-		/// out of order. Appending Unit lets the task complete even when the source is empty. A
-		/// sendTimeout of zero or less means no timeout.
+		/// Each item is written as its own task, started only after the previous write has
+		/// finished, so writes keep their order. Appending Unit lets the task complete even when the
+		/// source is empty. A sendTimeout of zero or less means no timeout.
 		/// </summary>
 		public static Task PipeAsync<T>(this IObservable<T> observable, IWritableChannel<T> writableChannel, CancellationToken cancellationToken = default,
 			TimeSpan sendTimeout = default)
 			=> observable
-				.SelectMany(arg => WriteAsync(writableChannel, arg, cancellationToken, sendTimeout).ToObservable())
+				.Select(arg => Observable.FromAsync(() => WriteAsync(writableChannel, arg, cancellationToken, sendTimeout)))
+				.Concat()
 				.Concat(Observable.Return(Unit.Default))
 				.ToTask(cancellationToken);
 
