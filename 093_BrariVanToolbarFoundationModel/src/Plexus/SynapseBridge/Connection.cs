@@ -54,7 +54,6 @@ internal class InteropConnectionFactory : IInteropConnectionFactory
         // connection together.
         var proxyConnectionRepository = _proxyConnectionRepositoryFactory.Create();
         var plexusClientRepository = _clientRepositoryFactory.Create(_configProvider.BrokerWorkingDir);
-        await _synapseBridge1ClientFactory.CreateAsync();
         var synapseClient = await _synapseBridge1ClientFactory.CreateAsync().ConfigureAwait(false);
         return new InteropConnection(plexusClientRepository, synapseClient, proxyConnectionRepository);
     }
