@@ -42,15 +42,23 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
             }
 
             Action<IRunningApplication, ApplicationClosedEventArgs> closedHandler = null;
-            // The handler removes itself on the first close, so the repository keeps no reference
-            // to this source once the app has closed.
+            // The handler is removed on the first close or once the token is cancelled, so the
+            // repository keeps no reference to this source after either.
             closedHandler = (app, args) =>
             {
                 runningApp.ApplicationClosed -= closedHandler;
-                cancellation.Cancel();
+                try
+                {
+                    cancellation.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // the caller has already released the source
+                }
             };
 
             runningApp.ApplicationClosed += closedHandler;
+            cancellation.Token.Register(() => runningApp.ApplicationClosed -= closedHandler);
 
             return cancellation;
         }
