@@ -113,8 +113,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Marshalling
 
                 if (!fieldByNumber.TryGetValue(protoFieldNumber, out var targetField))
                 {
-                    // Unknown field numbers are skipped by tag only; the value bytes are not
-                    // consumed here.
+                    // Unknown field numbers are skipped along with their value bytes.
+                    _reader.SkipLastField();
                     continue;
                 }
 
