@@ -202,7 +202,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Marshalling
         private void WriteRepeatedField(IField field, int fieldNum)
         {
             // It's needed to be sure it is cannot be a null
-            var data = _data as IReadOnlyCollection<dynamic> ?? new object[0];
+            var data = (_data as System.Collections.IEnumerable)?.Cast<object>() ?? new object[0];
             // Length-delimited entries (strings, blobs, messages, timestamps) repeat the tag for
             // each element. Other scalars are packed into one length-prefixed block.
             if (_protoWireTypeMapper.Map(field) == WireType.LengthDelimited)
@@ -259,7 +259,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Marshalling
             else if (field.HasDefaultValue)
                 value = field.DefaultValue;
             else
-                value = default;
+                value = new DateTime(0, DateTimeKind.Utc);
+
+            if (value.Kind == DateTimeKind.Local)
+                value = value.ToUniversalTime();
 
             // Timestamp.FromDateTime accepts only DateTime values of UTC kind.
             var timestamp = Timestamp.FromDateTime(value);
