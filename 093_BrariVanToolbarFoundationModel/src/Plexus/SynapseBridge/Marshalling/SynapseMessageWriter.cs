@@ -101,7 +101,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Marshalling
             else if (field.HasDefaultValue)
                 _writer.Write(field.DefaultValue);
             else
-                _writer.Write(new byte[] { });
+                _writer.Write((byte)0);
         }
 
         public void Visit(IStringField field)
