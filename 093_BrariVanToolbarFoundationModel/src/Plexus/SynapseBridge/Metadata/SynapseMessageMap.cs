@@ -113,8 +113,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata
 
                         // Fresh dictionaries are built, so entries removed from the file disappear
                         // from the lookups.
-                        _synapseMap = new Dictionary<IMessageReference, MessageMapItem>();
-                        _plexusMap = new Dictionary<string, MessageMapItem>();
+                        var synapseMap = new Dictionary<IMessageReference, MessageMapItem>();
+                        var plexusMap = new Dictionary<string, MessageMapItem>();
 
                         foreach (var message in messages
                             .Messages
@@ -125,9 +125,12 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata
                         {
                             // Indexer assignment means a repeated name replaces the earlier entry
                             // instead of throwing.
-                            _synapseMap[message.SynapseName] = message;
-                            _plexusMap[message.PlexusName] = message;
+                            synapseMap[message.SynapseName] = message;
+                            plexusMap[message.PlexusName] = message;
                         }
+
+                        _synapseMap = synapseMap;
+                        _plexusMap = plexusMap;
                     }
                 }
 
