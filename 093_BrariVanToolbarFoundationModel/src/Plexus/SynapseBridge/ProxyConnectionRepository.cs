@@ -508,8 +508,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
                     {
                         Log.Warn("Plexus proxy not found for removed Synapse connection: {0}", reference);
                         // Happens when a disconnect arrives before creation finished or after
-                        // creation failed. A proxy stored later for this reference would stay in
-                        // the dictionary.
+                        // creation failed. Creation then finds the connection gone and does not
+                        // store its proxy.
                         return;
                     }
                 }
@@ -545,9 +545,29 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
                 await proxy.ConnectAsync().ConfigureAwait(false);
                 // A second connection with the same reference replaces the stored proxy without
                 // disposing the one it replaces.
+                // The proxy is stored only if its connection is still listed. The check runs under
+                // both locks, so a disconnect either sees the stored proxy or is seen here.
+                bool stillConnected;
                 lock (_synapseToPlexusProxies)
                 {
-                    _synapseToPlexusProxies[reference] = proxy;
+                    lock (_activeSynapseConnections)
+                    {
+                        stillConnected = _activeSynapseConnections.TryGetValue(Tuple.Create(synapseConnection.ApplicationInstanceId, reference.Application), out var connections) &&
+                                         connections.Any(x => x.Reference.Instance == reference.Instance);
+                    }
+
+                    if (stillConnected)
+                    {
+                        _synapseToPlexusProxies[reference] = proxy;
+                    }
+                }
+
+                if (!stillConnected)
+                {
+                    Log.Info("Synapse connection removed while its Plexus proxy was connecting: {0}", synapseConnection);
+                    _interopAppInstancesRepository.UnregisterSynapseToPlexusProxyInstanceMapping(proxyInteropId);
+                    await proxy.DisconnectAsync().ConfigureAwait(false);
+                    return;
                 }
 
                 // Published outside the lock. Any resolver that missed the dictionary has already
@@ -582,9 +602,29 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
                 _interopAppInstancesRepository.RegisterPlexusToSynapseProxyInstanceMapping(plexusConnection.AppInstanceId, synapseInstanceId);
                 proxy = new PlexusToSynapseProxy(plexusConnection, clientId, _messagingConnectionFactory, _messageTranslator, _synapseActionMap, _synapseMetadataDictionaryProvider, this);
                 await proxy.ConnectAsync().ConfigureAwait(false);
+                // Stored only if the connection is still listed, checked under both locks so a
+                // disconnect either finds the stored proxy or is seen here.
+                bool stillConnected;
                 lock (_plexusToSynapseProxies)
                 {
-                    _plexusToSynapseProxies[plexusConnection.ConnectionId] = proxy;
+                    lock (_activePlexusConnections)
+                    {
+                        stillConnected = _activePlexusConnections.TryGetValue(Tuple.Create(plexusConnection.AppInstanceId, plexusConnection.AppId), out var connections) &&
+                                         connections.Any(x => x.ConnectionId.Equals(plexusConnection.ConnectionId));
+                    }
+
+                    if (stillConnected)
+                    {
+                        _plexusToSynapseProxies[plexusConnection.ConnectionId] = proxy;
+                    }
+                }
+
+                if (!stillConnected)
+                {
+                    Log.Info("Plexus connection removed while its Synapse proxy was connecting: {0}", plexusConnection);
+                    _interopAppInstancesRepository.UnregisterPlexusToSynapseProxyInstanceMapping(plexusConnection.AppInstanceId);
+                    proxy.Dispose();
+                    return;
                 }
 
                 // Published after the dictionary update and outside the lock, which is the order
