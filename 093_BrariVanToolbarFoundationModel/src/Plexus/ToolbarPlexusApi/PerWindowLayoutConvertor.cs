@@ -625,10 +625,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 				Title = dto.Title,
 				IsTitleOverriden = dto.IsTitleOverriden,
 				IsUnloaded = dto.IsUnloaded,
-				UpdatedOn = Convert(dto.UnloadedOnEpochTimestamp),
+				UpdatedOn = Convert(layoutItem.UpdatedOn),
 				OpenedOn = Convert(dto.OpenedOnEpochTimestamp),
 				Pinned = Convert(dto.Pinned),
-				UnloadedOn = Convert(layoutItem.UpdatedOn),
+				UnloadedOn = Convert(dto.UnloadedOnEpochTimestamp),
 				IsTopmost = dto.IsTopmost
 			};
 		}
