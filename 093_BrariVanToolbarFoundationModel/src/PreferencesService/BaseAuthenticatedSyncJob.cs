@@ -27,6 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.PreferencesService
 
         private bool _isBusy;
         private bool _isStopped;
+        private bool _isThrottled;
 
         protected abstract TimeSpan Frequency { get; }
         protected virtual bool NeedToLogJobExecution { get; } = true;
@@ -62,13 +63,23 @@ namespace BrariVan.Toolbar.Foundation.Model.PreferencesService
             }
         }
 
+        private void SetThrottled(bool isThrottled, string reason)
+        {
+            Log.Info($"{_jobName} {(isThrottled ? "stopped" : "resumed")}: {reason}");
+
+            lock (_busyAccess)
+            {
+                _isThrottled = isThrottled;
+            }
+        }
+
         public async Task Job()
         {
             lock (_busyAccess)
             {
                 // A run already in progress or a stopped job makes this call return at once, so
                 // overlapping or signed-out executions are dropped, not queued.
-                if (_isBusy || _isStopped)
+                if (_isBusy || _isStopped || _isThrottled)
                 {
                     return;
                 }
@@ -112,13 +123,12 @@ namespace BrariVan.Toolbar.Foundation.Model.PreferencesService
 
         protected void Throttle(TimeSpan throttlePeriod)
         {
-            // Uses the same stopped flag as logoff, so a sign-in during the throttle period
-            // resumes the job early, and the delayed resume can also clear a stop caused by a
-            // later logoff.
-            StopJob($"Throttle for {throttlePeriod:g}");
+            // Uses its own flag, separate from the logoff stop, so the delayed resume cannot
+            // clear a stop caused by a later logoff.
+            SetThrottled(true, $"Throttle for {throttlePeriod:g}");
 
             // Stop current execution for a specified "throttle" duration.
-            TaskHelper.IgnoreAwait(Task.Delay(throttlePeriod).ContinueWith(t => ResumeJob("Throttle ended")));
+            TaskHelper.IgnoreAwait(Task.Delay(throttlePeriod).ContinueWith(t => SetThrottled(false, "Throttle ended")));
         }
     }
 }
