@@ -306,15 +306,20 @@ namespace BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging
                                    .Subscribe(
                                               message =>
                                               {
-                                                  // A successful launch announces the restored tags,
-                                                  // and Initialize then writes them to the layout.
+                                                  // A successful launch announces the app's current
+                                                  // tags, and Initialize then writes them to the layout.
                                                   if (message is LaunchedEventMessage)
                                                   {
+                                                      var currentTags = _appTags.TryGetValue(
+                                                                                             toolbarAppInstanceId,
+                                                                                             out var latestTags)
+                                                                            ? latestTags
+                                                                            : tagsHashSet;
                                                       _appStatusChanged.OnNext(
                                                                                new AppStatusChanged(
                                                                                                     toolbarAppInstanceId,
                                                                                                     appKey,
-                                                                                                    tagsHashSet,
+                                                                                                    currentTags,
                                                                                                     true));
                                                   }
                                                   else
