@@ -54,9 +54,8 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 		}
 
 		/// <summary>
-		/// Holds the hooks until the timer cancels the source. The Task.Delay then throws, and the
-		/// faulting task goes to IgnoreAwait, so the hooks are released but never re-subscribed
-		/// here.
+		/// Holds the hooks until the timer cancels the source. The Task.Delay then throws, the hooks
+		/// are released, and a new cycle subscribes them again unless the service is stopping.
 		/// </summary>
 		private async Task StartSubscriptionCycle(Subject<Unit> subject)
 		{
@@ -87,8 +86,20 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 			using (cancelHandler)
 			using (var _ = await SubscribeOnWinEvents(subject))
 			{
-				await Task.Delay(-1, cancellationSource.Token);
+				try
+				{
+					await Task.Delay(-1, cancellationSource.Token);
+				}
+				catch (OperationCanceledException)
+				{
+				}
 				Log.Info("Unsubscribing cause of timeout");
+			}
+
+			if (!_cancellationToken.IsCancellationRequested)
+			{
+				StartSubscriptionCycle(subject)
+					.IgnoreAwait(Log, "Subcription to Win events failed");
 			}
 		}
 
