@@ -151,9 +151,9 @@ namespace BrariVan.Toolbar.Foundation.Model.WebView2
 			
 			// Passing null folders leaves the browser location to WebView2's defaults, which
 			// honour the WEBVIEW2_BROWSER_EXECUTABLE_FOLDER variable.
-			CoreWebView2Environment cwvenv = CoreWebView2Environment.CreateAsync(
+			CoreWebView2Environment cwvenv = await CoreWebView2Environment.CreateAsync(
 				null, null, webView2EnvironmentOptions
-			).Result;
+			);
 			
 			await webView.EnsureCoreWebView2Async(cwvenv);
 		}
