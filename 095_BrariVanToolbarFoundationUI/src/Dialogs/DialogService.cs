@@ -369,13 +369,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
             // window is first activated.
             if (_mainWindow is not null && _temporaryMainWindowsOpened == false)
             {
+                var wasTopmost = window.Topmost;
                 window.Topmost = true;
                 EventHandler? onContentRendered = null;
                 
                 onContentRendered = (_, _) =>
                 {
                     window.ContentRendered -= onContentRendered;
-                    window.Owner = _mainWindow.GetHandle();
+                    window.Topmost = wasTopmost;
+                    SetOwner(window, _mainWindow.GetHandle());
                 };
 
                 window.ContentRendered += onContentRendered;
