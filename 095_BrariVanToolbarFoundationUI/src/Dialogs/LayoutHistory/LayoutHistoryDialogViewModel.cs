@@ -106,9 +106,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.LayoutHistory
                 _hideBrokenVersions = value;
 
                 OnPropertyChanged(nameof(HideBrokenVersions));
-                // Refresh re-runs the filter so a toggle takes effect at once; this throws if the
-                // versions have not loaded yet.
-                VersionsInternal.Refresh();
+                // Refresh re-runs the filter so a toggle takes effect at once; if the versions have
+                // not loaded yet, the filter picks up the value when they do.
+                VersionsInternal?.Refresh();
             }
         }
 
