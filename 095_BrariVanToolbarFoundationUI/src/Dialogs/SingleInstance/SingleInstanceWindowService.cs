@@ -68,8 +68,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SingleInstance
                         return;
                     }
 
-                    // The flag clears only through ClosePopup, so it stays set here until that
-                    // handler runs.
+                    // The old window's handler is detached first, so its late close cannot clear
+                    // the flag for the window opened below.
+                    _splashScreenWindowViewModel.ClosePopup -= OnClosePopup;
                     Close();
                 }
                 // Null settings keep the previous ones, so a later title-free Show reuses the last
