@@ -152,9 +152,9 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
             if (_isAuthenticating != value)
             {
                 _isAuthenticating = value;
-                // Enabled receives the same value as IsAuthenticating, so the control's Enabled is
-                // true while a login is in progress.
-                CredentialViewModel.Enabled = value;
+                // Enabled receives the inverse of IsAuthenticating, so the control's Enabled is
+                // false while a login is in progress.
+                CredentialViewModel.Enabled = !value;
                 // CanLogin depends on IsAuthenticating, so the command's availability is raised
                 // again on every change.
                 RevalidateLoginCommand();
