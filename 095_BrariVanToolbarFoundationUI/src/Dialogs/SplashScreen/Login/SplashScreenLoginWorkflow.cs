@@ -240,9 +240,10 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     return;
                 }
                 version = key.GetValue("Version");
-                // Only versions starting with "8." or "9." pass; any other value, such as "11.x"
-                // or "10.x", falls through to the error.
-                if (version.StartsWith("8.") || version.StartsWith("9."))
+                // Versions whose major part is 8 or higher pass; any lower or unparsable value
+                // falls through to the error.
+                int majorVersion;
+                if (int.TryParse(version.Split('.')[0], out majorVersion) && majorVersion >= 8)
                 {
                     return;
                 }
