@@ -85,6 +85,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             }
 
             _taskCompletionSource = new TaskCompletionSource<ISession>();
+            Interlocked.Exchange(ref _authenticating, 0);
+            Interlocked.Exchange(ref _fallbackUsedMarker, 0);
 
             _initialUrl = GetLoginUrl(loginSettings);
 
@@ -329,9 +331,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             sb.Append(Environment.NewLine).Append(Environment.NewLine);
             sb.Append("Failed url: " + failedUrl);
 
-            // SetException throws if the task is already completed, e.g. when a cookie exchange
-            // finished first.
-            _taskCompletionSource.SetException(new LoginException(sb.ToString(), errorType));
+            // TrySetException does nothing if the task is already completed, e.g. when a cookie
+            // exchange finished first.
+            _taskCompletionSource.TrySetException(new LoginException(sb.ToString(), errorType));
 
             browser.Dispose();
         }
