@@ -69,27 +69,34 @@ namespace BrariVan.Toolbar.Foundation.UI
 
         private static void InnerInvokeInDispatcherAsync(Func<Task> action, TaskCompletionSource taskCompletionSource)
         {
-            // The continuation copies the outcome of the inner task, cancellation first, then
-            // fault, then success.
-            action().ContinueWith(t =>
+            try
             {
-                if (t.IsCanceled)
+                // The continuation copies the outcome of the inner task, cancellation first, then
+                // fault, then success.
+                action().ContinueWith(t =>
                 {
-                    taskCompletionSource.SetCanceled();
-                }
-                else
-                {
-                    if (t.IsFaulted && t.Exception != null)
+                    if (t.IsCanceled)
                     {
-                        // Unwraps the aggregate so awaiters see the first original exception.
-                        taskCompletionSource.SetException(t.Exception.InnerException);
+                        taskCompletionSource.SetCanceled();
                     }
                     else
                     {
-                        taskCompletionSource.Complete();
+                        if (t.IsFaulted && t.Exception != null)
+                        {
+                            // Unwraps the aggregate so awaiters see the first original exception.
+                            taskCompletionSource.SetException(t.Exception.InnerException);
+                        }
+                        else
+                        {
+                            taskCompletionSource.Complete();
+                        }
                     }
-                }
-            });
+                });
+            }
+            catch (Exception e)
+            {
+                taskCompletionSource.SetException(e);
+            }
         }
     }
 }
