@@ -46,6 +46,7 @@ public class BulkObservableCollection<T> : MTObservableCollection<T>
     public void Reset(IEnumerable<T> range)
     {
         Items.Clear();
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         AddRange(range);
     }
 }
