@@ -38,7 +38,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework.ContextMenu
                 OnPropertyChanged(nameof(AutomationId));
                 // The new parent's AddChild sees that Parent already points to it and adds this
                 // item straight to its list.
-                _parent.AddChild(this);
+                _parent?.AddChild(this);
             }
         }
 
