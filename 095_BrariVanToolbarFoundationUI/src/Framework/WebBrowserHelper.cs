@@ -20,9 +20,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
                 typeof (WebBrowserHelper),
                 new UIPropertyMetadata( null, TermDocPropertyChanged));
 
-        public static string GetTermDoc(DependencyObject obj)
+        public static ITermDoc GetTermDoc(DependencyObject obj)
         {
-            return (string) obj.GetValue(TermDocProperty);
+            return (ITermDoc) obj.GetValue(TermDocProperty);
         }
 
         public static void SetTermDoc(DependencyObject obj, string value)
