@@ -88,7 +88,7 @@ namespace BrariVan.Toolbar.Foundation.UI.LaunchService
                     {
                         // The correlation id carries the app key and instance id so that every log
                         // entry of one launch can be grouped.
-                        using (LogContextExtensions.CreateCorrelationIdContext($"Launch [{launchable.AppKey}:{launchParameters.AppInstanceId}]"))
+                        using (LogContextExtensions.CreateCorrelationIdContext($"Launch [{launchable?.AppKey}:{launchParameters.AppInstanceId}]"))
                         {
                             try
                             {
