@@ -51,13 +51,13 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin
 
             set
             {
-                // The comparison runs before normalization, so a raw value differing only in case
-                // or surrounding spaces still re-stores the same normalized name and raises the
+                // The comparison runs before normalization, so a raw value differing only in
+                // surrounding spaces still re-stores the same normalized name and raises the
                 // notifications again.
                 if (value == _name) return;
-                // Names are stored trimmed and lower-cased; null becomes empty, which CanApply
-                // rejects. Example: "  Alice " is kept as "alice".
-                _name = (value ?? "").Trim().ToLowerInvariant();
+                // Names are stored trimmed with their case kept; null becomes empty, which CanApply
+                // rejects. Example: "  Alice " is kept as "Alice".
+                _name = (value ?? "").Trim();
                 // "Item" refreshes bindings that go through the indexer, so the uniqueness message
                 // updates as the user types.
                 OnPropertyChanged("Item");
