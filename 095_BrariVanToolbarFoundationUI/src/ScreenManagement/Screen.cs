@@ -34,6 +34,7 @@ namespace BrariVan.Toolbar.Foundation.UI.ScreenManagement
 
         private Screen()
         {
+            _isPrimary = true;
             SetDefaultBounds();
             SetDefaultWorkingArea();
         }
@@ -135,7 +136,11 @@ namespace BrariVan.Toolbar.Foundation.UI.ScreenManagement
 
         public static IScreen FromWindow(IWindow window)
         {
-            return FromPoint(new System.Windows.Point(window.Left, window.Top));
+            // Window coordinates are in 1/96 inch units; the monitor lookup expects device pixels.
+            var dpiScreen = FromPoint(new Point(0, 0));
+            return FromPoint(new System.Windows.Point(
+                window.Left * dpiScreen.DpiX / DefaultDpi,
+                window.Top * dpiScreen.DpiY / DefaultDpi));
         }
         public static Screen[] GetScreens()
         {
