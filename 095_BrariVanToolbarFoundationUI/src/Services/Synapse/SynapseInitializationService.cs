@@ -116,7 +116,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Synapse
                         LogRequests = LogRequestHelper.SynapseLogRequest
                     });
                 })
-                .Skip(TimeSpan.FromMinutes(1), _schedulerProvider.ThreadPool)
+                .Delay(TimeSpan.FromMinutes(1), _schedulerProvider.ThreadPool)
                 .Subscribe(_ =>
                 {
                     // Runs on the thread pool and is not awaited, so the observable pipeline is
