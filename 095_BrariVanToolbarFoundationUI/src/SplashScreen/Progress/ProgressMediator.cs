@@ -21,6 +21,8 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
 
         private readonly PlannedStep[] _plannedSteps;
 
+        private DispatcherTimer _simulationTimer;
+
         public ProgressMediator(ISplashScreenProgressViewModel splashScreenViewModel,
             IConverter<IProgressStatus, string> progressStatusConverter,
             IEnumerable<PlannedStep> steps)
@@ -58,6 +60,8 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
                 var sumOfPreviousSteps = _plannedSteps.TakeWhile(x => x != currentStep).Sum(x => x.Percentage);
 
                 var stepProgressPercentage = currentStep.Percentage;
+
+                _simulationTimer?.Stop();
 
                 // With no reported percentage, the bar animates across the step's share over its
                 // planned time.
@@ -123,6 +127,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
                 }
             }, Application.Current.Dispatcher);
 
+            _simulationTimer = dispatcherTimer;
             dispatcherTimer.Start();
         }
     }
