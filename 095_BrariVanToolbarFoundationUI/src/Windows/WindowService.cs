@@ -52,22 +52,28 @@ namespace BrariVan.Toolbar.Foundation.UI.Windows
             Log.DebugFormat("Awaiting while window is initialized");
             // When the timeout passes, the initialization task goes on running; only the wait
             // ends.
-            if (!await _timedTaskFactory.TimeoutAfter(initializationFunc(window), timeout, cancellationToken))
-                Log.WarnFormat("Windows initialization task not completed in {0}, showing window anyway and continuing",
-                    timeout);
-            Log.DebugFormat("Showing window");
-            // The window is left hidden; showing it is up to the caller, and values set during
-            // initialization are overwritten by the restore.
-            window.Hide();
-            window.WindowStartupLocation = startupLocation;
-            window.Left = left;
-            window.Top = top;
-            window.Width = width;
-            window.Height = height;
-            window.WindowStyle = windowStyle;
-            window.ShowInTaskbar = showInTaskBar;
-            window.ShowActivated = showActivated;
-            window.ResizeMode = resizeMode;
+            try
+            {
+                if (!await _timedTaskFactory.TimeoutAfter(initializationFunc(window), timeout, cancellationToken))
+                    Log.WarnFormat("Windows initialization task not completed in {0}, showing window anyway and continuing",
+                        timeout);
+            }
+            finally
+            {
+                Log.DebugFormat("Showing window");
+                // The window is left hidden; showing it is up to the caller, and values set during
+                // initialization are overwritten by the restore.
+                window.Hide();
+                window.WindowStartupLocation = startupLocation;
+                window.Left = left;
+                window.Top = top;
+                window.Width = width;
+                window.Height = height;
+                window.WindowStyle = windowStyle;
+                window.ShowInTaskbar = showInTaskBar;
+                window.ShowActivated = showActivated;
+                window.ResizeMode = resizeMode;
+            }
 
         }
     }
