@@ -115,13 +115,12 @@ namespace BrariVan.Toolbar.Foundation.UI.Workspaces.LayoutComparer
 
                 hashCode = (hashCode * 397) ^ (obj.Title != null ? obj.Title.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ obj.IsTitleOverriden.GetHashCode();
-                // IsUnloaded goes into the hash but not into Equals, so two windows that are equal
-                // but differ in IsUnloaded get different hashes.
-                hashCode = (hashCode * 397) ^ obj.IsUnloaded.GetHashCode();
 
-                // The tab set is hashed even when CompareTabs is off, so windows that are equal
-                // but have different tabs get different hashes.
-                hashCode = (hashCode * 397) ^ ComparerHelper.GetSetHashCode(obj.GetTabs(), _tabsEqualityComparer);
+                // The tab set is hashed only when CompareTabs is on, as in Equals.
+                if (_compareTabs)
+                {
+                    hashCode = (hashCode * 397) ^ ComparerHelper.GetSetHashCode(obj.GetTabs(), _tabsEqualityComparer);
+                }
                 return hashCode;
             }
         }
