@@ -408,6 +408,7 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.FavoriteApps
 
             ErrorMessage = null;
             SearchResult.Clear();
+            SelectedBoxResult = null;
             // Each call takes a new sequence number; a result is only used while its number is
             // still the latest, so a newer search or a pick cancels this one.
             var sequence = Interlocked.Increment(ref _autoCompleteSequence);
