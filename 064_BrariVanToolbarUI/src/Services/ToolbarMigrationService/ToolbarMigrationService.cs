@@ -33,7 +33,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarMigrationService
         {
             // Determine state
             await _migrationTracker.LoadAsync();
-            // Null when there is no session. OncePerUser is then checked against a null user.
+            // Null when there is no session; OncePerUser then matches the empty name in the log.
             var userName = _toolbarContext.Session == null ? null : _toolbarContext.Session.UserLogin;
             var version = _toolbarVersionProvider.Version.ToString();
 
