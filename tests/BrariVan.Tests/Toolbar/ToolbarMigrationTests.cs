@@ -45,6 +45,19 @@ namespace BrariVan.Tests.Toolbar
             Assert.Equal(1, settings.Saved);
         }
 
+        [Fact]
+        public async Task A_per_user_migration_run_without_a_session_is_not_due_again()
+        {
+            var tracker = new MigrationTracker(new ToolbarContext(), new Settings());
+            var context = new MigrationContext(MigrationStep.StartupAfterLocalSettingsLoaded, null, "3.1.0");
+            var meta = new MigrationAttribute("test.per-user", MigrationStep.StartupAfterLocalSettingsLoaded, MigrationOccurrence.OncePerUser);
+            await tracker.LoadAsync();
+
+            await tracker.MigrationPerformed(context, meta);
+
+            Assert.False(tracker.ShouldPerformMigration(context, meta));
+        }
+
         private static string[] Sorted()
         {
             lock (Performed)

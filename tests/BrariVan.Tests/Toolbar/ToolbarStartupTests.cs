@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Autofac.Features.Metadata;
+using BrariVan.Tests.Foundation;
 using BrariVan.Tests.Lite;
+using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
 using BrariVan.Toolbar.DataAccess.AutoUpdateService;
+using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.AutoUpdateService;
 using BrariVan.Toolbar.Foundation.Configuration;
@@ -159,6 +163,21 @@ namespace BrariVan.Tests.Toolbar
             var context = Started(prod);
             await Assert.ThrowsAsync<ApplicationException>(() =>
                 Connectivity(new UpdateServer { [prod] = Answer("latest") }, new LocationList(prod), context).Perform(context));
+        }
+
+        [Fact]
+        public async Task Probing_checks_the_configured_websso_host_when_the_host_list_fails_and_no_cidp_address_is_set()
+        {
+            var samlConfig = new ToolbarUpdaterTests.Fake<IWebSsoSamlServiceConfig>().Returns("Url", "https://sso.example.com/saml");
+            var environment = new ToolbarUpdaterTests.Fake<IEnvironment>().Returns("WebSsoSamlServiceConfig", samlConfig.Object);
+            var context = Started(new ToolbarUpdaterTests.Fake<ILocation>().Returns("Environment", environment.Object).Object);
+            var http = new ToolbarUpdaterTests.Fake<IHttpClientFacade>().On("GetAsync", _ => throw new HttpRequestException("unreachable"));
+            var analytics = new ToolbarUpdaterTests.Fake<IAutopushAnalyticServiceClient>();
+
+            await new ProbeAuthSystemAvailabilityStep(analytics.Object, new ToolbarUpdaterTests.Fake<IHttpClientFactory>().Returns("Create", http.Object).Object)
+                .Perform(context);
+
+            Assert.Single(analytics.Args("EnqueueEventPublish"));
         }
 
         private static StartupContext Started(ILocation location)
