@@ -119,11 +119,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.SynapseMultiMachineService
         /// <summary>
         /// Loops until non-empty content arrives; an empty body is an idle poll and polling
         /// restarts. Only TimeoutException is swallowed, and everything else, including
-        /// cancellation, propagates.
+        /// cancellation, propagates. Re-authentication repeats the poll once; a further rejection
+        /// before a successful poll throws.
         /// </summary>
         public async Task<byte[]> ReceiveMessage(CancellationToken cancellationToken)
         {
             Log.TraceFormat("Starting long polling for next multi-machine interop message");
+            var reauthenticated = false;
             while (true)
             {
                 try
@@ -143,15 +145,17 @@ namespace BrariVan.Toolbar.DataAccess.Http.SynapseMultiMachineService
                         if (response.StatusCode == HttpStatusCode.Unauthorized ||
                             response.StatusCode == HttpStatusCode.Forbidden ||
                             response.StatusCode == HttpStatusCode.Found)
-                            if (_multiMachineSynapseServiceContext.TryReauthenticate())
+                            if (!reauthenticated && _multiMachineSynapseServiceContext.TryReauthenticate())
                             {
                                 // Leaves bytes null; the check below tests reAuthenticate first,
                                 // so bytes.Length is never read in that case.
+                                reauthenticated = true;
                                 reAuthenticate = true;
                                 return;
                             }
 
                         response.EnsureSuccessStatusCode();
+                        reauthenticated = false;
                         bytes = await response.ReadAsByteArrayAsync();
                         Log.TraceFormat("Received {0} bytes from interop/poll", bytes.Length);
                     });
