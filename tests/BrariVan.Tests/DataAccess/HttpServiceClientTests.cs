@@ -11,6 +11,7 @@ using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.DataAccess.Http.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.Http.FeatureFlagService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
+using BrariVan.Toolbar.DataAccess.Http.SynapseMultiMachineService;
 using BrariVan.Toolbar.DataAccess.Http.UserPreferencesService;
 using BrariVan.Toolbar.DataAccess.UserPreferencesService;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
@@ -18,6 +19,7 @@ using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
 using BrariVan.Toolbar.Foundation.MISService;
+using BrariVan.Toolbar.Foundation.Synapse;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Xunit;
 using JsonSerializer = BrariVan.Toolbar.Foundation.Serialization.JsonSerializer;
@@ -71,6 +73,18 @@ namespace BrariVan.Tests.DataAccess
         {
             public void IgnoreCertificateValidation(System.Net.Http.HttpRequestMessage request) { }
             public void ThrowStopOnHandshake(System.Net.Http.HttpRequestMessage request) { }
+        }
+
+        private class MultiMachineContext : IMultiMachineSynapseServiceContext
+        {
+            public int Reauthentications;
+            public MultiMachineContext(Uri baseUri) { BaseUri = baseUri; }
+            public Guid CurrentBrokerId { get; } = Guid.NewGuid();
+            public Uri BaseUri { get; }
+            public Uri PostUriRelative => new Uri("interop/post", UriKind.Relative);
+            public Uri PollUriRelative => new Uri("interop/poll", UriKind.Relative);
+            public bool TryReauthenticate() { Reauthentications++; return true; }
+            public Guid RenewBrokerId() => CurrentBrokerId;
         }
 
         // Answers each request with what answer() makes of its method, path, headers and body.
@@ -181,6 +195,20 @@ namespace BrariVan.Tests.DataAccess
 
             Assert.Same(FeatureFlagResponse.Failed, await client.GetFeatureFlags());
             Assert.True(serving.Wait(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
+        public async Task A_multi_machine_message_still_refused_after_re_authentication_fails_instead_of_repeating()
+        {
+            var serving = Serve(2, (request, body) => (401, "", null));
+            var context = new MultiMachineContext(_baseUri);
+            var send = new MultiMachineSynapseServiceClient(_httpClientFactory, context).TrySendMessage(null, "remote", new byte[] { 1 });
+
+            Assert.Same(send, await Task.WhenAny(send, Task.Delay(TimeSpan.FromSeconds(10))));
+            await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => send);
+            Assert.True(serving.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(1, context.Reauthentications);
+            Assert.Equal(new[] { "POST /interop/post", "POST /interop/post" }, Requests);
         }
     }
 }

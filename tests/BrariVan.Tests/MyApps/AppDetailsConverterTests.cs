@@ -95,6 +95,18 @@ namespace BrariVan.Tests.MyApps
         }
 
         [Fact]
+        public void A_null_close_confirmation_or_prerequisite_list_reads_as_unset()
+        {
+            var details = Convert(@"{ 'myApps': [
+                { 'appId': 1, 'application': { 'appGeneral': { 'applicationKey': 'A', 'technology': 'Web' },
+                    'appWeb': { 'closeConfirmationStatus': null },
+                    'systemRequirements': [ { 'message': 'Needs a newer Windows', 'prerequisites': null } ] } } ] }");
+
+            Assert.True(details["A"].EnableCloseConfirmation);
+            Assert.Empty(details["A"].SystemRequirements.Single().Prerequisites);
+        }
+
+        [Fact]
         public void Two_apps_with_one_key_fail_the_whole_catalogue()
         {
             Assert.Throws<ArgumentException>(() => Convert(@"{ 'myApps': [

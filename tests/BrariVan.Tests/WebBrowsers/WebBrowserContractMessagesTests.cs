@@ -60,6 +60,17 @@ namespace BrariVan.Tests.WebBrowsers
         }
 
         [Fact]
+        public void A_web_app_details_request_is_not_read_as_its_reply()
+        {
+            var request = WebAppDetailsMessageProviders.GetWebAppDetailsRequest
+                .Create("d-6", new GetWebAppDetailsRequest { AppKey = "app.key" }).ToMessage();
+
+            Assert.False(WebAppDetailsMessageProviders.GetWebAppDetailsResponse.TryParseMessage(request, out _));
+            Assert.True(WebAppDetailsMessageProviders.GetWebAppDetailsRequest.TryParseMessage(request, out var read));
+            Assert.Equal("app.key", read.MessageContent.AppKey);
+        }
+
+        [Fact]
         public void Launch_details_and_badge_replies_use_their_camel_case_keys()
         {
             var launch = new LaunchDetailsDto("Toolbar", "referrer.app", "old.referrer", "app.key", "App", "instance-1", "location");
