@@ -181,13 +181,21 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Host.Synapse.Handler
         }
 
         /// <summary>
-        /// The close action runs every time the handler is disposed, so the owner learns the stream
-        /// has gone.
+        /// Messages not yet written are cancelled, so their senders stop waiting. The close action
+        /// runs every time the handler is disposed, so the owner learns the stream has gone.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if(_callback != null)
                 _callback.Dispose();
+
+            lock (_messages)
+            {
+                _messages.ForEach(message => message.Item2.TrySetCanceled());
+                _messages.Clear();
+            }
+
+            _pendingTcs?.TrySetCanceled();
 
             _connectionClose();
         }
