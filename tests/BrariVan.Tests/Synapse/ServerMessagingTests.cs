@@ -35,11 +35,14 @@ namespace BrariVan.Tests.Synapse
 
         public ServerMessagingTests()
         {
-            _server = new MessagingServer(_host, new MessagingServerSettings(10000, 10000, 10000, 60000), _environment, TaskScheduler.Default);
+            _server = new MessagingServer(_host, new MessagingServerSettings(10000, 10000, 10000, 100), _environment, TaskScheduler.Default);
             _server.Start();
-            _hostApp = ServerHandshakeTests.Register(_host, "Host");
+            _hostApp = ServerHandshakeTests.Register(_host, "Host", heartbeatRequired: true);
             Assert.True(_environment.Connected.TryTake(out var host, TimeSpan.FromSeconds(10)));
             _hostInstance = host.ApplicationInstanceReference;
+            // The server routes to the host only once it has marked it authenticated, which may come
+            // after its Ready; heartbeats go only to authenticated connections.
+            Assert.Equal(V1.PayloadMessageType.HeartbeatMessageType, _hostApp.ReceiveAny().PayloadType);
             _callerApp = ServerHandshakeTests.Register(_host, "Caller");
             Assert.True(_environment.Connected.TryTake(out var caller, TimeSpan.FromSeconds(10)));
             _callerInstance = caller.ApplicationInstanceReference;
@@ -143,6 +146,31 @@ namespace BrariVan.Tests.Synapse
             _hostApp.Send(new V1.StreamingCompleteMessage(), streamId);
 
             Assert.Equal(V1.PayloadMessageType.StreamingCompleteMessageType, _callerApp.Receive().PayloadType);
+        }
+
+        [Fact]
+        public void A_stream_item_the_subscriber_cannot_read_ends_the_stream_with_a_fault_at_both_ends()
+        {
+            var requestId = Guid.NewGuid();
+            var route = new V1.RouteMessage
+            {
+                Application = new V1.ApplicationInstanceMessage(new V1.ApplicationReferenceMessage("Demo.Apps", "Host", 1), _hostInstance.Instance, null),
+                ActionReference = new V1.ActionReferenceMessage("Demo.Apps", "Ticks", 1)
+            };
+            _callerApp.Send(new V1.StreamingRequestMessage(route, Text, WriteText(_callerInstance.Application, "subscribe"), null), requestId);
+            var streamId = Converter(_hostApp.Receive());
+            _hostApp.Send(new V1.StreamingSubscriptionMessage(), streamId);
+            _callerApp.Receive();
+            _callerApp.Send(new V1.StreamingSubscriptionReadyMessage(), requestId);
+            _hostApp.Receive();
+
+            _hostApp.Send(new V1.StreamingDataMessage(Text, new byte[] { 0xFF, 0xFF, 0xFF }), streamId);
+
+            var atCaller = _callerApp.Receive();
+            Assert.Equal(V1.PayloadMessageType.FaultMessageType, atCaller.PayloadType);
+            Assert.Equal(requestId, Converter(atCaller));
+            _hostApp.Send(new V1.StreamingDataMessage(Text, WriteText(_hostInstance.Application, "tick")), streamId);
+            Assert.Equal("Streaming flow failed, terminated by Synapse", _hostApp.Receive().DeserializePayload<V1.FaultMessage>().Reason);
         }
 
         [Fact]

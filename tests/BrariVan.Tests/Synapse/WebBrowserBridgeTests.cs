@@ -172,6 +172,17 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public void A_message_still_queued_when_the_page_event_stream_closes_is_cancelled()
+        {
+            var stream = new SynapseOutHandler(() => { });
+            var sent = stream.SendAsync(new OnNextNotificationMessage("page", "tick"));
+
+            stream.Dispose();
+
+            Assert.True(sent.IsCanceled);
+        }
+
+        [Fact]
         public void The_configured_page_gets_proxies_for_the_services_its_application_imports()
         {
             var services = Configure("Demo.Apps.Caller");
