@@ -41,7 +41,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Common
             if (!string.IsNullOrEmpty(appParams))
             {
                 var index = convertedLink.Contains("#") ? convertedLink.IndexOf("#") : convertedLink.Length;
-                convertedLink = convertedLink.Insert(index, (convertedLink.Contains("?") ? "&" : "?") + appParams);
+                convertedLink = convertedLink.Insert(index, (convertedLink.Substring(0, index).Contains("?") ? "&" : "?") + appParams);
             }
 
             return true;
