@@ -58,6 +58,20 @@ namespace BrariVan.Tests.MyApps
             Assert.Null(web.LaunchRestrictionReason);
         }
 
+        [Fact]
+        public void Electron_apps_are_restricted_like_the_others()
+        {
+            var factory = CreateFactory(OSBitness.X64, "/ExtAppsOnly");
+
+            var forbidden = factory.Create(Details(AppType.Electron, "CHAT", d => d.AllowLaunch = false));
+            var board = factory.Create(Details(AppType.Electron, "BOARD"));
+            var notifier = factory.Create(Details(AppType.Electron, "ElectronNotifier"));
+
+            Assert.Equal(LaunchRestrictionReason.NoPermissions, forbidden.LaunchRestrictionReason);
+            Assert.Equal(LaunchRestrictionReason.NotAllowedInCurrentEnvironment, board.LaunchRestrictionReason);
+            Assert.Null(notifier.LaunchRestrictionReason);
+        }
+
         private static ToolbarAppFactory CreateFactory(OSBitness bitness, params string[] args)
         {
             var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);

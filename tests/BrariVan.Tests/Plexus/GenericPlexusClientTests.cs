@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using BrariVan.Toolbar.Foundation.Model.Plexus;
 using BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient;
@@ -126,6 +127,24 @@ namespace BrariVan.Tests.Plexus
                 await Assert.ThrowsAsync<PlexusServiceDoNotProvideMethodException>(() => screen.CallUnary("demo.QuoteService", "NoSuchMethod", "{}", false));
             }
             await Assert.ThrowsAsync<PlexusAppIsNotFoundException>(() => _factory.CreateClient("demo.Unknown", UniqueId.Generate()));
+        }
+
+        [Fact]
+        public void Fields_the_metadata_does_not_know_are_skipped_with_their_payload()
+        {
+            using (var stream = new MemoryStream())
+            {
+                var output = new CodedOutputStream(stream);
+                output.WriteTag(3, WireFormat.WireType.LengthDelimited);
+                output.WriteString("from a newer schema");
+                output.Flush();
+                var bytes = stream.ToArray().Concat(Quote("ABC")).ToArray();
+
+                var quote = _registry.Encoder.DecodeMessage(bytes, "demo.Quote", false);
+
+                Assert.Equal("ABC", (string)quote["symbol"]);
+                Assert.Equal(101.5, (double)quote["price"]);
+            }
         }
 
         private sealed class Directories : IInteropBrokerDirectoryProvider
