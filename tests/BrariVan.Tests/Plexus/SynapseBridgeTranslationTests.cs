@@ -24,6 +24,7 @@ namespace BrariVan.Tests.Plexus
                   </Actions>
                   <Messages>
                     <Message Name='Quote' Version='2'><StringField Name='Symbol' /><IntegerField Name='Size' DefaultValue='5' /></Message>
+                    <Message Name='Tick' Version='1'><ByteField Name='Side' /><StringField Name='Symbol' /></Message>
                   </Messages>
                 </Namespace>
               </NamespaceList></MetadataRepository>";
@@ -37,7 +38,7 @@ namespace BrariVan.Tests.Plexus
               </ServiceMapEntries></ServiceMap>";
 
         private const string MessageMap =
-            @"<PlexusMessageMap><Message SynapseName='Demo.Apps.Quote.2' PlexusName='demo.Quote' /></PlexusMessageMap>";
+            @"<PlexusMessageMap><Message SynapseName='Demo.Apps.Quote.2' PlexusName='demo.Quote' /><Message SynapseName='Demo.Apps.Tick.1' PlexusName='demo.Tick' /></PlexusMessageMap>";
 
         private readonly string _directory = Path.Combine(Path.GetTempPath(), "bridge-" + Guid.NewGuid().ToString("N"));
         private readonly SynapseMetadataDictionaryProvider _metadata;
@@ -73,6 +74,50 @@ namespace BrariVan.Tests.Plexus
             var back = new SynapseMessageReader(_metadata).Read(_quote, _translator.TranslatePlexusToSynapse("demo.Quote", plexusBytes));
             Assert.Equal("ABC", back["Symbol"]);
             Assert.Equal(7, back["Size"]);
+        }
+
+        [Fact]
+        public void A_plexus_field_the_metadata_does_not_know_is_skipped()
+        {
+            var plexusBytes = Protobuf(output =>
+            {
+                output.WriteTag(1, WireFormat.WireType.LengthDelimited);
+                output.WriteString("ABC");
+                output.WriteTag(2, WireFormat.WireType.Varint);
+                output.WriteInt32(7);
+                output.WriteTag(3, WireFormat.WireType.LengthDelimited);
+                output.WriteString("newer field");
+            });
+
+            var back = new SynapseMessageReader(_metadata).Read(_quote, _translator.TranslatePlexusToSynapse("demo.Quote", plexusBytes));
+
+            Assert.Equal("ABC", back["Symbol"]);
+            Assert.Equal(7, back["Size"]);
+        }
+
+        [Fact]
+        public void A_zero_byte_field_left_out_by_protobuf_keeps_the_following_fields()
+        {
+            var plexusBytes = Protobuf(output =>
+            {
+                output.WriteTag(2, WireFormat.WireType.LengthDelimited);
+                output.WriteString("ABC");
+            });
+
+            var back = new SynapseMessageReader(_metadata).Read(MetadataFactory.CreateMessageReferenceFromString("Demo.Apps.Tick.1"),
+                _translator.TranslatePlexusToSynapse("demo.Tick", plexusBytes));
+
+            Assert.Equal((byte)0, back["Side"]);
+            Assert.Equal("ABC", back["Symbol"]);
+        }
+
+        private static byte[] Protobuf(Action<CodedOutputStream> write)
+        {
+            var stream = new MemoryStream();
+            var output = new CodedOutputStream(stream);
+            write(output);
+            output.Flush();
+            return stream.ToArray();
         }
 
         [Fact]
