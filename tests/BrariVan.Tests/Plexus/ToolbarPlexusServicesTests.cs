@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Tests.Foundation;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
@@ -170,6 +172,50 @@ namespace BrariVan.Tests.Plexus
             Assert.StartsWith("App should be specified", noApp.Message);
             Assert.StartsWith("App should be specified", noAppToRead.Message);
             Assert.Empty(tagging.Calls);
+        }
+
+        [Fact]
+        public async Task AStreamedResponseKeepsTheOrderOfItsItemsWhenTheChannelIsFullForAMoment()
+        {
+            var channel = new OnceFullChannel();
+
+            await BrariVan.Toolbar.Foundation.Model.Plexus.ObservableExtensions.PipeAsync(new[] { 1, 2, 3 }.ToObservable(), channel);
+
+            Assert.Equal(new[] { 1, 2, 3 }, channel.Written);
+        }
+
+        // Full at the first write; room comes back while that write waits for it.
+        private sealed class OnceFullChannel : global::Plexus.Channels.IWritableChannel<int>
+        {
+            public readonly List<int> Written = new List<int>();
+            private bool _full = true;
+
+            public Task Completion => Task.CompletedTask;
+
+            public bool TryWrite(int item)
+            {
+                lock (Written)
+                {
+                    if (_full)
+                    {
+                        _full = false;
+                        return false;
+                    }
+
+                    Written.Add(item);
+                    return true;
+                }
+            }
+
+            public async Task<bool> WaitWriteAvailableAsync(CancellationToken cancellationToken = default)
+            {
+                await Task.Delay(100);
+                return true;
+            }
+
+            public bool TryComplete() => true;
+
+            public bool TryTerminate(Exception error = null) => true;
         }
     }
 }
