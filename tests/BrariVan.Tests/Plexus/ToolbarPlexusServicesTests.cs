@@ -14,6 +14,7 @@ using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Toolbar.Foundation.Model.SecondaryLogins;
+using BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin;
 using Generated.BrariVan;
 using global::Plexus.Interop;
 using Xunit;
@@ -155,6 +156,18 @@ namespace BrariVan.Tests.Plexus
             Assert.Equal("Login item name should be unique", self.Message);
             Assert.Equal("There is no login item with first name", deleteUnknown.Message);
             Assert.Equal(new[] { "renamed" }, cache.Items.Select(i => i.Name).ToArray());
+        }
+
+        [Fact]
+        public void ALoginAppliedUnchangedFromItsEditDialogKeepsItsName()
+        {
+            var cache = new LoginCache();
+            cache.Items.Add(new LoginItem("Anna.Lee@example.com", false));
+            var dialog = new EditLoginItemDialogViewModel(cache, cache.Items[0], new ToolbarUpdaterTests.Fake<IAutopushAnalyticServiceClient>().Object);
+
+            dialog.ApplyCommand.Execute(null);
+
+            Assert.Equal("Anna.Lee@example.com", cache.Items[0].Name);
         }
 
         [Fact]
