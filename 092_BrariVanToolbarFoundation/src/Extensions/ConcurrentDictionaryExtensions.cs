@@ -7,32 +7,30 @@ namespace BrariVan.Toolbar.Foundation.Extensions
     public static class ConcurrentDictionaryExtensions
     {
         /// <summary>
-        /// Applies the change to the set stored under the key, retrying when another thread stored a
-        /// new set in between. False, with the set as it stands, when the key has no set or the
-        /// change left the set as it was.
+        /// Applies the change to the set stored under the key, or to an empty set that is added when
+        /// the key has none, retrying when another thread stored a new set in between. False, with
+        /// the set as it stands, when the change left the set as it was.
         /// </summary>
         public static bool TryUpdateImmutableSet<TKey, T>(this ConcurrentDictionary<TKey, ImmutableHashSet<T>> dictionary,
             TKey key, Func<ImmutableHashSet<T>.Builder, bool> change, out ImmutableHashSet<T> result)
         {
-            while (dictionary.TryGetValue(key, out var current))
+            while (true)
             {
-                var builder = current.ToBuilder();
+                var exists = dictionary.TryGetValue(key, out var current);
+                var builder = (exists ? current : ImmutableHashSet<T>.Empty).ToBuilder();
                 if (!change(builder))
                 {
-                    result = current;
+                    result = current ?? ImmutableHashSet<T>.Empty;
                     return false;
                 }
 
                 var updated = builder.ToImmutable();
-                if (dictionary.TryUpdate(key, updated, current))
+                if (exists ? dictionary.TryUpdate(key, updated, current) : dictionary.TryAdd(key, updated))
                 {
                     result = updated;
                     return true;
                 }
             }
-
-            result = null;
-            return false;
         }
     }
 }
