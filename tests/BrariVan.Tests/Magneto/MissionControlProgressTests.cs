@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Tests.Foundation;
 using GarlaTro.Infrastructure.Contracts;
@@ -14,6 +15,7 @@ using GarlaTro.Magneto.MissionControl.Contracts;
 using GarlaTro.Magneto.MissionControl.MissionControlControllerStrategies.LaunchStrategies;
 using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration;
 using GarlaTro.Magneto.MissionControl.Synapse.AmbassadorIntegration.Version1;
+using GarlaTro.Magneto.MissionControl.Threading;
 using GarlaTro.Magneto.MissionControl.UI;
 using GarlaTro.Magneto.MissionControl.UI.Components;
 using Xunit;
@@ -113,6 +115,29 @@ namespace BrariVan.Tests.Magneto
             Assert.False(factory.TryCreate(new DesktopShellEntryPointLaunchingEventDto(EntryPoint, DesktopShellOpenReason.Layout), out var progress));
             Assert.Null(progress);
             Assert.Empty(messages);
+        }
+
+        [Fact]
+        public async Task EachWindowOfAnEntryPointLaunchedTwiceClosesItsOwnSplash()
+        {
+            var splashes = new List<ToolbarUpdaterTests.Fake<ISplashScreen>>();
+            var controller = new SplashScreenController(
+                new ToolbarUpdaterTests.Fake<IFactory<DesktopShellApplicationEntryPointInstanceDto, ISplashScreen>>().On("Create", args =>
+                {
+                    splashes.Add(new ToolbarUpdaterTests.Fake<ISplashScreen>().Returns("EntryPoint", args[0]).Returns("ShowWindowAndCloseSplashScreen", Task.FromResult(true)));
+                    return splashes[splashes.Count - 1].Object;
+                }).Object,
+                new ToolbarUpdaterTests.Fake<IDelayTaskFactory>().Object,
+                new ToolbarUpdaterTests.Fake<IMultiProcHostAmbassadorManager>().Returns("MultiProcHostAmbassadorInstanceDescriptor", new DesktopShellApplicationInstanceDto("Host", "Host-1")).Object,
+                TaskScheduler.Default);
+            var window = new ToolbarUpdaterTests.Fake<IAmbassadorWindowComponentDescriptor>().Returns("CorrelationId", UiKey.Create("Chart-1")).Object;
+            await controller.OnBeginLaunchEntryPointAsync(EntryPoint, DesktopShellOpenReason.User);
+            await controller.OnBeginLaunchEntryPointAsync(EntryPoint, DesktopShellOpenReason.User);
+
+            Assert.True(await controller.OnShowWindow(new ComponentKey(UiKey.Create("window-1"), "Charts-1"), window));
+            Assert.True(await controller.OnShowWindow(new ComponentKey(UiKey.Create("window-2"), "Charts-1"), window));
+
+            Assert.All(splashes, splash => Assert.Single(splash.Args("ShowWindowAndCloseSplashScreen")));
         }
 
         [Fact]
