@@ -13,8 +13,10 @@ using BrariVan.Synapse.Client.Protocol.Internal;
 using BrariVan.Synapse.Client.Serialization;
 using BrariVan.Synapse.Messaging.Server;
 using BrariVan.Synapse.Messaging.Server.Settings;
+using BrariVan.Toolbar.Opus.Service.Core;
 using Xunit;
 using Handshake = BrariVan.Synapse.Messaging.Handshake;
+using Model = BrariVan.Synapse.Model.References;
 
 namespace BrariVan.Tests.Synapse
 {
@@ -240,6 +242,19 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task An_Opus_discovery_the_server_never_answers_ends_in_a_timeout()
+        {
+            var server = new SilencedAfterConnecting(_host);
+            var facade = new MessagingFacade(server, Wait, TimeSpan.FromMilliseconds(300));
+
+            var discovery = facade.Discover(new Model.ActionReference("Demo.Apps", new Model.NameReference("Echo", 1)),
+                                            new Model.ApplicationReference("Demo.Apps", new Model.NameReference("Caller", 1)));
+
+            Assert.Same(discovery, await Task.WhenAny(discovery, Task.Delay(Wait)));
+            await Assert.ThrowsAsync<TimeoutException>(() => discovery);
+        }
+
+        [Fact]
         public async Task The_handshake_fails_when_the_server_does_not_open_with_Synapse()
         {
             var channel = new ScriptedChannel(Encoding.ASCII.GetBytes("Hello"));
@@ -266,6 +281,35 @@ namespace BrariVan.Tests.Synapse
             var version = serializer.Deserialize<Handshake.ClientProtocolVersionMessage>(offer.PayloadData);
             Assert.Equal(1, version.Version);
             Assert.Equal(Handshake.SerializationKind.Binary, version.SerializationType);
+        }
+
+        /// <summary>Connects to the test server, then drops what the client writes, as a server that stops answering.</summary>
+        private sealed class SilencedAfterConnecting : ITransportChannelFactory, IMessagingConnectionFactory, ITransportChannel
+        {
+            private readonly ClientTestServerHost _host;
+            private ITransportChannel _channel;
+            private volatile bool _silenced;
+
+            public SilencedAfterConnecting(ClientTestServerHost host) => _host = host;
+
+            public async Task<IMessagingConnection> Create(ClientIdentity clientIdentity, IActionHost actionHost, CancellationToken cancellationToken)
+            {
+                var connection = await new MessagingConnectionFactory(this).Create(clientIdentity, actionHost, cancellationToken);
+                _silenced = true;
+                return connection;
+            }
+
+            public async Task<ITransportChannel> Create(CancellationToken cancellationToken)
+            {
+                _channel = await _host.Create(cancellationToken);
+                return this;
+            }
+
+            public IObservable<ITransportChannel> Disconnected => _channel.Disconnected;
+            public Task<byte[]> ReadMessage(CancellationToken cancellationToken) => _channel.ReadMessage(cancellationToken);
+            public Task WriteMessage(byte[] message, CancellationToken cancellationToken) => _silenced ? Task.FromResult(0) : _channel.WriteMessage(message, cancellationToken);
+            public void Dispose() => _channel.Dispose();
+            public Task DisposeAsync() => _channel.DisposeAsync();
         }
 
         /// <summary>A transport whose server side answers with the given frames, in order.</summary>
