@@ -86,6 +86,16 @@ namespace BrariVan.Tests.Common
         }
 
         [Fact]
+        public void AnEmptyRect_IsReadBackAsEmpty()
+        {
+            var section = new MemorySection();
+            var serializer = new LayoutSerializer();
+            serializer.Serialize(section, new Settings { Bounds = Rect.Empty });
+
+            Assert.Equal(Rect.Empty, serializer.Deserialize<Settings>(section).Bounds);
+        }
+
+        [Fact]
         public void ASubtypeThatIsNotIncluded_IsReadAsTheDeclaredType()
         {
             var section = new MemorySection();
