@@ -119,6 +119,20 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
+        public async Task A_browser_that_opens_after_its_bundle_failed_is_closed()
+        {
+            var message = CreateMessage(CreateWebApp("MagnetoWeb"));
+            _magneto.Failure = new InvalidOperationException("no bundle");
+            _browsers.Opening = new TaskCompletionSource<IWebBrowserApp>();
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => CreateRunner().Run(message, new InlineProgress<IProgressStatus>(_ => { }), CancellationToken.None, new PerfMonitor()));
+            _browsers.Opening.SetResult(_browsers.App);
+
+            var closed = _browsers.App.ForceClosed.Task;
+            Assert.Same(closed, await Task.WhenAny(closed, Task.Delay(TimeSpan.FromSeconds(5))));
+        }
+
+        [Fact]
         public void A_web_bundle_launch_gets_the_host_addresses_and_opens_the_callback_host_once()
         {
             var hosts = new Hosts();
@@ -170,10 +184,16 @@ namespace BrariVan.Tests.Foundation
         {
             public IMagnetoAppLaunchMessage BundleRequest;
             public IMagnetoRunningApplication LaunchedEntryPoint;
+            public Exception Failure;
 
             public Task<IMagnetoBundleRunningApplication> LaunchBundle(IMagnetoAppLaunchMessage magnetoAppLaunchMessage, IProgress<IProgressStatus> progress, CancellationToken cancellationToken)
             {
                 BundleRequest = magnetoAppLaunchMessage;
+                if (Failure != null)
+                {
+                    throw Failure;
+                }
+
                 return Task.FromResult<IMagnetoBundleRunningApplication>(new Bundle(this));
             }
 
@@ -245,6 +265,7 @@ namespace BrariVan.Tests.Foundation
         {
             public readonly BrowserApp App = new BrowserApp();
             public Exception Failure;
+            public TaskCompletionSource<IWebBrowserApp> Opening;
 
             public Task<IWebBrowserApp> LaunchWebBrowserApp(IWebAppLaunchMessage webAppLaunchMessage, IProgress<IProgressStatus> progress, IPerformanceMonitor perfMonitor, CancellationToken cancellationToken)
             {
@@ -253,7 +274,7 @@ namespace BrariVan.Tests.Foundation
                     throw Failure;
                 }
 
-                return Task.FromResult<IWebBrowserApp>(App);
+                return Opening?.Task ?? Task.FromResult<IWebBrowserApp>(App);
             }
         }
 
@@ -275,7 +296,12 @@ namespace BrariVan.Tests.Foundation
             public int? BrowserId => 3;
             public int? ProcessId => 4343;
             public string BrowserHostAddress => "net.pipe://localhost/browser";
-            public Task ForceClose() => Task.CompletedTask;
+            public readonly TaskCompletionSource<bool> ForceClosed = new TaskCompletionSource<bool>();
+            public Task ForceClose()
+            {
+                ForceClosed.TrySetResult(true);
+                return Task.CompletedTask;
+            }
             public Task Close() => Task.CompletedTask;
             public Task Reauthenticate() => Task.CompletedTask;
             public void Refresh() { }
