@@ -6,10 +6,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Tests.Foundation;
 using BrariVan.Toolbar.DataAccess.Analytic.Autopush;
+using BrariVan.Toolbar.Applications.Contracts;
 using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
 using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
@@ -185,6 +187,34 @@ namespace BrariVan.Tests.Plexus
             Assert.StartsWith("App should be specified", noApp.Message);
             Assert.StartsWith("App should be specified", noAppToRead.Message);
             Assert.Empty(tagging.Calls);
+        }
+
+        [Fact]
+        public void TheFirstTagOnARunningAppIsStored()
+        {
+            var tagging = new global::BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging.AppTaggingService(new RunningApps(), null, null, null);
+
+            var result = tagging.TryAddTag("red", "area-1");
+
+            Assert.True(result.AreAppTagsChanged);
+            var app = Assert.Single(tagging.GetAllAppsWithTags());
+            Assert.Equal("area-1", app.Item1);
+            Assert.Equal(new[] { "red" }, app.Item2);
+        }
+
+        // Every id is a running instance of "app".
+        private sealed class RunningApps : IAppStateRepository
+        {
+            public bool TryGetApplicationRecord(string appInstanceId, out IApplicationRecord applicationRecord)
+            {
+                applicationRecord = new ToolbarUpdaterTests.Fake<IApplicationRecord>().Returns("State", ApplicationState.Running)
+                    .Returns("LaunchMessage", new ToolbarUpdaterTests.Fake<ILaunchMessage>().Returns("AppKey", "app").Object).Object;
+                return true;
+            }
+
+            public bool TryGetApplicationState(string appInstanceId, out ApplicationState state) => throw new NotSupportedException();
+            public bool TryGetAppLaunchMessage(string toolbarAppInstanceId, out ILaunchMessage launchMessage) => throw new NotSupportedException();
+            public ApplicationState? GetApplicationState(string appInstanceId) => throw new NotSupportedException();
         }
 
         [Fact]
