@@ -256,12 +256,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
             // A restored splash is also present in the entry-point list, so it is removed there as
             // well to keep the timeout and fault paths from raising its error state later. It is
             // removed from the host-keyed list too, so no later window takes it.
-            var key = CreateEntryPointKey( container.EntryPointInstance );
-            var entryPointContainers = _entryPointsToSplashes.GetOrAdd( key, _ => new List<SplashScreenContainer>() );
-            lock (entryPointContainers)
-            {
-                entryPointContainers.Remove( container );
-            }
+            RemoveFromEntryPointList( CreateEntryPointKey( container.EntryPointInstance ), container );
             RemoveFromEntryPointList( container.InProcEntryPointKey, container );
             return true;
         }
