@@ -44,7 +44,7 @@ internal class ToolbarTrayIcon : IToolbarTrayIcon
             });
     }
 
-    public Task<ToastResult> Toast(string title, string message)
+    public async Task<ToastResult> Toast(string title, string message)
     {
         Task<ToastResult>? completionTask = null;
 
@@ -72,13 +72,8 @@ internal class ToolbarTrayIcon : IToolbarTrayIcon
                 toastNotificationWindow.Show();
             });
 
-        return invokeTask.ContinueWith(
-            t =>
-            {
-                t.GetAwaiter().GetResult();
-                return completionTask!;
-            },
-            TaskScheduler.Default).Unwrap();
+        await invokeTask.ConfigureAwait(false);
+        return await completionTask!.ConfigureAwait(false);
     }
 
     public Task SetToolTip(string toolTip)
