@@ -112,7 +112,7 @@ namespace BrariVan.Toolbar.Foundation.Settings
 
                 // A null result from deserialization counts as a failed load, so a cached default
                 // object is used instead.
-                return settings == null ? new T() : settings;
+                return settings;
             }
             catch (Exception)
             {
