@@ -1,5 +1,5 @@
 // The Plexus service descriptor of PreferenceService: its id, methods and per-method Impl/Proxy interfaces, as in
-// 074's EntitlementService.2.cs, from the service definition that 074's PreferenceService.cs (PreferenceServiceReflection) carries.
+// 074's EntitlementService.Plexus.cs, from the service definition that 074's PreferenceService.cs (PreferenceServiceReflection) carries.
 using System.Threading.Tasks;
 using Plexus.Channels;
 using Plexus.Interop;

@@ -1,5 +1,5 @@
 // The Plexus service descriptor of AppLaunchService: its id, methods and per-method Impl/Proxy interfaces, as in
-// 074's EntitlementService.2.cs, from the service definition that 079's AppLaunchServiceReflection.cs carries.
+// 074's EntitlementService.Plexus.cs, from the service definition that 079's AppLaunchServiceReflection.cs carries.
 using System.Threading.Tasks;
 using Plexus.Channels;
 using Plexus.Interop;
