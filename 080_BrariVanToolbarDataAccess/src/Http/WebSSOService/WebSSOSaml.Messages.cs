@@ -1,4 +1,4 @@
-// Message contracts of the web SSO SAML service, in the form WebSSOSaml.2.cs (the service
+// Message contracts of the web SSO SAML service, in the form WebSSOSaml.Contract.cs (the service
 // contract) and WebSSOSaml.cs (its client) use: each request carries the fields the client sets,
 // each response the field it reads.
 namespace BrariVan.Toolbar.DataAccess.Http.WebSSOService {
