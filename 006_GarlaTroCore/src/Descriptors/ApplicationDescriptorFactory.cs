@@ -95,12 +95,12 @@ namespace GarlaTro.Core.Descriptors
                 IEnumerable<IMetadataContextProvider> contextsTask =
                     ReadMetadataContextProviders(providerConfiguration.Contexts);
 
-                // The continuation wraps the created provider; if creation fails, task1.Result
+                // The continuation wraps the created provider; if creation fails, providerTask.Result
                 // rethrows and the descriptor task faults too.
                 Task<MetadataProviderDescriptor> task = CreateProviderAsync<IMetadataProvider>(
                     providerConfiguration.TypeName)
-                    .ContinueWith(task1 =>
-                        new MetadataProviderDescriptor(task1.Result, contextsTask, interceptorsTask),
+                    .ContinueWith(providerTask =>
+                        new MetadataProviderDescriptor(providerTask.Result, contextsTask, interceptorsTask),
                         _taskFactory);
 
                 tasks.Add(task);

@@ -83,10 +83,10 @@ namespace GarlaTro.Core.MetadataLoaders
             // child, so a child looks at this module's contexts before the parent's.
             List<BaseMetadataContext> contexts = new List<BaseMetadataContext>(Context.Items);
             contexts.AddRange(_parentContext.Items);
-            CompositeMetadataContext context1 = new CompositeMetadataContext(contexts);
+            CompositeMetadataContext compositeContext = new CompositeMetadataContext(contexts);
             foreach (var requirementDescriptor in _descriptor.MetadataProviders)
             {
-                var childrenComponent = _childrenFactory.Create(requirementDescriptor, context1, interceptors, requirementOrder++);
+                var childrenComponent = _childrenFactory.Create(requirementDescriptor, compositeContext, interceptors, requirementOrder++);
 
                 // Children are only queued here; they run when the loader context processes them,
                 // not inside this method.

@@ -159,8 +159,8 @@ namespace GarlaTro.Core.Prerequisites
 
             public override void VisitLeave(NotPrerequisiteExpression prerequisite)
             {
-                var temp = _stack.Pop();
-                _stack.Push(!temp);
+                var operand = _stack.Pop();
+                _stack.Push(!operand);
             }
 
             public override void Visit(TruePrerequisite prerequisite)

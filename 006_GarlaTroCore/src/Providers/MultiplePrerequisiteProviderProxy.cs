@@ -61,15 +61,15 @@ namespace GarlaTro.Core.Providers
                     // All provider tasks are started before any is awaited, so they run
                     // concurrently; ContinueWhenAll then reads each Result once every task has
                     // finished.
-                    var task = new Task<bool>[_prerequisiteProviders.Count];
+                    var providerTasks = new Task<bool>[_prerequisiteProviders.Count];
                     for (var x = 0; x < _prerequisiteProviders.Count; x++)
                     {
-                        task[x] = _prerequisiteProviders[x].GetIsFaultedAsync(prerequisite);
+                        providerTasks[x] = _prerequisiteProviders[x].GetIsFaultedAsync(prerequisite);
                     }
 
                     // A provider task that faulted rethrows here through Result, so the combined
                     // task faults as well.
-                    return TaskFactory.ContinueWhenAll(task, tasks => tasks.Any(task1 => task1.Result));
+                    return TaskFactory.ContinueWhenAll(providerTasks, tasks => tasks.Any(providerTask => providerTask.Result));
                 })
                 .Unwrap(TaskFactory.Scheduler);
         }
@@ -86,13 +86,13 @@ namespace GarlaTro.Core.Providers
                         return ThreadingExtensions.TrueTask;
                     }
 
-                    var task = new Task<bool>[_prerequisiteProviders.Count];
+                    var providerTasks = new Task<bool>[_prerequisiteProviders.Count];
                     for (var x = 0; x < _prerequisiteProviders.Count; x++)
                     {
-                        task[x] = _prerequisiteProviders[x].GetIsPermittedAsync(prerequisite);
+                        providerTasks[x] = _prerequisiteProviders[x].GetIsPermittedAsync(prerequisite);
                     }
 
-                    return TaskFactory.ContinueWhenAll(task, tasks => CombineResult(tasks, task1 => task1.Result, prerequisite));
+                    return TaskFactory.ContinueWhenAll(providerTasks, tasks => CombineResult(tasks, providerTask => providerTask.Result, prerequisite));
                 })
                 .Unwrap(TaskFactory.Scheduler);
         }
@@ -309,14 +309,14 @@ namespace GarlaTro.Core.Providers
                 return ThreadingExtensions.FromValue(new T[0]);
             }
 
-            var task = new Task<T>[_prerequisiteProviders.Count];
+            var providerTasks = new Task<T>[_prerequisiteProviders.Count];
             // A provider that throws synchronously, rather than returning a faulted task, becomes
             // a faulted result task instead of an exception to the caller.
             try
             {
                 for (var x = 0; x < _prerequisiteProviders.Count; x++)
                 {
-                    task[x] = _prerequisiteProviders[x].GetValueAsync<T>(prerequisite);
+                    providerTasks[x] = _prerequisiteProviders[x].GetValueAsync<T>(prerequisite);
                 }
             }
             catch (Exception exception)
@@ -324,7 +324,7 @@ namespace GarlaTro.Core.Providers
                 return ThreadingExtensions.FromException<T[]>(exception);
             }
 
-            return TaskFactory.ContinueWhenAll(task, tasks => prerequisite.IsMultipleByOr() ? CombineTasksByOr(tasks) : CombineTasksByAnd(tasks));
+            return TaskFactory.ContinueWhenAll(providerTasks, tasks => prerequisite.IsMultipleByOr() ? CombineTasksByOr(tasks) : CombineTasksByAnd(tasks));
         }
 
         #endregion
