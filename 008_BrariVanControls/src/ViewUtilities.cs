@@ -336,9 +336,9 @@ namespace BrariVan.Controls
 
                     // Depth-first: matches are yielded in pre-order, and the search continues
                     // below a match.
-                    foreach (var obj in child.FindChildrenOfType(filter))
+                    foreach (var descendant in child.FindChildrenOfType(filter))
                     {
-                        yield return obj;
+                        yield return descendant;
                     }
                 }
             }

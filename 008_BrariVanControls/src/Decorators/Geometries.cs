@@ -68,15 +68,15 @@ namespace BrariVan.Controls.Decorators
                 /// </summary>
                 public static Geometry CreateRoundRectangle(Rect rect, Radii radii)
                 {
-                        var temp = new StreamGeometry();
-                        using (var context = temp.Open())
+                        var geometry = new StreamGeometry();
+                        using (var context = geometry.Open())
                         {
                                 GenerateRoundRectangle(context, rect, radii);
                         }
 
-                        temp.Freeze();
+                        geometry.Freeze();
 
-                        return temp;
+                        return geometry;
                 }
 
                 #endregion

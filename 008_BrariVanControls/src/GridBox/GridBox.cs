@@ -607,9 +607,9 @@ namespace BrariVan.Controls.GridBox
 
         static private bool CheckIsVisualChild(DependencyObject child, GridBox parent)
         {
-            for (var obj = child; obj != null; obj = obj is Visual || obj is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(obj) : LogicalTreeHelper.GetParent(obj))
+            for (var current = child; current != null; current = current is Visual || current is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current))
             {
-                if (Equals(obj, parent))
+                if (Equals(current, parent))
                 {
                     return true;
                 }

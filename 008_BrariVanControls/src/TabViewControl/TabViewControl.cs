@@ -690,8 +690,8 @@ namespace BrariVan.Controls.TabViewControl
                     // value it had.
                     for (int i = 0; i < items.Count; i++)
                     {
-                        object obj = items[i];
-                        TabViewItem tabViewItem = obj as TabViewItem;
+                        object item = items[i];
+                        TabViewItem tabViewItem = item as TabViewItem;
                         if (tabViewItem == null)
                         {
                             // Plain data items have no container until layout has run. Generating
@@ -699,7 +699,7 @@ namespace BrariVan.Controls.TabViewControl
                             // here, so IsSelected can be read. EnsureChildrenGenerated only acts
                             // when generation has not yet started.
                             EnsureChildrenGenerated();
-                            tabViewItem = ItemContainerGenerator.ContainerFromItem(obj) as TabViewItem;
+                            tabViewItem = ItemContainerGenerator.ContainerFromItem(item) as TabViewItem;
                         }
                         if (tabViewItem != null && tabViewItem.IsSelected)
                         {

@@ -27,20 +27,20 @@ namespace BrariVan.Controls.GridBox.FilterView
 
         protected override bool TryParse(object rawValue, out decimal? value)
         {
-            var str = rawValue as string;
+            var text = rawValue as string;
             // Blank text goes to the base parser. Other text uses decimal.TryParse with the
             // current culture.
-            if (string.IsNullOrWhiteSpace(str))
+            if (string.IsNullOrWhiteSpace(text))
                 return base.TryParse(rawValue, out value);
 
-            decimal temp;
-            if (!decimal.TryParse(str, out temp))
+            decimal parsed;
+            if (!decimal.TryParse(text, out parsed))
             {
                 value = null;
                 return false;
             }
 
-            value = temp;
+            value = parsed;
             return true;
         }
 

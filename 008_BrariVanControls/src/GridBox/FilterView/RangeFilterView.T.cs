@@ -206,10 +206,10 @@ namespace BrariVan.Controls.GridBox.FilterView
 
             try
             {
-                var temp = converter.ConvertFrom(rawValue);
-                if(temp == null)
+                var converted = converter.ConvertFrom(rawValue);
+                if(converted == null)
                     return false;
-                value = (T) temp;
+                value = (T) converted;
             }
             catch
             {
