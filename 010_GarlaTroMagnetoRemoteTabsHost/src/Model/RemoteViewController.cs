@@ -148,10 +148,10 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
 
             this.HandleIsSelectedChanged(this._controllerSet.SelectionController, new PropertyChangedEventArgs<bool>(false, this._controllerSet.SelectionController.IsSelected));
 
-            IntPtr remoteViewHandle1 = remoteViewHandle.GetValueOrDefault(this.GetRemoteViewHandle());
+            IntPtr resolvedRemoteViewHandle = remoteViewHandle.GetValueOrDefault(this.GetRemoteViewHandle());
 
             this._focusHandlerRegistrationDisposable = remoteViewFocusHandler
-                .Register(remoteViewHandle1, this);
+                .Register(resolvedRemoteViewHandle, this);
 
             this._controllerSet.ClosingController.WhenDestroyed(_ =>
             {
@@ -232,9 +232,9 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             {
                 this._remoteClientServiceFacade.Attach();
             }
-            catch (Exception e1)
+            catch (Exception exception)
             {
-                Logger.Error($"Failed to attach remotely", e1);
+                Logger.Error($"Failed to attach remotely", exception);
             }
         }
 

@@ -509,17 +509,17 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             _workspaceClientService.OpenLearnMore(articleKey);
         }
 
-        private void OnFeatureUsageRaiseRequests(IEnumerable<FeatureUsageEventDto> obj)
+        private void OnFeatureUsageRaiseRequests(IEnumerable<FeatureUsageEventDto> eventDtos)
         {
-            RaiseFeatureSuageEvent(obj.ToArray());
+            RaiseFeatureUsageEvent(eventDtos.ToArray());
         }
 
-        private void OnFeatureUsageRaiseRequest(FeatureUsageEventDto obj)
+        private void OnFeatureUsageRaiseRequest(FeatureUsageEventDto eventDto)
         {
-            RaiseFeatureSuageEvent(obj);
+            RaiseFeatureUsageEvent(eventDto);
         }
 
-        private void RaiseFeatureSuageEvent(params FeatureUsageEventDto[] eventDtos)
+        private void RaiseFeatureUsageEvent(params FeatureUsageEventDto[] eventDtos)
         {
             _workspaceClientService.RaiseFeatureUsageEvents(eventDtos);
         }
