@@ -104,14 +104,14 @@ namespace BrariVan.Common.Helpers
             }
             else if (instanceMethods.Count > 1)
             {
-                MethodInfo target1 = null;
+                MethodInfo bestMethod = null;
                 Type[] targetTypes = null;
 
                 Type[] argTypes = args
                     .Select(p => p?.GetType() ?? typeof(object))
                     .ToArray();
 
-                Func<Type[], Type[], bool> s_allAssignableFrom = (a, b) =>
+                Func<Type[], Type[], bool> allAssignableFrom = (a, b) =>
                 {
                     for (int iArg = 0; iArg < a.Length; iArg++)
                     {
@@ -129,22 +129,22 @@ namespace BrariVan.Common.Helpers
                         .Select(x => x.ParameterType)
                         .ToArray();
 
-                    if (s_allAssignableFrom(paramTargetTypes, argTypes))
+                    if (allAssignableFrom(paramTargetTypes, argTypes))
                     {
                         // A candidate replaces the current best when every best parameter type is
                         // assignable from it, so more specific wins. Example: for ("a"), M(string)
                         // beats M(object) in either order; on identical signatures the later one
                         // wins.
-                        if (target1 == null || s_allAssignableFrom(targetTypes, paramTargetTypes))
+                        if (bestMethod == null || allAssignableFrom(targetTypes, paramTargetTypes))
                         {
-                            target1 = method;
+                            bestMethod = method;
                             targetTypes = paramTargetTypes;
                         }
                     }
                 }
 
                 // Gives false with a null result when nothing qualifies or the call fails.
-                if (target1 != null && TryInvoke(target1, target, args, out result))
+                if (bestMethod != null && TryInvoke(bestMethod, target, args, out result))
                 {
                     return true;
                 }
