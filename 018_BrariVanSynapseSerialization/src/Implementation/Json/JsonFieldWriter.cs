@@ -111,9 +111,9 @@ namespace BrariVan.Synapse.Serialization.Implementation.Json
 			var w = (FieldWriter)_fields;
 
 			JavaScriptSerializer jss = new JavaScriptSerializer();
-			String str = jss.Serialize(w.Dictionary);
-			Logger.DebugFormat("Flush result '{0}'", str);
-			var data = System.Text.Encoding.UTF8.GetBytes(str);
+			String json = jss.Serialize(w.Dictionary);
+			Logger.DebugFormat("Flush result '{0}'", json);
+			var data = System.Text.Encoding.UTF8.GetBytes(json);
 
 			_stream.Write(data, 0, data.Length);
 			// Cleared after writing, so a second Flush writes only the fields added since the
