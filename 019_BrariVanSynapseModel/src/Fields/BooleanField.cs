@@ -42,9 +42,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IBooleanField;
+            var otherField = other as IBooleanField;
             // HasDefaultValue is not compared, so no default equals an explicit false.
-            return (temp != null && DefaultValue == temp.DefaultValue);
+            return (otherField != null && DefaultValue == otherField.DefaultValue);
         }
     }
 }

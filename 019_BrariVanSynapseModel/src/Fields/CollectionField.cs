@@ -38,9 +38,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as ICollectionField;
+            var otherField = other as ICollectionField;
             // Collections are equal only when their item field definitions are equal.
-            return (temp != null && Entry.Equals(temp.Entry));
+            return (otherField != null && Entry.Equals(otherField.Entry));
         }
     }
 }

@@ -43,9 +43,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IDateTimeField;
+            var otherField = other as IDateTimeField;
             // DateTime equality compares ticks only and ignores Kind.
-            return (temp != null && DefaultValue == temp.DefaultValue);
+            return (otherField != null && DefaultValue == otherField.DefaultValue);
         }
     }
 }

@@ -41,9 +41,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IDoubleField;
+            var otherField = other as IDoubleField;
             // With ==, NaN never equals NaN, so a field with a NaN default is not equal to itself.
-            return (temp != null && DefaultValue == temp.DefaultValue);
+            return (otherField != null && DefaultValue == otherField.DefaultValue);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IEnumField;
+            var otherField = other as IEnumField;
             // Both the default name and the referenced enumeration must match.
-            return (temp != null && DefaultValue == temp.DefaultValue && Enumeration.Equals(temp.Enumeration));
+            return (otherField != null && DefaultValue == otherField.DefaultValue && Enumeration.Equals(otherField.Enumeration));
         }
     }
 }

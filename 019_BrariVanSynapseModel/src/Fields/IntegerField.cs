@@ -41,9 +41,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IIntegerField;
+            var otherField = other as IIntegerField;
             // HasDefaultValue is not compared, so no default equals an explicit 0.
-            return (temp != null && DefaultValue == temp.DefaultValue);
+            return (otherField != null && DefaultValue == otherField.DefaultValue);
         }
     }
 }

@@ -39,9 +39,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IMessageField;
+            var otherField = other as IMessageField;
             // The referenced messages must be equal, which includes namespace, name and version.
-            return (temp != null && Message.Equals(temp.Message));
+            return (otherField != null && Message.Equals(otherField.Message));
         }
     }
 }

@@ -46,9 +46,9 @@ namespace BrariVan.Synapse.Model.Fields
 
         protected override bool EqualsTo(IField other)
         {
-            var temp = other as IStringField;
+            var otherField = other as IStringField;
             // Two null defaults compare equal.
-            return (temp != null && DefaultValue == temp.DefaultValue);
+            return (otherField != null && DefaultValue == otherField.DefaultValue);
         }
     }
 }

@@ -51,8 +51,8 @@ namespace BrariVan.Synapse.Model.References
 
         public override bool Equals(object obj)
         {
-            var temp = obj as IApplicationInstanceReference;
-            return (temp != null && Equals(temp));
+            var other = obj as IApplicationInstanceReference;
+            return (other != null && Equals(other));
         }
 
         public override int GetHashCode()

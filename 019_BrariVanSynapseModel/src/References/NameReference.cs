@@ -25,8 +25,8 @@ namespace BrariVan.Synapse.Model.References
 
         public override bool Equals(object obj)
         {
-            var temp = obj as INameReference;
-            return (temp != null && Equals(temp));
+            var other = obj as INameReference;
+            return (other != null && Equals(other));
         }
 
         public override int GetHashCode()
