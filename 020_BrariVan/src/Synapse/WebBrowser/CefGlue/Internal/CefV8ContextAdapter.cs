@@ -163,9 +163,9 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Internal
 
                 Log.InfoFormat("Context {0} Disposing", _contextName);
 
-                while (_boundObjects.TryTake(out var obj))
+                while (_boundObjects.TryTake(out var boundObject))
                 {
-                    obj.Dispose();
+                    boundObject.Dispose();
                 }
 
                 // Setting this to null is the disposed flag that CheckDisposed tests.

@@ -26,10 +26,10 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Internal
                 // A negative file time is shifted onto the 0001-01-01 tick origin.
                 // 504911232000000000 is the tick count of 1601-01-01. For example, -10 µs becomes
                 // ticks 504911231999999900, which is 1600-12-31 23:59:59.99999 UTC.
-                long num = ns + 504911232000000000L;
-                if (num <= 0L)
+                long ticks = ns + 504911232000000000L;
+                if (ticks <= 0L)
                     return DateTime.MinValue.ToLocalTime();
-                return new DateTime(num, DateTimeKind.Utc).ToLocalTime();
+                return new DateTime(ticks, DateTimeKind.Utc).ToLocalTime();
             }
 
             // FromFileTime returns local time, matching the local results of the branches above.
@@ -42,12 +42,12 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Internal
             if (utcDateTime < UtcWindowsEpoch)
             {
                 // Dates before 1601 are shifted by the same offset, but any non-negative tick
-                // count gives num ≥ 0 here. So the clamp only guards against the subtraction going
+                // count gives fileTime ≥ 0 here. So the clamp only guards against the subtraction going
                 // below zero.
-                long num = utcDateTime.Ticks - 504911232000000000L;
-                if (num < 0L)
-                    num = 0L;
-                return num / 10L;
+                long fileTime = utcDateTime.Ticks - 504911232000000000L;
+                if (fileTime < 0L)
+                    fileTime = 0L;
+                return fileTime / 10L;
             }
 
             return utcDateTime.ToFileTimeUtc() / 10L;

@@ -233,9 +233,9 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             {
                 lock (_map)
                 {
-                    if (_map.TryGetValue(key, out var val))
+                    if (_map.TryGetValue(key, out var innerMap))
                     {
-                        foreach (var pair in val)
+                        foreach (var pair in innerMap)
                         {
                             action(pair.Key, pair.Value);
                         }
@@ -254,15 +254,15 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             {
                 lock (_map)
                 {
-                    if (_map.TryGetValue(key, out var val) && val.TryGetValue(keyTwo, out var val2))
+                    if (_map.TryGetValue(key, out var innerMap) && innerMap.TryGetValue(keyTwo, out var value))
                     {
-                        action(val2);
+                        action(value);
 
-                        var success = val.Remove(keyTwo);
+                        var success = innerMap.Remove(keyTwo);
 
                         // Empty inner maps are removed, so Create's "outer key absent" test
                         // reflects live entries.
-                        if (val.Keys.Count == 0)
+                        if (innerMap.Keys.Count == 0)
                         {
                             _map.Remove(key);
                         }
@@ -278,18 +278,18 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             {
                 lock (_map)
                 {
-                    if (!_map.TryGetValue(key, out var val))
+                    if (!_map.TryGetValue(key, out var innerMap))
                     {
-                        val = new Dictionary<TLevelTwoKey, T>();
-                        _map.Add(key, val);
+                        innerMap = new Dictionary<TLevelTwoKey, T>();
+                        _map.Add(key, innerMap);
                     }
 
-                    if (val.ContainsKey(keyTwo))
+                    if (innerMap.ContainsKey(keyTwo))
                     {
                         return false;
                     }
 
-                    val.Add(keyTwo, value);
+                    innerMap.Add(keyTwo, value);
 
                     return true;
                 }
@@ -299,7 +299,7 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             {
                 lock (_map)
                 {
-                    if (_map.TryGetValue(id, out var val) && val.TryGetValue(contextId, out var value))
+                    if (_map.TryGetValue(id, out var innerMap) && innerMap.TryGetValue(contextId, out var value))
                     {
                         return value;
                     }
@@ -322,9 +322,9 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             {
                 lock (_map)
                 {
-                    foreach (var pair in _map.Values)
+                    foreach (var innerMap in _map.Values)
                     {
-                        foreach (var value in pair.Values)
+                        foreach (var value in innerMap.Values)
                         {
                             action(value);
                         }
