@@ -158,7 +158,7 @@ namespace GarlaTro.Magneto.UI.Windows
                     CreateMagnetoWindowTabComponentAsync(
                         (IMagnetoTabParentComponent)containerTask.Result, viewTask.Result, context))
                 .Unwrap(context.TaskFactory.Scheduler).ContinueWith(
-                            task1 => ShowMagnetoWindowTabComponentAsync(context, task1.Result), context.TaskFactory)
+                            tabComponentTask => ShowMagnetoWindowTabComponentAsync(context, tabComponentTask.Result), context.TaskFactory)
                 .Unwrap(context.TaskFactory.Scheduler);
         }
 

@@ -355,11 +355,11 @@ namespace GarlaTro.Magneto.UI.Windows
             IMagnetoTabComponent tabComponent = Children.FirstOrDefault(x => x.IsActive);
             if (tabComponent != null)
             {
-                IMagnetoWindowComponent window1 = this.GetController<IMagnetoWindowComponent>();
+                IMagnetoWindowComponent windowComponent = this.GetController<IMagnetoWindowComponent>();
                 Rectangle rectangle = window.GetRectangle();
                 // When the window holds a single group the hovered new-tab button is used;
                 // otherwise the button is looked up by this group's key.
-                Rectangle hoveredTabRectangle = window1.Children.Count() == 1
+                Rectangle hoveredTabRectangle = windowComponent.Children.Count() == 1
                     ? window.GetHoveredNewTabButton().GetRectangle()
                     : window.GetNewTabButtonById(this.ComponentKey).GetRectangle();
                 _addTabService.AddTabRequested(tabComponent.ComponentKey, rectangle, hoveredTabRectangle);

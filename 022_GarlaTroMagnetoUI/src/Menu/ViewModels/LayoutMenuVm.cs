@@ -819,8 +819,8 @@ namespace GarlaTro.Magneto.UI.Menu.ViewModels
 			// Longer values keep maxLength - 2 characters and gain "...", so the result is one
 			// character longer than maxLength. With maxLength 19, a 25-character title becomes 17
 			// characters plus "..." (20 in all). maxLength must be at least 2 or Substring throws.
-			string str = (value.Length <= maxLength) ? value : value.Substring(0, maxLength - 2) + "...";
-			return string.Format(format, str);
+			string shortened = (value.Length <= maxLength) ? value : value.Substring(0, maxLength - 2) + "...";
+			return string.Format(format, shortened);
 		}
 	}
 }
