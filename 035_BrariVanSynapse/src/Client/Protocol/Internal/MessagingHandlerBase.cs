@@ -94,11 +94,11 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
                 // request's token has been cancelled.
                 await channel.WriteMessage(faultMessage, CancellationToken.None);
             }
-            catch(Exception ex2) 
+            catch(Exception sendException) 
             {
                 Logger.WarnFormat(
                     "Request {0}: exception while sending fault message",
-                    ex2, 
+                    sendException, 
                     channelId
                 );
             }
