@@ -98,7 +98,7 @@ namespace GarlaTro.Magneto.UI.Windows
         /// <summary>
         /// All bits are set, so every view button is enabled until a narrower value is assigned.
         /// </summary>
-        private ViewButtons _viewButtons = unchecked((ViewButtons) (-1));
+        private ViewButtons _viewButtons = ViewButtons.All;
         private IModifiableContentComponentPart _menuComponentPart;
         private UiKey _correlationId;
         private ViewStyle _viewStyle;
