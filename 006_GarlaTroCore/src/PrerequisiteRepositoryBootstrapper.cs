@@ -136,7 +136,7 @@ namespace GarlaTro.Core
 
                 // The factory returns the controller typed as such; this cast only restates that
                 // type for the continuation's result.
-                return (IPrerequisiteRepositoryController)repository;
+                return repository;
             }, Scheduler);
         }
 

@@ -55,7 +55,7 @@ namespace GarlaTro.Core.InstanceContexts
                 return false;
             }
 
-            context = (T)(IResolutionContext)GetContext(contextKey);
+            context = (T)GetContext(contextKey);
             return true;
         }
 

@@ -30,7 +30,7 @@ namespace BrariVan.Common {
         public static void ArgumentIsNotEqualTo<T>(T value, T expectedValue, Func<Expression<Func<T>>> reference, Func<string> errorMessageProvider = null) {
             // Uses object.Equals, which boxes value types and treats two nulls as equal.
             if (Equals(value, expectedValue)) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 throw new ArgumentException(GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments(expectedValue)), paramName);
             }
         }
@@ -44,14 +44,14 @@ namespace BrariVan.Common {
         public static void ArgumentIsNotNull<T>(T value, Func<Expression<Func<T>>> reference, Func<string> errorMessageProvider = null) {
             // For a non-nullable value type T this check is never true, so the guard never throws.
             if (value == null) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 throw new ArgumentNullException(paramName, GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments("null")));
             }
         }
 
         public static void ArgumentIsNotNull<T>(T value, Expression<Func<T>> reference, Func<string> errorMessageProvider = null) {
             if (value == null) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference);
+                var paramName = ExpressionExtensions.GetParameterName(reference);
                 throw new ArgumentNullException(paramName, GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments("null")));
             }
         }
@@ -67,12 +67,12 @@ namespace BrariVan.Common {
         /// </summary>
         public static void ArgumentIsNotEmpty(string value, Func<Expression<Func<string>>> reference, Func<string> errorMessageProvider = null) {
             if (value == null) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 throw new ArgumentNullException(paramName, GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments("null")));
             }
 
             if (value.Length == 0) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 // The message is formatted with the value itself, which is empty here, so the
                 // default message shows an empty slot.
                 throw new ArgumentException(GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotBeMessage.FormatWithArguments(value)), paramName);
@@ -91,7 +91,7 @@ namespace BrariVan.Common {
 
         public static void ArgumentSatisfies<T>(bool value, Func<Expression<Func<T>>> reference, Func<string> errorMessageProvider = null) {
             if (!value) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 throw new ArgumentException(GenerateErrorMessage(errorMessageProvider, ArgumentShouldSatisfyMessage), paramName);
             }
         }
@@ -117,7 +117,7 @@ namespace BrariVan.Common {
         /// </summary>
         public static void ArgumentNotSatisfies<T>(bool value, Func<Expression<Func<T>>> reference, Func<string> errorMessageProvider = null) {
             if (value) {
-                var paramName = ExpressionExtensions.GetParameterName((Expression) reference());
+                var paramName = ExpressionExtensions.GetParameterName(reference());
                 throw new ArgumentException(GenerateErrorMessage(errorMessageProvider, ArgumentShouldNotSatisfyMessage), paramName);
             }
         }

@@ -34,7 +34,7 @@ namespace GarlaTro.Infrastructure.Contracts.Threading
             // skipped on the keyless provider key.
             if (!ReferenceEquals(Key, null))
             {
-                ((BaseMetadata)Key).Accept(visitor: visitor);
+                Key.Accept(visitor: visitor);
             }
         }
 
