@@ -13,8 +13,8 @@ namespace BrariVan.Controls.AutobahnComboBoxUtils
         /// </summary>
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            var text = (UIElement)Children[0];
-            var button = (UIElement)Children[1];
+            var text = Children[0];
+            var button = Children[1];
             text.Arrange(new Rect(0, 0, arrangeSize.Width, text.DesiredSize.Height));
             button.Arrange(new Rect(text.DesiredSize.Width - 2, 0, button.DesiredSize.Width, button.DesiredSize.Height));
             return arrangeSize;

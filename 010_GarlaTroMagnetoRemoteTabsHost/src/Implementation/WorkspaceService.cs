@@ -299,7 +299,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Implementation
         public void RequestLayoutSwitch(UiKey id)
         {
             // An empty key is passed on as null rather than as an id.
-            UiKey? targetLayoutId = id.IsEmpty ? (UiKey?)null : id;
+            UiKey? targetLayoutId = id.IsEmpty ? null : id;
 
             _workspaceManager.RequestLayoutSwitch(targetLayoutId, null);
         }

@@ -12,7 +12,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
         {
             // The wizard view model must also implement IFlyoutContentWithActions or this cast
             // throws.
-            return new FlyoutViewModel("Share selected views", ActionShareIcon, (IFlyoutContentWithActions) shareLayoutWizardViewModel, 475, true);
+            return new FlyoutViewModel("Share selected views", ActionShareIcon, shareLayoutWizardViewModel, 475, true);
         }
 
         private static Shape ActionShareIcon

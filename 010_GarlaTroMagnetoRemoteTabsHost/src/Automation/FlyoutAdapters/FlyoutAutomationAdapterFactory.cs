@@ -21,7 +21,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Automation.FlyoutAdapters
             // content is set.
             IFlyoutContentWithActions model = 
                 flyout.ViewModel.FlyoutGenericContent ?? 
-                (IFlyoutContentWithActions)flyout.ViewModel.FlyoutUserChoiceContent;
+                flyout.ViewModel.FlyoutUserChoiceContent;
             
             if (model == null)
             {

@@ -101,7 +101,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
             return FlyoutResult.Cancel;
 
           // Only SaveAndExit saves; any other non-cancel result discards changes.
-          IWindowCloseOperationCommand discardAndCloseCommand = result.Equals(WorkspaceFlyoutResult.SaveAndExit) ? (IWindowCloseOperationCommand)_saveAndCloseWindowCommand : _discardAndCloseWindowCommand;
+          IWindowCloseOperationCommand discardAndCloseCommand = result.Equals(WorkspaceFlyoutResult.SaveAndExit) ? _saveAndCloseWindowCommand : _discardAndCloseWindowCommand;
           foreach (var windowId in runningWindowsSnapshot)
             discardAndCloseCommand.Execute(state, windowId);
 

@@ -75,7 +75,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 .ContinueWith(confirmationResultTask =>
                 {
                     // Only Delete removes the window; Cancel, Close or any other result keeps it.
-                    if (confirmationResultTask.Result.Equals((FlyoutResult)WorkspaceFlyoutResult.Delete))
+                    if (confirmationResultTask.Result.Equals(WorkspaceFlyoutResult.Delete))
                     {
                         return RemoveWindow(window, windowComponent, state);
                     }
@@ -110,7 +110,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 .ContinueWith(confirmationResultTask =>
                 {
                     FlyoutResult confirmationResult = confirmationResultTask.Result;
-                    if (confirmationResult.Equals((FlyoutResult)WorkspaceFlyoutResult.Delete))
+                    if (confirmationResult.Equals(WorkspaceFlyoutResult.Delete))
                     {
                         // On Delete the result is held back until every area has finished its exit
                         // actions, so the window is not closed under a running action.

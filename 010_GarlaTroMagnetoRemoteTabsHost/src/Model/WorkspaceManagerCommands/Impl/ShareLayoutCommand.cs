@@ -320,7 +320,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
 			}).ConfigureAwait(false);
 			var result = await flyoutAction;
 
-			if (result.Equals((FlyoutResult)ShareLayoutFlyoutResult.TryAgain))
+			if (result.Equals(ShareLayoutFlyoutResult.TryAgain))
 			{
 				// Retry resets the same wizard to its first step and shows it again without a
 				// parent window.

@@ -139,7 +139,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                                                                              // Only SaveAndExit closes the tab, and only after
                                                                              // the area's exit actions finish; any other flyout
                                                                              // result leaves the tab open.
-                                                                             if (confirmationResultTask.Result.Equals((FlyoutResult)WorkspaceFlyoutResult.SaveAndExit))
+                                                                             if (confirmationResultTask.Result.Equals(WorkspaceFlyoutResult.SaveAndExit))
                                                                              {
                                                                                  return _areasClosingManager.WaitForExitActions(Enumerable.Repeat(confirmation.AreaId, 1))
                                                                                                             .ContinueWith(t =>
