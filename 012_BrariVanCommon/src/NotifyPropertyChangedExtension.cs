@@ -101,7 +101,7 @@ namespace BrariVan.Common
       // raised.
       setter(valueGetter(parent));
       // The change payload is ignored; the value is always re-read from the parent.
-      return ((IObservable<PropertyChange>)parent.OnValueChange(propertySelector)).Subscribe(e => setter(valueGetter(parent)));
+      return parent.OnValueChange(propertySelector).Subscribe(e => setter(valueGetter(parent)));
     }
 
     public static IObservable<string> GetPropertyChanges(this INotifyPropertyChanged observable)

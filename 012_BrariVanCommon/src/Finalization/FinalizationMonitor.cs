@@ -205,7 +205,7 @@ namespace BrariVan.Common.Finalization
                         {
                             _timer.Tick -= TimerTick;
                             _timer.Stop();
-                            ((IDisposable)_timer).Dispose();
+                            _timer.Dispose();
                         }
                     }
                 }
@@ -318,7 +318,7 @@ namespace BrariVan.Common.Finalization
                     }
 
                     // At exactly the deadline the entry still counts as pending.
-                    return _clock.CurrentBusinessTime <= _finalizationTime ? (bool?)null : false;
+                    return _clock.CurrentBusinessTime <= _finalizationTime ? null : false;
                 }
             }
 

@@ -68,7 +68,7 @@ namespace BrariVan.Common.Observers
         {
             // A null parent value yields null instead of throwing, so a broken chain simply stops
             // subscribing.
-            return target != null ? (INotifyPropertyChanged)accessor((T)target) : null;
+            return target != null ? accessor((T)target) : null;
         }
 
         private IObservable<TElement> GetObservableValue<TElement>(INotifyPropertyChanged target, Func<T, IObservable<TElement>> accessor)

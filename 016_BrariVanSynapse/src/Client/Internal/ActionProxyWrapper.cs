@@ -20,14 +20,14 @@ namespace BrariVan.Synapse.Client.Internal
 			_inner = inner;
 		}
 
-		public ActionMetadata Action => ((IActionProxyBase)_inner).Action;
+		public ActionMetadata Action => _inner.Action;
 
-		public ApplicationInstanceReference Host => ((IActionProxyBase)_inner).Host;
+		public ApplicationInstanceReference Host => _inner.Host;
 
-		public TimeSpan? DefaultTimeout => ((IActionProxyBase)_inner).DefaultTimeout;
+		public TimeSpan? DefaultTimeout => _inner.DefaultTimeout;
 
 		public Task<bool> CanInvoke() {
-			return ((IActionProxyBase)_inner).CanInvoke();
+			return _inner.CanInvoke();
 		}
 
 		public Task<TOutput> Invoke(TInput inputMessage) {

@@ -266,7 +266,7 @@ namespace BrariVan.Synapse.Client.Internal
 
             // The connection is registered after its log subscription, so both are released
             // through the disposer; the cast assumes the connection implements IAsyncDisposable.
-            _disposer.AddResource((IAsyncDisposable)_messagingConnection);
+            _disposer.AddResource(_messagingConnection);
 
             _discoveryService = new DiscoveryService(_messagingConnection, _actionProxyFactory, _actionTypeMapper);
             
