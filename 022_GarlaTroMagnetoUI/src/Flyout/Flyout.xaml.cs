@@ -53,7 +53,7 @@ namespace GarlaTro.Magneto.UI.Flyout
             {
                 parentRectangle = parentWindow.WindowState != WindowState.Minimized
                     ? parentWindow.GetRectangle()
-                    : (Drawing.Rectangle?) null;
+                    : null;
             }
 
             if (parentRectangle.HasValue)

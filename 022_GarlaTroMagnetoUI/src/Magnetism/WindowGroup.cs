@@ -159,7 +159,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
                     new IntPtr(this._api.ProcessId),
                     file.Handle,
                     IntPtr.Zero,
-                    ((IDisposable)file).Dispose);
+                    file.Dispose);
             }
         }
 

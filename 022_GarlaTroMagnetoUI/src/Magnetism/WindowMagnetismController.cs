@@ -346,7 +346,7 @@ namespace GarlaTro.Magneto.UI.Magnetism
 
             // The starting state depends on whether the window is already active when the
             // controller is built.
-            _state = magnetoWindow.IsActive ? (BaseState) ActiveState.Instance : DefaultState.Instance;
+            _state = magnetoWindow.IsActive ? ActiveState.Instance : DefaultState.Instance;
         }
 
         public void OnBeginMove()

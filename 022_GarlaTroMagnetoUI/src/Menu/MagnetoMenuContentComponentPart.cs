@@ -154,7 +154,7 @@ namespace GarlaTro.Magneto.UI.Menu
             // following check.
             if (previous != MenuViewModel)
             {
-                this.RaiseEvent(ContentChanged, new PropertyChangedEventArgs<object>((Object)previous, (Object)MenuViewModel));
+                this.RaiseEvent(ContentChanged, new PropertyChangedEventArgs<object>(previous, MenuViewModel));
             }
 
             if (previous != null)

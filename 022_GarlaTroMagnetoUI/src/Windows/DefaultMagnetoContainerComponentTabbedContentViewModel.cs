@@ -70,13 +70,13 @@ namespace GarlaTro.Magneto.UI.Windows
 			// Fetches the controller's state on the background scheduler, unwraps the inner task
 			// and wraps the result in the view-model state. A fault from creating the controller
 			// surfaces here through Result.
-			return _controllerTask.ContinueSynchronouslyWith((Task<IDockingAreaController> controllerTask) => ((IStateOriginator<DockingAreaStateV2>)controllerTask.Result).GetStateAsync(), _backgroundTaskFactory.Scheduler).Unwrap(_backgroundTaskFactory.Scheduler).ContinueSynchronouslyWith((Task<DockingAreaStateV2> tabsStateTask) => new DefaultMagnetoTabbedContainerViewModelStateV2(tabsStateTask.Result), _backgroundTaskFactory.Scheduler);
+			return _controllerTask.ContinueSynchronouslyWith((Task<IDockingAreaController> controllerTask) => controllerTask.Result.GetStateAsync(), _backgroundTaskFactory.Scheduler).Unwrap(_backgroundTaskFactory.Scheduler).ContinueSynchronouslyWith((Task<DockingAreaStateV2> tabsStateTask) => new DefaultMagnetoTabbedContainerViewModelStateV2(tabsStateTask.Result), _backgroundTaskFactory.Scheduler);
 		}
 
 		public Task SetStateAsync(DefaultMagnetoTabbedContainerViewModelStateV2 state)
 		{
 			// A call made before the controller exists is queued behind its creation, not dropped.
-			return _controllerTask.ContinueSynchronouslyWith<IDockingAreaController, Task>((Task<IDockingAreaController> controllerTask) => ((IStateOriginator<DockingAreaStateV2>)controllerTask.Result).SetStateAsync(state.DockingAreaState), _backgroundTaskFactory.Scheduler).Unwrap(_backgroundTaskFactory.Scheduler);
+			return _controllerTask.ContinueSynchronouslyWith<IDockingAreaController, Task>((Task<IDockingAreaController> controllerTask) => controllerTask.Result.SetStateAsync(state.DockingAreaState), _backgroundTaskFactory.Scheduler).Unwrap(_backgroundTaskFactory.Scheduler);
 		}
 
 		public Task<IDockingAreaController> ControllerPromise
@@ -91,7 +91,7 @@ namespace GarlaTro.Magneto.UI.Windows
 		{
 			// Taking the name from an expression keeps the raised event in step with a rename of
 			// the property.
-			DefaultMagnetoContainerComponentTabbedContentViewModel.TabRegionPaneViewModelPropertyName = ExpressionExtensions.GetParameterName<DefaultMagnetoContainerComponentTabbedContentViewModel, ITabRegionPaneViewModel>((System.Linq.Expressions.Expression<Func<DefaultMagnetoContainerComponentTabbedContentViewModel, ITabRegionPaneViewModel>>)((DefaultMagnetoContainerComponentTabbedContentViewModel o) => o.TabRegionPaneViewModel));
+			DefaultMagnetoContainerComponentTabbedContentViewModel.TabRegionPaneViewModelPropertyName = ExpressionExtensions.GetParameterName<DefaultMagnetoContainerComponentTabbedContentViewModel, ITabRegionPaneViewModel>((DefaultMagnetoContainerComponentTabbedContentViewModel o) => o.TabRegionPaneViewModel);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace GarlaTro.Magneto.UI.Windows
 				}
 				// Rewrites tab area ids in place on the tree just read. An id with no entry in the
 				// map keeps its value.
-				screenPartsHolder.Accept((IDockingDtoElementVisitor)new AreaIdUpdateVisitor(dictionary));
+				screenPartsHolder.Accept(new AreaIdUpdateVisitor(dictionary));
 				// The contained keys become the map's new values, one per remapped component. For
 				// example, {A→X, B→Y} yields X and Y.
 				return CloneWithNewKeys(screenPartsHolder, dictionary.Values.ToArray());

@@ -90,7 +90,7 @@ namespace GarlaTro.Magneto.UI.Windows
 				}
 				// Content drives a binding, so it is set through the UI task factory. The returned
 				// task completes once it is set.
-				return _uiTaskFactory.StartNew((Action)delegate
+				return _uiTaskFactory.StartNew(delegate
 				{
 					Content = uiContentComponentPart;
 				});
@@ -106,7 +106,7 @@ namespace GarlaTro.Magneto.UI.Windows
 		static DefaultTabLessMagnetoContainerComponentContent()
 		{
 			// The name comes from an expression, so it follows a rename of Content.
-			DefaultTabLessMagnetoContainerComponentContent.ContentPropertyName = ExpressionExtensions.GetParameterName<DefaultTabLessMagnetoContainerComponentContent, object>((System.Linq.Expressions.Expression<Func<DefaultTabLessMagnetoContainerComponentContent, object>>)(x => x.Content));
+			DefaultTabLessMagnetoContainerComponentContent.ContentPropertyName = ExpressionExtensions.GetParameterName<DefaultTabLessMagnetoContainerComponentContent, object>(x => x.Content);
 		}
 
 		/// <summary>
@@ -127,12 +127,12 @@ namespace GarlaTro.Magneto.UI.Windows
 				// neither controller, nothing is subscribed.
 				if (uiComponent.TryGetController<BrariVan.Shell.Contracts.Modularity.Controllers.ISelectionController>(out selectionController))
 				{
-					((ISelectionComponentPart)selectionController).IsSelectedChanged += OnComponentIsSelectedChanged;
+					selectionController.IsSelectedChanged += OnComponentIsSelectedChanged;
 				}
 				BrariVan.Shell.Contracts.Modularity.Controllers.IActivationController activationController;
 				if (uiComponent.TryGetController<BrariVan.Shell.Contracts.Modularity.Controllers.IActivationController>(out activationController))
 				{
-					((IActivationComponentPart)activationController).IsActiveChanged += OnComponentIsActiveChanged;
+					activationController.IsActiveChanged += OnComponentIsActiveChanged;
 				}
 			}
 
@@ -155,9 +155,9 @@ namespace GarlaTro.Magneto.UI.Windows
 					IMagnetoWindowComponent windowComponent;
 					// If no window controller is found in the tree for this key, nothing happens.
 					// A window that is already active is not activated again.
-					if (_uiRepository.TryResolveControllerInTree<IMagnetoWindowComponent>(_uiComponent.ComponentKey, out windowComponent) && !((IActivationComponentPart)windowComponent).IsActive)
+					if (_uiRepository.TryResolveControllerInTree<IMagnetoWindowComponent>(_uiComponent.ComponentKey, out windowComponent) && !windowComponent.IsActive)
 					{
-						((IActivationComponentPart)windowComponent).Activate();
+						windowComponent.Activate();
 					}
 				}
 			}

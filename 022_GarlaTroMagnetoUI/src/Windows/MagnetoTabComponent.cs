@@ -146,7 +146,7 @@ namespace GarlaTro.Magneto.UI.Windows
             _activationPart = new TabActivationPart(uiRepository, this, _componentView);
             // Content access is routed through the UI scheduler, so it can be called from other
             // threads.
-            _contentPart = new ContentComponentPartThreadSafeDecorator((IContentComponentPart) _componentView, uiTaskFactory.Scheduler);
+            _contentPart = new ContentComponentPartThreadSafeDecorator(_componentView, uiTaskFactory.Scheduler);
             _parentRegionControllerPart = new MagnetoWindowTabComponentParentRegionControllerPart(this, componentContainer.ComponentKey);
             // Tabs that need an explicit show request start hidden.
             _visibilityComponentPart = new VisibilityComponentPart(!needsExplicitShowRequest);
@@ -1005,7 +1005,7 @@ namespace GarlaTro.Magneto.UI.Windows
             {
                 if (OnClosing())
                 {
-                    ((IDestroyComponentPart) _owner).Destroy();
+                    _owner.Destroy();
                     return true;
                 }
                 return false;

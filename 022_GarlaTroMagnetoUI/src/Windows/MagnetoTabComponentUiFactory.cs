@@ -207,12 +207,12 @@ namespace GarlaTro.Magneto.UI.Windows
                 BindObservablePermissionComponentPartBuilder.CreateAndBindAvailability<IMagnetoTabComponent>(
                         onFaulted: component =>
                         {
-                            var requestedUiComponent = (IMagnetoTabComponent)component;
+                            var requestedUiComponent = component;
                             requestedUiComponent.ComponentView.AdornerContent = null;
                         },
                         onSucceeded: component =>
                         {
-                            var requestedUiComponent = (IMagnetoTabComponent)component;
+                            var requestedUiComponent = component;
                             requestedUiComponent.ComponentView.AdornerContent = requestedUiComponent.FaultedContent;
                         })
                     .WithUiScheduler();
@@ -239,7 +239,7 @@ namespace GarlaTro.Magneto.UI.Windows
             var buildFooterStep = new BuildFooterStep(statusBarProvider);
             var buildMenuStep = new BuildMenuStep(menuProvider);
             var buildIconStep = new IconBuilderStep((context, component, icon) =>
-                (((IIconComponentPart)(IMagnetoTabComponent)component).Icon = icon).FromValue());
+                (((IMagnetoTabComponent)component).Icon = icon).FromValue());
             var partsBuilder = new ParallelAggregatedComponentPartBuilder(
                 buildFooterStep, buildMenuStep, buildIconStep);
 
@@ -286,7 +286,7 @@ namespace GarlaTro.Magneto.UI.Windows
                     object disposable = content as IDisposable;
                     if (disposable != null)
                     {
-                        ((IController)component).WhenDestroyed(((IDisposable)disposable).Dispose);
+                        component.WhenDestroyed(((IDisposable)disposable).Dispose);
                     }
                 }, context.UiTaskFactory);
             }
@@ -310,12 +310,12 @@ namespace GarlaTro.Magneto.UI.Windows
                     // The provider is expected to return a modifiable part here; any other part
                     // makes this cast throw and faults the step.
                     IModifiableContentComponentPart menuComponentPart = (IModifiableContentComponentPart)task.Result;
-                    ((IMenuComponentController)(IMagnetoTabComponent)component).MenuComponentPart =
+                    ((IMagnetoTabComponent)component).MenuComponentPart =
                         menuComponentPart;
                     object disposable = menuComponentPart as IDisposable;
                     if (disposable != null)
                     {
-                        ((IController)component).WhenDestroyed(((IDisposable)disposable).Dispose);
+                        component.WhenDestroyed(((IDisposable)disposable).Dispose);
                     }
                 }, context.TaskFactory);
             }

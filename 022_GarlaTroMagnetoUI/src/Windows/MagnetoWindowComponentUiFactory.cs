@@ -94,7 +94,7 @@ namespace GarlaTro.Magneto.UI.Windows
 			var hasContent = containerComponent.Children.Any(x => x.TryGetController(out IContentSerializerPart _));
 			var scheduler = _backgroundTaskFactory.Scheduler;
 			var contentSerializationTask = hasContent
-				? serializer.SerializeState(((IContentComponentPart)containerComponent).Content)
+				? serializer.SerializeState(containerComponent.Content)
 				: ThreadingExtensions.FromValue<StateData>(null);
 			// The container state is read on the background scheduler and passed to the state
 			// handler, so a fault in GetStateAsync or WriteAsync surfaces when tasks[1].Result is
@@ -113,7 +113,7 @@ namespace GarlaTro.Magneto.UI.Windows
 				else
 				{
 					_exceptionHandlingStrategy.HandleOrRethrow(tasks[0].Exception);
-					state = ((IOriginalContentStatePart)containerComponent).OriginalContentState;
+					state = containerComponent.OriginalContentState;
 				}
 				return new ComponentState(tasks[1].Result, state);
 			});
@@ -181,7 +181,7 @@ namespace GarlaTro.Magneto.UI.Windows
 			var contentFactoryStep = ContentComponentPartBuilder.Create(component => (((IMagnetoWindowComponent)component).Window)).WithUiScheduler().WithSerializerPart(component => (IMagnetoWindowComponent)component).WithSucceededStep(windowFactoryStep).WithFaultedStep(aggregatedWindowSteps);
 			var permissionStep = PermissionComponentPartBuilder.Create<IMagnetoWindowComponent>().WithSucceededStep(contentFactoryStep).WithFaultedStep(aggregatedWindowSteps);
 
-			var iconStep = new IconBuilderStep((context, component, icon) => ThreadingExtensions.FromValue(((IIconComponentPart)(IMagnetoWindowComponent)component).Icon = icon));
+			var iconStep = new IconBuilderStep((context, component, icon) => ThreadingExtensions.FromValue(((IMagnetoWindowComponent)component).Icon = icon));
 			var freezeStep = new FreezeComponentPartBuilder();
 			var preferenceStep = new FocusComponentPartBuilderDecorator(activationStrategies);
 			var subscribeContainerRegionObserversStep = new SubscribeContainerRegionObserversStep();
@@ -239,7 +239,7 @@ namespace GarlaTro.Magneto.UI.Windows
 		private Task<IMagnetoWindowComponent> CreateComponentAndRestoreLayoutAsync(ComponentContext context, Task<IMagnetoWindowComponent> componentTask, Task<MagnetoWindowComponentState> stateTask)
 		{
 			return context.TaskFactory.ContinueWhenAll(componentTask, stateTask,
-				(c, s) => ((IStateOriginator<MagnetoWindowComponentState>)c.Result).SetStateAsync(s.Result)
+				(c, s) => c.Result.SetStateAsync(s.Result)
 					.ContinueSynchronouslyWith(setStateTask => { setStateTask.Wait(); return c.Result; }, context.TaskFactory.Scheduler)
 			).Unwrap(context.TaskFactory.Scheduler);
 		}

@@ -210,7 +210,7 @@ namespace GarlaTro.Magneto.UI.Windows
         public override void OnTabAdded(IMagnetoTabComponent tab)
         {
             _tabKey = tab.ComponentKey;
-            var familyKey = tab.Metadata.GetFamilyKey(tab as IController);
+            var familyKey = tab.Metadata.GetFamilyKey(tab);
             CallHost(s => s.AssocatedWithTab2(_remoteViewId, tab.ComponentKey, tab.Metadata.FactoryKey, familyKey,
                                               tab.IsContentSerializationSupported));
         }

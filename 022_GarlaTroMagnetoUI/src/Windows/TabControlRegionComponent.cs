@@ -207,13 +207,13 @@ namespace GarlaTro.Magneto.UI.Windows
                     .ContinueSynchronouslyWith(r =>
                                                {
                                                    r.Wait();
-                                                   return (Task)newRegion.Add(child);
+                                                   return newRegion.Add(child);
                                                }, _backgroundTaskFactory.Scheduler)
                     .Unwrap(_backgroundTaskFactory.Scheduler)
                     .ContinueSynchronouslyWith(a =>
                                                {
                                                    a.Wait();
-                                                   return (Task)newRegion.Initialize(child);
+                                                   return newRegion.Initialize(child);
                                                }, _backgroundTaskFactory.Scheduler)
                     .Unwrap(_backgroundTaskFactory.Scheduler);
             }

@@ -110,10 +110,10 @@ namespace GarlaTro.Magneto.UI.Menu.Components
             var linkedUiFactoryComponentPartBuilder = LinkedUiFactoryComponentPartBuilder.Create<IMagnetoMenuCommandComponent>();
 
             //icon
-            var iconBuilderStep = new IconBuilderStep((component, icon) => ((IIconComponentPart)(IMagnetoMenuCommandComponent)component).Icon = icon);
+            var iconBuilderStep = new IconBuilderStep((component, icon) => ((IMagnetoMenuCommandComponent)component).Icon = icon);
 
             //tooltip
-            var tooltipbuilderStep = new ToolTipBuilderStep((context, component, tooltip) => ((IToolTipComponentPart)(IMagnetoMenuCommandComponent)component).ToolTip = tooltip);
+            var tooltipbuilderStep = new ToolTipBuilderStep((context, component, tooltip) => ((IMagnetoMenuCommandComponent)component).ToolTip = tooltip);
 
             //faulted command
             var faultedCommandComponentPartBuilder = new FaultedCommandComponentPartBuilder();

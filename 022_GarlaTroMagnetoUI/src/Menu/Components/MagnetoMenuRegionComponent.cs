@@ -332,11 +332,11 @@ namespace GarlaTro.Magneto.UI.Menu.Components
         private static IPostCreateComponentStep CreateInitializeComponentStep()
         {
             // Icon
-            IPostCreateComponentStep iconStep = new IconBuilderStep((component, icon) => ((IIconComponentPart)(IMagnetoMenuRegionComponent)component).Icon = icon);
+            IPostCreateComponentStep iconStep = new IconBuilderStep((component, icon) => ((IMagnetoMenuRegionComponent)component).Icon = icon);
 
 
             // Tooltip
-            IPostCreateComponentStep tooltipStep = new ToolTipBuilderStep((context, component, tooltip) => ((IToolTipComponentPart)(IMagnetoMenuRegionComponent)component).ToolTip = tooltip);
+            IPostCreateComponentStep tooltipStep = new ToolTipBuilderStep((context, component, tooltip) => ((IMagnetoMenuRegionComponent)component).ToolTip = tooltip);
 
             // Permission
             IPostCreateComponentStep observablePermissionStep = ObservablePermissionComponentBuilderStep.Create<IMagnetoMenuRegionComponent>();

@@ -49,39 +49,39 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
                 {
                     // NaN means the tab leaves this limit unspecified, so the window keeps its
                     // current value instead of taking NaN.
-                    if (!double.IsNaN(((ISizeComponentController)singleComponent).MinHeight))
+                    if (!double.IsNaN(singleComponent.MinHeight))
                     {
-                        ((ISizeComponentController)c.Window).MinHeight = ((ISizeComponentController)singleComponent).MinHeight;
+                        c.Window.MinHeight = singleComponent.MinHeight;
                     }
 
-                    if (!double.IsNaN(((ISizeComponentController)singleComponent).MinWidth))
+                    if (!double.IsNaN(singleComponent.MinWidth))
                     {
-                        ((ISizeComponentController)c.Window).MinWidth = ((ISizeComponentController)singleComponent).MinWidth;
+                        c.Window.MinWidth = singleComponent.MinWidth;
                     }
 
-                    if (!double.IsNaN(((ISizeComponentController)singleComponent).MaxHeight))
+                    if (!double.IsNaN(singleComponent.MaxHeight))
                     {
-                        ((ISizeComponentController)c.Window).MaxHeight = ((ISizeComponentController)singleComponent).MaxHeight;
+                        c.Window.MaxHeight = singleComponent.MaxHeight;
                     }
 
-                    if (!double.IsNaN(((ISizeComponentController)singleComponent).MaxWidth))
+                    if (!double.IsNaN(singleComponent.MaxWidth))
                     {
-                        ((ISizeComponentController)c.Window).MaxWidth = ((ISizeComponentController)singleComponent).MaxWidth;
+                        c.Window.MaxWidth = singleComponent.MaxWidth;
                     }
 
                     // Dragging this component from a floating window will cause a resize with the content state; therefore avoid changing the size if there is such a state
-                    if (((IOriginalContentStatePart)containerComponentContext.ContainerComponent).OriginalContentState == null)
+                    if (containerComponentContext.ContainerComponent.OriginalContentState == null)
                     {
                         // Remote client windows keep their own height and width; only the min and
                         // max limits above are copied to them.
-                        if (!double.IsNaN(((ISizeComponentController)singleComponent).Height) && !c.Window.IsRemoteClient)
+                        if (!double.IsNaN(singleComponent.Height) && !c.Window.IsRemoteClient)
                         {
-                            ((ISizeComponentController)c.Window).Height = ((ISizeComponentController)singleComponent).Height;
+                            c.Window.Height = singleComponent.Height;
                         }
 
-                        if (!double.IsNaN(((ISizeComponentController)singleComponent).Width) && !c.Window.IsRemoteClient)
+                        if (!double.IsNaN(singleComponent.Width) && !c.Window.IsRemoteClient)
                         {
-                            ((ISizeComponentController)c.Window).Width = ((ISizeComponentController)singleComponent).Width;
+                            c.Window.Width = singleComponent.Width;
                         }
                     }
 
@@ -95,16 +95,16 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
                     EventHandler<PropertyChangedEventArgs<Size>> minSizeChangedHandler = (s, e) => this.OnSingleComponentMinSizeChanged(containerComponentContext, version, e.NewValue);
                     EventHandler<PropertyChangedEventArgs<Size>> maxSizeChangedHandler = (s, e) => this.OnSingleComponentMaxSizeChanged(containerComponentContext, version, e.NewValue);
 
-                    ((ISizeComponentController)singleComponent).SizeChanged += sizeChangedHandler;
-                    ((ISizeComponentController)singleComponent).MinSizeChanged += minSizeChangedHandler;
-                    ((ISizeComponentController)singleComponent).MaxSizeChanged += maxSizeChangedHandler;
+                    singleComponent.SizeChanged += sizeChangedHandler;
+                    singleComponent.MinSizeChanged += minSizeChangedHandler;
+                    singleComponent.MaxSizeChanged += maxSizeChangedHandler;
 
                     // Keeps the three removal actions together so they can all be undone together,
                     // or each emptied on its own when its handler finds itself stale.
                     this._singleComponentSizeSubscriptionToken = new SizeSubscriptionToken(
-                        () => ((ISizeComponentController)singleComponent).SizeChanged -= sizeChangedHandler,
-                        () => ((ISizeComponentController)singleComponent).MinSizeChanged -= minSizeChangedHandler,
-                        () => ((ISizeComponentController)singleComponent).MaxSizeChanged -= maxSizeChangedHandler);
+                        () => singleComponent.SizeChanged -= sizeChangedHandler,
+                        () => singleComponent.MinSizeChanged -= minSizeChangedHandler,
+                        () => singleComponent.MaxSizeChanged -= maxSizeChangedHandler);
                 },
                 version);
         }
@@ -126,10 +126,10 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             return containerComponentContext.ExecuteOnUiIfNotStaleAsync(
                 c =>
                 {
-                    ((ISizeComponentController)c.Window).MinHeight = components.Max(x => ((ISizeComponentController)x).MinHeight);
-                    ((ISizeComponentController)c.Window).MinWidth = components.Max(x => ((ISizeComponentController)x).MinWidth);
-                    ((ISizeComponentController)c.Window).MaxHeight = double.PositiveInfinity;
-                    ((ISizeComponentController)c.Window).MaxWidth = double.PositiveInfinity;
+                    c.Window.MinHeight = components.Max(x => x.MinHeight);
+                    c.Window.MinWidth = components.Max(x => x.MinWidth);
+                    c.Window.MaxHeight = double.PositiveInfinity;
+                    c.Window.MaxWidth = double.PositiveInfinity;
                 },
                 version);
         }
@@ -228,8 +228,8 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             Size newValue)
         {
             OnSingleComponentSizePropertyChanged(
-                (c, v) => ((ISizeComponentController)c.Window).MaxWidth = v,
-                (c, v) => ((ISizeComponentController)c.Window).MaxHeight = v,
+                (c, v) => c.Window.MaxWidth = v,
+                (c, v) => c.Window.MaxHeight = v,
                 () => this._singleComponentSizeSubscriptionToken.EmptyMaxSizeToken(), // If the container component is stale, empty the max size subscription
                 containerComponentContext,
                 version,
@@ -242,8 +242,8 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             Size newValue)
         {
             OnSingleComponentSizePropertyChanged(
-                (c, v) => ((ISizeComponentController)c.Window).MinWidth = v,
-                (c, v) => ((ISizeComponentController)c.Window).MinHeight = v,
+                (c, v) => c.Window.MinWidth = v,
+                (c, v) => c.Window.MinHeight = v,
                 () => this._singleComponentSizeSubscriptionToken.EmptyMinSizeToken(), // If the container component is stale, empty the min size subscription.
                 containerComponentContext,
                 version,
@@ -256,8 +256,8 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             Size newValue)
         {
             OnSingleComponentSizePropertyChanged(
-                (c, v) => ((ISizeComponentController)c.Window).Width = v,
-                (c, v) => ((ISizeComponentController)c.Window).Height = v,
+                (c, v) => c.Window.Width = v,
+                (c, v) => c.Window.Height = v,
                 () => this._singleComponentSizeSubscriptionToken.EmptySizeToken(), // If the container component is stale, empty the size subscription.
                 containerComponentContext,
                 version,

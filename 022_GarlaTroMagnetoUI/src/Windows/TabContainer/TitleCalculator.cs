@@ -85,7 +85,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
                     // The registry may coerce the requested title, and its result is what is
                     // applied to the container and window.
                     var title = this._windowsTitleRegistry.CoerceAndSetRunning(
-                        ((IController)c).ComponentKey,
+                        c.ComponentKey,
                         componentTitleResult.Title);
 
                     if (componentTitleResult.Generated)

@@ -26,13 +26,13 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
             // under the version captured here.
             void singleComponentOnViewButtonsChanged(object s, System.EventArgs e)
             {
-                this.UpdateViewButtons(containerComponentContext, version, ((IViewButtonsComponentPart)singleComponent).ViewButtons);
+                this.UpdateViewButtons(containerComponentContext, version, singleComponent.ViewButtons);
             }
 
-            ((IViewButtonsComponentPart)singleComponent).ViewButtonsChanged += singleComponentOnViewButtonsChanged;
-            this._singleComponentSubscription.Disposable = Disposable.Create(() => ((IViewButtonsComponentPart)singleComponent).ViewButtonsChanged -= singleComponentOnViewButtonsChanged);
+            singleComponent.ViewButtonsChanged += singleComponentOnViewButtonsChanged;
+            this._singleComponentSubscription.Disposable = Disposable.Create(() => singleComponent.ViewButtonsChanged -= singleComponentOnViewButtonsChanged);
 
-            return this.UpdateViewButtons(containerComponentContext, version, ((IViewButtonsComponentPart)singleComponent).ViewButtons);
+            return this.UpdateViewButtons(containerComponentContext, version, singleComponent.ViewButtons);
         }
 
         public Task OnMultipleComponents(
@@ -54,7 +54,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
         private Task UpdateViewButtons(OwnerTabContainerComponentContext containerComponentContext, int version, ViewButtons viewButtons)
         {
             return containerComponentContext.ExecuteOnUiIfNotStaleAsync(
-                c => ((IViewButtonsComponentPart)c.Window).ViewButtons = viewButtons,
+                c => c.Window.ViewButtons = viewButtons,
                 version);
         }
     }

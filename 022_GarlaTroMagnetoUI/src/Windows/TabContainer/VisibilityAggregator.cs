@@ -93,18 +93,18 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
 					// Only a maximized window takes focus when shown; the previous ShowActivated
 					// value is restored right after.
 					window.ShowActivated = window.WindowState == WindowState.Maximized;
-					((IVisibilityComponentPart)c.Window).Show();
+					c.Window.Show();
 					window.ShowActivated = showActivated;
 					// Read back the real window state, since Show may not leave the window
 					// visible.
-					afterChangeValue = ((IVisibilityComponentPart)c.Window).IsVisible;
+					afterChangeValue = c.Window.IsVisible;
 					_actualVisible = afterChangeValue;
 				}, version)
 				: ContainerComponentContext.ExecuteOnUiIfNotStaleAsync(c =>
 				{
 					this.RaiseEvent(IsVisibileChanging, new PropertyChangedEventArgs<bool>(true, false));
-					((IVisibilityComponentPart)c.Window).Hide();
-					afterChangeValue = ((IVisibilityComponentPart)c.Window).IsVisible;
+					c.Window.Hide();
+					afterChangeValue = c.Window.IsVisible;
 					_actualVisible = afterChangeValue;
 				}, version);
 

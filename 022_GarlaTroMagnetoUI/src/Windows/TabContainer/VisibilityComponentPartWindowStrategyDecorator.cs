@@ -79,7 +79,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
 			// The region owner is looked up first by the metadata region key, then by the
 			// controller's own key; if neither resolves, no strategy is applied.
 			if (!_uiRepository.TryResolveController(_uiComponent.Metadata.RegionKey, out regionOwner)
-				&& !_uiRepository.TryResolveController(((IController)_uiComponent).RegionKey, out regionOwner))
+				&& !_uiRepository.TryResolveController(_uiComponent.RegionKey, out regionOwner))
 			{
 				return;
 			}
@@ -87,8 +87,8 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
 			IWindow ownerWindow;
 			// The result is not checked, so the owner window may stay null when no window is found
 			// in the tree.
-			_uiRepository.TryResolveControllerInTree(((IController)regionOwner).ComponentKey, out ownerWindow);
-			var context = new WindowStrategyContext((IUiComponent)_uiComponent, regionOwner, (IWindow)window, _uiRepository,
+			_uiRepository.TryResolveControllerInTree(regionOwner.ComponentKey, out ownerWindow);
+			var context = new WindowStrategyContext(_uiComponent, regionOwner, window, _uiRepository,
 				ownerWindow, strategyControllerPart, _uiComponent.Window.ShouldSkipSplashOnRestore);
 			_windowStrategy.Apply(context);
 		}

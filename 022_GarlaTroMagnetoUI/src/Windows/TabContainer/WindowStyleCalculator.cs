@@ -54,7 +54,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
 
 		private static FrameworkElement GetFrameworkElement(IMagnetoWindowComponent containerComponent)
 		{
-			return (FrameworkElement)((IWindow)containerComponent.Window).RootVisual;
+			return (FrameworkElement)containerComponent.Window.RootVisual;
 		}
 
 		private void InitStyles(IMagnetoWindowComponent containerComponent)

@@ -26,7 +26,7 @@ namespace GarlaTro.Magneto.UI.Windows.TabContainer
 				return ThreadingExtensions.TrueTask;
 			}
 
-			UiKey familyKey = singleComponent.Metadata.GetFamilyKey((IController)singleComponent);
+			UiKey familyKey = singleComponent.Metadata.GetFamilyKey(singleComponent);
 			return UpdateStrategySettings(containerComponentContext, version, singleComponent.IsModal, singleComponent.Owner,
 				singleComponent.Placement, familyKey);
 		}
