@@ -115,7 +115,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 
 		public void DisposeRequest(string parameters)
 		{
-			Log.TraceFormat("Handling DisposeRequest({0})", (object)parameters);
+			Log.TraceFormat("Handling DisposeRequest({0})", parameters);
 			var disposeRequest = _jsonSerializer.Deserialize<DisposeRequestDto>(parameters);
 			// An unknown or already finished request id is ignored, so a late or duplicate dispose
 			// does nothing.
@@ -125,14 +125,14 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 
 		public void NotifyOnNext(string parameters)
 		{
-			Log.TraceFormat("Handling NotifyOnNext({0})", (object)parameters);
+			Log.TraceFormat("Handling NotifyOnNext({0})", parameters);
 			var notification = _jsonSerializer.Deserialize<OnNextNotificationDto>(parameters);
 			_hostedActionNotificationHandler.NotifyOnNext(notification.RequestId, notification.Data);
 		}
 
 		public void NotifyOnError(string parameters)
 		{
-			Log.TraceFormat("Handling NotifyOnError({0})", (object)parameters);
+			Log.TraceFormat("Handling NotifyOnError({0})", parameters);
 			var notification = _jsonSerializer.Deserialize<OnErrorNotificationDto>(parameters);
 			// The script only supplies a message string, so it is wrapped in an exception for the
 			// hosted action handler.
@@ -141,7 +141,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 
 		public void NotifyOnCompleted(string parameters)
 		{
-			Log.TraceFormat("Handling NotifyOnCompleted({0})", (object)parameters);
+			Log.TraceFormat("Handling NotifyOnCompleted({0})", parameters);
 			var notification = _jsonSerializer.Deserialize<OnCompleteNotificationDto>(parameters);
 			_hostedActionNotificationHandler.NotifyOnCompleted(notification.RequestId);
 		}

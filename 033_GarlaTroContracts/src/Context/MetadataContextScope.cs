@@ -62,7 +62,7 @@ namespace GarlaTro.Contracts.Context
         /// The metadata context.
         /// </param>
         public MetadataContextScope(BaseMetadataContext context)
-            : this((IEnumerable<BaseMetadataContext>)new[] { context })
+            : this(new[] { context })
         {
             // This check runs after the chained constructor has already pushed the scope, so a
             // null context is still wrapped in the array and the scope stays pushed.
@@ -80,7 +80,7 @@ namespace GarlaTro.Contracts.Context
         }
 
         public MetadataContextScope(BaseMetadataContext context, MetadataContextScopeMode mode)
-            : this((IEnumerable<BaseMetadataContext>)new[] { context }, mode)
+            : this(new[] { context }, mode)
         {
             Guard.ArgumentIsNotNull(context, "context");
         }

@@ -43,7 +43,7 @@ namespace GarlaTro.Contracts.Context
         {
             Guard.ArgumentIsNotNull(metadata, "metadata");
 
-            return GetPermission((BaseMetadataContext)metadata.Context);
+            return GetPermission(metadata.Context);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace GarlaTro.Contracts.Builders.RegistrationInstanceBuilders
         /// using the default <see cref="AttributeParameterDependencyProvider"/>.
         /// </summary>
         public RegistrationInstanceFactoryBuilder()
-            : this((IParameterDependencyProvider)AttributeParameterDependencyProvider.Default)
+            : this(AttributeParameterDependencyProvider.Default)
         {
         }
 

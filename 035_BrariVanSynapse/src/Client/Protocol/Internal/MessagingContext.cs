@@ -41,7 +41,7 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
         public async Task<T> PerformRequest<T>(
             IMessagingHandler<T> handler,
             CancellationToken cancellationToken) =>
-            await this.PerformRequest(handler, (ProtocolV1.EnvelopeMessage)null, cancellationToken);
+            await this.PerformRequest(handler, null, cancellationToken);
 
         /// <summary>
         /// With no initMessage a new id is generated (outgoing request); otherwise the id from
