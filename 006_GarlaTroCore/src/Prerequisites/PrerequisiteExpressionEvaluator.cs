@@ -193,8 +193,7 @@ namespace GarlaTro.Core.Prerequisites
             {
                 expression.Accept(this);
 
-                var observable = _stack.Pop();
-                return observable;
+                return _stack.Pop();
             }
 
             public override void VisitLeave(AndPrerequisiteExpression prerequisite)

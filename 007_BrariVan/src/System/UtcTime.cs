@@ -212,8 +212,7 @@ namespace System
             if (DateTimeOffset.TryParse(value, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal,
                                         out offset))
             {
-                var time = new UtcTime(offset.ToUniversalTime().UtcDateTime);
-                return time;
+                return new UtcTime(offset.ToUniversalTime().UtcDateTime);
             }
             return null;
         }

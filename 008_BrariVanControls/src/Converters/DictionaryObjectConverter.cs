@@ -37,8 +37,7 @@ namespace BrariVan.Controls.Converters
 
             // A null value never reaches the Hashtable, which would throw on a null key; a missing
             // key and a key mapped to null both give DefaultValue.
-            var result = value != null ? MappingDictionary[value] ?? DefaultValue : DefaultValue;
-            return result;
+            return value != null ? MappingDictionary[value] ?? DefaultValue : DefaultValue;
         }
 
         /// <inheritdoc/>

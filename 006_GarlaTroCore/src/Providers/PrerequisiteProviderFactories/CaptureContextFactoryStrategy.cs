@@ -22,8 +22,7 @@ namespace GarlaTro.Core.Providers.PrerequisiteProviderFactories
         /// <inheritdoc />
         public IFactoryStrategy Capture()
         {
-            CaptureContextFactoryStrategy result = new CaptureContextFactoryStrategy(_contextFactory, _contextFactory.Create());
-            return result;
+            return new CaptureContextFactoryStrategy(_contextFactory, _contextFactory.Create());
         }
 
         /// <inheritdoc />
