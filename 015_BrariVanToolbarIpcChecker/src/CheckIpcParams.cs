@@ -53,7 +53,7 @@ namespace BrariVan.Toolbar.IpcChecker
         public static CheckIpcParams FromCommandLineArguments(string[] args)
         {
             var arguments = new CommandLineArgumentParser(args);
-            var checkIpcParams = new CheckIpcParams
+            return new CheckIpcParams
             {
                 EventWaitHandleName = arguments.GetCommandLineArgumentValue(nameof(EventWaitHandleName)),
                 NamedPipeName = arguments.GetCommandLineArgumentValue(nameof(NamedPipeName)),
@@ -61,7 +61,6 @@ namespace BrariVan.Toolbar.IpcChecker
                 ParentWindowHwnd = ParseNullableIntPtr(
                     arguments.GetCommandLineArgumentValue(nameof(ParentWindowHwnd))),
             };
-            return checkIpcParams;
         }
 
         /// <summary>

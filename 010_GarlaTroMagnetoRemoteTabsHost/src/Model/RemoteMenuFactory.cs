@@ -30,8 +30,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
             int menuVersion)
         {
             var proxy = new NativeHandleContractWcfProxy(channelOperationProvider);
-            var remoteMenuViewVm = new RemoteMenuViewVm(proxy, menuVersion, _uiTaskFactory);
-            return remoteMenuViewVm;
+            return new RemoteMenuViewVm(proxy, menuVersion, _uiTaskFactory);
         }
     }
 }

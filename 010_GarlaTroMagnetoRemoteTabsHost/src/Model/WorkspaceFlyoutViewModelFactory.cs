@@ -184,8 +184,7 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                 appOpeningMessage = $"Closing this view will affect {Pluralize("application", confirmations.Length)}:";
                 confirmationsVm = new FlyoutConfirmationsVm(confirmations, null, _uiRepository);
             }
-            var saveAsModel = new WindowSaveAsFlyoutVm(title, appOpeningMessage, t => _windowsTitleRegistry.IsValid(windowId, t), confirmationsVm);
-            return saveAsModel;
+            return new WindowSaveAsFlyoutVm(title, appOpeningMessage, t => _windowsTitleRegistry.IsValid(windowId, t), confirmationsVm);
         }
 
         /// <summary>

@@ -22,9 +22,8 @@ namespace BrariVan.Toolbar.IpcChecker.IpcChecks
 
         public async Task<Tuple<string, string>[]> PerformCheck(CancellationToken cancellationToken)
         {
-            var componentChecks = (await Task.WhenAll(_hostIpcCheckers.Select(checker => GetStatusOfComponentCheck(checker, cancellationToken))).ConfigureAwait(false))
+            return (await Task.WhenAll(_hostIpcCheckers.Select(checker => GetStatusOfComponentCheck(checker, cancellationToken))).ConfigureAwait(false))
                 .Select(t => new Tuple<string, string>(t.Item1, t.Item2?.ToString() ?? "Success")).ToArray();
-            return componentChecks;
         }
 
         private async Task<Tuple<string, Exception>> GetStatusOfComponentCheck(IHostIpcChecker ipcChecker, CancellationToken cancellationToken)

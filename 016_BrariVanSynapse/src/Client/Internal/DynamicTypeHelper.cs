@@ -51,8 +51,7 @@ namespace BrariVan.Synapse.Client.Internal
 		{
 			var assemblyName = new AssemblyName("BrariVan.Synapse.Client.DynamicAssembly");
 			var assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Run);
-			var builder = assemblyBuilder.DefineDynamicModule("MainModule");
-			return builder;
+			return assemblyBuilder.DefineDynamicModule("MainModule");
 		}
 
 		private static void CreatePassThroughConstructors(TypeBuilder builder, Type baseType)

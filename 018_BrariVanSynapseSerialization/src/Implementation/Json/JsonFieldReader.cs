@@ -183,8 +183,7 @@ namespace BrariVan.Synapse.Serialization.Implementation.Json
 
 		public DateTime Read(IDateTimeField field)
 		{
-			var kv = _dateTimeStrategy.Deserialize(ReadField(field));
-			return kv;
+			return _dateTimeStrategy.Deserialize(ReadField(field));
 		}
 
 		public string Read(IStringField field)
