@@ -85,8 +85,7 @@ namespace GarlaTro.Magneto.UI.Windows
             return _tabRegionStateHandler.WriteAsync(new TabControlRegionComponentState())
                 .ContinueSynchronouslyWith(t =>
                                            {
-                                               ComponentState state = new ComponentState(t.Result, null);
-                                               return state;
+                                               return new ComponentState(t.Result, null);
                                            }, _backgroundTaskScheduler);
         }
 

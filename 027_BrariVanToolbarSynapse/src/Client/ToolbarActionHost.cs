@@ -161,7 +161,7 @@ namespace BrariVan.Toolbar.Synapse.Client
 
             // ToDictionary throws ArgumentException on duplicate variable names, so a request
             // carrying the same name twice fails here before anything is launched.
-            var res = await _applicationServiceProviderFactory()
+            return await _applicationServiceProviderFactory()
                 .LaunchApplication(
                     new ApplicationLaunchRequestDto(
                     applicationKey: message.ApplicationKey,
@@ -176,7 +176,6 @@ namespace BrariVan.Toolbar.Synapse.Client
                     height: null),
                     InteropRequestSource.Synapse)
                 .ConfigureAwait(false);
-            return res;
         }
 
         public async Task<ApplicationLaunchResponseMessage2> LaunchApplication4(ApplicationLaunchRequestMessage2 message, IInvocationContext invocationContext)

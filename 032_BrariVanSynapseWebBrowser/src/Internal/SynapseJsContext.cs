@@ -242,36 +242,31 @@ namespace BrariVan.Synapse.WebBrowser.Internal
 		private IObservable<JToken> DiscoverInternal(DiscoveryRequestDto dto)
 		{
 			IObservable<SynapseJsDiscoveryResult[]> resultsRequest = Connection.Discover(dto.Query.ToMetadataModel()).ToObservable();
-			IObservable<JToken> responseFactory = resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
-			return responseFactory;
+			return resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
 		}
 
 		private IObservable<JToken> DiscoverByApplicationInternal(DiscoverByApplicationRequestDto dto)
 		{ 
 			IObservable<SynapseJsDiscoveryResult[]> resultsRequest = Connection.Discover(dto.ApplicationReference.ToMetadataModel()).ToObservable();
-			IObservable<JToken> responseFactory = resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
-			return responseFactory;
+			return resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
 		}
 		
 		private IObservable<JToken> DiscoverByActionInternal(DiscoverByActionRequestDto dto)
 		{
 			IObservable<SynapseJsDiscoveryResult[]> resultsRequest = Connection.Discover(dto.ActionReference.ToMetadataModel()).ToObservable();
-			IObservable<JToken> responseFactory = resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
-			return responseFactory;
+			return resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
 		}
 		
 		private IObservable<JToken> DiscoverByInputInternal(DiscoverByInputRequestDto dto)
 		{
 			IObservable<SynapseJsDiscoveryResult[]> resultsRequest = Connection.Discover(dto.InputMessageReference.ToMetadataModel()).ToObservable();
-			IObservable<JToken> responseFactory = resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
-			return responseFactory;
+			return resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
 		}
 
 		private IObservable<JToken> DiscoverByInputAndOutputInternal(DiscoverByInputAndOutputRequestDto dto)
 		{
 			IObservable<SynapseJsDiscoveryResult[]> resultsRequest = Connection.Discover(dto.InputMessageReference.ToMetadataModel(), dto.OutputMessageReference.ToMetadataModel()).ToObservable();
-			IObservable<JToken> responseFactory = resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
-			return responseFactory;
+			return resultsRequest.Select(x => _jsonSerializer.Serialize(x.Select(sm => sm.ToDto())));
 		}
 
 		private IObservable<JObject> InvokeInternal(InvocationRequestDto dto)
