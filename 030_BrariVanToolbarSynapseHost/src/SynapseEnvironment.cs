@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Synapse.Host
         /// </summary>
         public void Dispose()
         {
-            ((IDisposable)ApplicationControl).Dispose();
+            ApplicationControl.Dispose();
             _interopConfigurationProvider.Dispose();
         }
     }
