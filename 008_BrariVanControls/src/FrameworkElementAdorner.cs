@@ -100,8 +100,7 @@ namespace BrariVan.Controls
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            var result = this._layoutConstructor.Arrange();
-            return result.Size;
+            return this._layoutConstructor.Arrange().Size;
         }
 
         protected override Visual GetVisualChild(int index)

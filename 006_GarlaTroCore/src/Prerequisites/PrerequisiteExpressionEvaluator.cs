@@ -221,8 +221,7 @@ namespace GarlaTro.Core.Prerequisites
 
             public override void VisitLeave(NotPrerequisiteExpression prerequisite)
             {
-                var result = _stack.Pop().Select(x => !x);
-                _stack.Push(result);
+                _stack.Push(_stack.Pop().Select(x => !x));
             }
 
             public override void Visit(TruePrerequisite prerequisite)
@@ -233,8 +232,7 @@ namespace GarlaTro.Core.Prerequisites
 
             public override void Visit(BasePrerequisite prerequisite)
             {
-                var result = _prerequisteFunc(prerequisite);
-                _stack.Push(result);
+                _stack.Push(_prerequisteFunc(prerequisite));
             }
         }
     }

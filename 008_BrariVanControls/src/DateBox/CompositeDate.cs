@@ -176,8 +176,7 @@ namespace BrariVan.Controls.DateBox
         {
             if (obj is CompositeDate)
             {
-                var value = (CompositeDate)obj;
-                return this.Equals(value);
+                return this.Equals((CompositeDate)obj);
             }
             
             return false;
