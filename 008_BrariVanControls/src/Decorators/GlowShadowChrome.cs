@@ -110,11 +110,11 @@ namespace BrariVan.Controls.Decorators
             extents.Inflate(blurRadius, blurRadius);
             Color actualShadowColor = this.Color;
 
-            double theta1 = theta * Math.PI / 180;
+            double thetaRadians = theta * Math.PI / 180;
             double offsetX = shadowDepth;
             double offsetY = shadowDepth;
-            double xVector = offsetX * Math.Cos(theta1) - offsetY * Math.Sin(theta1);
-            double yVector = offsetY * Math.Cos(theta1) + offsetX * Math.Sin(theta1);
+            double xVector = offsetX * Math.Cos(thetaRadians) - offsetY * Math.Sin(thetaRadians);
+            double yVector = offsetY * Math.Cos(thetaRadians) + offsetX * Math.Sin(thetaRadians);
 
             TranslateTransform translation = new TranslateTransform(xVector, yVector);
 

@@ -245,11 +245,11 @@ namespace BrariVan.Controls.Decorators
                 // spill past it.
                 drawingContext.PushClip(new RectangleGeometry(extents));
 
-                double theta1 = theta * Math.PI / 180;
+                double thetaRadians = theta * Math.PI / 180;
                 double offsetX = shadowDepth;
                 double offsetY = shadowDepth;
-                double xVector = offsetX * Math.Cos(theta1) - offsetY * Math.Sin(theta1);
-                double yVector = offsetY * Math.Cos(theta1) + offsetX * Math.Sin(theta1);
+                double xVector = offsetX * Math.Cos(thetaRadians) - offsetY * Math.Sin(thetaRadians);
+                double yVector = offsetY * Math.Cos(thetaRadians) + offsetX * Math.Sin(thetaRadians);
 
                 // The area grows toward the offset direction by the offset's size. Example:
                 // xVector -3 on a 100 wide area gives left 3 units further left and width 103.
