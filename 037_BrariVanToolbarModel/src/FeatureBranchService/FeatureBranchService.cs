@@ -52,11 +52,11 @@ namespace BrariVan.Toolbar.Model.FeatureBranchService
 
         private string GetFeatureBranchKey() => _settingsProvider.GetSettings<ToolbarSettings>().FeatureBranchKey;
 
-        private void OnAppUpdated(IToolbarApp obj)
+        private void OnAppUpdated(IToolbarApp app)
         {
             // Only manifest updates can change the set of feature branches, so other app updates
             // are ignored.
-            if (obj?.AppKey == "tbng_manifest")
+            if (app?.AppKey == "tbng_manifest")
             {
                 FeatureBranchesChanged.Invoke();
             }

@@ -33,13 +33,13 @@ namespace BrariVan.Synapse.Client
 
             // Cancellation or a queue that is complete and empty ends here with an exception
             // before the yield.
-            var obj = await queue.DequeueAsync(cancellationToken);
+            var item = await queue.DequeueAsync(cancellationToken);
 
             // The yield makes the rest of the caller run as a new continuation, so code after the
             // await does not run inline on the thread that completed the dequeue.
             await TaskEx.Yield();
             
-            return obj;
+            return item;
         }
     }
 }

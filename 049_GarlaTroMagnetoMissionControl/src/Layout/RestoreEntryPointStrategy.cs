@@ -183,9 +183,9 @@ namespace GarlaTro.Magneto.MissionControl.Layout
             private IEnumerable<IMissionControlLayoutNode> EnumerateNode(IMissionControlLayoutNode node)
             {
                 yield return node;
-                foreach (var node2 in node.Children)
-                    foreach (var node3 in EnumerateNode(node2))
-                        yield return node3;
+                foreach (var child in node.Children)
+                    foreach (var descendant in EnumerateNode(child))
+                        yield return descendant;
             }
 
             private Task ExecuteAsync(MissionControlComponentLayout[] componentLayouts)

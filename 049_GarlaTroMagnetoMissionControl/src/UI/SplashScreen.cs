@@ -420,9 +420,9 @@ namespace GarlaTro.Magneto.MissionControl.UI
                 // message does not start a second one.
                 if (report.Kind == DesktopShellProgressKind.StepFinished)
                 {
-                    if (_messageReports.TryRemove(report.Message, out var report1))
+                    if (_messageReports.TryRemove(report.Message, out var messageStage))
                     {
-                        report1.Dispose();
+                        messageStage.Dispose();
                     }
 
                     return;
