@@ -148,9 +148,9 @@ namespace BrariVan.Synapse.Client
                 // The null checks are defensive: the getters throw instead of returning null.
                 // Multiplying by the odd prime 397 before each XOR keeps field order significant,
                 // so swapping input and output references usually changes the hash.
-                int hashCode1 = Reference != null ? Reference.GetHashCode() : 0;
+                int hashCode = Reference != null ? Reference.GetHashCode() : 0;
                 return
-                    ((((((hashCode1 * 397) ^ (InputMessageReference != null ? InputMessageReference.GetHashCode() : 0)))) * 397)
+                    ((((((hashCode * 397) ^ (InputMessageReference != null ? InputMessageReference.GetHashCode() : 0)))) * 397)
                       ^ (OutputMessageReference != null ? OutputMessageReference.GetHashCode() : 0)) * 397 ^ (int)Kind;
             }
         }

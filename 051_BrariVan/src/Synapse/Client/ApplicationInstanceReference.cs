@@ -155,9 +155,9 @@ namespace BrariVan.Synapse.Client
         {
             unchecked
             {
-                var hashCode1 = this.Application != null ? this.Application.GetHashCode() : 0;
+                var hashCode = this.Application != null ? this.Application.GetHashCode() : 0;
                 // The hash uses the same three members as Equals, so equal references hash alike.
-                return (((hashCode1 * 397) ^ this.Instance) * 397) ^ (this.Broker != null ? this.Broker.GetHashCode() : 0);
+                return (((hashCode * 397) ^ this.Instance) * 397) ^ (this.Broker != null ? this.Broker.GetHashCode() : 0);
             }
         }
 

@@ -37,9 +37,9 @@ namespace BrariVan.Synapse.Serialization.Binary
 			{
 				throw new ArgumentNullException("readItem", "[NullGuard] readItem is null.");
 			}
-			int num = this.ReadLength();
+			int count = this.ReadLength();
 			List<T> list = new List<T>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < count; i++)
 			{
 				list.Add(readItem());
 			}
@@ -74,9 +74,9 @@ namespace BrariVan.Synapse.Serialization.Binary
 		{
 			// Strings carry a presence flag first, so false decodes to null and true is followed
 			// by the length-prefixed string.
-			bool flag = this._reader.ReadBoolean();
+			bool isPresent = this._reader.ReadBoolean();
 			string result = null;
-			if (flag)
+			if (isPresent)
 			{
 				result = this._reader.ReadString();
 			}

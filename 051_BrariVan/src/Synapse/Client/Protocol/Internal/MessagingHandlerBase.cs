@@ -53,11 +53,11 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
 				Logger.InfoFormat("Request {0} failed because of exception on remote side: {1}", id, remoteEx.OriginalMessage.Reason);
 				throw;
 			}
-			catch (Exception ex1) {
+			catch (Exception caught) {
 				// The exception is kept outside the catch block because the fault message is sent
 				// with an await. Its stack trace is preserved so the later throw keeps the
 				// original frames.
-				ex = ex1.PreserveStackTrace();
+				ex = caught.PreserveStackTrace();
 			}
 
 			try
@@ -73,9 +73,9 @@ namespace BrariVan.Synapse.Client.Protocol.Internal
 				// caller's token has been cancelled.
 				await channel.WriteMessage(faultMessage, CancellationToken.None);
 			}
-			catch (Exception ex2)
+			catch (Exception sendException)
 			{
-				Logger.WarnFormat("Request {0}: exception while sending fault message", ex2, id);
+				Logger.WarnFormat("Request {0}: exception while sending fault message", sendException, id);
 			}
 
 			// Cancellation that the caller asked for is rethrown as it is. Any other failure is
