@@ -171,7 +171,7 @@ public sealed class UiCoreMetadataProvider : BaseRegistrationMetadataProvider
         var centerPrimaryScreenRightTopStrategy = CreatePrimaryScreenTopRightStrategy(screenService);
 
         IWindowPositionStrategy keepStrategy = new VisibleScreenWindowPositionStrategy(screenService);
-        IWindowPositionStrategy centerPrimaryScreenStrategy2 = new CenterPrimaryScreenWindowPositionStrategy(screenService);
+        IWindowPositionStrategy finalCenterPrimaryScreenStrategy = new CenterPrimaryScreenWindowPositionStrategy(screenService);
 
         // The selector receives its candidates in order: keep the window on a visible screen,
         // center on the owner, center on the primary screen, top right of the primary screen. The
@@ -182,7 +182,7 @@ public sealed class UiCoreMetadataProvider : BaseRegistrationMetadataProvider
                 DecorateWindowStrategy(centerOwnerStrategy),
                 DecorateWindowStrategy(centerPrimaryScreenStrategy),
                 DecorateWindowStrategy(centerPrimaryScreenRightTopStrategy),
-                centerPrimaryScreenStrategy2
+                finalCenterPrimaryScreenStrategy
             );
 
         // The splash-screen decorator wraps the whole position selection, so a window shown while

@@ -52,9 +52,9 @@ namespace GarlaTro.UI
             return null;
         }
 
-        private void OnPostCallback(object obj)
+        private void OnPostCallback(object state)
         {
-            this.TryExecuteTask((Task)obj);
+            this.TryExecuteTask((Task)state);
         }
     }
 }

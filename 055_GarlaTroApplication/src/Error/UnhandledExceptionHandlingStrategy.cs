@@ -57,9 +57,9 @@ namespace GarlaTro.Application.Error
             }
         }
 
-        private static void ShowMessageBox(object obj)
+        private static void ShowMessageBox(object state)
         {
-            var exception = (Exception)obj;
+            var exception = (Exception)state;
             MessageBox.Show(exception.Message + Environment.NewLine + Environment.NewLine + exception.StackTrace, "Error", MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
             Logger.Info("Exception publisher successfully showed non-friendly user message dialog.");
         }

@@ -130,17 +130,17 @@ namespace GarlaTro.UI.StateSerialization
 		/// </summary>
 		private System.Threading.Tasks.Task<Container<SerializationDescriptor<TState, TCustomSerialized>>> GetCustomSerializer<TState, TCustomSerialized>(StateKey<TState> stateKey)
 		{
-			StateKey<TCustomSerialized> stateKey1 = stateKey.ChangeType<TCustomSerialized>();
-			System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>> task = this._stateConverterRepository.FindConverterChainAsync(stateKey, stateKey1);
-			System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>> task1 = this._stateConverterRepository.FindConverterChainAsync(stateKey1, stateKey);
-			return this._backgroundTaskFactory.ContinueWhenAll<Container<BaseStateDataConverterMetadata[]>, Container<SerializationDescriptor<TState, TCustomSerialized>>>(new System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>>[] { task, task1 }, (System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>>[] tasks) => {
+			StateKey<TCustomSerialized> customStateKey = stateKey.ChangeType<TCustomSerialized>();
+			System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>> serializationChainTask = this._stateConverterRepository.FindConverterChainAsync(stateKey, customStateKey);
+			System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>> deserializationChainTask = this._stateConverterRepository.FindConverterChainAsync(customStateKey, stateKey);
+			return this._backgroundTaskFactory.ContinueWhenAll<Container<BaseStateDataConverterMetadata[]>, Container<SerializationDescriptor<TState, TCustomSerialized>>>(new System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>>[] { serializationChainTask, deserializationChainTask }, (System.Threading.Tasks.Task<Container<BaseStateDataConverterMetadata[]>>[] tasks) => {
 				// A missing chain counts as empty, so it falls through to an empty Container.
 				// Chains of two or more steps are also ignored here.
-				BaseStateDataConverterMetadata[] valueOrDefault = task.Result.GetValueOrDefault(new BaseStateDataConverterMetadata[0]);
-				BaseStateDataConverterMetadata[] baseStateDataConverterMetadataArray = task1.Result.GetValueOrDefault(new BaseStateDataConverterMetadata[0]);
-				if (valueOrDefault.Length == 1 && baseStateDataConverterMetadataArray.Length == 1)
+				BaseStateDataConverterMetadata[] serializationChain = serializationChainTask.Result.GetValueOrDefault(new BaseStateDataConverterMetadata[0]);
+				BaseStateDataConverterMetadata[] deserializationChain = deserializationChainTask.Result.GetValueOrDefault(new BaseStateDataConverterMetadata[0]);
+				if (serializationChain.Length == 1 && deserializationChain.Length == 1)
 				{
-					return new Container<SerializationDescriptor<TState, TCustomSerialized>>(new SerializationDescriptor<TState, TCustomSerialized>(this._prerequisiteRepository, valueOrDefault[0], baseStateDataConverterMetadataArray[0], this._backgroundTaskFactory.Scheduler));
+					return new Container<SerializationDescriptor<TState, TCustomSerialized>>(new SerializationDescriptor<TState, TCustomSerialized>(this._prerequisiteRepository, serializationChain[0], deserializationChain[0], this._backgroundTaskFactory.Scheduler));
 				}
 				return new Container<SerializationDescriptor<TState, TCustomSerialized>>();
 			});

@@ -112,11 +112,11 @@ namespace GarlaTro.UI.StateSerialization
 				where TPrerequisite : IFactory<TSource, Task<TTarget>>
 			{
 				StateHandler.ConverterMetadataVisitor converterMetadataVisitor = new StateHandler.ConverterMetadataVisitor(this._prerequisiteRepository, this._backgroundTaskFactory);
-				BaseStateDataConverterMetadata[] baseStateDataConverterMetadataArray = this._converterChain;
-				for (int i = 0; i < baseStateDataConverterMetadataArray.Length; i++)
+				BaseStateDataConverterMetadata[] converterChain = this._converterChain;
+				for (int i = 0; i < converterChain.Length; i++)
 				{
-					BaseStateDataConverterMetadata baseStateDataConverterMetadatum = baseStateDataConverterMetadataArray[i];
-					baseStateDataConverterMetadatum.Accept(converterMetadataVisitor);
+					BaseStateDataConverterMetadata converterMetadata = converterChain[i];
+					converterMetadata.Accept(converterMetadataVisitor);
 					// Each Accept returns a visitor whose factory runs every step so far. After
 					// the loop it converts from the chain's first source to its last target.
 					converterMetadataVisitor = converterMetadataVisitor.ValueHolder;
