@@ -56,21 +56,20 @@ namespace Xceed.Wpf.AvalonDock.Controls
                     // Traces the tab row's bottom edge to the tab, up around the tab's detection
                     // rect, back down, then around the pane body, so the preview reads as a tab
                     // plus its content.
-                    var path1 = new PathFigure { StartPoint = new Point(areaRect.Left, tabItemRect.Bottom) };
-                    path1.Segments.Add(new LineSegment { Point = tabItemRect.BottomLeft });
-                    path1.Segments.Add(new LineSegment { Point = tabItemRect.TopLeft });
-                    path1.Segments.Add(new LineSegment { Point = tabItemRect.TopRight });
-                    path1.Segments.Add(new LineSegment { Point = tabItemRect.BottomRight });
-                    path1.Segments.Add(new LineSegment { Point = new Point(areaRect.Right, tabItemRect.Bottom) });
-                    path1.Segments.Add(new LineSegment { Point = areaRect.BottomRight });
-                    path1.Segments.Add(new LineSegment { Point = areaRect.BottomLeft });
-                    path1.IsClosed = true;
-                    path1.IsFilled = true;
+                    var outline = new PathFigure { StartPoint = new Point(areaRect.Left, tabItemRect.Bottom) };
+                    outline.Segments.Add(new LineSegment { Point = tabItemRect.BottomLeft });
+                    outline.Segments.Add(new LineSegment { Point = tabItemRect.TopLeft });
+                    outline.Segments.Add(new LineSegment { Point = tabItemRect.TopRight });
+                    outline.Segments.Add(new LineSegment { Point = tabItemRect.BottomRight });
+                    outline.Segments.Add(new LineSegment { Point = new Point(areaRect.Right, tabItemRect.Bottom) });
+                    outline.Segments.Add(new LineSegment { Point = areaRect.BottomRight });
+                    outline.Segments.Add(new LineSegment { Point = areaRect.BottomLeft });
+                    outline.IsClosed = true;
+                    outline.IsFilled = true;
 
-                    path1.Freeze();
+                    outline.Freeze();
 
-                    var pathGeo = new PathGeometry(new[] { path1 });
-                    return pathGeo;
+                    return new PathGeometry(new[] { outline });
 
 			}
             throw new System.NotSupportedException();

@@ -187,66 +187,66 @@ public class LayoutAnchorablePaneControl : TabViewControl, ILayoutControl
         // the gesture.
         if (enableGestures)
         {
-            var item = new CommandOnGlobalGestureBehavior
+            var nextTabGesture = new CommandOnGlobalGestureBehavior
             {
                 Key = Key.Tab,
                 Modifiers = ModifierKeys.Control
             };
-            BindingOperations.SetBinding(item, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
+            BindingOperations.SetBinding(nextTabGesture, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
             {
                 Source = model,
                 Path = new global::System.Windows.PropertyPath(Nameof<LayoutAnchorablePane>.Property<ICommand>(lap => lap.ActivateNextTabCommand), Array.Empty<object>()),
                 Mode = BindingMode.OneWay
             });
-            item.Attach(this);
-            var item2 = new CommandOnGlobalGestureBehavior
+            nextTabGesture.Attach(this);
+            var previousTabGesture = new CommandOnGlobalGestureBehavior
             {
                 Key = Key.Tab,
                 Modifiers = ModifierKeys.Control | ModifierKeys.Shift
             };
-            BindingOperations.SetBinding(item2, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
+            BindingOperations.SetBinding(previousTabGesture, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
             {
                 Source = model,
                 Path = new global::System.Windows.PropertyPath(Nameof<LayoutAnchorablePane>.Property<ICommand>(lap => lap.ActivatePreviousTabCommand), Array.Empty<object>()),
                 Mode = BindingMode.OneWay
             });
-            item2.Attach(this);
-            var item3 = new CommandOnGlobalGestureBehavior
+            previousTabGesture.Attach(this);
+            var shareTabGesture = new CommandOnGlobalGestureBehavior
             {
                 Key = Key.L,
                 Modifiers = ModifierKeys.Alt | ModifierKeys.Shift
             };
-            BindingOperations.SetBinding(item3, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
+            BindingOperations.SetBinding(shareTabGesture, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
             {
                 Source = model,
                 Path = new global::System.Windows.PropertyPath(Nameof<LayoutAnchorablePane>.Property<ICommand>(lap => lap.ShareCurrentTabCommand), Array.Empty<object>()),
                 Mode = BindingMode.OneWay
             });
-            item3.Attach(this);
-            var item4 = new CommandOnGlobalGestureBehavior
+            shareTabGesture.Attach(this);
+            var addTabGesture = new CommandOnGlobalGestureBehavior
             {
                 Key = Key.T,
                 Modifiers = ModifierKeys.Control
             };
-            BindingOperations.SetBinding(item4, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
+            BindingOperations.SetBinding(addTabGesture, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
             {
                 Source = model,
                 Path = new global::System.Windows.PropertyPath(Nameof<LayoutAnchorablePane>.Property<ICommand>(lap => lap.AddTabCommand), Array.Empty<object>()),
                 Mode = BindingMode.OneWay
             });
-            item4.Attach(this);
-            var item5 = new CommandOnGlobalGestureBehavior
+            addTabGesture.Attach(this);
+            var closeTabGesture = new CommandOnGlobalGestureBehavior
             {
                 Key = Key.F4,
                 Modifiers = ModifierKeys.Control
             };
-            BindingOperations.SetBinding(item5, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
+            BindingOperations.SetBinding(closeTabGesture, CommandOnGlobalGestureBehavior.CommandProperty, new Binding
             {
                 Source = model,
                 Path = new global::System.Windows.PropertyPath(Nameof<LayoutAnchorablePane>.Property<ICommand>(lap => lap.CloseTabCommand), Array.Empty<object>()),
                 Mode = BindingMode.OneWay
             });
-            item5.Attach(this);
+            closeTabGesture.Attach(this);
         }
         // Pushes the new size into the model on every size change. OnLayoutUpdated ignores both of
         // its arguments, so passing null is enough.

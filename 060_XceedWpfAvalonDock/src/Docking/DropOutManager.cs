@@ -194,9 +194,9 @@ namespace Xceed.Wpf.AvalonDock.Docking
             // before the removal loop below.
             foreach (LayoutAnchorable content in paneModel.Children)
             {
-                IParentRegionController oldWindowContainerRegionController1 = _dockingAreaUiComponentElementRegistry.GetContainedComponentDropOutController(content);
+                IParentRegionController dropOutController = _dockingAreaUiComponentElementRegistry.GetContainedComponentDropOutController(content);
                 content.Content = null;
-                oldWindowContainerRegionController.Add(oldWindowContainerRegionController1);
+                oldWindowContainerRegionController.Add(dropOutController);
             }
 
             // Removing from the end keeps the remaining indices valid on each step.
