@@ -11,7 +11,7 @@ namespace BrariVan.Toolbar.UI
     {
         static MessageBoxEx()
         {
-            Show = (s, s1, arg3, arg4) => MessageBox.Show(s, s1, arg3, arg4);
+            Show = (text, caption, buttons, icon) => MessageBox.Show(text, caption, buttons, icon);
         }
 
         public static Action<string, string, MessageBoxButton, MessageBoxImage> Show;

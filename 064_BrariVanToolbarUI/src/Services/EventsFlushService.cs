@@ -59,7 +59,7 @@ namespace BrariVan.Toolbar.UI.Services
 		/// Fire-and-forget: the invalidation is not delayed by the flush, and failures are only
 		/// logged.
 		/// </summary>
-		private void OnSessionInvalidation(RegisterAsyncOperation obj)
+		private void OnSessionInvalidation(RegisterAsyncOperation registerAsyncOperation)
 		{
 			TaskHelper.IgnoreAwait(FlushEvents(), Log, "Failed to flush events");
 		}

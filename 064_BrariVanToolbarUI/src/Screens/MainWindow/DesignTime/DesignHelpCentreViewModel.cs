@@ -13,26 +13,26 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.DesignTime
     {
         public DesignHelpCentreViewModel()
         {
-            var helpCentreItemViewModel = new HelpCentreItemViewModel(
+            var helpItem = new HelpCentreItemViewModel(
                 "ContextHelpOutlineIcon",
                 "Help",
                 new AwaitableActionCommand(() => Foundation.TaskHelper.CompletedTask));
-            var helpCentreItemViewModel1 = new HelpCentreItemViewModel(
+            var supportChatItem = new HelpCentreItemViewModel(
                 "ChatOutlineIcon",
                 "Support Chat",
                 new AwaitableActionCommand(() => Foundation.TaskHelper.CompletedTask));
             // Kept in a field so the "Contact Information" entry and ShowContactInformationCommand
             // share the same command instance.
             _showContactInformationCommand = new AwaitableActionCommand(() => Foundation.TaskHelper.CompletedTask);
-            var helpCentreItemViewModel2 = new HelpCentreItemViewModel("PhoneOutlineIcon", "Contact Information", _showContactInformationCommand);
+            var contactInformationItem = new HelpCentreItemViewModel("PhoneOutlineIcon", "Contact Information", _showContactInformationCommand);
 
             // Order here is the order the entries appear in the designer: Help, Support Chat,
             // Contact Information.
             Items = new List<IHelpCentreItemViewModel>
             {
-                helpCentreItemViewModel,
-                helpCentreItemViewModel1,
-                helpCentreItemViewModel2,
+                helpItem,
+                supportChatItem,
+                contactInformationItem,
             };
         }
 

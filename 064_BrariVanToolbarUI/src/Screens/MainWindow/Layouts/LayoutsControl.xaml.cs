@@ -40,17 +40,17 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
         /// </summary>
         private void MoreButton_Click(object sender, RoutedEventArgs e)
         {
-            var obj = sender as FrameworkElement;
+            var moreButton = sender as FrameworkElement;
 
             FrameworkElement borderItem;
-            if (obj != null && obj.TryFindParentByName("ButtonBorder", out borderItem))
+            if (moreButton != null && moreButton.TryFindParentByName("ButtonBorder", out borderItem))
             {
                 var cm = borderItem.ContextMenu;
                 if (cm != null)
                 {
-                    cm.DataContext = obj.DataContext;
+                    cm.DataContext = moreButton.DataContext;
                     cm.Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom;
-                    cm.PlacementTarget = obj;
+                    cm.PlacementTarget = moreButton;
                     cm.IsOpen = true;
                 }
             }
@@ -63,12 +63,12 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.Layouts
         /// </summary>
         private void ButtonBorder_OnContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            var obj = sender as FrameworkElement;
+            var buttonBorder = sender as FrameworkElement;
 
-            if (obj?.ContextMenu == null)
+            if (buttonBorder?.ContextMenu == null)
                 return;
 
-            obj.ContextMenu.DataContext = obj.DataContext;
+            buttonBorder.ContextMenu.DataContext = buttonBorder.DataContext;
         }
     }
 }

@@ -69,8 +69,8 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.MyApps2.DesignTime
             };
 
             
-            var currentCategory3 = "All Other Apps";
-            var currentAll = new AppCategory(currentCategory3, -1, null);
+            var currentAllCategory = "All Other Apps";
+            var currentAll = new AppCategory(currentAllCategory, -1, null);
             IAppIconViewModel[] currentAlls =
             {
                 new DesignAppIconViewModel("oApp 2", false, "Quickly browse & search for research from Contoso Capital", false, currentAll, null),
@@ -82,9 +82,9 @@ namespace BrariVan.Toolbar.UI.Screens.MainWindow.MyApps2.DesignTime
 
             // These searchable collections are built but never read; only the combined view below
             // feeds the screen.
-            var searchable1 = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentCustoms);
-            var searchable2 = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentAlls);
-            var searchable3 = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentFavorites);
+            var customSearchable = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentCustoms);
+            var allSearchable = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentAlls);
+            var favoriteSearchable = new SearchableCollection<IAppIconViewModel>(i => i.SearchText, "", currentFavorites);
 
             // One flat collection holding all three categories; grouping is done by the view, not
             // by separate lists.
