@@ -218,10 +218,10 @@ namespace BrariVan.Toolbar.WebApps.UI
                     {
                         await _webBrowserApp.Close().ConfigureAwait(false);
                     }
-                    catch (Exception e1)
+                    catch (Exception closeException)
                     {
                         Log.ErrorFormat(
-                            "Error while closing web browser {0}. Closing it forcibly...", e1, _webBrowserApp.BrowserAppId);
+                            "Error while closing web browser {0}. Closing it forcibly...", closeException, _webBrowserApp.BrowserAppId);
                         // If the browser fails to close cleanly, the window is closed anyway so it
                         // is not left stuck open.
                         ForceClose().IgnoreAwait(Log, "Cannot close web browser {0}", _webBrowserApp.BrowserAppId);

@@ -91,7 +91,7 @@ namespace BrariVan.Toolbar.Login.UI.ViewModels.Password
         /// <summary>
         /// The command parameter is ignored; the reset link comes only from configuration.
         /// </summary>
-        private void ForgotPassword(string obj)
+        private void ForgotPassword(string commandParameter)
         {
             OpenInSystemBrowser(CidpOperationsConfig.ResetPasswordUri);
         }

@@ -40,12 +40,12 @@ namespace BrariVan.Toolbar.DataAccess.Analytic.Autopush.GenericFeatureEvents
         /// null through ?. but category, action and subject are passed to the extension method even
         /// when null.
         /// </summary>
-        private static void FillData(string category, string action, string object1, string context, string subject, string refId, FeatureUsageEvent featureUsageEvent)
+        private static void FillData(string category, string action, string @object, string context, string subject, string refId, FeatureUsageEvent featureUsageEvent)
         {
             featureUsageEvent.Data["category"] = category.TruncateLongStringStrictly(128);
             featureUsageEvent.Data["action"] = action.TruncateLongStringStrictly(128);
             featureUsageEvent.Data["subject"] = subject.TruncateLongStringStrictly(256);
-            featureUsageEvent.Data["object"] = object1?.TruncateLongStringStrictly(2000);
+            featureUsageEvent.Data["object"] = @object?.TruncateLongStringStrictly(2000);
             featureUsageEvent.Data["context"] = context?.TruncateLongStringStrictly(2000);
             featureUsageEvent.Data["ref_id"] = refId?.TruncateLongStringStrictly(64);
         }

@@ -95,7 +95,7 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces.P
 		#region Events
 		public event Action<StorableWindow> MappingsChanged;
 
-		void OnMappingsChanged(WindowLayoutItem obj)
+		void OnMappingsChanged(WindowLayoutItem changedItem)
 		{
 			MappingsChanged?.Invoke(this);
 		}
