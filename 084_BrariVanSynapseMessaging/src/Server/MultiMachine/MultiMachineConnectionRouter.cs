@@ -81,11 +81,11 @@ namespace BrariVan.Synapse.Messaging.Server.MultiMachine
 
                                                Lazy<MultiMachineConnectionContext> connection;
                                                var applicationInstanceReference = x.Source;
-                                               var item1 = x.Target;
+                                               var target = x.Target;
                                                // The key is reversed (target, source), because an
                                                // incoming message's target is the local side and
                                                // its source is the remote side.
-                                               var key = Tuple.Create(item1, applicationInstanceReference);
+                                               var key = Tuple.Create(target, applicationInstanceReference);
                                                if (_connections.TryGetValue(key, out connection))
                                                {
                                                    return;

@@ -41,10 +41,10 @@ namespace BrariVan.Synapse.Messaging.Server.Model.State
         /// </summary>
         protected bool TryGet<T>(string key, out T value)
         {
-            object local;
-            if (_dictionary.TryGetValue(key, out local))
+            object stored;
+            if (_dictionary.TryGetValue(key, out stored))
             {
-                value = (T)local;
+                value = (T)stored;
                 return true;
             }
 
