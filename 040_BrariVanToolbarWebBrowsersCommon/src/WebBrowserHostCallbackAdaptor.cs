@@ -325,15 +325,12 @@ namespace BrariVan.Toolbar.WebBrowsers.Common
             return preferences;
         }
 
-        /// <summary>
-        /// The local is named preferences but holds the LaunchDetailsDto returned by the host.
-        /// </summary>
         public async Task<LaunchDetailsDto> GetLaunchAppDetails(int browserId)
         {
-            var preferences = await
+            var launchDetails = await
                 WrapWcfCallAsync(host => Task.Factory.FromAsync(host.BeginGetLaunchAppDetailsAsync,
                     host.EndGetLaunchAppDetailsAsync, browserId, null)).ConfigureAwait(false);
-            return preferences;
+            return launchDetails;
         }
 
         public async Task<BrowserBadgeDto> GetBadge(int browserId)
