@@ -531,8 +531,7 @@ $@"
             }
 
             string[] appTags = result.ToArray();
-            var appTagsResponse = new AppTags(appTags);
-            return appTagsResponse;
+            return new AppTags(appTags);
         }
 
         /// <summary>

@@ -47,8 +47,7 @@ namespace BrariVan.Toolbar.Model.UserActions
       // Exports the last seven days of environment events, measured in local time, before
       // requesting the WindowsEvents log part.
       await _environmentEventsExporter.ExportEnvironmentEvents(DateTime.Now.AddDays(-7), DateTime.Now);
-      var request = new[] { LogRequestHelper.GetToolbarLogRequest(ToolbarLogParts.WindowsEvents) };
-      return request;
+      return new[] { LogRequestHelper.GetToolbarLogRequest(ToolbarLogParts.WindowsEvents) };
     }
     
     private Task<IEnumerable<LogRequest>> 

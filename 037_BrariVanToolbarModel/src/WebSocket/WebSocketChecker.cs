@@ -105,8 +105,7 @@ namespace BrariVan.Toolbar.Model.WebSocket
     private static string FormJavaScript(string url)
     {
       // The URL is substituted as raw text for the placeholder in the script, with no escaping.
-      var js = EmbeddedResourceHelper.GetFileContents(JavaScriptFilePath, true).Replace("<WS_URI>", url);
-      return js;
+      return EmbeddedResourceHelper.GetFileContents(JavaScriptFilePath, true).Replace("<WS_URI>", url);
     }
 
     private static Task<ConnectivityCheckResultDto> SubscribeOnConnectivityChecked(IWebBrowser webBrowser)

@@ -163,8 +163,7 @@ namespace BrariVan.Toolbar.Model.Monitoring.ComputerSpec
         {
             try
             {
-                bool autostartEnabled = await _autostartService.IsAutostartEnabledAsync();
-                return autostartEnabled;
+                return await _autostartService.IsAutostartEnabledAsync();
             }
             catch (Exception e)
             {

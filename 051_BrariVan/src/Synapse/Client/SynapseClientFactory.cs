@@ -51,8 +51,7 @@ namespace BrariVan.Synapse.Client
             // no host.
             if (actionHostObj == null) { throw new ArgumentNullException("actionHostObj"); }
 
-            var synapseClient = await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login, actionHostObj), cancellationToken);
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login, actionHostObj), cancellationToken);
         }
 
         [NotNull, ItemNotNull]
@@ -63,8 +62,7 @@ namespace BrariVan.Synapse.Client
 
             // The timeout goes to the ConnectionFactory constructor, not to Connect. Every
             // overload that takes a timeout follows this pattern.
-            var synapseClient = await new ConnectionFactory(_endpoint, timeout).Connect(new UntypedClientConfig(login, actionHostObj));
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint, timeout).Connect(new UntypedClientConfig(login, actionHostObj));
         }
 
         [NotNull, ItemNotNull]
@@ -75,8 +73,7 @@ namespace BrariVan.Synapse.Client
 
             // Neither a timeout nor a token is given here, so the ConnectionFactory defaults
             // apply.
-            var synapseClient = await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login, actionHostObj));
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login, actionHostObj));
         }
 
         [NotNull, ItemNotNull]
@@ -84,8 +81,7 @@ namespace BrariVan.Synapse.Client
         {
             if (login == null) { throw new ArgumentNullException("login"); }
 
-            var synapseClient = await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login), cancellationToken);
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login), cancellationToken);
         }
 
         [NotNull, ItemNotNull]
@@ -93,8 +89,7 @@ namespace BrariVan.Synapse.Client
         {
             if (login == null) { throw new ArgumentNullException("login"); }
 
-            var synapseClient = await new ConnectionFactory(_endpoint, timeout).Connect(new UntypedClientConfig(login));
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint, timeout).Connect(new UntypedClientConfig(login));
         }
 
         [NotNull, ItemNotNull]
@@ -102,8 +97,7 @@ namespace BrariVan.Synapse.Client
         {
             if (login == null) { throw new ArgumentNullException("login"); }
 
-            var synapseClient = await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login));
-            return synapseClient;
+            return await new ConnectionFactory(_endpoint).Connect(new UntypedClientConfig(login));
         }
     }
 }

@@ -18,8 +18,7 @@ namespace GarlaTro.UI.Modularity.ComponentParts
 				// CompareExchange with null for both arguments is an atomic read that never
 				// changes the field.
 				var oldValue = Interlocked.CompareExchange(ref _part, null, null);
-				var isLoaded = GetIsLoaded(oldValue);
-				return isLoaded;
+				return GetIsLoaded(oldValue);
 			}
 		}
 

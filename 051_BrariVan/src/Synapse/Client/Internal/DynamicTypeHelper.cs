@@ -43,8 +43,7 @@ namespace BrariVan.Synapse.Client.Internal
         {
             var assemblyName = new AssemblyName("BrariVan.Synapse.Client.DynamicAssembly");
             var assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Run);
-            var moduleBuilder = assemblyBuilder.DefineDynamicModule("MainModule");
-            return moduleBuilder;
+            return assemblyBuilder.DefineDynamicModule("MainModule");
         }
 
         /// <summary>

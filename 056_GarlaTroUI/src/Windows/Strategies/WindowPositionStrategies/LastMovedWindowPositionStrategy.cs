@@ -70,8 +70,7 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
                     return _positionStrategy;
                 }
 
-                IWindowStrategy windowStrategy = new PredefinedWindowPositionStrategy(_lastMovedWindowPosition.Value);
-                return windowStrategy;
+                return new PredefinedWindowPositionStrategy(_lastMovedWindowPosition.Value);
             }
 
             private IWindowStrategy GetNextPositionStrategy()

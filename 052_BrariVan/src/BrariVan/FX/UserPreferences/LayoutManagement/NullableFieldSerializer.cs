@@ -63,8 +63,7 @@ namespace BrariVan.FX.UserPreferences.LayoutManagement
             }
 
             Type innerType = declaredType.GetGenericArguments()[0];
-            object value = context.Serializer.DeserializeField(context, innerType, target, fieldName);
-            return value;
+            return context.Serializer.DeserializeField(context, innerType, target, fieldName);
         }
 
         private abstract class BaseNullableWrapper

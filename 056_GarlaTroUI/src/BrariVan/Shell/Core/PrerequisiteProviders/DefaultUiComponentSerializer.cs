@@ -52,8 +52,7 @@ namespace BrariVan.Shell.Core.PrerequisiteProviders
         {
             // The content factory result is cast to TContent, so a factory that returns another
             // type makes the returned task fault.
-            Task<TContent> task = contentFactoryTask.ContinueSynchronouslyWith(t => (TContent)t.Result.Create(component, parameterValue), _backgroundTaskScheduler);
-            return task;
+            return contentFactoryTask.ContinueSynchronouslyWith(t => (TContent)t.Result.Create(component, parameterValue), _backgroundTaskScheduler);
         }
 
         /// <inheritdoc />

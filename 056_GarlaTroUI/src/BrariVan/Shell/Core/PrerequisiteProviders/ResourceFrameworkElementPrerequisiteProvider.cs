@@ -32,8 +32,7 @@ namespace BrariVan.Shell.Core.PrerequisiteProviders
         public Task<FrameworkElement> GetValueAsync(IKeyedPrerequisite<object> prerequisite)
         {
             // The task factory is used because WPF elements must be built on the UI thread.
-            Task<FrameworkElement> task = _uiTaskFactory.StartNew(CreateFrameworkElement, prerequisite.Key);
-            return task;
+            return _uiTaskFactory.StartNew(CreateFrameworkElement, prerequisite.Key);
         }
 
         private static FrameworkElement CreateFrameworkElement(object resourceKey)
