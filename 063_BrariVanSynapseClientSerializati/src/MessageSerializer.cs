@@ -60,11 +60,10 @@ namespace BrariVan.Synapse.Client.Serialization
 
                 // The block assigns the built lambda to the variable and then invokes it with the
                 // outer parameters, so self-references resolve at run time to the same delegate.
-                var n = Expression.Lambda<TDelegate>(
+                return Expression.Lambda<TDelegate>(
                     Expression.Block(new[] { expressionVariable },
                         Expression.Assign(expressionVariable, expr),
                         Expression.Invoke(expressionVariable, delegateParameterExpressions)), delegateParameterExpressions);
-                return n;
             }
 
             protected abstract Expression<TDelegate> CreateExpressionForEnumerable(Type enumerableType, Type itemType);

@@ -176,8 +176,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.ClientDiagnostics
 
         private async Task<IClientDiagnosticsConfigDto> DeserializeConfig(string configString)
         {
-            var config = await _jsonSerializer.DeserializeAsync<ClientDiagnosticsConfigDto>(configString);
-            return config;
+            return await _jsonSerializer.DeserializeAsync<ClientDiagnosticsConfigDto>(configString);
         }
 
         /// <summary>

@@ -78,15 +78,13 @@ namespace BrariVan.Toolbar.DataAccess.Http.TermsService
         private IFileStorage GetAllTermsStorage()
         {
             var path = _toolbarDirectoriesProvider.GetTermsCacheFilePath(GetUserName());
-            var storage = _fileStorageFactory.Create(path);
-            return storage;
+            return _fileStorageFactory.Create(path);
         }
 
         private IFileStorage GetAppTermsStorage(int termVersionId)
         {
             var path = _toolbarDirectoriesProvider.GetAppTermsCacheFilePath(GetUserName(), termVersionId);
-            var storage = _fileStorageFactory.Create(path);
-            return storage;
+            return _fileStorageFactory.Create(path);
         }
 
         /// <summary>

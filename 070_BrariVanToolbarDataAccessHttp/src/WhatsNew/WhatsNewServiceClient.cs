@@ -150,8 +150,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.WhatsNew
                         response.EnsureSuccessStatusCode();
 
                         var content = await response.ReadContentAsStringAsync();
-                        var parsed = await _jsonSerializer.DeserializeAsync<WhatsNewEntry[]>(content);
-                        return parsed;
+                        return await _jsonSerializer.DeserializeAsync<WhatsNewEntry[]>(content);
                     });
 
                 return whatsNew;
@@ -203,8 +202,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.WhatsNew
                         response.EnsureSuccessStatusCode();
 
                         var content = await response.ReadContentAsStringAsync();
-                        var parsed = await _jsonSerializer.DeserializeAsync<Guid[]>(content);
-                        return parsed;
+                        return await _jsonSerializer.DeserializeAsync<Guid[]>(content);
                     });
 
                 return res;

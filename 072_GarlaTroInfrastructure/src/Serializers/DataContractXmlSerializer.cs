@@ -51,8 +51,7 @@ namespace GarlaTro.Infrastructure.Serializers
             {
                 using ( var xmlReader = XmlReader.Create( stringReader ) )
                 {
-                    var instance = ( T ) serializer.ReadObject( xmlReader );
-                    return instance;
+                    return ( T ) serializer.ReadObject( xmlReader );
                 }
             }
         }
@@ -61,8 +60,7 @@ namespace GarlaTro.Infrastructure.Serializers
         {
             // One serializer per type is built and reused, since construction is costly; the
             // concurrent dictionary may build it twice under a race.
-            var serializer = this._serializers.GetOrAdd( typeof ( T ), type => new DataContractSerializer( type ) );
-            return serializer;
+            return this._serializers.GetOrAdd( typeof ( T ), type => new DataContractSerializer( type ) );
         }
     }
 }

@@ -54,8 +54,7 @@ namespace GarlaTro.Infrastructure.Serializers
 
             using (var stringReader = new StringReader(value))
             {
-                var instance = (T)serializer.Deserialize(stringReader);
-                return instance;
+                return (T)serializer.Deserialize(stringReader);
             }
         }
 
@@ -63,8 +62,7 @@ namespace GarlaTro.Infrastructure.Serializers
         {
             // XmlSerializer(Type) generates an assembly the first time it is used; caching per
             // type keeps that from happening on every call.
-            var serializer = this._serializers.GetOrAdd( typeof ( T ), type => new XmlSerializer( type ) );
-            return serializer;
+            return this._serializers.GetOrAdd( typeof ( T ), type => new XmlSerializer( type ) );
         }
     }
 }

@@ -26,8 +26,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common
 
         public static CefProcessMessage ToMessage(string name)
         {
-            var result = CefProcessMessage.Create(name);
-            return result;
+            return CefProcessMessage.Create(name);
         }
 
         public static bool TryParse<T>(CefProcessMessage message, string messageName, Func<string, T> create, out T value)

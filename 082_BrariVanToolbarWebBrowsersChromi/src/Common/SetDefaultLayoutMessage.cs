@@ -43,8 +43,7 @@ namespace BrariVan.Toolbar.WebBrowsers.Chromium.Common
                     // The string in slot 0 is the flag, not an id. Boolean.Parse accepts "True" or
                     // "False" in any case and throws FormatException on anything else, so a bad
                     // payload throws instead of returning false.
-                    var setDefaultLayoutMessage = new SetDefaultLayoutMessage(Boolean.Parse(messageId));
-                    return setDefaultLayoutMessage;
+                    return new SetDefaultLayoutMessage(Boolean.Parse(messageId));
                 }, 
                 out value);
         }

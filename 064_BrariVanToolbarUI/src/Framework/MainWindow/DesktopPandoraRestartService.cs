@@ -277,8 +277,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
             if (!isOk.GetValueOrDefault())
                 return null;
 
-            var dialogResult = viewModel.DialogResult;
-            return dialogResult;
+            return viewModel.DialogResult;
         }
 
         public void Dispose()

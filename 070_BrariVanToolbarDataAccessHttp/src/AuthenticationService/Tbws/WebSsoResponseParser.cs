@@ -228,8 +228,7 @@ namespace BrariVan.Toolbar.DataAccess.Http.AuthenticationService.Tbws
         {
             using (var responseStream = await httpResponseMessage.ReadContentAsStreamAsync().ConfigureAwait(false))
             {
-                AuthenticationResponseDto result = await _jsonSerializer.DeserializeAsync<AuthenticationResponseDto>(responseStream);
-                return result;
+                return await _jsonSerializer.DeserializeAsync<AuthenticationResponseDto>(responseStream);
             }
         }
 

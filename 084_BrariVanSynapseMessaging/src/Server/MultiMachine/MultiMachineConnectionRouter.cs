@@ -45,8 +45,7 @@ namespace BrariVan.Synapse.Messaging.Server.MultiMachine
 
         public IConnection ResolveConnection(IApplicationInstanceReference localSource, IApplicationInstanceReference remoteTarget)
         {
-            var result = CreateOrGetConnection(Tuple.Create(localSource, remoteTarget));
-            return result;
+            return CreateOrGetConnection(Tuple.Create(localSource, remoteTarget));
         }
 
         public void SetClientConnectionHandler(Action<IConnection, IApplicationInstanceReference> clientConnectionHandler)

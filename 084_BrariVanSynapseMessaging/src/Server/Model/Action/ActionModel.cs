@@ -81,8 +81,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Action
             }
 
             var runtimeRequest = new Request.Request(applicationConnection, request);
-            var result = context.Process(runtimeRequest);
-            return result;
+            return context.Process(runtimeRequest);
         }
 
         public Task<Response> CompleteInvocationAsync(IActionResult response, IApplicationConnection connection)
@@ -96,8 +95,7 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Action
             }
 
             var runtimeRequest = new Request.Request(connection, response);
-            var result = context.Process(runtimeRequest);
-            return result;
+            return context.Process(runtimeRequest);
         }
     }
 }
