@@ -11,10 +11,10 @@ namespace BrariVan.Synapse.Client
 	/// </summary>
 	public sealed class ClientOptions
 	{
-		[NotNull] private readonly Type uf;
-		[NotNull] private readonly Type ug;
-		[NotNull] private ApplicationReference uh;
-		[NotNull] private readonly object ui;
+		[NotNull] private readonly Type _interfaceType;
+		[NotNull] private readonly Type _implementationType;
+		[NotNull] private ApplicationReference _login;
+		[NotNull] private readonly object _actionHost;
 
 		public ClientOptions([NotNull] Type interfaceType, [CanBeNull] Type implementationType, [CanBeNull] ApplicationReference defaultLogin, [CanBeNull] object actionHost)
 		{
@@ -22,10 +22,10 @@ namespace BrariVan.Synapse.Client
 			
 			try
 			{
-				uf = interfaceType;
+				_interfaceType = interfaceType;
 				// When no implementation type is given, the interface must carry an
 				// ImplementationAttribute, or GetAttribute throws and the catch below rewraps it.
-				ug = implementationType ?? Helper.GetAttribute< ImplementationAttribute >(InterfaceType).Type;
+				_implementationType = implementationType ?? Helper.GetAttribute< ImplementationAttribute >(InterfaceType).Type;
 
 				// Checked here so a mismatched attribute fails at configuration time rather than
 				// when the client instance is created after connecting.
@@ -39,7 +39,7 @@ namespace BrariVan.Synapse.Client
 				Login      = defaultLogin        ?? Helper.GetAttribute< ApplicationAttribute >(InterfaceType).Reference;
 				// A shared placeholder keeps ActionHost non-null for clients that expose no
 				// actions.
-				ui       = actionHost          ?? EmptyActionHost.Instance;
+				_actionHost       = actionHost          ?? EmptyActionHost.Instance;
 			}
 			catch (Exception ex)
 			{
@@ -52,27 +52,27 @@ namespace BrariVan.Synapse.Client
 		[NotNull]
 		public Type InterfaceType
 		{
-			get { return uf ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ClientOptions::InterfaceType()' is null."); }
+			get { return _interfaceType ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ClientOptions::InterfaceType()' is null."); }
 		}
 
 		[NotNull]
 		public Type ImplementationType
 		{
-			get { return ug ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ClientOptions::ImplementationType()' is null."); }
+			get { return _implementationType ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ClientOptions::ImplementationType()' is null."); }
 		}
 
 		[NotNull]
 		public ApplicationReference Login
 		{
-			get { return uh ?? throw new InvalidOperationException("[NullGuard] Return value of property 'BrariVan.Synapse.Client.ApplicationReference BrariVan.Synapse.Client.ClientOptions::Login()' is null."); }
+			get { return _login ?? throw new InvalidOperationException("[NullGuard] Return value of property 'BrariVan.Synapse.Client.ApplicationReference BrariVan.Synapse.Client.ClientOptions::Login()' is null."); }
 			// Private setter exists only so OverrideLogin can change the login on a fresh copy.
-			private set { uh = value; }
+			private set { _login = value; }
 		}
 
 		[NotNull]
 		public object ActionHost
 		{
-			get { return ui ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Object BrariVan.Synapse.Client.ClientOptions::ActionHost()' is null."); }
+			get { return _actionHost ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Object BrariVan.Synapse.Client.ClientOptions::ActionHost()' is null."); }
 		}
 
 		public override string ToString()

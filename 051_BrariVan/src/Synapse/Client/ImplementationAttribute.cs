@@ -10,7 +10,7 @@ namespace BrariVan.Synapse.Client
 	[AttributeUsage(AttributeTargets.Interface, AllowMultiple = false)]
 	internal sealed class ImplementationAttribute : Attribute
 	{
-		[NotNull] private Type uj;
+		[NotNull] private Type _type;
 
 		public ImplementationAttribute([NotNull] Type type)
 		{
@@ -21,8 +21,8 @@ namespace BrariVan.Synapse.Client
 		[NotNull]
 		public Type Type
 		{
-			get { return uj ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ImplementationAttribute::Type()' is null."); }
-			private set { uj = value; }
+			get { return _type ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.Type BrariVan.Synapse.Client.ImplementationAttribute::Type()' is null."); }
+			private set { _type = value; }
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace BrariVan.Synapse.Client
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	internal sealed class MessageAttribute : Attribute
 	{
-		[NotNull] private string uk;
+		[NotNull] private string _name;
 		public MessageAttribute([NotNull] string name)
 		{
 			if (name == null) throw new ArgumentNullException("name", "[NullGuard] name is null.");
@@ -19,8 +19,8 @@ namespace BrariVan.Synapse.Client
 		[NotNull]
 		public string Name
 		{
-			get { return uk ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String BrariVan.Synapse.Client.MessageAttribute::Name()' is null."); }
-			private set { uk = value; }
+			get { return _name ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String BrariVan.Synapse.Client.MessageAttribute::Name()' is null."); }
+			private set { _name = value; }
 		}
 	}
 }

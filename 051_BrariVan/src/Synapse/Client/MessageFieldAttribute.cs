@@ -10,7 +10,7 @@ namespace BrariVan.Synapse.Client
 	[AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
 	internal sealed class MessageFieldAttribute : Attribute
 	{
-		[NotNull] private string ul;
+		[NotNull] private string _name;
 
 		public MessageFieldAttribute([NotNull] string name, int order)
 		{
@@ -22,8 +22,8 @@ namespace BrariVan.Synapse.Client
 		[NotNull]
 		public string Name
 		{
-			get { return ul ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String BrariVan.Synapse.Client.MessageFieldAttribute::Name()' is null."); }
-			private set { ul = value; }
+			get { return _name ?? throw new InvalidOperationException("[NullGuard] Return value of property 'System.String BrariVan.Synapse.Client.MessageFieldAttribute::Name()' is null."); }
+			private set { _name = value; }
 		}
 
 		public int Order { get; private set; }
