@@ -146,7 +146,7 @@ namespace GarlaTro.UI.Contracts
         internal static readonly ParameterizedUiFactoryPrerequisite<object> ParameterizedUiFactoryProviderKey =
             new ParameterizedUiFactoryPrerequisite<object>(
                 UiKey.Empty, 
-                new ValuePrerequisite<object>((object)null));
+                new ValuePrerequisite<object>(null));
 
         internal static readonly Prerequisite<IUiFactory> UniqueByParameterUiFactoryProviderKey = 
             new KeyedPrerequisite<UiPrerequisites, IUiFactory>(UiPrerequisites.UniqueByParameterUiFactory);
