@@ -88,16 +88,15 @@ namespace BrariVan.Toolbar.UI.Services.RepairService
             {
                 Log.InfoFormat("Removing app '{0}', closeAppBeforeRemove={1}", app.Name, closeAppBeforeRemove);
 
-                // Despite the name, this waits half a second; removals finishing sooner skip the
-                // dialog entirely.
-                var delayThreeSeconds = Task.Delay(TimeSpan.FromSeconds(0.5));
+                // Removals finishing within half a second skip the dialog entirely.
+                var halfSecondDelay = Task.Delay(TimeSpan.FromSeconds(0.5));
                 // Removal starts before the dialog is shown, and the same task is later awaited
                 // inside the dialog instead of starting a second removal.
                 var appRemoveTask =
                     TaskHelper.ScheduleOnThreadPool(() => _appRepairService.Remove(app, closeAppBeforeRemove));
                 // Winning the race is not enough; a faulted removal must still go through the
                 // dialog so its error is shown.
-                if (ReferenceEquals(await TaskHelper.WhenAny(delayThreeSeconds, appRemoveTask), appRemoveTask) &&
+                if (ReferenceEquals(await TaskHelper.WhenAny(halfSecondDelay, appRemoveTask), appRemoveTask) &&
                     appRemoveTask.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                 {
                     Log.InfoFormat("App '{0}' has been deleted before showing dialog", app.Name);
