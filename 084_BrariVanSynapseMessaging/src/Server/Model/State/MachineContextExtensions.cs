@@ -68,13 +68,13 @@ namespace BrariVan.Synapse.Messaging.Server.Model.State
         
         public static Transition FaultBrokenFlow(this IInvocationMachineContext context, ILog logger, Transition responeError)
         {
-            return context.FaultToSourceAndTarget(logger, "Broken message flow, terminating.", responeError);
+            return context.FaultToSource(logger, "Broken message flow, terminating.", responeError);
         }
 
         /// <summary>
-        /// Despite the name, only the source receives the fault response.
+        /// Only the source receives the fault response.
         /// </summary>
-        private static Transition FaultToSourceAndTarget(this IInvocationMachineContext context, ILog logger, string message, Transition responeError)
+        private static Transition FaultToSource(this IInvocationMachineContext context, ILog logger, string message, Transition responeError)
         {
             logger.Warn(message);
             IFaultMessage fault = new FaultMessage(context.Id, message);
