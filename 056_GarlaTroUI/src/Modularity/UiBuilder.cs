@@ -523,12 +523,12 @@ namespace GarlaTro.UI.Modularity
                     componentMetadataTask = _backgroundTaskFactory.ContinueWhenAll(
                         componentMetadataTask,
                         GetComponentBuildTask(componentLayout.RegionKey),
-                        (t1, t2) =>
+                        (metadataTask, regionTask) =>
                         {
                                 
                             return new OrderedMetadata<ComponentMetadata>(
-                                t1.Result.Metadata.CloneWithRegion(t2.Result),
-                                t1.Result.Order);
+                                metadataTask.Result.Metadata.CloneWithRegion(regionTask.Result),
+                                metadataTask.Result.Order);
                         });
                 }
 
