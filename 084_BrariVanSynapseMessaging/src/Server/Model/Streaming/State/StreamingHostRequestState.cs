@@ -77,11 +77,11 @@ namespace BrariVan.Synapse.Messaging.Server.Model.Streaming.State
                 // host sees who opened the stream.
                 request = request.CopyWithUpdatedOriginator(source.ApplicationInstance);
 
-                var target2 = target.ApplicationInstance.Application;
+                var targetApplication = target.ApplicationInstance.Application;
 
                 // The input message is checked against the host's serialization settings, because
                 // the host will deserialize it.
-                _consistencyModel.CheckMessage(target2, request.InputMessage, target.Settings.SerializationInfo,
+                _consistencyModel.CheckMessage(targetApplication, request.InputMessage, target.Settings.SerializationInfo,
                     request.InputMessageData);
 
                 var timeout = context.Timeout;
