@@ -46,7 +46,7 @@ namespace GarlaTro.Magneto.Ambassador
 
             // Components without metadata are not sent to the service, and the strategy reports
             // false for them.
-            if (!((IControllerProvider)component).TryGetController(out ComponentMetadata metadata))
+            if (!component.TryGetController(out ComponentMetadata metadata))
             {
                 return FalseTask;
             }

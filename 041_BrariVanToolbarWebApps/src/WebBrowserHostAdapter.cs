@@ -57,7 +57,7 @@ namespace BrariVan.Toolbar.WebApps
             Log.Info($"{nameof(CancelDownload)} {downloadId} for browser {browserId}");
             // The host contract is cast to the download service contract. The host channel has to
             // implement IWebBrowserDownloadService, or this call fails.
-            WrapWcfCall(host => ((IWebBrowserDownloadService)host).CancelDownload(browserId, downloadId));
+            WrapWcfCall(host => host.CancelDownload(browserId, downloadId));
         }
         
         public void OnCommandMenuItemExecuted(string itemKey)

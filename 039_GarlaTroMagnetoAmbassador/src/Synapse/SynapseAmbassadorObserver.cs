@@ -50,7 +50,7 @@ namespace GarlaTro.Magneto.Ambassador.Synapse
 		{
 			Guard.ArgumentIsNotNull(descriptor, "descriptor");
 			var message = WindowComponentMessage3.NewBuilder()
-				.SetComponent(ToMessage((IAmbassadorComponentDescriptor)descriptor))
+				.SetComponent(ToMessage(descriptor))
 				.SetWindow(ToMessage(descriptor.Window))
 				.SetWindowHandle((long)descriptor.WindowHandle)
 				.SetProcessId(Process.GetCurrentProcess().Id)

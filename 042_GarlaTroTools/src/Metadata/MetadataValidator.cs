@@ -83,7 +83,7 @@ public sealed class MetadataValidator
     {
         UniquePrerequisiteVisitor visitor = new();
 
-        ((BaseMetadata)metadata.RequiredPrerequisiteMetadata).Accept(visitor);
+        metadata.RequiredPrerequisiteMetadata.Accept(visitor);
 
         List<MetadataValidationException> validationErrors = new(0);
 

@@ -225,7 +225,7 @@ namespace GarlaTro.Magneto.MissionControl.Layout
                                             {
                                                 foreach (var descriptor in descriptors)
                                                     OnFaultedEntryPoint(descriptor, task.Exception.InnerException);
-                                                RestoreEntryPointStrategy.Logger.ErrorFormat("Failed to restore entry points due to {0}", ((Exception)task.Exception).CreateLogMessage());
+                                                RestoreEntryPointStrategy.Logger.ErrorFormat("Failed to restore entry points due to {0}", task.Exception.CreateLogMessage());
                                                 // Rethrows the first inner exception so the outer
                                                 // ContinueWhenAll in ExecuteAsync() sees this group
                                                 // as faulted.

@@ -185,7 +185,7 @@ namespace GarlaTro.Magneto.MissionControl.UI
             IComponent model;
             // The cast selects the component key that the descriptor exposes through its base
             // component interface.
-            var componentKey = new ComponentKey(((IAmbassadorComponentDescriptor)descriptor).ComponentKey, applicationInstanceId);
+            var componentKey = new ComponentKey(descriptor.ComponentKey, applicationInstanceId);
             if (TryGetComponent(componentKey, out model))
             {
                 return _observer.OnOpenWindow(model, descriptor);

@@ -33,8 +33,8 @@ namespace BrariVan.Common
         /// <inheritdoc/>
         public event EventHandler CanExecuteChanged
         {
-            add { ((WeakHandlerListBase<EventHandler>)_handlerList).AddHandler(value); }
-            remove { ((WeakHandlerListBase<EventHandler>)_handlerList).RemoveHandler(value); }
+            add { _handlerList.AddHandler(value); }
+            remove { _handlerList.RemoveHandler(value); }
         }
         /// <summary>
         /// Raises the <see cref="ICommand.CanExecuteChanged"/>-event.

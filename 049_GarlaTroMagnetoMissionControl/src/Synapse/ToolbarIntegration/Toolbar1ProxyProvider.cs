@@ -49,7 +49,7 @@ namespace GarlaTro.Magneto.MissionControl.Synapse.ToolbarIntegration
                 if (clientTaskResult.Exception == null)
                 {
                     Logger.InfoFormat("Mission control connection to toolbar is disposed.");
-                    ((IDisposable)clientTaskResult.Result).Dispose();
+                    clientTaskResult.Result.Dispose();
                 }
 
                 return true;

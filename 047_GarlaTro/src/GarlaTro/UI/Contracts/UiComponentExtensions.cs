@@ -75,7 +75,7 @@ namespace GarlaTro.UI.Contracts
 			// The cast throws InvalidCastException if the component is not an IControllerProvider;
 			// with no freezable controller the action never runs and a no-op disposable is
 			// returned.
-			return ((IControllerProvider)component).TryGetController( out controller ) ? EventExtensions.OnFirstEvent<IFreezableController, EventArgs>( controller, c => c.IsFrozen, ( c, h ) => c.Frozen += h, ( c, h ) => c.Frozen -= h, _ => action( component ) ) : EmptyDisposable.Instance;
+			return component.TryGetController( out controller ) ? EventExtensions.OnFirstEvent<IFreezableController, EventArgs>( controller, c => c.IsFrozen, ( c, h ) => c.Frozen += h, ( c, h ) => c.Frozen -= h, _ => action( component ) ) : EmptyDisposable.Instance;
 		}
 
 
