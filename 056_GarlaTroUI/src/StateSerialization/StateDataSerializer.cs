@@ -82,7 +82,7 @@ namespace GarlaTro.UI.StateSerialization
 					{
 						// This is the default path. The data must have been written as Container
 						// of TState.
-						return this._backgroundTaskFactory.StartNew<TState>(() => ((JToken)stateData.Data).ToObject<Container<TState>>().Value);
+						return this._backgroundTaskFactory.StartNew<TState>(() => stateData.Data.ToObject<Container<TState>>().Value);
 					}
 					return customSerializer.Result.Value.GetDeserialized(StateDataSerializer.GetCustomSerializerDataSource<TState>(stateData.Data));
 				}, this._backgroundTaskFactory.Scheduler).Unwrap<TState>(this._backgroundTaskFactory.Scheduler).ContinueSynchronouslyWith<TState, TState>((System.Threading.Tasks.Task<TState> deserializationTask) => {

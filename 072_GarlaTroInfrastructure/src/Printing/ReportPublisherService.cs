@@ -148,7 +148,7 @@ namespace GarlaTro.Infrastructure.Printing
 							    return result.CreateAsync(currentDocumentViewer).ContinueSynchronouslyWith(
 									(titleControllerTask) =>
 											{
-												((ITitleComponentPart)titleControllerTask.Result).Title = reportTitle;
+												titleControllerTask.Result.Title = reportTitle;
 												return titleControllerTask.Result;
 											}, _backgroundTaskScheduler);
 						    }, this._backgroundTaskScheduler).Unwrap(this._backgroundTaskScheduler)

@@ -59,7 +59,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
             }
 
             // This cast throws if the component does not implement IControllerProvider.
-            if (((IControllerProvider)component).TryGetController<ITitleComponentPart>(out var controller))
+            if (component.TryGetController<ITitleComponentPart>(out var controller))
             {
                 return TextUnavailableContent.CreateWithUnavailableSuffix(controller);
             }

@@ -249,7 +249,7 @@ namespace GarlaTro.UI.Modularity.ComponentFactories
                 .BeginDefaultScope())
             {
                 // The component must implement IController, otherwise this cast throws.
-                return contentFactory.Create((IController)component, parameterValue);
+                return contentFactory.Create(component, parameterValue);
             }
         }
 

@@ -90,7 +90,7 @@ namespace BrariVan.Synapse.Messaging.Server.RemoteDiscovery
             }
             finally
             {
-                ((IDisposable)_timeoutManager).Dispose();
+                _timeoutManager.Dispose();
             }
         }
 

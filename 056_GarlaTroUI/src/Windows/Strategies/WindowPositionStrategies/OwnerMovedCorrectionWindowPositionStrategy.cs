@@ -39,7 +39,7 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
             private void BindWindow(IWindow componentWindow)
             {
                 componentWindow.Closed += WindowClosed;
-                ((ILocationComponentPart)componentWindow).LocationChanged += WindowLocationChanged;
+                componentWindow.LocationChanged += WindowLocationChanged;
             }
 
             /// <summary>
@@ -48,8 +48,8 @@ namespace GarlaTro.UI.Windows.Strategies.WindowPositionStrategies
             private void WindowClosed(object sender, System.EventArgs e)
             {
                 var window = (IWindow)sender;
-                ((ICloseComponentPart)window).Closed -= WindowClosed;
-                ((ILocationComponentPart)window).LocationChanged -= WindowLocationChanged;
+                window.Closed -= WindowClosed;
+                window.LocationChanged -= WindowLocationChanged;
             }
 
             private void WindowLocationChanged(object sender, System.EventArgs e)

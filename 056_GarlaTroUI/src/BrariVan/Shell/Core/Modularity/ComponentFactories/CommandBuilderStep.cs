@@ -110,7 +110,7 @@ namespace BrariVan.Shell.Core.Modularity.ComponentFactories
 
                         // The component is cast to IController, so this step expects components
                         // that are controllers.
-                        ICommand command = task.Result.Create((IController)component, reader.GetParameterValue());
+                        ICommand command = task.Result.Create(component, reader.GetParameterValue());
 
                         IObservable<bool> observable = context.PrerequisiteRepository.ObservePermission(reader.ObservablePermission);
 
