@@ -120,9 +120,7 @@ namespace BrariVan.Toolbar.UI.Framework.MainWindow
         public Task ShowMainWindow(bool minimized = false)
         {
             AssertStrategyInitialized();
-            // Cast because ShowMainWindow belongs to IMainWindowService; a strategy not
-            // implementing it throws InvalidCastException.
-            return ((IMainWindowService)_strategy).ShowMainWindow(minimized);
+            return _strategy.ShowMainWindow(minimized);
         }
         #endregion
 

@@ -40,7 +40,7 @@ namespace BrariVan.Toolbar.UI.Services.ToolbarStartupService.PostStartup
 				systemSpec.AutostartEnabled,
 				systemSpec.AdobeReaderVersions,
 				systemSpec.DotNetUpdates,
-				(BrariVan.Toolbar.DataAccess.Analytic.MISService.IVideoAdapterInfo)systemSpec.VideoAdapterInfo,
+				systemSpec.VideoAdapterInfo,
 				systemSpec.WindowsTheme
 			);
 		}
