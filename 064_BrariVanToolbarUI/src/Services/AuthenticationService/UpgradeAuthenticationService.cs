@@ -245,8 +245,8 @@ namespace BrariVan.Toolbar.UI.Services.AuthenticationService
         /// </summary>
         private sealed class UpgradeAuthenticationDialogKey : Tuple<AuthenticationReason, RequiredAuthentication>
         {
-            public UpgradeAuthenticationDialogKey(AuthenticationReason item1, RequiredAuthentication item2)
-                : base(item1, item2)
+            public UpgradeAuthenticationDialogKey(AuthenticationReason reason, RequiredAuthentication requiredAuthentication)
+                : base(reason, requiredAuthentication)
             {
             }
         }

@@ -94,8 +94,8 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
 
         private class InnerRequest : Tuple<T, TaskCompletionSource<TV>>
         {
-            public InnerRequest([NotNull] T item1, [NotNull] TaskCompletionSource<TV> item2)
-                : base(item1, item2)
+            public InnerRequest([NotNull] T item, [NotNull] TaskCompletionSource<TV> completionSource)
+                : base(item, completionSource)
             {
             }
         }

@@ -64,7 +64,7 @@ namespace GarlaTro.Magneto.MissionControl.Contracts.Layout
 		/// </summary>
 		private sealed class ApplicationComponentKey : Tuple<string, UiKey>
 		{
-			public ApplicationComponentKey(string item1, UiKey item2) : base(item1, item2)
+			public ApplicationComponentKey(string applicationInstanceId, UiKey componentKey) : base(applicationInstanceId, componentKey)
 			{
 			}
 
