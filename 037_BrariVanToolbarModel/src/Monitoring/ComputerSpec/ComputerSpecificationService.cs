@@ -303,9 +303,9 @@ namespace BrariVan.Toolbar.Model.Monitoring.ComputerSpec
             }
         }
 
-        private static string ConvertToString(object obj)
+        private static string ConvertToString(object value)
         {
-            return obj != null ? obj.ToString() : null;
+            return value != null ? value.ToString() : null;
         }
 
         /// <summary>
