@@ -241,7 +241,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup
         /// Close started from the host: CloseFromViewRequired is detached before
         /// ViewController.Close so that closing the view does not send a close back to the browser.
         /// </summary>
-        private void CloseFromHostRequired(bool obj)
+        private void CloseFromHostRequired(bool closeRequested)
         {
             using (LogContextExtensions.CreateCorrelationIdContext($"{BrowserName} host request close"))
             {
