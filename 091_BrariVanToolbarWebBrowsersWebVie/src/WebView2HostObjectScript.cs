@@ -867,14 +867,14 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host
                 Log, "Browser {0} Exception while scheduling registerAnalyticEvent", _browser.Id);
         }
 
-        private void registerAPIAnalyticEvent(string obj, string context)
+        private void registerAPIAnalyticEvent(string @object, string context)
         {
             TaskHelper.IgnoreAwait(
                 TaskHelper.ScheduleOnThreadPool(() =>
                 {
                     try
                     {
-                        _callbackAdaptor.RegisterAPIAnalyticEvent(obj, context);
+                        _callbackAdaptor.RegisterAPIAnalyticEvent(@object, context);
                         Log.InfoFormat("Browser {0} registerAPIAnalyticEvent forwarded", _browser.Id);
                     }
                     catch (Exception ex)

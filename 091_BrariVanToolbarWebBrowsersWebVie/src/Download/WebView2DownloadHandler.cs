@@ -110,8 +110,8 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Download
                             _activeDownloads.TryAdd(downloadId, attendant);
 
                             // Subscribe progress/state handlers on the UI thread.
-                            op.BytesReceivedChanged += (s2, _) => OnBytesReceivedChanged(downloadId, op);
-                            op.StateChanged += (s2, _) => OnStateChanged(downloadId, op);
+                            op.BytesReceivedChanged += (_, _) => OnBytesReceivedChanged(downloadId, op);
+                            op.StateChanged += (_, _) => OnStateChanged(downloadId, op);
                         }
                         catch (Exception ex)
                         {
