@@ -61,11 +61,11 @@ namespace BrariVan.Toolbar.Foundation.Model
             try
             {
                 var fileStorage = GetCorruptedLayoutFileStorage("first_read");
-                var task1 = SaveData(data, fileStorage);
+                var saveFirstRead = SaveData(data, fileStorage);
 
                 fileStorage = GetCorruptedLayoutFileStorage("second_read");
-                var task2 = SaveData(dataAfterReread, fileStorage);
-                await Task.WhenAll(task1, task2);
+                var saveSecondRead = SaveData(dataAfterReread, fileStorage);
+                await Task.WhenAll(saveFirstRead, saveSecondRead);
 
                 // Only the "second_read" storage is removed after shipping; the "first_read" file
                 // stays on disk.

@@ -118,16 +118,16 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
                     _appLaunchEventListener.ReportLaunchCancelled(launchMessage, aex.Message);
                     throw;
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
                     // Counted as a cancellation only when this launch's own token fired; other
                     // OperationCanceledExceptions are reported as failures.
-                    if (ex2 is OperationCanceledException && cancellationToken.IsCancellationRequested)
+                    if (ex is OperationCanceledException && cancellationToken.IsCancellationRequested)
                     {
                         _appLaunchEventListener.ReportLaunchCancelled(launchMessage, "App Launch Cancelled");
                         throw new AppLaunchCancelledException("App Launch Cancelled");
                     }
-                    _appLaunchEventListener.ReportLaunchFailed(launchMessage, ex2);
+                    _appLaunchEventListener.ReportLaunchFailed(launchMessage, ex);
                     throw;
                 }
                 finally

@@ -259,9 +259,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
         /// TryAdd keeps the first close time, so a later cancel or failure for the same instance
         /// does not extend its lifetime.
         /// </summary>
-        private void OnInstanceClosedOrFailed(ILaunchMessage arg2)
+        private void OnInstanceClosedOrFailed(ILaunchMessage message)
         {
-            _closedAppInstanceIds.TryAdd(arg2.AppInstanceId, DateTime.Now);
+            _closedAppInstanceIds.TryAdd(message.AppInstanceId, DateTime.Now);
         }
 
         private void OnApplicationInstanceStarting(ILaunchMessage message)

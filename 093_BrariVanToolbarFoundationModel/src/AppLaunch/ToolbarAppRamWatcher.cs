@@ -58,16 +58,16 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
             _ramWatchingSettings = await _ramWatcherSettingProvider.ReadDefaultBasedAppsSetting();
 
             Func<ILaunchMessage, bool> filterApps = message => !_nonReportableApps.Contains(message.AppKey);
-            var disposable1 = _appLaunchEventProvider.LaunchedEvents
+            var launchedSubscription = _appLaunchEventProvider.LaunchedEvents
                 .Where(message => filterApps(message.LaunchMessage))
                 .Subscribe(AppLaunchedHandler);
 
-            var disposable2 = _appLaunchEventProvider.AppClosedEvents
+            var closedSubscription = _appLaunchEventProvider.AppClosedEvents
                 .Where(message => filterApps(message.LaunchMessage))
                 .Subscribe(AppClosedHandler);
 
             // Disposing ends both subscriptions and then closes every reporter that is still open.
-            _disposable = new CompositeDisposable(disposable1, disposable2, new ActionDisposable(CloseAllReporters));
+            _disposable = new CompositeDisposable(launchedSubscription, closedSubscription, new ActionDisposable(CloseAllReporters));
 
             _toolbarContext.ToolbarShuttingDown += OnToolbarShuttingDown;
         }
@@ -88,9 +88,9 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch
                 _ramWatcherSettingProvider.GetDefaultRamWatchingSettings());
         }
 
-        private void OnToolbarShuttingDown(RegisterAsyncOperation obj)
+        private void OnToolbarShuttingDown(RegisterAsyncOperation registerAsyncOperation)
         {
-            obj.Invoke(() =>
+            registerAsyncOperation.Invoke(() =>
             {
                 // Closes the reporters as part of the asynchronous shutdown operation; the handler
                 // then unsubscribes so it runs only once.

@@ -51,7 +51,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Authentication
         /// Unsubscribes every handler so no new attempt starts during shutdown, then cancels any
         /// attempt still in flight.
         /// </summary>
-        private void ToolbarContextOnToolbarShuttingDown(RegisterAsyncOperation obj)
+        private void ToolbarContextOnToolbarShuttingDown(RegisterAsyncOperation registerAsyncOperation)
         {
             _toolbarContext.Authenticated -= ToolbarContextOnAuthenticated;
             _toolbarContext.AuthenticatedInBackground -= ToolbarContextOnAuthenticated;

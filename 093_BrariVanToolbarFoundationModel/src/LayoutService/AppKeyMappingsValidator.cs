@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
         {
             // Joins messages with new lines; the result is null when there are no errors and
             // starts with a new line otherwise.
-            return ValidateInternal(key, json).Aggregate(default(string), (s, s1) => s + Environment.NewLine + s1);
+            return ValidateInternal(key, json).Aggregate(default(string), (joined, message) => joined + Environment.NewLine + message);
         }
 
         public IEnumerable<string> ValidateInternal(string key, string json)

@@ -245,9 +245,9 @@ namespace BrariVan.Toolbar.Foundation.Model.MyApps
             if (appType == AppType.DesktopShellEntryPoint)
             {
                 var bundleAppKey = by.DesktopShellBundleAppKey;
-                if (bundleAppKey != null && apps.TryGetValue(bundleAppKey, out var val))
+                if (bundleAppKey != null && apps.TryGetValue(bundleAppKey, out var bundleApp))
                 {
-                    by.SupportsWorkspaces = val.Application.DesktopShellBundleDetails.SupportsWorkspaces;
+                    by.SupportsWorkspaces = bundleApp.Application.DesktopShellBundleDetails.SupportsWorkspaces;
                 }
                 else
                 {

@@ -315,7 +315,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 		private List<RestoringAppInstance> CreateRestoringAppsList(
 			IEnumerable<WindowLayoutItem> windowLayoutItems)
 		{
-			var list = new List<RestoringAppInstance>();
+			var restoringApps = new List<RestoringAppInstance>();
 
 			foreach (var windowLayoutItem in windowLayoutItems)
 			{
@@ -341,7 +341,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 
 						if (info != null)
 						{
-							list.Add(info);
+							restoringApps.Add(info);
 						}
 					}
 					catch (Exception ex)
@@ -353,7 +353,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 				}
 			}
 
-			return list;
+			return restoringApps;
 		}
 
 		/// <summary>

@@ -47,7 +47,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
 		public static Task PipeAsync<T>(this IReadableChannel<T> readableChannel, IObserver<T> observer, CancellationToken cancellationToken = default,
 			bool sendCompete = false, bool sendException = false)
 			=> readableChannel
-				.ConsumeAsync(obj => observer.OnNext(obj), cancellationToken,
+				.ConsumeAsync(item => observer.OnNext(item), cancellationToken,
 					complete: () =>
 					{
 						if (sendCompete)

@@ -68,15 +68,15 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus
             // overwriting each other's certificate file.
             var certificatePath = Path.Combine(_toolbarDirectoriesProvider.RootTempDirectory, Guid.NewGuid().ToString());
 
-            var response = httpClient.GetAsync(certUrl).GetAwaiter().GetResult();
-            response.EnsureSuccessStatusCode();
-            var bytes = response.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+            var certResponse = httpClient.GetAsync(certUrl).GetAwaiter().GetResult();
+            certResponse.EnsureSuccessStatusCode();
+            var bytes = certResponse.ReadAsByteArrayAsync().GetAwaiter().GetResult();
             File.WriteAllBytes(certificatePath, bytes);
 
-            var response2 = httpClient.GetAsync(certPasswordUrl).GetAwaiter().GetResult();
-            response2.EnsureSuccessStatusCode();
+            var certPasswordResponse = httpClient.GetAsync(certPasswordUrl).GetAwaiter().GetResult();
+            certPasswordResponse.EnsureSuccessStatusCode();
             // A missing config body or a null field becomes an empty password rather than null.
-            var certificatePassword = response2.ReadContentAsAsync<PlexusConfig>().GetAwaiter().GetResult()?.property2 ?? string.Empty;
+            var certificatePassword = certPasswordResponse.ReadContentAsAsync<PlexusConfig>().GetAwaiter().GetResult()?.property2 ?? string.Empty;
 
             var environmentVariables = new Dictionary<string, string>
             {

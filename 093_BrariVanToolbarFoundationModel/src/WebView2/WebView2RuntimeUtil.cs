@@ -27,9 +27,7 @@ namespace BrariVan.Toolbar.Foundation.Model.WebView2
 		{
 			Version v, mv;
 			
-			bool res = System.Version.TryParse(version, out v) && System.Version.TryParse(minVersion, out mv) && (v >= mv);
-			
-			return res;
+			return System.Version.TryParse(version, out v) && System.Version.TryParse(minVersion, out mv) && (v >= mv);
 		}
 
 		/// <summary>

@@ -104,7 +104,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 			// malformed URL throws UriFormatException here.
 			Uri locationUri = ((appType == AppType.Java && !string.IsNullOrEmpty(appLocationUrl)) ? new Uri(appLocationUrl, UriKind.Absolute) : _toolbarContext.Location.ToolbarServerUri);
 			IdentityProviderType identityProvider = await _identityProviderSelector.GetIdentityProvider();
-			Dictionary<string, string> dictionary = new Dictionary<string, string>
+			Dictionary<string, string> parameters = new Dictionary<string, string>
 			{
 				{
 					"toolbar.identityProvider",
@@ -184,72 +184,72 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 			if (appKey == "ChromiumHost")
 			{
 				string networkSpecificSettings = await _networkSpecificProvider.GetNetworkSpecificSettings();
-				dictionary.Add("toolbar.networkspecific", networkSpecificSettings);
+				parameters.Add("toolbar.networkspecific", networkSpecificSettings);
 			}
-			bool value = await _featureFlagManager.GetFlagValueAsync("toolbar.force_software_rendering", defaultValue: false);
+			bool forceSoftwareRendering = await _featureFlagManager.GetFlagValueAsync("toolbar.force_software_rendering", defaultValue: false);
 			// Software rendering is switched on when the Aero theme is not in use, or when the
 			// feature flag forces it.
-			if (!_themeTypeService.IsAeroThemeUsed() || value)
+			if (!_themeTypeService.IsAeroThemeUsed() || forceSoftwareRendering)
 			{
-				dictionary.Add("softwareRendering", "true");
+				parameters.Add("softwareRendering", "true");
 			}
 			// All docking and tab keys are present only while multi-process tabs are enabled, so a
 			// launched app must tolerate their absence.
 			if (!(await _magnetoSettingsProvider.AreMultiProcessTabsDisabled()))
 			{
-				dictionary.Add("magneto.hostId", _magnetoSettingsProvider.GetMagnetoHostId());
+				parameters.Add("magneto.hostId", _magnetoSettingsProvider.GetMagnetoHostId());
 				// The key is inverted relative to the setting: hiding the running-windows group
 				// writes "false".
-				dictionary.Add("toolbar.showRunningWindows", _magnetoSettingsProvider.GetMagnetoHideRunningWindowsGroup() ? "false" : "true");
-				dictionary.Add("toolbar.isMagnetoAutomationEnabled", _magnetoSettingsProvider.GetIsAutomationEnabled().ToString());
-				dictionary.Add("toolbar.isMagnetoSupportLegacyWindowOpenSupported", _magnetoSettingsProvider.GetIsLegacyAppsDebugEnabled().ToString());
+				parameters.Add("toolbar.showRunningWindows", _magnetoSettingsProvider.GetMagnetoHideRunningWindowsGroup() ? "false" : "true");
+				parameters.Add("toolbar.isMagnetoAutomationEnabled", _magnetoSettingsProvider.GetIsAutomationEnabled().ToString());
+				parameters.Add("toolbar.isMagnetoSupportLegacyWindowOpenSupported", _magnetoSettingsProvider.GetIsLegacyAppsDebugEnabled().ToString());
 				TimeSpan? magnetoIPCSendTimeout = _magnetoSettingsProvider.GetMagnetoIPCSendTimeout();
 				if (magnetoIPCSendTimeout.HasValue)
 				{
 					// Sent as seconds in invariant culture, so 1.5 minutes becomes "90" and a
 					// fraction always uses a period, whatever the user's locale.
-					dictionary.Add("magneto.sendTimeout", magnetoIPCSendTimeout.Value.TotalSeconds.ToString(CultureInfo.InvariantCulture));
+					parameters.Add("magneto.sendTimeout", magnetoIPCSendTimeout.Value.TotalSeconds.ToString(CultureInfo.InvariantCulture));
 				}
 				DockManagerMode dockManagerMode = await _magnetoSettingsProvider.GetDockManagerMode();
-				dictionary.Add("magneto.remoteDockManagerMode", dockManagerMode.ToString());
-				dictionary.Add("magnetismEnabled", (await _magnetoSettingsProvider.IsMagnetismEnabled()).ToString());
+				parameters.Add("magneto.remoteDockManagerMode", dockManagerMode.ToString());
+				parameters.Add("magnetismEnabled", (await _magnetoSettingsProvider.IsMagnetismEnabled()).ToString());
 				UiKey defaultWorkspaceId = await _defaultMagnetoWorkspaceIdProvider.GetDefaultWorkspaceId();
-				dictionary.Add("magneto.defaultWorkspaceId", defaultWorkspaceId.ToString());
+				parameters.Add("magneto.defaultWorkspaceId", defaultWorkspaceId.ToString());
 				LayoutChoice layoutChoice = await _rememberedLayoutSettingProvider.GetLayoutChoice();
-				dictionary.Add("toolbar.initialLayoutChoice", layoutChoice.ToString());
+				parameters.Add("toolbar.initialLayoutChoice", layoutChoice.ToString());
 				DontAskExitChoice dontAskExitChoice = await _rememberedLayoutSettingProvider.GetDontAskExitChoice();
-				dictionary.Add("toolbar.initialDontAskExitChoice", dontAskExitChoice.ToString());
-				bool flagValue = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.gestures_enabled", defaultValue: false);
-				dictionary.Add("enableGestures", flagValue.ToString());
-				bool flagValue2 = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.wh_cbt_hook_enabled", defaultValue: true);
-				dictionary.Add("enableAvalonDockHook", flagValue2.ToString());
+				parameters.Add("toolbar.initialDontAskExitChoice", dontAskExitChoice.ToString());
+				bool gesturesEnabled = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.gestures_enabled", defaultValue: false);
+				parameters.Add("enableGestures", gesturesEnabled.ToString());
+				bool avalonDockHookEnabled = await _featureFlagManager.GetFlagValueAsync("toolbar.magneto.wh_cbt_hook_enabled", defaultValue: true);
+				parameters.Add("enableAvalonDockHook", avalonDockHookEnabled.ToString());
 				// The flag disables the feature, so its value is negated; with the default false
 				// this writes "True".
-				bool flagValue3 = !await _featureFlagManager.GetFlagValueAsync("toolbar.disable_launchapps_for_topmost_windows", defaultValue: false);
-				dictionary.Add("toolbar.isTopmostNavigationEnabled", flagValue3.ToString());
+				bool topmostNavigationEnabled = !await _featureFlagManager.GetFlagValueAsync("toolbar.disable_launchapps_for_topmost_windows", defaultValue: false);
+				parameters.Add("toolbar.isTopmostNavigationEnabled", topmostNavigationEnabled.ToString());
 			}
 			if (_magnetoSettingsProvider.EnableWADKMetadataValidation)
 			{
-				dictionary.Add("wadk.validator", "true");
+				parameters.Add("wadk.validator", "true");
 			}
 			if (!_toolbarContext.AuthenticatedWithSaml)
 			{
-				dictionary.Add("toolbar.noSaml", "true");
+				parameters.Add("toolbar.noSaml", "true");
 			}
 			if (lastLoginTime.HasValue)
 			{
 				// The "u" format yields the universal sortable pattern, for example "2020-01-02
 				// 03:04:05Z".
-				dictionary.Add("toolbar.lastLogin", lastLoginTime.Value.ToString("u"));
+				parameters.Add("toolbar.lastLogin", lastLoginTime.Value.ToString("u"));
 			}
 			// Web apps and the three named hosts take the browser proxy settings; every
 			// other app takes the general ones.
 			ProxySettings proxySettings = ((appType == AppType.Web || appKey == "Pandora" || appKey == "ElectronNotifier" || appKey == "ChromiumHost") ? _browserProxySettingsProvider.ProxySettings : _proxySettingsProvider.ProxySettings);
 			// Both formats are appended to the same dictionary. Their key sets do not overlap, so
 			// both calls can add entries without a duplicate-key exception.
-			_legacyProxyParametersAppender.AppendParameters(proxySettings, appType, locationUri, dictionary);
-			_proxyParametersAppender.AppendParameters(proxySettings, appType, locationUri, dictionary);
-			return dictionary;
+			_legacyProxyParametersAppender.AppendParameters(proxySettings, appType, locationUri, parameters);
+			_proxyParametersAppender.AppendParameters(proxySettings, appType, locationUri, parameters);
+			return parameters;
 		}
 
 		/// <summary>
@@ -269,13 +269,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 		public async Task<Dictionary<string, string>> CreateNGLiteLaunchParameters(ILaunchMessage launchMessage, string userName)
 		{
 			Argument.RequireNotNull(userName, "userName");
-			string text = launchMessage.LogDirectory + "-" + _pathService.EscapePathPart(userName);
-			Dictionary<string, string> dictionary = await CreateLaunchParameters(launchMessage, text, userName);
+			string logDirectory = launchMessage.LogDirectory + "-" + _pathService.EscapePathPart(userName);
+			Dictionary<string, string> parameters = await CreateLaunchParameters(launchMessage, logDirectory, userName);
 			// The extra log directory is looked up under a synthetic "Lite-" app key, built from
 			// the raw, unescaped user name.
 			string appKey = "Lite-" + userName;
-			dictionary.Add("ngl.logDirectory", _toolbarDirectoriesProvider.GetAppLogDirectory(appKey));
-			return dictionary;
+			parameters.Add("ngl.logDirectory", _toolbarDirectoriesProvider.GetAppLogDirectory(appKey));
+			return parameters;
 		}
 	}
 	/// <summary>
@@ -345,12 +345,12 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.CommandLine
 			}
 			// Host and port are taken apart, so the scheme and path of the proxy address are
 			// dropped. The port falls back to the scheme's default when none is given.
-			string value = proxyAddress.Host;
-			string value2 = proxyAddress.Port.ToString(CultureInfo.InvariantCulture);
-			dictionary.Add("http.proxyHost", value);
-			dictionary.Add("http.proxyPort", value2);
-			dictionary.Add("https.proxyHost", value);
-			dictionary.Add("https.proxyPort", value2);
+			string host = proxyAddress.Host;
+			string port = proxyAddress.Port.ToString(CultureInfo.InvariantCulture);
+			dictionary.Add("http.proxyHost", host);
+			dictionary.Add("http.proxyPort", port);
+			dictionary.Add("https.proxyHost", host);
+			dictionary.Add("https.proxyPort", port);
 		}
 	}
 }

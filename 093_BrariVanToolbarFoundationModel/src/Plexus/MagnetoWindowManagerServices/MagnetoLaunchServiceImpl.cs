@@ -146,27 +146,27 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.MagnetoWindowManagerServices
 
             // Empty location and parameter strings become null, so an empty value is passed on as
             // "not given".
-            var request2 = new ApplicationLaunchRequestDto(request.AppKey, launchingInteropAppKey, Convert(request.AppLaunchMode),
+            var launchRequest = new ApplicationLaunchRequestDto(request.AppKey, launchingInteropAppKey, Convert(request.AppLaunchMode),
                 string.IsNullOrEmpty(request.AppLocationName) ? null : request.AppLocationName,
                 string.IsNullOrEmpty(request.AppParameters) ? null : request.AppParameters, request.AppEnvironmentVariables,
                 areaId: areaId);
 
-            var response = await _applicationServiceProviderFactory().LaunchApplication(request2, InteropRequestSource.Plexus).ConfigureAwait(false);
+            var response = await _applicationServiceProviderFactory().LaunchApplication(launchRequest, InteropRequestSource.Plexus).ConfigureAwait(false);
 
             // The launched event fires before the response object is built, so listeners are
             // notified even if building the reply later throws.
             _interopAppLaunchedEventListenerFactory().FireEvent(request.AppKey, response, context);
 
-            var response2 = new LaunchAppResponse
+            var launchAppResponse = new LaunchAppResponse
             {
                 AppInstanceId = response.ApplicationInstanceId,
                 IsNewAppInstanceLaunched = response.IsNewInstanceLaunched,
                 PlexusAppInstanceId = GetPlexusAppInstanceId(response)
             };
             // The same message is logged for both relative and sibling launches.
-            response2.AppInstanceEnvironmentVariables.Add(response.EnvironmentVariables);
-            Log.Info("Handled LaunchAppAsSibling request {0} from {{{1}}}: {2}", request, context, response2);
-            return response2;
+            launchAppResponse.AppInstanceEnvironmentVariables.Add(response.EnvironmentVariables);
+            Log.Info("Handled LaunchAppAsSibling request {0} from {{{1}}}: {2}", request, context, launchAppResponse);
+            return launchAppResponse;
         }
 
         /// <summary>

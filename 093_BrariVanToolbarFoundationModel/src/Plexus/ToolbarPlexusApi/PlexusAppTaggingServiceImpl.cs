@@ -183,34 +183,34 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 
 		private AppsWithTagsList GetAppsWithTagsList(IImmutableList<Tuple<string, IImmutableSet<string>>> appsWithTag)
 		{
-			List<AppTagsInfo> list = new List<AppTagsInfo>();
-			foreach (Tuple<string, IImmutableSet<string>> item in appsWithTag)
+			List<AppTagsInfo> appTagsInfos = new List<AppTagsInfo>();
+			foreach (Tuple<string, IImmutableSet<string>> appWithTags in appsWithTag)
 			{
-				string item2 = item.Item1;
+				string toolbarAppInstanceId = appWithTags.Item1;
 				// Per-item try: an app that stopped running between the tag query and this loop is
 				// logged and left out, and the rest are still returned.
 				try
 				{
-					string appKey = GetAppKey(item2);
-					AppTagsInfo appTagsInfo = CreateAppTagsInfo(item2, appKey, item.Item2);
+					string appKey = GetAppKey(toolbarAppInstanceId);
+					AppTagsInfo appTagsInfo = CreateAppTagsInfo(toolbarAppInstanceId, appKey, appWithTags.Item2);
 					// An app with no bus instance id mapped gets UniqueId.Empty from
 					// GetInteropAppInstanceId; such apps are left out of list responses, though
 					// single-app responses still return them.
 					if (appTagsInfo.PlexusAppInstanceId.AsPlexusUniqueId() == UniqueId.Empty)
 					{
-						Log.Info("Skipping " + item2 + " (" + appKey + ") application in response of GetAllAppsWithTag because PlexusAppInstanceId is not initialized");
+						Log.Info("Skipping " + toolbarAppInstanceId + " (" + appKey + ") application in response of GetAllAppsWithTag because PlexusAppInstanceId is not initialized");
 						continue;
 					}
-					list.Add(appTagsInfo);
+					appTagsInfos.Add(appTagsInfo);
 				}
 				catch (Exception ex)
 				{
-					Log.Warn("Caught exception during attempt to create AppTagsInfo for app " + item2, ex);
+					Log.Warn("Caught exception during attempt to create AppTagsInfo for app " + toolbarAppInstanceId, ex);
 				}
 			}
 			return new AppsWithTagsList
 			{
-				AppTagsInfo = { list }
+				AppTagsInfo = { appTagsInfos }
 			};
 		}
 

@@ -189,11 +189,11 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
 				throw new ArgumentOutOfRangeException("ContentCase", area.ContentCase, "Unexpected area content case");
 			}
 			// Dockable areas nest, so tabs are collected recursively at any depth.
-			foreach (Area area2 in area.DockableArea.Areas)
+			foreach (Area nestedArea in area.DockableArea.Areas)
 			{
-				foreach (Tab tab2 in GetTabs(area2))
+				foreach (Tab tab in GetTabs(nestedArea))
 				{
-					yield return tab2;
+					yield return tab;
 				}
 			}
 		}

@@ -266,7 +266,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             return rate;
         }
 
-        private void OnToolbarShuttingDown(RegisterAsyncOperation obj)
+        private void OnToolbarShuttingDown(RegisterAsyncOperation registerAsyncOperation)
         {
             Dispose();
         }

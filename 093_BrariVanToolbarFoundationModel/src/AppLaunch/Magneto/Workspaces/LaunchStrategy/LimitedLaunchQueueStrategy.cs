@@ -92,18 +92,18 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
             /// </summary>
             public bool TryCancelTasks(string taskKey)
             {
-                KeyedTask[] array;
+                KeyedTask[] matchingTasks;
                 lock (_listAccess)
                 {
-                    array = _activeTasks.Where(t => t.Key == taskKey).ToArray();
+                    matchingTasks = _activeTasks.Where(t => t.Key == taskKey).ToArray();
                 }
 
-                foreach (KeyedTask t in array)
+                foreach (KeyedTask t in matchingTasks)
                 {
                     t.CancellationTokenSource.Cancel();
                 }
 
-                return array.Any();
+                return matchingTasks.Any();
             }
 
             public int Count
@@ -164,13 +164,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
             {
                 lock (_queueAccess)
                 {
-                    ILaunchTask[] array = _launchQueue.Where(task => task.Key == key).ToArray();
-                    foreach (ILaunchTask t in array)
+                    ILaunchTask[] matchingTasks = _launchQueue.Where(task => task.Key == key).ToArray();
+                    foreach (ILaunchTask t in matchingTasks)
                     {
                         _launchQueue.Remove(t);
                     }
 
-                    return array.Any();
+                    return matchingTasks.Any();
                 }
             }
 
@@ -182,14 +182,14 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
             {
                 lock (_queueAccess)
                 {
-                    ILaunchTask[] array = _launchQueue.Where(task => task.Key == key).ToArray();
-                    foreach (ILaunchTask t in array)
+                    ILaunchTask[] matchingTasks = _launchQueue.Where(task => task.Key == key).ToArray();
+                    foreach (ILaunchTask t in matchingTasks)
                     {
                         _launchQueue.Remove(t);
                         _launchQueue.Insert(0, t);
                     }
 
-                    return array.Any();
+                    return matchingTasks.Any();
                 }
             }
 
