@@ -92,15 +92,15 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
             return $"WindowTitle: {WindowTitle}, MessageTitle: {MessageTitle}, Message: {Message}";
         }
 
-        private static string EscapeSpecialCharacters(object obj)
+        private static string EscapeSpecialCharacters(object parameter)
         {
             // A null parameter stays null, which string.Format renders as an empty string.
-            if (obj == null)
+            if (parameter == null)
             {
                 return null;
             }
 
-            var stringBuilder = new StringBuilder(obj.ToString());
+            var stringBuilder = new StringBuilder(parameter.ToString());
             // "&" is replaced first. Otherwise the ampersands introduced by the later replacements
             // would be escaped a second time.
             return stringBuilder

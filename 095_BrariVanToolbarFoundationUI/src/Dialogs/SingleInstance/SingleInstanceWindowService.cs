@@ -27,7 +27,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SingleInstance
             _toolbarContext.ToolbarShuttingDown += OnToolbarShuttingDown;
         }
 
-        private void OnToolbarShuttingDown(RegisterAsyncOperation obj)
+        private void OnToolbarShuttingDown(RegisterAsyncOperation registerAsyncOperation)
         {
             Close();
         }

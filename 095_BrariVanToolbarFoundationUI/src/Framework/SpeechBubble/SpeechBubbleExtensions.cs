@@ -52,9 +52,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework.SpeechBubble
 			for (int i = 0; i < cnt; i++)
 			{
 				DependencyObject child = (isPopupWithChild ? popup.Child : VisualTreeHelper.GetChild(parent, i));
-				if (child is T val && filter(val))
+				if (child is T match && filter(match))
 				{
-					yield return val;
+					yield return match;
 				}
 				// Goes depth-first and keeps going below a match, so nested matches are returned
 				// too.

@@ -38,9 +38,9 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.Proxy
         private IProxySettingsDialogViewModel CreateDialogViewModel(bool restartRequired)
         {
             Log.DebugFormat("Showing proxy settings dialog: restartRequired={0}.", restartRequired);
-            var res = _proxySettingsDialogViewModelFactory();
-            res.RestartRequired = restartRequired;
-            return res;
+            var viewModel = _proxySettingsDialogViewModelFactory();
+            viewModel.RestartRequired = restartRequired;
+            return viewModel;
         }
 
         /// <summary>

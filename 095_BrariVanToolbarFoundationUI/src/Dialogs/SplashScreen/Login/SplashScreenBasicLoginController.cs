@@ -101,22 +101,23 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                 {
                     if (completed == limitedMode)
                     {
-                        var text = await limitedMode;
+                        var limitedModeUserName = await limitedMode;
 
-                        // A null text from the limited login maps to Max and any other text maps
-                        // to Abandon. The text becomes the user name with a null password.
-                        var result = text is null
+                        // A null user name from the limited login maps to TryAgainSelected and any
+                        // other maps to LimitedModeSelected. It becomes the credential's user name
+                        // with a null password.
+                        var result = limitedModeUserName is null
                             ? LoginAttemptResultType.TryAgainSelected
                             : LoginAttemptResultType.LimitedModeSelected;
 
-                        var networkCredential = new NetworkCredential(text, (string)null);
+                        var networkCredential = new NetworkCredential(limitedModeUserName, (string)null);
 
                         return new LoginAttemptResult(result, networkCredential);
                     }
 
-                    var value = await credentials;
+                    var enteredCredential = await credentials;
 
-                    return new LoginAttemptResult(LoginAttemptResultType.CredentialEntered, value);
+                    return new LoginAttemptResult(LoginAttemptResultType.CredentialEntered, enteredCredential);
                 }
                 finally
                 {
