@@ -405,8 +405,7 @@ namespace BrariVan.Toolbar.WebBrowsers.LightweightPopup.UI
                 if (IsCovered == false && CheckBrowserInitialized)
                 {
                     // The 0.2 factor is passed through unchanged to the screenshot helper.
-                    var result = ScreenshotHelper.CaptureWindowScreenshot(_viewModel.BrowserHandle.Result, 0.2);
-                    return result;
+                    return ScreenshotHelper.CaptureWindowScreenshot(_viewModel.BrowserHandle.Result, 0.2);
                 }
 
                 Log.Debug("No browser yet or failed to load to create snapshot");
