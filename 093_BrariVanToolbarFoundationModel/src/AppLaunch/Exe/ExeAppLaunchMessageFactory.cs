@@ -11,8 +11,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Exe
     {
         public IExeAppLaunchMessage Create(IExeApp app, LaunchParameters launchParameters)
         {
-            var result = new ExeAppLaunchMessage(app, launchParameters);
-            return result;
+            return new ExeAppLaunchMessage(app, launchParameters);
         }
     }
 }

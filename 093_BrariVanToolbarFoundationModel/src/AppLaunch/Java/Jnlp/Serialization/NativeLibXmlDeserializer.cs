@@ -11,11 +11,10 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Java.Jnlp.Serialization
     {
         public NativeLibResourceDto Deserialize(XElement root)
         {
-            var result = new NativeLibResourceDto
-                         {
-                             Href = root.Attribute("href").Value
-                         };
-            return result;
+            return new NativeLibResourceDto
+                   {
+                       Href = root.Attribute("href").Value
+                   };
         }
     }
 }

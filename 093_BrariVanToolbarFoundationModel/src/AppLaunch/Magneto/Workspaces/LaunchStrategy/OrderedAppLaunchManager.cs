@@ -84,8 +84,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
 
             EnqueueAppsToLaunch(appToLaunch);
 
-            T result = await appToLaunch.TaskWithResult;
-            return result;
+            return await appToLaunch.TaskWithResult;
         }
 
         public async Task<T> LaunchApp<T>(string key, Func<Task<T>> launchAppFunc)
@@ -95,8 +94,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LaunchS
 
             EnqueueAppsToLaunch(appToLaunch);
 
-            T result = await appToLaunch.TaskWithResult;
-            return result;
+            return await appToLaunch.TaskWithResult;
         }
 
         /// <summary>

@@ -115,8 +115,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Persona
                 _layoutUpdateDateCache.Add(layoutId, new LayoutInfo(updatedOn, windowIds));
             }
 
-            var info = _layoutUpdateDateCache[layoutId];
-            return info;
+            return _layoutUpdateDateCache[layoutId];
         }
 
         
@@ -158,8 +157,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Persona
                 dates = dates.Where(d => d.HasValue).ToList();
                 // Max over nullable dates skips nulls. The Any check still returns null explicitly
                 // when no dates are left.
-                var value = dates.Any() ? dates.Max() : default(DateTime?);
-                return value;
+                return dates.Any() ? dates.Max() : default(DateTime?);
             }
         }
 
@@ -212,8 +210,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.Persona
                 // conversion takes place.
                 DateTime?[] dates = { UpdatedOn, OpenedOn, UnloadedOn };
                 dates = dates.Where(d => d.HasValue).ToArray();
-                var value = dates.Any() ? dates.Max() : default(DateTime?);
-                return value;
+                return dates.Any() ? dates.Max() : default(DateTime?);
             }
         }
 
