@@ -42,7 +42,7 @@ namespace BrariVan.Synapse.WebBrowser.Transport.EventSource
             _inbox = inbox;
         }
 
-        public void SetMessageInbov(IMessageInbox messageInbox)
+        public void SetMessageInbox(IMessageInbox messageInbox)
         {
             _messageInbox = messageInbox;
         }

@@ -168,7 +168,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Transport.EventSource
 
             var inboxTransport = new InboxTransport();
             builder.SetInboxTransport(inboxTransport);
-            builder.SetMessageInbov(inboxTransport);
+            builder.SetMessageInbox(inboxTransport);
             var sessionValue = builder.Build();
             if (_sessionStorage.Add(id, contextId, sessionValue))
             {

@@ -153,7 +153,7 @@ namespace BrariVan.Synapse.WebBrowser.CefGlue.Transport.EventSource
             builder.SetInboxTransport(inboxTransport);
             // The same InboxTransport serves as both the inbound transport and the message inbox
             // of the built session.
-            builder.SetMessageInbov(inboxTransport);
+            builder.SetMessageInbox(inboxTransport);
 
             var esSession = builder.Build();
 
