@@ -12,6 +12,6 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
         /// <summary>
         /// Whether the badge is displayed.
         /// </summary>
-        bool ShowDadge { get; }
+        bool ShowBadge { get; }
     }
 }

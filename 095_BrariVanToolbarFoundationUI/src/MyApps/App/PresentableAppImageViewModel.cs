@@ -38,6 +38,6 @@ namespace BrariVan.Toolbar.Foundation.UI.MyApps.App
         /// <summary>
         /// A badge made only of whitespace is treated as no badge.
         /// </summary>
-        public bool ShowDadge => !string.IsNullOrWhiteSpace(Badge);
+        public bool ShowBadge => !string.IsNullOrWhiteSpace(Badge);
     }
 }
