@@ -42,16 +42,16 @@ namespace BrariVan.Common
             var targetFieldExpr = GetMember(fieldName, paramExpr);
 
             var targetFieldInfo = ((System.Reflection.FieldInfo)targetFieldExpr.Member);
-            var desiqFieldType = typeof (TField);
+            var declaredFieldType = typeof (TField);
 
-            Guard.IsTrue(desiqFieldType.IsAssignableFrom(targetFieldInfo.FieldType));
+            Guard.IsTrue(declaredFieldType.IsAssignableFrom(targetFieldInfo.FieldType));
 
             Expression resultExpression = targetFieldExpr;
 
             // A value-type field read as a reference type, such as int as object, needs an
             // explicit boxing conversion for the lambda body to type-check.
-            if (!desiqFieldType.IsValueType && targetFieldInfo.FieldType.IsValueType)
-                resultExpression = Expression.Convert(resultExpression, desiqFieldType);
+            if (!declaredFieldType.IsValueType && targetFieldInfo.FieldType.IsValueType)
+                resultExpression = Expression.Convert(resultExpression, declaredFieldType);
 
             var expr = Expression.Lambda(typeof (Func<TOwner, TField>), resultExpression, paramExpr);
 
