@@ -1,5 +1,5 @@
 // Stand-in for the maker's global hook library (BrariVan.MouseKeyboardHelper), used by
-// 008_BrariVanControls' GlobalHook: Hook.GlobalEvents() installs low-level keyboard
+// src/BrariVan.Controls' GlobalHook: Hook.GlobalEvents() installs low-level keyboard
 // and mouse hooks for the desktop and raises KeyDown and MouseDownExt until it is disposed.
 using System;
 using System.ComponentModel;

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's DockingManager (used by
-// 060_XceedWpfAvalonDock). The real one is a WPF control; this plain one keeps the layout root,
+// src/Xceed.Wpf.AvalonDock). The real one is a WPF control; this plain one keeps the layout root,
 // the windows registered as drop areas (each with its overlay host), builds the pane controls for
 // the layout, and finds the registered window under the mouse while a window is dragged.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's weak reference helper (used by
-// 060_XceedWpfAvalonDock's WeakDictionary): the target while it is alive, else the default.
+// src/Xceed.Wpf.AvalonDock's WeakDictionary): the target while it is alive, else the default.
 using System;
 
 namespace Xceed.Wpf.AvalonDock

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's focus hook (used by
-// 060_XceedWpfAvalonDock): while set up for a manager, a tab of that manager's layout whose pane
+// src/Xceed.Wpf.AvalonDock): while set up for a manager, a tab of that manager's layout whose pane
 // takes keyboard focus (anywhere inside it) becomes the layout's active content.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's small helpers (used by
-// 060_XceedWpfAvalonDock): clamping, the mouse position in screen pixels, conversions between a
+// src/Xceed.Wpf.AvalonDock): clamping, the mouse position in screen pixels, conversions between a
 // window's logical units and device pixels, and giving a helper window the owner of the element's
 // main window.
 using System;

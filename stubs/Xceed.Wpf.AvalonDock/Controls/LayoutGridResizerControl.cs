@@ -1,5 +1,5 @@
 // Stand-in for the docking library's splitter between panes (used by
-// 060_XceedWpfAvalonDock): a plain thumb whose drag events the pane group handles, with the
+// src/Xceed.Wpf.AvalonDock): a plain thumb whose drag events the pane group handles, with the
 // brush and opacity its drag ghost takes.
 using System.Windows;
 using System.Windows.Controls.Primitives;

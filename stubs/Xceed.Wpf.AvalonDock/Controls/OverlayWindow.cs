@@ -1,5 +1,5 @@
 // Stand-in for the docking library's drop overlay (used by
-// 060_XceedWpfAvalonDock). The real one is a styled window; this plain one is a transparent,
+// src/Xceed.Wpf.AvalonDock). The real one is a styled window; this plain one is a transparent,
 // borderless window laid over the host window. For each pane the drag enters it builds the
 // pane's drop targets (four side squares and a centre square, one target on each tab header and
 // one after the last tab), draws them as plain squares, and draws a target's preview outline.

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's window style bits (used by
-// 060_XceedWpfAvalonDock's OverlayWindowHostAdapter, which reads a window's extended style).
+// src/Xceed.Wpf.AvalonDock's OverlayWindowHostAdapter, which reads a window's extended style).
 using System;
 
 namespace Xceed.Wpf.AvalonDock.Controls

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's tab model (used by
-// 060_XceedWpfAvalonDock): content, id, title, selection and activation within its pane and
+// src/Xceed.Wpf.AvalonDock): content, id, title, selection and activation within its pane and
 // root, the tab's badge, colour and attention state, and closing (a user's close request goes to
 // whoever listens for it; a close can be vetoed through Closing, and removes the tab from its pane),
 // and the user's request to close the pane's other tabs.

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's floating window model (used by
-// 060_XceedWpfAvalonDock): the root of one window's docking area, holding one pane group, and
+// src/Xceed.Wpf.AvalonDock): the root of one window's docking area, holding one pane group, and
 // building that group's controls through the docking manager it belongs to.
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's tab pane (used by
-// 060_XceedWpfAvalonDock): its tabs, the selected tab (kept when tabs come and go), the commands
+// src/Xceed.Wpf.AvalonDock): its tabs, the selected tab (kept when tabs come and go), the commands
 // and flags its tab strip binds to, and whether it is the only pane of a floating window.
 using System.Linq;
 using System.Windows.Input;

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's docking beside a pane (used by
-// 060_XceedWpfAvalonDock): puts a pane group before or after a pane, in the pane's own group when
+// src/Xceed.Wpf.AvalonDock): puts a pane group before or after a pane, in the pane's own group when
 // that group already runs the wanted way, else in a new group of that orientation that takes the
 // pane's place. A floating window's root group stays with its window: its panes move instead.
 using System.Linq;

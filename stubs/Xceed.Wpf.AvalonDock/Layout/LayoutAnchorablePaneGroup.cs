@@ -1,5 +1,5 @@
 // Stand-in for the docking library's pane group (used by
-// 060_XceedWpfAvalonDock): panes and nested groups laid side by side or stacked. It writes and
+// src/Xceed.Wpf.AvalonDock): panes and nested groups laid side by side or stacked. It writes and
 // reads itself as XML (the serializer's V1 layout format goes through DataContractSerializer):
 // this stand-in's own element names, <Group> and <Pane> with their sizes and ids, and <Tab> with
 // the tab's id, title and state.

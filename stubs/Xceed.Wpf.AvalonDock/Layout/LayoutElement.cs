@@ -1,5 +1,5 @@
 // Stand-in for the docking library's layout model base (used by
-// 060_XceedWpfAvalonDock): an element knows its parent and root and tells property changes; a
+// src/Xceed.Wpf.AvalonDock): an element knows its parent and root and tells property changes; a
 // group keeps its children in a collection that sets and clears their parent, moves a child out
 // of its old parent when it is added elsewhere, and tells changes of its children and of its
 // subtree. Compiled into the library (see Library/BrariVan.csproj): 060's layout interfaces are

@@ -1,5 +1,5 @@
 // Stand-in for the docking library's pane sizes (used by
-// 060_XceedWpfAvalonDock): the docked lengths (pixel, star or auto), minimums, floating and
+// src/Xceed.Wpf.AvalonDock): the docked lengths (pixel, star or auto), minimums, floating and
 // actual sizes and the pane's id, shared by the tab pane and the pane group.
 using System.Windows;
 using BrariVan.Shell.Contracts.Modularity;

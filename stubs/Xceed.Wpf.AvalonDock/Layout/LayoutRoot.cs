@@ -1,5 +1,5 @@
 // Stand-in for the docking library's layout root (used by
-// 060_XceedWpfAvalonDock): the docking manager's floating windows, the active tab, and the
+// src/Xceed.Wpf.AvalonDock): the docking manager's floating windows, the active tab, and the
 // clean-up that drops emptied panes and groups.
 using System;
 using System.Collections.Generic;
