@@ -3,15 +3,11 @@ using System.Xml.Serialization;
 
 namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
 {
-    /// <summary>
-    /// Root element must carry this XML namespace or deserialization rejects the file.
-    /// </summary>
-    [XmlRoot("ApplicationMap", Namespace = "BrariVan.Toolbar.ApplicationMap")]
+    [XmlRoot("ApplicationMap")]
     public sealed class ApplicationMapDto
     {
         /// <summary>
-        /// Each repeated Application element becomes one list entry; an empty map gives an empty
-        /// list.
+        /// Application elements sit directly under the root. If there are none, the list is empty.
         /// </summary>
         [XmlElement("Application")]
         public List<ApplicationDto> Applications = new List<ApplicationDto>();
