@@ -1005,7 +1005,7 @@ namespace GarlaTro.Magneto.UI.Windows
             {
                 if (OnClosing())
                 {
-                    _owner.Destroy();
+                    ((IDestroyComponentPart) _owner).Destroy();
                     return true;
                 }
                 return false;
