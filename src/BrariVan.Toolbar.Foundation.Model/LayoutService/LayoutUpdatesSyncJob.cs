@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation.Model.LayoutService
         {
             // Passes false to the sync call. A false result, not an exception, is what triggers
             // the back-off below.
-            var layoutSuccessfullySynchronized = await ((IPreferencesManagerLifecycle)_layoutManager).TrySynchronizeWithServer(false);
+            var layoutSuccessfullySynchronized = await _layoutManager.TrySynchronizeWithServer(false);
             if (!layoutSuccessfullySynchronized)
                 Throttle(TimeSpan.FromSeconds(300));
         }

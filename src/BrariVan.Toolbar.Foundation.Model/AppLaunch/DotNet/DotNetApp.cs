@@ -23,7 +23,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DotNet
         public override void Accept(ILaunchableVisitor visitor)
         {
             // The cast routes the call to the .NET-specific Visit overload.
-            visitor.Visit((IDotNetApp)this);
+            visitor.Visit(this);
         }
     }
 }

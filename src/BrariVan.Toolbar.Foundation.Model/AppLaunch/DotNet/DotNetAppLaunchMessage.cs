@@ -17,7 +17,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.DotNet
         public override void Accept(ILaunchMessageVisitor visitor)
         {
             // The cast selects the .NET-specific Visit overload.
-            visitor.Visit((IDotNetAppLaunchMessage)this);
+            visitor.Visit(this);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Electron
         public override void Accept(ILaunchMessageVisitor visitor)
         {
             // The cast selects the Electron-specific Visit overload instead of a more general one.
-            visitor.Visit((IElectronAppLaunchMessage)this);
+            visitor.Visit(this);
         }
 
         public string ElectronRuntimeAlias { get; }

@@ -37,7 +37,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto
 
         public override void Accept(ILaunchableVisitor visitor)
         {
-            visitor.Visit((IMagnetoApp)this);
+            visitor.Visit(this);
         }
     }
 }

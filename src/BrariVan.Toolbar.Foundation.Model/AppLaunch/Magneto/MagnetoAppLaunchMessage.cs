@@ -32,7 +32,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto
 
         public override void Accept(ILaunchMessageVisitor visitor)
         {
-            visitor.Visit((IMagnetoAppLaunchMessage)this);
+            visitor.Visit(this);
         }
     }
 }

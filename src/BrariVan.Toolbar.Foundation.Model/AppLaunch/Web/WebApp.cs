@@ -35,7 +35,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web
 
         public override void Accept(ILaunchableVisitor visitor)
         {
-            visitor.Visit((IWebApp)this);
+            visitor.Visit(this);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web
 
         public override void Accept(ILaunchMessageVisitor visitor)
         {
-            visitor.Visit((IWebAppLaunchMessage)this);
+            visitor.Visit(this);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
             // A clean Synapse disconnect (null exception) completes the task; an error faults it,
             // and that fault faults ConnectionClosedTask.
             var synapseDisconnected = new TaskCompletionSource<object>();
-            ((ISynapseClient)SynapseClient).Disconnected += ex =>
+            SynapseClient.Disconnected += ex =>
             {
                 if (ex == null)
                 {

@@ -173,7 +173,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarLauncherServices
             {
                 // There is no need to fire this event if the app instance id resulted from
                 // link to an already running app instance (due to the way how IInteropAppLaunchedEventListener.FireEvent works)
-                ((IInteropAppLaunchedEventListener)_appLaunchedEventProvider).FireEvent(dto.AppKey, result, request.Referrer);
+                _appLaunchedEventProvider.FireEvent(dto.AppKey, result, request.Referrer);
             }
 
             return result;

@@ -82,7 +82,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.IntegratedApps {
         public void Accept(ILaunchableVisitor visitor) {
             // Cast chooses the IWebApp overload so visitors treat this wrapper as an ordinary web
             // app.
-            visitor.Visit((IWebApp) this);
+            visitor.Visit(this);
         }
 
         public AppLocation GetLocation(string locationName) {

@@ -146,7 +146,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Web.LaunchSteps {
         }
         
         private List<string> GetAppSamlCookieDomains(IWebAppLaunchMessage launchMessage) {
-            var appKey = ((Applications.Contracts.ILaunchMessage)launchMessage).AppKey;
+            var appKey = launchMessage.AppKey;
 
             var samlDomainsFromPreference = _samlCookieDomainCacheLazy.Value.GetSamlDomains(appKey);
             Log.Info($"Got {samlDomainsFromPreference.Count} domains for SAML cookie from preference for {appKey} application: {string.Join(", ", samlDomainsFromPreference)}");

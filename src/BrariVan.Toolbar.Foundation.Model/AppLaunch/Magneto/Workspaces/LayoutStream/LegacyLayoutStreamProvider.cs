@@ -60,7 +60,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
         /// </summary>
         private DesktopLayoutStreamUnit BuildDesktopLayout(PerWindowLayoutStreamUnit unit)
         {
-            var layoutItemsFromStorage = unit.WindowLayoutItems.Select((Func<IStorableWindow<IWindowLayoutItem>, IWindowLayoutItem>)(storableWindow =>
+            var layoutItemsFromStorage = unit.WindowLayoutItems.Select(storableWindow =>
             {
                 // If running value is there we want to keep it in model (so we don't dispose it)
                 if (storableWindow.Running?.Dto != null)
@@ -88,7 +88,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
 
                 // Windows with neither a running nor a saved Dto are dropped by the Where below.
                 return null;
-            })).Where(x => x != null).ToArray();
+            }).Where(x => x != null).ToArray();
 
             // Windows are listed in the same order as layoutItemsFromStorage, which also decides
             // which duplicate area mapping wins.
@@ -98,7 +98,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.LayoutS
                 IsUnloaded = false,
                 Name = "Autobahn",
                 Version = 1,
-                Windows = layoutItemsFromStorage.Select((Func<IWindowLayoutItem, WindowDto>)(wli => wli.Dto)).ToArray()
+                Windows = layoutItemsFromStorage.Select(wli => wli.Dto).ToArray()
             };
 
             try
