@@ -307,7 +307,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Services.BrowserService
 
                     if (toolbarAppLocation != null)
                     {
-                        Uri uri = new Uri(_toolbarContext.Location.ToolbarServerUri, ((AppLocation)toolbarAppLocation).Url);
+                        Uri uri = new Uri(_toolbarContext.Location.ToolbarServerUri, toolbarAppLocation.Url);
                         var uriBuilder = new UriBuilder(uri)
                         {
                             Path = uri.AbsolutePath + "/aba.js"

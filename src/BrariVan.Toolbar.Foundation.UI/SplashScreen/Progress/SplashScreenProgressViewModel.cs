@@ -135,7 +135,7 @@ namespace BrariVan.Toolbar.Foundation.UI.SplashScreen.Progress
 
         public void Report(IProgressStatus value)
         {
-            ((IProgress<IProgressStatus>)ProgressMediator).Report(value);
+            ProgressMediator.Report(value);
         }
 
         private void HintButtonClicked()

@@ -394,7 +394,7 @@ internal abstract class LoginFormViewModelBase : ViewModelBase, ILoginFormViewMo
         }
         catch (Exception ex)
         {
-            Log.Error((object)("An error occurred while opening " + commandName), ex);
+            Log.Error("An error occurred while opening " + commandName, ex);
             SetError("Failed to open support " + commandName + ".");
         }
     }
