@@ -62,7 +62,7 @@ namespace GarlaTro.Magneto.MissionControl.Integration
             IMetadataProvider metadataProvider =
                 new ApplicationConfigurationMetadataProvider(new ValuePrerequisite<string>("DesktopShell"),
                     new ValuePrerequisite<string>("Autobahn"),
-                    new ValuePrerequisite<Uri>((Uri)null), new ValuePrerequisite<string>("Day"),
+                    new ValuePrerequisite<Uri>(null), new ValuePrerequisite<string>("Day"),
                     new InProcCommandLineSettings(emulatedCommandLine),
                     new ValuePrerequisite<IExceptionHandlingStrategy>(suppressedStrategy),
                     new ValuePrerequisite<IExceptionHandlingStrategy>(

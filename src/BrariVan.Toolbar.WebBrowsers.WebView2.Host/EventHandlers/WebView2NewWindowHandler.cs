@@ -212,7 +212,7 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.EventHandlers
                     appKey,
                     appName,
                     parentDescriptor?.EnvironmentVariables ?? new Dictionary<string, string>(),
-                    (int?)null,
+                    null,
                     parentDescriptor?.AnalyticInjection ?? false,
                     webAppDetails == null 
                         ? (PopupLaunchDetails)null 
