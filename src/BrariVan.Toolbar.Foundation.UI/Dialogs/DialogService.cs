@@ -256,7 +256,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
             // An owned window sits behind a topmost owner unless it is topmost itself, so the
             // owner's topmost state is copied. A handle of 0 clears the owner and keeps the
             // current Topmost value.
-            if (owner != (nint)0 && WindowsAPI.IsWindowTopmost(owner))
+            if (owner != IntPtr.Zero && WindowsAPI.IsWindowTopmost(owner))
             {
                 popup.Topmost = true;
             }
@@ -354,8 +354,8 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
             if (windowContext is not null || forceOwner)
             {
                 // forceowner, no contextref - owner main window if available
-                var owner = windowContext?.GetHandle() ?? _mainWindow?.GetHandle() ?? (nint)0;
-                if (owner != (nint)0)
+                var owner = windowContext?.GetHandle() ?? _mainWindow?.GetHandle() ?? IntPtr.Zero;
+                if (owner != IntPtr.Zero)
                 {
                     SetOwner(window, owner);
                     return;
@@ -413,7 +413,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs
                 {
                     try
                     {
-                        ownedWindow.Owner = (nint)0;
+                        ownedWindow.Owner = IntPtr.Zero;
                     }
                     catch (System.Exception e)
                     {

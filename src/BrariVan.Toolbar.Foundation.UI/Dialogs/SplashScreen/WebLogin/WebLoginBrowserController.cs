@@ -193,7 +193,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             Log.Info($"Browser error {err} ({(int)err}) for url '{e.url}'");
 
             // A status of 200 is not a failure and is ignored.
-            if ((int)e.statuscode == 200)
+            if ((int)e.statuscode == (int)HttpStatusCode.OK)
             {
                 return;
             }
@@ -204,7 +204,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.WebLogin
             {
                 // For AzureMFA these three codes fail straight away without trying fallbacks;
                 // SetError maps them to specific error types.
-                var isBadRequestOrNotFoundOrInternalServerError = (int)e.statuscode == 400 || (int)e.statuscode == 404 || (int)e.statuscode == 500;
+                var isBadRequestOrNotFoundOrInternalServerError = e.statuscode == WinInetErrors.HTTP_STATUS_BAD_REQUEST || e.statuscode == WinInetErrors.HTTP_STATUS_NOT_FOUND || e.statuscode == WinInetErrors.HTTP_STATUS_SERVER_ERROR;
                 if (_loginType == LoginType.AzureMFA && isBadRequestOrNotFoundOrInternalServerError)
                 {
                     SetError(err, browser, e.url);
