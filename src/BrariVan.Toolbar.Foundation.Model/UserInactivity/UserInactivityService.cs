@@ -88,7 +88,7 @@ namespace BrariVan.Toolbar.Foundation.Model.UserInactivity
 			{
 				try
 				{
-					await Task.Delay(-1, cancellationSource.Token);
+					await Task.Delay(Timeout.Infinite, cancellationSource.Token);
 				}
 				catch (OperationCanceledException)
 				{
