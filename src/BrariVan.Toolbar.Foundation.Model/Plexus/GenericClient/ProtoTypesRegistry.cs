@@ -206,17 +206,16 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.GenericClient
             }
         }
 
-        private bool IsTypeRegistered(string id)
+        private bool IsTypeNotYetRegistered(string id)
         {
-            // Despite its name, this returns true when the id is absent or holds only a null
-            // placeholder, so it means "not yet registered" and is the condition TryRegisterType
-            // uses to decide whether to build the type.
+            // True when the id is absent or holds only a null placeholder: the condition
+            // TryRegisterType uses to decide whether to build the type.
             return !_types.TryGetValue(id, out var info) || info == null;
         }
 
         private bool TryRegisterType(string id, Func<IProtoTypeInfo> typeInfo)
         {
-            if (IsTypeRegistered(id))
+            if (IsTypeNotYetRegistered(id))
             {
                 // The factory is invoked only when the slot is free, so the first definition with
                 // a given id wins and later duplicates are skipped without building their fields.

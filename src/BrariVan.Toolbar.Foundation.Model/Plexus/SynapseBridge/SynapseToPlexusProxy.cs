@@ -168,10 +168,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge
 			await (await proxy.Client.InvokeStreaming(metadata, plexusRequestBytes, context.CancellationToken).ConfigureAwait(false))
                 .Select(response => Observable.FromAsync(async () =>
                 {
-					// Despite its name, this holds the translated Plexus response that goes back
-					// to the caller.
-					byte[] synapseRequestBytes = _messageTranslator.TranslateSynapseToPlexus(actionMetadata.OutputMessage, response);
-					await responseStream.WriteAsync(synapseRequestBytes, context.CancellationToken).ConfigureAwait(false);
+					byte[] plexusResponseBytes = _messageTranslator.TranslateSynapseToPlexus(actionMetadata.OutputMessage, response);
+					await responseStream.WriteAsync(plexusResponseBytes, context.CancellationToken).ConfigureAwait(false);
 				}))
 				.Concat()
 				.LastOrDefaultAsync()

@@ -21,13 +21,9 @@ namespace BrariVan.Toolbar.Opus.Service.Core
 			return new Client.ApplicationReference(applicationReference.Namespace, applicationReference.Name.Name, applicationReference.Name.Version);
 		}
 
-		/// <summary>
-		/// The parameter is named applicationReference but holds an action reference; the mapping
-		/// is otherwise the same shape.
-		/// </summary>
-		public static Client.ActionReference ToClientModel(this IActionReference applicationReference)
+		public static Client.ActionReference ToClientModel(this IActionReference actionReference)
 		{
-			return new Client.ActionReference(applicationReference.Namespace, applicationReference.Name.Name, applicationReference.Name.Version);
+			return new Client.ActionReference(actionReference.Namespace, actionReference.Name.Name, actionReference.Name.Version);
 		}
 
 		public static Client.MessageReference ToClientModel(this IMessageReference messageReference)

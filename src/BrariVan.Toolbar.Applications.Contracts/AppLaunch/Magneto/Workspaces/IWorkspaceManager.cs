@@ -42,10 +42,7 @@ namespace BrariVan.Toolbar.Applications.Contracts.AppLaunch.Magneto.Workspaces
         /// </summary>
         Task<WindowReadyDto> OpenNewArea(TabDto area, UiKey relativeTo, bool keepHostSize, int relativePercentage, NewAreaTarget target, string appKey);
         
-        /// <summary>
-        /// Despite its name, the myApps parameter is the launch referrer.
-        /// </summary>
-        Task OpenNewWindow(UiKey newTabAreaId, System.Windows.Size size, string title, BrariVan.Toolbar.DataAccess.Analytic.LaunchReferrer myApps, string appKey, bool maximized = false, bool isTopmost = false);
+        Task OpenNewWindow(UiKey newTabAreaId, System.Windows.Size size, string title, BrariVan.Toolbar.DataAccess.Analytic.LaunchReferrer launchReferrer, string appKey, bool maximized = false, bool isTopmost = false);
         
         /// <summary>
         /// Merges a workspace into the current one, using the maps to assign app keys and inner

@@ -105,7 +105,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             return AreaOpened(await CallAsync((s, callback) => s.BeginOpenNewAreaAsync(request, callback, null), (s, result) => s.EndOpenNewAreaAsync(result)), appKey);
         }
 
-        public async Task OpenNewWindow(UiKey newTabAreaId, System.Windows.Size size, string title, LaunchReferrer myApps, string appKey, bool maximized = false, bool isTopmost = false)
+        public async Task OpenNewWindow(UiKey newTabAreaId, System.Windows.Size size, string title, LaunchReferrer launchReferrer, string appKey, bool maximized = false, bool isTopmost = false)
         {
             var window = new WindowDto
             {
@@ -121,7 +121,7 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces
             _windowsLayoutController.RegisterWindow(running, null);
             _preparedAreas[newTabAreaId] = appKey;
 
-            await Open(new OpenWindowsRequest { RunningWindows = new[] { window }, StealFocus = true }, myApps).Requested;
+            await Open(new OpenWindowsRequest { RunningWindows = new[] { window }, StealFocus = true }, launchReferrer).Requested;
         }
 
         public Task<IOpeningWindowsState> MergeWorkspace(WorkspaceDto workspaceDto, KeyValuePair<string, string>[] areaToAppKeyMapping,
