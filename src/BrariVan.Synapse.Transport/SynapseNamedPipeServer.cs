@@ -67,14 +67,15 @@ namespace BrariVan.Synapse.Transport
 
 		protected override void OnOpen()
 		{
-			// Each pool slot opens one message-mode pipe and one byte-mode pair, so a pool of 2
-			// has 2 pipes and 2 pairs waiting.
+			// Each pool slot opens one message-mode pipe, so a pool of 2 has 2 pipes waiting. Every
+			// byte-mode pair has the same two names, so only one pair waits at a time and both halves
+			// come from one client; the next pair opens when it completes.
 			for (int i = 0; i < _options.ListeningPoolSize; i++)
 			{
 				StartNewListener();
-				
-				StartNewByteListener();
 			}
+
+			StartNewByteListener();
 		}
 
 		protected override void OnClose()
