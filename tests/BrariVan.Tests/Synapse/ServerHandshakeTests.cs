@@ -1,6 +1,9 @@
 using System;
+using System.Reactive;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Messaging.Server;
+using BrariVan.Synapse.Messaging.Server.Connection;
+using BrariVan.Synapse.Messaging.Server.Exception;
 using BrariVan.Synapse.Messaging.Server.Protocol.V1;
 using BrariVan.Synapse.Messaging.Server.Settings;
 using BrariVan.Synapse.Transport;
@@ -152,6 +155,23 @@ namespace BrariVan.Tests.Synapse
             client.SendHandshake(Handshake.HandshakePayloadType.VersionAcceptedMessageType, new Handshake.VersionAcceptedMessage());
 
             Assert.True(client.IsDisposed);
+        }
+
+        [Fact]
+        public void A_connection_created_twice_keeps_its_first_registration()
+        {
+            var transport = new ServerTestConnection(false);
+            using (var manager = new ConnectionManager())
+            {
+                var dropped = 0;
+                manager.SubscribeConnectionDrop(Observer.Create<IMessagingConnection>(_ => dropped++));
+                manager.Create(transport);
+
+                Assert.Throws<MessagingServerException>(() => manager.Create(transport));
+
+                Assert.Equal(0, dropped);
+                Assert.True(transport.IsConnected);
+            }
         }
 
         /// <summary>Handshake, credentials and ready: the client is then an application of the server.</summary>

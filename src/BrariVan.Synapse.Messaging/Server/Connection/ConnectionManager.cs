@@ -61,10 +61,10 @@ namespace BrariVan.Synapse.Messaging.Server.Connection
             {
                 IMessagingConnection connection = new MessagingConnection(transportConnection, Disconnect);
                 // Uniqueness follows the transport connection, because MessagingConnection.Equals
-                // and GetHashCode defer to it.
+                // and GetHashCode defer to it. A duplicate is not disposed: that would run Disconnect
+                // on the equal registered entry and dispose the transport connection both share.
                 if (!_connections.TryAdd(connection, true))
                 {
-                    SafeCall.Invoke(connection.Dispose, ex => Logger.Error(ex));
                     throw new MessagingServerException(string.Format("{0} is not unique", connection));
                 }
 
