@@ -163,6 +163,10 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
 
             Log.TraceFormat("Task {0} scheduled to thread pool", task.Id);
 
+            // The task is added before the continuation is attached, so a task that has already
+            // finished is still removed by it.
+            RunningTasks[task] = null;
+
             // The continuation is what the caller sees, so t.Result rethrows a fault or cancel
             // from the original task to the caller.
             var result = task.ContinueWith(
@@ -175,10 +179,6 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
                         RunningTasks.TryRemove(t, out ignore);
                         return t.Result;
                     });
-
-            // The task is added after the continuation is attached; if it already finished, the
-            // continuation may remove it first, and this line then leaves a finished entry behind.
-            RunningTasks[task] = null;
 
             return result;
         }
