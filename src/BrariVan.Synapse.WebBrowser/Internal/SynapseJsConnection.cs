@@ -182,10 +182,10 @@ namespace BrariVan.Synapse.WebBrowser.Internal
             // Instance 0 marks the proxy entry; without the Host flag only instance 0 is kept,
             // without the Proxy flag it is removed, and with neither flag nothing is returned.
             if ((query.Mode & DiscoveryMode.ServiceInstances) == 0)
-                ret = ret.Where(x => x.Host.Instance != 0);
+                ret = ret.Where(x => x.Host.Instance == 0);
 
             if ((query.Mode & DiscoveryMode.Service) == 0)
-                ret = ret.Where(x => x.Host.Instance == 0);
+                ret = ret.Where(x => x.Host.Instance != 0);
 
             return ret.ToArray();
         }

@@ -115,6 +115,21 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task An_offline_discovery_from_the_page_gives_only_the_service_entries_not_the_running_instances()
+        {
+            using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", new ClientTestActions()))
+            {
+                Configure("Demo.Apps.Caller");
+
+                _context.Discover(@"{ requestId: 'd1', query: { application: { name: 'Demo.Apps.Host', version: 1 }, mode: 'offline' } }");
+
+                var found = (JArray)_outbox.NextJson<OnNextNotificationMessage>()["value"];
+                Assert.NotEmpty(found);
+                Assert.All(found, x => Assert.Equal(0, (int)x["instance"]));
+            }
+        }
+
+        [Fact]
         public async Task A_fault_of_the_called_application_reaches_the_page_as_an_error_of_that_request()
         {
             using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", null))
