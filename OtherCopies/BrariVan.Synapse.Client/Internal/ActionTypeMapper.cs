@@ -57,7 +57,7 @@ internal sealed class ActionTypeMapper : IActionTypeMapper
             inputMessageReference,
             outputMessageReference,
             timeout,
-            actionInterface.GetGenericTypeDefinition() == typeof(IActionProxy<,>) ? ActionKind.RequestResponse : ActionKind.StreamingRequestResponse);
+            actionInterface.GetGenericTypeDefinition() == typeof(IActionProxy<,>) ? ActionKind.RequestResponse : ActionKind.RequestStreaming);
     }
 }
 }
