@@ -145,8 +145,8 @@ namespace BrariVan.Toolbar.WebBrowsers.WebView2.Host.Internal
 
             if (_frame is not null)
             {
-                // The "*" origin list lets any origin loaded in the frame reach the host object.
-                _frame.AddHostObjectToScript(_hostObjectName, _hostObject, new[] { "*" });
+                // Only a frame document of the top-level page's origin can reach the host object.
+                _frame.AddHostObjectToScript(_hostObjectName, _hostObject, new[] { new Uri(_webView.Source).GetLeftPart(UriPartial.Authority) });
             }
             else
             {
