@@ -183,9 +183,6 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model
                         return CanceledComponent;
                     }
 
-                    // Once connected, closing no longer cancels the component task, so the Frozen
-                    // handler can still complete it.
-                    _viewController.Closed -= OnClosed;
                     Logger.InfoFormat("Remote view connected to restoring component {0}", _parameter.RemoteViewId);
                     _promise.Produce(_parameter.ChangeView(clientHandleContract));
 
