@@ -8,12 +8,16 @@
 // rest on run through the registries the host hands them (022's MagnetoUiMetadataProvider).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Core.Modularity;
+using BrariVan.Tests.GarlaTro;
 using GarlaTro.Contracts.Logging;
+using GarlaTro.Core;
+using GarlaTro.Core.InstanceContexts;
 using GarlaTro.Magneto.RemoteTabs.Contracts;
 using GarlaTro.Magneto.RemoteTabs.Contracts.Model;
 using GarlaTro.Magneto.RemoteTabs.Host.Model;
@@ -22,6 +26,7 @@ using GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl;
 using GarlaTro.Magneto.UI;
 using GarlaTro.Magneto.UI.TitleRegistry;
 using GarlaTro.UI.Modularity;
+using GarlaTro.UI.Modularity.RegionAdapters;
 using Xunit;
 
 namespace BrariVan.Tests.Magneto
@@ -112,6 +117,22 @@ namespace BrariVan.Tests.Magneto
             Assert.Empty(layouts.Calls);
             Assert.Empty(logging.Calls);
             Assert.False(titles.IsValid(other, "Trading"));
+        }
+
+        [Fact]
+        public void ClosingAllWindowsLeavesOutOfTheChangeCheckAWindowClosedSinceTheSnapshot()
+        {
+            // The repository no longer holds the closed window. Execute reads the workspace context
+            // first, which Mono can't load, so the change check runs alone.
+            var repository = new UiRepository(new ApplicationStartTests.RecordingStrategy(), new IComponentRegionAdapter[0],
+                NullPrerequisiteRepository.Default, null, InstanceContextFactory.Default, TaskScheduler.Default, new TaskFactory(TaskScheduler.Default));
+            var command = new CloseAllWindowsCommand(TaskScheduler.Default, repository, new TaskFactory(TaskScheduler.Default), null, null, null, null, null, null, null, null);
+
+            var changed = (Dictionary<UiKey, bool>)typeof(CloseAllWindowsCommand)
+                .GetMethod("GetWindowsChangedState", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(command, new object[] { new[] { UiKey.Create("closed window") } });
+
+            Assert.Empty(changed);
         }
 
         [Fact]

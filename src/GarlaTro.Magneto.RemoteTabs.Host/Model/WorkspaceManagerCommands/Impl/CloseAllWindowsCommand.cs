@@ -102,8 +102,10 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
 
           // Only SaveAndExit saves; any other non-cancel result discards changes.
           IWindowCloseOperationCommand discardAndCloseCommand = result.Equals(WorkspaceFlyoutResult.SaveAndExit) ? _saveAndCloseWindowCommand : _discardAndCloseWindowCommand;
+          // A window closed since the snapshot has no controller left and is not closed again.
           foreach (var windowId in runningWindowsSnapshot)
-            discardAndCloseCommand.Execute(state, windowId);
+            if (_uiRepository.TryResolveController(windowId, out IMagnetoWindowComponentController _))
+              discardAndCloseCommand.Execute(state, windowId);
 
           return result;
         },
@@ -236,9 +238,9 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
       foreach (var windowId in runningWindowIds)
       {
         IMagnetoWindowComponentController controller;
-        _uiRepository.TryResolveController(windowId, out controller);
-        // A window id with no resolvable controller leaves controller null and this line throws.
-        runningWindowIdsState[windowId] = controller.IsChanged;
+        // A window closed since the snapshot has no controller left and nothing to save.
+        if (_uiRepository.TryResolveController(windowId, out controller))
+          runningWindowIdsState[windowId] = controller.IsChanged;
       } 
       
       return runningWindowIdsState;
