@@ -52,15 +52,21 @@ namespace BrariVan.Tests.Magneto
 
         /// <summary>
         /// The workspace manager's state while a close of the whole workspace runs: the unloading
-        /// operation is registered, so a second registration gets it back (as WorkspaceManager does).
+        /// operation is registered, so a second registration gets it back; with none registered, a
+        /// registration creates it and unregistering drops it (as WorkspaceManager does).
         /// </summary>
         private sealed class UnloadingWorkspace : IWorkspaceManagerState
         {
-            public readonly UnloadingWorkspaceOperation Unloading = new UnloadingWorkspaceOperation();
+            public UnloadingWorkspaceOperation Unloading = new UnloadingWorkspaceOperation();
             public readonly List<string> Calls = new List<string>();
 
-            public Task GetWorkspaceUnloadingTask() => Unloading.Unloaded;
-            public Task TryRegisterUnloadingWorkspace(out bool operationCreated) { operationCreated = false; return Unloading.Unloaded; }
+            public Task GetWorkspaceUnloadingTask() => Unloading?.Unloaded;
+            public Task TryRegisterUnloadingWorkspace(out bool operationCreated)
+            {
+                operationCreated = Unloading == null;
+                Unloading = Unloading ?? new UnloadingWorkspaceOperation();
+                return Unloading.Unloaded;
+            }
             public object GetWorkspaceContextSyncRoot() => this;
 
             private T Called<T>(string name) { Calls.Add(name); return default(T); }
@@ -73,7 +79,7 @@ namespace BrariVan.Tests.Magneto
             public void WatchWorkspaceWindow(IUiComponent windowComponent) => Calls.Add(nameof(WatchWorkspaceWindow));
             public void WatchTabMovingBetweenWindows(UiKey tabAreaId) => Calls.Add(nameof(WatchTabMovingBetweenWindows));
             public void ForceWindowClose(UiKey windowId) => Calls.Add(nameof(ForceWindowClose));
-            public void UnRegisterUnloadingWorkspace() => Calls.Add(nameof(UnRegisterUnloadingWorkspace));
+            public void UnRegisterUnloadingWorkspace() { Calls.Add(nameof(UnRegisterUnloadingWorkspace)); Unloading.Finish(); Unloading = null; }
             public void RegisterWindowsToBeUnloaded(IEnumerable<UiKey> snapshot) => Calls.Add(nameof(RegisterWindowsToBeUnloaded));
             public void UnregisterWindowsToBeUnloaded(IEnumerable<UiKey> snapshot) => Calls.Add(nameof(UnregisterWindowsToBeUnloaded));
             public void StartListenTabTitleChangedEvent(IUiComponent tabComponent) => Calls.Add(nameof(StartListenTabTitleChangedEvent));
@@ -81,6 +87,16 @@ namespace BrariVan.Tests.Magneto
             public void RegisterWindowToBeUnloaded(UiKey windowId) => Calls.Add(nameof(RegisterWindowToBeUnloaded));
             public void SetCurrentLayout(UiKey newId, string newLayoutName) => Calls.Add(nameof(SetCurrentLayout));
             public void UpdateLayouts(IDictionary<UiKey, string> dictionary) => Calls.Add(nameof(UpdateLayouts));
+        }
+
+        /// <summary>Every layout collection fails, as when a window's content does not answer.</summary>
+        private sealed class FailingLayouts : IWorkspaceLayoutProvider
+        {
+            private static Task<T> Fail<T>() => Task.FromException<T>(new TimeoutException("layout not collected"));
+            public Task<WindowLayoutData> CollectWindowById(UiKey windowId, bool collectInnerLayout = true) => Fail<WindowLayoutData>();
+            public Task<WindowLayoutData[]> CollectWindows(bool collectInnerLayouts = true) => Fail<WindowLayoutData[]>();
+            public Task<WindowLayoutData[]> CollectWindows(HashSet<UiKey> workspaceWindowKeys, bool collectInnerLayouts = true) => Fail<WindowLayoutData[]>();
+            public Task<WindowLayoutData[]> CollectWindows(Func<UiKey, bool> windowFilter, bool collectInnerLayouts = true) => Fail<WindowLayoutData[]>();
         }
 
         private static WindowsTitleRegistry WindowTitles()
@@ -133,6 +149,20 @@ namespace BrariVan.Tests.Magneto
                 .Invoke(command, new object[] { new[] { UiKey.Create("closed window") } });
 
             Assert.Empty(changed);
+        }
+
+        [Fact]
+        public void AnExitWhoseLayoutCollectionFailsLeavesTheWorkspaceNoLongerUnloading()
+        {
+            var state = new UnloadingWorkspace { Unloading = null };
+            var exit = new ExitCommand(new FailingLayouts(), null, new TaskFactory(TaskScheduler.Default), TaskScheduler.Default, WindowTitles());
+
+            // The public Execute takes its windows from the workspace context, which Mono can't load.
+            var failed = (Task)typeof(ExitCommand).GetMethod("Execute", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(exit, new object[] { state, true, new HashSet<UiKey> { UiKey.Create() }, null, null, DontAskExitChoice.None });
+
+            Assert.Throws<AggregateException>(() => failed.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Null(state.GetWorkspaceUnloadingTask());
         }
 
         [Fact]

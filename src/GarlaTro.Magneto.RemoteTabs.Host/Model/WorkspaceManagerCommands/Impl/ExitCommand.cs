@@ -82,10 +82,10 @@ namespace GarlaTro.Magneto.RemoteTabs.Host.Model.WorkspaceManagerCommands.Impl
                 }, _uiTaskFactory.Scheduler)
                 .ContinueWith(a =>
                 {
-                    // If an earlier step failed, this throws before unregistering, so the
-                    // workspace remains marked as unloading.
-                    a.Wait();
+                    // Unregistered before an earlier failure is rethrown, so the workspace is
+                    // not left marked as unloading.
                     state.UnRegisterUnloadingWorkspace();
+                    a.Wait();
                     Logger.Info(save ? "Successfully saved & exited" : "Successfully exited without save");
                 }, _backgroundTaskScheduler);
         }
