@@ -232,13 +232,13 @@ namespace GarlaTro.UI.Modularity
                     }
 
                     _hasMetadata = true;
-                }
 
-                // OnNext is called outside the lock so downstream building does not run while
-                // holding it.
-                if (result != null)
-                {
-                    _resultObserver.OnNext(result);
+                    // OnNext is called inside the lock, so the builder gets one result at a time
+                    // and in the order the results were paired.
+                    if (result != null)
+                    {
+                        _resultObserver.OnNext(result);
+                    }
                 }
             }
 
@@ -265,11 +265,11 @@ namespace GarlaTro.UI.Modularity
                     }
 
                     _hasLayout = true;
-                }
 
-                if (result != null)
-                {
-                    _resultObserver.OnNext(result);
+                    if (result != null)
+                    {
+                        _resultObserver.OnNext(result);
+                    }
                 }
             }
 

@@ -1,10 +1,14 @@
 // The UI core's repository (056 UiRepository, registered by UiCoreMetadataProvider): the UI builder
 // and the UI factories create every component through it; and its build registry, which tells when
-// a root region (a window's menu, its status bar) is built. The components here are plain
-// controllers, so no WPF is needed.
+// a root region (a window's menu, its status bar) is built; and the builder director, which hands the
+// builder metadata and layouts as they arrive. The components here are plain controllers, so no WPF
+// is needed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity;
@@ -13,6 +17,8 @@ using BrariVan.Shell.Contracts.Modularity.Metadata;
 using BrariVan.Shell.Core.Modularity;
 using GarlaTro.Core;
 using GarlaTro.Core.InstanceContexts;
+using GarlaTro.Contracts.Metadata;
+using GarlaTro.Contracts.Prerequisites;
 using GarlaTro.Core.Metadata;
 using GarlaTro.UI.Contracts.Prerequisites;
 using GarlaTro.UI.Contracts.StateSerialization;
@@ -90,6 +96,41 @@ namespace BrariVan.Tests.GarlaTro
             }
         }
 
+        /// <summary>
+        /// Records what it is given; its first component is held until released, as a long build
+        /// step would hold it.
+        /// </summary>
+        private sealed class HoldingBuilder : IUiBuilder
+        {
+            public readonly ManualResetEventSlim Holding = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Release = new ManualResetEventSlim();
+            public readonly List<UiKey> Layouts = new List<UiKey>();
+
+            public void AddComponent(ComponentMetadata component)
+            {
+                Holding.Set();
+                Release.Wait(TimeSpan.FromSeconds(20));
+            }
+
+            public void AddComponentLayout(UiComponentLayout componentLayout)
+            {
+                lock (Layouts) Layouts.Add(componentLayout.ComponentKey);
+            }
+
+            public Task BuildAsync() => Task.FromResult(true);
+            public Task<bool> GetBuildingComponentsTask() => Task.FromResult(true);
+            public Task<bool> GetBuildingFactoriesTask() => Task.FromResult(true);
+        }
+
+        private sealed class NoSavedLayout : IPrerequisiteValueProvider<IObservable<UiComponentLayout[]>>
+        {
+            public IObservable<UiComponentLayout[]> Get() => Observable.Never<UiComponentLayout[]>();
+            public Task<IObservable<UiComponentLayout[]>> GetAsync() => Task.FromResult(Get());
+        }
+
+        private static UiComponentLayout Layout(string componentKey) =>
+            new UiComponentLayout(UiKey.Create(componentKey), UiKey.Empty, UiKey.Empty, new StateData(default(StateKey), null), null);
+
         private static ComponentMetadata Metadata(UiKey componentKey, UiKey regionKey) =>
             new ComponentMetadata(Enumerable.Empty<BaseComponentItemMetadata>(), regionKey, componentKey, UiKey.Empty);
 
@@ -127,6 +168,28 @@ namespace BrariVan.Tests.GarlaTro
             Assert.False(repository.IsComponentInitialized(window));
             Assert.True(repository.IsComponentRegistered(tab.ComponentKey));
             Assert.Empty(strategy.Errors);
+        }
+
+        [Fact]
+        public void A_layout_pushed_while_the_first_metadata_and_layout_are_being_built_reaches_the_builder_after_them()
+        {
+            var builder = new HoldingBuilder();
+            var metadata = new Subject<IEnumerable<BaseMetadata>>();
+            var director = new UiBuilderDirector(builder, new UiRepository(new ApplicationStartTests.RecordingStrategy(), new IComponentRegionAdapter[0],
+                    NullPrerequisiteRepository.Default, null, InstanceContextFactory.Default, TaskScheduler.Default, new TaskFactory(TaskScheduler.Default)),
+                new NoSavedLayout(), metadata, new ApplicationStartTests.RecordingStrategy(), TaskScheduler.Default);
+
+            director.LoadLayoutAsync(new[] { Layout("first") });
+            var first = Task.Run(() => metadata.OnNext(new BaseMetadata[] { Metadata(UiKey.Create("window"), UiKey.Empty) }));
+            Assert.True(builder.Holding.Wait(TimeSpan.FromSeconds(20)));
+
+            // Pushed from another thread while the first pairing is still with the builder.
+            var pushed = Task.Run(() => director.LoadLayoutAsync(new[] { Layout("pushed") }));
+            pushed.Wait(TimeSpan.FromMilliseconds(500));
+            builder.Release.Set();
+
+            Assert.True(Task.WaitAll(new[] { first, pushed }, TimeSpan.FromSeconds(20)));
+            Assert.Equal(new[] { UiKey.Create("first"), UiKey.Create("pushed") }, builder.Layouts);
         }
 
         [Fact]
