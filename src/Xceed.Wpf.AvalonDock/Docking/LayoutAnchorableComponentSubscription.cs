@@ -367,9 +367,10 @@ namespace Xceed.Wpf.AvalonDock.Docking
                                                        }
 
                                                        //Clear flashing stuff immediately
-                                                       if (!_flashingDeterminator.NeedsAttention(_visualEffectsComponentController, _activationController))
+                                                       var visualEffectsComponentController = _visualEffectsComponentController;
+                                                       if (visualEffectsComponentController != null && !_flashingDeterminator.NeedsAttention(visualEffectsComponentController, _activationController))
                                                        {
-                                                           _visualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(GarlaTro.UI.WinAPI.FlashWindowOptions.FlashStop,
+                                                           visualEffectsComponentController.FlashingDescriptor = new FlashingDescriptor(GarlaTro.UI.WinAPI.FlashWindowOptions.FlashStop,
                                                                                                                                          uint.MaxValue,
                                                                                                                                          0);
                                                        }

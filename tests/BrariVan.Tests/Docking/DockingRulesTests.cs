@@ -1,8 +1,13 @@
 // Docking (060): the rules of the docking area that run without WPF. The layout model's classes
 // carry WPF framework types in their interfaces (GridLength, Orientation, UIElement), which Mono
 // can't load, so the rules tested here are those that stand apart from it: a tab flashes for
-// attention by its window's flashing options, and the view cache keys by the key object itself.
+// attention by its window's flashing options, the view cache keys by the key object itself, and a
+// tab subscription's handlers still run once Dispose has cleared its controllers.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using BrariVan.Common;
 using BrariVan.Shell.Contracts.Modularity;
 using BrariVan.Shell.Contracts.Modularity.Controllers;
@@ -65,6 +70,37 @@ namespace BrariVan.Tests.Docking
             public bool BringToFront() => true;
 
             public bool ShowInactive() => true;
+        }
+
+        private sealed class RecordingScheduler : TaskScheduler
+        {
+            public readonly List<Task> Tasks = new List<Task>();
+
+            protected override void QueueTask(Task task) => TryExecuteTaskInline(task, false);
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+            {
+                Tasks.Add(task);
+                return TryExecuteTask(task);
+            }
+
+            protected override IEnumerable<Task> GetScheduledTasks() => Tasks;
+        }
+
+        [Fact]
+        public void An_active_state_change_reaching_a_disposed_tab_subscription_runs_without_a_fault()
+        {
+            // The constructor needs the WPF layout model, so the subscription is taken as Dispose
+            // leaves it: every controller field null.
+            var scheduler = new RecordingScheduler();
+            var subscription = FormatterServices.GetUninitializedObject(typeof(LayoutAnchorableComponentSubscription));
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(LayoutAnchorableComponentSubscription).GetField("_uiTaskScheduler", flags).SetValue(subscription, scheduler);
+            typeof(LayoutAnchorableComponentSubscription).GetField("_flashingDeterminator", flags).SetValue(subscription, new LayoutAnchorableFlashingDeterminator());
+
+            typeof(LayoutAnchorableComponentSubscription).GetMethod("OnComponentIsActiveChanged", flags).Invoke(subscription, new object[] { null, null });
+
+            Assert.Null(Assert.Single(scheduler.Tasks).Exception);
         }
 
         [Fact]
