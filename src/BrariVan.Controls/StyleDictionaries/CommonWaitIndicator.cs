@@ -10,13 +10,13 @@ namespace BrariVan.Controls.StyleDictionaries
     public static class CommonWaitIndicator
     {
         /// <summary>
-        /// Registered with type Color and a default(Color) value, while the accessors below read
-        /// and write ColorConvertedBitmapExtension.
+        /// Registered with type Color and a default(Color) value; the accessors below read and
+        /// write Color.
         /// </summary>
         public static readonly DependencyProperty BaseColorProperty = DependencyProperty.RegisterAttached("BaseColor",
             typeof (Color), typeof (CommonWaitIndicator), new PropertyMetadata(default(Color)));
 
-        public static void SetBaseColor(UIElement element, ColorConvertedBitmapExtension value)
+        public static void SetBaseColor(UIElement element, Color value)
         {
             element.SetValue(BaseColorProperty, value);
         }
@@ -41,9 +41,9 @@ namespace BrariVan.Controls.StyleDictionaries
             return (Style) element.GetValue(ProgressBarStyleProperty);
         }
 
-        public static ColorConvertedBitmapExtension GetBaseColor(UIElement element)
+        public static Color GetBaseColor(UIElement element)
         {
-            return (ColorConvertedBitmapExtension) element.GetValue(BaseColorProperty);
+            return (Color) element.GetValue(BaseColorProperty);
         }
 
         /// <summary>
