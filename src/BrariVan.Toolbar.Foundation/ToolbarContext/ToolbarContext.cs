@@ -501,27 +501,27 @@ namespace BrariVan.Toolbar.Foundation.ToolbarContext
 
         /// <summary>
         /// Only the SAML assertions may differ from the current session. Throws if no session is
-        /// set, since the comparison reads _session before taking the lock.
+        /// set. The comparison and the assignment share one lock, so a login made meanwhile is kept.
         /// </summary>
         public void UpdateSaml(ISession session)
         {
-            if(!Equals(session.IdentityProvider,_session.IdentityProvider) ||
-               !Equals(session.UserLogin, _session.UserLogin) ||
-               !Equals(session.LoginType, _session.LoginType) ||
-               !Equals(session.IsRbasUser, _session.IsRbasUser) ||
-               !Equals(session.IsDigipassMigration, _session.IsDigipassMigration) ||
-               !Equals(session.HasSecurityQuestions, _session.HasSecurityQuestions) ||
-               !Equals(session.ConnectionType, _session.ConnectionType) ||
-               !Equals(session.ExpiryDateUtc, _session.ExpiryDateUtc) ||
-               !Equals(session.LastLoginTimeUtc, _session.LastLoginTimeUtc) ||
-               !Equals(session.PasswordRemainingDays, _session.PasswordRemainingDays) ||
-               !Equals(session.LinkedSecondaryLogins, _session.LinkedSecondaryLogins))
-            {
-                throw new InvalidOperationException("UpdateSaml method may not change session properties other than SamlAssertion or CidpSamlAssertion");
-            }
-            Log.Debug("Applying updated session");
             using (_writeLock.GetWriteLock())
             {
+                if(!Equals(session.IdentityProvider,_session.IdentityProvider) ||
+                   !Equals(session.UserLogin, _session.UserLogin) ||
+                   !Equals(session.LoginType, _session.LoginType) ||
+                   !Equals(session.IsRbasUser, _session.IsRbasUser) ||
+                   !Equals(session.IsDigipassMigration, _session.IsDigipassMigration) ||
+                   !Equals(session.HasSecurityQuestions, _session.HasSecurityQuestions) ||
+                   !Equals(session.ConnectionType, _session.ConnectionType) ||
+                   !Equals(session.ExpiryDateUtc, _session.ExpiryDateUtc) ||
+                   !Equals(session.LastLoginTimeUtc, _session.LastLoginTimeUtc) ||
+                   !Equals(session.PasswordRemainingDays, _session.PasswordRemainingDays) ||
+                   !Equals(session.LinkedSecondaryLogins, _session.LinkedSecondaryLogins))
+                {
+                    throw new InvalidOperationException("UpdateSaml method may not change session properties other than SamlAssertion or CidpSamlAssertion");
+                }
+                Log.Debug("Applying updated session");
                 _session = session;
             }
             Log.Debug("Raising ComplementarySamlUpdated event");

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using BrariVan.Toolbar.DataAccess.Http.AuthenticationService;
+using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
+using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.Configuration;
+using BrariVan.Toolbar.Foundation.MISService;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Xunit;
 
@@ -91,6 +95,33 @@ namespace BrariVan.Tests.Foundation
             await wait;
             Assert.True(context.ToolbarHasStarted);
             Assert.Equal(2, started);
+        }
+
+        [Fact]
+        public async Task A_login_made_while_the_saml_is_being_updated_is_not_overwritten_by_the_earlier_user()
+        {
+            var context = new ToolbarContext();
+            var expiry = DateTimeOffset.UtcNow.AddHours(1);
+            Session SessionOf(string user, IReadOnlyList<string> linked) => Session.CreateNew(IdentityProviderType.WebSSO, new System.Security.SecureString(), user,
+                LoginType.Password, false, false, false, WebSsoConnectionType.WebSSO, expiry, null, linkedSecondaryLogins: linked);
+            context.LoggedIn(SessionOf("ann", new List<string>()));
+            var bob = SessionOf("bob", null);
+            Task login = null;
+            // Bob logs in on another thread while ann's updated session is being compared.
+            var linked = new LoginWhileCompared(() => { login = Task.Run(() => context.LoggedIn(bob)); login.Wait(500); });
+
+            context.UpdateSaml(SessionOf("ann", linked));
+            await login;
+
+            Assert.Same(bob, context.Session);
+        }
+
+        private sealed class LoginWhileCompared : List<string>
+        {
+            private readonly Action _onCompare;
+            public LoginWhileCompared(Action onCompare) => _onCompare = onCompare;
+            public override bool Equals(object obj) { _onCompare(); return true; }
+            public override int GetHashCode() => 0;
         }
     }
 }
