@@ -106,12 +106,11 @@ namespace BrariVan.Toolbar.DataAccess.Http.EntitlementsService
                     return await responseMessage.ReadContentAsStringAsync();
                 });
                 
-                // The raw JSON is stored before it is deserialized, so a response that later fails
-                // to parse still overwrites the cache and the server failure falls back to that
-                // same text.
-                StoreEntitlementsLocally(userName, domainName, entitlementJsonResult);
-
                 var entitlementDto = await _jsonSerializer.DeserializeAsync<EntitlementServiceResponce>(entitlementJsonResult).ConfigureAwait(false);
+
+                // The raw JSON is stored only once it has deserialized, so a response that fails to
+                // parse leaves the cached one for the safe-mode fallback.
+                StoreEntitlementsLocally(userName, domainName, entitlementJsonResult);
 
                 // A missing or null "data" object yields an empty array rather than null; the
                 // dictionary keys are discarded.

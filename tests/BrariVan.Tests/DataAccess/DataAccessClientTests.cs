@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using BrariVan.Toolbar.DataAccess;
 using BrariVan.Toolbar.DataAccess.ClientDiagnostics;
 using BrariVan.Toolbar.DataAccess.Http.AuthenticationService;
+using BrariVan.Toolbar.DataAccess.Http.EntitlementsService;
 using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.DataAccess.Http.MeasureLatencyService;
 using BrariVan.Toolbar.DataAccess.Http.MyAppsService;
@@ -22,6 +23,8 @@ using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;
 using BrariVan.Toolbar.Foundation.Authentication;
 using BrariVan.Toolbar.Foundation.Configuration.Locations;
+using BrariVan.Toolbar.Foundation.FileCache;
+using BrariVan.Toolbar.Foundation.IO;
 using BrariVan.Toolbar.Foundation.MISService;
 using BrariVan.Toolbar.Foundation.ToolbarContext;
 using Xunit;
@@ -114,6 +117,15 @@ namespace BrariVan.Tests.DataAccess
             public Task HasPendingActions() => Task.FromResult(0);
         }
 
+        private class MemoryFiles : IFileStorageFactory, IFileStorage
+        {
+            public string Content;
+            public IFileStorage Create(string filePath) => this;
+            public void Store(string content) => Content = content;
+            public string Load() => Content;
+            public void Remove() => Content = null;
+        }
+
         private void SignIn(string user)
         {
             var saml = new System.Security.SecureString();
@@ -153,6 +165,23 @@ namespace BrariVan.Tests.DataAccess
             var client = new MyAppsServiceClient(_httpClientFactory, new JsonSerializer(), new NoPendingActions(), new MemoryAppsCache(), _toolbarContext);
             await Assert.ThrowsAsync<System.Security.Authentication.AuthenticationException>(() => client.GetAppsIfModified(null, null, TimeSpan.FromSeconds(1)));
             Assert.Empty(_requests);
+        }
+
+        [Fact]
+        public async Task An_entitlements_answer_that_cannot_be_read_leaves_the_cached_entitlements_for_safe_mode()
+        {
+            SignIn("ann");
+            var entryAssembly = new EntryAssemblyProvider(typeof(ToolbarDirectoriesProvider).Assembly);
+            var client = new EntitlementsServiceClient(_toolbarContext, _toolbarContext, _httpClientFactory, new MemoryFiles(),
+                new ToolbarDirectoriesProvider(new PathService(entryAssembly), entryAssembly), new JsonSerializer());
+            var body = "{\"data\":{\"1\":{\"alias\":\"am_use_multi_machine_interop\"}}}";
+            _answer = (request, content) => (200, body, null);
+            await client.GetEntitlements("AppMarket");
+
+            body = "<html>maintenance</html>";
+            var entitlements = await client.GetEntitlements("AppMarket");
+
+            Assert.Equal("am_use_multi_machine_interop", Assert.Single(entitlements).Alias);
         }
 
         [Fact]
