@@ -64,6 +64,20 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
+        public async Task Switching_the_current_layout_stamps_the_new_layout_as_opened_not_the_one_left()
+        {
+            var layouts = await StartRepository();
+            await layouts.CreateLayout(UiKey.Create("L2"), "Trading");
+            await _manager.WriteValueAsync($"LayoutHistoryPerMachine/{Environment.MachineName}/Roaming", DateTime.UtcNow.AddMinutes(-1));
+            var roamingOpenedOn = (await layouts.LoadLayout(UiKey.Create("Roaming"))).OpenedOn;
+
+            await layouts.SetCurrentLayout(UiKey.Create("L2"));
+
+            Assert.NotEqual(default(DateTime), (await layouts.LoadLayout(UiKey.Create("L2"))).OpenedOn);
+            Assert.Equal(roamingOpenedOn, (await layouts.LoadLayout(UiKey.Create("Roaming"))).OpenedOn);
+        }
+
+        [Fact]
         public async Task With_no_layout_set_only_the_placeholder_layout_is_given_and_nothing_is_written()
         {
             var layouts = await StartRepository("/NoLayout");

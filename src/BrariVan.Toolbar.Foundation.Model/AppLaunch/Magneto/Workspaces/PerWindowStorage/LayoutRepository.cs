@@ -253,13 +253,13 @@ namespace BrariVan.Toolbar.Foundation.Model.AppLaunch.Magneto.Workspaces.PerWind
 		    }
 
 			Log.Info($"Setting Current layout '{id}'");
-		    // Order: the global value, then the in-memory provider, then OpenedOn and history.
-		    // SetCurrentLayoutOpenedOn reads the current id back, and the per-machine history may
-		    // still point to an older layout at that moment.
+		    // Order: the global value, then the in-memory provider, then history and OpenedOn.
+		    // SetCurrentLayoutOpenedOn reads the current id back, which the per-machine history
+		    // decides, so the history names this layout first.
 		    await _layoutManager.WriteValueAsync<string>(CurrentLayoutPath, id.ToString());
             _layoutProvider.SetCurrentLayout(id);
-            await this.SetCurrentLayoutOpenedOn();
             await this.UpdateLayoutHistory(id);
+            await this.SetCurrentLayoutOpenedOn();
 		}
 
 		public async Task<LayoutDto> CreateLayout(UiKey id, string name)
