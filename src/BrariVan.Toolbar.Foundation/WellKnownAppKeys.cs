@@ -204,12 +204,12 @@ namespace BrariVan.Toolbar.Foundation
             {
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.Is64BitOperatingSystem)
                 {
-                    return "DOTNET_RUNTIME_WIN_x86";
+                    return "DOTNET_RUNTIME_WIN_x64";
                 }
 
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT && !Environment.Is64BitOperatingSystem)
                 {
-                    return "DOTNET_RUNTIME_WIN_x64";
+                    return "DOTNET_RUNTIME_WIN_x86";
                 }
 
                 if (Environment.OSVersion.Platform == PlatformID.MacOSX)
