@@ -17,7 +17,7 @@ namespace BrariVan.Tests.Magneto
         /// <summary>
         /// Runs each task at once on the caller's thread, so the test needs no thread pool.
         /// </summary>
-        private sealed class InlineScheduler : TaskScheduler
+        internal sealed class InlineScheduler : TaskScheduler
         {
             protected override void QueueTask(Task task) => TryExecuteTask(task);
 

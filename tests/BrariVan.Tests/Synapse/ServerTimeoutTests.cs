@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using BrariVan.Synapse.Messaging.Server;
@@ -29,14 +28,6 @@ namespace BrariVan.Tests.Synapse
             _environment.Dispose();
         }
 
-        /// <summary>Runs each task at once on the caller's thread.</summary>
-        private sealed class InlineScheduler : TaskScheduler
-        {
-            protected override void QueueTask(Task task) => TryExecuteTask(task);
-            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => TryExecuteTask(task);
-            protected override IEnumerable<Task> GetScheduledTasks() => new Task[0];
-        }
-
         [Fact]
         public async Task A_tracked_task_that_failed_before_it_was_registered_is_not_awaited_again()
         {
@@ -44,7 +35,7 @@ namespace BrariVan.Tests.Synapse
             {
                 var failed = new InvalidOperationException("failed at once").ToFaultedTask<bool>();
                 // Registered from a task on the inline scheduler, the completion handler runs before the call returns.
-                Task.Factory.StartNew(() => TaskHelper.RegisterRunningThreadPoolTask(failed), CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Wait();
+                Task.Factory.StartNew(() => TaskHelper.RegisterRunningThreadPoolTask(failed), CancellationToken.None, TaskCreationOptions.None, new Magneto.WhatsNewProviderBridgeTests.InlineScheduler()).Wait();
 
                 await TaskHelper.WhenAllThreadPoolTasks();
             }
