@@ -866,7 +866,7 @@ namespace GarlaTro.Magneto.UI.Windows
         }
 
         /// <summary>
-        /// With no handler, this falls back to closing this tab only, not the other tabs.
+        /// Closing the other tabs is left to the handlers; with no handler, no tab is closed.
         /// </summary>
         public void RequestCloseAllOtherTabsByUser()
         {
@@ -874,10 +874,6 @@ namespace GarlaTro.Magneto.UI.Windows
             if (handler != null)
             {
                 handler();
-            }
-            else
-            {
-                _closeComponentPart.Close();
             }
         }
 
