@@ -162,6 +162,16 @@ namespace BrariVan.Tests.Login
             Assert.Equal(reason, (await Assert.ThrowsAsync<ChangeLoginTypeException>(() => pending)).Reason);
         }
 
+        [Fact]
+        public void A_login_type_without_a_native_form_asks_for_another_login_type()
+        {
+            var factory = new LoginViewModelFactory(null, null, null, null, null, null, null, null, null, null, null);
+
+            var change = Assert.Throws<ChangeLoginTypeException>(() => factory.Create(Auth, new LoginSettings(LoginMode.Primary, LoginType.Smartcard, "alice")));
+
+            Assert.Equal(ChangeLoginTypeReason.UserChoice, change.Reason);
+        }
+
         private static async Task WaitFor(Func<bool> condition)
         {
             for (var i = 0; i < 100 && !condition(); i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Subjects;
+using BrariVan.Toolbar.DataAccess.AuthenticationService;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Model.Authentication;
@@ -119,14 +120,13 @@ namespace BrariVan.Toolbar.Foundation.UI.Dialogs.SplashScreen.Login
                     return new DigipassLoginFormViewModel(_supportServiceFactory, _passwordServiceFactory(),
                         _toolbarContext, _proxySettingsService, _automationCredentialsProviderFactory(), _applicationResourceFinder, _defaultBrowserService, _actionWithAnalyticFactory, authSettings,
                         loginSettings, workflowActionsSubject);
-                // For an unknown type ChangeLoginType is raised and null is returned. It fires
-                // during Create, before the subject is handed back, so only observers already
-                // subscribed would see it.
+                // For an unknown type ChangeLoginType is raised. It fires during Create, before the
+                // subject is handed back, so only observers already subscribed would see it.
                 default:
                     workflowActionsSubject.OnNext(new WorkflowAction(WorkflowActionType.ChangeLoginType));
-                    // Callers then get a LoginViewModel without a form. Its constructor calls
-                    // SetCloseRequestHandler on this null value.
-                    return null;
+                    // No form is built; the login type change goes to the caller as the exception
+                    // a ChangeLoginType action turns into.
+                    throw new ChangeLoginTypeException(ChangeLoginTypeReason.UserChoice);
             }
         }
     }
