@@ -25,7 +25,7 @@ namespace BrariVan.Toolbar.Foundation.UI.Framework
             return (ITermDoc) obj.GetValue(TermDocProperty);
         }
 
-        public static void SetTermDoc(DependencyObject obj, string value)
+        public static void SetTermDoc(DependencyObject obj, ITermDoc value)
         {
             obj.SetValue(TermDocProperty, value);
         }
