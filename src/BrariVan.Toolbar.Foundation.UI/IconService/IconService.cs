@@ -103,10 +103,19 @@ namespace BrariVan.Toolbar.Foundation.UI.IconService
             finally
             {
                 // EndInit runs even when setup throws, so BeginInit is always matched by EndInit.
-                bitmap.EndInit();
+                // A cached file that is not a readable image gets the default 24x24 image.
+                try
+                {
+                    bitmap.EndInit();
+                }
+                catch (Exception)
+                {
+                    Log.WarnFormat("Cached 24x24 icon for app {0} could not be read, default icon used", app.AppKey);
+                    bitmap = null;
+                }
             }
 
-            return bitmap;
+            return bitmap ?? _defaultAppImageProvider.Default.Image24;
         }
 
         public async Task<ImageSource> GetAppScreenshot(int appId)
