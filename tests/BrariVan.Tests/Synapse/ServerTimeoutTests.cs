@@ -42,6 +42,15 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task A_tracked_work_item_canceled_by_its_token_ends_canceled()
+        {
+            using (TaskHelper.EnableThreadPoolTaskTracking())
+            {
+                await Assert.ThrowsAsync<TaskCanceledException>(() => TaskHelper.ScheduleOnThreadPool(() => true, new CancellationToken(true)));
+            }
+        }
+
+        [Fact]
         public void A_client_that_does_not_answer_the_greeting_is_told_and_closed()
         {
             var client = _host.Connect();

@@ -167,8 +167,8 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
             // finished is still removed by it.
             RunningTasks[task] = null;
 
-            // The continuation is what the caller sees, so t.Result rethrows a fault or cancel
-            // from the original task to the caller.
+            // The continuation is what the caller sees; unwrapped, it ends as the original task
+            // did, with its result, its own exception or canceled.
             var result = task.ContinueWith(
                 t =>
                     {
@@ -177,8 +177,8 @@ namespace BrariVan.Synapse.Messaging.Server.Utility
                         // The original task, not the continuation, is the key, so it is removed
                         // exactly once when it finishes.
                         RunningTasks.TryRemove(t, out ignore);
-                        return t.Result;
-                    });
+                        return t;
+                    }).Unwrap();
 
             return result;
         }
