@@ -174,7 +174,7 @@ namespace BrariVan.Synapse.WebBrowser.Internal
                 ret = ret.Where(x => Equals(x.Host.Instance, query.Instance.Value));
 
             if (query.BrokerReference != null)
-                ret = ret.Where(x => Equals(x.Host.Broker.Id, query.BrokerReference.Id));
+                ret = ret.Where(x => Equals(x.Host.Broker?.Id, query.BrokerReference.Id));
 
             if (query.MachineName != null)
                 ret = ret.Where(x => Equals(x.MachineName, query.MachineName));

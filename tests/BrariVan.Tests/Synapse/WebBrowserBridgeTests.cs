@@ -130,6 +130,20 @@ namespace BrariVan.Tests.Synapse
         }
 
         [Fact]
+        public async Task A_discovery_filtered_by_a_broker_drops_the_entries_that_name_no_broker()
+        {
+            using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", new ClientTestActions()))
+            {
+                Configure("Demo.Apps.Caller");
+
+                _context.Discover(@"{ requestId: 'd2', query: { application: { name: 'Demo.Apps.Host', version: 1 },
+                                      broker: '" + Guid.NewGuid() + @"', mode: 'offline' } }");
+
+                Assert.Empty((JArray)_outbox.NextJson<OnNextNotificationMessage>()["value"]);
+            }
+        }
+
+        [Fact]
         public async Task A_fault_of_the_called_application_reaches_the_page_as_an_error_of_that_request()
         {
             using (await ClientTestClients.Connect(_host, "Demo.Apps.Host.1", null))
