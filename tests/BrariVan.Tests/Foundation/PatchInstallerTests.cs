@@ -116,6 +116,30 @@ namespace BrariVan.Tests.Foundation
         }
 
         [Fact]
+        public async Task Files_in_subfolders_are_copied_into_the_same_subfolders()
+        {
+            var originDir = Directory.CreateDirectory(Path.Combine(_directory, "origin", "sub")).Parent.FullName;
+            var packageDir = Directory.CreateDirectory(Path.Combine(_directory, "package")).FullName;
+            var outputDir = Path.Combine(_directory, "output");
+            var top = Encoding.ASCII.GetBytes("top");
+            var nested = Encoding.ASCII.GetBytes("nested");
+            File.WriteAllBytes(Path.Combine(originDir, "readme.txt"), top);
+            File.WriteAllBytes(Path.Combine(originDir, "sub", "readme.txt"), nested);
+            File.WriteAllText(Path.Combine(packageDir, PackageConstants.InstallationManifestFileName),
+                "<manifest hashAlgorithm=\"SHA256\" diffAlgorithm=\"VCDiff\">" +
+                $"<copy path=\"readme.txt\" hash=\"{Hash(top)}\" />" +
+                $"<copy path=\"sub/readme.txt\" hash=\"{Hash(nested)}\" />" +
+                "</manifest>");
+            var package = Path.Combine(_directory, "package.zip");
+            ZipFile.CreateFromDirectory(packageDir, package);
+
+            await _container.Resolve<IPatchInstaller>().InstallAsync(originDir, outputDir, package, new Progress<int>());
+
+            Assert.Equal(top, File.ReadAllBytes(Path.Combine(outputDir, "readme.txt")));
+            Assert.Equal(nested, File.ReadAllBytes(Path.Combine(outputDir, "sub", "readme.txt")));
+        }
+
+        [Fact]
         public void Decodes_with_the_code_table_the_delta_brings()
         {
             // The table's string form as a delta on the default table's 1536 bytes: entry 1 turns

@@ -41,6 +41,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Installation.Instructions
                 File.Delete(outputFilePath);
             }
 
+            Directory.CreateDirectory(Path.GetDirectoryName(outputFilePath));
             Apply(originFilePath, outputFilePath);
 
             if (!CheckHash(outputFilePath))

@@ -10,9 +10,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Installation.Instructions
     {
         public static Instruction CreateInstruction(XElement elt, HashAlgorithm hashAlgorithm, IDiffAlgorithm diffAlgorithm)
         {
-            // Only the file name of the path is kept, so every file maps flat into the root of the
-            // origin and output folders.
-            var fileName = Path.GetFileName(GetAttribute(elt, "path"));
+            // The path is relative to the package root, so a file in a subfolder maps to the same
+            // subfolder of the origin and output folders.
+            var fileName = GetAttribute(elt, "path");
             var hash = GetAttribute(elt, "hash");
 
             switch (elt.Name.ToString())
