@@ -54,9 +54,6 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse
             var configuration = await _synapseConfigurationServiceClient.LoadSynapseConfiguration(_timestamp);
             if (configuration != null)
             {
-                // The timestamp is updated before the files are written. If a write throws, the
-                // next request still uses the new timestamp.
-                _timestamp = configuration.Timestamp;
                 foreach (var file in configuration.Files)
                 {
                     var path = Path.Combine(_directoriesProvider.SynapseMetadataDirectory, file.Name);
@@ -71,6 +68,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Synapse
                     Logger.InfoFormat("Writing {0}", path);
                     _fileSystem.WriteAllText(path, file.Content);
                 }
+
+                // The timestamp is updated only after every file is written. If a write throws, the
+                // next request asks again from the old timestamp.
+                _timestamp = configuration.Timestamp;
             }
         }
 

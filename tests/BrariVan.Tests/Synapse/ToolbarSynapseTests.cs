@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
@@ -9,7 +11,13 @@ using BrariVan.Synapse;
 using BrariVan.Synapse.Client;
 using BrariVan.Synapse.Messaging.Server;
 using BrariVan.Synapse.Messaging.Server.Settings;
+using BrariVan.Tests.Foundation;
 using BrariVan.Toolbar;
+using BrariVan.Toolbar.DataAccess.Http.SynapseConfigurationService;
+using BrariVan.Toolbar.DataAccess.SynapseConfigurationService;
+using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.IO;
+using BrariVan.Toolbar.Foundation.Model.Synapse;
 using BrariVan.Toolbar.Synapse;
 using BrariVan.Toolbar.Synapse.Client;
 using BrariVan.Toolbar.Synapse.Client.Consume;
@@ -286,6 +294,25 @@ namespace BrariVan.Tests.Synapse
                 Assert.True(_synapseHost.MultiMachineRequests.TryTake(out var bytes, Wait));
                 Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
             }
+        }
+
+        [Fact]
+        public async Task Metadata_that_could_not_be_written_is_asked_for_again_from_the_same_timestamp()
+        {
+            var asked = new List<DateTimeOffset?>();
+            var server = new ToolbarUpdaterTests.Fake<ISynapseConfigurationServiceClient>().On("LoadSynapseConfiguration", args =>
+            {
+                asked.Add((DateTimeOffset?)args[0]);
+                return Task.FromResult<ISynapseConfigurationDto>(new SynapseConfigurationDto(new[] { new SynapseConfigurationFileDto("Repository.xml", "<x/>") }, DateTimeOffset.UtcNow));
+            });
+            var disk = new ToolbarUpdaterTests.Fake<IFileSystem>().On("WriteAllText", _ => throw new IOException("There is not enough space on the disk"));
+            var directories = new ToolbarUpdaterTests.Fake<IToolbarDirectoriesProvider>().Returns("SynapseMetadataDirectory", Path.GetTempPath());
+            var loader = new SynapseConfigurationLoader(directories.Object, () => server.Object, () => disk.Object);
+
+            await loader.Load();
+            await loader.Load();
+
+            Assert.Equal(new DateTimeOffset?[] { null, null }, asked);
         }
     }
 }
