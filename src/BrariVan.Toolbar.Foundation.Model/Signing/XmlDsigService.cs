@@ -19,7 +19,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Signing
         public XmlDsigService(IHttpClientFactory httpClientFactory)
         {
             _httpClientFactory = httpClientFactory;
-            DefaultSigningCertificateLazy = new Lazy<X509Certificate2>(GetDefaultSigningCertificate);
+            DefaultSigningCertificateLazy = new Lazy<X509Certificate2>(GetDefaultSigningCertificate, System.Threading.LazyThreadSafetyMode.PublicationOnly);
         }
 
         private Lazy<X509Certificate2> DefaultSigningCertificateLazy { get; }
@@ -31,7 +31,8 @@ namespace BrariVan.Toolbar.Foundation.Model.Signing
 
         /// <summary>
         /// Downloads the certificate blob and its password config over HTTP, blocking the calling
-        /// thread; this runs once through the Lazy.
+        /// thread; the Lazy caches no exception, so this runs again at each signing until one
+        /// download succeeds.
         /// </summary>
         private X509Certificate2 GetDefaultSigningCertificate()
         {

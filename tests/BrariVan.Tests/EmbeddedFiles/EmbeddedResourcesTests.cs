@@ -1,8 +1,11 @@
 using System;
+using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using System.Xml.Linq;
+using BrariVan.Tests.Foundation;
+using BrariVan.Toolbar.DataAccess.Http.Infrastructure;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation.Model.Certificates;
 using BrariVan.Toolbar.Foundation.Signing;
@@ -39,6 +42,18 @@ namespace BrariVan.Tests.EmbeddedFiles
             Assert.True(Verifies(xml));
             xml.DocumentElement["user"].InnerText = "someone else";
             Assert.False(Verifies(xml));
+        }
+
+        [Fact]
+        public void A_failed_download_of_the_signing_certificate_is_tried_again_at_the_next_signing()
+        {
+            var http = new ToolbarUpdaterTests.Fake<IHttpClientFactory>().On("Create", _ => throw new HttpRequestException("The request timed out"));
+            var service = new BrariVan.Toolbar.Foundation.Model.Signing.XmlDsigService(http.Object);
+
+            Assert.Throws<HttpRequestException>(() => service.AppendSignature(new XDocument(new XElement("token"))));
+            Assert.Throws<HttpRequestException>(() => service.AppendSignature(new XDocument(new XElement("token"))));
+
+            Assert.Equal(2, http.Args("Create").Count);
         }
 
         [Fact]
