@@ -11,6 +11,7 @@ using BrariVan.Toolbar.Applications.Contracts.MyApps;
 using BrariVan.Toolbar.DataAccess.FeatureFlags;
 using BrariVan.Toolbar.Domain.Shared.WithProd.Login.Models;
 using BrariVan.Toolbar.Foundation;
+using BrariVan.Toolbar.Foundation.Citrix;
 using BrariVan.Toolbar.Foundation.Model;
 using BrariVan.Toolbar.Foundation.Model.AppLaunch;
 using BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi;
@@ -18,6 +19,7 @@ using BrariVan.Toolbar.Foundation.Model.RunningApplication.AppTagging;
 using BrariVan.Toolbar.Foundation.Model.SecondaryLogins;
 using BrariVan.Toolbar.Foundation.UI.MyApps.SecondaryLogin;
 using Generated.BrariVan;
+using global::Plexus.Channels;
 using global::Plexus.Interop;
 using Xunit;
 
@@ -43,7 +45,7 @@ namespace BrariVan.Tests.Plexus
         // A service the test does not call: the client's delegate form with no handlers.
         private static T Unbound<T>() => (T)Activator.CreateInstance(typeof(T), new object[typeof(T).GetConstructors()[0].GetParameters().Length]);
 
-        private async Task ConnectToolbarAndApp()
+        private async Task ConnectToolbarAndApp(ToolbarClient.ICitrixServiceImpl citrix = null)
         {
             var autopush = new ToolbarUpdaterTests.Fake<IAutopushAnalyticServiceClient>()
                 .On("EnqueueEventPublish", args => { if (args[0] is IAutopushEventDto dto) _queued.Add(dto); return null; });
@@ -57,7 +59,7 @@ namespace BrariVan.Tests.Plexus
                 new UtilitiesServiceImpl(),
                 Unbound<ToolbarClient.DebuggingServiceImpl>(),
                 new AnalyticServiceImpl(autopush.Object, instances.Object),
-                Unbound<ToolbarClient.CitrixServiceImpl>(),
+                citrix ?? Unbound<ToolbarClient.CitrixServiceImpl>(),
                 options => options.WithBrokerWorkingDir(_brokerDir));
             await _toolbar.ConnectAsync();
             _app = new ClientBase(new ClientOptionsBuilder().WithApplicationId("brarivan.WebApp").WithDefaultConfiguration().WithBrokerWorkingDir(_brokerDir).Build());
@@ -98,6 +100,18 @@ namespace BrariVan.Tests.Plexus
                 Assert.Contains("mandatory", error.Message);
             }
             Assert.Empty(_queued);
+        }
+
+        [Fact]
+        public async Task OutsideACitrixSessionTheConnectionStreamSendsTheCurrentStatus()
+        {
+            await ConnectToolbarAndApp(new CitrixServiceImpl(null, new ToolbarUpdaterTests.Fake<ICitrixApi>().Returns("IsConnected", true).Object));
+
+            var call = _app.CallInvoker.Call(CitrixService.DefaultDescriptor.IsConnectedStreamMethod, new Google.Protobuf.WellKnownTypes.Empty());
+            using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+            {
+                Assert.True((await call.ResponseStream.ReadAsync(timeout.Token)).Value);
+            }
         }
 
         private sealed class LoginItem : ILoginItem

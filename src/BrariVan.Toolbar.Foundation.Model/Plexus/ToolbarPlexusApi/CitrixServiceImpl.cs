@@ -115,8 +115,9 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.ToolbarPlexusApi
             MethodCallContext context
         )
         {
-            // _subject is only assigned in a Citrix session.
-            return _subject.PipeAsync(responseStream, context.CancellationToken);
+            // _subject is only assigned in a Citrix session; outside one the stream sends the
+            // current status, which no poll changes.
+            return (_subject ?? new BehaviorSubject<BoolValue>(new BoolValue { Value = _citrixApi.IsConnected() })).PipeAsync(responseStream, context.CancellationToken);
         }
     }
 }
