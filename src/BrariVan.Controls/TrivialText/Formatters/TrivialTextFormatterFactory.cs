@@ -152,14 +152,14 @@ namespace BrariVan.Controls.TrivialText.Formatters
 
             GlyphTypeface glyphTypeface;
             var typeface = CreateTypeface(context.TypefaceContext);
-            // Fonts without a glyph typeface, or text with characters the font cannot map, fall
-            // back to SurrogateCharsTextFormatter.
+            // Fonts without a glyph typeface, or text or an ellipsis with characters the font
+            // cannot map, fall back to SurrogateCharsTextFormatter.
             if (!typeface.TryGetGlyphTypeface(out glyphTypeface))
             {
                 return new SurrogateCharsTextFormatter(context, typeface);
             }
 
-            if (!context.Text.All(c => glyphTypeface.CharacterToGlyphMap.ContainsKey(c)))
+            if (!context.Text.All(c => glyphTypeface.CharacterToGlyphMap.ContainsKey(c)) || !glyphTypeface.CharacterToGlyphMap.ContainsKey(ellipsisChar))
             {
                 return new SurrogateCharsTextFormatter(context, typeface);
             }
