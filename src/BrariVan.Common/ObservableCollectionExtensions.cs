@@ -18,7 +18,7 @@ namespace BrariVan.Common
 
     public static class ObservableCollectionExtensions
     {
-        public static ObservableCollection<TTarget> GetSynchronizedCollectionOneWay<TSource, TTarget>(
+        public static ObservableCollectionOneWay<TSource, TTarget> GetSynchronizedCollectionOneWay<TSource, TTarget>(
             this ObservableCollection<TSource> source,
             Func<TSource, TTarget> selector,
             Action<TTarget> cleanup = null)
@@ -653,7 +653,7 @@ namespace BrariVan.Common
         /// A read-only-style projection of an ObservableCollection: it follows the source's changes
         /// through the selector and calls cleanup on each target it drops.
         /// </summary>
-        private class ObservableCollectionOneWay<TSource, TTarget> : ObservableCollection<TTarget>, IDisposable
+        public class ObservableCollectionOneWay<TSource, TTarget> : ObservableCollection<TTarget>, IDisposable
         {
             private readonly Func<TSource, TTarget> _selector;
 
@@ -663,7 +663,7 @@ namespace BrariVan.Common
 
             private readonly object _syncRoot;
 
-            public ObservableCollectionOneWay(ObservableCollection<TSource> sourceCollecton, Func<TSource, TTarget> selector, Action<TTarget> cleanup = null)
+            internal ObservableCollectionOneWay(ObservableCollection<TSource> sourceCollecton, Func<TSource, TTarget> selector, Action<TTarget> cleanup = null)
             {
                 Guard.IsNotNull(sourceCollecton);
                 Guard.IsNotNull(selector);

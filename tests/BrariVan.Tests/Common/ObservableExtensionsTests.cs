@@ -104,6 +104,20 @@ namespace BrariVan.Tests.Common
             Assert.Empty(changes);
         }
 
+        [Fact]
+        public void SynchronizedCollectionOneWay_StopsFollowingTheSourceAndCleansUp_OnceDisposed()
+        {
+            var source = new ObservableCollection<int> { 1 };
+            var cleaned = new List<string>();
+            var target = source.GetSynchronizedCollectionOneWay(i => i.ToString(), cleaned.Add);
+
+            target.Dispose();
+            source.Add(2);
+
+            Assert.Equal(new[] { "1" }, target);
+            Assert.Equal(new[] { "1" }, cleaned);
+        }
+
         private sealed class Element
         {
             public Subject<Element> Changes { get; } = new Subject<Element>();
