@@ -10,7 +10,7 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
 {
     /// <summary>
     /// A queue of preloaded browser ids. Each take schedules a refill about five seconds later, up
-    /// to the cache size.
+    /// to the cache size; closing drops the refills scheduled before it.
     /// </summary>
     [ManualRegistration]
     internal sealed class PreloadedBrowsersCache : IPreloadedBrowsersCache
@@ -25,6 +25,7 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
         private readonly string _appKey;
         private readonly int _cacheSize;
         private volatile int _runningCreateCachedBrowserTaskCount;
+        private volatile int _closeCount;
 
         public PreloadedBrowsersCache(IdGenerator idGenerator, IWebBrowserHost host, string preloadUrl, string appKey, int cacheSize)
         {
@@ -39,11 +40,12 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
         {
             // The refill runs even when the take succeeds. The delay keeps preloading from
             // competing with the browser that is just being launched.
+            var closeCount = _closeCount;
             TaskHelper.ScheduleOnThreadPool(async () =>
             {
                 await Task.Delay(TimeSpan.FromSeconds(5));
 
-                PreCacheBrowsers();
+                PreCacheBrowsers(closeCount);
             }).IgnoreAwait(Log, "Error on pre-caching browsers");
 
             if (_cache.TryDequeue(out browserId))
@@ -58,6 +60,13 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
 
         public void CloseWebBrowsers()
         {
+            // Taken under the refill lock, so a refill either queues before this and is closed
+            // below, or sees the new count and queues nothing.
+            lock (_cache)
+            {
+                _closeCount++;
+            }
+
             while (_cache.TryDequeue(out var webBrowser))
             {
                 CloseWebBrowser(webBrowser).IgnoreAwait();
@@ -88,15 +97,15 @@ namespace BrariVan.Toolbar.WebApps.BrowsersCache
             return _cache.Count < _cacheSize && _runningCreateCachedBrowserTaskCount < _cacheSize;
         }
 
-        private void PreCacheBrowsers()
+        private void PreCacheBrowsers(int closeCount)
         {
-            while (NeedToCreatePreCachedBrowsers())
+            while (closeCount == _closeCount && NeedToCreatePreCachedBrowsers())
             {
                 // The condition is checked again under the lock, so two refills that run at once
                 // do not overfill the queue.
                 lock (_cache)
                 {
-                    if (NeedToCreatePreCachedBrowsers())
+                    if (closeCount == _closeCount && NeedToCreatePreCachedBrowsers())
                     {
                         // The task is queued before the browser is ready; whoever takes it waits
                         // on the id.

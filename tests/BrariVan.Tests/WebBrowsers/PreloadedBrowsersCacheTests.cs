@@ -122,6 +122,20 @@ namespace BrariVan.Tests.WebBrowsers
             Assert.Equal(host.Preloaded[0], await browserId);
         }
 
+        [Fact]
+        public async Task A_cache_closed_after_a_take_preloads_nothing_more()
+        {
+            var host = new PreloadingHost(failures: 0);
+            var cache = new PreloadedBrowsersCache(new IdGenerator(), host, "https://127.0.0.1/app", "app.key", 1);
+
+            cache.TryGetBrowserId(out _);
+            cache.CloseWebBrowsers();
+
+            // The refill that the take scheduled is due after five seconds.
+            await Task.Delay(TimeSpan.FromSeconds(8));
+            Assert.Equal(0, host.Attempts);
+        }
+
         private static async Task WaitUntil(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow + TimeSpan.FromSeconds(15);
