@@ -4,6 +4,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Signing
     using System.Security.Cryptography;
     using System.Security.Cryptography.Xml;
     using System.Security.Cryptography.X509Certificates;
+    using System.Threading;
     using System.Xml.Linq;
 
     using global::Common.Logging;
@@ -19,7 +20,7 @@ namespace BrariVan.Toolbar.Foundation.Model.Signing
         public XmlDsigService(IHttpClientFactory httpClientFactory)
         {
             _httpClientFactory = httpClientFactory;
-            DefaultSigningCertificateLazy = new Lazy<X509Certificate2>(GetDefaultSigningCertificate, System.Threading.LazyThreadSafetyMode.PublicationOnly);
+            DefaultSigningCertificateLazy = new Lazy<X509Certificate2>(GetDefaultSigningCertificate, LazyThreadSafetyMode.PublicationOnly);
         }
 
         private Lazy<X509Certificate2> DefaultSigningCertificateLazy { get; }
