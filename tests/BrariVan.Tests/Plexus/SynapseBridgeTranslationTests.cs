@@ -128,6 +128,23 @@ namespace BrariVan.Tests.Plexus
                 MetadataFactory.CreateMessageReferenceFromString("Demo.Apps.Other.1"), new byte[0]));
         }
 
+        [Fact]
+        public void The_application_map_file_fills_the_bridge_lookups()
+        {
+            File.WriteAllText(Path.Combine(_directory, "ApplicationMap.xml"),
+                @"<ApplicationMap xmlns='BrariVan.Toolbar.ApplicationMap'>
+                    <Application Name='Pricer' SynapseName='Demo.Apps.Pricer.1' PlexusName='demo.Pricer' ClientType='Plexus' InstanceId='1' />
+                  </ApplicationMap>");
+
+            using (var map = new ApplicationMap(_directory))
+            {
+                Assert.True(map.TryMapByPlexusAppName("demo.Pricer", out var mapping));
+                Assert.Equal("Demo.Apps.Pricer.1", mapping.SynapseName);
+                Assert.Equal(ApplicationClientType.Plexus, mapping.ClientType);
+                Assert.True(map.TryGetMappingByAppKey("Pricer", out _));
+            }
+        }
+
         public void Dispose()
         {
             _messageMap.Dispose();

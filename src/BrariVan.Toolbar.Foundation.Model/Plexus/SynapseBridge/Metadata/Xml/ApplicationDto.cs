@@ -5,10 +5,10 @@ namespace BrariVan.Toolbar.Foundation.Model.Plexus.SynapseBridge.Metadata.Xml
     public sealed partial class ApplicationDto
     {
         /// <summary>
-        /// Nullable, so an absent attribute stays null rather than 0.
+        /// An absent attribute gives 0: XmlSerializer cannot read a nullable type from an attribute.
         /// </summary>
         [XmlAttribute("InstanceId")]
-        public int? InstanceId { get; set; }
+        public int InstanceId { get; set; }
 
         [XmlAttribute("Description")]
         public string Description { get; set; }
